@@ -1,0 +1,13 @@
+using UnityEngine;
+using Com.Google.Android.Gms.Common.Images;
+using Com.Google.Android.Gms.Libs;
+namespace Com.Google.Android.Gms.Common.Api
+{
+	/// <summary>
+	/// Wrapper for the Java Result interface; the method name must match Java.
+	/// </summary>
+	public interface Result
+	{
+		global::Com.Google.Android.Gms.Common.Api.Status getStatus();
+	}
+}

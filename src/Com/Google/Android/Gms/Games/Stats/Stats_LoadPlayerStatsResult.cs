@@ -1,0 +1,13 @@
+using UnityEngine;
+using Com.Google.Android.Gms.Common.Images;
+using Com.Google.Android.Gms.Libs;
+namespace Com.Google.Android.Gms.Games.Stats
+{
+	/// <summary>
+	/// The load result carries both a status and the player stats.
+	/// </summary>
+	public interface Stats_LoadPlayerStatsResult : global::Com.Google.Android.Gms.Common.Api.Result
+	{
+		global::Com.Google.Android.Gms.Games.Stats.PlayerStats getPlayerStats();
+	}
+}

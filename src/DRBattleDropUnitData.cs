@@ -1,0 +1,12 @@
+using UnityEngine;
+using DRData;
+using IxraNor;
+
+/// <summary>
+/// Holds one player unit dropped in battle, with its IsDoping flag.
+/// </summary>
+public class DRBattleDropUnitData
+{
+	public DRDataPlayerUnitBase		UnitData;
+	public bool                     IsDoping;
+}

@@ -1,0 +1,30 @@
+using UnityEngine;
+
+namespace DRData
+{
+    /// <summary>
+    /// 敵スキルアクションが[逃走]のデータ.
+    /// NOTE: 効果未定義のスキルのため、特にデータは持っていない.
+    /// </summary>
+    public class DRDataActiveSkillActionEnemyFlee: DRDataActiveSkillActionEnemy
+    {
+        /// <summary>
+        /// No columns beyond the base ones are read. The class only lets this action kind be told
+        /// apart by its type.
+        /// </summary>
+        public DRDataActiveSkillActionEnemyFlee(long id) : base(id) { }
+
+        /// <summary>初期化（マスターデータベースから参照されるデータのみ）.</summary>
+        public override void InitializeFromDB()
+        {
+            base.InitializeFromDB();
+        }
+
+
+        /// <summary>データ間の参照リンク付け.</summary>
+        public override void LinkDataReferences()
+        {
+            base.LinkDataReferences();
+        }
+    }
+}

@@ -1,0 +1,20 @@
+namespace DRData {
+using DRData;
+using DRDatabase;
+using DRDefine;
+using Mono.Data.Sqlite;
+
+/// <summary>
+/// Adds nothing to DRDataWaveSpecial; exists so CreateInstance can map the wave type.
+/// </summary>
+public class DRDataWaveBonusRareMonster : DRDataWaveSpecial {
+  #region properites
+  #endregion
+  #region constructor
+
+  public DRDataWaveBonusRareMonster(long id) : base(id) {
+  }
+
+  #endregion
+}
+}

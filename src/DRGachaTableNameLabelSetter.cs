@@ -1,0 +1,7 @@
+public class DRGachaTableNameLabelSetter : DRObserverSyncComponentBase<UILabel>
+{
+	private void OnModifiedGachaTableData(DRData.DRDataGachaTable data)
+	{
+		refContent.text = data.CostPerDraw.Name;
+	}
+}

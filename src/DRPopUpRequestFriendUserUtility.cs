@@ -1,0 +1,12 @@
+using UnityEngine;
+using DRConstant;
+using DRData;
+
+/// <summary>
+/// Static result holder shared across scenes. A successful request sets both fields.
+/// </summary>
+public class DRPopUpRequestFriendUserUtility : MonoBehaviour
+{
+	public static DRData.DRDataPlayer RequestSuccessUser;
+	public static bool IsRequestSuccess = false;
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+using DRData;
+using Effect;
+
+/// <summary>
+/// リソースロード情報表示描画クラス
+/// </summary>
+public class SysAllocationInfoDrawer : A_SysProfileDrawer
+{
+
+}

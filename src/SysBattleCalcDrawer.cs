@@ -1,0 +1,10 @@
+using UnityEngine;
+using BattleFramework.Utility;
+
+/// <summary>
+/// バトル計算数表示描画クラス
+/// </summary>
+public class SysBattleCalcDrawer : A_SysProfileDrawer
+{
+
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+using BattleEffekseer;
+
+/// <summary>
+/// バトル情報表示描画クラス
+/// </summary>
+public class SysBattleInfoDrawer : A_SysProfileDrawer
+{
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+using AssetData;
+
+/// <summary>
+/// システム情報表示描画クラス
+/// </summary>
+public class SysSystemInfoDrawer : A_SysProfileDrawer
+{
+}
