@@ -9,7 +9,7 @@ public class AesCrypto
 	/// the password; positions past the password's length are left as zero, and longer passwords
 	/// are cut at 16 bytes.
 	/// </summary>
-	static AesCryptoServiceProvider CreateAes(string password)
+	internal static AesCryptoServiceProvider CreateAes(string password)
 	{
 		AesCryptoServiceProvider aes = new AesCryptoServiceProvider();
 		

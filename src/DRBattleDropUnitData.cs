@@ -1,6 +1,5 @@
 using UnityEngine;
 using DRData;
-using IxraNor;
 
 /// <summary>
 /// Holds one player unit dropped in battle, with its IsDoping flag.

@@ -1,5 +1,5 @@
 using UnityEngine;
-using DRConstant;
+using static DRConstant;
 
 /// <summary>
 /// タイトルシーン用バトル中断データ確認

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using DRConstant;
+using static DRConstant;
 using DRData;
 
 /// <summary>

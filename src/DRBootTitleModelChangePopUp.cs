@@ -1,4 +1,4 @@
-using DRConstant;
+using static DRConstant;
 using WebApi;
 
 

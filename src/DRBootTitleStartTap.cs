@@ -1,5 +1,5 @@
 using UnityEngine;
-using DRConstant;
+using static DRConstant;
 
 public class DRBootTitleStartTap : MonoBehaviour
 {

@@ -4,10 +4,8 @@ using System.IO;
 using System.Text;
 using System.Collections.Generic;
 using DRData;
-using DRLocalNotification;
 using PathologicalGames;
 
-using IconData = DRUIIconListUtility.IconData;
 
 public class DRCommonUIUtility
 {	

@@ -226,6 +226,7 @@ public static partial class DRConstant
         /// Back is 2.
         /// </summary>
         Back,			// 後衛
+        Null,			// 指定なし
     }
 
 	// 攻属性と敵属性の関係性

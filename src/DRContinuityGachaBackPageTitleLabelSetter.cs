@@ -1,6 +1,6 @@
 using UnityEngine;
 using DRData;
-using DRConstant;
+using static DRConstant;
 
 /// <summary>
 /// ガチャの戻るボタンの文言をガチャの種類によって変更する処理

@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 using DRData;
-using DRConstant;
+using static DRConstant;
 
 /// <summary>
 /// 残り回数のラベルを取得する処理

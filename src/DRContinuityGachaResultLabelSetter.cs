@@ -1,6 +1,5 @@
 using UnityEngine;
 using DRData;
-using DRGacha;
 
 /// <summary>
 /// 連続召喚結果を取得するクラス

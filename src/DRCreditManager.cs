@@ -1,5 +1,5 @@
 using UnityEngine;
-using DRConstant;
+using static DRConstant;
 
 /// <summary>
 /// クレジット表記の管理スクリプト

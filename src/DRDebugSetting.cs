@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
 using DRData;
-using Meige;
-using DRNetworkUtility;
 
 /// <summary>
 /// デバッグ設定

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using DRData;
-using DRDataParameter;
-using DRNetwork;
 using UnityEngine;
 using WebApi;
 

@@ -150,7 +150,7 @@ public class DREnemyCmdPatternMove : DREnemyCmdBase
 
         if (DRPhaseManager.Inst.NowPhase != DRConstant.PhaseType.Active ||
             DRPlayerManager.Inst.PauseActiveTime == true ||
-            EnemyManager.SkillTimeStopMode != DREnemyManager.TimeStopMode.None)
+            EnemyManager.SkillTimeStopMode != DRConstant.EnemySkillTimeStopMode.None)
         {
             return;
         }

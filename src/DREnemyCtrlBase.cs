@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using DRData;
-using DRTempData;
 
 public class DREnemyCtrlBase : DRCharacterCtrlBase
 {	
@@ -291,7 +290,7 @@ public class DREnemyCtrlBase : DRCharacterCtrlBase
         base.Update();
         UpdateRotationX();
         // When skill time-stop is active, enemies freeze unless they ignore the time scale.
-        AnimCtrl.PlaySpeedScale = DREnemyManager.Inst.SkillTimeStopMode == DRConstant.EnemySkillTimeStopMode.NotStop
+        AnimCtrl.PlaySpeedScale = DREnemyManager.Inst.SkillTimeStopMode == DRConstant.EnemySkillTimeStopMode.None
 		    ? DRTime.GetTimeScale(DRTime.Group.EnemyUnit)
 		    : IsIgnoreTimeScale ? 1.0f : 0.0f;
 		if ((IsDying == false) && (FieldCircleEffect != null))
@@ -1163,7 +1162,7 @@ public class DREnemyCtrlBase : DRCharacterCtrlBase
 		{
 			return;
 		}
-	    if (DREnemyManager.Inst.SkillTimeStopMode != DRConstant.EnemySkillTimeStopMode.NotStop)
+	    if (DREnemyManager.Inst.SkillTimeStopMode != DRConstant.EnemySkillTimeStopMode.None)
         {
             return;
         }

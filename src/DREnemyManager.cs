@@ -3581,7 +3581,7 @@ public class DREnemyManager : DRCharacterManager
 		DRReinforcementEnemyCtrl Ctrl = WaveInfo.ReserveSupports.Dequeue().Ctrl as DRReinforcementEnemyCtrl;
 
 		//種類に応じた移動処理初期化
-		if(Ctrl.Type == DRConstant.ReinforcementEnemyState.MoveSemicircle)
+		if(Ctrl.Type == DRData.EMovementType.MoveSemicircle)
 		{
 			Ctrl.MyTransform.localPosition = Ctrl.ControlPointList[0];
 		}

@@ -1,4 +1,3 @@
-using DRUIUtility;
 using UnityEngine;
 
 /// <summary>

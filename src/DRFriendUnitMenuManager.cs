@@ -1,6 +1,6 @@
 using UnityEngine;
 using DRData;
-using DRConstant;
+using static DRConstant;
 
 /// <summary>
 /// フレンドユニットメニュー.

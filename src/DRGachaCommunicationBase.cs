@@ -1,6 +1,6 @@
 using UnityEngine;
 using System;
-using DRConstant;
+using static DRConstant;
 
 
 
@@ -10,7 +10,7 @@ using DRConstant;
 /// </summary>
 public abstract class DRGachaCommunicationBase
 {
-	protected ECommunicationType communicationType = ECommunicationType.NonType;
+	protected ECommunicationType communicationType = ECommunicationType.Unknown;
 
 	private Action successFunc = null;
 

@@ -1,5 +1,5 @@
 using DRData;
-using DRConstant;
+using static DRConstant;
 using UnityEngine;
 
 /// <summary>

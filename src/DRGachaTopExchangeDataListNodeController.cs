@@ -64,7 +64,7 @@ public class DRGachaTopExchangeDataListNodeController : DRUIMonoBehaviour
                                                     {
                                                         // This assumes the first reward is a unit. A reward
                                                         // of any other type makes rewardUnit null.
-                                                        DRRewardBase rewardBase = refObserver.Content.RewardSet.RewardList[0];
+                                                        DRReward rewardBase = refObserver.Content.RewardSet.RewardList[0];
                                                         DRRewardUnit rewardUnit = rewardBase as DRRewardUnit;
 
                                                         DRCommonUIUtility.ChangePictorialBookScene("GachaTopScene", rewardUnit.Unit);
@@ -116,7 +116,7 @@ public class DRGachaTopExchangeDataListNodeController : DRUIMonoBehaviour
 
                                                             // For Item exchanges, the first reward is treated as
                                                             // a battle item.
-                                                            DRRewardBase rewardBase = refObserver.Content.RewardSet.RewardList[0];
+                                                            DRReward rewardBase = refObserver.Content.RewardSet.RewardList[0];
                                                             DRRewardBattleItem rewardBattleItem = rewardBase as DRRewardBattleItem;
 
                                                             refItemNameLabel.text = rewardBattleItem.BattleItem.Name;

@@ -1,9 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using DRConstant;
+using static DRConstant;
 using DRData;
-using DRServer;
 
 /// <summary>
 /// ガチャ上のTabを管理するクラス.

@@ -213,7 +213,7 @@ public class DRGachaWinnerUserListManager : MonoBehaviour
         // 当選者名表示スイッチの状態を設定する.
         if (RefWinnerSwitchButton != null)
         {
-            Dictionary<DRData.EOptionSettingType, DRData.DROptionSetting> settingDict = null;
+            Dictionary<DRData.EOptionSettingType, DRData.DRDataOptionSetting> settingDict = null;
             // A missing setting counts as on. Only a stored value of 0 turns the winner names off.
             bool isActive = !DRData.DRDataManager.Instance.MiscManager.PlayerOptionSettingDict.ContainsKey(DRData.EOptionSettingType.GachaWinnerUserName)
                             || DRData.DRDataManager.Instance.MiscManager.PlayerOptionSettingDict[DRData.EOptionSettingType.GachaWinnerUserName].Value != 0;

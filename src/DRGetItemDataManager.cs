@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using PathologicalGames;
 using DRData;
-using IxraNor;
 
 public class DRGetItemDataManager:MonoBehaviour
 {

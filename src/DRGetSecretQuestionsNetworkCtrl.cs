@@ -2,8 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-using DR;
-using WWWTemplete;
+using static WWWTemplete;
 using WebApi;
 using MiniJSON;
 
@@ -14,7 +13,7 @@ using MiniJSON;
 /// </summary>
 public class DRGetSecretQuestionsNetworkCtrl : DRNetworkCtrl
 {
-	private GetSecretQuestion template = new GetSecretQuestion();
+	private WWWTemplete.GetSecretQuestion template = new WWWTemplete.GetSecretQuestion();
 	
 	
     public void Init(DRNetworkEventDefault eventData)

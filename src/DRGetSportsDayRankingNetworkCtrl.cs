@@ -1,7 +1,7 @@
 using UnityEngine;
 using DRData;
 using WebApi;
-using WWWTemplete;
+using static WWWTemplete;
 
 /// <summary>
 /// Fetches the sports day ranking for an invite code and only reports success, with no local data

@@ -3,12 +3,6 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using DRData = DeltaRed.Data;
-using DRConstant = DeltaRed.Constant;
-using DRDatabase = DeltaRed.Database;
-using DRUtility = DeltaRed.Utility;
-using WebApi = DeltaRed.WebAPI;
-using WWWTemplete = DeltaRed.DWWWTempletes;
 
 /// <summary>
 /// Loads the player's full home data. All user tables in the local database are cleared and

@@ -1,7 +1,6 @@
 using UnityEngine;
-using DR;
 
-using WWWTemplete;
+using static WWWTemplete;
 using WebApi;
 
 

@@ -1,10 +1,5 @@
 using UnityEngine;
 
-using DRData = DeltaRed.Data;
-using DRConstant = DeltaRed.Constant;
-using DRUtility = DeltaRed.Utility;
-using WebApi = DeltaRed.WebAPI;
-using WWWTemplete = DeltaRed.DWWWTempletes;
 
 /// <summary>
 /// Looks up another player by invite code and stores that player's data locally. A malformed code

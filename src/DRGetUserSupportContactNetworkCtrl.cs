@@ -2,13 +2,6 @@ using System;
 
 using UnityEngine;
 
-using DRData = DeltaRed.Data;
-using DRConstant = DeltaRed.Constant;
-using DRUnsafeProcess = DeltaRed.UnsafeProcess;
-using DRWindow = DeltaRed.Window;
-using DRResultNotifiy = DeltaRed.ResultNotify;
-using DRUtility = DeltaRed.Utility;
-using WebApi = DeltaRed.WebAPI;
 
 /// <summary>
 /// Gives support contact details. If player data is loaded, it is returned at once without a

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using DRConstant;
+using static DRConstant;
 
 /// <summary>
 /// One gift row: shows the present and, on receive, checks unit or equipment capacity before

@@ -1,4 +1,3 @@
-using SpicyPixel.Threading.Tasks;
 using UnityEngine;
 
 /// <summary>

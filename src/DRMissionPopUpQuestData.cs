@@ -1,5 +1,5 @@
 using UnityEngine;
-using DRConstant;
+using static DRConstant;
 using DRData;
 
 /// <summary>

@@ -1,4 +1,4 @@
-using DRConstant;
+using static DRConstant;
 
 /// <summary>ミッション報酬ポップアップ</summary>
 public class DRMissionPopUpReward : DRPopUpWindowBase

@@ -1,4 +1,4 @@
-using DRConstant;
+using static DRConstant;
 
 /// <summary>ミッション宝箱ポップアップ</summary>
 public class DRMissionPopUpTreasure : DRPopUpWindowBase

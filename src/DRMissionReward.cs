@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using DRConstant;
+using static DRConstant;
 using DRData;
 
 /// <summary>ミッション報酬</summary>

@@ -5,7 +5,6 @@
 
 using UnityEngine;
 using System.Collections.Generic;
-using DR;
 
 /**
  * @brief マイ・ヒーロー 映像管理

@@ -1,10 +1,9 @@
 using UnityEngine;
 using System;
-using DRConstant;
+using static DRConstant;
 using DRData;
 using DRResourceConstant;
-using DRTemporaryGameData;
-using DRTemporaryInternalData;
+using static DRTemporaryGameData;
 using System.IO;
 using System.Linq;
 using System.Collections.Generic;

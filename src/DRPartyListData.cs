@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System;
-using DRConstant;
+using static DRConstant;
 using DRData;
 using UnityEngine;
 

@@ -1,9 +1,8 @@
 using UnityEngine;
 using System.Linq;
 using System.Collections.Generic;
-using DRCommon;
 using DRData;
-using DRConstant;
+using static DRConstant;
 
 /// <summary>
 /// パーティ編成リスト管理

@@ -1,4 +1,3 @@
-using DR;
 using UnityEngine;
 
 

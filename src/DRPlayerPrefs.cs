@@ -1,5 +1,4 @@
 using UnityEngine;
-using DRUtility;
 
 /// <summary>
 /// プレイヤーとのデータやり取りを保持するスクリプトのクラス

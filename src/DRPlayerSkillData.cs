@@ -3,7 +3,6 @@ using System;
 using UnityEngine;
 
 using DRData;
-using DRAIData;
 
 public class DRPlayerSkillData : MonoBehaviour
 {

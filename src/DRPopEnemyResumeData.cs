@@ -3,12 +3,7 @@ using System.Collections.Generic;
 
 using PreviewLabs;
 
-using DR;
-using DRDataCatalog;
-using DRCommand;
-using DRConstant;
-using DRLogic;
-using DRMasterdata;
+using static DRConstant;
 
 /// <summary>
 /// Resume data for pop enemies and their spawn groups, kept as flat PlayerPrefs keys with index

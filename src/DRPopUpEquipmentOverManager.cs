@@ -1,5 +1,4 @@
 using UnityEngine;
-using CodeStage.AntiCheat.ObscuredTypes;
 
 /// <summary>
 /// Handles the over-limit popup's buttons: buy more equipment slots with magic stones, go to buy

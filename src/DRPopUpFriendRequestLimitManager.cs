@@ -1,6 +1,5 @@
 using UnityEngine;
-using DRConstant;
-using DRConstant.SE;
+using static DRConstant;
 using DRData;
 
 /// <summary>

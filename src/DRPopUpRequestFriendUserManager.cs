@@ -1,6 +1,6 @@
 using UnityEngine;
 using DRData;
-using DRConstant;
+using static DRConstant;
 
 /// <summary>
 /// Popup that sends a friend request to the displayed player and hands off to the limit popup when

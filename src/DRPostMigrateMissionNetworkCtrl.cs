@@ -1,8 +1,7 @@
 using UnityEngine;
 
-using WWWTemplete;
+using static WWWTemplete;
 using WebApi;
-using DR;
 
 
 

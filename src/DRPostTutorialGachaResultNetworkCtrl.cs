@@ -1,5 +1,4 @@
 using DRData;
-using DRDataParameter;
 using UnityEngine;
 using WebApi;
 

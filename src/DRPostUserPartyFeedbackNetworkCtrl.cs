@@ -1,10 +1,8 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-using DR;
-using WWWTemplete;
+using static WWWTemplete;
 using WebApi;
-using CRI;
 
 public class DRPostUserPartyFeedbackNetworkCtrl : DRNetworkCtrl
 {

@@ -1,6 +1,6 @@
 using DRData;
 using WebApi;
-using WWWTemplete;
+using static WWWTemplete;
 using UnityEngine;
 
 

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using NGSPlugin;
 
 /// <summary>
 /// Edits either the player name or the greeting, chosen by ProfileTextType, and sends it to the

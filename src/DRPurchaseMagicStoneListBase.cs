@@ -2,11 +2,8 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using DRConstant;
+using static DRConstant;
 using DRData;
-using DRParameter;
-using DRNetwork;
-using DRTween;
 
 /// <summary>
 /// Base for the premium-currency shop list; rows in RefPurchaseMagicStoneList are reused, and only

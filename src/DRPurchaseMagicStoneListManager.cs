@@ -1,7 +1,5 @@
 using UnityEngine;
-using DRTween;
-using DRConstant;
-using DRNetwork;
+using static DRConstant;
 
 /// <summary>
 /// Shop screen controller. In continue mode the list is built on enable, and scene start and the

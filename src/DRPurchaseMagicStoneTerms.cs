@@ -1,6 +1,5 @@
 using UnityEngine;
-using DRTween;
-using DRConstant;
+using static DRConstant;
 
 /// <summary>
 /// Purchase terms block: shows legal-notice popups and can route to support.

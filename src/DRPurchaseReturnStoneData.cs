@@ -1,8 +1,6 @@
 using UnityEngine;
-using DRConstant;
-using DRParameter;
+using static DRConstant;
 using DRData;
-using DRNetwork;
 
 /// <summary>
 /// One row of the return-item exchange list; forwards a confirmed purchase to the owning popup.

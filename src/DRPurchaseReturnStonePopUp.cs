@@ -1,9 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
-using DRConstant;
-using DRParameter;
+using static DRConstant;
 using DRData;
-using DRNetwork;
 
 /// <summary>
 /// Popup listing return items bought with premium currency; the pooled rows are built after a short

@@ -1,11 +1,5 @@
 using UnityEngine;
 
-using DRData = DeltaRed.Data;
-using DRConstant = DeltaRed.Constant;
-using DRDb = DeltaRed.Database;
-using DRUtility = DeltaRed.Utility;
-using WebApi = DeltaRed.WebAPI;
-using WWWTemplete = DeltaRed.DWWWTempletes;
 
 /// <summary>
 /// Asks the server to clear the used-unit list for a quest group and stores the list the server

@@ -1,8 +1,6 @@
 using WebApi;
-using WWWTemplete;
+using static WWWTemplete;
 using UnityEngine;
-using DataTable;
-using DR;
 using DRData;
 
 

@@ -1,7 +1,7 @@
 using UnityEngine;
 using DRData;
 using WebApi;
-using WWWTemplete;
+using static WWWTemplete;
 
 /// <summary>
 /// Spends premium currency to continue a quest. A static lock lets only one instance run at a time.

@@ -4,7 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using DRData;
 using WebApi;
-using WWWTemplete;
+using static WWWTemplete;
 
 /// <summary>
 /// クエスト準備処理ネットワーククラス

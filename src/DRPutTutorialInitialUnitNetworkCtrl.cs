@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DRData;
-using DRNetwork;
-using DRDataParameter;
 using UnityEngine;
 using WebApi;
 

@@ -1,6 +1,4 @@
 using DRData;
-using DRNetwork;
-using DRDataParameter;
 using UnityEngine;
 using WebApi;
 

@@ -1,6 +1,4 @@
 using DRData;
-using DRDataParameter;
-using DRNetwork;
 using UnityEngine;
 using WebApi;
 

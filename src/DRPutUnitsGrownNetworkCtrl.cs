@@ -4,11 +4,6 @@ using System.Linq;
 
 using UnityEngine;
 
-using DRData = DeltaRed.Data;
-using DRConstant = DeltaRed.Constant;
-using DRUtility = DeltaRed.Utility;
-using WebApi = DeltaRed.WebAPI;
-using WWWTemplete = DeltaRed.DWWWTempletes;
 
 /// <summary>
 /// Sends a strengthening request for one unit with a list of material units, then applies the
@@ -262,11 +257,11 @@ public class DRPutUnitsGrownNetworkCtrl : DRNetworkCtrl
 
         // Gold is reduced by the combine cost that the gold table gives for the level of the base
         // unit being strengthened.
-        int tempGold = DeltaRed.Data.DRDataManager.Instance.EconomyManager.Gold - (int)DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitData.CombineGoldTable.ValueDict.DRGetValue(DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitLevel, true);
+        int tempGold = DRData.DRDataManager.Instance.EconomyManager.Gold - (int)DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitData.CombineGoldTable.ValueDict.DRGetValue(DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitLevel, true);
 
         dict3.Add("gold_amount" , tempGold.ToString());
 
-        DeltaRed.Data.DRDataManager.Instance.EconomyManager.UpdateData(DRData.DRDataUserManager.TableName,DRData.DRDataUserManager.PlayerID,dict3);
+        DRData.DRDataManager.Instance.EconomyManager.UpdateData(DRData.DRDataUserManager.TableName,DRData.DRDataUserManager.PlayerID,dict3);
        
         DRData.DRDataDictionary<string,string> dict4 = new DRData.DRDataDictionary<string, string>();
 
@@ -287,7 +282,7 @@ public class DRPutUnitsGrownNetworkCtrl : DRNetworkCtrl
         Result result = new Result();
         // The tutorial result is always the leader unit with status Good.
         result.Unit = DRData.DRDataManager.Instance.UnitManager.GetPlayerUnitOwned(DRData.DRDataManager.Instance.UserManager.Player.LeaderUnit.ID ,true);
-        result.Status = DeltaRed.Constant.EGrownStatus.Good;
+        result.Status = DRConstant.EGrownStatus.Good;
 
         (EventData as DRNetworkEvent<Result>).OnSuccess(result);
         // OnSuccess is called after the event is raised, with all flags false, unlike the network
@@ -297,7 +292,7 @@ public class DRPutUnitsGrownNetworkCtrl : DRNetworkCtrl
 
     public class Result
     {
-        public DeltaRed.Data.DRDataPlayerUnitInstance Unit { get; set; }
-        public DeltaRed.Constant.EGrownStatus Status { get; set; }
+        public DRData.DRDataPlayerUnitInstance Unit { get; set; }
+        public DRConstant.EGrownStatus Status { get; set; }
     }
 }

@@ -2,11 +2,6 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using DRData = DeltaRed.Data;
-using DRConstant = DeltaRed.Constant;
-using DRUtility = DeltaRed.Utility;
-using WebApi = DeltaRed.WebAPI;
-using WWWTemplete = DeltaRed.DWWWTempletes;
 
 /// <summary>
 /// Sends a limit break for one unit using material units. The server returns the unit under a new

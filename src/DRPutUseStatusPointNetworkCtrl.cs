@@ -1,5 +1,4 @@
 using DRData;
-using DRNetwork;
 using UnityEngine;
 using WebApi;
 

@@ -1,8 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-using DR;
-using WWWTemplete;
+using static WWWTemplete;
 using WebApi;
 
 

@@ -1,7 +1,6 @@
 using UnityEngine;
-using WWWTemplete;
+using static WWWTemplete;
 using WebApi;
-using DR;
 
 using System.Collections.Generic;
 using DRData;

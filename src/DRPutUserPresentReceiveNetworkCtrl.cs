@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using DRData;
 using WebApi;
-using WWWTemplete;
+using static WWWTemplete;
 
 /// <summary>
 /// Network controller that claims gift box presents by ID, then rewrites local present, unit, item

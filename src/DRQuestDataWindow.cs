@@ -1,11 +1,8 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using DRConstant;
-using DRCommon;
+using static DRConstant;
 using DRData;
-using DRGameData;
-using DRNetwork;
 /// <summary>
 /// クエスト情報ウィンドウ
 /// </summary>

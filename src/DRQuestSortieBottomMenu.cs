@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Collections;
 using DRData;
-using DRConstant;
+using static DRConstant;
 
 /// <summary>
 /// Sortie screen bottom menu: validates the focused party, may ask about ranking entry or a store

@@ -1,6 +1,5 @@
 using DRData;
 using UnityEngine;
-using Extension;
 
 /// <summary>
 /// ランクアップボーナス表示ボタン用

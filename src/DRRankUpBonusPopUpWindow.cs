@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using DRConstant;
+using static DRConstant;
 using DRData;
 using UnityEngine;
 

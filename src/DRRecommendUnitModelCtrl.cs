@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using DRConstant;
+using static DRConstant;
 using DRData;
 
 

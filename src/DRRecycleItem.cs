@@ -1,7 +1,5 @@
-using DRCore;
 using UnityEngine;
 
-using DRData.DRDataExtension;
 
 /// <summary>
 /// A pooled drop. Its five components are linked in the constructor, and Play enables them and then

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Collections;
-using DRData.DRDataExtension;
 using UnityEngine;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using DRData;
-using SysGame;
 using UnityEngine;
 
 public partial class DRReinforcedSyntheticMaterialManager

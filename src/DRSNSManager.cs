@@ -1,7 +1,7 @@
 using System.Collections;
 using UnityEngine;
 using DRData;
-using WWWTemplete;
+using static WWWTemplete;
 
 /// <summary>
 /// SNSへの投稿を管理するクラス

@@ -1,5 +1,4 @@
 using UnityEngine;
-using FullInspector;
 
 ///<summary>
 /// SNSで使用するクラス処理統括クラス.

@@ -1,8 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-using DRCommon;
-using DRConstant;
+using static DRConstant;
 using DRData;
 
 /// <summary>

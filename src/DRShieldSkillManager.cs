@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using SpicyPixel.Threading;
 
 public class DRShieldSkillManager : MonoBehaviour {
     #region *** variable ***

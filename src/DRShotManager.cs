@@ -1,5 +1,4 @@
 using UnityEngine;
-using SpicyPixel.Threading.Tasks;
 
 public class DRShotManager : MonoBehaviour {
 	#region variables

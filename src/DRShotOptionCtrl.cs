@@ -364,7 +364,7 @@ public class DRShotOptionCtrl : /*DRMonoBehaviour*/DRShotCtrl {
   /// <summary>
   /// Unlike the field version, a null effect is not accepted here.
   /// </summary>
-  private static bool IsEndEffect(DRPooledEffect effect) {
+  private static bool IsEndEffect(DRRecycleEffect effect) {
 
     if (effect.ParticleSystems == null) {
       return true;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using SpicyPixel.Threading.Tasks;
 
 /// <summary>
 /// Cannon aim marker for the enemy field. Taps move the marker within the bounds worked out in

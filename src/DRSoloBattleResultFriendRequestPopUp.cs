@@ -3,7 +3,7 @@
 // 機能　：フレンドリクエストポップアップ画面
 // -----------------------------------------------
 using UnityEngine;
-using DRConstant;
+using static DRConstant;
 
 public class DRSoloBattleResultFriendRequestPopUp : DRUserDataWindowBase {
 	//================================================================

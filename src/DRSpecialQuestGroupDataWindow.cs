@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using UnityEngine;
 using DRData;
-using DRDataProvider;
 
 /// <summary>
 /// Quest group cell for special events: adds special points, time-attack and time-limit labels,

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using DRConstant;
-using DRNetwork;
+using static DRConstant;
 
 /// <summary>
 /// Shows splash screens in order while login runs, then moves to the title once login has

@@ -5,7 +5,6 @@
 
 using UnityEngine;
 
-using DR;
 
 /**
  * @brief 2D/3D切り替えボタン

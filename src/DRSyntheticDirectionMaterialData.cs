@@ -1,8 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
-using SpicyPixel.Threading;
 using DRData;
-using DRConstant;
+using static DRConstant;
 
 /// <summary>
 /// 強化合成エボリューション画面マテリアルデータ

@@ -1,5 +1,4 @@
 using UnityEngine;
-using SpicyPixel.Threading.Tasks;
 using System.Collections.Generic;
 
 /// <summary>

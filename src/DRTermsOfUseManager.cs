@@ -1,5 +1,4 @@
 using UnityEngine;
-using NGSPlugin;
 
 /// <summary>
 /// Turns the terms label off while it is scrolled well outside the panel's clip area.

@@ -4,7 +4,6 @@
  */
 
 using UnityEngine;
-using DR;
 
 /**
  * @brief 絆ランク アイコン

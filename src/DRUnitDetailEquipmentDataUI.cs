@@ -1,4 +1,3 @@
-using DR;
 using DRData;
 using System.Collections.Generic;
 using UnityEngine;

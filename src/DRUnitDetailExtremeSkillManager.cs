@@ -1,5 +1,3 @@
-using DR;
-using DRCommon;
 using DRData;
 using UnityEngine;
 

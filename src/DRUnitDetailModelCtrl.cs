@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using DRData;
-using DRConstant;
+using static DRConstant;
 
 public class DRUnitDetailModelCtrl : DRUnitModelUIViewControlBase
 {

@@ -1,4 +1,3 @@
-using DR;
 using DRData;
 using UnityEngine;
 

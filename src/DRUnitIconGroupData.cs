@@ -70,7 +70,7 @@ public class DRUnitIconGroupData : MonoBehaviour {
 	    	    RefUnitIconList[ UnitIndex ].SetUpUnitData( ListUnitData, slideFadeUIData, manager, DRCommonUIUtility.GetSubDataValue(ListUnitData, sortData.SortButtonManager.NowSortType) );
 				
 				//天共リストタイプかつセットされたユニット情報と選択中ユニット情報が同一の場合はフレームが選択中に切り替わるのでここでチェック
-				IsSelectUnit = (DRFormationDataListUIUtility.SelectType == DRFormationDataListUIUtility.SelectTypeID.DRFormation) && DRTemporaryGameData.SelectPartyUnitData.SelectedUnitInUnitList != null && ListUnitData.ID == DRTemporaryGameData.SelectPartyUnitData.SelectedUnitInUnitList.ID;
+				IsSelectUnit = (DRFormationDataListUIUtility.SelectType == DRFormationDataListUIUtility.SelectTypeID.SoloParty) && DRTemporaryGameData.SelectPartyUnitData.SelectedUnitInUnitList != null && ListUnitData.ID == DRTemporaryGameData.SelectPartyUnitData.SelectedUnitInUnitList.ID;
 				RefUnitIconList[ UnitIndex ].SwitchUnitSelectFrame( IsSelectUnit, false );
 				
 				//素材選択中の場合はそれ用に初期化

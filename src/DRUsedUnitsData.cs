@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using DRConstant;
+using static DRConstant;
 using DRData;
 
 /// <summary>

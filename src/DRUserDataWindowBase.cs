@@ -3,7 +3,6 @@ using DRData;
 using System.Collections.Generic;
 using System;
 using System.Text;
-using DRDefine;
 
 public class DRUserDataWindowBase : MonoBehaviour
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using NGSPlugin;
 
 /// <summary>
 /// 招待・特別プレゼント応募の管理クラス

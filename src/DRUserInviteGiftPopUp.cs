@@ -1,5 +1,4 @@
 using UnityEngine;
-using NGSPlugin;
 
 /// <summary>
 /// Popup showing the inviting player, with unit detail and close actions.

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using NGSPlugin;
 
 /// <summary>
 /// ユーザー招待とプレゼント応募の制御

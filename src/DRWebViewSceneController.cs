@@ -1,5 +1,4 @@
 using UnityEngine;
-using DRDefine;
 using DRData;
 
 /// <summary>
@@ -71,8 +70,8 @@ public static class DRWebViewSceneController
 	                                      string titleMessage,
 	                                      GameObject popUpObj,
 	                                      Transform parentTransform,
-	                                      bool isUseDarkFade,
-	                                      DRCommonPopUpUIBase.OnCloseDelegateType closeDelegate,
+	                                      bool isUseDarkFade = true,
+	                                      DRCommonPopUpUIBase.OnCloseDelegateType closeDelegate = null,
 	                                      DRCommonPopUpUIBase.EPriorityLevel priority = DRCommonPopUpUIBase.EPriorityLevel.Game
 	                                      )	
 	{	

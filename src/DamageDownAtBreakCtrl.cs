@@ -94,7 +94,7 @@ public class DamageDownAtBreakCtrl
 		}
 
 		// The countdown pauses while any skill time stop mode is active.
-		if ( time <= 0.0f || DREnemyManager.Inst.SkillTimeStopMode != DRConstant.SkillTimeStopMode.None )
+		if ( time <= 0.0f || DREnemyManager.Inst.SkillTimeStopMode != DRConstant.EnemySkillTimeStopMode.None )
 		{
 			return;
 		}

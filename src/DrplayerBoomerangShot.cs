@@ -1,4 +1,3 @@
-using DR;
 using DRData;
 using System;
 using System.Collections.Generic;

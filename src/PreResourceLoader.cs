@@ -1,6 +1,6 @@
 using System.Collections;
 using UnityEngine;
-using DRConstant;
+using static DRConstant;
 using DRData;
 
 public class PreResourceLoader : MonoBehaviour {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using DRData;
-using Effect;
 
 /// <summary>
 /// リソースロード情報表示描画クラス

@@ -1,5 +1,4 @@
 using UnityEngine;
-using BattleFramework.Utility;
 
 /// <summary>
 /// バトル計算数表示描画クラス

@@ -1,5 +1,4 @@
 using UnityEngine;
-using BattleEffekseer;
 
 /// <summary>
 /// バトル情報表示描画クラス

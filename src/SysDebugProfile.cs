@@ -1,6 +1,4 @@
 using UnityEngine;
-using AssetData;
-using BattleFramework.Data;
 
 /// <summary>
 /// Empty placeholder; the drawer classes below add nothing yet.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using AssetData;
 
 /// <summary>
 /// システム情報表示描画クラス

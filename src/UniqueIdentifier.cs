@@ -1,5 +1,4 @@
 using UnityEngine;
-using SBSecurity;
 using System;
 
 /**

@@ -53,7 +53,7 @@ namespace DRData {
 					TargetElementFlags = dataReader.IsDBNull(idx) ? null : DRUtility.Data.BoolListStringToArray(dataReader.GetString(idx)); idx++;
 					// target_type fills ConditionType and defaults to Unit when null.
 					// target_number fills DecreaseAmount.
-					ConditionType = dataReader.IsDBNull(idx) ? EConditionType.Unit : (EConditionType)dataReader.GetInt32(idx); idx++;
+					ConditionType = dataReader.IsDBNull(idx) ? EConditionType.And : (EConditionType)dataReader.GetInt32(idx); idx++;
 					DecreaseAmount = dataReader.IsDBNull(idx) ? 0 : dataReader.GetInt32(idx); idx++;
 					// damage_unit_trademark fills Element and becomes None when null.
 					Element = dataReader.IsDBNull(idx) ? EElement.None : (EElement)dataReader.GetInt32(idx); idx++;

@@ -51,7 +51,7 @@ namespace DRData
 						TargetElementFlags = reader.IsDBNull(readCount) ? falseElements : DRUtility.Data.BoolListStringToArray(reader.GetString(readCount));
 						readCount++;
 						// A null target_number defaults to NeedOne.
-						ConditionType = (EConditionType)(reader.IsDBNull(readCount) ? (int)EConditionType.NeedOne : reader.GetInt32(readCount));
+						ConditionType = (EConditionType)(reader.IsDBNull(readCount) ? (int)EConditionType.Or : reader.GetInt32(readCount));
 						readCount++;
 						// A null addsub_value keeps DropMagnification null, which is distinct from
 						// 0.

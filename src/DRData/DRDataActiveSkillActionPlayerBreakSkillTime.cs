@@ -64,7 +64,7 @@ namespace DRData
 					readCount++;
 					TargetElementFlags = reader.IsDBNull(readCount) ? falseElements : DRUtility.Data.BoolListStringToArray(reader.GetString(readCount));
 					readCount++;
-					ConditionType = (EConditionType)(reader.IsDBNull(readCount) ? (int)EConditionType.NeedOne : reader.GetInt32(readCount));
+					ConditionType = (EConditionType)(reader.IsDBNull(readCount) ? (int)EConditionType.Or : reader.GetInt32(readCount));
 					readCount++;
 					DropMagnification = reader.IsDBNull(readCount) ? 
 					                    null : (int?)reader.GetInt32(readCount);
@@ -75,7 +75,7 @@ namespace DRData
 					readCount++;
 					DelayTargetClassFlags = reader.IsDBNull(readCount) ? falseCards : DRUtility.Data.BoolListStringToArray(reader.GetString(readCount));
 					readCount++;
-					DelayConditionType = (EConditionType)(reader.IsDBNull(readCount) ? (int)EConditionType.NeedOne : reader.GetInt32(readCount));
+					DelayConditionType = (EConditionType)(reader.IsDBNull(readCount) ? (int)EConditionType.Or : reader.GetInt32(readCount));
 					readCount++;
 					// A null dec_turn gives 0; otherwise the integer is converted by
 					// DBIntegerToFloat.

@@ -60,7 +60,7 @@ namespace DRData
 						readCount++;
 						TargetElementFlags = reader.IsDBNull(readCount) ? null : DRUtility.Data.BoolListStringToArray(reader.GetString(readCount));
 						readCount++;
-						ConditionType = (EConditionType)(reader.IsDBNull(readCount) ? (int)EConditionType.NeedOne : reader.GetInt32(readCount));
+						ConditionType = (EConditionType)(reader.IsDBNull(readCount) ? (int)EConditionType.Or : reader.GetInt32(readCount));
 						readCount++;
 						// The recover column is read without a null check, so a null value throws
 						// and the fields after it stay unset.

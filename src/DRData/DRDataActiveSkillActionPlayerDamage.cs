@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 using Boomlagoon.JSON;
 using Mono.Data.Sqlite;
-using DRUtility;
+using static DRUtility;
 
 namespace DRData
 {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using Mono.Data.Sqlite;
-using DRUtility;
+using static DRUtility;
 
 namespace DRData
 {

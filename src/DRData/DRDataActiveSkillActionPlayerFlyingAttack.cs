@@ -6,7 +6,6 @@ using Boomlagoon.JSON;
 
 using Mono.Data.Sqlite;
 
-using DRUtility;
 
 namespace DRData
 {

@@ -4,7 +4,7 @@ using System;
 
 using Mono.Data.Sqlite;
 
-using DRUtility;
+using static DRUtility;
 
 namespace DRData
 {

@@ -3,7 +3,6 @@ using UnityEngine;
 
 using Mono.Data.Sqlite;
 
-using DRUtility;
 
 namespace DRData
 {

@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 
 using Mono.Data.Sqlite;
-using DRUtility;
 
 namespace DRData
 {

@@ -1,5 +1,4 @@
 using Boomlagoon.JSON;
-using i2db;
 using System;
 using UnityEngine;
 

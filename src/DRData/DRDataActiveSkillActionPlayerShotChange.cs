@@ -1,6 +1,5 @@
 using System;
 using Boomlagoon.JSON;
-using i2db;
 using UnityEngine;
 /*
     FormulaKind=8/同時使用可能(in Quest=33)のスキルデータクラス

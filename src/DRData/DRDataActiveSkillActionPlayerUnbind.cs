@@ -1,5 +1,4 @@
 using Boomlagoon.JSON;
-using i2db;
 using System;
 using System.Collections;
 using System.Collections.Generic;

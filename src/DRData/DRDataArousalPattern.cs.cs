@@ -5,7 +5,6 @@ using System.Text;
 
 using Mono.Data.Sqlite;
 
-using DRDataStructDefine;
 
 namespace DRData
 {

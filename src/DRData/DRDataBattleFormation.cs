@@ -2,8 +2,6 @@ namespace DRData {
 using System.Collections.Generic;
 using System.Linq;
 using DRData;
-using DRDatabase;
-using DRUtility;
 using Mono.Data.Sqlite;
 
 public class DRDataBattleFormation : ADRDatabaseInitializedData {
@@ -150,7 +148,7 @@ public class DRDataBattleFormation : ADRDatabaseInitializedData {
       bool isBoss = _isBossList[listIndex];
       DREnemyBattleInfo.EDropItemType dropsItem = _dropsItemList[listIndex];
       long dropsItemID = _dropsItemIDList[listIndex];
-      DREnemyBattleInfo.EDropUnitType dropsUnit = _dropsUnitList[listIndex] ? DREnemyBattleInfo.EDropUnitType.TriggersDrop : DREnemyBattleInfo.EDropUnitType.Normal;
+      DREnemyBattleInfo.EDropUnitType dropsUnit = _dropsUnitList[listIndex] ? DREnemyBattleInfo.EDropUnitType.Normal : DREnemyBattleInfo.EDropUnitType.None;
 
       int currentLevel = GetCurrentLevel(level);
       int hp, attack, defense;

@@ -94,7 +94,7 @@ namespace DRData
 		{
 			DRDataBattleItemRecipeOwned recipeOwned = DRDataManager.Instance.BattleItemManager.GetBattleItemRecipeOwned( ID, false /*dont warn on not found*/ );
 
-			return recipeOwned == null ? EBattleItemRecipeStatus.LOCKED : recipeOwned.Status;
+			return recipeOwned == null ? EBattleItemRecipeStatus.Unknown : recipeOwned.Status;
 		}
 
 		public static void LoadFromDB (ref DRDataDictionary<long, DRDataBattleItemRecipe> battleItemRecipeDict)

@@ -2,7 +2,6 @@ namespace DRData {
 using System.Collections.Generic;
 using System.Text;
 using DRData;
-using DRDatabase;
 using Mono.Data.Sqlite;
 
 public class DRDataBattleSchedule : DRDataSchedule<DRDataBattleScheduleEntry> {

@@ -1,7 +1,6 @@
 namespace DRData {
 using System.Text;
 using DRData;
-using DRDatabase;
 using Mono.Data.Sqlite;
 
 public class DRDataBattleScheduleEntry : ADRDatabaseInitializedData {

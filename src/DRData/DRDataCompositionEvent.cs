@@ -1,5 +1,4 @@
 using UnityEngine;
-using DRUtility;
 
 using Mono.Data.Sqlite;
 

@@ -41,6 +41,18 @@ namespace DRData
 			}
 		}
 		
+		public static void LogException( Exception exception )
+		{
+			if ( LogToBuffer )
+			{
+				DRDebugLogBuffer.LogError( exception.ToString() );
+			}
+			else
+			{
+				Debug.LogException( exception );
+			}
+		}
+		
 		/// <summary>
 		/// Does nothing, so ordinary log calls cost nothing.
 		/// </summary>

@@ -3,6 +3,14 @@ using System.Collections.Generic;
 namespace DRData
 {
 	/// <summary>
+	/// Values for the logWarning argument of DRDataDictionary.DRGetValue.
+	/// </summary>
+	public static class DRDataDictionary
+	{
+		public const bool FLAG_NON_WARNING = false;
+	}
+
+	/// <summary>
 	/// Dictionary whose lookups return default(TValue) on a missing key instead of throwing.
 	/// </summary>
 	public class DRDataDictionary<TKey, TValue> : Dictionary<TKey, TValue> 

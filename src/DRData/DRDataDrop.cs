@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using Mono.Data.Sqlite;
-using DRUtility;
 
 namespace DRData
 {

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 
 using Mono.Data.Sqlite;
-using DRUtility;
 
 namespace DRData
 {

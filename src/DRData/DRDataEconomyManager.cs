@@ -1703,7 +1703,7 @@ namespace DRData
                     break;
 
                 case EConsumeType.PaidCurrency:
-                    rewardData = new DRRewardItem(GetItem((long)EItemType.MagicStone), amount);
+                    rewardData = new DRRewardItem(GetItem((long)EItemType.PaidCurrency), amount);
                     break;
 
                 case EConsumeType.Gold:

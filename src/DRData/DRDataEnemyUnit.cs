@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 
 using Mono.Data.Sqlite;
-using ICSharpCode.SharpZipLib.Checksums;
 using UnityEngine;
 
 namespace DRData

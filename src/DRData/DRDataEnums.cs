@@ -181,6 +181,7 @@ namespace DRData
 
 	public enum EDamageElementType
 	{
+		None = 0,
 		Slash = 1,
 		Blow = 2,
 		Piercing = 3,

@@ -1,7 +1,6 @@
 namespace DRData{
 using System;
 using System.Collections.Generic;
-using OutGameManagerScripts.MasterDownloads;
 using Mono.Data.Sqlite;
 
 /// <summary>進化入手テーブルクラス</summary>

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 
 using Mono.Data.Sqlite;
-using ICSharpCode.SharpZipLib.Checksums;
 
 namespace DRData
 {

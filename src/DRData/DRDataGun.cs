@@ -6,8 +6,6 @@ using System.Collections.Generic;
 using MiniJSON;
 using Boomlagoon.JSON;
 
-using DRUtility;
-using DRDB = DRData.DRDatabaseBasic;
 using UnityEngine;
 
 namespace DRData
@@ -157,7 +155,7 @@ namespace DRData
 		/// </summary>
 		public static void LoadFromDB(ref DRData.DRDataDictionary<long, DRDataGun> gunDict)
 		{
-			DRData.DRDatabaseManager mng = DRData.DRDatabaseManager.Instance;
+			DRDatabaseManager mng = DRDatabaseManager.Instance;
 
 			try
 			{
@@ -186,7 +184,7 @@ namespace DRData
 
 		public static DRData.DRDataGun LoadFromDB(long id)
 		{
-			DRData.DRDatabaseManager mng = DRData.DRDatabaseManager.Instance;
+			DRDatabaseManager mng = DRDatabaseManager.Instance;
 			DRData.DRDataGun gun = null;
 
 			try

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 
-using DRUtility;
-using DRDB = DRData.DRDatabaseBasic;
 
 
 namespace DRData
@@ -171,7 +169,7 @@ namespace DRData
 		//! データベース引き
 		public static void LoadFromDB(ref DRData.DRDataDictionary<long, DRDataGunSet> gunSetDict)
 		{
-			DRData.DRDatabaseManager mng = DRData.DRDatabaseManager.Instance;
+			DRDatabaseManager mng = DRDatabaseManager.Instance;
 			try
 			{
 				using (var reader = mng.ExecuteQuery("SELECT id, weapon_ids , weapon_ids2 , weapon_ids3 , description , normal_quest_cooldown_time , technical_quest_cooldown_time , charge_time_min , charge_time_max FROM weapon_sets"))

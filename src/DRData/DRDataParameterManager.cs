@@ -1,6 +1,5 @@
 namespace DRData
 {
-    using DRUtility;
     using Mono.Data.Sqlite;
 
     public class DRDataParameterManager : IDRDatabaseInitialized, IDRDatabaseInitializedManager

@@ -68,7 +68,7 @@ namespace DRData
 			// failed read that leaves 0, becomes None unless 0 is a defined ERewardType.
 			FactorType = Enum.IsDefined( typeof( ERewardType ), intFactorType ) == true ?
 				( ERewardFactorType )intFactorType :
-				ERewardFactorType.None;
+				ERewardFactorType.Etc;
 		}
 		
 		/// <summary>

@@ -1,5 +1,5 @@
 using System.Text;
-using ServerDataDefine;
+using DRData.DRDataExtension;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -218,8 +218,8 @@ namespace DRData
         public int SkeletonID { get { return PlayerUnitBase.SkeletonID; } }
         public bool IsHumanoid { get { return PlayerUnitBase.IsHumanoid; } }
         public int Rank { get { return PlayerUnitBase.Rank; } }
-        public ServerDataDefine.EElement Element { get { return PlayerUnitBase.Element; } }
-        public ServerDataDefine.EClass Class { get { return PlayerUnitBase.Class; } }
+        public EElement Element { get { return PlayerUnitBase.Element; } }
+        public EClass Class { get { return PlayerUnitBase.Class; } }
         public StringBuilder ImageFullPath { get { return PlayerUnitBase.ImageFullPath; } }
         public StringBuilder ImageFacePath { get { return PlayerUnitBase.ImageFacePath; } }
         public string Description { get { return PlayerUnitBase.Description; } }
@@ -319,7 +319,7 @@ namespace DRData
         private int _trusty = 0;
 
         /// <summary>信頼度ランク</summary>
-        public ServerDataDefine.ETrustyRank TrustyRank
+        public ETrustyRank TrustyRank
         {
             get { return DRDataManager.Instance.TableManager.GetTrustyRank(this.Trusty); }
         }
@@ -350,7 +350,7 @@ namespace DRData
             get
             {
                 // Reaching Rank4 trust doubles the allocation cap from 999 to 1998.
-                if (this.TrustyRank >= ETrustyRank.Rank4) return 1998;
+                if (this.TrustyRank >= ETrustyRank.Sapphire) return 1998;
                 return 999;
             }
         }
@@ -380,7 +380,7 @@ namespace DRData
 			get
 			{
 				// Below Rank4 trust, the base unit's own utmost skill is always returned.
-				if (this.TrustyRank >= ETrustyRank.Rank4)
+				if (this.TrustyRank >= ETrustyRank.Sapphire)
                 {
                     //　奥義スキルが5レベ以前の場合は、5レベ相当のIDを返す 
                     if (this.PlayerUnitBase.UtmostSkill != null && (this.PlayerUnitBase.UtmostSkill.ID % 1000) < 10)

@@ -24,11 +24,11 @@ namespace DRData
 				var count = this._clearCount;
 				if (count.HasValue == true && count.Value != 0)
 				{
-					ret = DRDataQuest.ESpecialClearConditionStatus.AchieveMax;
+					ret = DRDataQuest.ESpecialClearConditionStatus.Cleared;
 				}
 				else
 				{
-					ret = DRDataQuest.ESpecialClearConditionStatus.UnderAchieved;
+					ret = DRDataQuest.ESpecialClearConditionStatus.Active;
 				}
 				return ret;
 			}

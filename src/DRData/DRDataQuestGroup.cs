@@ -6,7 +6,6 @@ using System.Data;
 using System.Collections;
 using System.Collections.Generic;
 
-using DRCommon.Regulation;
 
 namespace DRData
 {
@@ -109,7 +108,7 @@ namespace DRData
 					case EQuestType.Challenge:
 					case EQuestType.Triathlon:
 						// 通常はいつでもプレイ可能なので、具体的なステータスは初期化しない
-						status = HasDefaultAccessQuest ? EQuestStatus.Completed : EQuestStatus.RepeatOK;
+						status = HasDefaultAccessQuest ? EQuestStatus.Complete : EQuestStatus.NotCleared;
 						break;
 				}
 				

@@ -1,7 +1,6 @@
 namespace DRData {
 using System.Collections.Generic;
 using DRData;
-using DRDatabase;
 
 /// <summary>
 /// Generic schedule whose entries are resolved from _entryIDList on first access of EntryList.

@@ -1,6 +1,5 @@
 namespace DRData {
 using DRData;
-using DRDatabase;
 
 /// <summary>
 /// Base for schedule entries; this class never sets RowNumber or UnitCount, so they stay 0.

@@ -1,7 +1,6 @@
 namespace DRData {
 using System.Collections.Generic;
 using DRData;
-using DRDatabase;
 
 /// <summary>
 /// Generic set of schedules, resolved from _scheduleIDList when ScheduleList is first read.

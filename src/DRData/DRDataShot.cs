@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Boomlagoon.JSON;
-using DRUtility;
 using Mono.Data.Sqlite;
 using MiniJSON;
 using UnityEngine;
@@ -675,7 +674,7 @@ namespace DRData
 						DeathAnimation	= (EDeathAnimation)reader.GetInt32(index);									index++;
 						MinimumDamage	= reader.IsDBNull(index) ? 0 : reader.GetInt32(index);						index++;
 						DamageResistanceKind = reader.IsDBNull(index) ? 0 : reader.GetInt32(index);					index++;
-						HitDamageEffectType	= (EDamageElementType)(reader.IsDBNull(index) ? (int)EDamageElementType.True : reader.GetInt32(index));	index++;
+						HitDamageEffectType	= (EDamageElementType)(reader.IsDBNull(index) ? (int)EDamageElementType.None : reader.GetInt32(index));	index++;
 						// NULL leaves resistanceSetID empty, and LinkDataReferences then links no
 						// resistance values.
 						resistanceSetID = reader.IsDBNull(index) ? default(long?) : reader.GetInt64(index);			index++;

@@ -1,4 +1,3 @@
-using DRUtility;
 using UnityEngine;
 using Mono.Data.Sqlite;
 

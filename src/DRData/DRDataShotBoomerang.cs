@@ -1,5 +1,4 @@
 using System;
-using DRUtility;
 using Mono.Data.Sqlite;
 using UnityEngine;
 

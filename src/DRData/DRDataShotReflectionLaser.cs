@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using DRFunction;
 using Mono.Data.Sqlite;
 
 namespace DRData

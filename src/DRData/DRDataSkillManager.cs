@@ -3,10 +3,8 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Mono.Data.Sqlite;
-using Ionic.Zlib;
 using ICSharpCode.SharpZipLib;
 using ICSharpCode.SharpZipLib.Zip;
-using SpicyPixel.Threading;
 #endregion USING
 
 namespace DRData

@@ -6,7 +6,6 @@ using Mono.Data.Sqlite;
 using UnityEngine;
 
 using DRData;
-using DRDataStructDefine;
 
 namespace DRData
 {

@@ -2,7 +2,6 @@ using System;
 
 using Mono.Data.Sqlite;
 
-using DRDataStructDefine;
 using DRData;
 
 namespace DRData
@@ -165,13 +164,13 @@ namespace DRData
                     if (BreakBonusTrademarkFlags != null && BreakBonusTrademarkFlags.Length != 6)
                     {
                         DRDebug.LogWarning(string.Format("unit_support_skills DB BreakBonusTrademarkFlags num={0} in id={1} != BreakKind EnumMax={2}",
-                            BreakBonusTrademarkFlags.Length, ID, (int)EBreakKind.Max));
+                            BreakBonusTrademarkFlags.Length, ID, (int)EElement.Max));
                     }
 
                     if (SkillResourceBonusTrademarkFlags != null && SkillResourceBonusTrademarkFlags.Length != 6)
                     {
                         DRDebug.LogWarning(string.Format("unit_support_skills DB SkillResourceBonusTrademarkFlags num={0} in id={1} != BreakKind EnumMax={2}",
-                            SkillResourceBonusTrademarkFlags.Length, ID, (int)EBreakKind.Max));
+                            SkillResourceBonusTrademarkFlags.Length, ID, (int)EElement.Max));
                     }
                 }
                 data.Dispose();

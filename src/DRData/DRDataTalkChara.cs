@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Text;
 using UnityEngine;
-using DR;
 using Mono.Data.Sqlite;
 
 namespace DRData

@@ -7,33 +7,9 @@ namespace DRData
     /// <summary>
     /// Matches whenever the month of the date is in MonthList, whatever the year.
     /// </summary>
-    public class DRDataTimeConditionMonthOfYear : DRDataTimeCondition
+    public partial class DRDataTimeConditionMonthOfYear : DRDataTimeCondition
     {
-        #region properties
-        public List<int> MonthList { get; private set; }
-        #endregion
-
-
-        #region constructors
-        public DRDataTimeConditionMonthOfYear(List<int> monthList)
-            : base(ETimeConditionType.MonthOfYear)
-        {
-            MonthList = monthList;
-        }
-        #endregion
-
-
         #region public methods
-        public override bool IsConditionMet(DateTime dateTime)
-        {
-            return IsConditionMet(dateTime.Month);
-        }
-
-        public bool IsConditionMet(int month)
-        {
-            return MonthList.Contains(month);
-        }
-
         /// <summary>
         /// Returns null when queryTime is outside a listed month. Otherwise it walks outward from
         /// the current month over consecutive listed months, wrapping across the year end.
@@ -85,10 +61,6 @@ namespace DRData
             return boundaryTime;
         }
 
-        public override string ToString()
-        {
-            return string.Join(",", MonthList.Select(val => val.ToString()).ToArray());
-        }
         #endregion
     }
 }

@@ -45,7 +45,7 @@ namespace DRData
 		public static bool IsOverMaxLevelAvailable(ETrustyRank rank)
 		{
 			// Depends on the declared order of ETrustyRank values.
-			return rank >= ETrustyRank.Normalman6;
+			return rank >= ETrustyRank.Diamond;
 		}
 
 		/// <summary>

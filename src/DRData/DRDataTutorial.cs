@@ -1,6 +1,5 @@
 using System;
 using Mono.Data.Sqlite;
-using DRUtility;
 
 namespace DRData
 {

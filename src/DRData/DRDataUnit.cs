@@ -1,5 +1,4 @@
 using Mono.Data.Sqlite;
-using ServerDataDefine;
 using System.Text;
 
 namespace DRData

@@ -1,5 +1,5 @@
 using Mono.Data.Sqlite;
-using ServerDataDefine;
+using DRData.DRDataExtension;
 using System.Text;
 using System.Collections.Generic;
 using System;

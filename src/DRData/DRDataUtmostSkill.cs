@@ -4,7 +4,6 @@ using System.Text;
 using Mono.Data.Sqlite;
 
 using DRData;
-using DRDataStructDefine;
 
 namespace DRData
 {

@@ -3,7 +3,6 @@ using System;
 using Mono.Data.Sqlite;
 
 using DRData;
-using DRDataStructDefine;
 
 namespace DRData
 {

@@ -3,8 +3,7 @@ using System.Collections.Generic;
 
 using Mono.Data.Sqlite;
 
-using DRDatabase;
-using DRUtility;
+using static DRUtility;
 
 
 namespace DRData
@@ -297,6 +296,14 @@ namespace DRData
 	/// </summary>
 	public class DRDataFriendRequest : ADRDatabaseInitializedData
 	{
+		/// <summary>
+		/// status of a user_friend_requests row: Send while the request waits for an answer.
+		/// </summary>
+		public enum Status
+		{
+			Send = 1,
+		}
+
 		public DRDataPlayer Player { get; private set; }
 		private long userID;
 		public DRDataPlayerUnitInstance LeaderUnit { get { return Player.LeaderUnit; } }

@@ -2,8 +2,6 @@ namespace DRData {
 using System.Linq;
 using System.Text;
 using DRData;
-using DRDatabase;
-using DRUtility;
 using Mono.Data.Sqlite;
 
 public abstract class DRDataWave : ADRDatabaseInitializedData {

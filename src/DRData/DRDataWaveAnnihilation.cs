@@ -1,8 +1,6 @@
 namespace DRData {
 using System.Linq;
 using DRData;
-using DRDatabase;
-using DRDefine;
 using Mono.Data.Sqlite;
 
 public class DRDataWaveAnnihilation : DRDataWave {

@@ -1,7 +1,6 @@
 namespace DRData {
 using System.Linq;
 using DRData;
-using DRDatabase;
 using Mono.Data.Sqlite;
 
 /// <summary>

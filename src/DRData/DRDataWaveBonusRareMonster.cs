@@ -1,7 +1,5 @@
 namespace DRData {
 using DRData;
-using DRDatabase;
-using DRDefine;
 using Mono.Data.Sqlite;
 
 /// <summary>

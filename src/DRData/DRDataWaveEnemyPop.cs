@@ -1,7 +1,6 @@
 namespace DRData {
 using System.Collections.Generic;
 using DRData;
-using DRDatabase;
 using Mono.Data.Sqlite;
 
 /// <summary>

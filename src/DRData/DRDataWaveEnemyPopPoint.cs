@@ -1,6 +1,5 @@
 namespace DRData {
 using DRData;
-using DRDatabase;
 using Mono.Data.Sqlite;
 
 public class DRDataWaveEnemyPopPoint : ADRDatabaseInitializedData {

@@ -1,7 +1,5 @@
 using System;
 
-using DRUtility;
-using DRDB = DRData.DRDatabaseBasic;
 using System.Collections.Generic;
 
 namespace DRData
@@ -62,7 +60,7 @@ namespace DRData
 		//! データベース引き
 		public static void LoadFromDBBySetID(ref List<DRDataWaveEnemyPopPointSet> pointSets, long set_id)
 		{
-			DRData.DRDatabaseManager mng = DRData.DRDatabaseManager.Instance;
+			DRDatabaseManager mng = DRDatabaseManager.Instance;
 			DRData.DRDataWaveEnemyPopPointSet pointSet = null;
 			try
 			{

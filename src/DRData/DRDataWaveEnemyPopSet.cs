@@ -1,7 +1,5 @@
 using System;
 
-using DRUtility;
-using DRDB = DRData.DRDatabaseBasic;
 using System.Collections.Generic;
 
 namespace DRData
@@ -59,7 +57,7 @@ namespace DRData
 		//! データベース引き
 		public static DRData.DRDataWaveEnemyPopSet LoadFromDB(long set_id)
 		{
-			DRData.DRDatabaseManager mng = DRData.DRDatabaseManager.Instance;
+			DRDatabaseManager mng = DRDatabaseManager.Instance;
 			// Stays null when set_id has no rows or the query throws, so callers must handle null.
 			DRData.DRDataWaveEnemyPopSet populationSet = null;
 			try

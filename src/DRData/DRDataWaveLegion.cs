@@ -1,7 +1,5 @@
 using System;
 
-using DRUtility;
-using DRDB = DRData.DRDatabaseBasic;
 
 namespace DRData
 {
@@ -30,7 +28,7 @@ namespace DRData
 		{
 			base.InitializeFromDB();
 
-			DRData.DRDatabaseManager mng = DRData.DRDatabaseManager.Instance;
+			DRDatabaseManager mng = DRDatabaseManager.Instance;
 			try
 			{
 				// The builder is shared through ADRDatabaseInitializedData, so it is cleared

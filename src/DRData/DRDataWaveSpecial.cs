@@ -1,7 +1,5 @@
 using System;
 
-using DRUtility;
-using DRDB = DRData.DRDatabaseBasic;
 
 namespace DRData
 {
@@ -32,7 +30,7 @@ namespace DRData
 		{
 			base.InitializeFromDB();
 
-			DRData.DRDatabaseManager mng = DRData.DRDatabaseManager.Instance;
+			DRDatabaseManager mng = DRDatabaseManager.Instance;
 			try
 			{
 				ADRDatabaseInitializedData.CommandStatementBuilder.Length = 0;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using DRFunction;
 using Mono.Data.Sqlite;
 
 namespace DRData

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using DRUtility;
 using MiniJSON;
 
 namespace DRData
@@ -20,7 +19,7 @@ namespace DRData
 			try {
 				string value;
 				// フレンド申請ID表示
-				value = SettingsDict.DRGetValue("ui_friend_code_visible", retryFunction: true);
+				value = SettingsDict.DRGetValue("ui_friend_code_visible", logWarning: true);
 				// The integer goes through DBIntegerToBool, unlike the Lobi flag below, which
 				// expects "True" or "False" text.
 				if (value != null){ 
@@ -31,7 +30,7 @@ namespace DRData
 				}
 				
 				// シリアル/招待コードボタン表示
-                value = SettingsDict.DRGetValue("ui_etc_serial_invite_visible", retryFunction: true);
+                value = SettingsDict.DRGetValue("ui_etc_serial_invite_visible", logWarning: true);
 				if (value != null){ 
 					IsVisibleEtcSerialInviteButton = DRUtility.Data.DBIntegerToBool(Convert.ToInt32(value));
 				} else {
@@ -40,7 +39,7 @@ namespace DRData
 				}
 				
 				// 招待コード入力
-                value = SettingsDict.DRGetValue("ui_invite_input_visible", retryFunction: true);
+                value = SettingsDict.DRGetValue("ui_invite_input_visible", logWarning: true);
 				if (value != null){ 
 					IsVisibleInviteInput = DRUtility.Data.DBIntegerToBool(Convert.ToInt32(value));
 				} else {
@@ -49,7 +48,7 @@ namespace DRData
 				}
 				
 				// Lobiのコミュニティー利用可否
-                value = SettingsDict.DRGetValue("is_lobi_community_enable", retryFunction: true);
+                value = SettingsDict.DRGetValue("is_lobi_community_enable", logWarning: true);
 				if (value != null){ 
 					// Boolean.Parse accepts only "true" or "false" in any case; "1" throws and
 					// skips every later key.
@@ -60,7 +59,7 @@ namespace DRData
 				}
 				
 				// ヘルプ画面のURL
-				value = SettingsDict.DRGetValue("help_url", retryFunction: true);
+				value = SettingsDict.DRGetValue("help_url", logWarning: true);
 				if (value != null){ 
 					HelpURL = Convert.ToString(value);
 				} else {
@@ -70,7 +69,7 @@ namespace DRData
 				}
 
 				//背景入れ替えの設定（リスト）
-				value = SettingsDict.DRGetValue("home_bg_change_config", retryFunction: true);
+				value = SettingsDict.DRGetValue("home_bg_change_config", logWarning: true);
 				if (value != null){
 					HomeBgChangeConfig = Convert.ToString(value);
 					

@@ -22,12 +22,12 @@ namespace DRData
                 // ResourceのリビジョンがIn1と異なるかどうかの判定を行うための番号.
 				// クリアすれば解消できる場合に用いる.
 				// 目的としてはアセットを共有しない配信に対する対策ということ.
-                ResourceClearRevision = int.Parse(SettingsDict.DRGetValue("resource_clear_revision", retryFunction: true));
+                ResourceClearRevision = int.Parse(SettingsDict.DRGetValue("resource_clear_revision", logWarning: true));
 
                 // マスターデータのリビジョンがIn1と異なるかどうかの判定を行うための番号.
                 // クリアすれば解消できる場合に用いる.
                 // 目的としてはアセットを共有しない配信に対する対策ということ.
-                MasterClearRevision = int.Parse(SettingsDict.DRGetValue("master_clear_revision", retryFunction: true));
+                MasterClearRevision = int.Parse(SettingsDict.DRGetValue("master_clear_revision", logWarning: true));
             }
 			catch(Exception) {
 			}

@@ -1,5 +1,4 @@
 using System;
-using DRUtility;
 
 namespace DRData
 {
@@ -22,18 +21,18 @@ namespace DRData
                 // 値を展開しておく
 
                 // iOSアプリ更新URL
-                AppUrliOS = SettingsDict.DRGetValue("app_url_ios", retryFunction: true);
+                AppUrliOS = SettingsDict.DRGetValue("app_url_ios", logWarning: true);
                 // Androidアプリ更新URL
-                AppUrlAndroid = SettingsDict.DRGetValue("app_url_android", retryFunction: true);
+                AppUrlAndroid = SettingsDict.DRGetValue("app_url_android", logWarning: true);
                 
                 // 日替わり時刻
-                DateChangeTime = int.Parse(SettingsDict.DRGetValue("date_change_time", retryFunction: true));
+                DateChangeTime = int.Parse(SettingsDict.DRGetValue("date_change_time", logWarning: true));
                 
                 // 最終カレンダー同期日
-                LastSyncTime = DateTime.Parse(SettingsDict.DRGetValue("last_sync_time", retryFunction: true));
+                LastSyncTime = DateTime.Parse(SettingsDict.DRGetValue("last_sync_time", logWarning: true));
                 
                 // アセット更新タイミング
-                AssetUpdateTime = DateTime.Parse(SettingsDict.DRGetValue("asset_update_time", retryFunction: true));
+                AssetUpdateTime = DateTime.Parse(SettingsDict.DRGetValue("asset_update_time", logWarning: true));
 
                 // 基本は暗号化されているのでデフォルトはtrue
                 MasterDataEncrypt = true;
@@ -44,7 +43,7 @@ namespace DRData
                     // Any nonzero integer means encrypted, so "0" is the only value that turns
                     // encryption off. A non-numeric value throws and lands in the empty catch with
                     // the property still true, because it was set just above.
-                    MasterDataEncrypt = (int.Parse(SettingsDict.DRGetValue("master_data_encrypt", retryFunction: true)) != 0);
+                    MasterDataEncrypt = (int.Parse(SettingsDict.DRGetValue("master_data_encrypt", logWarning: true)) != 0);
                 }
             }
             catch (Exception)

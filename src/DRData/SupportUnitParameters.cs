@@ -1,5 +1,4 @@
 using System;
-using DRUtility;
 
 namespace DRData
 {		
@@ -31,7 +30,7 @@ namespace DRData
 			// throws, and later keys are then never read.
 			try {
 				string value;
-				value = SettingsDict.DRGetValue("support_unit_level_coefficient", retryFunction: true);
+				value = SettingsDict.DRGetValue("support_unit_level_coefficient", logWarning: true);
 				if (value == null){
 				} else {
 					// The setting is stored as an integer and turned into a float through
@@ -40,7 +39,7 @@ namespace DRData
 				}
 				// This key is read after the level coefficient, so an exception on the first key
 				// leaves this one at 0f.
-				value = SettingsDict.DRGetValue("support_unit_skill_level_coefficient", retryFunction: true);
+				value = SettingsDict.DRGetValue("support_unit_skill_level_coefficient", logWarning: true);
 				if ( value == null){
 				}else {
 					SupportUnitSkillLevelCoefficient = DRUtility.Data.DBIntegerToFloat(Convert.ToInt32(value));

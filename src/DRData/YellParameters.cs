@@ -20,10 +20,10 @@ namespace DRData
                 // 値を展開しておく
 
                 // 送り元の行動力回復値
-                SenderStaminaRecoveryValue = int.Parse(SettingsDict.DRGetValue("sender_stamina_recovery_value", retryFunction: true));
+                SenderStaminaRecoveryValue = int.Parse(SettingsDict.DRGetValue("sender_stamina_recovery_value", logWarning: true));
 
                 // 受け取り側の行動力回復値
-                ReceiverStaminaRecoveryValue = int.Parse(SettingsDict.DRGetValue("receiver_stamina_recovery_value", retryFunction: true));
+                ReceiverStaminaRecoveryValue = int.Parse(SettingsDict.DRGetValue("receiver_stamina_recovery_value", logWarning: true));
 			}
 			catch(Exception) {
 			}

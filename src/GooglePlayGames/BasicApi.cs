@@ -2,8 +2,6 @@ using System;
 using GooglePlayGames.BasicApi;
 using GooglePlayGames.BasicApi.Events;
 using GooglePlayGames.BasicApi.Multiplayer;
-using GooglePlayGames.BasicApi.SavedGame;
-using GooglePlayGames.OurUtils;
 
 namespace GooglePlayGames
 {

@@ -1,7 +1,6 @@
 using System;
 using GooglePlayGames.BasicApi;
 using GooglePlayGames.Native;
-using GooglePlayGames.Native.PInvoke;
 
 namespace GooglePlayGames
 {

@@ -9,7 +9,7 @@ namespace WebApi
 		/// Ticket gacha replies use the free-gacha result layout, so this class only declares the
 		/// request method.
 		/// </summary>
-		public const RequestMethod method = RequestMethod.POST;
+		public const RequestMethod method = RequestMethod.post;
 		
 		//------- Methods -------
 		public PostTicektGacha(IDictionary dic) : base(dic) {}
@@ -22,7 +22,7 @@ namespace WebApi
 		/// Tutorial gacha replies also use the free-gacha result layout; only the request method is
 		/// declared here.
 		/// </summary>
-		public const RequestMethod method = RequestMethod.POST;
+		public const RequestMethod method = RequestMethod.post;
 		
 		//------- Methods -------
 		public PostTutorialGacha(IDictionary dic) : base(dic) {}

@@ -7,7 +7,7 @@ namespace WebApi
 {
 	public class GetUser : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.GET;
+		public const RequestMethod method = RequestMethod.get;
 
 		[Serializable]
 		public class UserFriendRequests

@@ -4,7 +4,7 @@ namespace WebApi
 {
 	public class GetUserSearchBasedOnInviteCode : HttpResponse
     {
-		public const RequestMethod method = RequestMethod.GET;
+		public const RequestMethod method = RequestMethod.get;
 
 		public string user;
 		public string leader_unit;

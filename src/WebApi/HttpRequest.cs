@@ -10,15 +10,15 @@ namespace WebApi
 	{
 		public static string SessionID { get; set; }
 
-		public static WWW Build(RequestMethod method, string endpoint, JSONObject postJson = null, WWWForm form = null, bool secure = true)
+		public static WWW Build(RequestMethod method, string endpoint, JSONObject postJson = null, WWWForm form = null, bool sign = true)
 		{
-			string url = secure ? WWWTemplete.url : WWWTemplete.ToHttp(WWWTemplete.url);
+			string url = sign ? WWWTemplete.url : WWWTemplete.ToHttp(WWWTemplete.url);
 			string iv32 = Crypto.RandomIV();
 			string ivBase64 = Crypto.GetBase64(iv32);
 			if (form == null) { form = new WWWForm(); }
 			form.AddField("_method", method.ToString());
 			var postDataEncrypted = string.Empty;
-			if (method != RequestMethod.GET && postJson != null)
+			if (method != RequestMethod.get && postJson != null)
 			{
 				postDataEncrypted = Crypto.Encryptor(postJson.ToString(), Crypto.key, iv32);
 				form.AddField("iv", ivBase64);

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 using MiniJSON;
-using DRKeys;
 
 namespace WebApi
 {

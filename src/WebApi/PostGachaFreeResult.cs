@@ -1,4 +1,4 @@
-using Common;
+using WebApi.Common;
 using System;
 using System.Collections;
 
@@ -6,7 +6,7 @@ namespace WebApi
 {
 	public class PostGachaFreeResult : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.POST;
+		public const RequestMethod method = RequestMethod.post;
 		public class DisplayGachasCount
 		{
 			public long id;

@@ -4,7 +4,7 @@ namespace WebApi
 {
 	public class PostGachaPaidResult : PostGachaFreeResult
 	{
-		public const RequestMethod method = RequestMethod.POST;
+		public const RequestMethod method = RequestMethod.post;
 
 		public PostGachaPaidResult(IDictionary dic) : base(dic) { }
 	}

@@ -4,7 +4,7 @@ namespace WebApi
 {
 	public class PostInviteRegistration : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.POST;
+		public const RequestMethod method = RequestMethod.post;
 		public string user;
 		public string inviter_user;
 		public string leader_unit;

@@ -4,7 +4,7 @@ namespace WebApi
 {
 	public class PostLogin : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.POST;
+		public const RequestMethod method = RequestMethod.post;
 		public string ssid;
 		public string secret_code;
 

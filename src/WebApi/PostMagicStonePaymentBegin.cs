@@ -4,7 +4,7 @@ namespace WebApi
 {
 	public class PostMagicStonePaymentBegin : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.POST;
+		public const RequestMethod method = RequestMethod.post;
 		public int transaction_id;
 
 		public int[] next_status_candidates;

@@ -10,7 +10,7 @@ namespace WebApi
 	/// </summary>
 	public class PostQuestPrepare : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.POST;
+		public const RequestMethod method = RequestMethod.post;
 		
 		//------- Sub Classes -------
 		public class DropEnemyGrid

@@ -8,7 +8,7 @@ namespace WebApi
 	/// </summary>
 	public class PostShopExchangeBegin : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.POST;
+		public const RequestMethod method = RequestMethod.post;
 		//------- Columns -------
 		//引き換え情報用ID
 		public int	transaction_id;

@@ -7,7 +7,7 @@ namespace WebApi
 	/// </summary>
 	public class PostUserBattleItemDisposal : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.POST;
+		public const RequestMethod method = RequestMethod.post;
 		//------- Columns -------
 		//破棄したアイテム
 		public string[]	user_battle_items;

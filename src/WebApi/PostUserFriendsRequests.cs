@@ -10,7 +10,7 @@ namespace WebApi
 	/// </summary>
 	public class PostUserFriendsRequests : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.PUT;
+		public const RequestMethod method = RequestMethod.put;
 		//------- Sub Classes -------
 		public class User
 		{

@@ -8,7 +8,7 @@ namespace WebApi
 	/// </summary>
 	public class PostUserFriendsYells : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.POST;
+		public const RequestMethod method = RequestMethod.post;
 		//------- Columns -------
 		// ユーザ情報
 		public string user;

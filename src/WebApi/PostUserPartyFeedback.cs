@@ -7,7 +7,7 @@ namespace WebApi
 	/// </summary>
 	public class PostUserPartyFeedback : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.POST;
+		public const RequestMethod method = RequestMethod.post;
 		//------- Columns -------
 		// 更新したパーティの情報
 		public string user_parties;

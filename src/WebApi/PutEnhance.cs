@@ -8,7 +8,7 @@ namespace WebApi
 	/// </summary>
 	public class PutEnhance : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.PUT;
+		public const RequestMethod method = RequestMethod.put;
 		//------- Columns -------
 		//合成後の素材情報
 		public string	user_units;

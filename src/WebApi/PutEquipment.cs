@@ -7,7 +7,7 @@ namespace WebApi
 	/// </summary>
 	public class PutEquipment : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.PUT;
+		public const RequestMethod method = RequestMethod.put;
 		//------- Columns -------
 		//装備後のユーザーユニット情報
 		public string		user_unit;

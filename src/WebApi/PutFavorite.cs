@@ -7,7 +7,7 @@ namespace WebApi
 	/// </summary>
 	public class PutFavorite : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.PUT;
+		public const RequestMethod method = RequestMethod.put;
 		//------- Columns -------
 		//ユーザーのユニットID
 		public long 	id;

@@ -8,7 +8,7 @@ namespace WebApi
 	/// </summary>
 	public class PutFriendRequestAccept : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.PUT;
+		public const RequestMethod method = RequestMethod.put;
 		//------- Sub Class -------
 		public class User
 		{

@@ -7,7 +7,7 @@ namespace WebApi
 	/// </summary>
 	public class PutFriendRequestCancel : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.PUT;
+		public const RequestMethod method = RequestMethod.put;
 		//------- Sub Class -------
 		public class User
 		{

@@ -8,7 +8,7 @@ namespace WebApi
 	/// </summary>
 	public class PutFriendRequestReject : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.PUT;
+		public const RequestMethod method = RequestMethod.put;
 		//------- Sub Classes -------
 		public class User
 		{

@@ -8,7 +8,7 @@ namespace WebApi
 	/// </summary>
 	public class PutFriendsFavorite : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.PUT;
+		public const RequestMethod method = RequestMethod.put;
 		//------- Columns -------
 		//ユーザーのユニットID
 		public long 	id;

@@ -9,7 +9,7 @@ namespace WebApi
 	/// </summary>
 	public class PutMagicStonePaymentComplete: HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.PUT;
+		public const RequestMethod method = RequestMethod.put;
 		//------- Columns -------
 		// 更新したユーザー情報
 		public string user;

@@ -7,7 +7,7 @@ namespace WebApi
 	/// </summary>
 	public class PutMagicStonePaymentStateUpdate : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.PUT;
+		public const RequestMethod method = RequestMethod.put;
 		//------- Columns -------
 		//引き換え情報用ID
 		public int	transaction_id;

@@ -7,7 +7,7 @@ namespace WebApi
 	/// </summary>
 	public class PutQuestContinue : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.PUT;
+		public const RequestMethod method = RequestMethod.put;
 
 		//------- Colunms -------
 		public int		magic_stone_amount;

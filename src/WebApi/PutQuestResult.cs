@@ -14,7 +14,7 @@ namespace WebApi
 	/// </summary>
 	public class PutQuestResult : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.PUT;
+		public const RequestMethod method = RequestMethod.put;
 		//------- Inner Class -------
 		public class DropInfo
 		{

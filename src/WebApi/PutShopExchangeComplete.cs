@@ -8,7 +8,7 @@ namespace WebApi
 	/// </summary>
 	public class PutShopExchangeComplete : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.PUT;
+		public const RequestMethod method = RequestMethod.put;
 		//------- Columns -------
 		//引き換え完了したアイテムID
 		public long		shop_item_id;

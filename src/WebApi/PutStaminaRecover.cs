@@ -7,7 +7,7 @@ namespace WebApi
 	/// </summary>
 	public class PutStaminaRecover : HttpResponse 
 	{	
-		public const RequestMethod method = RequestMethod.PUT;
+		public const RequestMethod method = RequestMethod.put;
 		//------- Columns -------
 		public string user;
 		public long[] already_acquired_point_friend_user_ids;

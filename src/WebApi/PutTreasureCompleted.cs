@@ -8,7 +8,7 @@ namespace WebApi
 		/// <summary>
 		/// Reply to completing a treasure. It returns the presents gained and the updated user.
 		/// </summary>
-		public const RequestMethod method = RequestMethod.PUT;
+		public const RequestMethod method = RequestMethod.put;
 
 		//------- Columns -------
 		//贈り物情報

@@ -8,7 +8,7 @@ namespace WebApi
 	/// </summary>
 	public class PutTutorial : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.POST;
+		public const RequestMethod method = RequestMethod.post;
 		//------- Columns -------
 		//進捗を示すID
 		public int	progress;

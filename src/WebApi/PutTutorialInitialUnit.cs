@@ -8,7 +8,7 @@ namespace WebApi
 	/// </summary>
 	public class PutTutorialInitialUnit : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.PUT;
+		public const RequestMethod method = RequestMethod.put;
 		//------- Columns -------
 		//確定したパーティ情報配列
 		public string[]	user_parties;

@@ -7,7 +7,7 @@ namespace WebApi
 	/// </summary>
 	public class PutUser : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.PUT;
+		public const RequestMethod method = RequestMethod.put;
 		//------- Columns -------
 		//ゲームユーザ情報
 		public string		user;

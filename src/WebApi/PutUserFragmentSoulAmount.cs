@@ -2,7 +2,7 @@ namespace WebApi
 {
 public class PutUserFragmentSoulAmount : HttpResponse
 {
-	public const RequestMethod method = RequestMethod.PUT;
+	public const RequestMethod method = RequestMethod.put;
 
 	public string user;
 	public string[] user_presents;

@@ -2,7 +2,7 @@ namespace WebApi
 {
 public class PutUserParty : HttpResponse
 {
-	public const RequestMethod method = RequestMethod.PUT;
+	public const RequestMethod method = RequestMethod.put;
 
 	public string[] user_party_units;
 	public string[] user_parties;

@@ -2,7 +2,7 @@ namespace WebApi
 {
 public class PutUserPresentReceived : HttpResponse
 {
-	public const RequestMethod method = RequestMethod.PUT;
+	public const RequestMethod method = RequestMethod.put;
 
 	public long[] received_user_present_ids;
 	public string[] unrecognized_user_presents;

@@ -6,7 +6,7 @@ namespace WebApi
 {
 	public class DeleteFriend : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.Delete;
+		public const RequestMethod method = RequestMethod.delete;
 		public long[] user_friends;
 		public User[] users;
 		public long[] already_acquired_point_friend_user_ids;
@@ -52,7 +52,7 @@ namespace WebApi
 	/// </summary>
 	public class DeleteSale : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.Delete;
+		public const RequestMethod method = RequestMethod.delete;
 	    public long[] user_unit_ids;
         public long[] user_equipment_ids;
 	    public int  	gold_amount;
@@ -73,7 +73,7 @@ namespace WebApi
 
     public class DeleteSaleEquipment : HttpResponse
     {
-        public const RequestMethod method = RequestMethod.Delete;
+        public const RequestMethod method = RequestMethod.delete;
         public long[] user_equipment_ids;
         public string users;
         public DeleteSaleEquipment(IDictionary dic) : base(dic)
@@ -111,7 +111,7 @@ namespace WebApi
 
 	public class GetAvailableServer : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.Get;
+		public const RequestMethod method = RequestMethod.get;
 		public string endpoint_app_host;
 		public string endpoint_resource_host;
 		public string endpoint_masters_host;
@@ -127,7 +127,7 @@ namespace WebApi
 
 	public class GetGachaWinner : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.Get;
+		public const RequestMethod method = RequestMethod.get;
 		public WebApi.Common.GachaWinner[] winner_users;
 
 		public GetGachaWinner (IDictionary dic) : base(dic)
@@ -139,7 +139,7 @@ namespace WebApi
 
 	public class GetGlobalIpAddress : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.Get;
+		public const RequestMethod method = RequestMethod.get;
 		public string ip_address;
 		
 		public GetGlobalIpAddress (IDictionary dic) : base(dic)
@@ -152,7 +152,7 @@ namespace WebApi
 
 	public class GetManifest : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.Get;
+		public const RequestMethod method = RequestMethod.get;
 		public Dictionary<string, object> manifests;
 		
 		public GetManifest (IDictionary dic) : base(dic)
@@ -166,7 +166,7 @@ namespace WebApi
 
 	public class GetMasterTable : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.Get;
+		public const RequestMethod method = RequestMethod.get;
 		public string[] table_names;
 		public Dictionary<string, string> records;
 		public DateTime displayed_at;
@@ -198,7 +198,7 @@ namespace WebApi
 	
 	public class GetMasterTableUpdate : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.Get;
+		public const RequestMethod method = RequestMethod.get;
 		public DataVersion[] data_versions;
 		
 		public GetMasterTableUpdate (IDictionary dic) : base(dic)
@@ -226,7 +226,7 @@ namespace WebApi
 	
 	public class GetMigrateUserInfo : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.Get;
+		public const RequestMethod method = RequestMethod.get;
 		public string mail_address;
 		public int? secret_question;
 		public bool? backup_support_mission_achieved;
@@ -260,7 +260,7 @@ namespace WebApi
 
 	public class GetQuestRouteMaster : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.Get;
+		public const RequestMethod method = RequestMethod.get;
 		public string quest_routes;
 		public string quest_routes_waves;
 		public string waves;
@@ -291,7 +291,7 @@ namespace WebApi
 	
 	public class GetSecretQuestion : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.Get;
+		public const RequestMethod method = RequestMethod.get;
 		public string secret_question;
 		
 		public GetSecretQuestion (IDictionary dic) : base(dic)
@@ -307,7 +307,7 @@ namespace WebApi
 	/// </summary>
 	public class GetSettings : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.Get;
+		public const RequestMethod method = RequestMethod.get;
 		public string[] table_names;
 		public Dictionary<string, string> records;
 		public DateTime displayed_at;
@@ -328,7 +328,7 @@ namespace WebApi
 
 	public class GetSportsDayRanking : HttpResponse
 	{
-		public const RequestMethod method = RequestMethod.Get;
+		public const RequestMethod method = RequestMethod.get;
 		public string[] table_names;
 		public Dictionary<string, string> records;
 		public DateTime displayed_at;

@@ -1,6 +1,4 @@
 using UnityEngine;
-using Com.Google.Android.Gms.Common.Images;
-using Com.Google.Android.Gms.Libs;
 namespace Com.Google.Android.Gms.Games.Stats
 {
 	/// <summary>

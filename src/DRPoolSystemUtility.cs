@@ -1,0 +1,26 @@
+using PathologicalGames;
+using UnityEngine;
+
+/// <summary>
+/// プール(PoolManager)を使った生成・回収
+/// </summary>
+public static class DRPoolSystemUtility
+{
+	/// <summary>
+	/// プールから出して親の下に置く
+	/// </summary>
+	public static Transform SpawnObject(string poolName, Transform prefab, Transform parent)
+	{
+		Transform obj = PoolManager.Pools[poolName].Spawn(prefab);
+		obj.parent = parent;
+		return obj;
+	}
+
+	/// <summary>
+	/// プールに戻す
+	/// </summary>
+	public static void DespawnObject(string poolName, GameObject obj)
+	{
+		PoolManager.Pools[poolName].Despawn(obj.transform);
+	}
+}

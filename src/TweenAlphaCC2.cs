@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// 子のウィジェットもまとめてフェードさせる TweenAlpha。
+/// </summary>
+public class TweenAlphaCC2 : TweenAlpha
+{
+}

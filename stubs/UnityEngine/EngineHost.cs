@@ -1,0 +1,71 @@
+// Stands in for the Unity engine: the host's side of the player (frame loop, prefab-like assets, folders), called by the start program and the tests.
+using System;
+using System.IO;
+
+namespace UnityEngine
+{
+	public static class EngineHost
+	{
+		static string resourcesRoot;
+		static string dataRoot;
+
+		/// <summary>Length of one frame in seconds (Time.deltaTime before timeScale).</summary>
+		public static float FrameTime { get; set; } = 1f / 30f;
+
+		/// <summary>A prefab-like GameObject kept outside the scene: its components get no lifecycle calls until it is Instantiated.</summary>
+		public static GameObject CreateAsset(string name) { return new GameObject(name, true); }
+
+		/// <summary>One frame: scene loads, Start, FixedUpdate, Update, Invoke, coroutines, LateUpdate, end of frame, deferred destroys.</summary>
+		public static void Step() { Engine.Step(); }
+
+		/// <summary>Steps until until() is true or maxFrames frames have run; returns the number of frames run.</summary>
+		public static int Run(int maxFrames, Func<bool> until = null)
+		{
+			int n = 0;
+			while (n < maxFrames)
+			{
+				if (until != null && until()) return n;
+				Engine.Step();
+				n++;
+			}
+			return n;
+		}
+
+		/// <summary>Folder that Resources.Load reads.</summary>
+		public static string ResourcesRoot
+		{
+			get
+			{
+				if (resourcesRoot == null)
+					resourcesRoot = FindUp(Directory.GetCurrentDirectory()) ?? FindUp(AppContext.BaseDirectory) ?? Path.Combine(Directory.GetCurrentDirectory(), "Resources");
+				return resourcesRoot;
+			}
+			set { resourcesRoot = value; }
+		}
+
+		static string FindUp(string dir)
+		{
+			for (var d = new DirectoryInfo(dir); d != null; d = d.Parent)
+			{
+				var r = Path.Combine(d.FullName, "Resources");
+				if (Directory.Exists(r)) return r;
+			}
+			return null;
+		}
+
+		/// <summary>Root of Application.persistentDataPath, temporaryCachePath and dataPath, and of the PlayerPrefs file.</summary>
+		public static string DataRoot
+		{
+			get
+			{
+				if (dataRoot == null) dataRoot = Path.Combine(Directory.GetCurrentDirectory(), "unity-data");
+				Directory.CreateDirectory(dataRoot);
+				return dataRoot;
+			}
+			set { dataRoot = value; }
+		}
+
+		/// <summary>Clears the scene, DontDestroyOnLoad objects, coroutines, Invokes and time.</summary>
+		public static void Reset() { Engine.Reset(); }
+	}
+}

@@ -1,0 +1,64 @@
+// Stands in for the Unity engine: the immediate-mode GUI (OnGUI is never called here; the calls keep their state and report no clicks).
+namespace UnityEngine
+{
+	public class GUIStyle
+	{
+		public GUIStyle() { }
+		public GUIStyle(GUIStyle other) { if (other != null) { fontSize = other.fontSize; alignment = other.alignment; wordWrap = other.wordWrap; } }
+		public int fontSize { get; set; }
+		public TextAnchor alignment { get; set; }
+		public bool wordWrap { get; set; }
+		public FontStyle fontStyle { get; set; }
+	}
+
+	public enum TextAnchor { UpperLeft = 0, UpperCenter = 1, UpperRight = 2, MiddleLeft = 3, MiddleCenter = 4, MiddleRight = 5, LowerLeft = 6, LowerCenter = 7, LowerRight = 8 }
+	public enum FontStyle { Normal = 0, Bold = 1, Italic = 2, BoldAndItalic = 3 }
+
+	public sealed class GUISkin : ScriptableObject
+	{
+		public GUIStyle box { get; set; } = new GUIStyle();
+		public GUIStyle button { get; set; } = new GUIStyle();
+		public GUIStyle label { get; set; } = new GUIStyle();
+		public GUIStyle toggle { get; set; } = new GUIStyle();
+		public GUIStyle textField { get; set; } = new GUIStyle();
+	}
+
+	public static class GUI
+	{
+		static GUISkin defaultSkin;
+		static GUISkin currentSkin;
+		public static GUISkin skin
+		{
+			get { return currentSkin ?? (defaultSkin ?? (defaultSkin = new GUISkin())); }
+			set { currentSkin = value; }
+		}
+		public static Color color { get; set; } = Color.white;
+		public static Color backgroundColor { get; set; } = Color.white;
+		public static Color contentColor { get; set; } = Color.white;
+		public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
+		public static int depth { get; set; }
+		public static bool enabled { get; set; } = true;
+
+		public static void Label(Rect position, string text) { }
+		public static void Label(Rect position, string text, GUIStyle style) { }
+		public static void Box(Rect position, string text) { }
+		public static void Box(Rect position, string text, GUIStyle style) { }
+		public static bool Button(Rect position, string text) { return false; }
+		public static bool Button(Rect position, string text, GUIStyle style) { return false; }
+		public static bool RepeatButton(Rect position, string text) { return false; }
+		public static bool Toggle(Rect position, bool value, string text) { return value; }
+		public static int Toolbar(Rect position, int selected, string[] texts) { return selected; }
+		public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue) { return value; }
+		public static string TextField(Rect position, string text) { return text; }
+		public static void DrawTexture(Rect position, Texture image) { }
+		public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect) { return scrollPosition; }
+		public static void EndScrollView() { }
+	}
+
+	public static class GUILayout
+	{
+		public static void BeginArea(Rect screenRect) { }
+		public static void EndArea() { }
+		public static int SelectionGrid(int selected, string[] texts, int xCount, GUIStyle style) { return selected; }
+	}
+}

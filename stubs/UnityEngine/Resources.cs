@@ -1,0 +1,141 @@
+// Stands in for the Unity engine: Resources (text files under EngineHost.ResourcesRoot become TextAssets; prefabs, art and sound are not here and load as null), TextAsset and AssetBundle.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+
+namespace UnityEngine
+{
+	public class TextAsset : Object
+	{
+		readonly byte[] data;
+		public TextAsset() : this(new byte[0]) { }
+		public TextAsset(string text) : this(Encoding.UTF8.GetBytes(text ?? "")) { }
+		internal TextAsset(byte[] data) { this.data = data; }
+		public string text
+		{
+			get
+			{
+				int start = data.Length >= 3 && data[0] == 0xEF && data[1] == 0xBB && data[2] == 0xBF ? 3 : 0;
+				return Encoding.UTF8.GetString(data, start, data.Length - start);
+			}
+		}
+		public byte[] bytes { get { return data; } }
+		public override string ToString() { return text; }
+	}
+
+	public class ResourceRequest : AsyncOperation
+	{
+		internal Object result;
+		public Object asset { get { return result; } }
+	}
+
+	public static class Resources
+	{
+		static readonly string[] textExtensions = { ".txt", ".json", ".bytes", ".csv", ".xml", ".html", ".htm", ".yaml" };
+
+		static string FindFile(string path)
+		{
+			var root = EngineHost.ResourcesRoot;
+			foreach (var ext in textExtensions)
+			{
+				var f = Path.Combine(root, path + ext);
+				if (File.Exists(f)) return f;
+			}
+			return null;
+		}
+
+		static bool WantsText(Type type) { return type == null || type.IsAssignableFrom(typeof(TextAsset)); }
+
+		static TextAsset LoadText(string file)
+		{
+			return new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileNameWithoutExtension(file) };
+		}
+
+		public static Object Load(string path) { return Load(path, typeof(Object)); }
+		public static Object Load(string path, Type systemTypeInstance)
+		{
+			if (string.IsNullOrEmpty(path) || !WantsText(systemTypeInstance)) return null;
+			var f = FindFile(path);
+			return f == null ? null : LoadText(f);
+		}
+		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
+		public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
+		public static ResourceRequest LoadAsync(string path, Type type)
+		{
+			var r = new ResourceRequest { result = Load(path, type) };
+			r.Complete();
+			return r;
+		}
+		public static ResourceRequest LoadAsync<T>(string path) where T : Object { return LoadAsync(path, typeof(T)); }
+
+		public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
+		public static Object[] LoadAll(string path, Type systemTypeInstance)
+		{
+			if (!WantsText(systemTypeInstance)) return new Object[0];
+			var dir = Path.Combine(EngineHost.ResourcesRoot, path ?? "");
+			if (!Directory.Exists(dir))
+			{
+				var single = Load(path, systemTypeInstance);
+				return single == null ? new Object[0] : new[] { single };
+			}
+			return Directory.GetFiles(dir)
+				.Where(f => textExtensions.Contains(Path.GetExtension(f).ToLowerInvariant()))
+				.OrderBy(f => f, StringComparer.Ordinal)
+				.Select(f => (Object)LoadText(f)).ToArray();
+		}
+		public static T[] LoadAll<T>(string path) where T : Object { return LoadAll(path, typeof(T)).OfType<T>().ToArray(); }
+
+		public static void UnloadAsset(Object assetToUnload) { }
+		public static AsyncOperation UnloadUnusedAssets()
+		{
+			var op = new AsyncOperation();
+			op.Complete();
+			return op;
+		}
+	}
+
+	public class AssetBundleRequest : AsyncOperation
+	{
+		public Object asset { get { return null; } }
+		public Object[] allAssets { get { return new Object[0]; } }
+	}
+	public class AssetBundleCreateRequest : AsyncOperation
+	{
+		public AssetBundle assetBundle { get { return null; } }
+	}
+
+	public class AssetBundle : Object
+	{
+		public Object mainAsset { get { return null; } }
+		public bool Contains(string name) { return false; }
+		public Object Load(string name) { return null; }
+		public Object Load(string name, Type type) { return null; }
+		public Object LoadAsset(string name) { return null; }
+		public Object LoadAsset(string name, Type type) { return null; }
+		public T LoadAsset<T>(string name) where T : Object { return null; }
+		public AssetBundleRequest LoadAsync(string name, Type type) { var r = new AssetBundleRequest(); r.Complete(); return r; }
+		public AssetBundleRequest LoadAssetAsync(string name, Type type) { var r = new AssetBundleRequest(); r.Complete(); return r; }
+		public AssetBundleRequest LoadAssetAsync<T>(string name) { var r = new AssetBundleRequest(); r.Complete(); return r; }
+		public Object[] LoadAll() { return new Object[0]; }
+		public Object[] LoadAllAssets() { return new Object[0]; }
+		public string[] GetAllAssetNames() { return new string[0]; }
+		public void Unload(bool unloadAllLoadedObjects) { }
+		public static AssetBundle CreateFromMemoryImmediate(byte[] binary) { return null; }
+		public static AssetBundle LoadFromMemory(byte[] binary) { return null; }
+		public static AssetBundle LoadFromFile(string path) { return null; }
+		public static AssetBundleCreateRequest CreateFromMemory(byte[] binary) { var r = new AssetBundleCreateRequest(); r.Complete(); return r; }
+		public static AssetBundleCreateRequest LoadFromMemoryAsync(byte[] binary) { var r = new AssetBundleCreateRequest(); r.Complete(); return r; }
+	}
+
+	public static class Caching
+	{
+		public static bool ready { get { return true; } }
+		public static bool CleanCache() { return true; }
+		public static bool IsVersionCached(string url, int version) { return false; }
+		public static long spaceFree { get { return 1L << 32; } }
+		public static long spaceOccupied { get { return 0; } }
+		public static long maximumAvailableDiskSpace { get; set; } = 1L << 32;
+	}
+}
