@@ -291,7 +291,7 @@ public class DRAttachEquipmentManager : MonoBehaviour
 			string messageStr = Localization.Get("Formation_Equipment_InsufficientGoldPopUp_Message");
 			string cautionStr = Localization.Get("Common_Close");
 
-			DRPopUpUtility.CreateAlertPopup(string.Empty, messageStr, cautionStr, DRCommonPopUpFrameBase.EButtonStyle.Blue);
+			DRPopUpUtility.CreateAlertPopup(string.Empty, messageStr, cautionStr, DRCommonPopUpFrameBase.EButtonStyle.Blue, DRCommonPopUpUIBase.EPriorityLevel.Normal);
 			return;
 		}
 
@@ -333,8 +333,9 @@ public class DRAttachEquipmentManager : MonoBehaviour
 			Localization.Get("Common_Yes"),
 			Localization.Get("Common_No"),
 			DRCommonPopUpUIBase.EBackKeyButtonType.Button2,
-			callbackOnClick : OnEquipConfirmationPopUpClick,
-			callbackOnClose : OnEquipConfirmationPopUpClose);
+			priorityLevel: DRCommonPopUpUIBase.EPriorityLevel.Normal,
+			clickDelegate: OnEquipConfirmationPopUpClick,
+			closeDelegate: OnEquipConfirmationPopUpClose);
 
 		// ポップアップボックスが生成したものを登録する
 		DRPopUpUtility.Add(EquipConfirmationSetting);
@@ -358,7 +359,7 @@ public class DRAttachEquipmentManager : MonoBehaviour
 			string messageStr = Localization.Get("Formation_Equipment_Detach_InsufficientGoldPopUp_Message");
 			string cautionStr = Localization.Get("Common_Close");
 
-			DRPopUpUtility.CreateAlertPopup(string.Empty, messageStr, cautionStr, DRCommonPopUpFrameBase.EButtonStyle.Blue);
+			DRPopUpUtility.CreateAlertPopup(string.Empty, messageStr, cautionStr, DRCommonPopUpFrameBase.EButtonStyle.Blue, DRCommonPopUpUIBase.EPriorityLevel.Normal);
 			return;
 		}
 
@@ -379,8 +380,9 @@ public class DRAttachEquipmentManager : MonoBehaviour
 				Localization.Get("Common_Yes"),
 				Localization.Get("Common_No"),
 				DRCommonPopUpUIBase.EBackKeyButtonType.Button2,
-				callbackOnClick: OnEquipSaleConfirmationPopUpClick,
-				callbackOnClose: OnEquipConfirmationPopUpClose);
+				priorityLevel: DRCommonPopUpUIBase.EPriorityLevel.Normal,
+				clickDelegate: OnEquipSaleConfirmationPopUpClick,
+				closeDelegate: OnEquipConfirmationPopUpClose);
 		}
 		else
 		{
@@ -394,8 +396,9 @@ public class DRAttachEquipmentManager : MonoBehaviour
 				Localization.Get("Common_Yes"),
 				Localization.Get("Common_No"),
 				DRCommonPopUpUIBase.EBackKeyButtonType.Button2,
-				callbackOnClick: OnEquipConfirmationPopUpClick,
-				callbackOnClose: OnEquipConfirmationPopUpClose);
+				priorityLevel: DRCommonPopUpUIBase.EPriorityLevel.Normal,
+				clickDelegate: OnEquipConfirmationPopUpClick,
+				closeDelegate: OnEquipConfirmationPopUpClose);
 		}
 
 		// ポップアップボックスが生成したものを登録する
@@ -440,8 +443,9 @@ public class DRAttachEquipmentManager : MonoBehaviour
 			Localization.Get("Common_Yes"),
 			Localization.Get("Common_No"),
 			DRCommonPopUpUIBase.EBackKeyButtonType.Button2,
-			callbackOnClick: OnEquipConfirmationPopUpClick,
-			callbackOnClose: OnEquipConfirmationPopUpClose);
+			priorityLevel: DRCommonPopUpUIBase.EPriorityLevel.Normal,
+			clickDelegate: OnEquipConfirmationPopUpClick,
+			closeDelegate: OnEquipConfirmationPopUpClose);
 
 		// ポップアップボックスが生成したものを登録する
 		DRPopUpUtility.Add(EquipConfirmationSetting);
@@ -516,7 +520,7 @@ public class DRAttachEquipmentManager : MonoBehaviour
 		limitBreakCount = SelectedUnitData != null ? SelectedUnitData.PlayerUnitBase.OverRank : 0;
 
 		// Each break step moves the icon by 10 units.
-		DRCommonUIUtility.LimitBreakIcon(RefSelectedUnitParameterData.LimitBreakSprite, null, isShowLimitBreak, limitBreakCount,10,false);
+		DRCommonUIUtility.LimitBreakIcon(RefSelectedUnitParameterData.LimitBreakSprite, null, isShowLimitBreak, limitBreakCount,10);
 
 		#endregion
 
@@ -533,7 +537,7 @@ public class DRAttachEquipmentManager : MonoBehaviour
 		isShowOverMaxLevel = (SelectedUnitData != null && SelectedUnitData.GrowthUpLimitId != null) ?
 			(overMaxLevelCount > 0 ? true : false) : false;
 
-		DRCommonUIUtility.LimitBreakIcon(RefSelectedUnitParameterData.OverMaxLevelSprite, null, isShowOverMaxLevel, overMaxLevelCount, 10,false);
+		DRCommonUIUtility.LimitBreakIcon(RefSelectedUnitParameterData.OverMaxLevelSprite, null, isShowOverMaxLevel, overMaxLevelCount, 10);
 
 		//アイコンの高さ補正
 		float startHeghi = RefSelectedUnitParameterData.LimitBreakSprite.transform.localPosition.y;
@@ -597,7 +601,7 @@ public class DRAttachEquipmentManager : MonoBehaviour
 			IsWaitStartButtonPress = false;
 
 			// ユニット詳細シーンへ移動
-			DRCommonUIUtility.ChangeUnitDetailScene("AttachEquipScene", DRTemporaryGameData.FormationEquipmentData.SelectAttachEquipTargetUnitData);
+			DRCommonUIUtility.ChangeUnitDetailScene("AttachEquipScene", DRTemporaryGameData.FormationEquipmentData.SelectAttachEquipTargetUnitData, false);
 		}
 	}
 	#endregion
@@ -619,7 +623,7 @@ public class DRAttachEquipmentManager : MonoBehaviour
 		if (isTweenRefresh)
 		{
 			// 装備データをTweenアニメを使用してリフレッシュ
-			RefAttachedEquipmentData.TweenRefreshEquipmentUI();
+			RefAttachedEquipmentData.TweenRefreshEquipmentUI(true);
 		}
 		else
 		{
@@ -675,7 +679,7 @@ public class DRAttachEquipmentManager : MonoBehaviour
 		if (isTweenRefresh)
 		{
 			// 装備データをTweenアニメを使用してリフレッシュ
-			RefSelectEquipmentData.TweenRefreshEquipmentUI();
+			RefSelectEquipmentData.TweenRefreshEquipmentUI(true);
 		}
 		else
 		{

@@ -290,7 +290,7 @@ public class DRBattleResultGetRewardRenditionGroup : MonoBehaviour
           , DRCommonPopUpUIBase.EBackKeyButtonType.Button2
           );
 
-        popUpSettings.MessageSize = 23f;
+        popUpSettings.MessageSize = 23;
         popUpSettings.PriorityLevel = DRCommonPopUpUIBase.EPriorityLevel.Game;
 
         DRPopUpUtility.Add(popUpSettings);

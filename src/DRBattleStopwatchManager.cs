@@ -112,7 +112,7 @@ public class DRBattleStopwatchManager : MonoBehaviour
     private void SetupStopwatchPosition()
     {
         // Any capture type other than None uses the lower height of 425.
-        if (DRTemporaryGameData.BattleStatusData.VideoCapturingType != DRConstant.VideoCapturingType.None)
+        if (DRTemporaryGameData.BattleStatusData.VideoCapturingType != DRTemporaryGameData.BattleStatusData.CapturingType.NoCapturing)
         {
             RefBattleStopwatchCtrl.transform.localPosition = new Vector3(0.0f, StopwatchCapturingHeight, 0.0f);
         }

@@ -50,7 +50,7 @@ public class DRBulletTimeCtrl : DRShotCtrl {
 	}
 
 	private class DRAlways : DRState<DRShotCtrl> {
-		public DRAlways() : base((int)(DRShotStateMachine.ESTATE_TYPE.Always), "Always") {}
+		public DRAlways() : base((int)(DRConstant.ShotTapStateType.Always), "Always") {}
 
 		public override void Enter(DRShotCtrl owner) {
 			base.Enter(owner);
@@ -81,7 +81,7 @@ public class DRBulletTimeCtrl : DRShotCtrl {
 	}
 
 	private class DRFinished : DRState<DRShotCtrl> {
-		public DRFinished() : base((int)(DRShotStateMachine.ESTATE_TYPE.Finish), "Finish") {}
+		public DRFinished() : base((int)(DRConstant.ShotTapStateType.Finished), "Finish") {}
 		
 		public override void Enter(DRShotCtrl owner) {
 			base.Enter(owner);

@@ -126,7 +126,7 @@ public class DRComboUIController : MonoBehaviour
 
 	private void PlaySetCouter(bool maxEffect)
 	{
-		var effect = DRObjectRecycleManager.Inst.GetComboShotEffect(	(maxEffect ? DRObjectRecycleManager.ComboShotEffectID.SetMax : DRObjectRecycleManager.ComboShotEffectID.Set));
+		var effect = DRObjectRecycleManager.Inst.GetComboShotEffect(	(maxEffect ? DRObjectRecycleManager.ComboShotEffectID.ChargeMaxEffect : DRObjectRecycleManager.ComboShotEffectID.ChargeEffect));
         if (DRBattleUtility.IsShotViewerMode) {
             effect.Setup(DRTime.Group.PlayerUnit, RefSetCounterParent, DRBattleUtility.Inst.DummyObj.transform.position, DRBattleUtility.Inst.DummyObj.transform.rotation);
         }

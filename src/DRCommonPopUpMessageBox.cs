@@ -20,7 +20,7 @@ public class DRCommonPopUpMessageBox : DRCommonPopUpFrameBase
 		/// <summary>メッセージ</summary>
 		public string Message = string.Empty;
 		/// <summary>メッセージの文字サイズ</summary>
-		public int MessageSize = 26;
+		public float MessageSize = 26;
 		/// <summary>メッセージの寄せ方</summary>
 		public EPivotType MessagePivotType = EPivotType.Center;
 	}
@@ -36,7 +36,7 @@ public class DRCommonPopUpMessageBox : DRCommonPopUpFrameBase
 		if (RefMessageLabel != null)
 		{
 			RefMessageLabel.text = messageSettings.Message;
-			RefMessageLabel.fontSize = messageSettings.MessageSize;
+			RefMessageLabel.fontSize = (int)messageSettings.MessageSize;
 			RefMessageLabel.pivot = (messageSettings.MessagePivotType == EPivotType.Left) ? UIWidget.Pivot.Left : UIWidget.Pivot.Center;
 		}
 	}

@@ -952,7 +952,7 @@ public class DRCommonUIUtility
 
 		// The cost sort gives no value, so it returns -1, only while selecting possession or
 		// quest-helper units. Every other sort or screen asks the sort utility for the value.
-		if (!(DRFormationDataListUIUtility.SelectType == DRFormationDataListUIUtility.SelectTypeID.PossessionUnit ||
+		if (!(DRFormationDataListUIUtility.SelectType == DRFormationDataListUIUtility.SelectTypeID.Posession ||
 			DRFormationDataListUIUtility.SelectType == DRFormationDataListUIUtility.SelectTypeID.QuestHelperUnit) || 
 			sortType != DRSortUtility.SortTypeID.UnitCost)
 		{

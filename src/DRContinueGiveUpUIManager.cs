@@ -49,7 +49,7 @@ public class DRContinueGiveUpUIManager : MonoBehaviour
     public void OnHintsAndTipsButtonClick()
     {
         // The page opens only if the same availability check passes again at click time.
-        if (!DRCommonUIUtility.SettingOrca(DRBattleUtility.Inst.HintsAndTipsPageHash, DRData.DRDataManager.Instance.UserManager.Player)) return;
+        if (!DRCommonUIUtility.SettingOrca(DRBattleUtility.Inst.HintsAndTipsPageHash, DRData.DRDataManager.Instance.UserManager.Player, null)) return;
         Orca.ShowRecommendPage(DRBattleUtility.Inst.HintsAndTipsPageHash );
     }
 }

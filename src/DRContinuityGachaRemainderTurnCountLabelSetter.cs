@@ -53,7 +53,7 @@ public class DRContinuityGachaRemainderTurnCountLabelSetter : MonoBehaviour
 	/// <returns>true:例外対象、false:アサーション対象</returns>
 	private bool IsException(SelectGachaTypeID gachaType)
 	{
-		return gachaType == SelectGachaTypeID.Non || gachaType == SelectGachaTypeID.FriendGacha || gachaType == SelectGachaTypeID.TicketGacha;
+		return gachaType == SelectGachaTypeID.FriendGacha || gachaType == SelectGachaTypeID.TicketGacha;
 	}
 	#endregion
 }

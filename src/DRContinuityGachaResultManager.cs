@@ -79,10 +79,6 @@ public class DRContinuityGachaResultManager : MonoBehaviour
         {
             return;
         }
-        DRSceneTransCtrl.Inst.PushScene(
-            "GachaTopScene",
-            DRFadeManager.FadeType.DarkFade,
-            pushInSceneStack: true,
-            isEnableBackKey: false);
+        DRSceneTransCtrl.Inst.PushScene("GachaTopScene", DRFadeManager.FadeType.DarkFade);
     }
 }

@@ -462,7 +462,7 @@ public class DREnemyBarrierManager : MonoBehaviour
 		}
 
 		// ダメージ計算処理
-		public void TakeDamage(DRPlayerShotBase playerShot, DRData.DRDataShot shot, int damage, bool isCleanHit, bool isDamageAmplifyEnable, bool isDamageSkill, bool isBattleItemSkill)
+		public void TakeDamage(DRPlayerShotBase playerShot, DRData.DRDataShot shot, int damage, bool isCleanHit, bool isDamageAmplifyEnable, bool isDamageSkill = false, bool isBattleItemSkill = false)
 		{
 			if(this.IsActive == false){ return; }
 			

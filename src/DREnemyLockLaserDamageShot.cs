@@ -99,7 +99,7 @@ public class DREnemyLockLaserDamageShot : DREnemyShotBase {
 
 		// Moves on the player-shot clock, while DestroyOnDuration counts down on the enemy-shot
 		// clock.
-		float dt = DRTime.deltaTime[ (int)DRConstant.TimeId.PlayerShot ];
+		float dt = DRTime.deltaTime[ (int)DRTime.Group.PlayerShot ];
 
 		if ( LockLaserTarget != null ) {
 			Vector3 targetVector			= _targetTransform.localPosition - _myTransform.localPosition;

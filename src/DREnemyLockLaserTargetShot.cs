@@ -64,7 +64,7 @@ public class DREnemyLockLaserTargetShot : DREnemyShotBase {
 
 		base.Update();
 
-		float dt	= DRTime.deltaTime[ (int)DRConstant.TimeId.PlayerShot ];
+		float dt	= DRTime.deltaTime[ (int)DRTime.Group.PlayerShot ];
 
 		_myTransform.localPosition += _myTransform.forward * _data.Speed * dt;
 		// Arriving at the deadline ends this object, so the marker never goes past z = -6.

@@ -1748,7 +1748,7 @@ public class DREnemyManager : DRCharacterManager
 	{
 		if( NewSkillDatalist.Count == 0 )return;
 		// MosionType 1 maps to Skill01 and 2 maps to Skill02. Any other value maps to Skill03.
-		DRConstant.AnimType type = (DRConstant.AnimType)(NewSkillDatalist[0].MosionType == 1 ? DRConstant.AnimType.Skill01:(NewSkillDatalist[0].MosionType == 2 ? DRConstant.AnimType.Skill02:DRConstant.AnimType.Skill03));
+		DRConstant.AnimType type = (DRConstant.AnimType)(NewSkillDatalist[0].MosionType == 1 ? DRConstant.AnimType.SkillActionAttack:(NewSkillDatalist[0].MosionType == 2 ? DRConstant.AnimType.SkillActionSupport:DRConstant.AnimType.SkillActionSummon));
 		for(int i = 0; i < NewSkillDatalist[0].User.Count;++i)
 		{
 			if( NewSkillDatalist[0].User[i].IsDying ) continue;

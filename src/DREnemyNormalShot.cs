@@ -88,7 +88,7 @@ public class DREnemyNormalShot : DREnemyShotBase {
 
 	protected override void Update () {
 		base.Update();
-		float dt = DRTime.deltaTime[ (int)DRConstant.TimeId.EnemyShot ];
+		float dt = DRTime.deltaTime[ (int)DRTime.Group.EnemyShot ];
 		
 		float Distance	= Vector3.Distance( _startShotPos, _myTransform.localPosition );
 

@@ -97,7 +97,7 @@ public class DREnemyShotBase : DRShotBase {
 	protected void DestroyOnDuration(){
 		// A duration of 0 or less means no time limit; the countdown uses the enemy-shot clock.
 		if ( _duration > 0.0f ) {
-			_duration -= DRTime.deltaTime[ (int)DRConstant.TimeId.EnemyShot ];
+			_duration -= DRTime.deltaTime[ (int)DRTime.Group.EnemyShot ];
 			if ( _duration < 0.0f ) {
 				Destroy( gameObject );
 			}

@@ -51,10 +51,7 @@ public class DREnemySkillBarrier : DREnemySkillBase
 	{
 		DRConstant.AnimType animType = DRConstant.AnimType.SkillActionSupport;
 		base.PlaySkillUserAnim(animType, true, -1f);
-		SysGame.Sound.PlayVoiceEnemy(EVoiceType.EnemySkill, "VO_Enm_Skill", new Transform[]
-		{
-			base.SkillUser.RefModelObject
-		}, base.SkillUser.EnemyUnitData, base.SkillUser.EnemyBattleInfo.EnemyUnit.SortOrder);
+		SysGame.Sound.PlayVoiceEnemy(EVoiceType.EnemySkill, "VO_Enm_Skill", base.SkillUser.RefModelObject, base.SkillUser.EnemyUnitData, base.SkillUser.EnemyBattleInfo.EnemyUnit.SortOrder);
 	}
 
 	private void CreateReceiveEffect(DRDataActiveSkillEnemy useSkill)

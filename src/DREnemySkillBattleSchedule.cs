@@ -51,10 +51,7 @@ public class DREnemySkillBattleSchedule : DREnemySkillBase
 	{
 		DRConstant.AnimType animType = DRConstant.AnimType.SkillActionSupport;
 		base.PlaySkillUserAnim(animType, true, -1f);
-		SysGame.Sound.PlayVoiceEnemy(EVoiceType.EnemySkillCharge, "VO_Enm_Skill", new Transform[]
-		{
-			base.SkillUser.RefModelObject
-		}, base.SkillUser.EnemyUnitData, base.SkillUser.EnemyBattleInfo.EnemyUnit.SortOrder);
+		SysGame.Sound.PlayVoiceEnemy(EVoiceType.EnemySkillCharge, "VO_Enm_Skill", base.SkillUser.RefModelObject, base.SkillUser.EnemyUnitData, base.SkillUser.EnemyBattleInfo.EnemyUnit.SortOrder);
 	}
 
 	protected override void Take()

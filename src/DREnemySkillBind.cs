@@ -50,14 +50,14 @@ public class DREnemySkillBind : DREnemySkillBase
 		bool flag = true;
 		switch (this.SkillData.Motion)
 		{
-		case ESkillMotion.Scheduled:
+		case ESkillMotion.Support:
 			animType = DRConstant.AnimType.SkillActionSupport;
 			break;
 		case ESkillMotion.Attack:
 			animType = DRConstant.AnimType.SkillActionAttack;
 			break;
-		case ESkillMotion.Explosion:
-			animType = DRConstant.AnimType.SkillActionExplosion;
+		case ESkillMotion.Summon:
+			animType = DRConstant.AnimType.SkillActionSummon;
 			break;
 		}
 		base.PlaySkillUserAnim(animType, true, -1f);
@@ -69,10 +69,7 @@ public class DREnemySkillBind : DREnemySkillBase
 		}
 		if (flag)
 		{
-			SysGame.Sound.PlayVoiceEnemy(EVoiceType.EnemySkill, "VO_Enm_Skill", new Transform[]
-			{
-				base.SkillUser.RefModelObject
-			}, base.SkillUser.EnemyUnitData, base.SkillUser.EnemyBattleInfo.EnemyUnit.SortOrder);
+			SysGame.Sound.PlayVoiceEnemy(EVoiceType.EnemySkill, "VO_Enm_Skill", base.SkillUser.RefModelObject, base.SkillUser.EnemyUnitData, base.SkillUser.EnemyBattleInfo.EnemyUnit.SortOrder);
 		}
 		// The angry face lasts as long as the body animation that has just started.
 		base.SkillUser.FacialAnimCtrl.PlayMostPriorityAnim(DRConstant.FacialAnimType.Angry, DRFacialAnimationCtrl.MostPriorityRank.Middle, base.SkillUser.AnimCtrl.RefAnim[base.SkillUser.AnimCtrl.NowAnimName].length);

@@ -47,21 +47,18 @@ public class DREnemySkillBlackCurtain : DREnemySkillBase
 		DRConstant.AnimType animType = DRConstant.AnimType.Natual;
 		switch (this.SkillBlackCurtainData.Motion)
 		{
-		case ESkillMotion.Scheduled:
+		case ESkillMotion.Support:
 			animType = DRConstant.AnimType.SkillActionSupport;
 			break;
 		case ESkillMotion.Attack:
 			animType = DRConstant.AnimType.SkillActionAttack;
 			break;
-		case ESkillMotion.Explosion:
-			animType = DRConstant.AnimType.SkillActionExplosion;
+		case ESkillMotion.Summon:
+			animType = DRConstant.AnimType.SkillActionSummon;
 			break;
 		}
 		base.PlaySkillUserAnim(animType, true, -1f);
-		SysGame.Sound.PlayVoiceEnemy(EVoiceType.EnemySkill, "VO_Enm_Skill", new Transform[]
-		{
-			base.SkillUser.RefModelObject
-		}, base.SkillUser.EnemyUnitData, base.SkillUser.EnemyBattleInfo.EnemyUnit.SortOrder);
+		SysGame.Sound.PlayVoiceEnemy(EVoiceType.EnemySkill, "VO_Enm_Skill", base.SkillUser.RefModelObject, base.SkillUser.EnemyUnitData, base.SkillUser.EnemyBattleInfo.EnemyUnit.SortOrder);
 		base.SkillUser.FacialAnimCtrl.PlayMostPriorityAnim(DRConstant.FacialAnimType.Default, DRFacialAnimationCtrl.MostPriorityRank.Middle, base.SkillUser.AnimCtrl.RefAnim[base.SkillUser.AnimCtrl.NowAnimName].length);
 		if (base.SkillUser.IsCoopParent)
 		{

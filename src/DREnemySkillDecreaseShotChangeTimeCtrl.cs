@@ -157,7 +157,7 @@ public class DREnemySkillDecreaseShotChangeTimeCtrl
 		}
 		
 		// Time runs on the Player group's delta time.
-		float time = DRTime.deltaTime[ (int)DRTime.Group.Player ];
+		float time = DRTime.deltaTime[ (int)DRTime.Group.PlayerUnit ];
 		Time	=	Mathf.Max( 0.0f, Time - time );
 		UpdateIcon();
 		

@@ -55,7 +55,7 @@ public class DREnemySkillDecreaseShotChangeTime : DREnemySkillBase
 
         switch (SkillData.Motion)
         {
-            case DRData.ESkillMotion.Exsertion1:
+            case DRData.ESkillMotion.Attack:
             default: anim = DRConstant.AnimType.SkillActionAttack; break;
         }
         PlaySkillUserAnim(anim, true);

@@ -45,8 +45,8 @@ public class DREnemySkillIncreaseWaitTime : DREnemySkillBase
 	{
 		DRConstant.AnimType animType = DRConstant.AnimType.Natual;
 		switch (SkillData.Motion) {
-		case DRData.ESkillMotion.SuperStartSkill: animType = DRConstant.AnimType.SkillActionAttack; break;
-		case DRData.ESkillMotion.SuperEndSkill: animType = DRConstant.AnimType.SkillActionAttack; break;
+		case DRData.ESkillMotion.Attack: animType = DRConstant.AnimType.SkillActionAttack; break;
+		case DRData.ESkillMotion.Support: animType = DRConstant.AnimType.SkillActionAttack; break;
 		default: animType = DRConstant.AnimType.SkillActionAttack; break;
 		}
 		PlaySkillUserAnim(animType, true);

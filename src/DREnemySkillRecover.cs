@@ -336,13 +336,13 @@ public class DREnemySkillRecover : DREnemySkillBase
                 this.RecoverValue[i] = this.SkillUser.IsCoopParent ? DRDamageUtility.EnemyCoopSkillRecovery(this.SkillHealData, enemyCtrl.MaxHp, DREnemyManager.Inst.GetNowCoopMemberCount()) : DRDamageUtility.EnemySkillRecovery(this.SkillHealData, enemyCtrl.MaxHp);
 
                 // The heal is applied as negative damage through the damage path.
-                enemyCtrl.TakeDamageSkill(-this.RecoverValue[i]);
+                enemyCtrl.TakeDamageSkill(-this.RecoverValue[i], false);
             }
             else
             {
                 // Given values are passed through as they are, so callers must already give them
                 // as negative numbers to heal.
-                enemyCtrl.TakeDamageSkill(i < val.Length ? val[i] : 0);
+                enemyCtrl.TakeDamageSkill(i < val.Length ? val[i] : 0, false);
             }
 
             // During a static skill the healed enemy ignores the time scale, and its model and HP

@@ -265,7 +265,7 @@ public class DREnemySkillReduceSkillGauge : DREnemySkillBase
 
         // An EffectID of 0 uses size level S; otherwise the level is EffectID / 100. Example: 205
         // gives level 2.
-        var effectSize = DRUtility.GetDamageAttributeEffectSize((DRConstant.DamageEffectLevel)(this.SkillDecreaseData.EffectID == 0 ? (int)DRConstant.DamageEffectLevel.S : this.SkillDecreaseData.EffectID / 100));
+        var effectSize = DRUtility.GetDamageAttributeEffectSize((DRConstant.DamageEffectLevel)(this.SkillDecreaseData.EffectID == 0 ? (int)DRConstant.DamageEffectLevel.Weak : this.SkillDecreaseData.EffectID / 100));
 
         int effectLayer = 11;
         for (var i = 0; i < this._targetDamageList.Count; ++i)
@@ -302,7 +302,7 @@ public class DREnemySkillReduceSkillGauge : DREnemySkillBase
         this._damageValue = DRDamageUtility.EnemySkillDamage(this.SkillDecreaseData, this.SkillUser.EnemyBattleInfo);
         // When TakeDamage returns true, the death reason and this enemy's number are logged
         // against the current wave; otherwise the targets play the hit animation.
-        if (DRPlayerManager.Inst.TakeDamage(this.SkillUser, this._damageValue, true, DRConstant.AnimType.SkillInfluenceDamage, true, useDefSE: false))
+        if (DRPlayerManager.Inst.TakeDamage(this.SkillUser, this._damageValue, true, DRConstant.AnimType.SkillInfluenceDamage, true, fatal: false))
         {
             DRTemporaryGameData.DRActionLogData.SetReasonOfDeath(DRPhaseManager.Inst.NowWaveData.ID, RequestActionLog.ReasonOFDeath.byShot);
             DRTemporaryGameData.DRActionLogData.SetKilledEnemy(DRPhaseManager.Inst.NowWaveData.ID, this.SkillUser.MyNumber);

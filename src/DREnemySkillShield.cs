@@ -287,7 +287,7 @@ public class DREnemySkillShield : DREnemySkillBase
 			CreateReceiveEffect( i );
 
 			// モーション&表情アニメーション再生
-			PlaySkillTargetAnim( animType );
+			PlaySkillTargetAnim( animType, false );
 
 			for ( int j = 0; j < TargetList.Count; j++ )
 			{

@@ -154,7 +154,7 @@ public class DREnemySkillSlowPlayerCtrl
 			return;
 		}
 
-		float time	=	DRTime.deltaTime[ (int)DRTime.Group.Player ];
+		float time	=	DRTime.deltaTime[ (int)DRTime.Group.PlayerUnit ];
 		Time		=	Mathf.Max( 0.0f, Time - time );
 		UpdateIcon();
 

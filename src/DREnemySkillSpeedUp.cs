@@ -195,7 +195,7 @@ public class DREnemySkillSpeedUp : DREnemySkillBase
 			&& phase != DRConstant.PhaseType.Continue )
 		{
 			CreateReceiveEffect();
-			PlaySkillTargetAnim( DRConstant.AnimType.SkillInfluencePositive );
+			PlaySkillTargetAnim( DRConstant.AnimType.SkillInfluencePositive, false );
 			SetAddSpeed();
 			// CheckWaveMove runs after the speed is added, so it sees the new total.
 			DREnemyManager.Inst.CheckWaveMove( false );

@@ -458,7 +458,7 @@ public class DREnemySpecialShot : DREnemyShotBase
 	/// <param name="isDamageAmplifyEnable"></param>
 	/// <param name="isEnabledBreakableShotDamageRatio"></param>
 	/// <param name="destroyShot">この呼び出しで対象の弾を破壊するかどうか。QATESTで弾との挙動を暫定対応</param>
-	public void TakeDamage(DRPlayerShotBase playerShot, int damage, bool? isMinimumDamage, DRConstant.AttributeRelativeMeritsType advantage, bool isCleanHit, bool isDamageAmplifyEnable, bool isEnabledBreakableShotDamageRatio, bool destroyShot, bool isBattleItemSkill, bool ignoreDisplayDamage)
+	public void TakeDamage(DRPlayerShotBase playerShot, int damage, bool? isMinimumDamage, DRConstant.AttributeRelativeMeritsType advantage, bool isCleanHit, bool isDamageAmplifyEnable, bool isEnabledBreakableShotDamageRatio, bool destroyShot = false, bool isBattleItemSkill = false, bool ignoreDisplayDamage = false)
 	{
 		//---------------------------
 		// すでに破壊されたか判定
@@ -829,7 +829,7 @@ public class DREnemySpecialShot : DREnemyShotBase
 			labelType = DRObjectRecycleManager.EnemyDamageID.Critical;
 			break;
 		case DRConstant.AttributeRelativeMeritsType.Disadvantage:
-			labelType = DRPlayerManager.Inst.HasLeaderSkillIgnoreDamageDisadvantage ? DRObjectRecycleManager.EnemyDamageID.Normal: DRObjectRecycleManager.EnemyDamageID.Resit;
+			labelType = DRPlayerManager.Inst.HasLeaderSkillIgnoreDamageDisadvantage ? DRObjectRecycleManager.EnemyDamageID.Normal: DRObjectRecycleManager.EnemyDamageID.Resist;
 			break;
 		case DRConstant.AttributeRelativeMeritsType.None:
 		default:

@@ -311,7 +311,7 @@ public class DREquipmentListManager : MonoBehaviour
         if (UserEquipmentDataList.Count > 0)
         {
             //http://forum.unity3d.com/threads/scrollview-performance-issues-with-lots-of-elements.157568/
-            NowEquipmentListData.ScrollListData.RefreshList(DRScrollListData.ListType.Vertical, UserEquipmentDataList.Count, OnEquipmentElementVisible);
+            NowEquipmentListData.ScrollListData.RefreshList(DRScrollListData.ListType.Vertical, UserEquipmentDataList.Count, OnEquipmentElementVisible, true);
         }
     }
 
@@ -351,7 +351,7 @@ public class DREquipmentListManager : MonoBehaviour
         // Rows are actionable by default; equippability is checked only in the Base list type.
         bool canAction = true;
 
-        if (DREquipmentSelectUIUtility.ListType == DREquipmentSelectUIUtility.ListTypeID.Base)
+        if (DREquipmentSelectUIUtility.ListType == DREquipmentSelectUIUtility.ListTypeID.SelectAttachEquipment)
         {
             canAction = UserEquipmentDataList[realIndex].IsCanEquip();
         }

@@ -32,7 +32,7 @@ public class DRExchangeRewardsLimitTimeLabelSetter : DRObserverSyncComponentBase
 		{
 			// baseText is used as a format string with MaxExchangeCount as argument {0}; a
 			// PeriodType of None, or a null limit, leaves the label empty.
-			labelText = rewardData.PeriodType == DRData.EExchangePeriodType.None ? string.Empty : string.Format(baseText, rewardData.MaxExchangeCount);
+			labelText = rewardData.PeriodType == DRData.EExchangePeriodType.Forever ? string.Empty : string.Format(baseText, rewardData.MaxExchangeCount);
 		}
 
 		refContent.text = "[ff0000]" + labelText + "[-]";

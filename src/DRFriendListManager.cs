@@ -193,7 +193,7 @@ public class DRFriendListManager : MonoBehaviour
 		RefFriendScrollListData.DammyElementWidget.height = 1;
 		if (listCount > 0)
 		{
-			RefFriendScrollListData.RefreshList(DRScrollListData.ListType.Vertical, listCount, OnFriendElementVisible);
+			RefFriendScrollListData.RefreshList(DRScrollListData.ListType.Vertical, listCount, OnFriendElementVisible, true);
 		}
 		RefSlideFadeUIData.SortingAdditionalUIDataHeight();
 	}

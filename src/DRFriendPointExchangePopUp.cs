@@ -117,7 +117,7 @@ public class DRFriendPointExchangePopUp : DRPopUpWindowBase
         // most recent frame.
         if (this.IsFaildInputString)
         {
-            DRPopUpUtility.CreateAlertPopup(string.Empty, Localization.Get("Gacha_Friend_Point_Exchange_Faild_Input"), Localization.Get("Common_Close"));
+            DRPopUpUtility.CreateAlertPopup(string.Empty, Localization.Get("Gacha_Friend_Point_Exchange_Faild_Input"), Localization.Get("Common_Close"), DRCommonPopUpFrameBase.EButtonStyle.Blue, DRCommonPopUpUIBase.EPriorityLevel.Normal);
             return;
         }
 

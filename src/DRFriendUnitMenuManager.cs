@@ -212,7 +212,7 @@ public class DRFriendUnitMenuManager : MonoBehaviour {
 	{
 		// #606
 		DRTemporaryGameData.FriendMenuPropearty.IsMoveToUnitDetailFromFriendDetail = true;
-		DRCommonUIUtility.ChangeUnitDetailScene(DRTemporaryGameData.DRSceneNameHistory.NowSceneName, this.FriendData.LeaderUnit);
+		DRCommonUIUtility.ChangeUnitDetailScene(DRTemporaryGameData.DRSceneNameHistory.NowSceneName, this.FriendData.LeaderUnit, true);
 	}
 	
 	/// <summary>フレンド削除ボタンをおされた場合.

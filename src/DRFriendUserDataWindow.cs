@@ -167,7 +167,8 @@ public class DRFriendUserDataWindow : DRUserDataWindowBase
 				string.Empty,
 				Localization.Get("Yell_Transmission_Impossible"),
 				Localization.Get("Common_Close"),
-				DRCommonPopUpFrameBase.EButtonStyle.Blue
+				DRCommonPopUpFrameBase.EButtonStyle.Blue,
+				DRCommonPopUpUIBase.EPriorityLevel.Normal
 				);
 			return;
 		}
@@ -211,7 +212,7 @@ public class DRFriendUserDataWindow : DRUserDataWindowBase
 					};
 		
 		// ポップアップ
-		DRPopUpUtility.CreateYesNoPopup(Localization.Get("Friend_List_Best_Request"), Localization.Format("Friend_Best_Friend_Request_Message", FriendData.Player.Name), callback, closeCallback);
+		DRPopUpUtility.CreateYesNoPopup(Localization.Get("Friend_List_Best_Request"), Localization.Format("Friend_Best_Friend_Request_Message", FriendData.Player.Name), callback, closeCallback, DRCommonPopUpUIBase.EBackKeyButtonType.Button2);
 	}
 	
 	protected override void SettingLevelLabel()
@@ -252,7 +253,8 @@ public class DRFriendUserDataWindow : DRUserDataWindowBase
 			Localization.Get("Yell_Send_Title"),
 			string.Format(Localization.Get("Yell_Send_Message"), DRData.DRDataManager.Instance.ParameterManager.YellParameters.SenderStaminaRecoveryValue),
 			Localization.Get("Common_Close"),
-			DRCommonPopUpFrameBase.EButtonStyle.Blue
+			DRCommonPopUpFrameBase.EButtonStyle.Blue,
+			DRCommonPopUpUIBase.EPriorityLevel.Normal
 			);
 		// The button state is read again from FriendData, which is expected to be marked as yelled
 		// by the time this succeeds.

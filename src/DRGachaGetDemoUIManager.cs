@@ -179,8 +179,8 @@ public class DRGachaGetDemoUIManager : MonoBehaviour
                     DRSceneTransCtrl.Inst.PushScene(
                         "ContinuityGachaResultScene",
                         DRFadeManager.FadeType.WhiteFadeLong,
-                        pushInSceneStack: true,
-                        isEnableBackKey: false);
+                        isInitialize: true,
+                        canPending: false);
                 }
             }
         }
@@ -190,8 +190,8 @@ public class DRGachaGetDemoUIManager : MonoBehaviour
             DRSceneTransCtrl.Inst.PushScene(
                 "ContinuityGachaResultScene",
                 DRFadeManager.FadeType.WhiteFadeLong,
-                pushInSceneStack: true,
-                isEnableBackKey: false);
+                isInitialize: true,
+                canPending: false);
         }
     }
 
@@ -211,7 +211,7 @@ public class DRGachaGetDemoUIManager : MonoBehaviour
             DRCommonUIUtility.ChangeUnitDetailScene(
                 "GachaTopScene",
                 DRTemporaryGameData.GachaResultData.GachaGetDetailUnitData,
-                isShowPamaFromBonus: false);
+                isFriendUnit: false);
         }
         else
         {
@@ -233,8 +233,8 @@ public class DRGachaGetDemoUIManager : MonoBehaviour
             DRSceneTransCtrl.Inst.PushScene(
                 "GachaTopScene",
                 DRFadeManager.FadeType.DarkFade,
-                pushInSceneStack: true,
-                isEnableBackKey: false);
+                isInitialize: true,
+                canPending: false);
         }
     }
 
@@ -269,8 +269,8 @@ public class DRGachaGetDemoUIManager : MonoBehaviour
             DRSceneTransCtrl.Inst.PushScene(
                 "GachaTopScene",
                 DRFadeManager.FadeType.DarkFade,
-                pushInSceneStack: true,
-                isEnableBackKey: false);
+                isInitialize: true,
+                canPending: false);
         }
     }
 

@@ -166,8 +166,8 @@ public class DRGachaRecommendListManager : MonoBehaviour
                 DRScrollListData.ListType.Horizontal,
                 FeaturedUnitList.Count,
                 OnRecommendElementVisible,
-                isAutoRebound: false,
-                isInit: false);
+                isLimited: false,
+                isIgnoreResetScroll: false);
 
         if (FeaturedUnitList.Count > 1)
             StartLoopList();

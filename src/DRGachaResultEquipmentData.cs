@@ -132,8 +132,8 @@ public class DRGachaResultEquipmentData : MonoBehaviour
         DRSceneTransCtrl.Inst.PushScene(
             nextSceneName,
             DRFadeManager.FadeType.SlideFade,
-            pushInSceneStack: true,
-            isEnableBackKey: false);
+            isInitialize: true,
+            canPending: false);
 
         IsChangingScene = true;
     }

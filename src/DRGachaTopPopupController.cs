@@ -121,7 +121,7 @@ public class DRGachaTopPopupController : DRUIMonoBehaviour
 		// type allows single draws.
 		if (gachaTable.CostPerDraw != null && gachaTable.RingCostPerDraw != null) {
 			//単発引く設定が可能なガチャなら
-			if (gachaTable.RingDrawType == DRData.EDrawType.SingleDraw || gachaTable.RingDrawType == DRData.EDrawType.AllDraw) {
+			if (gachaTable.RingDrawType == DRData.EDrawType.SingleDraw || gachaTable.RingDrawType == DRData.EDrawType.BothDraw) {
 				//単発の使用量取得
 				dataManager.EconomyManager.CalculateGachaConsumptionAmount(gachaTable.ID,DRData.EGachaConsumptionAmountConsumeType.MagicStone,1,out isDailyGacha,out SingleCost,out isRingGacha,out isFixedDateGacha);
 				// The ring amount is written into MultipleCost, so that variable carries the ring
@@ -181,7 +181,7 @@ public class DRGachaTopPopupController : DRUIMonoBehaviour
 
 		if (gachaTable.CostPerDraw != null && gachaTable.RingCostPerDraw != null) {
 			//単発引く設定が可能なガチャなら
-			if (gachaTable.RingDrawType == DRData.EDrawType.MultipleDraw || gachaTable.RingDrawType == DRData.EDrawType.AllDraw) {
+			if (gachaTable.RingDrawType == DRData.EDrawType.MultipleDraw || gachaTable.RingDrawType == DRData.EDrawType.BothDraw) {
 				//単発の使用量取得
 				dataManager.EconomyManager.CalculateGachaConsumptionAmount(gachaTable.ID,DRData.EGachaConsumptionAmountConsumeType.MagicStone,count,out isDailyGacha,out SingleCost,out isRingGacha,out isFixedDateGacha);
 				dataManager.EconomyManager.CalculateGachaConsumptionAmount(gachaTable.ID,DRData.EGachaConsumptionAmountConsumeType.Ring,count,out isDailyGacha,out MultipleCost,out isRingGacha,out isFixedDateGacha);
@@ -425,7 +425,7 @@ public class DRGachaTopPopupController : DRUIMonoBehaviour
 		DRCommonPopUpUIBase.EBackKeyButtonType backKeyLocation = 
 			DRData.DRDataManager.Instance.MiscManager.Tutorial.IsFinishedTutorial ? DRCommonPopUpUIBase.EBackKeyButtonType.Button2 : DRCommonPopUpUIBase.EBackKeyButtonType.None ;
 		
-		DRCommonPopUpMessageBox.Settings settings = DRPopUpUtility.CreateYesNoPopupNotAdd(title, message, onClickDelegate, backKeyButtonType:backKeyLocation);
+		DRCommonPopUpMessageBox.Settings settings = DRPopUpUtility.CreateYesNoPopupNotAdd(title, message, onClickDelegate, null, backKeyLocation);
 		settings.OnCloseDelegate += onCloseDelegate;
 
 		// The close broadcast is added after the caller's delegate, so that delegate runs first.

@@ -101,7 +101,7 @@ public class DRGachaTopTabManager : DRUIMonoBehaviour
             {
                 // Previous-scene checks decide whether the remembered tab is kept; in every case
                 // that fails the check, the Step tab is used instead.
-                case (int)DRConstant.GachaFutterButtonType.Rare:
+                case (int)DRConstant.GachaFutterButtonType.Friend:
                     // レアガチャトップに遷移できるのは連続ガチャ結果画面、ユニット詳細、アイテム獲得演出くらい.
                     if ((DRTemporaryGameData.DRSceneNameHistory.PrevSceneName != "ContinuityGachaResultScene")
                         && (DRTemporaryGameData.DRSceneNameHistory.PrevSceneName != "UnitDetailScene")
@@ -109,26 +109,26 @@ public class DRGachaTopTabManager : DRUIMonoBehaviour
                     {
                         // Coming from any other screen shows the list tab rather than the Rare
                         // tab.
-                        DRTemporaryGameData.GachaTopData.StartSceneSelectGachaIndex = (int)DRConstant.GachaFutterButtonType.Step;
+                        DRTemporaryGameData.GachaTopData.StartSceneSelectGachaIndex = (int)DRConstant.GachaFutterButtonType.RareList;
                     }
 
                     break;
-                case (int)DRConstant.GachaFutterButtonType.Step:
+                case (int)DRConstant.GachaFutterButtonType.RareList:
                     // どの画面からでもリスト.
-                    DRTemporaryGameData.GachaTopData.StartSceneSelectGachaIndex = (int)DRConstant.GachaFutterButtonType.Step;
+                    DRTemporaryGameData.GachaTopData.StartSceneSelectGachaIndex = (int)DRConstant.GachaFutterButtonType.RareList;
                     break;
-                case (int)DRConstant.GachaFutterButtonType.Event:
+                case (int)DRConstant.GachaFutterButtonType.Rare:
                     // The Event tab is kept only if the remembered paid table is still active and
                     // still in the active paid list.
                     if (DRTemporaryGameData.GachaTopData.NowSelectActiveRareGachaTableData != null)
                     {
                         if (!DRTemporaryGameData.GachaTopData.NowSelectActiveRareGachaTableData.IsActive(DRServerTime.Time))
                         {
-                            DRTemporaryGameData.GachaTopData.StartSceneSelectGachaIndex = (int)DRConstant.GachaFutterButtonType.Step;
+                            DRTemporaryGameData.GachaTopData.StartSceneSelectGachaIndex = (int)DRConstant.GachaFutterButtonType.RareList;
                         }
                         else if (DRDataManager.Instance.EconomyManager.ActiveGachaPaidTableList.Find(data => data.ID == DRTemporaryGameData.GachaTopData.NowSelectActiveRareGachaTableData.ID) == null)
                         {
-                            DRTemporaryGameData.GachaTopData.StartSceneSelectGachaIndex = (int)DRConstant.GachaFutterButtonType.Step;
+                            DRTemporaryGameData.GachaTopData.StartSceneSelectGachaIndex = (int)DRConstant.GachaFutterButtonType.RareList;
                         }
                         else
                         {
@@ -140,13 +140,13 @@ public class DRGachaTopTabManager : DRUIMonoBehaviour
                             && (DRTemporaryGameData.DRSceneNameHistory.PrevSceneName != "WebViewScene")
                             && (DRTemporaryGameData.DRSceneNameHistory.PrevSceneName != "ItemAcquisitionScene")
                             && (DRTemporaryGameData.DRSceneNameHistory.PrevSceneName != "ContinuityGachaResultScene")
-                            ? (int)DRConstant.GachaFutterButtonType.Step
-                            : (int)DRConstant.GachaFutterButtonType.Event;
+                            ? (int)DRConstant.GachaFutterButtonType.RareList
+                            : (int)DRConstant.GachaFutterButtonType.Rare;
                         }
                     }
                     else
                     {
-                        DRTemporaryGameData.GachaTopData.StartSceneSelectGachaIndex = (int)DRConstant.GachaFutterButtonType.Step;
+                        DRTemporaryGameData.GachaTopData.StartSceneSelectGachaIndex = (int)DRConstant.GachaFutterButtonType.RareList;
                     }
 
                     break;
@@ -158,16 +158,16 @@ public class DRGachaTopTabManager : DRUIMonoBehaviour
                     {
                         // Ticket is kept only on return from a draw result, unit detail or item
                         // acquisition; otherwise Step is used.
-                        DRTemporaryGameData.GachaTopData.StartSceneSelectGachaIndex = (int)DRConstant.GachaFutterButtonType.Step;
+                        DRTemporaryGameData.GachaTopData.StartSceneSelectGachaIndex = (int)DRConstant.GachaFutterButtonType.RareList;
                     }
                     break;
-                case (int)DRConstant.GachaFutterButtonType.Exchange:
+                case (int)DRConstant.GachaFutterButtonType.FragmentSoul:
                     // 欠片交換チケットに遷移できるのはユニット詳細、Webviewくらい.
                     if ((DRTemporaryGameData.DRSceneNameHistory.PrevSceneName != "UnitDetailScene")
                         && (DRTemporaryGameData.DRSceneNameHistory.PrevSceneName != "WebViewScene"))
                     {
                         // Exchange is kept only on return from unit detail or the web view.
-                        DRTemporaryGameData.GachaTopData.StartSceneSelectGachaIndex = (int)DRConstant.GachaFutterButtonType.Step;
+                        DRTemporaryGameData.GachaTopData.StartSceneSelectGachaIndex = (int)DRConstant.GachaFutterButtonType.RareList;
                     }
                     // An index outside the listed cases falls through unchanged and is used as is.
                     break;

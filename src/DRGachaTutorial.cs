@@ -53,7 +53,7 @@ public class DRGachaTutorial : DRTutorialStarter
         DRSceneTransCtrl.Inst.PushScene(
             "ResourceDownloadScene",
             DRFadeManager.FadeType.DarkFade,
-            pushInSceneStack: true,
-            isEnableBackKey: false);
+            isInitialize: true,
+            canPending: false);
     }
 }

@@ -203,7 +203,7 @@ public class DRGiftBoxManager : DRPopUpWindowBase
         PopupSettings.Button2Text = Localization.Get("Common_No");
         PopupSettings.BackButtonType = DRCommonPopUpUIBase.EBackKeyButtonType.Button2;
         PopupSettings.Message = message;
-        PopupSettings.MessageSize = 24f;
+        PopupSettings.MessageSize = 24;
         PopupSettings.OnClickDelegate = OnClickDelegate;
         PopupSettings.OnCloseDelegate = closeDelegate;
         DRPopUpUtility.Add(PopupSettings);

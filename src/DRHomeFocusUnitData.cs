@@ -207,7 +207,7 @@ public class DRHomeFocusUnitData : MonoBehaviour
         DRData.DRDataPlayerUnitInstance unitData = GetFocusUnitData();
         // 3D display needs both the 3D setting and trust rank Three or higher; otherwise the 2D
         // art is used even when 3D is chosen.
-        bool show3dMode = DRMyHero.Instance.Is3DMode() && unitData.TrustyRank >= DRData.ETrusty.eTrusty.Three;
+        bool show3dMode = DRMyHero.Instance.Is3DMode() && unitData.TrustyRank >= DRData.ETrustyRank.Gold;
 
         // 3D
         if (show3dMode)

@@ -316,7 +316,7 @@ public class DRHomeTopEventBannerManager : MonoBehaviour
         //List 재구성
         if (false == IsUnderZeroCount)
         {
-            this.RefScrollListData.RefreshList(DRScrollListData.ListType.Horizontal, this.BannerItemListCount, this.OnBannerElementVisible);
+            this.RefScrollListData.RefreshList(DRScrollListData.ListType.Horizontal, this.BannerItemListCount, this.OnBannerElementVisible, false);
         }
 
         //우측 스크롤 허용

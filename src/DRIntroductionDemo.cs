@@ -82,6 +82,15 @@ public class DRIntroductionDemo : MonoBehaviour
 		ChangeType(IntroductionType.IntroduceEnd);
 	}
 
+	/// <summary> シーン終了：演出を消す </summary>
+	public void ClearDemo()
+	{
+		Type = IntroductionType.None;
+		StateTime = 0.0f;
+		SkipTime = 0.0f;
+		enabled = false;
+	}
+
 	/// <summary> 演出を全て飛ばして終える </summary>
 	public void SkipDemoAll()
 	{

@@ -39,7 +39,7 @@ public class DRLockLaserTargetSetCtrl : MonoBehaviour {
 
     public void Init(DRCharacterCtrlBase character, float remainSeconds, DRData.DRDataGun gunData, bool isNormalShot) {
         _character = character;
-        _timeGroup = _character is DRPlayerCtrl ? DRTime.Group.Player : DRTime.Group.Enemy;
+        _timeGroup = _character is DRPlayerCtrl ? DRTime.Group.PlayerUnit : DRTime.Group.EnemyUnit;
         _remainSeconds = remainSeconds;
         _gunData = gunData;
         _isNormalShot = isNormalShot;

@@ -81,7 +81,7 @@ public class DRMissionDataListManager : MonoBehaviour
         // visits skip it.
         if (!DRPlayerPrefs.HasKey(DRCommonUIUtility.FirstMissionCautionSaveKey))
         {
-            DRPopUpUtility.CreateAlertPopup(Localization.Get("Mission_First_Caution_Title"), Localization.Get("Mission_First_Caution_Message"), Localization.Get("Common_Close"), DRCommonPopUpFrameBase.EButtonStyle.Blue);
+            DRPopUpUtility.CreateAlertPopup(Localization.Get("Mission_First_Caution_Title"), Localization.Get("Mission_First_Caution_Message"), Localization.Get("Common_Close"), DRCommonPopUpFrameBase.EButtonStyle.Blue, DRCommonPopUpUIBase.EPriorityLevel.Normal);
             DRPlayerPrefs.SetString(DRCommonUIUtility.FirstMissionCautionSaveKey, bool.TrueString);
         }
 
@@ -386,7 +386,7 @@ public class DRMissionDataListManager : MonoBehaviour
         if (MissionDataListCount > 0)
         {
             // RefreshList runs only when there is at least one entry.
-            RefMissionDataScrollListData.RefreshList(DRScrollListData.ListType.Vertical, MissionDataListCount, OnMissionDataElementVisible);
+            RefMissionDataScrollListData.RefreshList(DRScrollListData.ListType.Vertical, MissionDataListCount, OnMissionDataElementVisible, true);
         }
 
         RefSlideFadeUIData.SortingAdditionalUIDataHeight();

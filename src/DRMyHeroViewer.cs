@@ -235,7 +235,7 @@ public class DRMyHeroViewer : MonoBehaviour {
 		// 歩く or 走る
 		int idx = Random.Range( 0, 2 );
 		// Watk is spelled as the enum defines it.
-		DRConstant.AnimType anim = idx == 0 ? DRConstant.AnimType.Watk : DRConstant.AnimType.Run;
+		DRConstant.AnimType anim = idx == 0 ? DRConstant.AnimType.Walk : DRConstant.AnimType.Run;
 		
 		// 移動アニメーション
 		_unitDetailModelCtrl.PlayAnimation( anim, false );

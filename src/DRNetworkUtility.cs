@@ -5,6 +5,7 @@ using DRData;
 using DRResourceConstant;
 using static DRTemporaryGameData;
 using System.IO;
+using File = System.IO.File;
 using System.Linq;
 using System.Collections.Generic;
 using WebApi;
@@ -372,7 +373,7 @@ class DRNetworkUtility
         /// <param name="userPartyId"></param>
         public static void SaveQuestParams(long assistUserId, long assistUserUnitId, long questId, long userPartyId, bool requestSubQuest, long specialSallyId)
         {
-            DRDataPlayer otherUser = DRDataManager.Instance.UserManager.GetPlayer(assistUserId, inludeOtherPlayer: true);
+            DRDataPlayer otherUser = DRDataManager.Instance.UserManager.GetPlayer(assistUserId, true);
             //プレイヤが存在するなら保存する。
             if (otherUser != null)
             {

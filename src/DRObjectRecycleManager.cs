@@ -2502,7 +2502,7 @@ public class DRObjectRecycleManager : MonoBehaviour {
             if (RefShotFieldEffectData[9].ReserveCount < effectValue)  RefShotFieldEffectData[9].ReserveCount = effectValue;
             // This slot gets three times the base count, so with a base of 1 it holds 3.
             if (RefShotFieldEffectData[10].ReserveCount < effectValue * 3)  RefShotFieldEffectData[10].ReserveCount = effectValue * 3;
-        } else if (fieldData.FieldType == DRData.DRDataShotField.Type.Falling) {
+        } else if (fieldData.Effect == DRData.EShotFieldEffect.Invalid) {
             if (RefShotFieldEffectData[0].ReserveCount < effectValue) RefShotFieldEffectData[0].ReserveCount = effectValue;
             if (RefShotFieldEffectData[1].ReserveCount < effectValue) RefShotFieldEffectData[1].ReserveCount = effectValue;
             if (RefShotFieldEffectData[2].ReserveCount < effectValue * 3) RefShotFieldEffectData[2].ReserveCount = effectValue * 3; // 魔王分*3.
@@ -3841,7 +3841,7 @@ public class DRObjectRecycleManager : MonoBehaviour {
     /// 敵用爆発弾ショットを取得
     /// </summary>
     /// <param name="effId">(入) 取得するエフェクトのIDです</param>
-    public DRRecycleEffect GetEnemySpecialDestroyEffect(int effId) {
+    public DRRecycleEffect GetEnemySpecialDestroyEffect(int effId = 0) {
         return GetEffectData(effId, RefEnemySpecialDestroyEffectData, EnemySpecialDestroyEffectList, LoadEnemySpecialDestroyEffectList);
     }
 
@@ -3857,7 +3857,7 @@ public class DRObjectRecycleManager : MonoBehaviour {
     /// 敵用必殺ショットを取得
     /// </summary>
     /// <param name="effId">(入) 取得するエフェクトのIDです</param>
-    public DRRecycleEffect GetEnemySpecialShootEffect(int effId) {
+    public DRRecycleEffect GetEnemySpecialShootEffect(int effId = 0) {
         return GetEffectData(effId, RefEnemySpecialShootEffectData, EnemySpecialShootEffectList, LoadEnemySpecialShootEffectList);
     }
 

@@ -15,13 +15,13 @@ public class DROptionShotEffectContainer : MonoBehaviour
 	/// </summary>
 	private void OnDestroy()
 	{
-        if ( this.StartEffect )
+        if ( this.StartEffect != null )
         {
             this.StartEffect.Despawn();
 		    this.StartEffect = null;
         }
 
-        if ( this.LoopEffect )
+        if ( this.LoopEffect != null )
         {
             this.LoopEffect.Despawn();
 		    this.LoopEffect = null;

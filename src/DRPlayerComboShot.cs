@@ -145,7 +145,7 @@ public class DRPlayerComboShot : DRPlayerShotBase
 		DRRecycleEffect shotHitEffect = isInvalid ? 
 			DRObjectRecycleManager.Inst.GetCommonShotEffect(DRObjectRecycleManager.CommonShotEffectID.HitEffectInvalid) : 
 			DRObjectRecycleManager.Inst.GetComboShotEffect(DRObjectRecycleManager.ComboShotEffectID.ShotHitEffect);
-		shotHitEffect.Setup(DRTime.Group.Other, parent: parentTransform, pos: effectPosition);
+		shotHitEffect.Setup(DRTime.Group.Other, parent: parentTransform, worldPos: effectPosition);
 		if (isInvalid) {
 			shotHitEffect.EffectColor = DRConstant.NothingColor;
 		}

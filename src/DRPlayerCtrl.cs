@@ -967,7 +967,7 @@ public class DRPlayerCtrl : DRCharacterCtrlBase {
 				foreach (var element in normalSKList)
 				{
 					DRData.DRDataActiveSkillActionPlayer outDrDataActiveSkillActionPlayer;
-					int outRemainder;
+					DRData.DRDataActiveSkillActionPlayer outRemainder;
 					// Draw receives the same roll for each element in turn, and the first element
 					// that accepts it becomes the selected skill.
 					if(element.Draw(random, out outDrDataActiveSkillActionPlayer, out outRemainder))
@@ -1638,7 +1638,7 @@ public class DRPlayerCtrl : DRCharacterCtrlBase {
         while (true) {
             // The effect lifetime is counted down first, so the shot waits at least as long as the
             // pickup effect is shown and until the battle state allows firing.
-            effectLifeTime -= DRTime.deltaTime[(int)DRTime.Group.World];
+            effectLifeTime -= DRTime.deltaTime[(int)DRTime.Group.Other];
             if (false == DRPlayerManager.Inst.PauseActiveTime &&
                 DRConstant.PhaseType.Active == DRPhaseManager.Inst.NowPhase &&
                 false == enemyManager.IsUseStaticSkill &&
@@ -1755,7 +1755,7 @@ public class DRPlayerCtrl : DRCharacterCtrlBase {
 
 		// 射撃中.
 		if (IsCanCalcActiveTime)			// 使用できるカーソルがユニットの真上にあると射撃を使用しているフラグが立つ.
-			_activeTimeRemaining -= DRTime.deltaTime [(int)DRTime.Group.World];
+			_activeTimeRemaining -= DRTime.deltaTime [(int)DRTime.Group.Other];
 
 		if(0f < _activeTimeRemaining)
 		{
@@ -1787,7 +1787,7 @@ public class DRPlayerCtrl : DRCharacterCtrlBase {
 
 	void CalcRecoverActiveTime()
 	{
-		_activeTimeRemaining += DRTime.deltaTime[(int)DRTime.Group.World] * _recoverActiveTimeSpeed;
+		_activeTimeRemaining += DRTime.deltaTime[(int)DRTime.Group.Other] * _recoverActiveTimeSpeed;
 
 		Mathf.Clamp(_activeTimeRemaining, 0f, _activeTimeMax);
 
@@ -1806,7 +1806,7 @@ public class DRPlayerCtrl : DRCharacterCtrlBase {
 
 	void CalcSmallRecoverActiveTime()
 	{		
-		_activeTimeRemaining += DRTime.deltaTime [(int)DRTime.Group.World] * _smallRecoverActiveTimeSpeed;
+		_activeTimeRemaining += DRTime.deltaTime [(int)DRTime.Group.Other] * _smallRecoverActiveTimeSpeed;
 
 		// Small recovery is capped at the current max.
 		if (_activeTimeMax < _activeTimeRemaining)

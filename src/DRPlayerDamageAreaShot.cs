@@ -130,7 +130,7 @@ public class DRPlayerDamageAreaShot : DRPlayerShotBase
         SysSound sound = SysGame.Sound;
         // Stops the looping sound if the shot is destroyed by any route, not only through the
         // fade-out in Update.
-        sound.Stop(this.SEID, SysSound.FadeTimeType.Early);
+        sound.Stop(this.SEID, SysSound.FadeTimeType.Short);
     }
 
     /// <summary>
@@ -207,7 +207,7 @@ public class DRPlayerDamageAreaShot : DRPlayerShotBase
                     _endEffect.MyTransform.parent = DRBattleUtility.Inst.RefShotEffectTrans;
                     _endEffect.Play(false);
                     SysSound sound = SysGame.Sound;
-                    sound.Stop(this.SEID, SysSound.FadeTimeType.Early);
+                    sound.Stop(this.SEID, SysSound.FadeTimeType.Short);
                 }
 
                 // Destroy triggers OnDestroy, which despawns the loop effect and stops the sound
@@ -528,7 +528,7 @@ public class DRPlayerDamageAreaShot : DRPlayerShotBase
         // the enemy's size.
         enemy.TakeDamage(this, damage, isDead, 0.1f, result, isCleanHit, isDamageAmplifyEnable,
             GetDeathAnimation(enemy.EnemyUnitData.Size),
-            isFixedHitMotion: true);
+            isSpecialAction: true);
 
         //速度減衰判定（通常ショットのみ）
         if (IsNormalShot == true)
@@ -743,7 +743,7 @@ public class DRPlayerDamageAreaShot : DRPlayerShotBase
             //ダメージを与える
             temp.Enemy.TakeDamage(this, damage, isDead,0.1f, result, temp.IsCleanHit, temp.IsDamageAmplifyEnable,
                 GetDeathAnimation(temp.Enemy.EnemyUnitData.Size),
-                isFixedHitMotion: true);
+                isSpecialAction: true);
 
             //速度減衰判定（通常ショットのみ）
             if (IsNormalShot == true)

@@ -333,8 +333,8 @@ public class DRPlayerFeverMoveCmd : DRPlayerCmdBase
 				effect.Setup(DRTime.Group.Item, parentObj, PlayerCtrl.MyTransform.position);
 				effect.Play();
 			}
-			SysGame.Sound.PlayVoicePlayer(DRData.EVoiceType.FeverCheer, cuesheet2: "VO_Ply_Fever_Cheer", obj: PlayerCtrl.gameObject, unitData: PlayerCtrl.UnitData);
-			SysGame.Sound.PlaySE(cuesheet2: "SE_Btl_Ply_Fever", obj: PlayerCtrl.gameObject);
+			SysGame.Sound.PlayVoicePlayer(DRData.EVoiceType.FeverCheer, cueName: "VO_Ply_Fever_Cheer", playerObject: PlayerCtrl.gameObject, playerUnitData: PlayerCtrl.UnitData);
+			SysGame.Sound.PlaySE(cueName: "SE_Btl_Ply_Fever", parentObj: PlayerCtrl.gameObject);
 
 			PlayerCtrl.AnimCtrl.PlayHighPriorityAnim(DRConstant.AnimType.Shot, false, -1);
 		}
@@ -397,14 +397,14 @@ public class DRPlayerFeverMoveCmd : DRPlayerCmdBase
 	private bool DamageEnemy(DREnemyCtrlBase enemy)
 	{
 		enemy.TakeDamage(
-			attackUnit: null,
+			causeObj: null,
 			damage: GetDamageValue(enemy),
-			isCritical: null,
-			flyPower: 0.1f,
-			attributeRelativeType: DRConstant.AttributeRelativeMeritsType.None,
-			isIgnoreDefanceBuff: false,
-			isEffectOnly: false,
-			animType: DRConstant.AnimType.ShotDie00
+			isMinimumDamage: null,
+			comboGauge: 0.1f,
+			advantage: DRConstant.AttributeRelativeMeritsType.None,
+			isCleanHit: false,
+			isDamageAmplifyEnable: false,
+			dieAnimType: DRConstant.AnimType.ShotDie00
 			);
 		return true;
 	}

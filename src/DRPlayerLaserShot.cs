@@ -402,12 +402,12 @@ public class DRPlayerLaserShot : DRPlayerShotBase
 		bool isDamageAmplifyEnable = DRBattleUtility.Inst.IsDamageAmplifyEnable(Ctrl, special);
 
 		// ダメージ計算.
-		int realDamage;
-		bool isCri;
+		int realDamage = 0;
+		bool isCri = false;
 
 		// Enemy shots are damaged right away, not queued, because this is outside the
 		// DelayHitInfoList path.
-		DRDamageUtility.PlayerShotDamageEnemySpecialShot(out realDamage, out isCri,	damage, breakRatio, shotElement,
+		DRDamageUtility.PlayerShotDamageEnemySpecialShot(ref realDamage, ref isCri,	damage, breakRatio, shotElement,
 		                                                 shotResistanceKind, isDefenseIgnoring, Ctrl, special, minDamage, increaseRate,
 		                                                 isCleanHit, isDamageAmplifyEnable, 0);
 
@@ -476,10 +476,10 @@ public class DRPlayerLaserShot : DRPlayerShotBase
 		bool isDamageAmplifyEnable = DRBattleUtility.Inst.IsDamageAmplifyEnable(Ctrl, special);
 
 		// ダメージ計算.
-		int realDamage;
-		bool isCri;
+		int realDamage = 0;
+		bool isCri = false;
 
-		DRDamageUtility.PlayerShotDamageEnemySpecialShot(out realDamage, out isCri,	damage, breakRatio, shotElement,
+		DRDamageUtility.PlayerShotDamageEnemySpecialShot(ref realDamage, ref isCri,	damage, breakRatio, shotElement,
 		                                                 shotResistanceKind, isDefenseIgnoring, Ctrl, special, minDamage, increaseRate,
 		                                                 isCleanHit, isDamageAmplifyEnable, 0);
 
@@ -670,10 +670,10 @@ public class DRPlayerLaserShot : DRPlayerShotBase
 			float increaseRate = (IsNormalShot == false) ? Ctrl.ReceivedSkillEffect.SkillDamageIncrease : 1.0f;
 
 			// ダメージ計算.
-			int realDamage;
-			bool isCri;
+			int realDamage = 0;
+			bool isCri = false;
 
-			DRDamageUtility.PlayerShotDamage(out realDamage, out isCri, ShotLaserData.Damage,
+			DRDamageUtility.PlayerShotDamage(ref realDamage, ref isCri, ShotLaserData.Damage,
 			                                 ShotLaserData.Element, ShotLaserData.DamageResistanceKind, ShotLaserData.IsDefenseIgnoring,
 			                                 Ctrl, hitInfo.Enemy, ShotLaserData.MinimumDamage, increaseRate, hitInfo.IsCleanHit, hitInfo.IsDamageAmplifyEnable);
 

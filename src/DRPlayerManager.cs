@@ -249,7 +249,7 @@ public class DRPlayerManager : DRCharacterManager
     /// </summary>
     private class DRStateBattleStart : DRState<DRPlayerManager>
     {
-        public DRStateBattleStart() : base((int)DRConstant.CharacterStateType.BattleStart, "BattleStart") { }
+        public DRStateBattleStart() : base((int)DRConstant.CharacterStateType.Start, "BattleStart") { }
 
         /// <summary>
         /// 処理開始
@@ -439,7 +439,7 @@ public class DRPlayerManager : DRCharacterManager
 
             if (endCmd && beActive)
             {
-                DRBattleUtility.Inst.BroadcastMessageForControllers("OnFinishedWaitAttackPlayerMove");
+                DRBattleUtility.Inst.BroadcastMessageForControllers("OnFinishedWaitAttackPlayerMove", SendMessageOptions.DontRequireReceiver);
             }
         }
 
@@ -1015,7 +1015,7 @@ public class DRPlayerManager : DRCharacterManager
 
     protected void OnBattleStartStarted()
     {
-        StateMachine.ChangeState(StateList[(int)DRConstant.CharacterStateType.BattleStart]);
+        StateMachine.ChangeState(StateList[(int)DRConstant.CharacterStateType.Start]);
     }
 
     protected void OnInitialWaveStarted()
@@ -1070,7 +1070,7 @@ public class DRPlayerManager : DRCharacterManager
             && ActivePlayerCtrl != null
             && !PauseActiveTime)
         {
-            RefCommandButtonCtrl.Show(ActivePlayerCtrl);
+            RefCommandButtonCtrl.Show(ActivePlayerCtrl, false);
         }
     }
 
@@ -1078,7 +1078,7 @@ public class DRPlayerManager : DRCharacterManager
     {
         if (DRPhaseManager.Inst.NowPhase == DRConstant.PhaseType.Active)
         {
-            RefCommandButtonCtrl.Show(ActivePlayerCtrl);
+            RefCommandButtonCtrl.Show(ActivePlayerCtrl, false);
         }
     }
 
@@ -1438,7 +1438,7 @@ public class DRPlayerManager : DRCharacterManager
         // The maximum is taken from the summed current HP, so the battle starts at full health.
         RefUIInfoBarHealth.ValueMax = PlayerHPMax = PlayerHP;
         RefUIInfoBarHealth.Value = PlayerHP;
-        RefUIInfoBarHealth.SyncTrail();
+        RefUIInfoBarHealth.SyncTrail(true);
         RefUIInfoBarHealth.Reset();
         HasLeaderSkillIgnoreDamageDisadvantage = DRLeaderSkillUtility.HasLeaderSkillIgnoreDamageDisadvantage();
         IsInitLeaderSkill = true;
@@ -1795,7 +1795,7 @@ public class DRPlayerManager : DRCharacterManager
             // The damage motion is skipped when the hit is lethal or when the caller passes
             // AnimType.None.
             if (0 < PlayerHP
-                && damageAnimType != DRConstant.AnimType.None)
+                && damageAnimType != DRConstant.AnimType.Noting)
             {
                 // プレイヤーが生きてたらダメージモーション再生
                 for (int i = 0; i < DRPlayerManager.Inst.RefPlayerCtrls.Length; i++)
@@ -2016,7 +2016,7 @@ public class DRPlayerManager : DRCharacterManager
             // 完了していたらプレイヤーを見つけて終了する。
             foreach (DRPlayerCtrl playerCtrl in RefPlayerCtrls)
             {
-                if (playerCtrl.ActiveTimeRecoverState == DRPlayerCtrl.EActiveTimerRecoverState.Complete)
+                if (playerCtrl.ActiveTimeRecoverState == DRPlayerCtrl.EActiveTimerRecoverState.Stop)
                 {
                     isActionPlayer = true;
                     break;
@@ -2259,7 +2259,7 @@ public class DRPlayerManager : DRCharacterManager
     {
         DoActiveAction(playerObj);
 
-        DRBattleUtility.Inst.BroadcastMessageForControllers("OnPressedWaitAttackButton");
+        DRBattleUtility.Inst.BroadcastMessageForControllers("OnPressedWaitAttackButton", SendMessageOptions.DontRequireReceiver);
     }
 
     private bool IsAllUnitAttackSkillInvoked(GameObject playerObj)
@@ -3195,7 +3195,7 @@ public class DRPlayerManager : DRCharacterManager
     protected void CancelActiveTimePhase()
     {
         DRUtility.DestroyActivePhaseEffect();
-        DRBattleUtility.Inst.BroadcastMessageForControllers("OnFinishedAttackByAttackPhase");
+        DRBattleUtility.Inst.BroadcastMessageForControllers("OnFinishedAttackByAttackPhase", SendMessageOptions.DontRequireReceiver);
     }
 
     /// <summary>

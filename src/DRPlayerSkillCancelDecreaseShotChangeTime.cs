@@ -29,7 +29,7 @@ public class DRPlayerSkillCancelDecreaseShotChangeTime : DRPlayerSkillRecoverBas
     protected override void CreateSendEffect()
     {
         // The critical variant only changes the look of the send effect, not the amount.
-        DRRecycleEffect sendEffect = DRObjectRecycleManager.Inst.GetSkillEffect(IsCritical ? DRObjectRecycleManager.SkillEffectID.RecoverShotTimeCriticalSend : DRObjectRecycleManager.SkillEffectID.RecoverShotTimeSend);
+        DRRecycleEffect sendEffect = DRObjectRecycleManager.Inst.GetSkillEffect(IsCritical ? DRObjectRecycleManager.SkillEffectID.RecoverShotTimeSendCritical : DRObjectRecycleManager.SkillEffectID.RecoverShotTimeSendNormal);
         sendEffect.Setup(DRTime.Group.PlayerUnit, SkillUser.MyTransform, SkillUser.MyTransform.position, DRConstant.PlayerSkillEffectRotation);
         sendEffect.Play();
 

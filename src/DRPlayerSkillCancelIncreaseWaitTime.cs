@@ -28,7 +28,7 @@ public class DRPlayerSkillCancelIncreaseWaitTime : DRPlayerSkillRecoverBase
     protected override void CreateSendEffect()
     {
         // This reuses the charge-shot effect IDs and sound.
-        DRRecycleEffect sendEffect = DRObjectRecycleManager.Inst.GetSkillEffect(IsCritical ? DRObjectRecycleManager.SkillEffectID.RecoverShotTimeCriticalSend : DRObjectRecycleManager.SkillEffectID.RecoverShotTimeSend);
+        DRRecycleEffect sendEffect = DRObjectRecycleManager.Inst.GetSkillEffect(IsCritical ? DRObjectRecycleManager.SkillEffectID.RecoverShotTimeSendCritical : DRObjectRecycleManager.SkillEffectID.RecoverShotTimeSendNormal);
         sendEffect.Setup(DRTime.Group.PlayerUnit, SkillUser.MyTransform, SkillUser.MyTransform.position, DRConstant.PlayerSkillEffectRotation);
         sendEffect.Play();
 

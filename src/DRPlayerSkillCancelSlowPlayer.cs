@@ -28,7 +28,7 @@ public class DRPlayerSkillCancelSlowPlayer : DRPlayerSkillRecoverBase
     protected override void CreateSendEffect()
     {
         // This uses the same effect IDs and sounds as the charge-shot skills.
-        DRRecycleEffect sendEffect = DRObjectRecycleManager.Inst.GetSkillEffect(IsCritical ? DRObjectRecycleManager.SkillEffectID.RecoverShotTimeCriticalSend : DRObjectRecycleManager.SkillEffectID.RecoverShotTimeSend);
+        DRRecycleEffect sendEffect = DRObjectRecycleManager.Inst.GetSkillEffect(IsCritical ? DRObjectRecycleManager.SkillEffectID.RecoverShotTimeSendCritical : DRObjectRecycleManager.SkillEffectID.RecoverShotTimeSendNormal);
         sendEffect.Setup(DRTime.Group.PlayerUnit, SkillUser.MyTransform, SkillUser.MyTransform.position, DRConstant.PlayerSkillEffectRotation);
         sendEffect.Play();
 

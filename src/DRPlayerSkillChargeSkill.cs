@@ -47,7 +47,7 @@ public class DRPlayerSkillChargeSkill : DRPlayerSkillRecoverBase
     /// <summary>エフェクトの生成</summary>
     protected override void CreateSendEffect()
     {
-        DRRecycleEffect sendEffect = DRObjectRecycleManager.Inst.GetSkillEffect(IsCritical ? DRObjectRecycleManager.SkillEffectID.ChargeSkillCriticalSend : DRObjectRecycleManager.SkillEffectID.ChargeSkillSend);
+        DRRecycleEffect sendEffect = DRObjectRecycleManager.Inst.GetSkillEffect(IsCritical ? DRObjectRecycleManager.SkillEffectID.ChargeSkillSendCritical : DRObjectRecycleManager.SkillEffectID.ChargeSkillSendNormal);
         sendEffect.Setup(DRTime.Group.PlayerUnit, SkillUser.MyTransform, SkillUser.MyTransform.position, DRConstant.PlayerSkillEffectRotation);
         sendEffect.Play();
 

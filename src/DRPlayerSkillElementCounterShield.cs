@@ -137,13 +137,13 @@ public class DRPlayerSkillElementCounterShield : DRPlayerSkillBase
         DRRecycleEffect sendEffect = DRObjectRecycleManager.Inst.GetSkillEffect(
             IsCritical ?
             DRObjectRecycleManager.SkillEffectID.ShieldSendCritical :
-            DRObjectRecycleManager.SkillEffectID.ShieldSend);
+            DRObjectRecycleManager.SkillEffectID.ShieldSendNormal);
         sendEffect.Setup(
             DRTime.Group.PlayerUnit,
             SkillUser.MyTransform,
             SkillUser.MyTransform.position,
             DRConstant.PlayerSkillEffectRotation);
-        sendEffect.SetLayer((int)DRSkillBase.DrawPlace.Draw3DUpperCreature);
+        sendEffect.SetLayer((int)DRSkillBase.DrawPlace.DrawUser3D);
         sendEffect.Play();
 
         SysGame.Sound.PlaySE("SE_Btl_Skill_AttackUp", sendEffect.Effect);

@@ -181,8 +181,8 @@ public class DRPlayerSkillEnemyBarrierBreak : DRPlayerSkillBase
     {
         DRRecycleEffect effect = DRObjectRecycleManager.Inst.GetSkillEffect(
             IsCritical ?
-            DRObjectRecycleManager.SkillEffectID.BarrierBreakSendCritical :
-            DRObjectRecycleManager.SkillEffectID.BarrierBreakSend);
+            DRObjectRecycleManager.SkillEffectID.EnemyDefenseDownSendCritical :
+            DRObjectRecycleManager.SkillEffectID.EnemyDefenseDownSendNormal);
         effect.Setup(
             DRTime.Group.PlayerUnit,
             SkillUser.MyTransform,

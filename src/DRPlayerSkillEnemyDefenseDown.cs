@@ -209,7 +209,7 @@ public class DRPlayerSkillEnemyDefenseDown : DRPlayerSkillBase
 		DRRecycleEffect effect = DRObjectRecycleManager.Inst.GetSkillEffect(
 			IsCritical ?
 			DRObjectRecycleManager.SkillEffectID.EnemyDefenseDownSendCritical :
-			DRObjectRecycleManager.SkillEffectID.EnemyDefenseDownSend);
+			DRObjectRecycleManager.SkillEffectID.EnemyDefenseDownSendNormal);
 		effect.Setup(
 			DRTime.Group.PlayerUnit,
 			SkillUser.MyTransform,

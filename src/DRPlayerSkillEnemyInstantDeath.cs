@@ -256,7 +256,7 @@ public class DRPlayerSkillEnemyInstantDeath : DRPlayerSkillBase
 	private void CreateSendEffect()
 	{
 		// スキル発動エフェクト
-		var recycleEffect = DRObjectRecycleManager.Inst.GetSkillEffect(IsCritical == true ? DRObjectRecycleManager.SkillEffectID.CoopSkillCantrip : DRObjectRecycleManager.SkillEffectID.EnemyInstantDeath);
+		var recycleEffect = DRObjectRecycleManager.Inst.GetSkillEffect(IsCritical == true ? DRObjectRecycleManager.SkillEffectID.EnemySkillCancelSendCritical : DRObjectRecycleManager.SkillEffectID.EnemySkillCancelSendNormal);
 		recycleEffect.Setup(DRTime.Group.PlayerUnit, SkillUser.MyTransform, SkillUser.MyTransform.position, DRConstant.PlayerSkillEffectRotation);
 		recycleEffect.Play(false);
 

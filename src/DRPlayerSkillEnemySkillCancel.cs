@@ -279,7 +279,7 @@ public class DRPlayerSkillEnemySkillCancel : DRPlayerSkillBase
 	private void CreateSendEffect()
 	{
 		// スキル発動エフェクト
-		var recycleEffect = DRObjectRecycleManager.Inst.GetSkillEffect(IsCritical == true ? DRObjectRecycleManager.SkillEffectID.CoopSkillPunish : DRObjectRecycleManager.SkillEffectID.EnemyCancelSkill);
+		var recycleEffect = DRObjectRecycleManager.Inst.GetSkillEffect(IsCritical == true ? DRObjectRecycleManager.SkillEffectID.EnemySkillCancelSendCritical : DRObjectRecycleManager.SkillEffectID.EnemySkillCancelSendNormal);
 		recycleEffect.Setup(DRTime.Group.PlayerUnit, SkillUser.MyTransform, SkillUser.MyTransform.position, DRConstant.PlayerSkillEffectRotation);
 		recycleEffect.Play(false);
 

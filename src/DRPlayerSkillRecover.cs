@@ -30,7 +30,7 @@ public class DRPlayerSkillRecover : DRPlayerSkillRecoverBase
     protected override void CreateSendEffect()
     {
         // 送るエフェクト
-        var effect = DRObjectRecycleManager.Inst.GetSkillEffect(this.IsCritical ? DRObjectRecycleManager.SkillEffectID.RecoverCritical : DRObjectRecycleManager.SkillEffectID.Recover);
+        var effect = DRObjectRecycleManager.Inst.GetSkillEffect(this.IsCritical ? DRObjectRecycleManager.SkillEffectID.RecoverSendCritical : DRObjectRecycleManager.SkillEffectID.RecoverSendNormal);
         effect.Setup(DRTime.Group.PlayerUnit, this.SkillUser.MyTransform, this.SkillUser.MyTransform.position, DRConstant.PlayerSkillEffectRotation);
         effect.SetLayer(10);
         effect.Play(false);

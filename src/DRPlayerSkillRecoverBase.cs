@@ -55,7 +55,7 @@ public class DRPlayerSkillRecoverBase : DRPlayerSkillBase
                 {
                     this.Recover();
 
-                    PlaySkillTargetAnim(DRConstant.AnimType.SkillInfluencePositive);
+                    PlaySkillTargetAnim(DRConstant.AnimType.SkillInfluencePositive, true);
 
                     if (this.ChainSkillCtrl == null || this.ChainSkillCtrl.IsNoSkillChain())
                     {

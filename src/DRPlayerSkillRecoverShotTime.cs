@@ -30,7 +30,7 @@ public class DRPlayerSkillRecoverShotTime : DRPlayerSkillRecoverBase
     //! エフェクト生成
     protected override void CreateSendEffect()
     {
-        var effect = DRObjectRecycleManager.Inst.GetSkillEffect(this.IsCritical ? DRObjectRecycleManager.SkillEffectID.RecoverShotTimeCritical : DRObjectRecycleManager.SkillEffectID.RecoverShotTime);
+        var effect = DRObjectRecycleManager.Inst.GetSkillEffect(this.IsCritical ? DRObjectRecycleManager.SkillEffectID.RecoverShotTimeSendCritical : DRObjectRecycleManager.SkillEffectID.RecoverShotTimeSendNormal);
         effect.Setup(DRTime.Group.PlayerUnit, this.SkillUser.MyTransform, this.SkillUser.MyTransform.position, DRConstant.PlayerSkillEffectRotation);
         effect.Play(false);
 

@@ -215,7 +215,7 @@ public class DRPlayerSkillReinforceAttack : DRPlayerSkillBase
     //! スキル発動声と発動エフェクトを生成する
     private void CreateSendEffect()
     {
-        var effect = DRObjectRecycleManager.Inst.GetSkillEffect(IsCritical ? DRObjectRecycleManager.SkillEffectID.ReinforceAttackSkillCritical : DRObjectRecycleManager.SkillEffectID.ReinforceAttackSkill);
+        var effect = DRObjectRecycleManager.Inst.GetSkillEffect(IsCritical ? DRObjectRecycleManager.SkillEffectID.ReinforceAttackSkillSendCritical : DRObjectRecycleManager.SkillEffectID.ReinforceAttackSkillSendNormal);
         effect.Setup(DRTime.Group.PlayerUnit, this.SkillUser.MyTransform, this.SkillUser.MyTransform.position, this.SkillUser.MyTransform.rotation);
         effect.MyTransform.localRotation = DRConstant.PlayerSkillEffectRotation;
         effect.MyTransform.localScale = new Vector3(1, 1, 1);
@@ -286,7 +286,7 @@ public class DRPlayerSkillReinforceAttack : DRPlayerSkillBase
         // バフ演出
         this.CreateReceiveEffect();
 
-        this.PlaySkillTargetAnim(DRConstant.AnimType.SkillInfluencePositive);
+        this.PlaySkillTargetAnim(DRConstant.AnimType.SkillInfluencePositive, true);
     }
 
     //! 各状態の待ち時間を設定する

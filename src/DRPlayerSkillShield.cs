@@ -179,7 +179,7 @@ public class DRPlayerSkillShield : DRPlayerSkillBase
             break;
         }
 
-        DRObjectRecycleManager.SkillEffectID id = IsCritical == true ? DRObjectRecycleManager.SkillEffectID.ShieldDefenseCriticalSkill : DRObjectRecycleManager.SkillEffectID.ShieldDefenseSkill;
+        DRObjectRecycleManager.SkillEffectID id = IsCritical == true ? DRObjectRecycleManager.SkillEffectID.ShieldSendCritical : DRObjectRecycleManager.SkillEffectID.ShieldSendNormal;
         var effect = DRObjectRecycleManager.Inst.GetSkillEffect( id );
         effect.Setup( DRTime.Group.PlayerUnit, SkillUser.MyTransform, SkillUser.MyTransform.position, DRConstant.PlayerSkillEffectRotation );
         // Element indices start at 1 while flag indices start at 0, so flag 0 maps to element 1.
@@ -241,7 +241,7 @@ public class DRPlayerSkillShield : DRPlayerSkillBase
         // Target animation, sound and receive effects play once per call, not once per element.
         if ( ret )
         {
-            PlaySkillTargetAnim( DRConstant.AnimType.SkillInfluencePositive );
+            PlaySkillTargetAnim( DRConstant.AnimType.SkillInfluencePositive, true );
             SysGame.Sound.PlaySE("SE_Btl_Skill_AttackUp_FX");
             DRObjectRecycleManager manager = DRObjectRecycleManager.Inst;
             Vector3 scale = Vector3.one;

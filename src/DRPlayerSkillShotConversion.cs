@@ -268,7 +268,7 @@ public class DRPlayerSkillShotConversion : DRPlayerSkillBase
 
         // Overwritten on the next line; the label keeps x 0 and only the y from the label manager.
         labelTrans.localPosition = DRUtility.GetPositionToScreen( DRPhaseManager.Inst.Ref3DCamera, SkillUserTransform.position );
-        labelTrans.localPosition = new Vector3( 0.0f, DREnemySkillNameLabelManager.Inst.GetLabelPosY( skillNameLabel, isClone: false ), 0.0f );
+        labelTrans.localPosition = new Vector3( 0.0f, DREnemySkillNameLabelManager.Inst.GetLabelPosY( skillNameLabel, false, false ), 0.0f );
 
         labelComp.RefSkillNameLabel.text = SkillShotConversionData.Message();
     }

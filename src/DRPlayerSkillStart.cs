@@ -341,7 +341,7 @@ public class DRPlayerSkillStart : DRPlayerSkillBase {
     // エフェクトを出す.
     private void CreateEffect()
     {
-        var recycle = DRObjectRecycleManager.Inst.GetSkillEffect(IsCritical ? DRObjectRecycleManager.SkillEffectID.CriticalSkillStart : DRObjectRecycleManager.SkillEffectID.NormalSkillStart);
+        var recycle = DRObjectRecycleManager.Inst.GetSkillEffect(IsCritical ? DRObjectRecycleManager.SkillEffectID.SkillStartCritical : DRObjectRecycleManager.SkillEffectID.SkillStartNormal);
         recycle.Setup(DRTime.Group.PlayerUnit, SkillUser.MyTransform, SkillUser.MyTransform.position, DRConstant.PlayerSkillEffectRotation);
         // Layer 10 puts the start effect in the render layer this battle uses for it.
         recycle.SetLayer(10);

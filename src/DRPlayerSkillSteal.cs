@@ -113,7 +113,7 @@ public class DRPlayerSkillSteal : DRPlayerSkillBase
     // 失敗のみ
     private void ShowSkillMessage()
     {
-        var pop2D = Create(DrawPlace.Draw2DMiddle, RefSkillMessage, DRBattleUtility.Inst.RefSkillStartPopParentObj.transform);
+        var pop2D = Create(DrawPlace.Draw2DMiddle, RefSkillMessage, DRBattleUtility.Inst.RefSkillStartPopParentObj.transform, Side.None);
 
         var skillLabel = pop2D.GetComponent<DRPlayerSkillNameLabelComponent>();
         var tf = pop2D.transform;
@@ -122,7 +122,7 @@ public class DRPlayerSkillSteal : DRPlayerSkillBase
 
         // The position from screen coordinates is replaced right away by x 0 and a Y from the
         // label manager, which may use the first position.
-        var skillLabelPosY = DREnemySkillNameLabelManager.Inst.GetLabelPosY(pop2D);
+        var skillLabelPosY = DREnemySkillNameLabelManager.Inst.GetLabelPosY(pop2D, false, false);
         tf.localPosition = new Vector3(0, skillLabelPosY, 0f);
 
         // The message differs when a steal has already happened earlier in the battle.

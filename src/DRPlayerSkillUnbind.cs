@@ -32,7 +32,7 @@ public class DRPlayerSkillUnbind : DRPlayerSkillRecoverBase
 	protected override void CreateSendEffect()
 	{
 		// 送り側カットインエフェクト表示
-		DRRecycleEffect sendCutEffect = DRObjectRecycleManager.Inst.GetSkillEffect(DRObjectRecycleManager.SkillEffectID.RecoverShotTimeCharge + (IsCritical ? (int)DRObjectRecycleManager.SkillEffectID.Critical_Pursuit : 0));
+		DRRecycleEffect sendCutEffect = DRObjectRecycleManager.Inst.GetSkillEffect(IsCritical ? DRObjectRecycleManager.SkillEffectID.RecoverShotTimeSendCritical : DRObjectRecycleManager.SkillEffectID.RecoverShotTimeSendNormal);
         sendCutEffect.Setup(DRTime.Group.PlayerUnit, SkillUser.MyTransform, SkillUser.MyTransform.position, DRConstant.PlayerSkillEffectRotation);
 		sendCutEffect.Play();
 

@@ -138,7 +138,7 @@ public class DRPlayerSkillUnbindTime : DRPlayerSkillBase
 	/// </summary>
 	private void CreateSendEffect()
 	{
-		DRRecycleEffect sendCutEffect = DRObjectRecycleManager.Inst.GetSkillEffect(DRObjectRecycleManager.SkillEffectID.ReinforceAttackCharge + (IsCritical ? (int)DRObjectRecycleManager.SkillEffectID.Critical_Pursuit : 0));
+		DRRecycleEffect sendCutEffect = DRObjectRecycleManager.Inst.GetSkillEffect(IsCritical ? DRObjectRecycleManager.SkillEffectID.ReinforceAttackSkillSendCritical : DRObjectRecycleManager.SkillEffectID.ReinforceAttackSkillSendNormal);
 		sendCutEffect.Setup(DRTime.Group.PlayerUnit, SkillUser.MyTransform, SkillUser.MyTransform.position, DRConstant.PlayerSkillEffectRotation);
 		sendCutEffect.Play();
 
@@ -156,7 +156,7 @@ public class DRPlayerSkillUnbindTime : DRPlayerSkillBase
         DRPlayerManager.Inst.UnbindTimeCtrl.Start(SkillUnbindTimeData.Time);
 
 		// アニメーション
-		PlaySkillTargetAnim(DRConstant.AnimType.SkillInfluencePositive);
+		PlaySkillTargetAnim(DRConstant.AnimType.SkillInfluencePositive, true);
 
 		// サウンド
 		SysGame.Sound.PlaySE("SE_Btl_Skill_AttackUp_FX");

@@ -176,12 +176,12 @@ public class DRPlayerSlashShot : DRPlayerShotBase
                 this,
                 damage,
                 isCritical,
-                deathBlowDurationRatio: 0.1f,
-                relativeMerits: relativeMerits,
+                comboGauge: 0.1f,
+                advantage: relativeMerits,
                 isCleanHit: isCleanHit,
                 isReduceDamageAtRankDown,
-                deathAnimation: GetDeathAnimation(enemy.EnemyUnitData.Size),
-                deathBlowEnabled: true
+                dieAnimType: GetDeathAnimation(enemy.EnemyUnitData.Size),
+                isSpecialAction: true
             );
 
         // SKILL使用中は減速計算を無効にする
@@ -330,7 +330,7 @@ public class DRPlayerSlashShot : DRPlayerShotBase
             damage,
             isCleanHit,
             isReduceDamageAtRankDown,
-            isCheckVisualSynchronization: false);
+            isDamageSkill: false);
 
         Hit(barrier);
     }

@@ -172,7 +172,7 @@ public class DRPopUpFriendRequestLimitManager : DRPopUpWindowBase
 				else
 				{
 					//購入可能
-					DR2.Supersonic.Crossplatform.Networking.DRPostShopExchangeNetworkCtrl network = DRCommunicationManager.StartCommunication(DRConstant.ECommunicationType.PostShopExchange) as DR2.Supersonic.Crossplatform.Networking.DRPostShopExchangeNetworkCtrl;
+					DRPostShopExchangeNetworkCtrl network = DRCommunicationManager.StartCommunication(DRConstant.ECommunicationType.PostShopExchange) as DRPostShopExchangeNetworkCtrl;
 					DRNetworkEventDefault networkEvent = new DRNetworkEventDefault();
 					networkEvent.OnSuccess = OnSuccessPutShopExchangeComplete;
 					networkEvent.OnCloseFatalPopUp = OnCloseFatalErrorPopUp;

@@ -78,7 +78,7 @@ public class DRPopUpRequestFriendUserManager : DRUserDataWindowBase
 
 	public void OnRegistrationButtonClick()
 	{
-		DR2.Supersonic.Crossplatform.Networking.DRPostFriendRequestNetworkCtrl network = DRCommunicationManager.StartCommunication(DRConstant.ECommunicationType.PostFriendRequest) as DR2.Supersonic.Crossplatform.Networking.DRPostFriendRequestNetworkCtrl;
+		DRPostFriendRequestNetworkCtrl network = DRCommunicationManager.StartCommunication(DRConstant.ECommunicationType.PostFriendRequest) as DRPostFriendRequestNetworkCtrl;
 		DRNetworkEventFriend networkEvent = new DRNetworkEventFriend();
 		networkEvent.OnSuccess = OnSuccess;
 		networkEvent.OnFailedOwnFriendMax = OnFailedOwnFriendMax;

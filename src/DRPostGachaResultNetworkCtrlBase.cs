@@ -282,13 +282,13 @@ public abstract class DRPostGachaResultNetworkCtrlBase : DRNetworkCtrl
 
 		foreach(string record in user_equipments)
 		{
-			DRDataManager.Instance.EquipmentManager.ReplaceUserEquipments(record);
+			DRDataManager.Instance.EquipmentManager.ReplaceUserEquipments(record, true);
 			long id = DRUtility.Data.GetIDFromCsv(record);
 			DRDataUserEquipment ue = DRDataManager.Instance.EquipmentManager.GetMyUserEquipment(id, false);
 
 			// Only equipment now in the user box is returned as new. Items in other states are
 			// stored but not listed.
-			if (ue.EquipmentState == DRData.EquipmentInstance.State.IN_USER_BOX)
+			if (ue.EquipmentState == DRData.EEquipmentState.OFF)
 				equipList.Add(DRDataManager.Instance.EquipmentManager.GetMyUserEquipment(id, false));
 		}
 

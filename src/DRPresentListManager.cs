@@ -494,7 +494,7 @@ public class DRPresentListManager : MonoBehaviour {
 
 		if(active)
 		{
-			RefSlideFadeUIData.AddMoveUI(RefNoPresentNaviTransform.gameObject, false, new Vector3(800, 0, 0), new Vector3(0, 0, 0), RefNoPresentNaviTransform.gameObject, string.Empty);
+			RefSlideFadeUIData.AddMoveUI(RefNoPresentNaviTransform.gameObject, false, new Vector3(800, 0, 0), new Vector3(0, 0, 0), RefNoPresentNaviTransform.gameObject, string.Empty, RefNoPresentNaviTransform);
 		}
 
 		RefNaviObj.SetActive(active);

@@ -21,7 +21,7 @@ public class DRPutOptionSettingRegistNetworkCtrl : DRNetworkCtrl
 	{
         // A Null type returns at once. No request is made and no callback fires, because EventData
         // is never set.
-        if(type == EOptionSettingType.Null){
+        if(type == EOptionSettingType.UnKnown){
             return;
         }
         

@@ -125,7 +125,7 @@ public class DRPutTutorialInitialUnitNetworkCtrl : DRNetworkCtrl
                 string[] colVal= array[1].Split(new char[]{','});
                 long id = long.Parse( colVal[0] );
                 
-                if ( id / 1000 != (int)InitialUnitType && id / 1000 != (int)EElements.Fire )
+                if ( id / 1000 != (int)InitialUnitType && id / 1000 != (int)EElement.Fire )
                 {
                     continue;
                 }
@@ -150,7 +150,7 @@ public class DRPutTutorialInitialUnitNetworkCtrl : DRNetworkCtrl
             string[] colVal= array[1].Split(new char[]{','});
             long id = long.Parse( colVal[0] );
             
-            if ( id / 1000 != (int)InitialUnitType && id / 1000 != (int)EElements.Fire )
+            if ( id / 1000 != (int)InitialUnitType && id / 1000 != (int)EElement.Fire )
             {
                 continue;
             }

@@ -25,7 +25,7 @@ public class DRPutTutorialNetworkCtrl : DRNetworkCtrl
         mscMag.SetTutorialProgress( TutorialProgress );
 
         // 進行度05以降は通信せずに成功とする
-        if ( TutorialProgress >= ETutorialProgress.Progress05 )
+        if ( TutorialProgress >= ETutorialProgress.Finished )
         {
             (EventData as DRNetworkEventDefault).OnSuccess();
             // Progress05 and later never reach the server, and the caller sees success right away.

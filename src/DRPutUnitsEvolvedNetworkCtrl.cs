@@ -198,7 +198,7 @@ public class DRPutUnitsEvolvedNetworkCtrl : DRNetworkCtrl
 				long id = long.Parse( colVal[0] );
 				//ユニット
 				if ( id / 1000 != (int)DRDataManager.Instance.UserManager.Player.LeaderUnit.Element
-				     && id / 1000 != (int)EElements.Fire ) {
+				     && id / 1000 != (int)EElement.Fire ) {
 					continue;
 				}
 				
@@ -220,7 +220,7 @@ public class DRPutUnitsEvolvedNetworkCtrl : DRNetworkCtrl
 				long id = long.Parse( colVal[0] );
 				//ユニット
 				if ( id / 1000 != (int)DRDataManager.Instance.UserManager.Player.LeaderUnit.Element
-				     && id / 1000 != (int)EElements.Fire ) {
+				     && id / 1000 != (int)EElement.Fire ) {
 					continue;
 				}
 				

@@ -230,7 +230,7 @@ public class DRPutUnitsGrownNetworkCtrl : DRNetworkCtrl
                 // The element is the unit ID divided by 1000, so ID 2015 gives element 2. Only
                 // units of the leader's element or of the Non element are loaded.
                 if ((unitID / 1000 != (int)DRData.DRDataManager.Instance.UserManager.Player.LeaderUnit.Element) &&
-                    (unitID / 1000 != (int)DRConstant.EElement.Non))
+                    (unitID / 1000 != (int)DRData.EElement.None))
                 {
                     continue;
                 }

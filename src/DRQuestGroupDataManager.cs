@@ -63,7 +63,7 @@ public class DRQuestGroupDataManager : DRQuestDataListManagerBase {
                 // units left.
                 RefSlideFadeUIData.AddMoveUI(RefNaviObj, false,
                     new Vector3(-800, 0, 0),
-                    new Vector3(0, 0, 0));
+                    new Vector3(0, 0, 0), RefNaviObj.transform);
             }
         }
 
@@ -104,7 +104,7 @@ public class DRQuestGroupDataManager : DRQuestDataListManagerBase {
             // at scene start.
             RefSlideFadeUIData.AddMoveUI(RefNaviObj, false,
                 new Vector3(-800, 0, 0),
-                new Vector3(0, 0, 0));
+                new Vector3(0, 0, 0), RefNaviObj.transform);
         }
     }
 

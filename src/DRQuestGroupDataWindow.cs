@@ -174,7 +174,7 @@ public class DRQuestGroupDataWindow : DRQuestDataWindowBase
     public void OnHintsAndTipsButtonClick()
     {
         // Returns early when SettingOrca reports the hints page is unavailable for this player.
-        if (!DRCommonUIUtility.SettingOrca(QuestGroupData.HintsAndTipsPageHash, DRData.DRDataManager.Instance.UserManager.Player))
+        if (!DRCommonUIUtility.SettingOrca(QuestGroupData.HintsAndTipsPageHash, DRData.DRDataManager.Instance.UserManager.Player, null))
         {
             return;
         }

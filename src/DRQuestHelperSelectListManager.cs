@@ -751,7 +751,7 @@ public class DRQuestHelperSelectListManager : MonoBehaviour
 		//リストが1件以上ある場合、リストを更新
 		if(QuestHelperUserListCount > 0)
 		{
-			NowScrollListData.RefreshList(DRScrollListData.ListType.Vertical, QuestHelperUserListCount, OnQuestHelperElementVisible);
+			NowScrollListData.RefreshList(DRScrollListData.ListType.Vertical, QuestHelperUserListCount, OnQuestHelperElementVisible, true);
 		}
 		
 		//クエストサポートのリストを移動する用に更新
@@ -796,7 +796,7 @@ public class DRQuestHelperSelectListManager : MonoBehaviour
 		//リストが1件以上ある場合、リストを更新
 		if(QuestHelperUnitGroupListCount > 0)
 		{
-			NowScrollListData.RefreshList(DRScrollListData.ListType.Vertical, QuestHelperUnitGroupListCount, OnQuestHelperUnitGroupElementVisible);
+			NowScrollListData.RefreshList(DRScrollListData.ListType.Vertical, QuestHelperUnitGroupListCount, OnQuestHelperUnitGroupElementVisible, true);
 		}
 		
 		//クエストサポートのリストを移動する用に更新

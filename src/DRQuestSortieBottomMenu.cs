@@ -210,7 +210,7 @@ public class DRQuestSortieBottomMenu : MonoBehaviour
 					DRCommonPopUpMessageBox.Settings settings = new DRCommonPopUpMessageBox.Settings();
 					settings.Title = Localization.Get("Formation_Reinforced_ContainRare_PopUpTitle");
 					settings.Message = Localization.Get("Quest_PartyCostOver_Message");
-					settings.MessageSize = 23.0f;
+					settings.MessageSize = 23;
 					settings.NumberOfButtons = DRCommonPopUpUIBase.EButtonNumber.One;
 					settings.Button1Text = Localization.Get("Common_Close");
 					settings.Button1Style = DRCommonPopUpFrameBase.EButtonStyle.Blue;
@@ -252,7 +252,7 @@ public class DRQuestSortieBottomMenu : MonoBehaviour
 							Localization.Get("Common_Close"),
 							DRCommonPopUpFrameBase.EButtonStyle.Blue,
 							DRCommonPopUpUIBase.EPriorityLevel.Game);
-						popup.MessageSize = 24.0f;
+						popup.MessageSize = 24;
 						popup.PriorityLevel = DRCommonPopUpUIBase.EPriorityLevel.Game;
 						DRPopUpUtility.Add(popup);
 						return;
@@ -274,7 +274,7 @@ public class DRQuestSortieBottomMenu : MonoBehaviour
 								Localization.Get("Common_Close"),
 								DRCommonPopUpFrameBase.EButtonStyle.Blue,
 								DRCommonPopUpUIBase.EPriorityLevel.Game);
-							popup.MessageSize = 25.0f;
+							popup.MessageSize = 25;
 							popup.PriorityLevel = DRCommonPopUpUIBase.EPriorityLevel.Game;
 							DRPopUpUtility.Add(popup);
 							return;
@@ -298,7 +298,7 @@ public class DRQuestSortieBottomMenu : MonoBehaviour
 								Localization.Get("Common_Close"),
 								DRCommonPopUpFrameBase.EButtonStyle.Blue,
 								DRCommonPopUpUIBase.EPriorityLevel.Game);
-							popup.MessageSize = 25.0f;
+							popup.MessageSize = 25;
 							popup.PriorityLevel = DRCommonPopUpUIBase.EPriorityLevel.Game;
 							DRPopUpUtility.Add(popup);
 							return;

@@ -113,7 +113,7 @@ public class DRQuestStartDemoPhaseCtrl : DRPhaseCtrlBase {
 
 		// When video capture is on, leftover saved video title, metadata and quest ID are cleared
 		// so this run starts without them.
-		if (DRTemporaryGameData.BattleStatusData.VideoCapturingType != LobiVideoCapturingType.NONE) {
+		if (DRTemporaryGameData.BattleStatusData.VideoCapturingType != DRTemporaryGameData.BattleStatusData.CapturingType.NoCapturing) {
 			if (DRPlayerPrefs.HasKey(DRCommonUIUtility.LobiVideoTitleSaveKey)) {
 				DRPlayerPrefs.DeleteKey (DRCommonUIUtility.LobiVideoTitleSaveKey);
 			}

@@ -114,7 +114,7 @@ public class DRRareGachaUseSelectPopUp : DRPopUpWindowBase
             message = Localization.Get("UnitCheck_PurchaseMagicStone_PopUpNotifyMessage");
 
             popupSettings = DRPopUpUtility.CreateAlertPopupNotAdd(title, message, Localization.Get("Common_Close"), DRCommonPopUpFrameBase.EButtonStyle.Blue, DRCommonPopUpUIBase.EPriorityLevel.System, null);
-            DRPopUpUtility.CreateAlertPopup(title, message, Localization.Get("Common_Close"));
+            DRPopUpUtility.CreateAlertPopup(title, message, Localization.Get("Common_Close"), DRCommonPopUpFrameBase.EButtonStyle.Blue, DRCommonPopUpUIBase.EPriorityLevel.Normal);
         }
     }
 

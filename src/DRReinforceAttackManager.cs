@@ -87,7 +87,7 @@ public class DRReinforceAttackManager : MonoBehaviour
 	/// </summary>
 	public void UpdatePlayerReinforceAttackTime()
 	{
-		float subTime = DRTime.deltaTime[(int)DRTime.Group.Manager];
+		float subTime = DRTime.deltaTime[(int)DRTime.Group.Other];
 		for (int i = 0; i < PlayerReinforceAttackIcon.Length; ++i) {
 			if (PlayerReinforceAttackIcon[i] == null)
 				continue;

@@ -200,7 +200,7 @@ public class DRReinforcedSyntheticBaseUnitManager : MonoBehaviour {
             limitBreakCount = SelectBaseUnitData.PlayerUnitBase.OverRank;
         }
         // Only the count is passed on. When OverRank is 0, the bar is hidden.
-        DRCommonUIUtility.LimitBreakIcon(ReinforcedSyntheticBaseUnitIconData.UnitLimitBreakSprite, null, isDispLimitBreak, limitBreakCount);
+        DRCommonUIUtility.LimitBreakIcon(ReinforcedSyntheticBaseUnitIconData.UnitLimitBreakSprite, null, isDispLimitBreak, limitBreakCount, 10);
         
         // オーバーリミットを示すバーの表記
         var overMaxLevelCount = SelectBaseUnitData != null
@@ -211,7 +211,7 @@ public class DRReinforcedSyntheticBaseUnitManager : MonoBehaviour {
         var isDispOverMaxLevel = SelectBaseUnitData != null
             && SelectBaseUnitData.GrowthUpLimitId != null
             && overMaxLevelCount > 0;
-        DRCommonUIUtility.LimitBreakIcon(ReinforcedSyntheticBaseUnitIconData.UnitOverMaxLevelSprite, null, isDispOverMaxLevel, overMaxLevelCount);
+        DRCommonUIUtility.LimitBreakIcon(ReinforcedSyntheticBaseUnitIconData.UnitOverMaxLevelSprite, null, isDispOverMaxLevel, overMaxLevelCount, 10);
 
         // オーバーリミット時はリミットブレイク表記を避けて表記する
         var diff = ReinforcedSyntheticBaseUnitIconData.UnitLimitBreakSprite.transform.localPosition.y;
@@ -656,7 +656,7 @@ public class DRReinforcedSyntheticBaseUnitManager : MonoBehaviour {
 
 			// 長押し入力判定経過時間チェック  
 			if (WaitCounter > DRConstant.KeepPressing) {
-				DRCommonUIUtility.ChangeUnitDetailScene("ReinforcedSyntheticScene", DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitData);
+				DRCommonUIUtility.ChangeUnitDetailScene("ReinforcedSyntheticScene", DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitData, false);
 
 				// Clearing the flag makes the long press fire only once per hold.
 				IsWaitStartButtonPress = false;

@@ -2562,7 +2562,7 @@ public partial class DRReinforcedSyntheticMaterialManager
         this.InvalidLimitBreakMaterialPopup.NumberOfButtons = DRCommonPopUpUIBase.EButtonNumber.Two;
         this.InvalidLimitBreakMaterialPopup.Title = Localization.Get("Formation_Reinforced_ContainRare_PopUpTitle");
         this.InvalidLimitBreakMaterialPopup.Message = Localization.Get("Formation_Reinforced_InvalidLimitBreak_Warning_Popup");
-        this.InvalidLimitBreakMaterialPopup.MessageSize = 26f;
+        this.InvalidLimitBreakMaterialPopup.MessageSize = 26;
         this.InvalidLimitBreakMaterialPopup.Button1Text = Localization.Get("Common_Yes");
         this.InvalidLimitBreakMaterialPopup.Button2Text = Localization.Get("Common_No");
         this.InvalidLimitBreakMaterialPopup.BackButtonType = DRCommonPopUpUIBase.EBackKeyButtonType.Button2;

@@ -310,7 +310,7 @@ public class DRSelectPartyListData : MonoBehaviour
 				TempSelectUnitData = selectUnit;
 				ExchangeCheckPopUpSetting = DRPopUpUtility.CreateTowButtonMessageBoxPopup(string.Empty, Localization.Get("Formation_Support_Exchange_Check"), 
 				                                                                           Localization.Get("Common_Yes"), Localization.Get("Common_No"), DRCommonPopUpUIBase.EBackKeyButtonType.Button2, 
-				                                                                           DRCommonPopUpUIBase.EPriorityLevel.Game, OnExchangeInPartySupportUnitCheckButtonClick);
+				                                                                           DRCommonPopUpUIBase.EPriorityLevel.Game, OnExchangeInPartySupportUnitCheckButtonClick, null);
 				DRPopUpUtility.Add(ExchangeCheckPopUpSetting);
 			}
 			else

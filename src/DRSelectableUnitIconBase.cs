@@ -508,7 +508,7 @@ public class DRSelectableUnitIconBase : MonoBehaviour
         // passed through.
         if (isEnable && isForceDisable) isEnable = false;
 
-        DRCommonUIUtility.LimitBreakIcon(UnitData.LimitBreakIconSprite, UnitData.LimitBreakBackgroundSprite, isEnable, overRank);
+        DRCommonUIUtility.LimitBreakIcon(UnitData.LimitBreakIconSprite, UnitData.LimitBreakBackgroundSprite, isEnable, overRank, 10);
     }
 
 
@@ -527,7 +527,7 @@ public class DRSelectableUnitIconBase : MonoBehaviour
         // Base units never show this icon; it is always turned off for them.
         if (IsBaseUnit)
         {
-            DRCommonUIUtility.LimitBreakIcon(UnitData.OverMaxLevelIconSprite, UnitData.OverMaxLevelBackgroundSprite, false, count);
+            DRCommonUIUtility.LimitBreakIcon(UnitData.OverMaxLevelIconSprite, UnitData.OverMaxLevelBackgroundSprite, false, count, 10);
             return;
         }
 
@@ -543,7 +543,7 @@ public class DRSelectableUnitIconBase : MonoBehaviour
             AdjustOverMaxLevelIconPosition(GetOverRank());
         }
 
-        DRCommonUIUtility.LimitBreakIcon(UnitData.OverMaxLevelIconSprite, UnitData.OverMaxLevelBackgroundSprite, isEnable, count);
+        DRCommonUIUtility.LimitBreakIcon(UnitData.OverMaxLevelIconSprite, UnitData.OverMaxLevelBackgroundSprite, isEnable, count, 10);
     }
 
     protected void SetOverMaxLevelIcon(int overMaxLevelCount, int overRank)
@@ -554,7 +554,7 @@ public class DRSelectableUnitIconBase : MonoBehaviour
             AdjustOverMaxLevelIconPosition(overRank);
         }
 
-        DRCommonUIUtility.LimitBreakIcon(UnitData.OverMaxLevelIconSprite, UnitData.OverMaxLevelBackgroundSprite, isEnable, overMaxLevelCount);
+        DRCommonUIUtility.LimitBreakIcon(UnitData.OverMaxLevelIconSprite, UnitData.OverMaxLevelBackgroundSprite, isEnable, overMaxLevelCount, 10);
     }
 
     int GetOverRank()

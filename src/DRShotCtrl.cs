@@ -247,7 +247,7 @@ public class DRShotCtrl
 				owner.LaserForetasteEffect.Play(false);
 			}
 
-			if ((DRConstant.EnemyForetasteEffect)owner.GunData.ChargeEffect != DRConstant.EnemyForetasteEffect.None)
+			if (owner.GunData.ChargeEffect != 0)
 			{
 				Transform ForetasteEffectTrans = DRBattleUtility.Inst.RefShotEffectTrans;
 				owner.ForetasteEffect = DRObjectRecycleManager.Inst.GetEnemyForetasteEffect((DRConstant.EnemyForetasteEffect)owner.GunData.ChargeEffect);
@@ -561,25 +561,16 @@ public class DRShotCtrl
 					{
 						case DRData.EShotType.Laser:
 							break;
-						case DRData.EShotType.Beam:
-						case DRData.EShotType.Bullet:
-							break;
 						case DRData.EShotType.Explosive:
 							SELabel = "SE_Btl_LockShot_Fire";
 							break;
 						case DRData.EShotType.Boomerang:
 							break;
-						case DRData.EShotType.HomingLaser:
-							break;
 						case DRData.EShotType.Cannon:
 							SELabel = "SE_Btl_Boomerang_Fire";
 							break;
-						case DRData.EShotType.Homing:
+						case DRData.EShotType.HomingLaser:
 							SELabel = "SE_Btl_Homing";
-							break;
-						case DRData.EShotType.ContinuouslyHoming:
-							break;
-						case DRData.EShotType.RapidFire:
 							break;
 						case DRData.EShotType.SpinSlash:
 						case DRData.EShotType.Slash:
@@ -600,8 +591,6 @@ public class DRShotCtrl
 							break;
 						case DRData.EShotType.ReflectionLaser:
 							SELabel = "SE_Btl_ReflectionLaser_Fire";
-							break;
-						case DRData.EShotType.FlyingAttack:
 							break;
 						default:
 							break;
@@ -1466,7 +1455,7 @@ public class DRShotCtrl
 		// always stops it.
 		if (IsShotForetasteTime)
 		{
-			SysGame.Sound.Stop(ShotChargeSEID, SysSound.FadeTimeType.FadeNormal);
+			SysGame.Sound.Stop(ShotChargeSEID, SysSound.FadeTimeType.Middle);
 		}
 	}
 
@@ -1487,7 +1476,7 @@ public class DRShotCtrl
 			LaserForetasteEffect.Despawn();
 			LaserForetasteEffect = null;
 		}
-		SysGame.Sound.Stop(ShotChargeSEID, SysSound.FadeTimeType.FadeNormal);
+		SysGame.Sound.Stop(ShotChargeSEID, SysSound.FadeTimeType.Middle);
 	}
 
 	/// <summary>
@@ -1651,7 +1640,7 @@ public class DRShotCtrl
 				// モーションの設定を取得する.
 				DRData.DRDataActiveSkillActionPlayerUnison.MotionSetting(TempPlayerCtrl.UnisonSettigs, out MotionType, out isLoop, out FaceType);
 				TempPlayerCtrl.AnimCtrl.PlayHighPriorityAnim(MotionType, isLoop);
-				if (FaceType != DRConstant.FacialAnimType.None)
+				if (FaceType != DRConstant.FacialAnimType.Default)
 				{
 					TempPlayerCtrl.FacialAnimCtrl.PlayHighPriorityAnim(FaceType, 0.5f);
 				}
@@ -1686,7 +1675,7 @@ public class DRShotCtrl
 			string SELabel = string.Empty;
 			switch (PlayerCtrl.ChangeGunDataList[0].Shot.Type)
 			{
-				case DRData.EShotType.Homing:
+				case DRData.EShotType.HomingLaser:
 					SELabel = "SE_Btl_Homing_Fire";
 					break;
 				case DRData.EShotType.Laser:
@@ -1744,13 +1733,13 @@ public class DRShotCtrl
 			// Size M and other sizes use the label without a suffix.
 			switch (EnemyCtrl.EnemyUnitData.Size)
 			{
-				case DRData.ESize.S:
+				case DRData.EUnitSize.S:
 					SELabel += "_S";
 					break;
-				case DRData.ESize.L:
+				case DRData.EUnitSize.L:
 					SELabel += "_L";
 					break;
-				case DRData.ESize.LL:
+				case DRData.EUnitSize.LL:
 					SELabel += "_LL";
 					break;
 				default:

@@ -66,7 +66,7 @@ public class DRShotFieldCtrl : /*DRMonoBehaviour*/DRShotCtrl {
 
     // Enumerates states by list position, so the Add order above must match the State enum values
     // Always and Finish.
-    StateMachine.ChangeState(StateList[(int)State.Always]);
+    StateMachine.ChangeState(StateList[(int)DRConstant.ShotTapStateType.Always]);
   }
 
   private GameObject CreateShotObject() {
@@ -138,7 +138,7 @@ public class DRShotFieldCtrl : /*DRMonoBehaviour*/DRShotCtrl {
     // Assumes ShotObj has been created; DisableField runs from OnDisable, so a controller disabled
     // before entering Always would reach here with ShotObj null.
     if (ShotObj.FieldObject != null) {
-      Destroy(ShotObj.FieldObject);
+      Object.Destroy(ShotObj.FieldObject);
     }
     SetFieldShotFlag(false);
 
@@ -246,7 +246,7 @@ public class DRShotFieldCtrl : /*DRMonoBehaviour*/DRShotCtrl {
    * 各種状態
    ***********************************************************/
   private class DRAlways : DRState<DRShotCtrl> {
-    public DRAlways() : base((int)State.Always, DRShotFieldCtrl.State.Always.ToString()) {
+    public DRAlways() : base((int)DRConstant.ShotTapStateType.Always, DRConstant.ShotTapStateType.Always.ToString()) {
     }
 
     public override void Enter(DRShotCtrl owner) {
@@ -275,7 +275,7 @@ public class DRShotFieldCtrl : /*DRMonoBehaviour*/DRShotCtrl {
   }
 
   private class DRFinished : DRState<DRShotCtrl> {
-    public DRFinished() : base((int)State.Finish, DRShotFieldCtrl.State.Finish.ToString()) {
+    public DRFinished() : base((int)DRConstant.ShotTapStateType.Finished, DRConstant.ShotTapStateType.Finished.ToString()) {
     }
 
     public override void Enter(DRShotCtrl owner) {

@@ -46,7 +46,7 @@ public class DRShotOptionCtrl : /*DRMonoBehaviour*/DRShotCtrl {
     // disabled.
     foreach (var obj in ShotObjList) {
       if (obj.OptionObj != null) {
-        Destroy(obj.OptionObj);
+        UnityEngine.Object.Destroy(obj.OptionObj);
       }
     }
   }
@@ -66,7 +66,7 @@ public class DRShotOptionCtrl : /*DRMonoBehaviour*/DRShotCtrl {
 
     // ChangeShotState does nothing unless IsAutoStateChange is true, which is set just above when
     // the machine is first built.
-    StateMachine.ChangeShotState(StateList[(int)State.Always]);
+    StateMachine.ChangeShotState(StateList[(int)DRConstant.ShotTapStateType.Always]);
   }
 
   public override void Fire() {
@@ -472,7 +472,7 @@ public class DRShotOptionCtrl : /*DRMonoBehaviour*/DRShotCtrl {
   private class DRAlways : DRState<DRShotCtrl> {
     private float LocalTime;
     private DRShotOptionCtrl OptionCtrl;
-    public DRAlways() : base((int)State.Always, DRShotOptionCtrl.State.Always.ToString()) {
+    public DRAlways() : base((int)DRConstant.ShotTapStateType.Always, DRConstant.ShotTapStateType.Always.ToString()) {
     }
 
     public override void Enter(DRShotCtrl owner) {
@@ -576,7 +576,7 @@ public class DRShotOptionCtrl : /*DRMonoBehaviour*/DRShotCtrl {
   }
 
   private class DRFinished : DRState<DRShotCtrl> {
-    public DRFinished() : base((int)State.Finish, DRShotOptionCtrl.State.Finish.ToString()) {
+    public DRFinished() : base((int)DRConstant.ShotTapStateType.Finished, DRConstant.ShotTapStateType.Finished.ToString()) {
     }
 
     public override void Enter(DRShotCtrl owner) {

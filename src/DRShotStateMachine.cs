@@ -154,7 +154,7 @@ public class DRShotStateMachine : DRStateMachine<DRShotCtrl> {
     float currentTimeline = 0.0f;
 
     // 発射前
-    this.AddShotState(currentTimeline, (int)State.ShotStart);
+    this.AddShotState(currentTimeline, (int)DRConstant.ShotStateType.FirstShotTiming);
 
     // 初回発射待機
     currentTimeline += GunData.FirstFireDelay;
@@ -164,13 +164,13 @@ public class DRShotStateMachine : DRStateMachine<DRShotCtrl> {
     for (var idx = 0; idx < fireCount; ++idx) {
       // 発射前待機
       if (GunData.ChargeTime > 0.0f) {
-        AddShotState(currentTimeline, (int)State.ShotCharge);
+        AddShotState(currentTimeline, (int)DRConstant.ShotStateType.ShotForetasteTime);
         currentTimeline += GunData.ChargeTime;
       }
 
       // 発射 // 連射
       for (var burstLoop = 0; burstLoop < GunData.BurstCount; ++burstLoop) {
-        AddShotState(currentTimeline, (int)State.ShotBurst);
+        AddShotState(currentTimeline, (int)DRConstant.ShotStateType.RapidFire);
         // No interval after the last burst, so Finish or ShotEnd shares that burst's time.
         if (burstLoop < GunData.BurstCount - 1) {
           currentTimeline += GunData.BurstInterval;
@@ -178,14 +178,14 @@ public class DRShotStateMachine : DRStateMachine<DRShotCtrl> {
       }
 
       if (idx >= fireCount - 1) {
-        AddShotState(currentTimeline, (int)State.Finish);
+        AddShotState(currentTimeline, (int)DRConstant.ShotStateType.Finished);
         // 最後はわずかに余裕をもっておく
         currentTimeline += DRConstant.ActiveTimeExtension;
         break;
       }
 
       // 次発射待機
-      AddShotState(currentTimeline, (int)State.ShotEnd);
+      AddShotState(currentTimeline, (int)DRConstant.ShotStateType.ShotInterval);
       currentTimeline += GunData.FireInterval;
     }
 
@@ -210,7 +210,7 @@ public class DRShotStateMachine : DRStateMachine<DRShotCtrl> {
 
   protected void CheckForcePlayAnim() {
     if (ShotStateList[0].StateId < ShotCtrl.StateList.Count
-        && ShotCtrl.StateList[ShotStateList[0].StateId].ID == (int)State.ShotBurst) {
+        && ShotCtrl.StateList[ShotStateList[0].StateId].ID == (int)DRConstant.ShotStateType.RapidFire) {
       IsForcePlayAnim = true;
     } else {
       IsForcePlayAnim = false;
@@ -237,7 +237,7 @@ public class DRShotStateMachine : DRStateMachine<DRShotCtrl> {
       PlayerCtrl.IsFirstShotEnd = true;
     }
 
-    this.AddShotState(TimeLine, (int)State.Finish);
+    this.AddShotState(TimeLine, (int)DRConstant.ShotStateType.Finished);
   }
 
   public class DRShotStateElem {

@@ -95,7 +95,7 @@ public abstract class DRSkillBase : MonoBehaviour
 	/// shakeTime is not used here; only the type and the delay are kept. A new call before the
 	/// shake fires replaces the pending one.
 	/// </summary>
-	protected void StartCameraShake( CameraShakeType shakeType, float shakeTime, float waitTime )
+	protected void StartCameraShake( CameraShakeType shakeType, float shakeTime, float waitTime = 0.0f )
 	{
 		ShakeType		= shakeType;
 		CameraShakeWaitTime	= waitTime;

@@ -218,7 +218,7 @@ public class DRSkillCutinCreator : MonoBehaviour
 	{
 		// A super skill picks from the super cut-in voices, otherwise from the normal cut-in
 		// voices.
-		DRData.DRDataVoice voiceData	=	elem.SukillCutInUnit.PlayerUnitBase.GetVoiceRandom( isSuper == true ? DRData.EVoiceType.PlayerSuperSkillCutin : DRData.EVoiceType.PlayerSkillCutin );
+		DRData.DRDataVoice voiceData	=	elem.SukillCutInUnit.PlayerUnitBase.GetVoiceRandom( isSuper == true ? DRData.EVoiceType.SuperSkillCutin : DRData.EVoiceType.SkillCutin );
 		if ( voiceData != null )
 		{
 			// バトルからの再生かつ音声設定が「あり」の時

@@ -810,7 +810,7 @@ public class DRSortPopUpWindow : MonoBehaviour
 		if (EquipmentTypeFilter != DRData.EEquipmentType.All) {
 			selectType = DRData.EEquipmentType.All;
 		} else {
-			selectType = DRData.EEquipmentType.Misc;
+			selectType = DRData.EEquipmentType.Other;
 		}
 
 		EquipmentTypeFilter = selectType;

@@ -481,7 +481,7 @@ public class DRSortUtility
 	{
 		// The stored int is cast to the enum without a range check. Any stored number becomes an
 		// enum value as is.
-		DRData.EEquipmentSkillType type = DRPlayerPrefs.HasKey( DRCommonUIUtility.EquipmentSkillTypeSaveKey ) ? (DRData.EEquipmentSkillType)DRPlayerPrefs.GetInt( DRCommonUIUtility.EquipmentSkillTypeSaveKey ) : DRData.EEquipmentSkillType.All;
+		DRData.EEquipmentSkillType type = DRPlayerPrefs.HasKey( DRCommonUIUtility.EquipmentSkillTypeSaveKey ) ? (DRData.EEquipmentSkillType)DRPlayerPrefs.GetInt( DRCommonUIUtility.EquipmentSkillTypeSaveKey ) : DRData.EEquipmentSkillType.None;
 		return type;
 	}
 
@@ -998,7 +998,7 @@ public class DRSortUtility
 		if (equipment == null) return true;
 		// Equipment skips all checks only when the element, class and type filters all exclude
 		// nothing and the skill type is All.
-		if (IsElementFilterActive && IsClassFilterActive && IsEquipmentTypeFilterActive && equipmentSkillType == DRData.EEquipmentSkillType.All)
+		if (IsElementFilterActive && IsClassFilterActive && IsEquipmentTypeFilterActive && equipmentSkillType == DRData.EEquipmentSkillType.None)
 		{
 			if (!FilterActiveEquipmentDictionary.ContainsKey(equipment.ID))
 			{
@@ -1066,7 +1066,7 @@ public class DRSortUtility
 		bool skillTypeFilter = false;
 		// Skill type All passes everything. Any other skill type requires at least one skill of
 		// exactly that type, so equipment with no skills fails.
-		if (equipmentSkillType != DRData.EEquipmentSkillType.All)
+		if (equipmentSkillType != DRData.EEquipmentSkillType.None)
 		{
 			List<DRData.DRDataEquipmentSkill> equipmentSkills = equipment.EquipmentSkills;
 			foreach(DRData.DRDataEquipmentSkill fillter in equipmentSkills)

@@ -1,4 +1,5 @@
 using UnityEngine;
+using DRData;
 
 /// <summary>
 /// 体力リカバリーポップアップ用のクラス

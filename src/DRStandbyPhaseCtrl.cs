@@ -121,6 +121,18 @@ public class DRStandbyPhaseCtrl : DRPhaseCtrlBase {
 		}
 	}
 
+	/// 待機中（初期スキル後の遷移待ち）に敵が全滅していたら、撃破後フェーズへ進む.
+	protected void ChangeNextWaveState() {
+		if( StateMachine == null || StateMachine.StateCurrent != StateList[ 0 ] ) {
+			return;
+		}
+		if( !DREnemyManager.Inst.IsCreatedWave || !DREnemyManager.Inst.AreAllEnemiesDead ) {
+			return;
+		}
+		CancelInvoke( "LateTrans" );
+		DRPhaseManager.Inst.StartIntervalPhase();
+	}
+
 	/// フィーバーモードを中断するかの確認.
 	protected bool IsStopFeverMode() {
 		// ボス/エリートのウェーブは、フィーバーモードに入ることができない.

@@ -1,4 +1,5 @@
 using UnityEngine;
+using DRData;
 
 /// <summary>
 /// Popup for spending and resetting a unit's status points on HP, attack and recovery; it shows the
@@ -420,10 +421,10 @@ public class DRStatusPointSettingPopUp : MonoBehaviour
 	{
 		DRWebViewSceneController.CreateWebViewPopUp(
 			url: DRCommonUIUtility.StatusPointTableUrl,
-			title: Localization.Get( "StatusPointSetting_StatusPointTableTitle" ),
-			prefab: _helpPopup,
-			parent: this.gameObject.transform,
-			enableClose: true
+			titleMessage: Localization.Get( "StatusPointSetting_StatusPointTableTitle" ),
+			popUpObj: _helpPopup,
+			parentTransform: this.gameObject.transform,
+			isUseDarkFade: true
 			);
 	}
 
@@ -562,7 +563,7 @@ public class DRStatusPointSettingPopUp : MonoBehaviour
 		popup.Button2Text           = Localization.Get( "Common_No" );
 		popup.BackButtonType        = DRCommonPopUpUIBase.EBackKeyButtonType.Button2;
 		popup.Message               = message;
-		popup.MessageSize           = 24.0f;
+		popup.MessageSize           = 24;
 		popup.OnClickDelegate       = clickDelegate;
 		popup.OnCloseDelegate       = closeDelegate;
 

@@ -486,10 +486,10 @@ public class DRSupportFormationPartyListManager : DRSelectPartyListManagerBase
 		{
 			case "HomeScene":
 			case "QuestSortieConfirmationScene":
-				RefSceneChange.FadeType = DRFadeManager.FadeType.Waipe;
+				RefSceneChange.FadeType = DRFadeManager.FadeType.Normal;
 				break;
 			default:
-				RefSceneChange.FadeType = DRFadeManager.FadeType.Silder;
+				RefSceneChange.FadeType = DRFadeManager.FadeType.SlideFade;
 				break;
 		}
 

@@ -11,7 +11,7 @@ public class DRTalkTimeLineIconAssetBundleSetter : DRObserverSyncComponentBase<U
         var talkElement = data.TalkElementData;
         if (talkElement == null) { return; }
 
-        if (talkElement.TalkChara.ImageType == ETalkCharaIconType.UnitFace)
+        if (talkElement.TalkChara.ImageType == ETalkCharaIconType.Boss)
         {
             // Unit face icons load from the unit's data.
             DRUtility.AsyncLoadAssetBundle(DRConstant.DetailedAssetBundleType.TexUnitFace, talkElement.TalkChara.GetCharaUnitData(), refContent);

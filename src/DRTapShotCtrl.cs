@@ -8,7 +8,7 @@ using System.Collections.Generic;
 public class DRTapShotCtrl : DRShotCtrl {
 	#region variables
 	private class DRAlways	: DRState<DRShotCtrl> {
-		public DRAlways() : base((int)EState.Always, "Always")	{ }
+		public DRAlways() : base((int)DRConstant.ShotTapStateType.Always, "Always")	{ }
 		
 		public override void Enter(DRShotCtrl owner) {
 			base.Enter(owner);
@@ -26,7 +26,7 @@ public class DRTapShotCtrl : DRShotCtrl {
 	}
 
 	private class DRFinished : DRState<DRShotCtrl> {
-		public DRFinished() : base((int)EState.Finish, "Finish") { }
+		public DRFinished() : base((int)DRConstant.ShotTapStateType.Finished, "Finish") { }
 		
 		public override void Enter(DRShotCtrl owner) {
 			base.Enter(owner);
@@ -104,7 +104,7 @@ public class DRTapShotCtrl : DRShotCtrl {
 			StateList.Add(new DRFinished());
 		}
 		
-		StateMachine.ChangeState(StateList[(int)EState.Always]);
+		StateMachine.ChangeState(StateList[(int)DRConstant.ShotTapStateType.Always]);
 		
 		Gesture.onTouchDownE += OnTouchDown;
 		Gesture.onMouse1DownE += OnTouchDown;

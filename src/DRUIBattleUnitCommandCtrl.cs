@@ -180,7 +180,7 @@ public class DRUIBattleUnitCommandCtrl : MonoBehaviour
                     continue;
                 }
 
-                if (unit.ActiveTimeRecoverState == DRConstant.ActiveTimeRecover.None)
+                if (unit.ActiveTimeRecoverState == DRPlayerCtrl.EActiveTimerRecoverState.Stop)
                 {
                     // 自ユニット以外に交換対象のユニットが有り
                     return true;

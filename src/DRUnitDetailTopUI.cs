@@ -210,7 +210,7 @@ public class DRUnitDetailTopUI : MonoBehaviour
         networkDefaultEvent.OnSuccess = OnUnitsFavoriteSuccess;
         // The state is stored on the instance so it can be read back after the network request
         // finishes.
-        SwitchFavoriteState = isFavorite ? DRPutUnitsFavoriteNetworkCtrl.EState.Set : DRPutUnitsFavoriteNetworkCtrl.EState.Delete;
+        SwitchFavoriteState = isFavorite ? DRPutUnitsFavoriteNetworkCtrl.EState.Favorite : DRPutUnitsFavoriteNetworkCtrl.EState.UnFavorite;
         network.Init( sendUnitData.ID, SwitchFavoriteState, networkDefaultEvent );
     }
 
@@ -742,7 +742,7 @@ public class DRUnitDetailTopUI : MonoBehaviour
         DRPutUnitsFavoriteNetworkCtrl network = DRCommunicationManager.StartCommunication( DRConstant.ECommunicationType.PutUnitsFavorite, false, false ) as DRPutUnitsFavoriteNetworkCtrl;
         DRNetworkEventDefault networkDefaultEvent = new DRNetworkEventDefault();
         networkDefaultEvent.OnSuccess = OnUnitsFavoriteSuccess;
-        SwitchFavoriteState = isActive ? DRPutUnitsFavoriteNetworkCtrl.EState.Set : DRPutUnitsFavoriteNetworkCtrl.EState.Delete;
+        SwitchFavoriteState = isActive ? DRPutUnitsFavoriteNetworkCtrl.EState.Favorite : DRPutUnitsFavoriteNetworkCtrl.EState.UnFavorite;
         network.Init( sendUnitData.ID, SwitchFavoriteState, networkDefaultEvent );
     }
 

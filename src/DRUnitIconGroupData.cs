@@ -108,7 +108,7 @@ public class DRUnitIconGroupData : MonoBehaviour {
 		UnitSelectUIManager  = manager;
 		ActiveUnitDataList.Clear();
 		
-		DRDataPlayerUnitInstance ListUnitData = null;
+		DRDataPlayerUnitBase ListUnitData = null;
 		
 		int SingleNumber = 0;
 		//自身の設定

@@ -506,7 +506,7 @@ public class DRUnitSelectUIManager : MonoBehaviour
         }
         else
         {
-            this.RefSceneChange.FadeType = this.RefSceneChange.NextSceneName == "QuestSortieConfirmationScene" ? DRFadeManager.FadeType.Normal : DRFadeManager.FadeType.Black;
+            this.RefSceneChange.FadeType = this.RefSceneChange.NextSceneName == "QuestSortieConfirmationScene" ? DRFadeManager.FadeType.Normal : DRFadeManager.FadeType.DarkFade;
             this.RefSceneChange.OnFlagCheckSceneChange();
         }
     }
@@ -530,7 +530,7 @@ public class DRUnitSelectUIManager : MonoBehaviour
         List<DRSelectUnitData> createdUnitDataList = this.GetNowCreatedUnitDataList();
         for (int i = 0; i < createdUnitDataList.Count; ++i)
         {
-            createdUnitDataList[i].RefreshSelectedNumber();
+            createdUnitDataList[i].RefreshSelectedNumber(false, 0);
             createdUnitDataList[i].SwitchUnitSelectFrame(false);
             createdUnitDataList[i].SetUpUnitSelect(false);
         }
@@ -718,7 +718,7 @@ public class DRUnitSelectUIManager : MonoBehaviour
         #endregion
 
         #region 編成ボタン関連の有無を外部で調整する
-        if (DRFormationDataListUIUtility.SelectType == DRFormationDataListUIUtility.SelectTypeID.Formation)
+        if (DRFormationDataListUIUtility.SelectType == DRFormationDataListUIUtility.SelectTypeID.SoloParty)
         {
             this.RefTitleLabel.gameObject.transform.localPosition = new Vector3(-122.0f, 10.0f, -10.0f);
             this.RefTitleLabel.fontSize = 26;
@@ -1028,7 +1028,7 @@ public class DRUnitSelectUIManager : MonoBehaviour
         {
             if (this.unitGroupDataListCount > 0)
             {
-                this.NowUnitListData.ScrollListData.RefreshList(DRScrollListData.ListType.Vertical, unitGroupDataListCount, this.OnBaseUnitIconGroupElementVisible);
+                this.NowUnitListData.ScrollListData.RefreshList(DRScrollListData.ListType.Vertical, unitGroupDataListCount, this.OnBaseUnitIconGroupElementVisible, true);
             }
         }
         else

@@ -497,7 +497,7 @@ public class DRUserDataWindowBase : MonoBehaviour
 			isLimitBreak = data.UnitInstanceData.PlayerUnitBase.OverRank > 0;
 			limitBreakLevel = data.UnitInstanceData.PlayerUnitBase.OverRank;
 
-			DRCommonUIUtility.LimitBreakIcon(data.LimitBreakIcon, null, isLimitBreak, limitBreakLevel);
+			DRCommonUIUtility.LimitBreakIcon(data.LimitBreakIcon, null, isLimitBreak, limitBreakLevel, 10);
 		});
 	}
 
@@ -533,7 +533,7 @@ public class DRUserDataWindowBase : MonoBehaviour
 				this.AdjustOverMaxLevelIconPosition(i);
 			}
 			
-			DRCommonUIUtility.LimitBreakIcon(data.OverMaxLevelIcon, null, isLimitBreak, overMaxLevelCount);
+			DRCommonUIUtility.LimitBreakIcon(data.OverMaxLevelIcon, null, isLimitBreak, overMaxLevelCount, 10);
 		}
 	}
 

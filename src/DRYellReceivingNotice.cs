@@ -76,7 +76,7 @@ public class DRYellReceivingNotice : MonoBehaviour
 		ReceivingNoticePopupSettings = DRPopUpUtility.GetDefaultPopupMessageBoxSettings();
 		ReceivingNoticePopupSettings.NumberOfButtons = DRCommonPopUpUIBase.EButtonNumber.Two;
 		ReceivingNoticePopupSettings.Message = string.Format(Localization.Get("Yell_ReceivingNotice_Message"), DRTemporaryGameData.Network.ReceiveYellCountDuringLastBattle.ToString());
-		ReceivingNoticePopupSettings.MessageSize = 24f;
+		ReceivingNoticePopupSettings.MessageSize = 24;
 		ReceivingNoticePopupSettings.Button1Text = Localization.Get("Common_Yes");
 		ReceivingNoticePopupSettings.Button2Text = Localization.Get("Common_No");
 		// The device back key acts as No, which returns to the quest flow rather than opening the

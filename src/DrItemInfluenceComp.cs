@@ -80,7 +80,7 @@ public class DRItemInfluenceComp : DRItemCompBase
 		float f = num * RefItemMaster.Amount;
 		// Healing goes through TakeDamage with a negated amount; if that call reports death, the
 		// reason is logged as an item HP effect.
-		if (playerManager.TakeDamage(null, (int)f * -1, isReceivedEffect: true, DRConstant.AnimType.SkillInfluenceDamage, isHitSE: true, DRConstant.DamageSoundType.DefaultDamage))
+		if (playerManager.TakeDamage(null, (int)f * -1, moveState: true, DRConstant.AnimType.SkillInfluenceDamage, isPopupDamage: true, DRConstant.DamageSoundType.DefaultDamage))
 		{
 			DRTemporaryGameData.DRActionLogData.SetReasonOfDeath(DRPhaseManager.Inst.NowWaveData.ID, RequestActionLog.ReasonOFDeath.byItemHP);
 		}
@@ -113,7 +113,7 @@ public class DRItemInfluenceComp : DRItemCompBase
 			// Leader-skill HP gain from an SP drop applies only while the party is alive, and zero
 			// skips the TakeDamage call.
 			int num4 = (int)DRLeaderSkillUtility.CalculateHPResourceGain(RefItemMaster.Amount, playerManager.RefPlayerCtrls, playerManager.LeaderSkillList);
-			if (num4 != 0 && playerManager.TakeDamage(null, num4 * -1, isReceivedEffect: true, DRConstant.AnimType.SkillInfluenceDamage, isHitSE: true, DRConstant.DamageSoundType.DefaultDamage))
+			if (num4 != 0 && playerManager.TakeDamage(null, num4 * -1, moveState: true, DRConstant.AnimType.SkillInfluenceDamage, isPopupDamage: true, DRConstant.DamageSoundType.DefaultDamage))
 			{
 				DRTemporaryGameData.DRActionLogData.SetReasonOfDeath(DRPhaseManager.Inst.NowWaveData.ID, RequestActionLog.ReasonOFDeath.byItemHP);
 			}

@@ -903,7 +903,7 @@ public class PaymentController:NetworkBase
     {
         DRData.DRDataShop shopdata = DRData.DRDataManager.Instance.EconomyManager.ShopPaidCurrency;
         long _id = -1;
-        DRData.EPlatformType platform = Application.platform == RuntimePlatform.Android ? DRData.EPlatformType.ANDROID : DRData.EPlatformType.IOS;
+        DRData.EPlatformType platform = Application.platform == RuntimePlatform.Android ? DRData.EPlatformType.Android : DRData.EPlatformType.iOS;
         List<DRData.DRDataShopProduct> products = shopdata.ProductListDict [platform];
         foreach (var product in products) {
             if ( product.ProductID == product_id) {

@@ -339,6 +339,28 @@ public class SoundParam {
         }
 
         /// <summary>
+        /// 再生中のパラメーター(ControlBlock.m_Params の添字)
+        /// </summary>
+        public enum Param {
+            VOLUME = 0,
+            PITCH,
+            PAN,
+            NUM,
+        }
+
+        /// <summary>
+        /// フェードの対象(上位4bit)とパラメーター(下位4bit)、OR して Fade の Type にする
+        /// パラメーターは Param と同じ並び
+        /// </summary>
+        public static class FadeAttributes {
+            public const byte TargetControl = Fade.TargetCue;
+            public const byte TargetBus     = Fade.TargetBus;
+            public const byte Volume        = Fade.ParamVolume;
+            public const byte Pitch         = Fade.ParamPitch;
+            public const byte Pan           = Fade.ParamPan;
+        }
+
+        /// <summary>
         /// The constructor replaces this array with the array passed in, so its length follows the
         /// caller and is not always MaxFile.
         /// </summary>

@@ -1226,7 +1226,7 @@ public class SysSound : MonoBehaviour
 				isPlayableResult = IsPlayableResult.PlayStop;
 				// With KeepPlayingBGMWithNoWait, the new track starts right away instead of
 				// waiting out the fade.
-				if (cue.m_PlayType == SoundParam.Cue.PlayType.KeepPlayingBGMWithNoWait) {
+				if (cue.m_PlayType == SoundParam.Cue.PlayType.BGM_CrossFade) {
 					isPlayableResult = IsPlayableResult.PlayStopNoWait;
 				}
 			}
@@ -1334,8 +1334,8 @@ public class SysSound : MonoBehaviour
 		IsPlayableResult result = IsPlayableResult.Play;
 
 		// 音源がBGMだった場合
-		if ((cue.m_PlayType == SoundParam.Cue.PlayType.KeepPlayingBGM)
-			|| (cue.m_PlayType == SoundParam.Cue.PlayType.KeepPlayingBGMWithNoWait)) {
+		if ((cue.m_PlayType == SoundParam.Cue.PlayType.BGM)
+			|| (cue.m_PlayType == SoundParam.Cue.PlayType.BGM_CrossFade)) {
 			// 再生設定がBGMによる再生の場合
 			result = isPlayableBGM(cue, ctrlID, suffix);
 		} else {
@@ -1694,7 +1694,7 @@ public class SysSound : MonoBehaviour
 		foreach (ControlBlock ctrlBlk in ctrlBlks)
 		{
 			// 停止
-			if (ctrlBlk.m_Cue.m_StopMode == SoundParam.Cue.StopMode.Natural) {
+			if (ctrlBlk.m_Cue.m_StopMode == SoundParam.Cue.StopMode.LoopEnd) {
 				ctrlBlk.m_LoopCount = -1;
 			} else {
 				// フェード時間指定あり
@@ -1721,7 +1721,7 @@ public class SysSound : MonoBehaviour
 		}
 
 		// 停止
-		if (ctrlBlk.m_Cue.m_StopMode == SoundParam.Cue.StopMode.Natural) {
+		if (ctrlBlk.m_Cue.m_StopMode == SoundParam.Cue.StopMode.LoopEnd) {
 			ctrlBlk.m_LoopCount = -1;
 		} else {
 			// フェード時間指定あり
@@ -3245,10 +3245,10 @@ public class SysSound : MonoBehaviour
 		switch ((int) unitClass)
 		{
 			//人型
-			case (int) DRData.EClass.King:
-			case (int) DRData.EClass.Queen:
+			case (int) DRData.EClass.Wizard:
+			case (int) DRData.EClass.Samurai:
 			case (int) DRData.EClass.Knight:
-			case (int) DRData.EClass.Bishop:
+			case (int) DRData.EClass.Ninja:
 				// Example: an enemy Beast of size L plays cueName + "_Bst_L".
 				cueName += "_Hmn";
 				break;
@@ -3261,11 +3261,11 @@ public class SysSound : MonoBehaviour
 				cueName += "_Ang";
 				break;
 			//悪魔
-			case (int) DRData.EClass.Devil:
+			case (int) DRData.EClass.Demon:
 				cueName += "_Dvl";
 				break;
 			//ゴブリン
-			case (int) DRData.EClass.Goblin:
+			case (int) DRData.EClass.Golem:
 				cueName += "_Glm";
 				break;
 			//ドラゴン
@@ -3273,19 +3273,19 @@ public class SysSound : MonoBehaviour
 				cueName += "_Drg";
 				break;
 			//宝箱
-			case (int) DRData.EClass.Material00:
-			case (int) DRData.EClass.Material5:
-			case (int) DRData.EClass.Material6:
+			case (int) DRData.EClass.ReinforcementSacrifice:
+			case (int) DRData.EClass.GoldSacrifice:
+			case (int) DRData.EClass.EventSacrifice:
 				if (IsMimic)
 					cueName += "_Mmc";
 				else
 					cueName += "_Mtr00";
 				break;
 			//素材
-			case (int) DRData.EClass.Material01:
-			case (int) DRData.EClass.Material02:
-			case (int) DRData.EClass.Material03:
-			case (int) DRData.EClass.Material04:
+			case (int) DRData.EClass.EvolutionSacrificeA:
+			case (int) DRData.EClass.EvolutionSacrificeB:
+			case (int) DRData.EClass.EvolutionSacrificeC:
+			case (int) DRData.EClass.EvolutionSacrificeD:
 				cueName += "_Mtr01";
 				break;
 			default:

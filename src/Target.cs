@@ -276,7 +276,7 @@ public class DREnemySkillDamage : DREnemySkillBase
 
         switch (SkillDamageData.Motion)
         {
-            case DRData.ESkillMotion.Exsertion1:
+            case DRData.ESkillMotion.Attack:
             // Every motion value, Exsertion1 included, falls through to the same attack animation.
             default: anim = DRConstant.AnimType.SkillActionAttack; break;
         }

@@ -86,6 +86,7 @@ namespace DRData
 
 	public enum EClass
 	{
+		None = 0,
 		Knight = 1,
 		Wizard = 2,
 		Samurai = 3,

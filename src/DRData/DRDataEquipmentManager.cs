@@ -8,6 +8,9 @@ namespace DRData
 {
     public class DRDataEquipmentManager : IDRDatabaseInitialized, IDRDatabaseInitializedManager
     {
+        /// <summary>The player's equipment.</summary>
+        public const string TableName = DBManagerConstDefine.TABLE_USER_EQUIPMENTS;
+
         private DRDataDictionary<long, DRDataEquipment> _allEquipumentDict;
         private DRDataDictionary<long, DRDataUserEquipment> _userAllEquipumentDict;
         private DRDataDictionary<long, DRDataUserEquipment> _myUserAllEquipumentDict;

@@ -21,6 +21,13 @@ namespace DRData
 		private List<IDRDatabaseInitializedManager>	_dataSubManagerList;
         	
 		public static bool	PreloadData = false;
+
+		/// <summary>
+		/// User tables that no sub-manager names; the user data load clears them before it inserts.
+		/// </summary>
+		public const string UserFragmentSoulExchangeRewardsTableName = "user_fragment_soul_exchange_rewards";
+		public const string UserRingExchangeRewardsTableName = "user_ring_exchange_rewards";
+		public const string UserShopItemSetBonusesTableName = "user_shop_item_set_bonuses";
 	
 	    public delegate void OnInitializeFinished();
 	    public delegate void UpdateProgress( float progress );

@@ -8,6 +8,10 @@ namespace DRData
 {
 	public class DRDataUnitManager : IDRDatabaseInitialized, IDRDatabaseInitializedManager
 	{
+		/// <summary>The player's units and the units set in the support slots.</summary>
+		public const string UserUnitTableName = "user_units";
+		public const string SupportSlotTableName = "user_support_slot_units";
+
 		public DRDataDictionary<long, DRDataParty> PlayerPartyDict { get; private set; }
 		public List<DRDataParty> PlayerPartyOrderedList { get; private set; }
 		public DRDataParty PlayerMainParty { get; private set; }

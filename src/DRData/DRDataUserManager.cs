@@ -9,6 +9,10 @@ namespace DRData
         IDRDatabaseInitialized,
         IDRDatabaseInitializedManager
     {
+        /// <summary>The player's user row and the option settings.</summary>
+        public const string TableName = "users";
+        public const string OptionTableName = "user_options";
+
         // ====================================================================================================
         // 変数.
 

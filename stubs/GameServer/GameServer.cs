@@ -85,6 +85,12 @@ namespace GameServerStandIn
 					Reply(ctx, 200, Encrypted(Masters(req.QueryString["tb"])));
 					return;
 				}
+				if (path.EndsWith("/Manif.dat"))
+				{
+					// the resource manifest: no asset bundles to download
+					Reply(ctx, 200, Serialize(new Dictionary<string, object> { { "data", new Dictionary<string, object>() } }));
+					return;
+				}
 				Reply(ctx, 404, "{}");
 				return;
 			}
@@ -158,6 +164,8 @@ namespace GameServerStandIn
 			if (path == "user" && method == "put")
 			{
 				lock (stateLock) user.name = request.GetProperty("name").GetString();
+				Reply(ctx, 200, Encrypted(Success(new Dictionary<string, object> { { "users", UserRow(user) } })));
+				return;
 			}
 			Reply(ctx, 200, Encrypted(Success(null)));
 		}
@@ -230,7 +238,7 @@ namespace GameServerStandIn
 			foreach (string key in numbers) data[key] = 0;
 			lock (stateLock)
 			{
-				data["user"] = user.id + "," + user.name;
+				data["user"] = UserRow(user);
 				data["total_login_count"] = 1;
 			}
 			data["user_friend_requests"] = new Dictionary<string, object> { { "requesting", new object[0] } };
@@ -239,6 +247,12 @@ namespace GameServerStandIn
 			data["invited_flag"] = false;
 			data["user_tutorial"] = string.Empty;
 			return Success(data);
+		}
+
+		/// <summary>The user's row of the users table as the client stores it: id first.</summary>
+		string UserRow(User user)
+		{
+			lock (stateLock) return user.id + "," + user.name;
 		}
 
 		static string Now()

@@ -378,8 +378,8 @@ namespace UnityEngine
 				{
 					var n = new Coroutine { owner = c.owner, routine = nested };
 					coroutines.Add(n);
-					c.waitingOn = n;
 					Advance(n);
+					c.waitingOn = n;
 				}
 				var co = c.waitingOn as Coroutine;
 				if (co != null && co.done) continue;
@@ -391,6 +391,9 @@ namespace UnityEngine
 		{
 			c.done = true;
 			advancedFrame.Remove(c);
+			// A coroutine waiting on this one goes on at once, as in the engine.
+			foreach (var w in coroutines.ToArray())
+				if (!w.done && w.waitingOn == c && !Object.IsNull(w.owner) && w.owner.gameObject.activeInHierarchy) Advance(w);
 		}
 
 		static bool Ready(Coroutine c)

@@ -9,6 +9,8 @@ namespace UnityEngine
 		public TextAnchor alignment { get; set; }
 		public bool wordWrap { get; set; }
 		public FontStyle fontStyle { get; set; }
+		public float fixedWidth { get; set; }
+		public float fixedHeight { get; set; }
 	}
 
 	public enum TextAnchor { UpperLeft = 0, UpperCenter = 1, UpperRight = 2, MiddleLeft = 3, MiddleCenter = 4, MiddleRight = 5, LowerLeft = 6, LowerCenter = 7, LowerRight = 8 }
@@ -21,6 +23,8 @@ namespace UnityEngine
 		public GUIStyle label { get; set; } = new GUIStyle();
 		public GUIStyle toggle { get; set; } = new GUIStyle();
 		public GUIStyle textField { get; set; } = new GUIStyle();
+		public GUIStyle verticalScrollbar { get; set; } = new GUIStyle();
+		public GUIStyle horizontalScrollbar { get; set; } = new GUIStyle();
 	}
 
 	public static class GUI
@@ -52,6 +56,7 @@ namespace UnityEngine
 		public static string TextField(Rect position, string text) { return text; }
 		public static void DrawTexture(Rect position, Texture image) { }
 		public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect) { return scrollPosition; }
+		public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect, bool alwaysShowHorizontal, bool alwaysShowVertical) { return scrollPosition; }
 		public static void EndScrollView() { }
 	}
 

@@ -4,11 +4,13 @@ using System.Collections.Generic;
 
 public class FBResult
 {
-	public FBResult(string error)
+	public FBResult(string text, string error)
 	{
+		Text = text;
 		Error = error;
 	}
 
+	public string Text { get; private set; }
 	public string Error { get; private set; }
 }
 
@@ -69,7 +71,7 @@ namespace Facebook
 		{
 			if (callback != null)
 			{
-				callback(new FBResult(error));
+				callback(new FBResult("", error));
 			}
 		}
 	}

@@ -25,11 +25,22 @@ public class UILabel : UIWidget
 	[SerializeField] Color mEffectColor = Color.black;
 	[SerializeField] Vector2 mEffectDistance = Vector2.one;
 	[SerializeField] Overflow mOverflow = Overflow.ShrinkContent;
+	[SerializeField] UIFont mFont;
 
 	public string text { get { return mText; } set { mText = value ?? ""; } }
 	public int fontSize { get { return mFontSize; } set { mFontSize = value; } }
 	public Effect effectStyle { get { return mEffectStyle; } set { mEffectStyle = value; } }
 	public Color effectColor { get { return mEffectColor; } set { mEffectColor = value; } }
 	public Vector2 effectDistance { get { return mEffectDistance; } set { mEffectDistance = value; } }
+	/// <summary>The bitmap font of the label; null for a label drawn with a dynamic font.</summary>
+	public UIFont bitmapFont { get { return mFont; } set { mFont = value; } }
 	public Overflow overflowMethod { get { return mOverflow; } set { mOverflow = value; } }
+}
+
+/// <summary>A bitmap font: nothing is drawn here, so it only names its material.</summary>
+public class UIFont : MonoBehaviour
+{
+	[SerializeField] Material mMat;
+
+	public Material material { get { return mMat; } set { mMat = value; } }
 }

@@ -37,7 +37,30 @@ public class UIProgressBar : MonoBehaviour
 				try { EventDelegate.Execute(onChange); }
 				finally { current = null; }
 			}
+			ForceUpdate();
 		}
+	}
+
+	/// <summary>The alpha of the bar's widgets (the background's, else the foreground's).</summary>
+	public float alpha
+	{
+		get
+		{
+			if (mBG != null) return mBG.alpha;
+			return mFG != null ? mFG.alpha : 1f;
+		}
+		set
+		{
+			if (mBG != null) mBG.alpha = value;
+			if (mFG != null) mFG.alpha = value;
+		}
+	}
+
+	/// <summary>Brings the foreground up to the value: a filled sprite is filled that far.</summary>
+	public virtual void ForceUpdate()
+	{
+		UIBasicSprite sprite = mFG as UIBasicSprite;
+		if (sprite != null && sprite.type == UIBasicSprite.Type.Filled) sprite.fillAmount = value;
 	}
 
 	/// <summary>Ends a drag of the bar: calls onDragFinished.</summary>
@@ -53,4 +76,8 @@ public class UISlider : UIProgressBar
 
 public class UIScrollBar : UISlider
 {
+	[SerializeField] protected float mSize = 1f;
+
+	/// <summary>The share of the bar that the thumb covers, from 0 to 1.</summary>
+	public float barSize { get { return mSize; } set { mSize = Mathf.Clamp01(value); } }
 }

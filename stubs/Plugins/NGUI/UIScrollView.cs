@@ -39,6 +39,9 @@ public class UIScrollView : MonoBehaviour
 		}
 	}
 
+	/// <summary>There is no touch input here, so the content is never being dragged.</summary>
+	public bool isDragging { get { return false; } }
+
 	public bool canMoveHorizontally { get { return movement == Movement.Horizontal || movement == Movement.Unrestricted; } }
 	public bool canMoveVertically { get { return movement == Movement.Vertical || movement == Movement.Unrestricted; } }
 
@@ -114,6 +117,29 @@ public class UIScrollView : MonoBehaviour
 			move.y = (clip.y + clip.w * 0.5f) - top;
 		}
 		MoveRelative(move);
+	}
+
+	/// <summary>Sets the scroll bars' values (and sizes) from where the content lies under the clip region.</summary>
+	public void UpdateScrollbars()
+	{
+		UIPanel p = panel;
+		Vector2 min, max;
+		if (p == null || !GetContentBounds(out min, out max)) return;
+		Vector4 clip = p.finalClipRegion;
+		if (horizontalScrollBar != null)
+		{
+			float extra = (max.x - min.x) - clip.z;
+			horizontalScrollBar.value = extra > 0f ? ((clip.x - clip.z * 0.5f) - min.x) / extra : 0f;
+			UIScrollBar sb = horizontalScrollBar as UIScrollBar;
+			if (sb != null) sb.barSize = max.x > min.x ? clip.z / (max.x - min.x) : 1f;
+		}
+		if (verticalScrollBar != null)
+		{
+			float extra = (max.y - min.y) - clip.w;
+			verticalScrollBar.value = extra > 0f ? (max.y - (clip.y + clip.w * 0.5f)) / extra : 0f;
+			UIScrollBar sb = verticalScrollBar as UIScrollBar;
+			if (sb != null) sb.barSize = max.y > min.y ? clip.w / (max.y - min.y) : 1f;
+		}
 	}
 
 	/// <summary>Shows the start of the content and sets the scroll bars to 0.</summary>

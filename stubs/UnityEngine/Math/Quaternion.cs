@@ -57,7 +57,7 @@ namespace UnityEngine
 			deg %= 360f;
 			if (deg < 0f) deg += 360f;
 			if (deg >= 360f - 1e-4f) deg = 0f;
-			return deg;
+			return deg + 0f;
 		}
 
 		public Vector3 eulerAngles

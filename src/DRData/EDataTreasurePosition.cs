@@ -1,0 +1,10 @@
+namespace DRData
+{
+	/// <summary>
+	/// Column positions in the rows that DRDataEconomyManager reads from treasures.
+	/// </summary>
+	public enum EDataTreasurePosition
+	{
+		ID = 0,
+	}
+}

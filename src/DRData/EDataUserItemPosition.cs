@@ -1,0 +1,10 @@
+namespace DRData
+{
+	/// <summary>
+	/// Column positions in the rows that DRDataEconomyManager reads from user_items.
+	/// </summary>
+	public enum EDataUserItemPosition
+	{
+		ID = 0,
+	}
+}
