@@ -5,9 +5,9 @@ using System;
 using System.Reflection;
 using UnityEngine;
 
-static class Program
+public static class Program
 {
-	static int Main(string[] args)
+	public static int Main(string[] args)
 	{
 		string startScene = "SplashScene";
 		int frames = 300;

@@ -116,3 +116,4 @@ public static class DRCommunicationManager
 		}
 	}
 }
+

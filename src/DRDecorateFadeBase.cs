@@ -16,7 +16,7 @@ public class DRDecorateFadeBase : DRDecorateSimpleUpdate
 		IsPlay = true;
 
 		TweenAlpha tween = GetComponent<TweenAlpha>();
-		EventDelegate.Add(tween.onFinished, End, true);
+		EventDelegate.Add(tween.onFinished, End);
 		tween.ResetToBeginning();
 		tween.PlayForward();
 	}

@@ -35,7 +35,8 @@ public static class DRSupportUnitUtility
 	{
 		PartyUnitList = new List<DRDataPlayerUnitInstance>(partyUnitList);
 
-		// 選択中部隊に該当する支援ユニットを解放する（解放済みの枠のみ）
+		// 選択中部隊に該当する支援ユニットを解放する（解放済みの枠のみ。未解放の枠に残るユニットは使用中）
+		List<DRDataPlayerUnitInstance> usedUnitList = new List<DRDataPlayerUnitInstance>(PartyUnitList);
 		int partyIndex = partyNumber - 1;
 		if (0 <= partyIndex && partyIndex < DRTemporaryGameData.SelectPartyUnitData.SupportUnitDataList.Count)
 		{
@@ -47,11 +48,15 @@ public static class DRSupportUnitUtility
 					{
 						supportUnits.SupportUnitList[i] = null;
 					}
+					else
+					{
+						usedUnitList.Add(supportUnits.SupportUnitList[i]);
+					}
 				}
 			}
 		}
 
-		// 候補ユニットの作成（部隊のユニット・出撃中のユニットは除く）
+		// 候補ユニットの作成（部隊で使用中のユニット・出撃中のユニットは除く）
 		CandidateUnitList.Clear();
 		foreach (DRDataPlayerUnitInstance unit in DRDataManager.Instance.UnitManager.PlayerUnitOwnedDict.Values)
 		{
@@ -59,7 +64,7 @@ public static class DRSupportUnitUtility
 			{
 				continue;
 			}
-			if (PartyUnitList.Exists(partyUnit => partyUnit != null && partyUnit.ID == unit.ID))
+			if (usedUnitList.Exists(usedUnit => usedUnit != null && usedUnit.ID == unit.ID))
 			{
 				continue;
 			}

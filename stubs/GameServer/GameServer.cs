@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Net;
 using System.Text;
@@ -85,6 +86,12 @@ namespace GameServerStandIn
 					Reply(ctx, 200, Encrypted(Masters(req.QueryString["tb"])));
 					return;
 				}
+				if (path == "server_status")
+				{
+					// the time check: seconds since 1970 (UTC)
+					Reply(ctx, 200, Serialize(new Dictionary<string, object> { { "current_time", DateTimeOffset.UtcNow.ToUnixTimeSeconds() } }));
+					return;
+				}
 				if (path.EndsWith("/Manif.dat"))
 				{
 					// the resource manifest: no asset bundles to download
@@ -151,7 +158,11 @@ namespace GameServerStandIn
 			}
 			if (path == "settings" && method == "get")
 			{
-				var content = Success(new Dictionary<string, object>());
+				// the settings table, when the folder has one
+				var records = new Dictionary<string, object>();
+				string settings = ReadTable("settings");
+				if (settings != null) records["settings"] = settings;
+				var content = Success(records);
 				content["displayed_at"] = Now();
 				Reply(ctx, 200, Encrypted(content));
 				return;
@@ -201,19 +212,53 @@ namespace GameServerStandIn
 			{
 				versions.Add(new Dictionary<string, object> {
 					{ "id", id++ }, { "table_name", Path.GetFileNameWithoutExtension(file) },
-					{ "updated_at", File.GetLastWriteTimeUtc(file).ToString("yyyy-MM-dd HH:mm:ss") } });
+					{ "updated_at", File.GetLastWriteTimeUtc(file).AddHours(9).ToString("yyyy-MM-dd HH:mm:ss") } });
 			}
 			return Success(new Dictionary<string, object> { { "data_version", versions } });
 		}
 
-		/// <summary>tb names one table (or several, comma-separated); each one's CSV text, header line first.</summary>
+		/// <summary>A table's text as the client stores it: the column line, then one line of SQL values per record.</summary>
+		string ReadTable(string table)
+		{
+			string file = Path.Combine(masterFolder, Path.GetFileName(table) + ".csv");
+			return File.Exists(file) ? File.ReadAllText(file).Replace("\r\n", "\n") : null;
+		}
+
+		/// <summary>The settings table's master_data_encrypt: the client then expects each table zlib-deflated in Base64.</summary>
+		bool MasterDataEncrypt()
+		{
+			string settings = ReadTable("settings");
+			if (settings == null) return false;
+			foreach (string line in settings.Split('\n').Skip(1))
+			{
+				string[] fields = line.Split(',').Select(f => f.Trim().Trim('\'')).ToArray();
+				if (fields.Length >= 2 && fields[0] == "master_data_encrypt") return fields[1] != "0";
+			}
+			return false;
+		}
+
+		static string Deflate(string text)
+		{
+			using (var output = new MemoryStream())
+			{
+				using (var zlib = new ZLibStream(output, CompressionLevel.Optimal))
+				{
+					byte[] bytes = Encoding.UTF8.GetBytes(text);
+					zlib.Write(bytes, 0, bytes.Length);
+				}
+				return Convert.ToBase64String(output.ToArray());
+			}
+		}
+
+		/// <summary>tb names one table (or several, comma-separated); each one's text, deflated when the settings say so.</summary>
 		Dictionary<string, object> Masters(string tb)
 		{
 			var records = new Dictionary<string, object>();
+			bool encrypt = MasterDataEncrypt();
 			foreach (string table in (tb ?? string.Empty).Split(',').Where(t => t.Length > 0))
 			{
-				string file = Path.Combine(masterFolder, Path.GetFileName(table) + ".csv");
-				if (File.Exists(file)) records[table] = File.ReadAllText(file).Replace("\r\n", "\n");
+				string text = ReadTable(table);
+				if (text != null) records[table] = encrypt ? Deflate(text) : text;
 			}
 			var content = Success(records);
 			content["displayed_at"] = Now();
@@ -255,9 +300,10 @@ namespace GameServerStandIn
 			lock (stateLock) return user.id + "," + user.name;
 		}
 
+		/// <summary>The server's clock is UTC+9 (DRServerStatus compares it with server_status that way).</summary>
 		static string Now()
 		{
-			return DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+			return DateTime.UtcNow.AddHours(9).ToString("yyyy-MM-dd HH:mm:ss");
 		}
 
 		static Dictionary<string, object> Success(Dictionary<string, object> data)

@@ -15,9 +15,6 @@ namespace UnityEngine
 		public FieldType Get<FieldType>(string fieldName) { return default(FieldType); }
 		public void Set<FieldType>(string fieldName, FieldType val) { }
 		public FieldType GetStatic<FieldType>(string fieldName) { return default(FieldType); }
-		public void SetStatic<FieldType>(string fieldName, FieldType val) { }
-		public IntPtr GetRawObject() { return IntPtr.Zero; }
-		public IntPtr GetRawClass() { return IntPtr.Zero; }
 		public void Dispose() { }
 	}
 
@@ -29,7 +26,6 @@ namespace UnityEngine
 	public static class AndroidJNI
 	{
 		public static int AttachCurrentThread() { return 0; }
-		public static int DetachCurrentThread() { return 0; }
 		public static int PushLocalFrame(int capacity) { return 0; }
 		public static IntPtr PopLocalFrame(IntPtr ptr) { return IntPtr.Zero; }
 	}
@@ -41,7 +37,6 @@ namespace UnityEngine
 		public static void SetActivityIndicatorStyle(AndroidActivityIndicatorStyle style) { }
 		public static void StartActivityIndicator() { }
 		public static void StopActivityIndicator() { }
-		public static void Vibrate() { }
 	}
 
 	public static class Profiler

@@ -1,4 +1,4 @@
-// Stands in for the Unity engine: Animation, AnimationClip, AnimationState, Animator and AnimationCurve (state is kept; nothing moves; curves evaluate for real).
+// Stands in for the Unity engine: Animation, AnimationClip, AnimationState, Animator and AnimationCurve (nothing moves; play state and its clock follow the frame loop's time; curves evaluate for real).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -8,17 +8,12 @@ namespace UnityEngine
 {
 	public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8, Clamp = 1 }
 	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
-	public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
 	public enum AnimationCullingType { AlwaysAnimate = 0, BasedOnRenderers = 1 }
-	public enum AnimationBlendMode { Blend = 0, Additive = 1 }
 
 	public sealed class AnimationClip : Object
 	{
 		public float length { get; set; } = 1f;
-		public float frameRate { get; set; } = 60f;
 		public WrapMode wrapMode { get; set; }
-		public bool legacy { get; set; } = true;
-		public void SampleAnimation(GameObject go, float time) { }
 	}
 
 	public sealed class AnimationState
@@ -29,13 +24,18 @@ namespace UnityEngine
 		public bool enabled { get; set; }
 		public float weight { get; set; }
 		public float speed { get; set; } = 1f;
-		public float time { get; set; }
+		float baseTime, startedAt;
+		// While enabled the state's clock runs with the frame loop's time.
+		public float time
+		{
+			get { return enabled ? baseTime + (Time.time - startedAt) * speed : baseTime; }
+			set { baseTime = value; startedAt = Time.time; }
+		}
+		internal bool Finished { get { return wrapMode != WrapMode.Loop && wrapMode != WrapMode.PingPong && wrapMode != WrapMode.ClampForever && time >= length; } }
 		public float normalizedTime { get { return length == 0f ? 0f : time / length; } set { time = value * length; } }
-		public float normalizedSpeed { get { return length == 0f ? 0f : speed / length; } set { speed = value * length; } }
 		public float length { get { return clip == null ? 0f : clip.length; } }
 		public WrapMode wrapMode { get; set; }
 		public int layer { get; set; }
-		public AnimationBlendMode blendMode { get; set; }
 	}
 
 	public sealed class Animation : Behaviour, IEnumerable
@@ -44,28 +44,25 @@ namespace UnityEngine
 		string playing;
 
 		public AnimationClip clip { get; set; }
-		public bool playAutomatically { get; set; } = true;
 		public WrapMode wrapMode { get; set; }
-		public bool animatePhysics { get; set; }
 		public AnimationCullingType cullingType { get; set; }
-		public Bounds localBounds { get; set; }
 
 		public AnimationState this[string name] { get { return states.FirstOrDefault(s => s.name == name); } }
 		public IEnumerator GetEnumerator() { return states.ToList().GetEnumerator(); }
-		public int GetClipCount() { return states.Count; }
-		public AnimationClip GetClip(string name) { var s = this[name]; return s == null ? null : s.clip; }
 
 		public void AddClip(AnimationClip clip, string newName)
 		{
-			RemoveClip(newName);
+			states.RemoveAll(s => s.name == newName);
 			states.Add(new AnimationState(clip, newName));
 		}
 		public void AddClip(AnimationClip clip, string newName, int firstFrame, int lastFrame) { AddClip(clip, newName); }
-		public void RemoveClip(string clipName) { states.RemoveAll(s => s.name == clipName); }
-		public void RemoveClip(AnimationClip clip) { states.RemoveAll(s => s.clip == clip); }
 
-		public bool isPlaying { get { return playing != null; } }
-		public bool IsPlaying(string name) { return playing == name; }
+		public bool isPlaying { get { return playing != null && IsPlaying(playing); } }
+		public bool IsPlaying(string name)
+		{
+			var s = this[name];
+			return playing == name && s != null && s.enabled && !s.Finished;
+		}
 		public bool Play() { return clip != null ? Play(clip.name) : states.Count > 0 && Play(states[0].name); }
 		public bool Play(PlayMode mode) { return Play(); }
 		public bool Play(string animation) { return Play(animation, PlayMode.StopSameLayer); }
@@ -75,8 +72,9 @@ namespace UnityEngine
 			if (s == null && clip != null && clip.name == animation) { AddClip(clip, animation); s = this[animation]; }
 			if (s == null) return false;
 			foreach (var o in states) o.enabled = false;
-			s.enabled = true;
 			s.time = 0f;
+			s.enabled = true;
+			if (s.wrapMode == WrapMode.Default) s.wrapMode = s.clip != null && s.clip.wrapMode != WrapMode.Default ? s.clip.wrapMode : wrapMode;
 			s.weight = 1f;
 			playing = animation;
 			return true;
@@ -84,34 +82,23 @@ namespace UnityEngine
 		public void CrossFade(string animation) { Play(animation); }
 		public void CrossFade(string animation, float fadeLength) { Play(animation); }
 		public void CrossFade(string animation, float fadeLength, PlayMode mode) { Play(animation, mode); }
-		public AnimationState PlayQueued(string animation) { Play(animation); return this[animation]; }
-		public AnimationState PlayQueued(string animation, QueueMode queue) { Play(animation); return this[animation]; }
-		public AnimationState PlayQueued(string animation, QueueMode queue, PlayMode mode) { Play(animation); return this[animation]; }
-		public void Blend(string animation) { }
-		public void Blend(string animation, float targetWeight) { }
-		public void Blend(string animation, float targetWeight, float fadeLength) { }
 		public void Stop() { playing = null; foreach (var s in states) { s.enabled = false; s.time = 0f; } }
 		public void Stop(string name) { var s = this[name]; if (s != null) { s.enabled = false; s.time = 0f; } if (playing == name) playing = null; }
-		public void Rewind() { foreach (var s in states) s.time = 0f; }
-		public void Rewind(string name) { var s = this[name]; if (s != null) s.time = 0f; }
 		public void Sample() { }
 	}
 
 	public class RuntimeAnimatorController : Object
 	{
-		public AnimationClip[] animationClips { get; set; } = new AnimationClip[0];
 	}
 
 	public struct AnimatorStateInfo
 	{
 		internal int hash;
 		internal float time;
+		// States have no clips here; each lasts one second.
 		public int nameHash { get { return hash; } }
-		public int fullPathHash { get { return hash; } }
-		public int shortNameHash { get { return hash; } }
 		public float normalizedTime { get { return time; } }
 		public float length { get { return 1f; } }
-		public bool loop { get { return false; } }
 		public bool IsName(string name) { return Animator.StringToHash(name) == hash || Animator.StringToHash("Base Layer." + name) == hash; }
 	}
 
@@ -119,48 +106,39 @@ namespace UnityEngine
 	{
 		readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
 		string state = "";
+		float playedAt;
 
-		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
-		public float speed { get; set; } = 1f;
-		public bool applyRootMotion { get; set; }
-		public AnimatorCullingMode cullingMode { get; set; }
 		public int layerCount { get { return 1; } }
+		public float speed { get; set; } = 1f;
 
 		public static int StringToHash(string name) { unchecked { int h = 17; foreach (var c in name ?? "") h = h * 31 + c; return h; } }
 
 		public void Play(string stateName) { Play(stateName, -1, 0f); }
 		public void Play(string stateName, int layer) { Play(stateName, layer, 0f); }
-		public void Play(string stateName, int layer, float normalizedTime) { state = stateName; }
-		public void Play(int stateNameHash) { state = "#" + stateNameHash; }
+		public void Play(string stateName, int layer, float normalizedTime) { state = stateName; playedAt = Time.time - normalizedTime; }
+		public void Play(int stateNameHash) { state = "#" + stateNameHash; playedAt = Time.time; }
 		public void CrossFade(string stateName, float transitionDuration) { Play(stateName); }
 		public void CrossFade(string stateName, float transitionDuration, int layer) { Play(stateName); }
 		public void SetTrigger(string name) { parameters[name] = true; }
-		public void ResetTrigger(string name) { parameters[name] = false; }
 		public void SetBool(string name, bool value) { parameters[name] = value; }
 		public bool GetBool(string name) { object v; return parameters.TryGetValue(name, out v) && v is bool && (bool)v; }
-		public void SetInteger(string name, int value) { parameters[name] = value; }
-		public int GetInteger(string name) { object v; return parameters.TryGetValue(name, out v) && v is int ? (int)v : 0; }
 		public void SetFloat(string name, float value) { parameters[name] = value; }
 		public float GetFloat(string name) { object v; return parameters.TryGetValue(name, out v) && v is float ? (float)v : 0f; }
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
 		{
-			return new AnimatorStateInfo { hash = state.StartsWith("#") ? int.Parse(state.Substring(1)) : StringToHash(state) };
+			return new AnimatorStateInfo { hash = state.StartsWith("#") ? int.Parse(state.Substring(1)) : StringToHash(state), time = (Time.time - playedAt) * speed };
 		}
-		public void Rebind() { }
-		public void Update(float deltaTime) { }
 	}
-	public enum AnimatorCullingMode { AlwaysAnimate = 0, CullUpdateTransforms = 1, CullCompletely = 2 }
 
 	[Serializable]
 	public struct Keyframe
 	{
-		public Keyframe(float time, float value) { this.time = time; this.value = value; inTangent = 0f; outTangent = 0f; tangentMode = 0; }
-		public Keyframe(float time, float value, float inTangent, float outTangent) { this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent; tangentMode = 0; }
+		public Keyframe(float time, float value) { this.time = time; this.value = value; inTangent = 0f; outTangent = 0f; }
+		public Keyframe(float time, float value, float inTangent, float outTangent) { this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent; }
 		public float time { get; set; }
 		public float value { get; set; }
 		public float inTangent { get; set; }
 		public float outTangent { get; set; }
-		public int tangentMode { get; set; }
 	}
 
 	[Serializable]
@@ -173,17 +151,6 @@ namespace UnityEngine
 		public Keyframe[] keys { get { return keyList.ToArray(); } set { keyList = (value ?? new Keyframe[0]).OrderBy(k => k.time).ToList(); } }
 		public int length { get { return keyList.Count; } }
 		public Keyframe this[int index] { get { return keyList[index]; } }
-		public WrapMode preWrapMode { get; set; }
-		public WrapMode postWrapMode { get; set; }
-
-		public int AddKey(float time, float value) { return AddKey(new Keyframe(time, value)); }
-		public int AddKey(Keyframe key)
-		{
-			keyList.Add(key);
-			keyList = keyList.OrderBy(k => k.time).ToList();
-			return keyList.IndexOf(key);
-		}
-		public void RemoveKey(int index) { keyList.RemoveAt(index); }
 
 		// Hermite between keys with their tangents, as the engine does.
 		public float Evaluate(float time)
@@ -212,10 +179,6 @@ namespace UnityEngine
 		{
 			float tangent = timeEnd == timeStart ? 0f : (valueEnd - valueStart) / (timeEnd - timeStart);
 			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, tangent), new Keyframe(timeEnd, valueEnd, tangent, 0f));
-		}
-		public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-		{
-			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
 		}
 	}
 }

@@ -12,20 +12,14 @@ namespace UnityEngine
 	{
 		public delegate void LogCallback(string condition, string stackTrace, LogType type);
 		static LogCallback logCallback;
-		public static event LogCallback logMessageReceived;
 
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static bool isEditor { get { return false; } }
 		public static bool isPlaying { get { return true; } }
-		public static bool isMobilePlatform { get { return true; } }
 		public static bool runInBackground { get; set; }
 		public static int targetFrameRate { get; set; } = -1;
 		public static string version { get; set; } = "1.0.0";
 		public static string bundleIdentifier { get; set; } = "com.example.game";
-		public static string identifier { get { return bundleIdentifier; } }
-		public static string productName { get; set; } = "Game";
-		public static string companyName { get; set; } = "";
-		public static string unityVersion { get { return "5.6.0f1"; } }
 		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
 		public static SystemLanguage systemLanguage { get { return SystemLanguage.Japanese; } }
 
@@ -40,24 +34,26 @@ namespace UnityEngine
 		public static string dataPath { get { return Folder("data"); } }
 		public static string streamingAssetsPath { get { return Folder("StreamingAssets"); } }
 
-		public static void Quit() { Debug.Log("Application.Quit"); QuitRequested = true; }
-		internal static bool QuitRequested;
+		public static void Quit() { Debug.Log("Application.Quit"); }
 		public static void OpenURL(string url) { Debug.Log("Application.OpenURL: " + url); }
 
 		public static void RegisterLogCallback(LogCallback handler) { logCallback = handler; }
-		public static void RegisterLogCallbackThreaded(LogCallback handler) { logCallback = handler; }
+		[ThreadStatic] static bool inLogCallback;
 		internal static void RaiseLog(string condition, string stack, LogType type)
 		{
-			var cb = logCallback;
-			if (cb != null) cb(condition, stack, type);
-			var ev = logMessageReceived;
-			if (ev != null) ev(condition, stack, type);
+			if (inLogCallback) return;
+			inLogCallback = true;
+			try
+			{
+				var cb = logCallback;
+				if (cb != null) cb(condition, stack, type);
+			}
+			finally { inLogCallback = false; }
 		}
 
 		// ---- levels ----
 		public static string loadedLevelName { get { return Engine.activeSceneName; } }
 		public static int loadedLevel { get { return Engine.activeSceneIndex; } }
-		public static bool isLoadingLevel { get { return false; } }
 		public static void LoadLevel(string name) { Engine.QueueLoad(name, -1, false); }
 		public static void LoadLevel(int index) { Engine.QueueLoad(index.ToString(), index, false); }
 		public static AsyncOperation LoadLevelAsync(string name) { return Engine.QueueLoad(name, -1, false); }

@@ -1,4 +1,4 @@
-// Stands in for the Unity engine: audio sources, clips, the listener and the audio filters (they hold their values; nothing is heard).
+// Stands in for the Unity engine: audio sources, clips, the listener and the audio filters (they hold their values and play state; nothing is heard).
 namespace UnityEngine
 {
 	public enum AudioRolloffMode { Logarithmic = 0, Linear = 1, Custom = 2 }
@@ -10,10 +10,6 @@ namespace UnityEngine
 		public int samples { get; set; }
 		public int channels { get; set; } = 1;
 		public int frequency { get; set; } = 44100;
-		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
-		{
-			return new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency, length = frequency == 0 ? 0f : (float)lengthSamples / frequency };
-		}
 	}
 
 	public class AudioSource : Behaviour
@@ -25,44 +21,34 @@ namespace UnityEngine
 		public bool loop { get; set; }
 		public bool mute { get; set; }
 		public int priority { get; set; } = 128;
-		public bool playOnAwake { get; set; } = true;
 		public float pan { get; set; }
-		public float panStereo { get; set; }
 		public float panLevel { get; set; } = 1f;
-		public float spatialBlend { get; set; }
 		public float dopplerLevel { get; set; } = 1f;
 		public bool ignoreListenerVolume { get; set; }
-		public bool ignoreListenerPause { get; set; }
 		public bool bypassEffects { get; set; }
 		public float minDistance { get; set; } = 1f;
 		public float maxDistance { get; set; } = 500f;
 		public AudioRolloffMode rolloffMode { get; set; }
 		public float time { get; set; }
 		public int timeSamples { get; set; }
-		public bool isPlaying { get { return playing; } }
-		public void Play() { playing = true; time = 0f; timeSamples = 0; }
+		float playedAt;
+		// A clip of known length that does not loop ends on the frame loop's clock.
+		public bool isPlaying { get { return playing && (clip == null || loop || clip.length <= 0f || (Time.time - playedAt) * pitch < clip.length); } }
+		public void Play() { playing = true; playedAt = Time.time; time = 0f; timeSamples = 0; }
 		public void Play(ulong delay) { Play(); }
-		public void PlayDelayed(float delay) { Play(); }
-		public void PlayOneShot(AudioClip clip) { }
-		public void PlayOneShot(AudioClip clip, float volumeScale) { }
 		public void Stop() { playing = false; }
 		public void Pause() { playing = false; }
-		public void UnPause() { playing = true; }
-		public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
-		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) { }
 	}
 
 	public static class AudioSettings
 	{
 		// The audio clock follows the frame loop's unscaled time.
 		public static double dspTime { get { return Time.unscaledTime; } }
-		public static int outputSampleRate { get; set; } = 44100;
 	}
 
 	public class AudioListener : Behaviour
 	{
 		public static float volume { get; set; } = 1f;
-		public static bool pause { get; set; }
 	}
 
 	public sealed class AudioReverbFilter : Behaviour

@@ -9,7 +9,6 @@ namespace UnityEngine
 	{
 		static readonly object gate = new object();
 		public static bool isDebugBuild { get { return false; } }
-		public static bool developerConsoleVisible { get; set; }
 
 		internal static void Write(LogType type, string message, string stack)
 		{
@@ -28,10 +27,8 @@ namespace UnityEngine
 		public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
 		public static void LogWarning(object message) { Write(LogType.Warning, Text(message), null); }
 		public static void LogWarning(object message, Object context) { LogWarning(message); }
-		public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
 		public static void LogError(object message) { Write(LogType.Error, Text(message), null); }
 		public static void LogError(object message, Object context) { LogError(message); }
-		public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
 		public static void LogException(Exception exception) { Write(LogType.Exception, exception == null ? "Null" : exception.ToString(), exception == null ? "" : exception.StackTrace); }
 		public static void LogException(Exception exception, Object context) { LogException(exception); }
 		public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed", null); }
@@ -39,21 +36,12 @@ namespace UnityEngine
 		public static void DrawLine(Vector3 start, Vector3 end) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
 		public static void Break() { Write(LogType.Log, "Debug.Break", null); }
-		public static void ClearDeveloperConsole() { }
 	}
 }
 
 namespace UnityEngine
 {
-	public class UnityException : System.Exception
-	{
-		public UnityException() { }
-		public UnityException(string message) : base(message) { }
-	}
 	public class MissingReferenceException : System.Exception
 	{
 		public MissingReferenceException() { }

@@ -38,19 +38,26 @@ namespace UnityEngine
 
 		// ---- reflection ----
 		static readonly Dictionary<string, MethodInfo> methodCache = new Dictionary<string, MethodInfo>();
-		internal static MethodInfo FindMethod(Type type, string name)
+		// The most derived method of that name with the wanted number of parameters, else one with 0 or 1.
+		internal static MethodInfo FindMethod(Type type, string name, int wantParams = 0)
 		{
-			string key = type.AssemblyQualifiedName + "::" + name;
+			string key = type.AssemblyQualifiedName + "::" + name + "/" + wantParams;
 			MethodInfo found;
 			lock (methodCache)
 				if (methodCache.TryGetValue(key, out found)) return found;
+			MethodInfo fallback = null;
 			for (var t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(Object) && t != typeof(object); t = t.BaseType)
 			{
-				var ms = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-					.Where(m => m.Name == name && m.GetParameters().Length <= 1 && !m.IsGenericMethodDefinition)
-					.OrderBy(m => m.GetParameters().Length).ToList();
-				if (ms.Count > 0) { found = ms[0]; break; }
+				foreach (var m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (m.Name != name || m.IsGenericMethodDefinition) continue;
+					int n = m.GetParameters().Length;
+					if (n == wantParams) { found = m; break; }
+					if (n <= 1 && fallback == null) fallback = m;
+				}
+				if (found != null) break;
 			}
+			found = found ?? fallback;
 			lock (methodCache) methodCache[key] = found;
 			return found;
 		}
@@ -82,7 +89,7 @@ namespace UnityEngine
 		internal static object Call(object target, string method)
 		{
 			var m = FindMethod(target.GetType(), method);
-			return m == null ? null : InvokeMethod(target, m, null, false);
+			return m == null || m.GetParameters().Length != 0 ? null : InvokeMethod(target, m, null, false);
 		}
 
 		internal static bool Deliver(GameObject g, string method, object value)
@@ -92,7 +99,7 @@ namespace UnityEngine
 			foreach (var c in g.components.ToArray())
 			{
 				if (c.destroyed || !(c is MonoBehaviour)) continue;
-				var m = FindMethod(c.GetType(), method);
+				var m = FindMethod(c.GetType(), method, value == null ? 0 : 1);
 				if (m == null) continue;
 				received = true;
 				InvokeMethod(c, m, value, true);
@@ -374,7 +381,7 @@ namespace UnityEngine
 				var wfs = y as WaitForSeconds;
 				if (wfs != null) c.resumeTime = Time.time + wfs.seconds;
 				var nested = y as IEnumerator;
-				if (nested != null && !(y is CustomYieldInstruction))
+				if (nested != null)
 				{
 					var n = new Coroutine { owner = c.owner, routine = nested };
 					coroutines.Add(n);
@@ -408,8 +415,6 @@ namespace UnityEngine
 			if (ao != null) return ao.isDone;
 			var www = y as WWW;
 			if (www != null) return www.isDone;
-			var cy = y as CustomYieldInstruction;
-			if (cy != null) return !cy.keepWaiting;
 			return true;
 		}
 

@@ -4,27 +4,16 @@ namespace UnityEngine
 	public class GUIStyle
 	{
 		public GUIStyle() { }
-		public GUIStyle(GUIStyle other) { if (other != null) { fontSize = other.fontSize; alignment = other.alignment; wordWrap = other.wordWrap; } }
+		public GUIStyle(GUIStyle other) { if (other != null) { fontSize = other.fontSize; fixedWidth = other.fixedWidth; } }
 		public int fontSize { get; set; }
-		public TextAnchor alignment { get; set; }
-		public bool wordWrap { get; set; }
-		public FontStyle fontStyle { get; set; }
 		public float fixedWidth { get; set; }
-		public float fixedHeight { get; set; }
 	}
 
-	public enum TextAnchor { UpperLeft = 0, UpperCenter = 1, UpperRight = 2, MiddleLeft = 3, MiddleCenter = 4, MiddleRight = 5, LowerLeft = 6, LowerCenter = 7, LowerRight = 8 }
-	public enum FontStyle { Normal = 0, Bold = 1, Italic = 2, BoldAndItalic = 3 }
 
 	public sealed class GUISkin : ScriptableObject
 	{
-		public GUIStyle box { get; set; } = new GUIStyle();
 		public GUIStyle button { get; set; } = new GUIStyle();
-		public GUIStyle label { get; set; } = new GUIStyle();
-		public GUIStyle toggle { get; set; } = new GUIStyle();
-		public GUIStyle textField { get; set; } = new GUIStyle();
 		public GUIStyle verticalScrollbar { get; set; } = new GUIStyle();
-		public GUIStyle horizontalScrollbar { get; set; } = new GUIStyle();
 	}
 
 	public static class GUI
@@ -37,11 +26,8 @@ namespace UnityEngine
 			set { currentSkin = value; }
 		}
 		public static Color color { get; set; } = Color.white;
-		public static Color backgroundColor { get; set; } = Color.white;
-		public static Color contentColor { get; set; } = Color.white;
 		public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
 		public static int depth { get; set; }
-		public static bool enabled { get; set; } = true;
 
 		public static void Label(Rect position, string text) { }
 		public static void Label(Rect position, string text, GUIStyle style) { }
@@ -53,7 +39,6 @@ namespace UnityEngine
 		public static bool Toggle(Rect position, bool value, string text) { return value; }
 		public static int Toolbar(Rect position, int selected, string[] texts) { return selected; }
 		public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue) { return value; }
-		public static string TextField(Rect position, string text) { return text; }
 		public static void DrawTexture(Rect position, Texture image) { }
 		public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect) { return scrollPosition; }
 		public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect, bool alwaysShowHorizontal, bool alwaysShowVertical) { return scrollPosition; }

@@ -64,11 +64,6 @@ namespace UnityEngine
 			activeFlag = value;
 			Engine.RefreshActive(this);
 		}
-		public void SetActiveRecursively(bool state)
-		{
-			foreach (Transform c in trans) c.gameObject.SetActiveRecursively(state);
-			SetActive(state);
-		}
 
 		// Shortcut properties of old Unity versions.
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
@@ -220,7 +215,6 @@ namespace UnityEngine
 		public static GameObject CreatePrimitive(PrimitiveType type)
 		{
 			var g = new GameObject(type.ToString());
-			g.AddComponent<MeshFilter>();
 			g.AddComponent<MeshRenderer>();
 			switch (type)
 			{

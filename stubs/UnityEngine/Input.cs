@@ -7,15 +7,10 @@ namespace UnityEngine
 	public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
 	public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, A = 97, B = 98, C = 99, D = 100, E = 101, F = 102, G = 103, H = 104, I = 105, J = 106, K = 107, L = 108, M = 109, N = 110, O = 111, P = 112, Q = 113, R = 114, S = 115, T = 116, U = 117, V = 118, W = 119, X = 120, Y = 121, Z = 122, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276, F1 = 282, RightShift = 303, LeftShift = 304, Mouse0 = 323, Mouse1 = 324 }
 	public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5, Landscape = 3 }
-	public enum DeviceOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, FaceUp = 5, FaceDown = 6 }
 
 	public struct Touch
 	{
-		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
-		public float deltaTime { get; set; }
-		public int tapCount { get; set; }
 		public TouchPhase phase { get; set; }
 	}
 
@@ -23,12 +18,7 @@ namespace UnityEngine
 	{
 		public static int touchCount { get { return 0; } }
 		public static Touch[] touches { get { return new Touch[0]; } }
-		public static Touch GetTouch(int index) { throw new ArgumentException("Index out of bounds."); }
-		public static bool multiTouchEnabled { get; set; } = true;
-		public static bool touchSupported { get { return true; } }
 		public static Vector3 mousePosition { get { return Vector3.zero; } }
-		public static bool anyKey { get { return false; } }
-		public static bool anyKeyDown { get { return false; } }
 		public static bool GetKey(KeyCode key) { return false; }
 		public static bool GetKey(string name) { return false; }
 		public static bool GetKeyDown(KeyCode key) { return false; }
@@ -36,13 +26,7 @@ namespace UnityEngine
 		public static bool GetKeyUp(KeyCode key) { return false; }
 		public static bool GetKeyUp(string name) { return false; }
 		public static bool GetMouseButton(int button) { return false; }
-		public static bool GetMouseButtonDown(int button) { return false; }
 		public static bool GetMouseButtonUp(int button) { return false; }
-		public static bool GetButton(string buttonName) { return false; }
-		public static bool GetButtonDown(string buttonName) { return false; }
-		public static float GetAxis(string axisName) { return 0f; }
-		public static Vector3 acceleration { get { return Vector3.zero; } }
-		public static DeviceOrientation deviceOrientation { get { return DeviceOrientation.Portrait; } }
 	}
 
 	public static class Screen
@@ -52,21 +36,8 @@ namespace UnityEngine
 		public static float dpi { get { return 326f; } }
 		public static int sleepTimeout { get; set; } = -2;
 		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
-		public static bool autorotateToPortrait { get; set; } = true;
-		public static bool autorotateToPortraitUpsideDown { get; set; }
-		public static bool autorotateToLandscapeLeft { get; set; }
-		public static bool autorotateToLandscapeRight { get; set; }
-		public static bool fullScreen { get; set; } = true;
-		public static void SetResolution(int w, int h, bool fullscreen) { width = w; height = h; fullScreen = fullscreen; }
 	}
 
-	public static class SleepTimeout
-	{
-		public const int NeverSleep = -1;
-		public const int SystemSetting = -2;
-	}
-
-	public enum DeviceType { Unknown = 0, Handheld = 1, Console = 2, Desktop = 3 }
 
 	public static class SystemInfo
 	{
@@ -82,14 +53,7 @@ namespace UnityEngine
 			}
 		}
 		public static string deviceModel { get { return "StandIn Phone"; } }
-		public static string deviceName { get { return "standin"; } }
-		public static DeviceType deviceType { get { return DeviceType.Handheld; } }
 		public static string operatingSystem { get { return "Android OS 7.0 / API-24"; } }
 		public static int systemMemorySize { get { return 2048; } }
-		public static int graphicsMemorySize { get { return 512; } }
-		public static string graphicsDeviceName { get { return "StandIn GPU"; } }
-		public static int processorCount { get { return Environment.ProcessorCount; } }
-		public static string processorType { get { return "ARMv7"; } }
-		public static bool supportsVibration { get { return false; } }
 	}
 }

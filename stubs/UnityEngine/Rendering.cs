@@ -7,8 +7,6 @@ namespace UnityEngine
 {
 	public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
 	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7 }
-	public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
-	public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
 
 	public class Camera : Behaviour
 	{
@@ -20,9 +18,7 @@ namespace UnityEngine
 				return cams.FirstOrDefault(c => c.CompareTag("MainCamera"));
 			}
 		}
-		public static Camera current { get { return main; } }
 		public static Camera[] allCameras { get { return Object.FindObjectsOfType<Camera>().Where(c => c.enabled).ToArray(); } }
-		public static int allCamerasCount { get { return allCameras.Length; } }
 
 		public float fieldOfView { get; set; } = 60f;
 		public float nearClipPlane { get; set; } = 0.3f;
@@ -38,7 +34,6 @@ namespace UnityEngine
 		public Rect pixelRect { get { var r = rect; return new Rect(r.x * Screen.width, r.y * Screen.height, r.width * Screen.width, r.height * Screen.height); } set { rect = new Rect(value.x / Screen.width, value.y / Screen.height, value.width / Screen.width, value.height / Screen.height); } }
 		public int pixelWidth { get { return (int)pixelRect.width; } }
 		public int pixelHeight { get { return (int)pixelRect.height; } }
-		public RenderTexture targetTexture { get; set; }
 
 		Matrix4x4 Projection
 		{
@@ -93,29 +88,12 @@ namespace UnityEngine
 			var pr = pixelRect;
 			return new Vector3(pr.x + position.x * pr.width, pr.y + position.y * pr.height, position.z);
 		}
-		public Ray ScreenPointToRay(Vector3 position)
-		{
-			var near = ScreenToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));
-			var far = ScreenToWorldPoint(new Vector3(position.x, position.y, farClipPlane));
-			return new Ray(near, far - near);
-		}
-		public Ray ViewportPointToRay(Vector3 position)
-		{
-			var near = ViewportToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));
-			var far = ViewportToWorldPoint(new Vector3(position.x, position.y, farClipPlane));
-			return new Ray(near, far - near);
-		}
-		public void Render() { }
 	}
 
-	public enum LightType { Spot = 0, Directional = 1, Point = 2 }
 	public class Light : Behaviour
 	{
-		public LightType type { get; set; } = LightType.Point;
 		public Color color { get; set; } = Color.white;
 		public float intensity { get; set; } = 1f;
-		public float range { get; set; } = 10f;
-		public float spotAngle { get; set; } = 30f;
 	}
 
 	public class Renderer : Component
@@ -127,62 +105,23 @@ namespace UnityEngine
 		public Material sharedMaterial { get { return material; } set { material = value; } }
 		public Material[] materials { get { return mats.ToArray(); } set { mats = new List<Material>(value ?? new Material[0]); } }
 		public Material[] sharedMaterials { get { return materials; } set { materials = value; } }
-		public int sortingOrder { get; set; }
-		public string sortingLayerName { get; set; } = "Default";
-		public int sortingLayerID { get; set; }
-		public bool castShadows { get; set; }
-		public bool receiveShadows { get; set; }
 		public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 	}
 	public class MeshRenderer : Renderer { }
 	public class SkinnedMeshRenderer : Renderer
 	{
-		public Mesh sharedMesh { get; set; }
-	}
-	public class LineRenderer : Renderer { }
-	public class TrailRenderer : Renderer
-	{
-		public float time { get; set; } = 5f;
-	}
-	public class SpriteRenderer : Renderer
-	{
-		public Sprite sprite { get; set; }
-		public Color color { get; set; } = Color.white;
-	}
-
-	public class MeshFilter : Component
-	{
-		public Mesh mesh { get; set; }
-		public Mesh sharedMesh { get { return mesh; } set { mesh = value; } }
 	}
 
 	public sealed class Mesh : Object
 	{
 		public Vector3[] vertices { get; set; } = new Vector3[0];
-		public Vector3[] normals { get; set; } = new Vector3[0];
-		public Vector2[] uv { get; set; } = new Vector2[0];
-		public Vector2[] uv2 { get; set; } = new Vector2[0];
-		public Color[] colors { get; set; } = new Color[0];
-		public Color32[] colors32 { get; set; } = new Color32[0];
-		public int[] triangles { get; set; } = new int[0];
-		public int vertexCount { get { return vertices.Length; } }
 		public Bounds bounds { get; set; }
-		public void Clear() { vertices = new Vector3[0]; normals = new Vector3[0]; uv = new Vector2[0]; colors = new Color[0]; triangles = new int[0]; }
-		public void RecalculateNormals() { }
-		public void RecalculateBounds()
-		{
-			if (vertices.Length == 0) { bounds = new Bounds(); return; }
-			var b = new Bounds(vertices[0], Vector3.zero);
-			foreach (var v in vertices) b.Encapsulate(v);
-			bounds = b;
-		}
-		public void MarkDynamic() { }
+		public void Clear() { vertices = new Vector3[0]; }
 	}
 
 	public class Shader : Object
 	{
 		public static Shader Find(string name) { return new Shader { name = name }; }
-		public static int PropertyToID(string name) { return name.GetHashCode(); }
 		public int renderQueue { get; set; } = 2000;
 	}
 
@@ -206,33 +145,22 @@ namespace UnityEngine
 		public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
 
 		T Get<T>(string key, T fallback) { object v; return props.TryGetValue(key, out v) && v is T ? (T)v : fallback; }
-		public bool HasProperty(string propertyName) { return props.ContainsKey(propertyName) || propertyName == "_Color" || propertyName == "_MainTex"; }
 		public Color GetColor(string propertyName) { return Get(propertyName, Color.white); }
 		public void SetColor(string propertyName, Color color) { props[propertyName] = color; }
 		public float GetFloat(string propertyName) { return Get(propertyName, 0f); }
 		public void SetFloat(string propertyName, float value) { props[propertyName] = value; }
-		public int GetInt(string propertyName) { return (int)GetFloat(propertyName); }
-		public void SetInt(string propertyName, int value) { props[propertyName] = (float)value; }
-		public Vector4 GetVector(string propertyName) { return Get(propertyName, Vector4.zero); }
-		public void SetVector(string propertyName, Vector4 vector) { props[propertyName] = vector; }
 		public Texture GetTexture(string propertyName) { return Get<Texture>(propertyName, null); }
 		public void SetTexture(string propertyName, Texture texture) { props[propertyName] = texture; }
 		public Vector2 GetTextureOffset(string propertyName) { return Get(propertyName + "_ST_offset", Vector2.zero); }
 		public void SetTextureOffset(string propertyName, Vector2 offset) { props[propertyName + "_ST_offset"] = offset; }
 		public Vector2 GetTextureScale(string propertyName) { return Get(propertyName + "_ST_scale", Vector2.one); }
 		public void SetTextureScale(string propertyName, Vector2 scale) { props[propertyName + "_ST_scale"] = scale; }
-		public void CopyPropertiesFromMaterial(Material mat) { foreach (var kv in mat.props) props[kv.Key] = kv.Value; }
-		public void EnableKeyword(string keyword) { }
-		public void DisableKeyword(string keyword) { }
 	}
 
 	public class Texture : Object
 	{
 		public virtual int width { get; set; }
 		public virtual int height { get; set; }
-		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-		public TextureWrapMode wrapMode { get; set; }
-		public int anisoLevel { get; set; } = 1;
 	}
 
 	public class Texture2D : Texture
@@ -247,36 +175,12 @@ namespace UnityEngine
 			pixels = new Color[Math.Max(0, width * height)];
 		}
 		public TextureFormat format { get; private set; }
-		public Color GetPixel(int x, int y) { return x >= 0 && y >= 0 && x < width && y < height ? pixels[y * width + x] : Color.clear; }
 		public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = color; }
-		public Color[] GetPixels() { return (Color[])pixels.Clone(); }
-		public void SetPixels(Color[] colors) { pixels = (Color[])colors.Clone(); }
 		public void Apply() { }
 		public void Apply(bool updateMipmaps) { }
-		public bool Resize(int w, int h) { width = w; height = h; pixels = new Color[w * h]; return true; }
 		public void ReadPixels(Rect source, int destX, int destY) { }
 		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { }
-		public bool LoadImage(byte[] data) { return false; }
 		public byte[] EncodeToPNG() { return new byte[0]; }
-		public byte[] EncodeToJPG() { return new byte[0]; }
-		public static Texture2D whiteTexture { get { var t = new Texture2D(4, 4); t.SetPixels(Enumerable.Repeat(Color.white, 16).ToArray()); return t; } }
-		public static Texture2D blackTexture { get { var t = new Texture2D(4, 4); t.SetPixels(Enumerable.Repeat(Color.black, 16).ToArray()); return t; } }
-	}
-
-	public class RenderTexture : Texture
-	{
-		public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; this.depth = depth; }
-		public int depth { get; set; }
-		public bool Create() { return true; }
-		public void Release() { }
-		public static RenderTexture active { get; set; }
-	}
-
-	public class Sprite : Object
-	{
-		public Rect rect { get; set; }
-		public Texture2D texture { get; set; }
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { texture = texture, rect = rect }; }
 	}
 
 	public struct LayerMask
@@ -298,19 +202,11 @@ namespace UnityEngine
 				return names.Count - 1;
 			}
 		}
-		public static string LayerToName(int layer) { lock (names) return layer >= 0 && layer < names.Count ? names[layer] : ""; }
-		public static int GetMask(params string[] layerNames) { int m = 0; foreach (var n in layerNames) { int l = NameToLayer(n); if (l >= 0) m |= 1 << l; } return m; }
 	}
 
 	public static class QualitySettings
 	{
 		public static int vSyncCount { get; set; } = 1;
-		public static int antiAliasing { get; set; }
 	}
 
-	public static class RenderSettings
-	{
-		public static bool fog { get; set; }
-		public static Color ambientLight { get; set; } = Color.gray;
-	}
 }

@@ -1,4 +1,4 @@
-// Stands in for the Unity engine: Resources (text files under EngineHost.ResourcesRoot become TextAssets; prefabs, art and sound are not here and load as null), TextAsset and AssetBundle.
+// Stands in for the Unity engine: Resources (text files under EngineHost.ResourcesRoot become TextAssets; prefabs, art and sound are not here and load as null), TextAsset and AssetBundle (holds nothing).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -23,12 +23,6 @@ namespace UnityEngine
 		}
 		public byte[] bytes { get { return data; } }
 		public override string ToString() { return text; }
-	}
-
-	public class ResourceRequest : AsyncOperation
-	{
-		internal Object result;
-		public Object asset { get { return result; } }
 	}
 
 	public static class Resources
@@ -61,14 +55,6 @@ namespace UnityEngine
 			return f == null ? null : LoadText(f);
 		}
 		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
-		public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
-		public static ResourceRequest LoadAsync(string path, Type type)
-		{
-			var r = new ResourceRequest { result = Load(path, type) };
-			r.Complete();
-			return r;
-		}
-		public static ResourceRequest LoadAsync<T>(string path) where T : Object { return LoadAsync(path, typeof(T)); }
 
 		public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
 		public static Object[] LoadAll(string path, Type systemTypeInstance)
@@ -87,7 +73,6 @@ namespace UnityEngine
 		}
 		public static T[] LoadAll<T>(string path) where T : Object { return LoadAll(path, typeof(T)).OfType<T>().ToArray(); }
 
-		public static void UnloadAsset(Object assetToUnload) { }
 		public static AsyncOperation UnloadUnusedAssets()
 		{
 			var op = new AsyncOperation();
@@ -96,46 +81,9 @@ namespace UnityEngine
 		}
 	}
 
-	public class AssetBundleRequest : AsyncOperation
-	{
-		public Object asset { get { return null; } }
-		public Object[] allAssets { get { return new Object[0]; } }
-	}
-	public class AssetBundleCreateRequest : AsyncOperation
-	{
-		public AssetBundle assetBundle { get { return null; } }
-	}
-
 	public class AssetBundle : Object
 	{
 		public Object mainAsset { get { return null; } }
-		public bool Contains(string name) { return false; }
-		public Object Load(string name) { return null; }
-		public Object Load(string name, Type type) { return null; }
-		public Object LoadAsset(string name) { return null; }
-		public Object LoadAsset(string name, Type type) { return null; }
-		public T LoadAsset<T>(string name) where T : Object { return null; }
-		public AssetBundleRequest LoadAsync(string name, Type type) { var r = new AssetBundleRequest(); r.Complete(); return r; }
-		public AssetBundleRequest LoadAssetAsync(string name, Type type) { var r = new AssetBundleRequest(); r.Complete(); return r; }
-		public AssetBundleRequest LoadAssetAsync<T>(string name) { var r = new AssetBundleRequest(); r.Complete(); return r; }
-		public Object[] LoadAll() { return new Object[0]; }
-		public Object[] LoadAllAssets() { return new Object[0]; }
-		public string[] GetAllAssetNames() { return new string[0]; }
 		public void Unload(bool unloadAllLoadedObjects) { }
-		public static AssetBundle CreateFromMemoryImmediate(byte[] binary) { return null; }
-		public static AssetBundle LoadFromMemory(byte[] binary) { return null; }
-		public static AssetBundle LoadFromFile(string path) { return null; }
-		public static AssetBundleCreateRequest CreateFromMemory(byte[] binary) { var r = new AssetBundleCreateRequest(); r.Complete(); return r; }
-		public static AssetBundleCreateRequest LoadFromMemoryAsync(byte[] binary) { var r = new AssetBundleCreateRequest(); r.Complete(); return r; }
-	}
-
-	public static class Caching
-	{
-		public static bool ready { get { return true; } }
-		public static bool CleanCache() { return true; }
-		public static bool IsVersionCached(string url, int version) { return false; }
-		public static long spaceFree { get { return 1L << 32; } }
-		public static long spaceOccupied { get { return 0; } }
-		public static long maximumAvailableDiskSpace { get; set; } = 1L << 32;
 	}
 }

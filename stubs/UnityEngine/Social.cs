@@ -4,12 +4,7 @@ using UnityEngine.SocialPlatforms;
 
 namespace UnityEngine.SocialPlatforms
 {
-	public interface IUserProfile
-	{
-		string userName { get; }
-		string id { get; }
-	}
-	public interface ILocalUser : IUserProfile
+	public interface ILocalUser
 	{
 		bool authenticated { get; }
 		void Authenticate(Action<bool> callback);
@@ -23,8 +18,6 @@ namespace UnityEngine.SocialPlatforms
 
 	internal sealed class LocalUserStandIn : ILocalUser
 	{
-		public string userName { get { return ""; } }
-		public string id { get { return "0"; } }
 		public bool authenticated { get { return false; } }
 		public void Authenticate(Action<bool> callback) { if (callback != null) callback(false); }
 	}

@@ -9,12 +9,8 @@ namespace UnityEngine
 		public static float unscaledTime { get; private set; }
 		public static float unscaledDeltaTime { get; private set; }
 		public static float realtimeSinceStartup { get; private set; }
-		public static float timeSinceLevelLoad { get { return time; } }
 		public static int frameCount { get; private set; }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
-		public static float fixedTime { get { return time; } }
-		public static float smoothDeltaTime { get { return deltaTime; } }
-		public static float maximumDeltaTime { get; set; } = 1f / 3f;
 		public static float timeScale { get { return timeScaleValue; } set { timeScaleValue = value < 0f ? 0f : value; } }
 
 		internal static void Advance()

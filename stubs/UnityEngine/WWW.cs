@@ -17,7 +17,6 @@ namespace UnityEngine
 		byte[] body = new byte[0];
 		string errorText;
 		Dictionary<string, string> headers = new Dictionary<string, string>();
-		bool disposed;
 		AssetBundle bundle;
 
 		public string url { get; private set; }
@@ -84,8 +83,6 @@ namespace UnityEngine
 
 		public bool isDone { get { return task.IsCompleted; } }
 		public float progress { get { return isDone ? 1f : 0f; } }
-		public float uploadProgress { get { return isDone ? 1f : 0f; } }
-		public int bytesDownloaded { get { return isDone ? body.Length : 0; } }
 		public string error { get { return isDone ? errorText : null; } }
 		public byte[] bytes { get { return isDone ? body : new byte[0]; } }
 		public string text
@@ -108,7 +105,7 @@ namespace UnityEngine
 				return bundle ?? (bundle = new AssetBundle { name = url });
 			}
 		}
-		public void Dispose() { disposed = true; }
+		public void Dispose() { }
 
 		public static string EscapeURL(string s) { return EscapeURL(s, Encoding.UTF8); }
 		public static string EscapeURL(string s, Encoding e)

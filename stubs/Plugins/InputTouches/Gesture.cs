@@ -75,7 +75,8 @@ public class GestureDetector : MonoBehaviour
 	void Update()
 	{
 		Vector2 pos = Input.mousePosition;
-		if (Input.GetMouseButtonDown(0))
+		bool pressed = Input.GetMouseButton(0);
+		if (pressed && !down)
 		{
 			down = true;
 			dragging = false;
@@ -84,7 +85,7 @@ public class GestureDetector : MonoBehaviour
 			Gesture.TouchDown(pos);
 			Gesture.Mouse1Down(pos);
 		}
-		else if (down && Input.GetMouseButton(0))
+		else if (pressed)
 		{
 			if (pos != lastPos)
 			{
@@ -97,7 +98,7 @@ public class GestureDetector : MonoBehaviour
 			}
 			lastPos = pos;
 		}
-		else if (down && Input.GetMouseButtonUp(0))
+		else if (down)
 		{
 			down = false;
 			float duration = Time.time - downTime;

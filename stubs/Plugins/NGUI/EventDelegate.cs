@@ -15,7 +15,6 @@ public class EventDelegate
 	{
 		public UnityEngine.Object obj;
 		public string field;
-		public Type expectedType = typeof(void);
 		object mValue;
 
 		public Parameter() { }
@@ -38,11 +37,13 @@ public class EventDelegate
 		}
 	}
 
-	MonoBehaviour mTarget;
-	string mMethodName;
-	Parameter[] mParameters;
+	[SerializeField] MonoBehaviour mTarget;
+	[SerializeField] string mMethodName;
+	[SerializeField] Parameter[] mParameters;
 	Callback mCallback;
-	public bool oneShot = false;
+
+	/// <summary>A one-shot delegate leaves its list once it has run.</summary>
+	public bool oneShot;
 
 	public EventDelegate() { }
 	public EventDelegate(Callback call) { Set(call); }
@@ -51,7 +52,6 @@ public class EventDelegate
 	public MonoBehaviour target { get { return mTarget; } set { mTarget = value; mCallback = null; } }
 	public string methodName { get { return mMethodName; } set { mMethodName = value; mCallback = null; } }
 	public Parameter[] parameters { get { return mParameters; } set { mParameters = value; } }
-	public bool isValid { get { return mCallback != null || (mTarget != null && !string.IsNullOrEmpty(mMethodName)); } }
 
 	void Set(Callback call)
 	{
@@ -95,36 +95,21 @@ public class EventDelegate
 		return true;
 	}
 
-	public override string ToString()
-	{
-		return mTarget != null ? mTarget.GetType() + "." + mMethodName : (mMethodName ?? "[delegate]");
-	}
-
 	bool Matches(Callback call)
 	{
 		return mCallback != null ? mCallback.Equals(call) : (call != null && call.Target == (object)mTarget && call.Method.Name == mMethodName);
 	}
 
-	/// <summary>Runs every delegate of the list; one-shot delegates are taken off after running.</summary>
+	/// <summary>Runs the delegates that the list holds when called (those added meanwhile wait for the next call).</summary>
 	public static void Execute(List<EventDelegate> list)
 	{
 		if (list == null) return;
-		for (int i = 0; i < list.Count; )
+		foreach (EventDelegate del in list.ToArray())
 		{
-			EventDelegate del = list[i];
-			if (del == null) { ++i; continue; }
+			if (del == null) continue;
 			del.Execute();
-			if (i >= list.Count) break;
-			if (list[i] != del) continue;
-			if (del.oneShot) { list.RemoveAt(i); continue; }
-			++i;
+			if (del.oneShot) list.Remove(del);
 		}
-	}
-
-	public static bool IsValid(List<EventDelegate> list)
-	{
-		if (list != null) foreach (EventDelegate del in list) if (del != null && del.isValid) return true;
-		return false;
 	}
 
 	public static EventDelegate Set(List<EventDelegate> list, Callback callback)
@@ -136,16 +121,8 @@ public class EventDelegate
 		return del;
 	}
 
-	public static void Set(List<EventDelegate> list, EventDelegate del)
-	{
-		if (list == null) return;
-		list.Clear();
-		list.Add(del);
-	}
-
-	public static EventDelegate Add(List<EventDelegate> list, Callback callback) { return Add(list, callback, false); }
-
-	public static EventDelegate Add(List<EventDelegate> list, Callback callback, bool oneShot)
+	/// <summary>Adds the callback unless the list already holds it.</summary>
+	public static EventDelegate Add(List<EventDelegate> list, Callback callback, bool oneShot = false)
 	{
 		if (list == null) return null;
 		foreach (EventDelegate existing in list) if (existing != null && existing.Matches(callback)) return existing;
@@ -153,20 +130,6 @@ public class EventDelegate
 		del.oneShot = oneShot;
 		list.Add(del);
 		return del;
-	}
-
-	public static void Add(List<EventDelegate> list, EventDelegate ev) { Add(list, ev, ev.oneShot); }
-
-	public static void Add(List<EventDelegate> list, EventDelegate ev, bool oneShot)
-	{
-		if (list == null) return;
-		EventDelegate del = new EventDelegate();
-		del.mCallback = ev.mCallback;
-		del.mTarget = ev.mTarget;
-		del.mMethodName = ev.mMethodName;
-		del.mParameters = ev.mParameters;
-		del.oneShot = oneShot;
-		list.Add(del);
 	}
 
 	public static bool Remove(List<EventDelegate> list, Callback callback)
@@ -177,10 +140,5 @@ public class EventDelegate
 			if (list[i] != null && list[i].Matches(callback)) { list.RemoveAt(i); return true; }
 		}
 		return false;
-	}
-
-	public static bool Remove(List<EventDelegate> list, EventDelegate ev)
-	{
-		return list != null && list.Remove(ev);
 	}
 }

@@ -104,15 +104,6 @@ public class UILocalize : MonoBehaviour
 		}
 	}
 
-	public string value
-	{
-		set
-		{
-			UILabel label = GetComponent<UILabel>();
-			if (label != null) label.text = value;
-		}
-	}
-
 	protected virtual void OnEnable()
 	{
 		OnLocalize();
@@ -120,6 +111,8 @@ public class UILocalize : MonoBehaviour
 
 	void OnLocalize()
 	{
-		if (!string.IsNullOrEmpty(mKey)) value = Localization.Get(mKey);
+		if (string.IsNullOrEmpty(mKey)) return;
+		UILabel label = GetComponent<UILabel>();
+		if (label != null) label.text = Localization.Get(mKey);
 	}
 }

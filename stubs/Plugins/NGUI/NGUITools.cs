@@ -9,11 +9,6 @@ static public class NGUITools
 		if (go != null) go.SetActive(state);
 	}
 
-	static public bool GetActive(GameObject go)
-	{
-		return go != null && go.activeInHierarchy;
-	}
-
 	/// <summary>Puts the object and all of its children on the layer.</summary>
 	static public void SetLayer(GameObject go, int layer)
 	{

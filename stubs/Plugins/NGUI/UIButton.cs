@@ -23,14 +23,6 @@ public class UIButtonColor : MonoBehaviour
 	protected bool mInitDone = false;
 	protected State mState = State.Normal;
 
-	public State state { get { return mState; } set { SetState(value, false); } }
-
-	public Color defaultColor
-	{
-		get { Init(); return mDefaultColor; }
-		set { Init(); mDefaultColor = value; }
-	}
-
 	UIWidget targetWidget
 	{
 		get
@@ -49,7 +41,7 @@ public class UIButtonColor : MonoBehaviour
 	}
 
 	/// <summary>Sets the state and gives the target widget the colour of that state at once.</summary>
-	public virtual void SetState(State state, bool instant)
+	public virtual void SetState(State state)
 	{
 		Init();
 		mState = state;
@@ -66,7 +58,7 @@ public class UIButtonColor : MonoBehaviour
 
 	protected virtual void OnPress(bool isPressed)
 	{
-		if (enabled) SetState(isPressed ? State.Pressed : State.Normal, false);
+		if (enabled) SetState(isPressed ? State.Pressed : State.Normal);
 	}
 }
 
@@ -77,7 +69,7 @@ public class UIButton : UIButtonColor
 
 	public List<EventDelegate> onClick = new List<EventDelegate>();
 
-	bool mIsEnabled = true;
+	[SerializeField] bool mIsEnabled = true;
 
 	/// <summary>Whether the button reacts to clicks; a disabled button shows its disabled colour.</summary>
 	public bool isEnabled
@@ -87,7 +79,7 @@ public class UIButton : UIButtonColor
 		{
 			if (mIsEnabled == value) return;
 			mIsEnabled = value;
-			SetState(value ? State.Normal : State.Disabled, false);
+			SetState(value ? State.Normal : State.Disabled);
 		}
 	}
 
@@ -122,7 +114,6 @@ public class UIButtonMessage : MonoBehaviour
 	public GameObject target;
 	public string functionName;
 	public Trigger trigger = Trigger.OnClick;
-	public bool includeChildren = false;
 
 	protected virtual void OnHover(bool isOver)
 	{
@@ -148,14 +139,6 @@ public class UIButtonMessage : MonoBehaviour
 	{
 		if (string.IsNullOrEmpty(functionName)) return;
 		GameObject go = target != null ? target : gameObject;
-		if (includeChildren)
-		{
-			foreach (Transform t in go.GetComponentsInChildren<Transform>(true))
-				t.gameObject.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
-		}
-		else
-		{
-			go.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
-		}
+		go.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
 	}
 }

@@ -3,10 +3,8 @@ using UnityEngine;
 
 public class UICenterOnChild : MonoBehaviour
 {
-	public delegate void OnCenterCallback(GameObject centeredObject);
 	public delegate void OnFinished();
 
-	public OnCenterCallback onCenter;
 	public OnFinished onFinished;
 
 	GameObject mCenteredObject;
@@ -52,7 +50,7 @@ public class UICenterOnChild : MonoBehaviour
 		if (best != null) CenterOn(best);
 	}
 
-	/// <summary>Moves the scroll view so that the target sits at its panel's centre, then calls onCenter and onFinished.</summary>
+	/// <summary>Moves the scroll view so that the target sits at its panel's centre, then calls onFinished.</summary>
 	public void CenterOn(Transform target)
 	{
 		UIScrollView sv = NGUITools.FindInParents<UIScrollView>(gameObject);
@@ -62,7 +60,6 @@ public class UICenterOnChild : MonoBehaviour
 		Vector3 offset = new Vector3(sv.canMoveHorizontally ? p.x - clip.x : 0f, sv.canMoveVertically ? p.y - clip.y : 0f, 0f);
 		sv.MoveRelative(-offset);
 		mCenteredObject = target.gameObject;
-		if (onCenter != null) onCenter(mCenteredObject);
 		if (onFinished != null) onFinished();
 	}
 }

@@ -8,7 +8,6 @@ public class UIInput : MonoBehaviour
 	static public UIInput selection;
 
 	public UILabel label;
-	public int characterLimit = 0;
 	public List<EventDelegate> onSubmit = new List<EventDelegate>();
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 
@@ -21,7 +20,6 @@ public class UIInput : MonoBehaviour
 		set
 		{
 			if (value == null) value = "";
-			if (characterLimit > 0 && value.Length > characterLimit) value = value.Substring(0, characterLimit);
 			if (mValue == value) return;
 			mValue = value;
 			if (label != null) label.text = value;

@@ -11,20 +11,11 @@ public class UILabel : UIWidget
 		Outline8,
 	}
 
-	public enum Overflow
-	{
-		ShrinkContent,
-		ClampContent,
-		ResizeFreely,
-		ResizeHeight,
-	}
-
 	[SerializeField] string mText = "";
 	[SerializeField] int mFontSize = 16;
 	[SerializeField] Effect mEffectStyle = Effect.None;
 	[SerializeField] Color mEffectColor = Color.black;
 	[SerializeField] Vector2 mEffectDistance = Vector2.one;
-	[SerializeField] Overflow mOverflow = Overflow.ShrinkContent;
 	[SerializeField] UIFont mFont;
 
 	public string text { get { return mText; } set { mText = value ?? ""; } }
@@ -34,13 +25,9 @@ public class UILabel : UIWidget
 	public Vector2 effectDistance { get { return mEffectDistance; } set { mEffectDistance = value; } }
 	/// <summary>The bitmap font of the label; null for a label drawn with a dynamic font.</summary>
 	public UIFont bitmapFont { get { return mFont; } set { mFont = value; } }
-	public Overflow overflowMethod { get { return mOverflow; } set { mOverflow = value; } }
 }
 
-/// <summary>A bitmap font: nothing is drawn here, so it only names its material.</summary>
+/// <summary>A bitmap font of a label; nothing is drawn here, so it holds no glyphs.</summary>
 public class UIFont : MonoBehaviour
 {
-	[SerializeField] Material mMat;
-
-	public Material material { get { return mMat; } set { mMat = value; } }
 }

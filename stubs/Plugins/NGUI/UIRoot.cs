@@ -26,18 +26,4 @@ public class UICamera : MonoBehaviour
 /// <summary>Keeps its object at a side of the screen; there is no screen here, so it stays where it was put.</summary>
 public class UIAnchor : MonoBehaviour
 {
-	public enum Side
-	{
-		BottomLeft,
-		Left,
-		TopLeft,
-		Top,
-		TopRight,
-		Right,
-		BottomRight,
-		Bottom,
-		Center,
-	}
-
-	public Side side = Side.Center;
 }

@@ -19,7 +19,6 @@ public class UIScrollView : MonoBehaviour
 
 	public Movement movement = Movement.Horizontal;
 	public bool disableDragIfFits = false;
-	public float momentumAmount = 35f;
 	public UIProgressBar horizontalScrollBar;
 	public UIProgressBar verticalScrollBar;
 	public Vector3 currentMomentum = Vector3.zero;

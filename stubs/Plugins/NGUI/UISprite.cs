@@ -10,17 +10,11 @@ public class UISprite : UIBasicSprite
 	public UIAtlas atlas { get { return mAtlas; } set { mAtlas = value; } }
 	public string spriteName { get { return mSpriteName; } set { mSpriteName = value; } }
 
-	/// <summary>The data of the current sprite in the atlas, or null.</summary>
-	public UISpriteData GetAtlasSprite()
-	{
-		return mAtlas != null ? mAtlas.GetSprite(mSpriteName) : null;
-	}
-
 	/// <summary>Takes the size of the sprite as the atlas gives it.</summary>
 	public override void MakePixelPerfect()
 	{
 		base.MakePixelPerfect();
-		UISpriteData sp = GetAtlasSprite();
+		UISpriteData sp = mAtlas != null ? mAtlas.GetSprite(mSpriteName) : null;
 		if (sp != null) SetDimensions(sp.width, sp.height);
 	}
 }
@@ -37,10 +31,8 @@ public class UISpriteData
 
 public class UIAtlas : MonoBehaviour
 {
-	[SerializeField] Material material;
 	[SerializeField] List<UISpriteData> mSprites = new List<UISpriteData>();
 
-	public Material spriteMaterial { get { return material; } set { material = value; } }
 	public List<UISpriteData> spriteList { get { return mSprites; } set { mSprites = value; } }
 
 	public UISpriteData GetSprite(string name)

@@ -61,11 +61,6 @@ public abstract class UITweener : MonoBehaviour
 
 	public float tweenFactor { get { return mFactor; } set { mFactor = Mathf.Clamp01(value); } }
 
-	public AnimationOrTween.Direction direction
-	{
-		get { return amountPerDelta < 0f ? AnimationOrTween.Direction.Reverse : AnimationOrTween.Direction.Forward; }
-	}
-
 	protected virtual void Update()
 	{
 		float delta = ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;
@@ -83,7 +78,7 @@ public abstract class UITweener : MonoBehaviour
 
 		if (style == Style.Loop)
 		{
-			if (mFactor > 1f) mFactor -= Mathf.Floor(mFactor);
+			if (mFactor > 1f || mFactor < 0f) mFactor -= Mathf.Floor(mFactor);
 		}
 		else if (style == Style.PingPong)
 		{
@@ -124,10 +119,6 @@ public abstract class UITweener : MonoBehaviour
 		mStarted = false;
 	}
 
-	public void SetOnFinished(EventDelegate.Callback del) { EventDelegate.Set(onFinished, del); }
-	public void AddOnFinished(EventDelegate.Callback del) { EventDelegate.Add(onFinished, del); }
-	public void RemoveOnFinished(EventDelegate del) { if (onFinished != null) onFinished.Remove(del); }
-
 	/// <summary>
 	/// Applies the eased factor to the tweened value: EaseIn starts slowly, EaseOut ends slowly,
 	/// EaseInOut does both (powers of 2, or 3 with steeperCurves); an animation curve, when set,
@@ -160,14 +151,6 @@ public abstract class UITweener : MonoBehaviour
 			enabled = true;
 			mStarted = false;
 		}
-	}
-
-	/// <summary>Turns the direction round and plays.</summary>
-	public void Toggle()
-	{
-		if (mFactor > 0f) mAmountPerDelta = -amountPerDelta;
-		else mAmountPerDelta = Mathf.Abs(amountPerDelta);
-		enabled = true;
 	}
 
 	/// <summary>Goes back to the start (the "to" end when playing in reverse) and sets that value.</summary>

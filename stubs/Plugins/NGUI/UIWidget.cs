@@ -22,9 +22,6 @@ public class UIWidget : MonoBehaviour
 	[SerializeField] protected int mHeight = 100;
 	[SerializeField] protected int mDepth = 0;
 
-	public Transform cachedTransform { get { return transform; } }
-	public GameObject cachedGameObject { get { return gameObject; } }
-
 	public Color color { get { return mColor; } set { mColor = value; } }
 
 	public float alpha
@@ -70,32 +67,9 @@ public class UIBasicSprite : UIWidget
 		Advanced,
 	}
 
-	public enum FillDirection
-	{
-		Horizontal,
-		Vertical,
-		Radial90,
-		Radial180,
-		Radial360,
-	}
-
-	public enum Flip
-	{
-		Nothing,
-		Horizontally,
-		Vertically,
-		Both,
-	}
-
 	[SerializeField] protected Type mType = Type.Simple;
-	[SerializeField] protected FillDirection mFillDirection = FillDirection.Radial360;
 	[SerializeField, Range(0f, 1f)] protected float mFillAmount = 1.0f;
-	[SerializeField] protected bool mInvert = false;
-	[SerializeField] protected Flip mFlip = Flip.Nothing;
 
 	public Type type { get { return mType; } set { mType = value; } }
-	public FillDirection fillDirection { get { return mFillDirection; } set { mFillDirection = value; } }
 	public float fillAmount { get { return mFillAmount; } set { mFillAmount = Mathf.Clamp01(value); } }
-	public bool invert { get { return mInvert; } set { mInvert = value; } }
-	public Flip flip { get { return mFlip; } set { mFlip = value; } }
 }
