@@ -1,5 +1,4 @@
 using UnityEngine;
-using DRCommon;
 using static DRConstant;
 using DRData;
 

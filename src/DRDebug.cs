@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// Logging for the game's own code. The calls go to the engine log; Assert logs a failed
-/// condition, and Assert.RaiseException (DRDebugAssertExtension) raises a data error.
+/// condition, and Assert.RaiseException (DRDebugAssertExtension) reports a data error.
 /// </summary>
 public static class DRDebug
 {

@@ -16,7 +16,7 @@ public class DRDecorateFadeBase : DRDecorateSimpleUpdate
 		IsPlay = true;
 
 		TweenAlpha tween = GetComponent<TweenAlpha>();
-		EventDelegate.Add(tween.onFinished, End);
+		EventDelegate.Add(tween.onFinished, End, true);
 		tween.ResetToBeginning();
 		tween.PlayForward();
 	}

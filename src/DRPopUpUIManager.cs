@@ -101,7 +101,8 @@ public class DRPopUpUIManager : MonoBehaviour
 		PopUpList.Add(entry);
 
 		popUp.Initialize(settings);
-		popUp.SetDepth(GetBaseDepth(settings.PriorityLevel) + Count(settings.PriorityLevel) * DepthStep);
+		// 同じ優先順位で先に出ているものの上に置く(最初のものは基本の深度)
+		popUp.SetDepth(GetBaseDepth(settings.PriorityLevel) + (Count(settings.PriorityLevel) - 1) * DepthStep);
 
 		DRPopUpUtility.IsCreatedPopUp = true;
 	}

@@ -105,12 +105,12 @@ public static partial class DRUtility
 
 		/// <summary>
 		/// Splits a database CSV at the commas outside quotes and trims each field. Quotes stay in
-		/// the fields. An empty text gives an empty array.
+		/// the fields. A NULL column (null) or an empty text gives an empty array.
 		/// </summary>
 		public static string[] DBCsvToStringArray(string csv)
 		{
 			List<string> fields = new List<string>();
-			if (csv.Trim().Length == 0)
+			if (csv == null || csv.Trim().Length == 0)
 			{
 				return fields.ToArray();
 			}
@@ -495,15 +495,18 @@ public static partial class DRUtility
 		/// <summary>
 		/// Start without the server: every table saved in the local files goes into the database,
 		/// then the parameter manager and the other managers of DRDataManager fill from it.
-		/// DRDatabaseManager.Start must have run.
+		/// DRDatabaseManager.Start must have run. Without saved tables (no data folder yet) there
+		/// is nothing to set up.
 		/// </summary>
 		public static void SetupInitializeFromLocalData()
 		{
 			DRDatabaseManager databaseManager = DRDatabaseManager.Instance;
-			if (System.IO.Directory.Exists(databaseManager.FileDataPath))
+			if (!System.IO.Directory.Exists(databaseManager.FileDataPath))
 			{
-				databaseManager.FileLoadAllToDB(true);
+				return;
 			}
+
+			databaseManager.FileLoadAllToDB(true);
 
 			DRDataManager.Instance.InitializeParameterManager();
 			DRDataManager.Instance.Initialize();

@@ -75,7 +75,7 @@ namespace UnityEngine
 				result = list;
 				return true;
 			}
-			if (type.IsClass && !typeof(Delegate).IsAssignableFrom(type) && type.IsDefined(typeof(SerializableAttribute), false) && type.Assembly != typeof(object).Assembly)
+			if (type.IsClass && !typeof(Delegate).IsAssignableFrom(type) && type.IsDefined(typeof(SerializableAttribute), false) && !(type.Namespace ?? "").StartsWith("System"))
 			{
 				object copy;
 				try { copy = Activator.CreateInstance(type, true); }

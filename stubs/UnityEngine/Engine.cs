@@ -23,8 +23,8 @@ namespace UnityEngine
 		class SceneLoad { public string name; public int index; public bool additive; public AsyncOperation op; }
 
 		// ---- registry ----
-		internal static void Register(GameObject g) { objects.Add(g); }
-		internal static List<GameObject> SceneObjects() { return objects.Where(g => g.InScene).ToList(); }
+		internal static void Register(GameObject g) { lock (objects) objects.Add(g); }
+		internal static List<GameObject> SceneObjects() { lock (objects) return objects.Where(g => g.InScene).ToList(); }
 		internal static IEnumerable<Object> FindObjects(Type type)
 		{
 			foreach (var g in SceneObjects())
@@ -116,7 +116,7 @@ namespace UnityEngine
 
 		static void Activate(MonoBehaviour mb)
 		{
-			if (mb.destroyed) return;
+			if (mb.destroyed || !mb.gameObject.activeInHierarchy) return;
 			if (!mb.awoken)
 			{
 				mb.awoken = true;
@@ -212,7 +212,7 @@ namespace UnityEngine
 					foreach (var c in o.components) c.destroyed = true;
 					o.destroyed = true;
 					o.lastActiveInHierarchy = false;
-					objects.Remove(o);
+					lock (objects) objects.Remove(o);
 				}
 				return;
 			}
@@ -482,8 +482,10 @@ namespace UnityEngine
 				if (!l.additive)
 					foreach (var g in SceneObjects())
 						if (g.transform.parentTransform == null && !g.dontDestroyOnLoad) DestroyNow(g);
+				// The last level loaded, additive or not, as Application.loadedLevelName reports it.
 				activeSceneName = l.name;
 				activeSceneIndex = l.index;
+				EngineHost.RaiseSceneLoading(l.name);
 				Debug.Log("Scene loaded: " + l.name);
 				l.op.Complete();
 			}
@@ -552,12 +554,13 @@ namespace UnityEngine
 			{
 				try { DestroyNow(g); } catch (Exception e) { Debug.LogException(e); }
 			}
-			foreach (var g in objects.ToList())
+			List<GameObject> all;
+			lock (objects) { all = objects.ToList(); objects.Clear(); }
+			foreach (var g in all)
 			{
 				foreach (var c in g.components) c.destroyed = true;
 				g.destroyed = true;
 			}
-			objects.Clear();
 			startQueue.Clear();
 			coroutines.Clear();
 			advancedFrame.Clear();

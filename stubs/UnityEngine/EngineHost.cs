@@ -65,6 +65,15 @@ namespace UnityEngine
 			set { dataRoot = value; }
 		}
 
+		/// <summary>Called with the scene's name when a scene load takes place (after the old scene's objects are gone), so that the host can make what the scene holds.</summary>
+		public static event Action<string> SceneLoading;
+		internal static void RaiseSceneLoading(string name)
+		{
+			var h = SceneLoading;
+			if (h == null) return;
+			try { h(name); } catch (Exception e) { Debug.LogException(e); }
+		}
+
 		/// <summary>Clears the scene, DontDestroyOnLoad objects, coroutines, Invokes and time.</summary>
 		public static void Reset() { Engine.Reset(); }
 	}

@@ -5,7 +5,7 @@ using System.IO;
 namespace UnityEngine
 {
 	public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
-	public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, A = 97, B = 98, C = 99, D = 100, E = 101, F = 102, G = 103, H = 104, I = 105, J = 106, K = 107, L = 108, M = 109, N = 110, O = 111, P = 112, Q = 113, R = 114, S = 115, T = 116, U = 117, V = 118, W = 119, X = 120, Y = 121, Z = 122, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276, F1 = 282, RightShift = 303, LeftShift = 304, Mouse0 = 323, Mouse1 = 324 }
+	public enum KeyCode { None = 0, Escape = 27, V = 118, RightShift = 303, LeftShift = 304 }
 	public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5, Landscape = 3 }
 
 	public struct Touch
@@ -31,13 +31,12 @@ namespace UnityEngine
 
 	public static class Screen
 	{
-		public static int width { get; internal set; } = 640;
-		public static int height { get; internal set; } = 1136;
+		public static int width { get { return 640; } }
+		public static int height { get { return 1136; } }
 		public static float dpi { get { return 326f; } }
 		public static int sleepTimeout { get; set; } = -2;
 		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
 	}
-
 
 	public static class SystemInfo
 	{

@@ -1,7 +1,6 @@
 // Stands in for the Unity engine: ParticleSystem and its renderer (play state and settings are kept; nothing is emitted).
 namespace UnityEngine
 {
-
 	public class ParticleSystem : Component
 	{
 		bool playing, paused;

@@ -1,4 +1,4 @@
-// Stands in for the Unity engine: colliders and rigidbodies (they hold their values; there is no physics step).
+// Stands in for the Unity engine: colliders (they hold their values; there is no physics step).
 namespace UnityEngine
 {
 	public class Collider : Component
@@ -27,5 +27,4 @@ namespace UnityEngine
 		public Vector2 size { get; set; } = Vector2.one;
 		public Vector2 center { get { return offset; } set { offset = value; } }
 	}
-
 }

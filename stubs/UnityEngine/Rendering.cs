@@ -6,7 +6,7 @@ using System.Linq;
 namespace UnityEngine
 {
 	public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
-	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7 }
+	public enum TextureFormat { RGB24 = 3, RGBA32 = 4 }
 
 	public class Camera : Behaviour
 	{
@@ -108,9 +108,7 @@ namespace UnityEngine
 		public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 	}
 	public class MeshRenderer : Renderer { }
-	public class SkinnedMeshRenderer : Renderer
-	{
-	}
+	public class SkinnedMeshRenderer : Renderer { }
 
 	public sealed class Mesh : Object
 	{
