@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -10,7 +9,7 @@ using Xunit;
 
 /// <summary>
 /// The game's network controllers on the engine stand-in's frame loop against the server stand-in
-/// (stubs/GameServer, started as a process on a free loopback port; the client finds it through
+/// (stubs/GameServer, started in the test's process on a free loopback port; the client finds it through
 /// Preferences, which reads the port from GAME_SERVER_PORT).
 /// </summary>
 [Collection("engine")]
@@ -23,7 +22,7 @@ public class NetworkTests : IClassFixture<NetworkTests.Server>
 		public readonly int Port;
 		public readonly string Repo;
 		public readonly string MasterFolder;
-		readonly Process process;
+		readonly GameServerStandIn.GameServer process;
 
 		public Server()
 		{
@@ -41,29 +40,8 @@ public class NetworkTests : IClassFixture<NetworkTests.Server>
 			Port = ((IPEndPoint)listener.LocalEndpoint).Port;
 			listener.Stop();
 
-			var info = new ProcessStartInfo("dotnet") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
-			info.ArgumentList.Add("run");
-			info.ArgumentList.Add("--project");
-			info.ArgumentList.Add(Path.Combine(Repo, "stubs", "GameServer", "GameServer.csproj"));
-			info.ArgumentList.Add("--");
-			info.ArgumentList.Add(Port.ToString());
-			info.ArgumentList.Add(MasterFolder);
-			process = Process.Start(info);
-			process.OutputDataReceived += (s, e) => { };
-			process.ErrorDataReceived += (s, e) => { };
-			process.BeginOutputReadLine();
-			process.BeginErrorReadLine();
-
-			var until = DateTime.Now.AddMinutes(3);
-			while (true)
-			{
-				try { using (var c = new TcpClient()) { c.Connect(IPAddress.Loopback, Port); break; } }
-				catch (SocketException)
-				{
-					if (process.HasExited || DateTime.Now > until) throw new Exception("GameServer did not start");
-					System.Threading.Thread.Sleep(200);
-				}
-			}
+			process = new GameServerStandIn.GameServer(Port, MasterFolder);
+			process.Start();
 			Environment.SetEnvironmentVariable(Preferences.SERVER_PORT_VARIABLE, Port.ToString());
 		}
 
@@ -72,7 +50,7 @@ public class NetworkTests : IClassFixture<NetworkTests.Server>
 		public void Dispose()
 		{
 			Environment.SetEnvironmentVariable(Preferences.SERVER_PORT_VARIABLE, null);
-			try { process.Kill(true); process.WaitForExit(); } catch (Exception) { }
+			process.Stop();
 			try { Directory.Delete(Path.GetDirectoryName(MasterFolder), true); } catch (Exception) { }
 		}
 	}

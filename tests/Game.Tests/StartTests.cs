@@ -8,6 +8,8 @@ public class StartTests
 	{
 		EngineHost.Reset();
 		bool communication = SysGame.CommunicationEnabled;
+		SysGame.Sound = null;
+		SysGame.Config = null;
 		try
 		{
 			Assert.Equal(0, Program.Main(new[] { "--offline", "--start-scene", "TestStartScene" }));
