@@ -2,8 +2,10 @@
 // serialized fields as Unity's loader would, and runs the engine stand-in's frame loop. Everything
 // after that is the game's own code.
 using System;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using Object = UnityEngine.Object;
 
 public static class Program
 {
@@ -39,6 +41,15 @@ public static class Program
 
 		int ran = EngineHost.Run(frames, () => Application.loadedLevelName == startScene);
 		Debug.Log("Start: " + ran + " frames run, loaded scene: " + Application.loadedLevelName);
+		SysGame game = Object.FindObjectOfType<SysGame>();
+		if (game != null)
+		{
+			Debug.Log("Start: core object " + game.name + " holds " + string.Join(", ", game.GetComponents(typeof(Component)).Select(c => c.GetType().Name)));
+		}
+		if (SysGame.Config != null)
+		{
+			Debug.Log("Start: game server setting " + SysGame.Config.SERVER[0]);
+		}
 		return Application.loadedLevelName == startScene ? 0 : 1;
 	}
 
