@@ -8,16 +8,10 @@ public class DRReinforcedSyntheticDirectionUIUtility {
     public static GameObject Demo2DCamera { get; set; }
     public static GameObject Demo3DCamera { get; set; }
 
-    public static void SetDemo2DCamera(GameObject demo2DCamera) {
-        Demo2DCamera = demo2DCamera;
-    }
     public static GameObject GetDemo2DCamera() {
         return Demo2DCamera;
     }
 
-    public static void SetDemo3DCamera(GameObject demo3DCamera) {
-        Demo3DCamera = demo3DCamera;
-    }
     public static GameObject GetDemo3DCamera() {
         return Demo3DCamera;
     }
