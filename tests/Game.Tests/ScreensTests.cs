@@ -120,17 +120,28 @@ public class ScreensTests
 	}
 
 	[Fact]
-	public void The_friend_list_keeps_the_sort_chosen_last_time()
+	public void The_friend_list_sorts_by_registration_date_and_keeps_the_sort_chosen_last_time()
 	{
 		Assert.Equal(DRSortUtility.SortTypeID.Element, DRSortUtility.GetSaveSortType(DRSortUtility.ListTypeID.FriendList));
+		// The player's friends as the home data leaves them in the database.
+		EngineHost.ResourcesRoot = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(SourcePath()), "..", "..", "Resources"));
+		StartDatabase();
+		DRDatabaseManager.Instance.InsertRecordWithColumnName("user_friends", "id,friend_user_id,user_id,favorite,created_at\n"
+			+ "1,11,1,0,'2026-12-01 10:00:00'\n2,12,1,0,'2026-12-10 10:00:00'\n3,13,1,1,'2026-11-20 10:00:00'");
+		Func<List<DRData.DRDataFriend>> friends = () => new List<DRData.DRDataFriend> { new DRData.DRDataFriend(1), new DRData.DRDataFriend(2), new DRData.DRDataFriend(3) };
 
-		DRSortUtility.SortFriendListData(DRSortUtility.SortTypeID.Level, DRSortUtility.ListOrderTypeID.AscendingOrder, new List<DRData.DRDataFriend>());
+		List<DRData.DRDataFriend> newest = DRSortUtility.SortFriendListData(DRSortUtility.SortTypeID.FriendRegistrationDate, DRSortUtility.ListOrderTypeID.DescendingOrder, friends());
+		Assert.Equal(new long[] { 2, 1, 3 }, newest.ConvertAll(f => f.ID));
+		List<DRData.DRDataFriend> oldest = DRSortUtility.SortFriendListData(DRSortUtility.SortTypeID.FriendRegistrationDate, DRSortUtility.ListOrderTypeID.AscendingOrder, friends());
+		Assert.Equal(new long[] { 3, 1, 2 }, oldest.ConvertAll(f => f.ID));
 
-		Assert.Equal(DRSortUtility.SortTypeID.Level, DRSortUtility.GetSaveSortType(DRSortUtility.ListTypeID.FriendList));
+		Assert.Equal(DRSortUtility.SortTypeID.FriendRegistrationDate, DRSortUtility.GetSaveSortType(DRSortUtility.ListTypeID.FriendList));
 		Assert.Equal(DRSortUtility.ListOrderTypeID.AscendingOrder, DRSortUtility.GetSaveSortOrderType(DRSortUtility.ListTypeID.FriendList));
 		// Another list keeps its own default.
 		Assert.Equal(DRSortUtility.SortTypeID.ObtainingDate, DRSortUtility.GetSaveSortType(DRSortUtility.ListTypeID.UnitDataList));
 	}
+
+	static string SourcePath([System.Runtime.CompilerServices.CallerFilePath] string path = null) { return path; }
 
 	[Fact]
 	public void Bringing_a_sortie_party_back_early_costs_one_unit_price_per_started_time_unit()

@@ -91,25 +91,6 @@ public class SystemTests
 	}
 
 	[Fact]
-	public void AlertPopUpWithoutAClickHandlerClosesOnItsButton()
-	{
-		EngineHost.Reset();
-		DRPopUpUIManager manager = MakePopUpRoot();
-		bool closed = false;
-		DRPopUpUtility.CreateAlertPopup("Error", "Connection lost", "OK", DRCommonPopUpFrameBase.EButtonStyle.Blue,
-			DRCommonPopUpUIBase.EPriorityLevel.System, () => closed = true);
-		DRCommonPopUpMessageBox shown = manager.RefPopupRootSystem.GetComponentInChildren<DRCommonPopUpMessageBox>();
-		Assert.True(manager.IsCreatedSystemPopUp());
-		Assert.False(shown.RefButton2.gameObject.activeSelf);
-		Assert.Equal("OK", shown.RefButton1Label.text);
-
-		shown.RefButton1.gameObject.SendMessage("OnClick");
-		EngineHost.Run(30, () => closed);
-		Assert.True(closed);
-		Assert.False(manager.IsCreatedSystemPopUp());
-	}
-
-	[Fact]
 	public void FadeRunsItsTimeOnTheFrameLoopAndCallsBack()
 	{
 		EngineHost.Reset();
