@@ -1,12 +1,14 @@
-// Stands in for the Unity engine: ParticleSystem and its renderer (play state and settings are kept; nothing is emitted).
+// Stands in for the Unity engine: ParticleSystem and its renderer (play state and settings are kept; nothing is emitted; a system that does not loop ends on the frame loop's clock).
 namespace UnityEngine
 {
 	public class ParticleSystem : Component
 	{
 		bool playing, paused;
-		public bool isPlaying { get { return playing; } }
+		float playedAt;
+		// A system that does not loop stops once its duration and the last particles' lifetime have passed.
+		public bool isPlaying { get { return playing && (loop || (Time.time - playedAt) * playbackSpeed < duration + startLifetime); } }
 		public bool isPaused { get { return paused; } }
-		public bool isStopped { get { return !playing && !paused; } }
+		public bool isStopped { get { return !isPlaying && !paused; } }
 		public float duration { get; set; } = 5f;
 		public bool loop { get; set; } = true;
 		public float time { get; set; }
@@ -18,7 +20,7 @@ namespace UnityEngine
 
 		ParticleSystem[] Tree(bool withChildren) { return withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this }; }
 		public void Play() { Play(true); }
-		public void Play(bool withChildren) { foreach (var p in Tree(withChildren)) { p.playing = true; p.paused = false; p.time = 0f; } }
+		public void Play(bool withChildren) { foreach (var p in Tree(withChildren)) { p.playing = true; p.paused = false; p.time = 0f; p.playedAt = Time.time; } }
 		public void Stop() { Stop(true); }
 		public void Stop(bool withChildren) { foreach (var p in Tree(withChildren)) { p.playing = false; p.paused = false; } }
 		public void Pause() { Pause(true); }
