@@ -16,6 +16,7 @@ public static class Program
 		for (int i = 0; i < args.Length; i++)
 		{
 			if (args[i] == "--offline") SysGame.CommunicationEnabled = false;
+			else if (args[i] == "--development") EngineHost.DevelopmentBuild = true;
 			else if (args[i] == "--start-scene" && i + 1 < args.Length) startScene = args[++i];
 			else if (args[i] == "--frames" && i + 1 < args.Length) frames = int.Parse(args[++i]);
 		}
@@ -36,7 +37,7 @@ public static class Program
 		GameObject startup = new GameObject("Startup");
 		startup.SetActive(false);
 		SetField(startup.AddComponent<Startup>(), "Prefab", initializer);
-		Debug.Log("Start: scene object Startup made, communication " + (SysGame.CommunicationEnabled ? "on" : "off"));
+		Debug.Log("Start: scene object Startup made, communication " + (SysGame.CommunicationEnabled ? "on" : "off") + (Debug.isDebugBuild ? ", development build" : ""));
 		startup.SetActive(true);
 
 		int ran = EngineHost.Run(frames, () => Application.loadedLevelName == startScene);
@@ -50,7 +51,9 @@ public static class Program
 		{
 			Debug.Log("Start: game server setting " + SysGame.Config.SERVER[0]);
 		}
-		return Application.loadedLevelName == startScene ? 0 : 1;
+		// A development build stays at the test menu, which SysGame keeps instead of loading the start scene.
+		bool atTestMenu = Debug.isDebugBuild && game != null && game.GetComponent<SysTestMenu>() != null;
+		return Application.loadedLevelName == startScene || atTestMenu ? 0 : 1;
 	}
 
 	static void SetField(object target, string name, object value)

@@ -8,7 +8,8 @@ namespace UnityEngine
 	public static class Debug
 	{
 		static readonly object gate = new object();
-		public static bool isDebugBuild { get { return false; } }
+		// A development build when the host says so (EngineHost.DevelopmentBuild).
+		public static bool isDebugBuild { get { return EngineHost.DevelopmentBuild; } }
 
 		internal static void Write(LogType type, string message, string stack)
 		{

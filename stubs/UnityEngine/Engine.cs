@@ -544,6 +544,8 @@ namespace UnityEngine
 			RunInvokes();
 			RunCoroutines(Ready, false);
 			CallAll("LateUpdate");
+			CallAll("OnGUI");
+			GUI.pendingClick = null;
 			RunCoroutines(c => c.waitingOn is WaitForEndOfFrame, true);
 			RunDestroys();
 		}
@@ -570,6 +572,8 @@ namespace UnityEngine
 			pendingLoads.Clear();
 			activeSceneName = "";
 			activeSceneIndex = 0;
+			GUI.pendingClick = null;
+			EngineHost.DevelopmentBuild = false;
 			Time.ResetClock();
 		}
 	}

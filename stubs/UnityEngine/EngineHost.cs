@@ -12,10 +12,16 @@ namespace UnityEngine
 		/// <summary>Length of one frame in seconds (Time.deltaTime before timeScale).</summary>
 		public static float FrameTime { get; set; } = 1f / 30f;
 
+		/// <summary>Whether the player is a development build (Debug.isDebugBuild), as the build settings say.</summary>
+		public static bool DevelopmentBuild { get; set; }
+
+		/// <summary>A user's tap on the immediate-mode GUI: on the next OnGUI pass, the first GUI.Button with this text reports a click.</summary>
+		public static void ClickButton(string text) { GUI.pendingClick = text; }
+
 		/// <summary>A prefab-like GameObject kept outside the scene: its components get no lifecycle calls until it is Instantiated.</summary>
 		public static GameObject CreateAsset(string name) { return new GameObject(name, true); }
 
-		/// <summary>One frame: scene loads, Start, FixedUpdate, Update, Invoke, coroutines, LateUpdate, end of frame, deferred destroys.</summary>
+		/// <summary>One frame: scene loads, Start, FixedUpdate, Update, Invoke, coroutines, LateUpdate, OnGUI, end of frame, deferred destroys.</summary>
 		public static void Step() { Engine.Step(); }
 
 		/// <summary>Steps until until() is true or maxFrames frames have run; returns the number of frames run.</summary>
@@ -74,7 +80,7 @@ namespace UnityEngine
 			try { h(name); } catch (Exception e) { Debug.LogException(e); }
 		}
 
-		/// <summary>Clears the scene, DontDestroyOnLoad objects, coroutines, Invokes and time.</summary>
+		/// <summary>Clears the scene, DontDestroyOnLoad objects, coroutines, Invokes, time, a pending GUI click and the development-build flag.</summary>
 		public static void Reset() { Engine.Reset(); }
 	}
 }

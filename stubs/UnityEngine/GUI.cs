@@ -1,4 +1,4 @@
-// Stands in for the Unity engine: the immediate-mode GUI (OnGUI is never called here; the calls keep their state and report no clicks).
+// Stands in for the Unity engine: the immediate-mode GUI (the frame loop calls OnGUI once a frame; nothing is drawn; a button reports the click that the host gives by its text, EngineHost.ClickButton).
 namespace UnityEngine
 {
 	public class GUIStyle
@@ -29,12 +29,21 @@ namespace UnityEngine
 		public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
 		public static int depth { get; set; }
 
+		// The text of the button that the host clicks on the next OnGUI pass; the first button with that text takes it.
+		internal static string pendingClick;
+		static bool Clicked(string text)
+		{
+			if (pendingClick == null || pendingClick != text) return false;
+			pendingClick = null;
+			return true;
+		}
+
 		public static void Label(Rect position, string text) { }
 		public static void Label(Rect position, string text, GUIStyle style) { }
 		public static void Box(Rect position, string text) { }
 		public static void Box(Rect position, string text, GUIStyle style) { }
-		public static bool Button(Rect position, string text) { return false; }
-		public static bool Button(Rect position, string text, GUIStyle style) { return false; }
+		public static bool Button(Rect position, string text) { return Clicked(text); }
+		public static bool Button(Rect position, string text, GUIStyle style) { return Clicked(text); }
 		public static bool RepeatButton(Rect position, string text) { return false; }
 		public static bool Toggle(Rect position, bool value, string text) { return value; }
 		public static int Toolbar(Rect position, int selected, string[] texts) { return selected; }
