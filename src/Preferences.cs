@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 
 /// <summary>
 /// アプリの設定値。通信先のサーバは 127.0.0.1 で、ポートは環境変数 GAME_SERVER_PORT（無ければ 8080）。
@@ -15,7 +16,7 @@ public class Preferences
 	public string BUNDLE_IDENTIFIER;
 	public string APP_KEY;
 
-	// APIサーバ・リソースサーバ・マスターサーバ（先頭を使う）
+	// APIサーバ・リソースサーバ・マスターサーバ（先頭を使う。デバッグのサーバ選択は EURL の番号で引く）
 	public string[] SERVER;
 	public string[] RESOURCESERVER;
 	public string[] MASTERSERVER;
@@ -37,9 +38,11 @@ public class Preferences
 
 		string port = Environment.GetEnvironmentVariable(SERVER_PORT_VARIABLE);
 		string host = "http://127.0.0.1:" + (string.IsNullOrEmpty(port) ? "8080" : port) + "/";
-		SERVER = new string[] { host };
-		RESOURCESERVER = new string[] { host };
-		MASTERSERVER = new string[] { host };
+		// 接続先の選択（DRWWWConstant.EURL）ごとに一つ、どれも同じ通信先
+		int count = Enum.GetValues(typeof(DRWWWConstant.EURL)).Length;
+		SERVER = Enumerable.Repeat(host, count).ToArray();
+		RESOURCESERVER = Enumerable.Repeat(host, count).ToArray();
+		MASTERSERVER = Enumerable.Repeat(host, count).ToArray();
 
 		PREDOWNLOADDIRECTORY = new string[] { DRResourceConstant.Const.ZIP_STR };
 		TUTORIAL_PREDOWNLOADDIRECTORY = new string[] { DRResourceConstant.Const.TUTORIAL_ZIP_STR };
