@@ -89,6 +89,7 @@ public class SysDebug : MonoBehaviour {
 			return;
 		}
 		gesture = GestureData;
+		profile = SysProfile;
 		SetupNodeList();
 		// Cleared before DRDebugSetting registers, so entries left from a previous Start do not
 		// cause duplicate-key failures.
