@@ -1,4 +1,4 @@
-// Stands in for the Unity engine: WWW and WWWForm over System.Net.Http (real requests; isDone polls the task).
+// Stands in for the Unity engine: WWW and WWWForm over System.Net.Http (real requests; isDone polls the task); file:// URLs read the file.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -35,6 +35,11 @@ namespace UnityEngine
 		{
 			try
 			{
+				if (url.StartsWith("file://", StringComparison.Ordinal))
+				{
+					body = System.IO.File.ReadAllBytes(url.Substring("file://".Length));
+					return;
+				}
 				var req = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, url);
 				if (postData != null)
 				{
