@@ -11,7 +11,7 @@ using System.Threading;
 
 namespace GameServerStandIn
 {
-	public class GameServer
+	public partial class GameServer
 	{
 		/// <summary>The key the client decrypts responses with (WWWTemplete.BaseTemplate.GetContent).</summary>
 		public const string RESPONSE_KEY = "<RESPONSE_DECRYPTION_KEY>";
@@ -36,10 +36,11 @@ namespace GameServerStandIn
 		public int Port { get; private set; }
 		public string BaseUrl { get { return "http://127.0.0.1:" + Port + "/"; } }
 
-		public GameServer(int port, string masterFolder)
+		public GameServer(int port, string masterFolder, string resourceFolder = null)
 		{
 			Port = port;
 			this.masterFolder = masterFolder;
+			this.resourceFolder = resourceFolder;
 			listener.Prefixes.Add(BaseUrl);
 		}
 
@@ -92,12 +93,8 @@ namespace GameServerStandIn
 					Reply(ctx, 200, Serialize(new Dictionary<string, object> { { "current_time", DateTimeOffset.UtcNow.ToUnixTimeSeconds() } }));
 					return;
 				}
-				if (path.EndsWith("/Manif.dat"))
-				{
-					// the resource manifest: no asset bundles to download
-					Reply(ctx, 200, Serialize(new Dictionary<string, object> { { "data", new Dictionary<string, object>() } }));
-					return;
-				}
+				// the resource manifest and the resource files (GameServer.Resources.cs)
+				if (ServeResource(ctx, path)) return;
 				Reply(ctx, 404, "{}");
 				return;
 			}
@@ -359,15 +356,15 @@ namespace GameServerStandIn
 
 	public static class Program
 	{
-		/// <summary>GameServer PORT MASTER_CSV_FOLDER</summary>
+		/// <summary>GameServer PORT MASTER_CSV_FOLDER [RESOURCE_FOLDER]</summary>
 		public static int Main(string[] args)
 		{
 			if (args.Length < 2)
 			{
-				Console.Error.WriteLine("usage: GameServer PORT MASTER_CSV_FOLDER");
+				Console.Error.WriteLine("usage: GameServer PORT MASTER_CSV_FOLDER [RESOURCE_FOLDER]");
 				return 2;
 			}
-			var server = new GameServer(int.Parse(args[0]), args[1]);
+			var server = new GameServer(int.Parse(args[0]), args[1], args.Length > 2 ? args[2] : null);
 			server.Start();
 			Console.WriteLine("[GameServer] listening on " + server.BaseUrl);
 			new ManualResetEvent(false).WaitOne();
