@@ -287,14 +287,16 @@ namespace GameServerStandIn
 			data["login_board_bonus_receive"] = false;
 			data["login_total_bonus_receive"] = false;
 			data["invited_flag"] = false;
-			data["user_tutorial"] = string.Empty;
+			// the user_tutorials row (id,progress): a new user has not started the tutorial
+			data["user_tutorial"] = user.id + ",0";
 			return Success(data);
 		}
 
-		/// <summary>The user's row of the users table as the client stores it: id first.</summary>
+		/// <summary>The user's row of the users table as the client stores it: SQL values in the column order of its table definition, a new user's values.</summary>
 		string UserRow(User user)
 		{
-			lock (stateLock) return user.id + "," + user.name;
+			lock (stateLock) return user.id + ",0,0,0,0,0,0,0,NULL,100,100,1,10,10,'" + user.uuid + "','" + user.name.Replace("'", "''") +
+				"',0,1,1,0,10,10,NULL,0,10,'',0,NULL,NULL,'android','','','',0,'" + user.secret_code + "','',0,0,0,NULL,NULL";
 		}
 
 		/// <summary>The server's clock is UTC+9 (DRServerStatus compares it with server_status that way).</summary>

@@ -132,7 +132,7 @@ public class NetworkTests : IClassFixture<NetworkTests.Server>
 		www = get.GetWWW();
 		EngineHost.Run(3000, () => www.isDone);
 		var home = Assert.IsType<WebApi.GetUser>(get.DeserializeJSON(www));
-		Assert.EndsWith(",Alice", home.user);
+		Assert.Contains(",'Alice',", home.user);
 	}
 
 	[Fact]
