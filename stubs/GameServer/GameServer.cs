@@ -1,4 +1,6 @@
-// Stands in for the game's server: the web API on 127.0.0.1 (login, master data from CSV files, the user's home data, the plain success envelope elsewhere), encrypted with the game's own Crypto.
+// Stands in for the game's server: the web API on 127.0.0.1 (login, master data from CSV files, the user's home data, and the
+// routes of the GameServer.<Area>.cs files from a small per-user state), encrypted with the game's own Crypto. Unknown routes get
+// the plain success envelope.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -11,36 +13,98 @@ using System.Threading;
 
 namespace GameServerStandIn
 {
-	public class GameServer
+	public partial class GameServer
 	{
 		/// <summary>The key the client decrypts responses with (WWWTemplete.BaseTemplate.GetContent).</summary>
 		public const string RESPONSE_KEY = "<RESPONSE_DECRYPTION_KEY>";
 
-		class User
-		{
-			public long id;
-			public string uuid;
-			public string ssid;
-			public string secret_code;
-			public string name = string.Empty;
-		}
-
 		readonly HttpListener listener = new HttpListener();
 		readonly string masterFolder;
-		readonly Dictionary<string, User> usersByUuid = new Dictionary<string, User>();
-		readonly Dictionary<string, User> usersBySession = new Dictionary<string, User>();
+		readonly string resourcesFolder;
 		readonly object stateLock = new object();
-		long nextUserId = 1;
 		Thread thread;
+
+		/// <summary>The authenticated routes, keyed "method path-pattern" (e.g. "put user_friends/{id}/favorite"); a handler gets the
+		/// user (null on "unauthenticateds/" paths), the decrypted request and the path's {id} segments, and answers the content.</summary>
+		readonly Dictionary<string, Func<User, JsonElement, string[], Dictionary<string, object>>> routes = new Dictionary<string, Func<User, JsonElement, string[], Dictionary<string, object>>>();
+		/// <summary>Routes answered as plain JSON, not in the encrypted envelope.</summary>
+		readonly HashSet<string> plainRoutes = new HashSet<string>();
 
 		public int Port { get; private set; }
 		public string BaseUrl { get { return "http://127.0.0.1:" + Port + "/"; } }
 
-		public GameServer(int port, string masterFolder)
+		/// <summary>resourcesFolder holds Database/TableCreates, the client's table definitions; null looks for the repository's
+		/// Resources folder from the working directory, then upwards from the server's assembly.</summary>
+		public GameServer(int port, string masterFolder, string resourcesFolder = null)
 		{
 			Port = port;
 			this.masterFolder = masterFolder;
+			this.resourcesFolder = resourcesFolder ?? FindResources();
 			listener.Prefixes.Add(BaseUrl);
+
+			On("get", "masters/data_version", (user, request, ids) => DataVersions());
+			On("get", "settings", (user, request, ids) => Settings());
+			On("get", "user", (user, request, ids) => Home(user));
+			RegisterUserRoutes();
+			RegisterTutorialRoutes();
+			RegisterGachaRoutes();
+			RegisterMiscRoutes();
+			RegisterUnitRoutes();
+			RegisterFriendRoutes();
+			RegisterQuestRoutes();
+			RegisterShopRoutes();
+		}
+
+		partial void RegisterUserRoutes();
+		partial void RegisterTutorialRoutes();
+		partial void RegisterGachaRoutes();
+		partial void RegisterMiscRoutes();
+		partial void RegisterUnitRoutes();
+		partial void RegisterFriendRoutes();
+		partial void RegisterQuestRoutes();
+		partial void RegisterShopRoutes();
+
+		void On(string method, string pattern, Func<User, JsonElement, string[], Dictionary<string, object>> handler, bool plain = false)
+		{
+			routes[method + " " + pattern] = handler;
+			if (plain) plainRoutes.Add(method + " " + pattern);
+		}
+
+		/// <summary>The route of a method and path: equal segments, or any segment where the pattern says {id}; the fewest {id}s win.</summary>
+		string Match(string method, string path, out string[] ids)
+		{
+			string[] parts = path.Split('/');
+			string best = null;
+			ids = null;
+			foreach (string key in routes.Keys)
+			{
+				string[] pattern = key.Substring(key.IndexOf(' ') + 1).Split('/');
+				if (!key.StartsWith(method + " ") || pattern.Length != parts.Length) continue;
+				var found = new List<string>();
+				bool match = true;
+				for (int i = 0; i < parts.Length && match; i++)
+				{
+					if (pattern[i] == "{id}") found.Add(parts[i]);
+					else match = pattern[i] == parts[i];
+				}
+				if (match && (best == null || found.Count < ids.Length))
+				{
+					best = key;
+					ids = found.ToArray();
+				}
+			}
+			return best;
+		}
+
+		static string FindResources()
+		{
+			string here = Path.Combine(Directory.GetCurrentDirectory(), "Resources");
+			if (Directory.Exists(Path.Combine(here, "Database", "TableCreates"))) return here;
+			for (var dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
+			{
+				if (Directory.Exists(Path.Combine(dir.FullName, "Resources", "Database", "TableCreates"))) return Path.Combine(dir.FullName, "Resources");
+			}
+			return here;
 		}
 
 		public void Start()
@@ -138,7 +202,17 @@ namespace GameServerStandIn
 			}
 			if (path == "login")
 			{
-				Reply(ctx, 200, Encrypted(Login(request.GetProperty("uuid").GetString())));
+				Reply(ctx, 200, Encrypted(Login(request.GetProperty("uuid").GetString(), request)));
+				return;
+			}
+
+			string[] ids;
+			string route = Match(method, path, out ids);
+			if (route != null && path.StartsWith("unauthenticateds/"))
+			{
+				Dictionary<string, object> open;
+				lock (stateLock) open = routes[route](null, request, ids);
+				Reply(ctx, 200, Encrypted(open));
 				return;
 			}
 
@@ -150,53 +224,53 @@ namespace GameServerStandIn
 				Reply(ctx, 200, Encrypted(Error("AE_LS", "session lost")));
 				return;
 			}
+			if (route == null)
+			{
+				Reply(ctx, 200, Encrypted(Success(null)));
+				return;
+			}
 
-			if (path == "masters/data_version" && method == "get")
+			Dictionary<string, object> content;
+			lock (stateLock)
 			{
-				Reply(ctx, 200, Encrypted(DataVersions()));
-				return;
+				user.agent = req.UserAgent ?? string.Empty;
+				// a retry sends the transaction id again: it gets the first answer, and nothing is applied twice
+				string transaction = request.ValueKind == JsonValueKind.Object && request.TryGetProperty("transaction_id", out JsonElement t) ? t.ToString() : null;
+				if (transaction != null && transaction == user.lastTransaction)
+				{
+					content = user.lastReply;
+				}
+				else
+				{
+					content = routes[route](user, request, ids);
+					// every success carries the stones: the client sets its free and paid stones from it (NetworkBase.UpdateMagicStones)
+					if (content.TryGetValue("code", out object code) && Equals(code, 1)) content["dpoint"] = Stones(user);
+					if (transaction != null)
+					{
+						user.lastTransaction = transaction;
+						user.lastReply = content;
+					}
+				}
 			}
-			if (path == "settings" && method == "get")
-			{
-				// the settings table, when the folder has one
-				var records = new Dictionary<string, object>();
-				string settings = ReadTable("settings");
-				if (settings != null) records["settings"] = settings;
-				var content = Success(records);
-				content["displayed_at"] = Now();
-				Reply(ctx, 200, Encrypted(content));
-				return;
-			}
-			if (path == "user" && method == "get")
-			{
-				Reply(ctx, 200, Encrypted(Home(user)));
-				return;
-			}
-			if (path == "user" && method == "put")
-			{
-				lock (stateLock) user.name = request.GetProperty("name").GetString();
-				Reply(ctx, 200, Encrypted(Success(new Dictionary<string, object> { { "users", UserRow(user) } })));
-				return;
-			}
-			Reply(ctx, 200, Encrypted(Success(null)));
+			Reply(ctx, 200, plainRoutes.Contains(route) ? Serialize(content) : Encrypted(content));
 		}
 
-		Dictionary<string, object> Login(string uuid)
+		Dictionary<string, object> Login(string uuid, JsonElement request)
 		{
 			User user;
 			lock (stateLock)
 			{
 				if (!usersByUuid.TryGetValue(uuid, out user))
 				{
-					user = new User { id = nextUserId++, uuid = uuid };
-					user.secret_code = (100000000000000L + user.id * 7919L).ToString();
-					usersByUuid[uuid] = user;
+					user = NewUser(uuid, Text(request, "device_id"));
 				}
 				if (user.ssid != null) usersBySession.Remove(user.ssid);
 				user.ssid = Guid.NewGuid().ToString("N");
 				usersBySession[user.ssid] = user;
+				user.logins++;
+				user.row["accessed_at"] = ServerTime();
 			}
-			return Success(new Dictionary<string, object> { { "ssid", user.ssid }, { "secret_code", user.secret_code } });
+			return Success(new Dictionary<string, object> { { "ssid", user.ssid }, { "secret_code", user.row["secret_code"] } });
 		}
 
 		IEnumerable<string> TableFiles()
@@ -224,17 +298,30 @@ namespace GameServerStandIn
 			return File.Exists(file) ? File.ReadAllText(file).Replace("\r\n", "\n") : null;
 		}
 
+		/// <summary>The settings table, when the folder has one.</summary>
+		Dictionary<string, object> Settings()
+		{
+			var records = new Dictionary<string, object>();
+			string settings = ReadTable("settings");
+			if (settings != null) records["settings"] = settings;
+			var content = Success(records);
+			content["displayed_at"] = Now();
+			return content;
+		}
+
+		/// <summary>A value of the settings table; null when it has none.</summary>
+		string Setting(string key)
+		{
+			var row = MasterRows("settings").FirstOrDefault(r => Equals(Value(r, "key"), key));
+			object value = Value(row, "value");
+			return value == null ? null : Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture);
+		}
+
 		/// <summary>The settings table's master_data_encrypt: the client then expects each table zlib-deflated in Base64.</summary>
 		bool MasterDataEncrypt()
 		{
-			string settings = ReadTable("settings");
-			if (settings == null) return false;
-			foreach (string line in settings.Split('\n').Skip(1))
-			{
-				string[] fields = line.Split(',').Select(f => f.Trim().Trim('\'')).ToArray();
-				if (fields.Length >= 2 && fields[0] == "master_data_encrypt") return fields[1] != "0";
-			}
-			return false;
+			string value = Setting("master_data_encrypt");
+			return value != null && value != "0";
 		}
 
 		static string Deflate(string text)
@@ -265,48 +352,14 @@ namespace GameServerStandIn
 			return content;
 		}
 
-		/// <summary>The home data of the user: its users row and empty lists for everything it does not own yet.</summary>
-		Dictionary<string, object> Home(User user)
-		{
-			string[] lists = { "user_units", "user_equipments", "user_unit_records", "user_equipment_records", "user_parties",
-				"user_party_possessions", "user_party_units", "user_tickets", "user_quests", "user_treasures", "user_options",
-				"user_login_board_bonuses", "user_login_total_bonuses", "user_quest_reward_conditions", "user_gachas",
-				"user_quest_groups", "user_invites", "user_treasure_groups", "user_quest_events", "user_quest_group_special_points",
-				"user_support_slot_units", "not_cleared_daily_quest_ids", "cleared_daily_quest_ids",
-				"already_acquired_point_friend_user_ids", "not_yet_acquired_point_friend_user_ids", "not_friend_users",
-				"already_transmitted_yell_user_ids", "user_battle_items", "user_fragment_soul_exchange_rewards",
-				"user_ring_exchange_rewards", "user_shop_item_set_bonuses", "display_gachas_count" };
-			string[] numbers = { "assist_count_friend_only", "assist_count_without_friend", "total_login_count", "yell_items_count",
-				"user_presents_count", "user_collabo_serial_codes_count", "user_type", "team_id" };
-			var data = new Dictionary<string, object>();
-			foreach (string key in lists) data[key] = new object[0];
-			foreach (string key in numbers) data[key] = 0;
-			lock (stateLock)
-			{
-				data["user"] = UserRow(user);
-				data["total_login_count"] = 1;
-			}
-			data["user_friend_requests"] = new Dictionary<string, object> { { "requesting", new object[0] } };
-			data["login_board_bonus_receive"] = false;
-			data["login_total_bonus_receive"] = false;
-			data["invited_flag"] = false;
-			data["user_tutorial"] = string.Empty;
-			return Success(data);
-		}
-
-		/// <summary>The user's row of the users table as the client stores it: id first.</summary>
-		string UserRow(User user)
-		{
-			lock (stateLock) return user.id + "," + user.name;
-		}
-
 		/// <summary>The server's clock is UTC+9 (DRServerStatus compares it with server_status that way).</summary>
 		static string Now()
 		{
 			return DateTime.UtcNow.AddHours(9).ToString("yyyy-MM-dd HH:mm:ss");
 		}
 
-		static Dictionary<string, object> Success(Dictionary<string, object> data)
+		/// <summary>The success envelope; data is what the response class parses (null: none, an EmptyResponse).</summary>
+		static Dictionary<string, object> Success(object data)
 		{
 			var content = new Dictionary<string, object> { { "code", 1 }, { "message", string.Empty }, { "current_time", Now() } };
 			if (data != null) content["data"] = data;
@@ -317,6 +370,19 @@ namespace GameServerStandIn
 		static Dictionary<string, object> Error(string code, string message)
 		{
 			return new Dictionary<string, object> { { "code", code }, { "message", message }, { "current_time", Now() } };
+		}
+
+		/// <summary>The error for a request that names something (an id) that the state or the master does not hold; the client
+		/// ends the request with its fatal pop-up (NetworkBase.OnFailed).</summary>
+		static Dictionary<string, object> NotFound(string what)
+		{
+			return Error("AE_R_MNF", what + " not found");
+		}
+
+		/// <summary>The error for a request that spends more than the user holds (stones, gold, points, tickets).</summary>
+		static Dictionary<string, object> NotEnough(string what)
+		{
+			return Error("AE_NE", "not enough " + what);
 		}
 
 		/// <summary>The envelope the client reads: {"content": Base64 cipher text, "iv": Base64 of the IV}.</summary>
@@ -359,15 +425,15 @@ namespace GameServerStandIn
 
 	public static class Program
 	{
-		/// <summary>GameServer PORT MASTER_CSV_FOLDER</summary>
+		/// <summary>GameServer PORT MASTER_CSV_FOLDER [RESOURCES_FOLDER]</summary>
 		public static int Main(string[] args)
 		{
 			if (args.Length < 2)
 			{
-				Console.Error.WriteLine("usage: GameServer PORT MASTER_CSV_FOLDER");
+				Console.Error.WriteLine("usage: GameServer PORT MASTER_CSV_FOLDER [RESOURCES_FOLDER]");
 				return 2;
 			}
-			var server = new GameServer(int.Parse(args[0]), args[1]);
+			var server = new GameServer(int.Parse(args[0]), args[1], args.Length > 2 ? args[2] : null);
 			server.Start();
 			Console.WriteLine("[GameServer] listening on " + server.BaseUrl);
 			new ManualResetEvent(false).WaitOne();

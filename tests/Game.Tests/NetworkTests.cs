@@ -13,78 +13,21 @@ using Xunit;
 /// Preferences, which reads the port from GAME_SERVER_PORT).
 /// </summary>
 [Collection("engine")]
-public class NetworkTests : IClassFixture<NetworkTests.Server>
+public class NetworkTests : IClassFixture<ServerFixture>
 {
 	public const string TABLE = "kuma_tips";
 
-	public class Server : IDisposable
+	readonly ServerFixture server;
+
+	public NetworkTests(ServerFixture server)
 	{
-		public readonly int Port;
-		public readonly string Repo;
-		public readonly string MasterFolder;
-		readonly GameServerStandIn.GameServer process;
-
-		public Server()
-		{
-			Repo = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(SourcePath()), "..", ".."));
-			MasterFolder = Path.Combine(Path.GetTempPath(), "network-tests-" + Guid.NewGuid().ToString("N"), "masters");
-			Directory.CreateDirectory(MasterFolder);
-			// The tables in the client's form: the column line, then SQL values. The settings ask for
-			// the master tables deflated and in Base64.
-			File.WriteAllText(Path.Combine(MasterFolder, "settings.csv"), "key,value\n'app_url_ios','-'\n'app_url_android','-'\n'date_change_time','4'\n" +
-				"'last_sync_time','2020-01-01 00:00:00'\n'asset_update_time','2020-01-01 00:00:00'\n'master_data_encrypt','1'\n");
-			File.WriteAllText(Path.Combine(MasterFolder, TABLE + ".csv"), "id,description\n1,'alpha'\n2,'beta'\n3,'gamma'\n");
-
-			var listener = new TcpListener(IPAddress.Loopback, 0);
-			listener.Start();
-			Port = ((IPEndPoint)listener.LocalEndpoint).Port;
-			listener.Stop();
-
-			process = new GameServerStandIn.GameServer(Port, MasterFolder);
-			process.Start();
-			Environment.SetEnvironmentVariable(Preferences.SERVER_PORT_VARIABLE, Port.ToString());
-		}
-
-		static string SourcePath([CallerFilePath] string path = null) { return path; }
-
-		public void Dispose()
-		{
-			Environment.SetEnvironmentVariable(Preferences.SERVER_PORT_VARIABLE, null);
-			process.Stop();
-			try { Directory.Delete(Path.GetDirectoryName(MasterFolder), true); } catch (Exception) { }
-		}
-	}
-
-	public NetworkTests(Server server)
-	{
-		EngineHost.Reset();
-		EngineHost.ResourcesRoot = Path.Combine(server.Repo, "Resources");
-		EngineHost.DataRoot = Path.Combine(Path.GetDirectoryName(server.MasterFolder), "unity-data-" + Guid.NewGuid().ToString("N"));
-		PlayerPrefs.DeleteAll();
-
-		SysGame.CommunicationEnabled = true;
-		SysGame.File = new GameObject("SysFile").AddComponent<SysFile>();
-		SysGame.Config = new Preferences();
-		SysGame.Config.Init();
-		// The templates read the setting once; point them at it again for this test's port.
-		WWWTemplete.ChangeServer(WWWTemplete.urlList[0]);
-		WWWTemplete.ChangeMasterServer(WWWTemplete.masterUrlList[0]);
-		WWWTemplete.ChangeResourceServer(WWWTemplete.resourceUrlList[0]);
-		HttpRequest.SessionID = null;
-		DRTemporaryGameData.Network.SecretCode = null;
-		DRTemporaryGameData.Network.GlobalIpAddress = null;
-		DRDatabaseManager.Instance.Start();
+		this.server = server;
+		server.ResetClient();
 	}
 
 	static bool Login()
 	{
-		bool done = false;
-		var ctrl = DRCommunicationManager.StartCommunication(DRConstant.ECommunicationType.PostLogin, false, true) as DRPostLoginNetworkCtrl;
-		var ev = new DRNetworkEventDefault();
-		ev.OnSuccess = () => done = true;
-		ctrl.Init(false, ev);
-		EngineHost.Run(3000, () => done);
-		return done;
+		return ServerFixture.Login();
 	}
 
 	[Fact]
@@ -119,20 +62,16 @@ public class NetworkTests : IClassFixture<NetworkTests.Server>
 	}
 
 	[Fact]
-	public void An_encrypted_request_body_reaches_the_server_and_comes_back_in_the_home_data()
+	public void A_name_that_the_controller_sends_is_applied_and_comes_back_in_the_home_data()
 	{
-		Assert.True(Login());
+		Assert.True(server.StartSession());
 
-		var put = new WWWTemplete.PutUser();
-		WWW www = put.GetWWW("Alice");
-		EngineHost.Run(3000, () => www.isDone);
-		Assert.IsType<WebApi.PutUser>(put.DeserializeJSON(www));
+		Assert.True(ServerFixture.Run(ok => ServerFixture.Ctrl<DRPutUserNetworkCtrl>(DRConstant.ECommunicationType.PutUser).Init("Alice", ServerFixture.Event(ok))));
+		Assert.Equal("Alice", DRData.DRDataManager.Instance.UserManager.Player.Name);
 
-		var get = new WWWTemplete.GetUser();
-		www = get.GetWWW();
-		EngineHost.Run(3000, () => www.isDone);
-		var home = Assert.IsType<WebApi.GetUser>(get.DeserializeJSON(www));
-		Assert.EndsWith(",Alice", home.user);
+		DRDatabaseManager.Instance.ClearTable("users");
+		Assert.True(ServerFixture.Run(ok => ServerFixture.Ctrl<DRGetUserHomeNetworkCtrl>(DRConstant.ECommunicationType.GetUserHome).Init(ServerFixture.Event(ok))));
+		Assert.Equal("Alice", DRDatabaseManager.Instance.ExecuteScalar("SELECT name FROM users WHERE id = " + DRData.DRDataUserManager.PlayerID));
 	}
 
 	[Fact]
