@@ -227,6 +227,16 @@ namespace GameServerStandIn
 			return new Dictionary<string, object> { { "free_point", Long(user.row, "magic_stone_amount") - paid }, { "paid_point", paid } };
 		}
 
+		/// <summary>Takes an amount from a column of the users row (magic_stone_amount: the free stones first); false when the user
+		/// holds less.</summary>
+		static bool Spend(User user, string column, long amount)
+		{
+			if (Long(user.row, column) < amount) return false;
+			user.row[column] = Long(user.row, column) - amount;
+			if (column == "magic_stone_amount") user.row["paid_magic_stone_amount"] = Math.Min(Long(user.row, "paid_magic_stone_amount"), Long(user.row, column));
+			return true;
+		}
+
 		/// <summary>A new unit of the user from its units master row (level 1, nothing added); null when the master has no such
 		/// unit. A base unit that the user owns for the first time adds its user_unit_records row to records.</summary>
 		Dictionary<string, object> AddUnit(User user, long unitId, List<string> records)
@@ -248,10 +258,12 @@ namespace GameServerStandIn
 			return row;
 		}
 
-		/// <summary>The rewards of a reward set (rewards master) as new presents of the user, each as its row.</summary>
-		List<string> AddPresents(User user, long rewardSetId, string message)
+		/// <summary>The rewards of a reward set (rewards master) as new presents of the user, each as its row; the message is the
+		/// reward set's name.</summary>
+		List<string> AddPresents(User user, long rewardSetId)
 		{
 			var presents = new List<string>();
+			object message = Value(Master("reward_sets", rewardSetId), "name") ?? string.Empty;
 			foreach (var reward in MasterRows("rewards").Where(r => Long(r, "reward_set_id") == rewardSetId))
 			{
 				presents.Add(Row("user_presents", Add(user, "user_presents", new Dictionary<string, object> {

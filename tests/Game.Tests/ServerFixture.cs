@@ -13,6 +13,9 @@ using WebApi;
 /// </summary>
 public class ServerFixture : IDisposable
 {
+	public const string SETTINGS = "key,value\n'app_url_ios','-'\n'app_url_android','-'\n'date_change_time','4'\n" +
+		"'last_sync_time','2020-01-01 00:00:00'\n'asset_update_time','2020-01-01 00:00:00'\n'master_data_encrypt','1'\n";
+
 	public readonly int Port;
 	public readonly string Repo;
 	public readonly string MasterFolder;
@@ -25,8 +28,7 @@ public class ServerFixture : IDisposable
 		Directory.CreateDirectory(MasterFolder);
 		// The tables in the client's form: the column line, then SQL values. The settings ask for
 		// the master tables deflated and in Base64.
-		WriteTable("settings", "key,value\n'app_url_ios','-'\n'app_url_android','-'\n'date_change_time','4'\n" +
-			"'last_sync_time','2020-01-01 00:00:00'\n'asset_update_time','2020-01-01 00:00:00'\n'master_data_encrypt','1'\n");
+		WriteTable("settings", SETTINGS);
 		WriteTable(NetworkTests.TABLE, "id,description\n1,'alpha'\n2,'beta'\n3,'gamma'\n");
 		// the data managers link the tutorial's gacha (type 12), whose id the tutorial draw sends
 		WriteTable("gachas", "id,type,name,description,consume_type,max_draw_count,image_id,end_at\n99999,12,'First draw','Tutorial gacha',2,1,1,'2099/12/31 23:59:59'\n");
@@ -103,7 +105,9 @@ public class ServerFixture : IDisposable
 	{
 		if (!Login() || !Run(ok => Ctrl<DRGetSettingsNetworkCtrl>(DRConstant.ECommunicationType.GetSettings).Init(Event(ok)))) return false;
 		DRData.DRDataManager.Instance.InitializeParameterManager();
-		string[] tables = Directory.GetFiles(MasterFolder, "*.csv").Select(Path.GetFileNameWithoutExtension).Where(t => t != "settings").ToArray();
+		// the folder's tables that the client defines (a server-only table such as banners stays on the server)
+		string[] tables = Directory.GetFiles(MasterFolder, "*.csv").Select(Path.GetFileNameWithoutExtension)
+			.Where(t => t != "settings" && File.Exists(Path.Combine(Repo, "Resources", "Database", "TableCreates", t + ".txt"))).ToArray();
 		if (!Run(ok => Ctrl<DRGetMasterNetworkCtrl>(DRConstant.ECommunicationType.GetMasterTable).Init(string.Join(",", tables), DRData.DRDataManager.Instance.ParameterManager.ServerInfos.LastSyncTime, Event(ok)))) return false;
 		foreach (string table in tables) DRDatabaseManager.Instance.FileLoadTableToDB(table);
 		if (!Run(ok => Ctrl<DRGetUserHomeNetworkCtrl>(DRConstant.ECommunicationType.GetUserHome).Init(Event(ok)))) return false;
