@@ -10,7 +10,7 @@ namespace GameServerStandIn
 {
 	public partial class GameServer
 	{
-		readonly string resourceFolder;
+		readonly string downloadFolder;
 
 		/// <summary>
 		/// A GET of the resource host: the manifest, or a file of the resource folder. False when the path is neither.
@@ -22,8 +22,8 @@ namespace GameServerStandIn
 				Reply(ctx, 200, Serialize(new Dictionary<string, object> { { "data", Manifest() } }));
 				return true;
 			}
-			if (resourceFolder == null) return false;
-			string root = Path.GetFullPath(resourceFolder) + Path.DirectorySeparatorChar;
+			if (downloadFolder == null) return false;
+			string root = Path.GetFullPath(downloadFolder) + Path.DirectorySeparatorChar;
 			string file = Path.GetFullPath(Path.Combine(root, Uri.UnescapeDataString(path)));
 			if (!file.StartsWith(root, StringComparison.Ordinal) || !File.Exists(file)) return false;
 
@@ -42,11 +42,11 @@ namespace GameServerStandIn
 		Dictionary<string, object> Manifest()
 		{
 			var files = new Dictionary<string, object>();
-			if (resourceFolder == null || !Directory.Exists(resourceFolder)) return files;
-			foreach (string file in Directory.GetFiles(resourceFolder, "*", SearchOption.AllDirectories).OrderBy(f => f, StringComparer.Ordinal))
+			if (downloadFolder == null || !Directory.Exists(downloadFolder)) return files;
+			foreach (string file in Directory.GetFiles(downloadFolder, "*", SearchOption.AllDirectories).OrderBy(f => f, StringComparer.Ordinal))
 			{
 				byte[] bytes = File.ReadAllBytes(file);
-				files[Path.GetRelativePath(resourceFolder, file).Replace(Path.DirectorySeparatorChar, '/')] = new Dictionary<string, object> {
+				files[Path.GetRelativePath(downloadFolder, file).Replace(Path.DirectorySeparatorChar, '/')] = new Dictionary<string, object> {
 					{ "assetPath", Convert.ToHexString(MD5.HashData(bytes)).ToLowerInvariant() }, { "size", bytes.Length } };
 			}
 			return files;
