@@ -161,13 +161,12 @@ public class ScreensTests
 
 	static void LoadMissions(string missionsCsv, string userMissionsCsv)
 	{
+		// The database's start creates the tables from the shipped definitions.
 		DRData.DRDataEconomyManager economy = StartDatabase();
 		DRDatabaseManager db = DRDatabaseManager.Instance;
-		db.ExecuteNonQuery("CREATE TABLE IF NOT EXISTS missions (id INTEGER PRIMARY KEY, name TEXT, term INTEGER, type INTEGER, target_id INTEGER, target_count INTEGER, reward_set_id INTEGER, description TEXT, next_mission_id INTEGER)");
-		db.ExecuteNonQuery("CREATE TABLE IF NOT EXISTS user_missions (mission_id INTEGER PRIMARY KEY, value INTEGER, achieved_at TEXT)");
 		db.InsertRecordWithColumnName("missions", "id,name,term,type,target_id,target_count,reward_set_id,description,next_mission_id\n" + missionsCsv);
 		db.InsertRecordWithColumnName("user_missions", "mission_id,value,achieved_at\n" + userMissionsCsv);
-		typeof(DRData.DRDataEconomyManager).GetMethod("InitializeFromDBMission", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(economy, null);
+		economy.InitializeFromDB();
 	}
 
 	/// <summary>

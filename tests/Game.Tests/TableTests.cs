@@ -1,0 +1,239 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using DRData;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The table definitions (Resources/Database/TableCreates) against the game's own SQL: saved master
+/// tables load at the start with no SQL error, and the replies of the unit, option and mission
+/// requests stay in the database as the controllers write them.
+/// </summary>
+[Collection("engine")]
+public class TableTests : IDisposable
+{
+	const string UserColumns = "id,name,level,gold_amount,fragment_soul_amount,unit_amount,friend_amount,current_user_party_id";
+	const string UnitColumns = "id,user_id,unit_id,level,exp,hp,attack,recovery_capacity,skill_level,composition_exp,price,hp_plus,attack_plus,recovery_plus,favorite,user_equipment_id,total_cost,trusty,status_point,growth_up_limit_id,created_at";
+
+	// the master columns that a unit's reader needs (cost 0: no support-unit correction)
+	const string MasterUnitColumns = "id,base_unit_id,over_rank,max_level,cost,hp,attack,recovery_capacity,growth_up_exp_type,growth_up_hp_type,growth_up_attack_type," +
+		"growth_up_recovery_capacity_type,price,price_plus,growth_up_price_type,composition_exp,growth_up_composition_gold_type,growth_up_composition_exp_type,over_max_level_wildcard";
+	const string MasterUnitStats = ",500,100,50,1,1,1,1,100,0,1,0,1,1,0";
+
+	static string SourcePath([CallerFilePath] string path = null) { return path; }
+
+	readonly List<string> sqlErrors = new List<string>();
+
+	public TableTests()
+	{
+		EngineHost.Reset();
+		// the table definitions (Resources/Database/TableCreates) of this repository
+		EngineHost.ResourcesRoot = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(SourcePath()), "..", "..", "Resources"));
+		EngineHost.DataRoot = Path.Combine(Path.GetTempPath(), "table-tests-" + Guid.NewGuid().ToString("N"));
+		PlayerPrefs.DeleteAll();
+		Application.RegisterLogCallback((message, stack, type) =>
+		{
+			if (message.StartsWith("Failed to execute")) sqlErrors.Add(message);
+		});
+
+		SysGame.CommunicationEnabled = false;
+		DRDataUserManager.SetPlayerID(1);
+		DRDataUserManager.SetUserRole(0);
+		SysGame.File = new GameObject("SysFile").AddComponent<SysFile>();
+		DRDatabaseManager.Instance.Start();
+		Directory.CreateDirectory(DRDatabaseManager.Instance.FileDataPath);
+	}
+
+	public void Dispose()
+	{
+		Application.RegisterLogCallback(null);
+	}
+
+	/// <summary>
+	/// The start without the server, as SysInitializer runs it on the saved table files: the player,
+	/// the tutorial state, the three shops and the tutorial gacha that the linking needs, then these.
+	/// </summary>
+	static void StartFromSavedTables(Dictionary<string, string> tables)
+	{
+		DRDatabaseManager db = DRDatabaseManager.Instance;
+		db.SaveTableToFile("users", UserColumns + "\n1,'Alice',12,1000,5,2,3,1\n");
+		db.SaveTableToFile("user_tutorials", "id,progress\n1,100\n");
+		db.SaveTableToFile("shops", "id,name\n1,'Stones'\n2,'Packs'\n3,'Feedback'\n");
+		db.SaveTableToFile("gachas", "id,type,name,description,consume_type,max_draw_count,image_id,end_at\n5,12,'First draw','Tutorial gacha',1,1,3,'2099/12/31 23:59:59'\n");
+		foreach (KeyValuePair<string, string> table in tables)
+		{
+			db.SaveTableToFile(table.Key, table.Value);
+		}
+		db.Start();
+		DRUtility.Data.SetupInitializeFromLocalData();
+	}
+
+	[Fact]
+	public void Master_tables_of_every_kind_load_at_the_start_without_an_sql_error()
+	{
+		var tables = new Dictionary<string, string>
+		{
+			{ "shop_items", "id,shop_id,platform_type,name,display_type,consume_type,consume_amount,product_id,priority\n11,1,'android','60 stones',1,1,120,'stone.60',1\n" },
+			{ "shop_item_sets", "id,shop_item_id,item_id,amount\n21,11," + (int)EItemType.PaidCurrency + ",60\n" },
+			{ "gacha_bonus_steps", "id,gacha_id,count,loop_count,name\n31,5,10,0,'Tenth draw'\n" },
+			{ "missions", "id,name,term,type,target_id,target_count,reward_set_id,description,next_mission_id\n116,'Clear 5 quests',1,2,NULL,5,1,'',NULL\n" },
+			{ "user_missions", "mission_id,value,achieved_at\n116,3,NULL\n" },
+			{ "user_quest_reward_conditions", "id,quest_id,quest_reward_condition_id,count\n1,100,2,3\n" },
+			{ "battle_abilities", "id,priority,count,enemy_skill_id,weapon_id,servant_ids,need_seconds\n1,1,2,3,4,'5,6',30\n" },
+		};
+		string[] growthTables = { "exp", "hp", "attack", "recovery_capacity", "composition_exp", "price", "composition_gold" };
+		foreach (string kind in growthTables)
+		{
+			string table = "growth_up_" + (kind == "recovery_capacity" ? "recovery_capacities" : kind + "s");
+			tables.Add(table, "id,name,growth_up_" + kind + "_type,level,value\n1,'Normal',4,1,0\n2,'Normal',4,2,100\n");
+		}
+
+		StartFromSavedTables(tables);
+
+		Assert.Empty(sqlErrors);
+		DRDataTableManager growth = DRDataManager.Instance.TableManager;
+		foreach (DRDataGrowthUpTable table in new[] { growth.GetExpTable(4), growth.GetHPTable(4), growth.GetAttackTable(4),
+			growth.GetRecoveryTable(4), growth.GetCombineExpTable(4), growth.GetPriceTable(4), growth.GetCombineGoldTable(4) })
+		{
+			Assert.Equal(100, table.ValueDict[2]);
+		}
+		DRDataEconomyManager economy = DRDataManager.Instance.EconomyManager;
+		DRDataShopProduct product = Assert.Single(economy.GetShopProductByShopID(1));
+		Assert.Equal(21, product.ShopItemSetID);
+		Assert.Equal(60, product.Item.Amount);
+		DRDataGachaBonusStep step = Assert.Single(economy.GetGachaBonusStepByGachaID(5));
+		Assert.Equal(10, step.Count);
+		Assert.Equal("Tenth draw", step.Name);
+		Assert.Equal(3, Assert.Single(economy.GetMissionStatuses()).CurrentCount);
+	}
+
+	/// <summary>The player, two units (7, 8), a saved option and a mission, as the home data leaves them.</summary>
+	static void StartWithThePlayersRows()
+	{
+		StartFromSavedTables(new Dictionary<string, string>
+		{
+			{ "base_units", "id,order_number,name,rank\n1,1,'Knight',1\n" },
+			{ "units", MasterUnitColumns + "\n1001,1,0,10,0" + MasterUnitStats + "\n2001,1,0,10,0" + MasterUnitStats + "\n3001,1,1,20,0" + MasterUnitStats + "\n" },
+			{ "user_units", UnitColumns + "\n7,1,1001,1,0,500,100,50,1,0,100,0,0,0,0,NULL,NULL,0,0,NULL,'2026/04/01 10:00:00'\n" +
+				"8,1,2001,1,0,400,90,40,1,0,80,0,0,0,0,NULL,NULL,0,0,NULL,'2026/04/01 10:00:00'\n" },
+			{ "user_options", "id,user_id,option_id,value\n12,1," + (int)EOptionSettingType.TrustyEffect + ",1\n" },
+			{ "missions", "id,name,term,type,target_id,target_count,reward_set_id,description,next_mission_id\n116,'Clear 5 quests',1,2,NULL,5,1,'',NULL\n" },
+		});
+	}
+
+	/// <summary>
+	/// Hands a controller the reply that the server sends (the body's data, parsed by the game's
+	/// WebApi class) where its request ends, in Finish, with the fields that its Init sets.
+	/// </summary>
+	static bool Reply<TResponse>(NetworkBase ctrl, string data, params (string, object)[] initFields) where TResponse : WebApi.HttpResponse
+	{
+		bool succeeded = false;
+		Action<object> done = result => succeeded = true;
+		DRNetworkEventBase eventData = new DRNetworkEventFailed { OnSuccess = () => done(null) };
+		// the enhance and limit-break controllers hand their Result on
+		Type resultType = ctrl.GetType().GetNestedType("Result");
+		if (resultType != null)
+		{
+			eventData = (DRNetworkEventBase)Activator.CreateInstance(typeof(DRNetworkEvent<>).MakeGenericType(resultType));
+			FieldInfo onSuccess = eventData.GetType().GetField("OnSuccess");
+			onSuccess.SetValue(eventData, Delegate.CreateDelegate(onSuccess.FieldType, done.Target, done.Method));
+		}
+		const BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
+		typeof(NetworkBase).GetField("EventData", flags).SetValue(ctrl, eventData);
+		foreach ((string name, object value) in initFields)
+		{
+			ctrl.GetType().GetField(name, flags).SetValue(ctrl, value);
+		}
+		ctrl.json = WebApi.HttpResponse.Parse<TResponse>("{\"code\":1" + (data == null ? "" : ",\"data\":" + data) + "}");
+		ctrl.GetType().GetMethod("Finish", flags).Invoke(ctrl, null);
+		return succeeded;
+	}
+
+	static T Ctrl<T>() where T : NetworkBase
+	{
+		return new GameObject(typeof(T).Name).AddComponent<T>();
+	}
+
+	[Fact]
+	public void Sell_enhance_limit_break_and_favourite_keep_the_values_of_their_replies()
+	{
+		StartWithThePlayersRows();
+		DRDataUnitManager units = DRDataManager.Instance.UnitManager;
+		DRDataEconomyManager economy = DRDataManager.Instance.EconomyManager;
+
+		Assert.True(Reply<WebApi.DeleteSale>(Ctrl<DRDeleteUnitNetworkCtrl>(),
+			"{\"user_unit_ids\":[8],\"user_equipment_ids\":[],\"gold_amount\":1500,\"unit_amount\":1,\"fragment_soul_amount\":20}"));
+		Assert.Equal(1500, economy.Gold);
+		Assert.Equal(20, economy.FragmentSoul);
+		Assert.Equal(1L, DRDatabaseManager.Instance.ExecuteScalar("SELECT unit_amount FROM users WHERE id = 1"));
+		Assert.Null(units.GetPlayerUnitOwned(8, false));
+
+		// the enhanced unit comes back as one row in the table's column order
+		Assert.True(Reply<WebApi.PutEnhance>(Ctrl<DRPutUnitsGrownNetworkCtrl>(),
+			"{\"user_units\":\"7,1,1001,5,340,600,150,80,2,10,300,0,0,0,0,NULL,NULL,3,2,NULL,'2026/04/01 10:00:00'\",\"gold_amount\":1200,\"status\":1," +
+			"\"unit_amount\":1,\"consumed_user_unit_id\":[],\"removed_user_equipment_ids\":[],\"consumed_user_equipment_ids\":[],\"user_unit_records\":[]}",
+			("UnitID", 7L)));
+		DRDataPlayerUnitInstance enhanced = units.GetPlayerUnitOwned(7);
+		Assert.Equal(5, enhanced.Level);
+		Assert.Equal(340, enhanced.Experience);
+		Assert.Equal(600, enhanced.HPWithGrown);
+		Assert.Equal(3, enhanced.Trusty);
+		Assert.Equal(1200, economy.Gold);
+
+		// the limit-broken unit comes back as fields and is written by UserUnit.ToString
+		Assert.True(Reply<WebApi.PutLimitBreak>(Ctrl<DRPutUnitsLimitBreakNetworkCtrl>(),
+			"{\"user_units\":{\"id\":9,\"user_id\":1,\"unit_id\":3001,\"level\":1,\"exp\":0,\"hp\":700,\"attack\":160,\"recovery_capacity\":90," +
+			"\"skill_level\":2,\"composition_exp\":10,\"price\":400,\"hp_plus\":1,\"attack_plus\":2,\"recovery_plus\":3,\"favorite\":false," +
+			"\"user_equipment_id\":null,\"total_cost\":12,\"trusty\":3,\"status_point\":2,\"growth_up_limit_id\":null,\"created_at\":\"2026/04/02 10:00:00\"}," +
+			"\"gold_amount\":900,\"status\":1,\"consumed_user_unit_id\":[7],\"removed_user_equipment_ids\":[],\"consumed_user_equipment_ids\":[]}",
+			("UnitID", 7L)));
+		DRDataPlayerUnitInstance broken = units.GetPlayerUnitOwned(9);
+		Assert.Equal(700, broken.HPWithGrown);
+		Assert.Equal(3, broken.DopingNumRecovery);
+		Assert.Equal(2, broken.StatusPoint);
+		Assert.Null(units.GetPlayerUnitOwned(7, false));
+		Assert.Equal(900, economy.Gold);
+
+		Assert.True(Reply<WebApi.PutFavorite>(Ctrl<DRPutUnitsFavoriteNetworkCtrl>(), "{\"id\":9,\"favorite\":1}"));
+		DRDataPlayerUnitInstance favourite = units.GetPlayerUnitOwned(9);
+		Assert.True(favourite.Favorite);
+		Assert.Equal(3, favourite.Trusty);
+		Assert.Equal(2, favourite.StatusPoint);
+	}
+
+	[Fact]
+	public void Options_and_missions_keep_the_values_of_their_replies()
+	{
+		StartWithThePlayersRows();
+
+		// the option request's reply carries no data: the controller writes its own row by position
+		Assert.True(Reply<WebApi.PostLogin>(Ctrl<DRPutOptionSettingRegistNetworkCtrl>(), null,
+			("SettingType", EOptionSettingType.TrustyEffect), ("OptionID", (long)EOptionSettingType.TrustyEffect), ("Value", 0)));
+		DRDataOptionSetting option = DRDataManager.Instance.MiscManager.PlayerOptionSettingDict[EOptionSettingType.TrustyEffect];
+		Assert.Equal(0, option.Value);
+		Assert.Equal(12L, option.ID);
+
+		Assert.True(Reply<WebApi.GetUserMission>(Ctrl<DRGetUserMissionNetworkCtrl>(), "{\"user_missions\":[\"116,4,NULL\"]}"));
+		Assert.Equal(4, Assert.Single(DRDataManager.Instance.EconomyManager.GetMissionStatuses()).CurrentCount);
+	}
+
+	[Fact]
+	public void The_tutorial_gives_the_chosen_unit_and_the_fire_unit_from_the_shipped_rows()
+	{
+		StartWithThePlayersRows();
+
+		Assert.True(Reply<WebApi.PutTutorial>(Ctrl<DRPutTutorialInitialUnitNetworkCtrl>(), "{\"progress\":1,\"gold_amount\":\"0\"}",
+			("InitialUnitType", EInitialUnitsType.Water)));
+
+		DRDataUnitManager units = DRDataManager.Instance.UnitManager;
+		var owned = new List<long>(units.PlayerUnitOwnedDict.Keys);
+		owned.Sort();
+		Assert.Equal(new long[] { 1001, 2001 }, owned.ToArray());
+		Assert.Equal(1, units.GetPlayerUnitOwned(2001).Level);
+		Assert.Equal(new long[] { 2001, 1001 }, units.GetPlayerParty(1).PlayerUnitList.ConvertAll(unit => unit.ID).ToArray());
+		Assert.Equal(2L, DRDatabaseManager.Instance.ExecuteScalar("SELECT trademark FROM users WHERE id = 1"));
+	}
+}
