@@ -31,7 +31,7 @@ public class ServerShopTests : IClassFixture<ServerFixture>
 		const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
 		object server = typeof(ServerFixture).GetField("process", Private).GetValue(fixture);
 		object user = ((IDictionary)server.GetType().GetField("usersById", Private).GetValue(server))[DRData.DRDataUserManager.PlayerID];
-		server.GetType().GetMethod("AddPresents", Private).Invoke(server, new object[] { user, rewardSetId, "Gift" });
+		server.GetType().GetMethod("AddPresents", Private).Invoke(server, new object[] { user, rewardSetId });
 	}
 
 	[Fact]
@@ -74,8 +74,8 @@ public class ServerShopTests : IClassFixture<ServerFixture>
 	[Fact]
 	public void Stones_bought_through_the_billing_pay_for_a_unit_expansion_in_the_shop()
 	{
-		fixture.WriteTable("shop_items", "id,shop_id,platform_type,name,display_type,consume_type,consume_amount,product_id,priority,item_id,amount,add_amount\n" +
-			"1,1,'android','10 stones',0,1,120,'stones.10',1,NULL,NULL,NULL\n2,2,'android','10 units',0,2,4,'units.10',1,NULL,NULL,NULL\n");
+		fixture.WriteTable("shop_items", "id,shop_id,platform_type,name,display_type,consume_type,consume_amount,product_id,priority\n" +
+			"1,1,'android','10 stones',0,1,120,'stones.10',1\n2,2,'android','10 units',0,2,4,'units.10',1\n");
 		fixture.WriteTable("shop_item_sets", "id,shop_item_id,item_id,amount\n1,1,7,10\n2,2,9,10\n");
 		Assert.True(fixture.StartSession());
 		var economy = DRData.DRDataManager.Instance.EconomyManager;
