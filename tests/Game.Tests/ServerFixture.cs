@@ -18,6 +18,9 @@ public class ServerFixture : IDisposable
 	public readonly string MasterFolder;
 	readonly GameServerStandIn.GameServer process;
 
+	/// <summary>The in-process server, for a test's own calls into its state.</summary>
+	public GameServerStandIn.GameServer Server { get { return process; } }
+
 	public ServerFixture()
 	{
 		Repo = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(SourcePath()), "..", ".."));

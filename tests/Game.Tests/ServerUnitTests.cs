@@ -1,0 +1,92 @@
+using System;
+using System.Collections.Generic;
+using WebApi;
+using Xunit;
+
+/// <summary>
+/// The unit, equipment and party requests, sent by the game's own controllers as their screens call them, against the server
+/// stand-in (stubs/GameServer/GameServer.Unit.cs).
+/// </summary>
+[Collection("engine")]
+public class ServerUnitTests : IClassFixture<ServerFixture>
+{
+	readonly ServerFixture server;
+
+	public ServerUnitTests(ServerFixture server)
+	{
+		this.server = server;
+		server.ResetClient();
+		// a unit worth 300 gold and 40 composition exp, and a sword that costs 100 gold to equip
+		server.WriteTable("units", "id,base_unit_id,over_rank,max_level,hp,attack,recovery_capacity,cost,weapon_set_id,growth_up_exp_type," +
+			"growth_up_hp_type,growth_up_attack_type,growth_up_recovery_capacity_type,price,price_plus,growth_up_price_type,leader_skill_id,skill_id," +
+			"composition_exp,growth_up_composition_gold_type,growth_up_composition_exp_type,fragment_soul_value,skill_composition_up_rate,root_unit_rank," +
+			"unit_support_skill_id,skill_composition_wildcard,skill_composition_correction_to_base,skill_composition_correction_to_add,equipment_limit_id," +
+			"party_unit_type,utmost_skill_id,arousal_ability_set_id,voice_set_id,is_cheap,can_stack,hint_url,over_max_level_wildcard,trusty\n" +
+			"101,1,0,50,100,50,20,5,NULL,0,0,0,0,300,0,0,NULL,NULL,40,0,0,2,0,NULL,NULL,0,0,0,NULL,0,NULL,NULL,NULL,0,0,NULL,0,0\n");
+		server.WriteTable("base_units", "id,order_number,name,arousal_level,flavor,rank,unit_main_trademark_id,unit_class_id,unit_body,skeleton_id," +
+			"is_model_casting,is_use_model_face_texture,is_humanoid,show_model\n1,1,'Knight',0,'A knight',1,1,1,NULL,'s1',0,0,1,1\n");
+		server.WriteTable("equipments", "id,order_number,name,rarity,cost,hp,attack,recovery_capacity,equipment_type,target_trademark,target_class," +
+			"image_icon,flavor,price,fragment_soul_value,equipment_limit_description,killer_damage_value_ratio,unit_rarity,unit_rarity_operator," +
+			"equipping_cost,detach_cost,weapon_set_id,equipment_limit_id,equipment_skill_ids\n7,1,'Sword',1,3,10,10,0,1,'1','1',1,'A sword',50,1,NULL,NULL,NULL,NULL,100,20,NULL,NULL,NULL\n");
+	}
+
+	static object Scalar(string sql)
+	{
+		return DRDatabaseManager.Instance.ExecuteScalar(sql);
+	}
+
+	[Fact]
+	public void A_unit_is_enhanced_favoured_and_equipped_and_another_sold_as_the_server_answers()
+	{
+		Assert.True(ServerFixture.Login());
+		long knight = server.Server.GiveUnit(HttpRequest.SessionID, 101);
+		long material = server.Server.GiveUnit(HttpRequest.SessionID, 101);
+		long sold = server.Server.GiveUnit(HttpRequest.SessionID, 101);
+		long sword = server.Server.GiveEquipment(HttpRequest.SessionID, 7);
+		Assert.True(server.StartSession());
+		// a user past the tutorial, whose enhance goes to the server
+		DRData.DRDataManager.Instance.MiscManager.SetFinishedTutorialProgress();
+		var units = DRData.DRDataManager.Instance.UnitManager;
+
+		// the synthesis screen's StartReinforcedSynthetic
+		DRPutUnitsGrownNetworkCtrl.Result grown = null;
+		Assert.True(ServerFixture.Run(ok => {
+			var ev = new DRNetworkEvent<DRPutUnitsGrownNetworkCtrl.Result>();
+			ev.OnSuccess = r => { grown = r; ok(); };
+			ServerFixture.Ctrl<DRPutUnitsGrownNetworkCtrl>(DRConstant.ECommunicationType.PutUnitsGrown).Init(knight, new List<long> { material }, ev);
+		}));
+		Assert.Equal(40, grown.Unit.Experience);
+		Assert.Equal(DRConstant.EGrownStatus.Good, grown.Status);
+		Assert.Null(units.GetPlayerUnitOwned(material, false));
+		Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM user_units WHERE id = " + material)));
+
+		// the unit detail's favourite button
+		Assert.True(ServerFixture.Run(ok => ServerFixture.Ctrl<DRPutUnitsFavoriteNetworkCtrl>(DRConstant.ECommunicationType.PutUnitsFavorite)
+			.Init(knight, DRPutUnitsFavoriteNetworkCtrl.EState.Favorite, ServerFixture.Event(ok))));
+		Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT favorite FROM user_units WHERE id = " + knight)));
+
+		// the sale pop-up's OnCommunicationUnitSale: the 300 gold shows in the users row that the equip answers
+		Assert.True(ServerFixture.Run(ok => ServerFixture.Ctrl<DRDeleteUnitNetworkCtrl>(DRConstant.ECommunicationType.DeleteUnit)
+			.Init(new List<long> { sold }, ServerFixture.Event(ok))));
+		Assert.Null(units.GetPlayerUnitOwned(sold, false));
+
+		// the equip screen's confirmation: 100 gold for the sword
+		Assert.True(ServerFixture.Run(ok => {
+			var ev = new DRNetworkEvent<DRData.DRDataPlayerUnitInstance>();
+			ev.OnSuccess = u => ok();
+			ServerFixture.Ctrl<DRPutUnitsEquipmentNetworkCtrl>(DRConstant.ECommunicationType.PutUnitsEquipment).Init(knight, sword, ev, false);
+		}));
+		Assert.Equal(sword, Convert.ToInt64(Scalar("SELECT user_equipment_id FROM user_units WHERE id = " + knight)));
+		Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT equipment_state FROM user_equipments WHERE id = " + sword)));
+		Assert.Equal(200, DRData.DRDataManager.Instance.EconomyManager.Gold);
+	}
+
+	[Fact]
+	public void A_unit_that_the_user_does_not_hold_gets_the_not_found_error()
+	{
+		Assert.True(server.StartSession());
+		var ctrl = ServerFixture.Ctrl<DRPutUnitsFavoriteNetworkCtrl>(DRConstant.ECommunicationType.PutUnitsFavorite);
+		Assert.False(ServerFixture.Run(ok => ctrl.Init(999999, DRPutUnitsFavoriteNetworkCtrl.EState.Favorite, ServerFixture.Event(ok))));
+		Assert.Equal(ErrorCode.AE_R_MNF, Assert.IsType<HttpResponse.ErrorResponse>(ctrl.json).error_code);
+	}
+}
