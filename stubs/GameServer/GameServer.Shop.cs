@@ -110,7 +110,7 @@ namespace GameServerStandIn
 			{
 				for (long i = 0; i < amount; i++)
 				{
-					Note(changes, "user_parties", Add(user, "user_parties", new Dictionary<string, object> { { "order_number", user.Rows("user_parties").Count + 1 }, { "sortie_status", 0 } }));
+					Note(changes, "user_parties", Add(user, "user_parties", new Dictionary<string, object> { { "order_number", user.Rows("user_parties").Count + 1 } }));
 				}
 			}
 			else if (type == REWARD_ITEM)

@@ -56,7 +56,7 @@ namespace GameServerStandIn
 			var user = new User { id = nextUserId++ };
 			usersByUuid[uuid] = user;
 			usersById[user.id] = user;
-			var party = Add(user, "user_parties", new Dictionary<string, object> { { "order_number", 1 }, { "sortie_status", 0 } });
+			var party = Add(user, "user_parties", new Dictionary<string, object> { { "order_number", 1 } });
 			DateTime now = ServerTime();
 			var values = new Dictionary<string, object> {
 				{ "id", user.id }, { "gold_amount", 0 }, { "friend_point", 0 }, { "magic_stone_amount", 0 }, { "paid_magic_stone_amount", 0 },
