@@ -31,6 +31,7 @@ public class DRBGConsumeMagicStoneNetworkCtrl : PaymentController
 		_OnPurchaseCancel += PurchaseCancel;
 		_OnPurchaseDeferred += PurchaseDeferred;
 		_OnPurchaseComplete += PurchaseComplete;
+		_OnPaymentNotifiyComplete += PaymentNotifiyComplete;
 	}
 
 	/// <summary>
@@ -97,6 +98,18 @@ public class DRBGConsumeMagicStoneNetworkCtrl : PaymentController
 	private void PurchaseComplete()
 	{
 		Notify(OnPaymentSuccess, string.Empty);
+	}
+
+	/// <summary>
+	/// 支払い結果の通知が済んだ：断られた支払いはここで失敗として伝える
+	/// （キャンセル・保留は通知前に、成功は消費の後に伝えている）
+	/// </summary>
+	private void PaymentNotifiyComplete(PaymentStatus status)
+	{
+		if (status == PaymentStatus.payment_error)
+		{
+			Notify(OnPaymentFailed, string.Empty);
+		}
 	}
 
 	/// <summary>
