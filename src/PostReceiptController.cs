@@ -111,7 +111,7 @@ public class PostReceiptController : MonoBehaviour
     {
         string id = transactionId.ToString ();
         var template = new WWWTemplete.MagicStonePaymentComplete ();
-        bool success = false;
+        WebApi.PutMagicStonePaymentComplete reply = null;
 
         using (var www = template.GetWWW (transactionId,
             PlayerPrefs.GetString (PlayerPrefsKeys.ITUNES_RECEIPT_DATA + id),
@@ -122,12 +122,12 @@ public class PostReceiptController : MonoBehaviour
             yield return www;
 
             if (www.isDone && String.IsNullOrEmpty (www.error)) {
-                WebApi.HttpResponse json = template.DeserializeJSON (www);
-                success = json.isOk<WebApi.PutMagicStonePaymentComplete> ();
+                reply = template.DeserializeJSON (www) as WebApi.PutMagicStonePaymentComplete;
             }
         }
 
-        if (success) {
+        if (reply != null) {
+            Apply (reply);
             // 送信済みのレシートは消す（直近の購入IDには残す）
             PlayerPrefs.DeleteKey (PlayerPrefsKeys.ITUNES_RECEIPT_DATA + id);
             PlayerPrefs.DeleteKey (PlayerPrefsKeys.ITUNES_PRODUCT_ID + id);
@@ -140,5 +140,23 @@ public class PostReceiptController : MonoBehaviour
         } else {
             paymentController.SetTransaction (PaymentController.Transaction_status.transaction_notify_getPoint_failed);
         }
+    }
+
+    /// <summary>
+    /// 付与結果（ユーザー情報・魔法石・贈り物・購入達成報酬）を反映する
+    /// </summary>
+    private static void Apply (WebApi.PutMagicStonePaymentComplete resp)
+    {
+        DRData.DRDataEconomyManager em = DRData.DRDataManager.Instance.EconomyManager;
+        DRData.DRDataManager.Instance.UserManager.ReplacePlayerRecord (resp.user);
+        foreach (string record in resp.user_presents) {
+            em.ReplaceData ("user_presents", record);
+        }
+        DRTemporaryGameData.Network.PresentCount += resp.user_presents.Length;
+        foreach (string record in resp.user_shop_item_set_bonuses) {
+            em.ReplaceData ("user_shop_item_set_bonuses", record);
+        }
+        em.SetMagicStonesDetail (resp.freeMagicStones, resp.paidMagicStones);
+        em.ResetCurrencyParameters ();
     }
 }
