@@ -84,6 +84,8 @@ public class DRPostShopExchangeNetworkCtrl : DRNetworkCtrl
 
 		// 魔法石が減り、枠が増えたユーザレコードで置き換える
 		DRDataManager.Instance.UserManager.ReplacePlayerRecord(resp.users);
+		DRDataManager.Instance.UnitManager.InitializeFromDBUser();
+		DRDataManager.Instance.UserManager.ResetFriendMyMax();
 		DRDataManager.Instance.EconomyManager.ResetCurrencyParameters();
 
 		// パーティ枠の拡張では増えたパーティが返る（今のパーティは消さない）
