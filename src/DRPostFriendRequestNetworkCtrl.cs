@@ -71,7 +71,7 @@ public class DRPostFriendRequestNetworkCtrl : DRNetworkCtrl
 		DRDataUserManager um = DRDataManager.Instance.UserManager;
 
 		// 送った申請
-		DRDatabaseManager.Instance.InsertRecord("user_friend_requests", resp.user_friend_request, true);
+		um.ReplaceRecord("user_friend_requests", resp.user_friend_request);
 
 		// 自分と相手のフレンド数・申請数
 		foreach (PostUserFriendsRequests.User user in resp.users)
