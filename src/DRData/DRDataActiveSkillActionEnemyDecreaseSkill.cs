@@ -51,7 +51,9 @@ namespace DRData {
 
 					TargetClassFlags = dataReader.IsDBNull(idx) ? null : DRUtility.Data.BoolListStringToArray(dataReader.GetString(idx)); idx++;
 					TargetElementFlags = dataReader.IsDBNull(idx) ? null : DRUtility.Data.BoolListStringToArray(dataReader.GetString(idx)); idx++;
-					// target_type fills ConditionType and defaults to Unit when null.
+					// target_type fills ConditionType and defaults to And when null: the target
+					// selection (DREnemySkillReduceSkillGauge) reads every type but Or as "class and
+					// element both match".
 					// target_number fills DecreaseAmount.
 					ConditionType = dataReader.IsDBNull(idx) ? EConditionType.And : (EConditionType)dataReader.GetInt32(idx); idx++;
 					DecreaseAmount = dataReader.IsDBNull(idx) ? 0 : dataReader.GetInt32(idx); idx++;

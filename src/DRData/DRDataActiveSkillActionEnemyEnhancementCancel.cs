@@ -79,8 +79,8 @@ namespace DRData
 				        // [固める]を演出用アビリティとして生成するための設定値.
                         ReinforceAttackCancelTargetElementFlags = reader.IsDBNull(readIndex) ? null : DRUtility.Data.BoolListStringToArray(reader.GetString(readIndex)); readIndex ++;
                         ReinforceAttackCancelTargetClassFlags = reader.IsDBNull(readIndex) ? null : DRUtility.Data.BoolListStringToArray(reader.GetString(readIndex)); readIndex ++;
-                        // A NULL type falls back to EConditionType.Default rather than a cast of
-                        // 0.
+                        // A NULL type falls back to And, the type's default value (0). Nothing
+                        // reads this type yet.
                         ReinforceAttackCancelConditionType = reader.IsDBNull(readIndex) ? EConditionType.And : (EConditionType)reader.GetInt32(readIndex); readIndex ++;
 
                         // 効果.

@@ -50,7 +50,7 @@ namespace DRData
 						readCount++;
 						TargetElementFlags = reader.IsDBNull(readCount) ? falseElements : DRUtility.Data.BoolListStringToArray(reader.GetString(readCount));
 						readCount++;
-						// A null target_number defaults to NeedOne.
+						// A null target_number defaults to Or (one of class and element is needed).
 						ConditionType = (EConditionType)(reader.IsDBNull(readCount) ? (int)EConditionType.Or : reader.GetInt32(readCount));
 						readCount++;
 						// A null addsub_value keeps DropMagnification null, which is distinct from
