@@ -285,7 +285,7 @@ public class SlipTests : IDisposable
 		DRDataManager.Instance.EconomyManager.ProductExpansionUnitsDict.Add(EPlatformType.Android, product);
 		string[] user = DRDatabaseManager.Instance.SelectRecord("users", 1).Split(',');
 		user[3] = "40";
-		user[10] = "105";
+		user[11] = "105";
 		server.Queue("shop/exchanges/7", "{\"transaction_id\":55}");
 		server.Queue("shop/exchanges/55", "{\"shop_item_id\":7,\"user\":\"" + string.Join(",", user) + "\",\"user_parties\":[],\"user_party_units\":[],\"user_support_slot_units\":[]}");
 
