@@ -330,7 +330,7 @@ public class DRPutQuestPrepareNetworkCtrl : DRNetworkCtrl
             DRDataPlayerUnitInstance unit = WaitDownloadImageUnits.Dequeue();
             // The download callback re-enters OnSuccessDownloadUnitImage, which empties the queue
             // one unit at a time.
-            DRUtility.AsyncDownloadAssetBundle(DRConstant.DetailedAssetBundleType.TexUnitSkill, unit, OnSuccessDownloadUnitImage);
+            DRUtility.AsyncDownloadAssetBundle(DRConstant.DetailedAssetBundleType.TexUnitSkill, unit.PlayerUnitBase, OnSuccessDownloadUnitImage);
         }
     }
 
