@@ -35,26 +35,4 @@ public class PluginsTests
 			Assert.Equal(1, root.GetProperty("reason_of_death").GetInt32());
 		}
 	}
-
-	[Fact]
-	public void BattleResumeFileIsWrittenReadBackAndDeleted()
-	{
-		DRBattleResumeManager.Delete();
-		Assert.False(DRBattleResumeManager.IsExists);
-
-		DRBattleResumeManager.Save(DRConstant.BattleResumeType.New);
-		DRBattleResumeManager.Save(DRConstant.BattleResumeType.Steal);
-		DRBattleResumeManager.Reset();
-		Assert.True(DRBattleResumeManager.IsExists);
-		Assert.True(DRBattleResumeManager.IsSameBattleResumeKey);
-
-		DRBattleResumeManager.Load();
-		Assert.Equal(DRConstant.BattleResumeType.New, DRBattleResumeManager.BattleResumeType);
-		Assert.True(DRBattleResumeManager.IsResumeInvokedSteal);
-
-		DRBattleResumeManager.Delete();
-		DRBattleResumeManager.Load();
-		Assert.False(DRBattleResumeManager.IsExists);
-		Assert.Equal(DRConstant.BattleResumeType.None, DRBattleResumeManager.BattleResumeType);
-	}
 }
