@@ -326,7 +326,7 @@ namespace GameServerStandIn
 			Assists(user, data);
 			data["not_cleared_daily_quest_ids"] = new long[0];
 			data["cleared_daily_quest_ids"] = new long[0];
-			data["already_transmitted_yell_user_ids"] = new long[0];
+			data["already_transmitted_yell_user_ids"] = yellsSent.ContainsKey(user.id) ? yellsSent[user.id].ToArray() : new long[0];
 			data["display_gachas_count"] = user.Rows("user_gachas").Select(g => new Dictionary<string, object> {
 				{ "id", Long(g, "gacha_id") }, { "single_count", Long(g, "single_count") }, { "multiple_count", Long(g, "multiple_count") } }).ToArray();
 			data["total_login_count"] = user.logins;
@@ -337,7 +337,7 @@ namespace GameServerStandIn
 			}
 			data["login_board_bonus_receive"] = false;
 			data["login_total_bonus_receive"] = false;
-			data["invited_flag"] = false;
+			data["invited_flag"] = Value(user.row, "invited_flag") != null;
 			var content = Success(data);
 			content["friends"] = Friends(user);
 			return content;
