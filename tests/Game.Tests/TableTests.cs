@@ -236,4 +236,86 @@ public class TableTests : IDisposable
 		Assert.Equal(new long[] { 2001, 1001 }, units.GetPlayerParty(1).PlayerUnitList.ConvertAll(unit => unit.ID).ToArray());
 		Assert.Equal(2L, DRDatabaseManager.Instance.ExecuteScalar("SELECT trademark FROM users WHERE id = 1"));
 	}
+
+	/// <summary>
+	/// The tutorial's masters (a base unit of each element, the base and evolved forms, the
+	/// materials, the enhance cost) and these tables, then its first step, the Water unit chosen.
+	/// </summary>
+	static void StartTheTutorialWithWater(params string[] tables)
+	{
+		string baseUnits = "id,order_number,name,arousal_level,flavor,rank,unit_main_trademark_id,unit_class_id,skeleton_id,show_model";
+		foreach (int element in new[] { 1, 2, 3, 6 })
+		{
+			baseUnits += "\n" + element + "," + element + ",'Unit',0,'',1," + element + ",1,'S1',1";
+		}
+		string units = MasterUnitColumns;
+		foreach (int unit in new[] { 1001, 1002, 1101, 2001, 2002, 3001, 3002, 6001 })
+		{
+			units += "\n" + unit + "," + unit / 1000 + "," + (unit % 10 == 2 ? 1 : 0) + ",10,0" + MasterUnitStats;
+		}
+		// the player as the units' steps read it (its leader is the first unit of its current party)
+		var saved = new Dictionary<string, string> { { "base_units", baseUnits }, { "units", units },
+			{ "users", UserColumns + ",exp,stamina,max_stamina,party_cost,comment,app_version,user_review_version\n1,'Alice',12,1000,5,2,3,1,0,20,30,50,'','1.0','1.0'\n" },
+			{ "growth_up_composition_golds", "id,name,growth_up_composition_gold_type,level,value\n1,'Normal',1,1,100\n" } };
+		for (int i = 0; i < tables.Length; i += 2)
+		{
+			saved.Add(tables[i], tables[i + 1]);
+		}
+		StartFromSavedTables(saved);
+		// the Play Games utility that the scene holds; the enhance and evolve steps report achievements
+		var gpgs = new GameObject("GpgsUtility");
+		gpgs.AddComponent<DRGpgsUtility>().RefGpgsModel = gpgs.AddComponent<DRGpgsModel>();
+		EngineHost.Step();
+		Assert.True(Reply<WebApi.PutTutorial>(Ctrl<DRPutTutorialInitialUnitNetworkCtrl>(), "{\"progress\":1,\"gold_amount\":\"0\"}",
+			("InitialUnitType", EInitialUnitsType.Water)));
+	}
+
+	static long[] Ids(IEnumerable<long> ids)
+	{
+		var list = new List<long>(ids);
+		list.Sort();
+		return list.ToArray();
+	}
+
+	[Fact]
+	public void The_tutorials_party_and_enhance_steps_apply_the_shipped_rows_of_folder_3()
+	{
+		StartTheTutorialWithWater();
+		DRDataUnitManager units = DRDataManager.Instance.UnitManager;
+
+		// the party step sends no request in the tutorial: the party keeps the leader's element only
+		bool partySet = false;
+		Ctrl<DRPutUserPartyNetworkCtrl>().Init(1, new DRNetworkEventDefault { OnSuccess = () => partySet = true });
+		Assert.True(partySet);
+		Assert.Equal(new long[] { 2001 }, units.GetPlayerParty(1).PlayerUnitList.ConvertAll(unit => unit.ID).ToArray());
+
+		DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitData = units.GetPlayerUnitOwned(2001);
+		DRPutUnitsGrownNetworkCtrl.Result grown = null;
+		Ctrl<DRPutUnitsGrownNetworkCtrl>().Init(2001, new List<long> { 6001, 6002, 6003 },
+			new DRNetworkEvent<DRPutUnitsGrownNetworkCtrl.Result> { OnSuccess = result => grown = result });
+		Assert.Equal(2001, grown.Unit.ID);
+		Assert.Equal(5, grown.Unit.Level);
+		Assert.Equal(new long[] { 2001, 6001, 6002, 6003 }, Ids(units.PlayerUnitOwnedDict.Keys));
+		Assert.Equal(900, DRDataManager.Instance.EconomyManager.Gold);
+	}
+
+	[Fact]
+	public void The_tutorials_evolve_step_applies_the_shipped_rows_of_folder_4()
+	{
+		StartTheTutorialWithWater();
+		DRDataUnitManager units = DRDataManager.Instance.UnitManager;
+
+		// the party step comes first in the tutorial: it leaves the leader alone in the party
+		Ctrl<DRPutUserPartyNetworkCtrl>().Init(1, new DRNetworkEventDefault { OnSuccess = () => { } });
+
+		DRTemporaryGameData.EvolutionData.EvolutionUnitData = units.GetPlayerUnitBase(2002);
+		DRDataPlayerUnitInstance evolved = null;
+		Ctrl<DRPutUnitsEvolvedNetworkCtrl>().Init(2001, 0, new List<long> { 1101, 1102 },
+			new DRNetworkEvent<DRDataPlayerUnitInstance> { OnSuccess = unit => evolved = unit });
+		Assert.Equal(2001, evolved.ID);
+		Assert.Equal(2002, evolved.PlayerUnitBase.ID);
+		Assert.Equal(new long[] { 1001, 1101, 1102, 2001 }, Ids(units.PlayerUnitOwnedDict.Keys));
+		Assert.Equal(new long[] { 2001, 1001 }, units.GetPlayerParty(1).PlayerUnitList.ConvertAll(unit => unit.ID).ToArray());
+		Assert.Equal(2L, DRDatabaseManager.Instance.ExecuteScalar("SELECT unit_amount FROM users WHERE id = 1"));
+	}
 }
