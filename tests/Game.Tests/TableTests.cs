@@ -318,4 +318,37 @@ public class TableTests : IDisposable
 		Assert.Equal(new long[] { 2001, 1001 }, units.GetPlayerParty(1).PlayerUnitList.ConvertAll(unit => unit.ID).ToArray());
 		Assert.Equal(2L, DRDatabaseManager.Instance.ExecuteScalar("SELECT unit_amount FROM users WHERE id = 1"));
 	}
+
+	[Fact]
+	public void The_tutorial_quests_routes_waves_enemies_and_clears_load_from_the_shipped_tables()
+	{
+		StartTheTutorialWithWater(
+			"quest_categories", "id,name,kind,order_number\n90,'Tutorial',1,1",
+			"quest_groups", "id,quest_category_id,order_number,name,kind,trademark\n9001,90,1,'Tutorial',1,1",
+			"quests", "id,name,quest_group_id,order_number,difficulty,consumption_stamina,wave_count,map_x,map_y,bg_id\n900101,'Tutorial 1',9001,1,1,0,1,0,0,1",
+			"enemies", "id,base_unit_id,model_size,hp,attack,defense,hp_calculate_1,hp_calculate_2,attack_calculate_1,attack_calculate_2," +
+				"defense_calculate_1,defense_calculate_2,resistance_set_id\n1,1,1,300,20,5,1000,100,1000,100,1000,100,0");
+		DRDataQuestManager quests = DRDataManager.Instance.QuestManager;
+		DRDataTutorial tutorial = DRDataManager.Instance.MiscManager.Tutorial;
+
+		// the quest manager's tutorial routes, the tutorial quest as the tutorial's quest preparation
+		// sets it, then the tutorial's result, which sends nothing: it reloads the enemies and the clears
+		quests.TutorialQuestRouteSetup();
+		quests.UpdatePlayerCurrentQuest(tutorial.CurrentTutorialQuestId, tutorial.CurrentTutorialQuestRootId);
+		DRPutQuestResultNetworkData cleared = null;
+		Ctrl<DRPutQuestResultNetworkCtrl>().Init(900101, 0, null, new long[0], DRPutQuestResultNetworkCtrl.ResultType.Clear,
+			new List<DRBattleDropData.GetBattleDropInfo>(), new List<DRDataBattleItemManager.FormationItem>(),
+			new DRNetworkEvent<DRPutQuestResultNetworkData> { OnSuccess = result => cleared = result });
+		Assert.NotNull(cleared);
+
+		DRDataRoute route = quests.PlayerCurrentQuest.Route;
+		Assert.Equal(90010101L, route.ID);
+		DRDataWave wave = Assert.Single(route.WaveList);
+		Assert.Equal(9001L, wave.ID);
+		Assert.Equal(1, Assert.Single(Assert.Single(wave.BattleScheduleList).EntryList).UnitCount);
+		DREnemyBattleInfo enemy = Assert.Single(wave.Formation.EnemyBattleInfoDict).Value;
+		Assert.Equal(300, enemy.HP);
+		Assert.Equal(1, quests.GetQuest(900101).ClearCount);
+		Assert.Empty(sqlErrors);
+	}
 }
