@@ -568,6 +568,8 @@ namespace UnityEngine
 			destroyQueue.Clear();
 			timedDestroys.Clear();
 			pendingLoads.Clear();
+			AssetBundle.Clear();
+			Resources.Clear();
 			activeSceneName = "";
 			activeSceneIndex = 0;
 			Time.ResetClock();

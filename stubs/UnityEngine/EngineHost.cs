@@ -15,6 +15,12 @@ namespace UnityEngine
 		/// <summary>A prefab-like GameObject kept outside the scene: its components get no lifecycle calls until it is Instantiated.</summary>
 		public static GameObject CreateAsset(string name) { return new GameObject(name, true); }
 
+		/// <summary>An asset bundle file at path (as a build ships it) whose main asset is mainAsset, e.g. a prefab made with CreateAsset.</summary>
+		public static void AddAssetBundle(string path, Object mainAsset) { AssetBundle.Put(path, mainAsset); }
+
+		/// <summary>An asset that the build keeps under Resources/ at path (not a text file), e.g. a prefab made with CreateAsset: Resources.Load(path) gives it.</summary>
+		public static void AddResource(string path, Object asset) { Resources.Put(path, asset); }
+
 		/// <summary>One frame: scene loads, Start, FixedUpdate, Update, Invoke, coroutines, LateUpdate, end of frame, deferred destroys.</summary>
 		public static void Step() { Engine.Step(); }
 

@@ -1,4 +1,4 @@
-// Stands in for the Unity engine: Resources (text files under EngineHost.ResourcesRoot become TextAssets; prefabs, art and sound are not here and load as null), TextAsset and AssetBundle (holds nothing).
+// Stands in for the Unity engine: Resources (text files under EngineHost.ResourcesRoot become TextAssets; prefabs, art and sound are not here and load as null, unless the host put one under the path, EngineHost.AddResource), TextAsset and AssetBundle (holds the main asset that the host put in the bundle file, EngineHost.AddAssetBundle).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -28,6 +28,10 @@ namespace UnityEngine
 	public static class Resources
 	{
 		static readonly string[] textExtensions = { ".txt", ".json", ".bytes", ".csv", ".xml", ".html", ".htm", ".yaml" };
+		static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
+
+		internal static void Put(string path, Object asset) { lock (assets) assets[path] = asset; }
+		internal static void Clear() { lock (assets) assets.Clear(); }
 
 		static string FindFile(string path)
 		{
@@ -50,7 +54,11 @@ namespace UnityEngine
 		public static Object Load(string path) { return Load(path, typeof(Object)); }
 		public static Object Load(string path, Type systemTypeInstance)
 		{
-			if (string.IsNullOrEmpty(path) || !WantsText(systemTypeInstance)) return null;
+			if (string.IsNullOrEmpty(path)) return null;
+			Object asset;
+			lock (assets) assets.TryGetValue(path, out asset);
+			if (asset != null && (systemTypeInstance == null || systemTypeInstance.IsInstanceOfType(asset))) return asset;
+			if (!WantsText(systemTypeInstance)) return null;
 			var f = FindFile(path);
 			return f == null ? null : LoadText(f);
 		}
@@ -83,7 +91,13 @@ namespace UnityEngine
 
 	public class AssetBundle : Object
 	{
-		public Object mainAsset { get { return null; } }
+		static readonly Dictionary<string, Object> files = new Dictionary<string, Object>();
+
+		internal static void Put(string path, Object mainAsset) { lock (files) files[Path.GetFullPath(path)] = mainAsset; }
+		internal static Object Find(string path) { Object asset; lock (files) files.TryGetValue(Path.GetFullPath(path), out asset); return asset; }
+		internal static void Clear() { lock (files) files.Clear(); }
+
+		public Object mainAsset { get; internal set; }
 		public void Unload(bool unloadAllLoadedObjects) { }
 	}
 }

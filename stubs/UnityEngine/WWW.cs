@@ -1,6 +1,7 @@
-// Stands in for the Unity engine: WWW and WWWForm over System.Net.Http (real requests; isDone polls the task).
+// Stands in for the Unity engine: WWW and WWWForm over System.Net.Http (real requests; isDone polls the task); file:// URLs read the file, or the asset bundle that the host put there.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Text;
@@ -28,7 +29,23 @@ namespace UnityEngine
 		{
 			this.url = url;
 			lock (inFlight) inFlight.Add(this);
-			task = Task.Run(() => Send(url, postData, headers));
+			task = url.StartsWith("file://", StringComparison.OrdinalIgnoreCase) ? Task.Run(() => ReadFile(new Uri(url).LocalPath)) : Task.Run(() => Send(url, postData, headers));
+		}
+
+		void ReadFile(string path)
+		{
+			try
+			{
+				if (AssetBundle.Find(path) == null) body = File.ReadAllBytes(path);
+			}
+			catch (Exception e)
+			{
+				errorText = e.Message;
+			}
+			finally
+			{
+				lock (inFlight) inFlight.Remove(this);
+			}
 		}
 
 		async Task Send(string url, byte[] postData, Dictionary<string, string> requestHeaders)
@@ -102,7 +119,7 @@ namespace UnityEngine
 			get
 			{
 				if (!isDone || errorText != null) return null;
-				return bundle ?? (bundle = new AssetBundle { name = url });
+				return bundle ?? (bundle = new AssetBundle { name = url, mainAsset = url.StartsWith("file://", StringComparison.OrdinalIgnoreCase) ? AssetBundle.Find(new Uri(url).LocalPath) : null });
 			}
 		}
 		public void Dispose() { }
