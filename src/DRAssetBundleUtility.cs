@@ -678,6 +678,11 @@ public class DRAssetBundleUtility : MonoBehaviour
         // An unlisted detailed type returns this empty builder. The resulting request then uses
         // the empty string as its path key.
         StringBuilder path = new StringBuilder();
+        // A player's unit is passed as its instance too; the images are those of its unit.
+        if (data is DRData.DRDataPlayerUnitInstance)
+        {
+            data = (data as DRData.DRDataPlayerUnitInstance).PlayerUnitBase;
+        }
         switch (detailedType)
         {
             case DRConstant.DetailedAssetBundleType.TexUnitFull:

@@ -2,8 +2,8 @@ using System.Text;
 using UnityEngine;
 
 /// <summary>
-/// キャラクターモデルの組み立て。情報（Load）を受けて、モデルの根を作り本体のプレハブを読み込ませ（ReLoad）、
-/// 出来たら同じオブジェクトのコンポーネントに OnGenerateFinished(モデル) を送る。
+/// キャラクターモデルの組み立て。情報（Load）を受けて本体のプレハブを読み込ませ（ReLoad）、
+/// 読み込めたらそれをモデルにして、同じオブジェクトのコンポーネントに OnGenerateFinished(モデル) を送る。
 /// </summary>
 public class DRCustomCharacterLoader : MonoBehaviour
 {
@@ -35,31 +35,32 @@ public class DRCustomCharacterLoader : MonoBehaviour
 			Character = null;
 		}
 
-		// モデルの根。本体のプレハブは読み込めたらこの下に入る
-		GameObject model = new GameObject(CharacterInfo.ModelName);
-		Transform modelTrans = model.transform;
+		// 本体のプレハブを読み込む。読み込めたらそれがモデルになる（OnLoadedBody）
+		DRUtility.AsyncLoadAssetBundle(DRConstant.DetailedAssetBundleType.PrefUnitModelBody,
+			new StringBuilder(CharacterInfo.ModelBodyID.ToString("D4")), transform, OnLoadedBody);
+	}
+
+	/// <summary>
+	/// 本体が読み込めたら、読み込み用の親から出してモデルにし、武器の種類を決めて知らせる
+	/// </summary>
+	private void OnLoadedBody(GameObject body)
+	{
+		if (CharacterInfo == null || body == null)
+		{
+			return;
+		}
+		GameObject holder = body.transform.parent.gameObject;
+		Transform modelTrans = body.transform;
 		modelTrans.parent = transform;
 		modelTrans.localPosition = Vector3.zero;
 		modelTrans.localRotation = Quaternion.identity;
 		modelTrans.localScale = Vector3.one;
-		model.layer = gameObject.layer;
+		body.name = CharacterInfo.ModelName;
+		body.layer = gameObject.layer;
+		Destroy(holder);
 
-		DRUtility.AsyncLoadAssetBundle(DRConstant.DetailedAssetBundleType.PrefUnitModelBody,
-			new StringBuilder(CharacterInfo.ModelBodyID.ToString("D4")), modelTrans, OnLoadedBody);
-
-		Character = model;
-		CharacterInfo.SetWeaponTypes(model);
-		SendMessage("OnGenerateFinished", model, SendMessageOptions.DontRequireReceiver);
-	}
-
-	/// <summary>
-	/// 本体が読み込めたら武器の種類を決め直す
-	/// </summary>
-	private void OnLoadedBody(GameObject body)
-	{
-		if (CharacterInfo != null && Character != null)
-		{
-			CharacterInfo.SetWeaponTypes(Character);
-		}
+		Character = body;
+		CharacterInfo.SetWeaponTypes(body);
+		SendMessage("OnGenerateFinished", body, SendMessageOptions.DontRequireReceiver);
 	}
 }

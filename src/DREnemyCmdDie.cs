@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// 死亡コマンド。死亡モーションを最優先で再生し、終わったら敵を非表示にする。
+/// 死亡コマンド。死亡モーションを最優先で再生し、終わったら敵を消す。
 /// 一度積まれたら他のコマンドには変わらない。
 /// </summary>
 public class DREnemyCmdDie : DREnemyCmdBase
@@ -40,12 +40,8 @@ public class DREnemyCmdDie : DREnemyCmdBase
 			return;
 		}
 
-		// 死亡演出終了：敵と影を消す
+		// 死亡演出終了：敵を消す（影とHPバーは敵の OnDestroy が消す）。ウェーブの敵が全て消えると撃破後フェーズが進む
 		IsDieEnd = true;
-		if (EnemyCtrl.ShadowSyncPosition != null)
-		{
-			EnemyCtrl.ShadowSyncPosition.gameObject.SetActive(false);
-		}
-		NGUITools.SetActive(EnemyCtrl.gameObject, false);
+		Destroy(EnemyCtrl.gameObject);
 	}
 }

@@ -39,12 +39,15 @@ public class DREnemyWaveMoveCtrl : MonoBehaviour
 	}
 
 	/// <summary>
-	/// 隊列移動を止め、左右移動の向きを逆にする
+	/// 左右移動の向きを逆にする（隊列が動いていれば、止めずに逆向きに動き続ける）
 	/// </summary>
 	public void Init()
 	{
-		State = DRConstant.EnemyWaveMoveState.Idle;
 		IsMoveRight = !IsMoveRight;
+		if (State == DRConstant.EnemyWaveMoveState.MoveRight || State == DRConstant.EnemyWaveMoveState.MoveLeft)
+		{
+			State = IsMoveRight ? DRConstant.EnemyWaveMoveState.MoveRight : DRConstant.EnemyWaveMoveState.MoveLeft;
+		}
 	}
 
 	/// <summary>
