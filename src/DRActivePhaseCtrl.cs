@@ -104,6 +104,8 @@ public class DRActivePhaseCtrl : DRPhaseCtrlBase
 		else
 		{
 			DRPhaseManager.Inst.StartStandbyPhase();
+			// 敵は入場せずその場にいるので、揃ったことをすぐ知らせる（解説待機フェーズはこれを待つ）
+			DRBattleUtility.Inst.BroadcastMessageForControllers(DRConstant.StandbyMethodName.StartEnemyMoved, SendMessageOptions.DontRequireReceiver);
 		}
 	}
 

@@ -67,5 +67,7 @@ public class DRContinuePhaseCtrl : DRPhaseCtrlBase
 		DRBattleUtility.Inst.FinalizeCommonUIBattleSettingOnContinue();
 
 		DRPhaseManager.Inst.StartStandbyPhase(true);
+		// 敵は入場せずその場にいるので、揃ったことをすぐ知らせる（解説待機フェーズはこれを待つ）
+		DRBattleUtility.Inst.BroadcastMessageForControllers(DRConstant.StandbyMethodName.StartEnemyMoved, SendMessageOptions.DontRequireReceiver);
 	}
 }

@@ -142,5 +142,7 @@ public class DRDeadlinePhaseCtrl : DRPhaseCtrlBase
 		}
 
 		DRPhaseManager.Inst.StartStandbyPhase();
+		// 敵は入場せずその場にいるので、揃ったことをすぐ知らせる（解説待機フェーズはこれを待つ）
+		DRBattleUtility.Inst.BroadcastMessageForControllers(DRConstant.StandbyMethodName.StartEnemyMoved, SendMessageOptions.DontRequireReceiver);
 	}
 }

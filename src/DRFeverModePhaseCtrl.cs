@@ -91,6 +91,8 @@ public class DRFeverModePhaseCtrl : DRPhaseCtrlBase
 		else
 		{
 			DRPhaseManager.Inst.StartStandbyPhase();
+			// 敵は入場せずその場にいるので、揃ったことをすぐ知らせる（解説待機フェーズはこれを待つ）
+			DRBattleUtility.Inst.BroadcastMessageForControllers(DRConstant.StandbyMethodName.StartEnemyMoved, SendMessageOptions.DontRequireReceiver);
 		}
 	}
 }

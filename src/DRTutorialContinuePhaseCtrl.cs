@@ -33,5 +33,7 @@ public class DRTutorialContinuePhaseCtrl : DRPhaseCtrlBase
 		DRPlayerManager.Inst.Continue();
 		DRUtility.RootBroadcastMessage(DRConstant.TutorialContinueEndMethodName, SendMessageOptions.DontRequireReceiver);
 		DRPhaseManager.Inst.StartStandbyPhase(true);
+		// 敵は入場せずその場にいるので、揃ったことをすぐ知らせる（解説待機フェーズはこれを待つ）
+		DRBattleUtility.Inst.BroadcastMessageForControllers(DRConstant.StandbyMethodName.StartEnemyMoved, SendMessageOptions.DontRequireReceiver);
 	}
 }
