@@ -1,0 +1,443 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The battle's phases through DRPhaseManager on a quest of two waves read from master rows.
+/// </summary>
+[Collection("engine")]
+public class BattlePhaseTests
+{
+	static string SourcePath([CallerFilePath] string path = null) { return path; }
+
+	const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+
+	static IEnumerable<FieldInfo> SerializedFields(Type type)
+	{
+		for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+		{
+			foreach (FieldInfo f in t.GetFields(Fields))
+			{
+				if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute)))
+				{
+					yield return f;
+				}
+			}
+		}
+	}
+
+	/// <summary>Sets a serialized field, private or public, as the scene file does.</summary>
+	static void Set(object target, string field, object value)
+	{
+		SerializedFields(target.GetType()).First(f => f.Name == field).SetValue(target, value);
+	}
+
+	static GameObject Child(GameObject parent, string name)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		return go;
+	}
+
+	static T Add<T>(GameObject parent, string name) where T : Component
+	{
+		return Child(parent, name).AddComponent<T>();
+	}
+
+	/// <summary>
+	/// The scene's references that the test does not set one by one: each empty reference gets its own
+	/// child object (with the component that the field names), a list one per party slot, a table of
+	/// settings its default entries, and a reference to one of the game's own components the scene's one.
+	/// </summary>
+	static void Fill(GameObject root, object target, GameObject host = null, int depth = 0)
+	{
+		host = host ?? ((Component)target).gameObject;
+		foreach (FieldInfo f in SerializedFields(target.GetType()))
+		{
+			object value = f.GetValue(target);
+			if (value == null || (value is UnityEngine.Object && (UnityEngine.Object)value == null))
+			{
+				f.SetValue(target, Make(root, host, f.FieldType, f.Name, depth));
+			}
+			else if (value is System.Collections.IList && f.FieldType.IsArray)
+			{
+				System.Collections.IList list = (System.Collections.IList)value;
+				for (int i = 0; i < list.Count; i++)
+				{
+					list[i] = list[i] ?? Make(root, host, f.FieldType.GetElementType(), f.Name + i, depth + 1);
+				}
+			}
+		}
+	}
+
+	static object Make(GameObject root, GameObject host, Type t, string name, int depth)
+	{
+		Type element = t.IsArray ? t.GetElementType() : t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : null;
+		if (element != null)
+		{
+			System.Collections.IList list = (System.Collections.IList)Activator.CreateInstance(t.IsArray ? typeof(List<>).MakeGenericType(element) : t);
+			int count = element.IsAbstract || (element.Name.StartsWith("DR") && typeof(Component).IsAssignableFrom(element)) ? 0 : typeof(UnityEngine.Object).IsAssignableFrom(element) ? 6 : 128;
+			for (int i = 0; i < count && depth < 3; i++)
+			{
+				list.Add(Make(root, host, element, name + i, depth + 1));
+			}
+			if (!t.IsArray)
+			{
+				return list;
+			}
+			Array array = Array.CreateInstance(element, list.Count);
+			list.CopyTo(array, 0);
+			return array;
+		}
+		if (t == typeof(string))
+		{
+			// Unity saves an unset text as an empty one; every effect of the effect tables is the placeholder effect.
+			return name == "RefEffectPath" ? "Effect" : "";
+		}
+		if (t == typeof(GameObject))
+		{
+			return Child(host, name);
+		}
+		if (t == typeof(Transform))
+		{
+			return Child(host, name).transform;
+		}
+		if (typeof(Component).IsAssignableFrom(t))
+		{
+			t = t == typeof(UIWidget) ? typeof(UISprite) : t;
+			if (t.Name.StartsWith("DR") || t.IsAbstract)
+			{
+				return t.IsAbstract ? null : root.GetComponentInChildren(t, true);
+			}
+			Component added = Child(host, name).AddComponent(t);
+			if (depth < 3)
+			{
+				Fill(root, added, null, depth + 1);
+			}
+			return added;
+		}
+		if (t.IsClass && t.IsDefined(typeof(SerializableAttribute), false) && t.Assembly == typeof(DRPhaseManager).Assembly && t.GetConstructor(Type.EmptyTypes) != null)
+		{
+			object data = Activator.CreateInstance(t);
+			if (depth < 3)
+			{
+				Fill(root, data, host, depth + 1);
+			}
+			return data;
+		}
+		return null;
+	}
+
+	/// <summary>A prefab that the scene names: a saved object with the given components, its references filled.</summary>
+	static GameObject Prefab(GameObject root, string name, params Type[] components)
+	{
+		GameObject prefab = EngineHost.CreateAsset(name);
+		foreach (Type t in components)
+		{
+			Fill(root, prefab.AddComponent(t));
+		}
+		return prefab;
+	}
+
+	/// <summary>The character's command components, saved disabled in its slots.</summary>
+	static void Commands(Component ctrl, params (string field, Type type)[] cmds)
+	{
+		foreach ((string field, Type type) in cmds)
+		{
+			Behaviour cmd = (Behaviour)ctrl.gameObject.AddComponent(type);
+			cmd.enabled = false;
+			Set(ctrl, field, cmd);
+		}
+	}
+
+	public BattlePhaseTests()
+	{
+		EngineHost.Reset();
+		EngineHost.ResourcesRoot = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(SourcePath()), "..", "..", "Resources"));
+		EngineHost.DataRoot = Path.Combine(Path.GetTempPath(), "battle-phase-tests-" + Guid.NewGuid().ToString("N"));
+		PlayerPrefs.DeleteAll();
+		SysGame.CommunicationEnabled = false;
+		DRData.DRDataUserManager.SetPlayerID(1);
+		DRData.DRDataUserManager.SetUserRole(0);
+		SysGame.File = new GameObject("SysFile").AddComponent<SysFile>();
+		SysGame.Sound = new GameObject("SysSound").AddComponent<SysSound>();
+		SysGame.Bundle = new GameObject("SysBundle").AddComponent<SysBundle>();
+		SysGame.Bundle.DisposeAll();
+		DRDatabaseManager db = DRDatabaseManager.Instance;
+		db.Start();
+		Directory.CreateDirectory(db.FileDataPath);
+
+		db.SaveTableToFile("users", "id,name,comment,level,exp,stamina,max_stamina,current_user_party_id,party_cost,app_version,user_review_version\n1,'Alice','Hi',12,340,20,30,1,50,'1.0','1.0'\n");
+		// One unit in the party; one enemy in each wave.
+		db.SaveTableToFile("user_parties", "id,order_number,sortie_quest_id,sortie_status,feedback_scheduled_time\n1,1,NULL,0,NULL\n");
+		db.SaveTableToFile("user_party_units", "user_unit_id,user_party_id,order_number\n1,1,0\n");
+		db.SaveTableToFile("user_units", "id,unit_id,user_id,level,exp,hp,attack,recovery_capacity,hp_plus,attack_plus,recovery_plus,favorite,price,skill_level,composition_exp,created_at,user_equipment_id,trusty,status_point,growth_up_limit_id\n1,101,1,1,0,1000,100,10,0,0,0,0,0,1,0,'2026/01/01 00:00:00',NULL,0,0,NULL\n");
+		db.SaveTableToFile("units", "id,base_unit_id,over_rank,max_level,hp,attack,recovery_capacity,cost,weapon_set_id,growth_up_exp_type,growth_up_hp_type,growth_up_attack_type,growth_up_recovery_capacity_type,price,price_plus,growth_up_price_type,leader_skill_id,skill_id,composition_exp,growth_up_composition_gold_type,growth_up_composition_exp_type,fragment_soul_value,skill_composition_up_rate,root_unit_rank,unit_support_skill_id,skill_composition_wildcard,skill_composition_correction_to_base,skill_composition_correction_to_add,equipment_limit_id,party_unit_type,utmost_skill_id,arousal_ability_set_id,voice_set_id,is_cheap,can_stack,hint_url,over_max_level_wildcard,trusty\n"
+			+ "101,11,0,10,1000,100,10,1,1,1,1,1,1,0,0,1,NULL,1,0,1,1,0,0,1,NULL,0,0,0,NULL,0,NULL,NULL,NULL,0,0,NULL,0,0\n");
+		db.SaveTableToFile("base_units", "id,order_number,name,arousal_level,flavor,rank,unit_main_trademark_id,unit_class_id,unit_body,skeleton_id,is_model_casting,is_use_model_face_texture,is_humanoid,show_model\n11,1,'Hero',0,'',1,1,1,1,'s1',0,0,1,1\n21,2,'Slime',0,'',1,1,1,2,'s2',0,0,0,1\n");
+		db.SaveTableToFile("enemies", "id,base_unit_id,model_size,hp,attack,defense,hp_calculate_1,hp_calculate_2,attack_calculate_1,attack_calculate_2,defense_calculate_1,defense_calculate_2,enemy_battle_ability_id,move_type,move_speed,move_type_time,move_type_stop,drop_on_death_id,doping_unit_id,drop_on_hit_id,weapon_set_id,ellipse_radius_sin,ellipse_radius_cos,is_counterattack,is_invalid_penetrating,is_forced_battle_schedule,resistance_set_id,voice_set_id,params\n"
+			+ "201,21,0,100,10,0,1000,0,1000,0,1000,0,1,0,0,0,0,NULL,NULL,NULL,NULL,0,0,0,0,0,1,NULL,NULL\n");
+		db.SaveTableToFile("user_tutorials", "id,progress\n1,100\n");
+		db.SaveTableToFile("gachas", "id,type,name,description,consume_type,max_draw_count,image_id,end_at\n5,12,'First draw','Tutorial gacha',1,1,3,'2099/12/31 23:59:59'\n");
+		db.SaveTableToFile("shops", "id,name\n1,'Stones'\n2,'Packs'\n");
+		db.SaveTableToFile("quest_groups", "id,quest_category_id,order_number,name,kind,reward_set_id,url,trademark,time_condition_set_id,special_quest_type,icon_id,is_impossible_rec,ranking_url,hint_url,enemy_drop_texture_change_set_id,user_grade,params\n1,1,1,'Forest',1,NULL,NULL,0,NULL,0,1,0,NULL,NULL,NULL,0,NULL\n");
+		db.SaveTableToFile("quests", "id,name,difficulty,consumption_stamina,wave_count,reward_set_id,order_number,map_x,map_y,bg_id,secret_type,quest_group_id,technical,is_enemy_level_up,is_route_transformation,difficulty_coefficient,previous_quest_id,time_condition_set_id,is_continue_impossible,is_special_continue_impossible,level_up_limit,is_beginner,daily_clear_limit,quest_open_condition_set_id,quest_reward_condition_open_clear_count,review_type,review_title,review_description,time_limit,time_attack,is_super_unit_skill_impossible,trusty,win_bgm_id\n"
+			+ "1,'Edge',1,5,2,NULL,1,0,0,1,0,1,0,0,0,1000,NULL,NULL,0,0,0,0,0,NULL,0,0,NULL,NULL,0,0,0,0,NULL\n");
+		db.SaveTableToFile("quest_routes", "id,grade,gold_amount_limit,reward_set_id\n1,1,0,NULL\n");
+		db.SaveTableToFile("quest_routes_waves", "quest_route_id,wave_id\n1,1001\n1,1002\n");
+		db.SaveTableToFile("waves", "id,wave_type,bgm_id,start_rendition,start_rendition_text,appearance_rendition,battle_schedule_interval,wave_speed_x,wave_speed_y,exp,dead_line_damage,enemy_pop_set_id,no_change,servant_level,fever_enemy_skill_id,discreate_wave_id,reinforcement_speed_x,reinforcement_speed_y,fill_reinforcement_amount\n"
+			+ "1001,6,1,0,NULL,0,600000,1000,1000,30,600,NULL,0,0,NULL,NULL,0,0,0\n"
+			+ "1002,6,1,0,NULL,0,600000,1000,1000,40,500,NULL,0,0,NULL,NULL,0,0,0\n");
+		db.SaveTableToFile("trusties", "id,point,unlock_function\n1,0,0\n");
+		db.SaveTableToFile("unit_skills", "id,kind,description,skill_effect,skill_motion,damage_resistance_kind,unit_skill_ids,invalid_enemy_react,hit_effect,params,recover,recover_percentage,name,gauge_require,max_skill_level,normal_unit_skill_id,super_unit_skill_id,unit_skill_group_id,combo_counts,combo_unit_skill_ids\n1,2,'Heal',0,0,NULL,NULL,0,NULL,NULL,100,NULL,'Heal',10,1,1,1,NULL,NULL,NULL\n");
+		db.SaveTableToFile("weapon_sets", "id,weapon_ids,weapon_ids2,weapon_ids3,description,normal_quest_cooldown_time,technical_quest_cooldown_time,charge_time_min,charge_time_max\n1,'1',NULL,NULL,NULL,3000,3000,NULL,NULL\n");
+		db.SaveTableToFile("weapons", "id,shot_id,shot_angle,aim_type,first_shot_timing,shot_interval,sign_time,rapid_of_fire_count,rapid_of_fire,shot_count,sign_effect,launching_coordinates_x,launching_coordinates_y,coordinate_type_x,coordinate_type_y,disappear_position_z,target_point,params\n1,1,0,0,0,500,0,1,0,NULL,0,NULL,NULL,NULL,NULL,NULL,NULL,NULL\n");
+		db.SaveTableToFile("shots", "id,effect_shot,effect_scale,collision_offset,kind,damage_class,damage,speed,duration,hit_detect_range,death_motion,minimum_damage,damage_resistance_kind,effect_hit,resistance_set_id,damage_level_ratio,reflection_angle,barrier_damage_ratio,breakable_shot_damage_ratio,acceleration,ellipse,homing,avatar,params\n1,'1',NULL,NULL,1,1,1000,10000,NULL,500,0,NULL,NULL,NULL,NULL,NULL,NULL,1000,1000,NULL,NULL,NULL,NULL,NULL\n");
+		db.SaveTableToFile("enemy_battle_abilities", "id,numbering,hp_percentage,battle_ability_set_id,transformation_element,transformation_weight,enemy_react_skill_group_id,enemy_penalty_skill_id,params,group_id\n1,0,100000,1,NULL,NULL,NULL,NULL,NULL,1\n");
+		db.SaveTableToFile("battle_ability_sets", "id,battle_ability_ids\n1,'1'\n");
+		db.SaveTableToFile("battle_abilities", "id,priority,count,enemy_skill_id,weapon_id,servant_ids,need_seconds\n1,1,1,NULL,NULL,NULL,NULL\n");
+		db.SaveTableToFile("battle_schedules", "id,wave_id\n1,1001\n2,1002\n");
+		db.SaveTableToFile("battle_schedule_lots", "id,battle_schedule_id,line,enemy_count,unit_priority\n1,1,1,1,0\n2,2,1,1,0\n");
+		db.Start();
+		DRUtility.Data.SetupInitializeFromLocalData();
+		DRData.DRDataManager.Instance.QuestManager.UpdatePlayerCurrentQuest(1, 1);
+		// The quest's enemies come with the reply to the quest start, as the sortie screen receives it.
+		DRData.DRDataManager.Instance.QuestManager.InitializeFromPutQuestPrepareNetwork("id,enemy_grid,wave_id,enemy_id,level,drop_set_id,drop_unit,reinforcement,fever,reinforcement_when_discreate,fill_reinforcement,boss\n1,45,1001,201,1,NULL,0,0,0,0,0,0\n2,45,1002,201,1,NULL,0,0,0,0,0,0\n");
+	}
+
+	/// <summary>A placeholder prefab in the asset bundle file that the game loads from its content folder.</summary>
+	static GameObject Bundle(string file, params string[] children)
+	{
+		GameObject prefab = EngineHost.CreateAsset(Path.GetFileNameWithoutExtension(file));
+		foreach (string path in children)
+		{
+			GameObject parent = prefab;
+			foreach (string name in path.Split('/'))
+			{
+				Transform found = parent.transform.FindChild(name);
+				parent = found != null ? found.gameObject : Child(parent, name);
+			}
+		}
+		EngineHost.AddAssetBundle(SysGame.File.FileContentPath + "a/" + file, prefab);
+		return prefab;
+	}
+
+	/// <summary>The battle scene's root with the objects and serialized fields that its managers read.</summary>
+	static GameObject BuildScene()
+	{
+		// The art in the asset bundles: the quest's background, its start demo, the unit and enemy models.
+		Bundle("prefab/bg_main/pref_bg_main_0001.bin", "ground");
+		Bundle("prefab/bg_demo/pref_bg_demo_0001.bin", "ground");
+		Bundle("prefab/battle_demo/pref_battle_demo_0001.bin", "effect");
+		Bundle("prefab/model_body/pref_model_b_0001.bin", "sk_root/j_cog");
+		Bundle("prefab/model_body/pref_model_b_0002.bin", "sk_root/j_cog");
+		EngineHost.AddResource("Effect", EngineHost.CreateAsset("Effect"));
+		SoundSetting bgm = ScriptableObject.CreateInstance<SoundSetting>();
+		bgm.BGM = new AudioClip[] { new AudioClip { name = "BGM_Battle_0001" } };
+		bgm.SE = new AudioClip[0];
+		EngineHost.AddAssetBundle(SysGame.File.FileContentPath + "a/sound/bgm/bgm_battle_0001.bin", bgm);
+
+		GameObject common = new GameObject("IntegrationUISystem");
+		Fill(common, common.AddComponent<DRIntegrationUISystemManager>());
+
+		GameObject root = new GameObject("BattleSceneRoot");
+		root.SetActive(false);
+		root.AddComponent<DRSceneRootComp>();
+		DRBattleUtility utility = root.AddComponent<DRBattleUtility>();
+		GameObject ctrls = Child(root, "Controllers");
+		Set(utility, "RefRootCtrlParentObj", ctrls);
+
+		// The 3D cameras, each under its camera object.
+		foreach (string n in new[] { "", "Middle", "Foreground", "Background" })
+		{
+			GameObject cameraObj = Child(root, "3D" + n + "Camera");
+			Set(utility, "RefRoot3D" + n + "CameraObj", cameraObj);
+			Set(utility, "RefRoot3D" + (n == "" ? "Default" : n) + "Camera", Add<Camera>(cameraObj, "Camera"));
+		}
+
+		GameObject phase = Child(ctrls, "Phase");
+		DRPhaseManager phaseMng = phase.AddComponent<DRPhaseManager>();
+		phaseMng.RefLoadingUIPf = EngineHost.CreateAsset("LoadingUI");
+		Fill(phaseMng.RefLoadingUIPf, phaseMng.RefLoadingUIPf.AddComponent<DRBattleLoadIconCtrl>());
+		foreach (Type t in new[] { typeof(DRQuestStartDemoPhaseCtrl), typeof(DRBattleStartPhaseCtrl), typeof(DRInitialWavePhaseCtrl), typeof(DRStandbyPhaseCtrl), typeof(DRWaitPhaseCtrl), typeof(DRActivePhaseCtrl), typeof(DRFeverModePhaseCtrl), typeof(DRIntervalPhaseCtrl), typeof(DRDeadlinePhaseCtrl), typeof(DRNextWavePhaseCtrl), typeof(DRContinuePhaseCtrl), typeof(DRTutorialContinuePhaseCtrl), typeof(DRResultPhaseCtrl) })
+		{
+			// Phase controls are saved disabled: the manager enables one at a time.
+			Behaviour ctrl = (Behaviour)phase.AddComponent(t);
+			ctrl.enabled = false;
+			Set(phaseMng, t.Name.Substring(2), ctrl);
+		}
+
+		Set(phase.GetComponent<DRResultPhaseCtrl>(), "RefTestQuestEndDemoPf", Prefab(root, "QuestEndDemo", typeof(DRQuestEndDemo)));
+
+		GameObject enemy = Child(ctrls, "Enemy");
+		DREnemyManager enemyMng = enemy.AddComponent<DREnemyManager>();
+		enemyMng.RefServantManager = enemy.AddComponent<DREnemyServantManager>();
+		enemyMng.RefEnemyPopManager = enemy.AddComponent<DREnemyPopManager>();
+
+		// The enemy prefab: its controller, model loader and commands.
+		enemyMng.RefPrefLesserEnemysObj = EngineHost.CreateAsset("LesserEnemy");
+		enemyMng.RefPrefLesserEnemysObj.AddComponent<DRCustomCharacterLoader>();
+		Commands(enemyMng.RefPrefLesserEnemysObj.AddComponent<DRLesserEnemyCtrl>(), ("CmdIdle", typeof(DREnemyCmdIdle)), ("CmdWalk", typeof(DREnemyCmdWalk)), ("CmdDie", typeof(DREnemyCmdDie)),
+			("CmdAttack", typeof(DREnemyCmdAttack)), ("CmdDeadlineBack", typeof(DREnemyCmdDeadLineBack)), ("CmdPlayerKill", typeof(DREnemyCmdPlayerKill)), ("CmdEscape", typeof(DREnemyCmdEscape)));
+
+		enemyMng.RefPrefHPSlider = Prefab(root, "HPSlider", typeof(DREnemyHpSlider), typeof(TweenScale));
+
+		GameObject player = Child(ctrls, "Player");
+		DRPlayerManager playerMng = player.AddComponent<DRPlayerManager>();
+
+		// The party's one unit: its controller, face icon, buttons and commands.
+		GameObject players = Child(root, "Players");
+		Set(utility, "RefRootPlayerParentObj", players);
+		DRPlayerCtrl unit = Add<DRPlayerCtrl>(players, "Player00");
+		unit.gameObject.AddComponent<DRCustomCharacterLoader>();
+		unit.RefPlayerObj = unit.gameObject;
+		Set(unit, "RefPlayerManagerObj", player);
+		unit.RefFaceObj = Add<DRPlayerSkillGuage>(unit.gameObject, "Face").gameObject;
+		unit.RefFaceObj.AddComponent<TweenScale>();
+		unit.RefFaceObj.AddComponent<TweenColor>();
+		DRPlayerActionSelect select = Add<DRPlayerActionSelect>(unit.gameObject, "Button");
+		select.RefPlayerObj = unit.gameObject;
+		select.RefButtonSkill = Add<DRUIPlayerSkillButton>(select.gameObject, "Skill");
+		unit.RefPlayerUnitButtonObj = select.gameObject;
+		Set(unit, "RefSkillObj", Add<DRPlayerSkillWindow>(unit.gameObject, "SkillWindow").gameObject);
+		unit.RefLevelLabelCtrl = Add<DRPlayerLevelLabelCtrl>(unit.gameObject, "Level");
+		unit.RefActiveTimerSlider = Add<UISlider>(unit.gameObject, "ActiveTimer");
+		unit.RefActiveTimerSlider.gameObject.AddComponent<TweenAlpha>();
+		Commands(unit, ("CmdIdle", typeof(DRPlayerIdleCmd)), ("CmdMove", typeof(DRPlayerMoveCmd)), ("CmdMoveRotate", typeof(DRPlayerMoveRotateCmd)), ("CmdActivePhaseAttack", typeof(DRPlayerActivePhaseAttackCmd)),
+			("CmdFinishedActive", typeof(DRPlayerFinishedActiveCmd)), ("CmdNextWaveMove", typeof(DRPlayerNextWaveMoveCmd)), ("CmdSkillTriggerMove", typeof(DRPlayerSkillTriggerMoveCmd)), ("CmdFeverAttackMove", typeof(DRPlayerFeverMoveCmd)),
+			("CmdDeadLineMove", typeof(DRPlayerDeadLineMoveCmd)), ("CmdQuestEndMove", typeof(DRPlayerQuestEndMoveCmd)), ("CmdDead", typeof(DRPlayerDeadCmd)));
+		playerMng.RefPlayerCtrls = new[] { unit };
+		playerMng.RefPlayerSkillSubUnitManager = Prefab(root, "SubUnits", typeof(DRPlayerSkillSubUnitManager));
+
+		ctrls.AddComponent<DRCollisionManager>();
+		ctrls.AddComponent<DRShieldSkillManager>();
+		ctrls.AddComponent<DRDefenseDownSkillManager>();
+		ctrls.AddComponent<DREnemyBarrierManager>();
+		ctrls.AddComponent<DRReinforceAttackManager>();
+		ctrls.AddComponent<DRPlayerPenaltyManager>();
+		ctrls.AddComponent<DRUtmostSkillManager>();
+		ctrls.AddComponent<DRShotManager>();
+		ctrls.AddComponent<DRBattleMenuButtonActiveCtrl>();
+		DRObjectRecycleManager recycle = Add<DRObjectRecycleManager>(ctrls, "Recycle");
+		recycle.RefRecycleUnitModel = Prefab(root, "RecycleUnitModel", typeof(DRRecycleUnitModel));
+		GameObject damageNumber = Prefab(root, "DamageNumber", typeof(UILabel));
+		Set(recycle, "RefEnemyDamageObjectData", Enumerable.Range(0, 3).Select(i => new DRObjectRecycleManager.EnemyDamageObjectData { RefObject = damageNumber }).ToArray());
+		Add<DRBattleItemManager>(ctrls, "BattleItem");
+		Add<DRHitComboManager>(ctrls, "HitCombo");
+		// The battle UI that the managers and phases show and hide.
+		Add<DRUIInfoBar>(root, "Health");
+		Add<DRUIGaugeTrail>(root, "HealthTrail");
+		Add<DRPlayerDamageLabel>(root, "DamageLabel");
+		Add<DRPlayerFaceIconCtrl>(root, "FaceIcons");
+		DRUIActiveSliderCtrl slider = Add<DRUIActiveSliderCtrl>(root, "ActiveSlider");
+		slider.RefUIActiveSliderIcon = Add<UISprite>(slider.gameObject, "Icon").gameObject;
+		slider.RefUIArrow = Add<UISprite>(slider.gameObject, "Arrow").gameObject;
+		slider.RefUIHandIcon = Child(slider.gameObject, "Hand");
+		Add<UISprite>(slider.RefUIHandIcon, "HandIcon").gameObject.AddComponent<TweenPosition>();
+		Add<DRComboUIController>(root, "ComboUI");
+		Add<DRComboCounter>(root, "ComboCounter");
+		Add<DRComboUVComponent>(root, "ComboUV").gameObject.AddComponent<UITexture>();
+		Add<DRSkillsDescriptionWindow>(root, "SkillsDescription");
+		foreach (Type t in new[] { typeof(DRIntroductionWaveManager), typeof(DRIntroductionBossManager), typeof(DRContinueUIManager) })
+		{
+			Child(root, t.Name).AddComponent(t).gameObject.SetActive(false);
+		}
+		Add<DRBGCtrl>(ctrls, "BG");
+		Add<DRBackgroundMove>(root, "BGMove");
+		Add<DRUIPlayerSkillButton>(Add<DRUIBattleUnitCommandCtrl>(root, "UnitCommand").gameObject, "SkillButton");
+
+		// The quest start demo prefab: its camera and its camera animation.
+		GameObject demo = EngineHost.CreateAsset("QuestStartDemo");
+		demo.AddComponent<Animation>().clip = new AnimationClip { name = "Demo" };
+		demo.AddComponent<TweenAlpha>();
+		Add<Camera>(demo, "Main Camera");
+		Set(utility, "RefRootPrefQuestStartDemo", demo);
+
+		foreach (Component c in root.GetComponentsInChildren<Component>(true))
+		{
+			Fill(root, c);
+		}
+		root.SetActive(true);
+		return root;
+	}
+
+	readonly List<string> errors = new List<string>();
+	readonly List<DRConstant.PhaseType> phases = new List<DRConstant.PhaseType>();
+
+	/// <summary>Loads the battle scene as a scene load does and starts it, with the logged exceptions collected.</summary>
+	void StartBattle()
+	{
+		Application.RegisterLogCallback((msg, stack, type) => { if (type == LogType.Exception) errors.Add(msg); });
+		// The player's option: no enemy introductions before the waves.
+		DRPlayerPrefs.SetString(DRCommonUIUtility.IntroductionSaveKey, "False");
+		BuildScene().BroadcastMessage("OnStartScene", SendMessageOptions.DontRequireReceiver);
+	}
+
+	/// <summary>Runs frames until the condition holds, recording each phase that DRPhaseManager goes through.</summary>
+	bool Run(Func<bool> until)
+	{
+		for (int i = 0; i < 1200; i++)
+		{
+			DRConstant.PhaseType now = DRPhaseManager.Inst.NowPhase;
+			if (phases.Count == 0 || phases[phases.Count - 1] != now)
+			{
+				phases.Add(now);
+			}
+			if (until())
+			{
+				return true;
+			}
+			EngineHost.Step();
+		}
+		return false;
+	}
+
+	/// <summary>Once the unit stands in its place in the wait phase, presses its attack button.</summary>
+	void Attack()
+	{
+		Assert.True(Run(() => DRPhaseManager.Inst.NowPhase == DRConstant.PhaseType.Wait && DRPlayerManager.Inst.LinedUp()));
+		DRPlayerManager.Inst.OnPressedPlayerAttack(DRPlayerManager.Inst.RefPlayerCtrls[0].gameObject);
+		Assert.True(Run(() => DRPhaseManager.Inst.NowPhase == DRConstant.PhaseType.Active));
+	}
+
+	[Fact]
+	public void A_quest_of_two_waves_goes_from_the_first_wave_through_the_next_wave_to_the_result()
+	{
+		StartBattle();
+		for (int wave = 0; wave < 2; wave++)
+		{
+			Attack();
+			// A shot's hit on each enemy of the wave, then the unit command's change button ends the turn.
+			foreach (DREnemyManager.EnemyCtrlInfo info in DREnemyManager.Inst.WaveInfo.AppearedLesserInfos.ToArray())
+			{
+				info.Ctrl.TakeDamage(null, 1000, false, 0.1f, DRConstant.AttributeRelativeMeritsType.None, false, false);
+			}
+			DRPlayerManager.Inst.RefCommandButtonCtrl.SendMessage("OnPressedButtonChange");
+		}
+
+		Assert.True(Run(() => DRPhaseManager.Inst.NowPhase == DRConstant.PhaseType.Result));
+		Assert.Equal(new[] { "QuestStartDemo", "Start", "InitialWave", "Standby", "Wait", "Active", "Interval", "NextWave", "InitialWave", "Standby", "Wait", "Active", "Interval", "Result" }, phases.Select(p => p.ToString()));
+		Assert.True(errors.Count == 0, string.Join("\n", errors));
+	}
+
+	[Fact]
+	public void The_enemies_reaching_the_deadline_hurt_the_party_and_when_it_falls_the_battle_goes_to_continue()
+	{
+		StartBattle();
+		// The enemies walk to the deadline: the wave's deadline damage takes 600 of the party's 1000 HP.
+		Attack();
+		Assert.True(Run(() => DRPhaseManager.Inst.NowPhase == DRConstant.PhaseType.Standby));
+		Assert.Equal(400, DRPlayerManager.Inst.PlayerHP);
+		// The next time the party falls.
+		Attack();
+		Assert.True(Run(() => DRPhaseManager.Inst.NowPhase == DRConstant.PhaseType.Continue));
+		Assert.Equal(new[] { "QuestStartDemo", "Start", "InitialWave", "Standby", "Wait", "Active", "Deadline", "Standby", "Wait", "Active", "Deadline", "Continue" }, phases.Select(p => p.ToString()));
+		Assert.Equal(0, DRPlayerManager.Inst.PlayerHP);
+		Assert.True(errors.Count == 0, string.Join("\n", errors));
+	}
+}
