@@ -211,7 +211,7 @@ public class BattlePhaseTests
 	}
 
 	/// <summary>A placeholder prefab in the asset bundle file that the game loads from its content folder.</summary>
-	static GameObject Bundle(string file, params string[] children)
+	static void Bundle(string file, params string[] children)
 	{
 		GameObject prefab = EngineHost.CreateAsset(Path.GetFileNameWithoutExtension(file));
 		foreach (string path in children)
@@ -224,7 +224,6 @@ public class BattlePhaseTests
 			}
 		}
 		EngineHost.AddAssetBundle(SysGame.File.FileContentPath + "a/" + file, prefab);
-		return prefab;
 	}
 
 	/// <summary>The battle scene's root with the objects and serialized fields that its managers read.</summary>
@@ -247,7 +246,6 @@ public class BattlePhaseTests
 
 		GameObject root = new GameObject("BattleSceneRoot");
 		root.SetActive(false);
-		root.AddComponent<DRSceneRootComp>();
 		DRBattleUtility utility = root.AddComponent<DRBattleUtility>();
 		GameObject ctrls = Child(root, "Controllers");
 		Set(utility, "RefRootCtrlParentObj", ctrls);
@@ -262,8 +260,6 @@ public class BattlePhaseTests
 
 		GameObject phase = Child(ctrls, "Phase");
 		DRPhaseManager phaseMng = phase.AddComponent<DRPhaseManager>();
-		phaseMng.RefLoadingUIPf = EngineHost.CreateAsset("LoadingUI");
-		Fill(phaseMng.RefLoadingUIPf, phaseMng.RefLoadingUIPf.AddComponent<DRBattleLoadIconCtrl>());
 		foreach (Type t in new[] { typeof(DRQuestStartDemoPhaseCtrl), typeof(DRBattleStartPhaseCtrl), typeof(DRInitialWavePhaseCtrl), typeof(DRStandbyPhaseCtrl), typeof(DRWaitPhaseCtrl), typeof(DRActivePhaseCtrl), typeof(DRFeverModePhaseCtrl), typeof(DRIntervalPhaseCtrl), typeof(DRDeadlinePhaseCtrl), typeof(DRNextWavePhaseCtrl), typeof(DRContinuePhaseCtrl), typeof(DRTutorialContinuePhaseCtrl), typeof(DRResultPhaseCtrl) })
 		{
 			// Phase controls are saved disabled: the manager enables one at a time.
@@ -283,7 +279,7 @@ public class BattlePhaseTests
 		enemyMng.RefPrefLesserEnemysObj = EngineHost.CreateAsset("LesserEnemy");
 		enemyMng.RefPrefLesserEnemysObj.AddComponent<DRCustomCharacterLoader>();
 		Commands(enemyMng.RefPrefLesserEnemysObj.AddComponent<DRLesserEnemyCtrl>(), ("CmdIdle", typeof(DREnemyCmdIdle)), ("CmdWalk", typeof(DREnemyCmdWalk)), ("CmdDie", typeof(DREnemyCmdDie)),
-			("CmdAttack", typeof(DREnemyCmdAttack)), ("CmdDeadlineBack", typeof(DREnemyCmdDeadLineBack)), ("CmdPlayerKill", typeof(DREnemyCmdPlayerKill)), ("CmdEscape", typeof(DREnemyCmdEscape)));
+			("CmdAttack", typeof(DREnemyCmdAttack)), ("CmdDeadlineBack", typeof(DREnemyCmdDeadLineBack)));
 
 		enemyMng.RefPrefHPSlider = Prefab(root, "HPSlider", typeof(DREnemyHpSlider), typeof(TweenScale));
 
@@ -304,12 +300,10 @@ public class BattlePhaseTests
 		select.RefPlayerObj = unit.gameObject;
 		select.RefButtonSkill = Add<DRUIPlayerSkillButton>(select.gameObject, "Skill");
 		unit.RefPlayerUnitButtonObj = select.gameObject;
-		Set(unit, "RefSkillObj", Add<DRPlayerSkillWindow>(unit.gameObject, "SkillWindow").gameObject);
 		unit.RefLevelLabelCtrl = Add<DRPlayerLevelLabelCtrl>(unit.gameObject, "Level");
 		unit.RefActiveTimerSlider = Add<UISlider>(unit.gameObject, "ActiveTimer");
-		unit.RefActiveTimerSlider.gameObject.AddComponent<TweenAlpha>();
-		Commands(unit, ("CmdIdle", typeof(DRPlayerIdleCmd)), ("CmdMove", typeof(DRPlayerMoveCmd)), ("CmdMoveRotate", typeof(DRPlayerMoveRotateCmd)), ("CmdActivePhaseAttack", typeof(DRPlayerActivePhaseAttackCmd)),
-			("CmdFinishedActive", typeof(DRPlayerFinishedActiveCmd)), ("CmdNextWaveMove", typeof(DRPlayerNextWaveMoveCmd)), ("CmdSkillTriggerMove", typeof(DRPlayerSkillTriggerMoveCmd)), ("CmdFeverAttackMove", typeof(DRPlayerFeverMoveCmd)),
+		Commands(unit, ("CmdIdle", typeof(DRPlayerIdleCmd)), ("CmdMove", typeof(DRPlayerMoveCmd)), ("CmdActivePhaseAttack", typeof(DRPlayerActivePhaseAttackCmd)),
+			("CmdFinishedActive", typeof(DRPlayerFinishedActiveCmd)), ("CmdNextWaveMove", typeof(DRPlayerNextWaveMoveCmd)),
 			("CmdDeadLineMove", typeof(DRPlayerDeadLineMoveCmd)), ("CmdQuestEndMove", typeof(DRPlayerQuestEndMoveCmd)), ("CmdDead", typeof(DRPlayerDeadCmd)));
 		playerMng.RefPlayerCtrls = new[] { unit };
 		playerMng.RefPlayerSkillSubUnitManager = Prefab(root, "SubUnits", typeof(DRPlayerSkillSubUnitManager));
@@ -332,21 +326,11 @@ public class BattlePhaseTests
 		// The battle UI that the managers and phases show and hide.
 		Add<DRUIInfoBar>(root, "Health");
 		Add<DRUIGaugeTrail>(root, "HealthTrail");
-		Add<DRPlayerDamageLabel>(root, "DamageLabel");
-		Add<DRPlayerFaceIconCtrl>(root, "FaceIcons");
 		DRUIActiveSliderCtrl slider = Add<DRUIActiveSliderCtrl>(root, "ActiveSlider");
 		slider.RefUIActiveSliderIcon = Add<UISprite>(slider.gameObject, "Icon").gameObject;
 		slider.RefUIArrow = Add<UISprite>(slider.gameObject, "Arrow").gameObject;
 		slider.RefUIHandIcon = Child(slider.gameObject, "Hand");
 		Add<UISprite>(slider.RefUIHandIcon, "HandIcon").gameObject.AddComponent<TweenPosition>();
-		Add<DRComboUIController>(root, "ComboUI");
-		Add<DRComboCounter>(root, "ComboCounter");
-		Add<DRComboUVComponent>(root, "ComboUV").gameObject.AddComponent<UITexture>();
-		Add<DRSkillsDescriptionWindow>(root, "SkillsDescription");
-		foreach (Type t in new[] { typeof(DRIntroductionWaveManager), typeof(DRIntroductionBossManager), typeof(DRContinueUIManager) })
-		{
-			Child(root, t.Name).AddComponent(t).gameObject.SetActive(false);
-		}
 		Add<DRBGCtrl>(ctrls, "BG");
 		Add<DRBackgroundMove>(root, "BGMove");
 		Add<DRUIPlayerSkillButton>(Add<DRUIBattleUnitCommandCtrl>(root, "UnitCommand").gameObject, "SkillButton");
