@@ -570,6 +570,8 @@ namespace UnityEngine
 			destroyQueue.Clear();
 			timedDestroys.Clear();
 			pendingLoads.Clear();
+			AssetBundle.Clear();
+			Resources.Clear();
 			activeSceneName = "";
 			activeSceneIndex = 0;
 			GUI.pendingClick = null;
