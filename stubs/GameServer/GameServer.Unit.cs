@@ -49,30 +49,6 @@ namespace GameServerStandIn
 			On("put", "quests/{id}/user_quests/clear_used_units", ClearUsedUnits);
 		}
 
-		/// <summary>A test's own call: gives the user of a session a unit of the units master, as a draw would; its user unit id
-		/// (0 when the session or the unit is unknown).</summary>
-		public long GiveUnit(string session, long unitId)
-		{
-			lock (stateLock)
-			{
-				User user;
-				if (!usersBySession.TryGetValue(session, out user)) return 0;
-				return Long(AddUnit(user, unitId, new List<string>()), "id");
-			}
-		}
-
-		/// <summary>A test's own call: gives the user of a session an unequipped piece of equipment; its user equipment id.</summary>
-		public long GiveEquipment(string session, long equipmentId)
-		{
-			lock (stateLock)
-			{
-				User user;
-				if (!usersBySession.TryGetValue(session, out user)) return 0;
-				return Long(Add(user, "user_equipments", new Dictionary<string, object> {
-					{ "user_id", user.id }, { "equipment_id", equipmentId }, { "equipment_state", 0 }, { "created_at", ServerTime() } }), "id");
-			}
-		}
-
 		/// <summary>The numbers of a request's array (an empty one when it has none).</summary>
 		static long[] IdList(JsonElement request, string key)
 		{

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Runtime.CompilerServices;
 using DRData;
 using UnityEngine;
 using Xunit;
@@ -16,24 +15,9 @@ public class DataTests
 	const string BattleItemColumns = "id,order_number,kind,cool_time,max_amount,max_formation_amount,unit_skill_id,name,icon_id";
 	const string WaveEnemyColumns = "id,enemy_grid,wave_id,enemy_id,level,drop_set_id,drop_unit,reinforcement,fever,reinforcement_when_discreate,fill_reinforcement,boss";
 
-	static string SourcePath([CallerFilePath] string path = null) { return path; }
-
 	public DataTests()
 	{
-		EngineHost.Reset();
-		// the table definitions (Resources/Database/TableCreates) of this repository
-		EngineHost.ResourcesRoot = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(SourcePath()), "..", "..", "Resources"));
-		EngineHost.DataRoot = Path.Combine(Path.GetTempPath(), "data-tests-" + Guid.NewGuid().ToString("N"));
-		PlayerPrefs.DeleteAll();
-
-		SysGame.CommunicationEnabled = false;
-		// the player and role that the home data sets
-		DRDataUserManager.SetPlayerID(1);
-		DRDataUserManager.SetUserRole(0);
-		SysGame.File = new GameObject("SysFile").AddComponent<SysFile>();
-		DRDatabaseManager.Instance.Start();
-		// The master download creates the data folder before it saves the tables.
-		Directory.CreateDirectory(DRDatabaseManager.Instance.FileDataPath);
+		TestSetup.ResetOfflineClient("data-tests");
 	}
 
 	static long Count(string table)

@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
+using static SceneObjects;
 using Object = UnityEngine.Object;
 
 // The development build's jobs: the start keeps the test menu and the debug menu's entries do their
@@ -16,18 +14,8 @@ public class DebugTests
 {
 	public DebugTests()
 	{
-		EngineHost.Reset();
-		EngineHost.ResourcesRoot = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(SourcePath()), "..", "..", "Resources"));
-		EngineHost.DataRoot = Path.Combine(Path.GetTempPath(), "debug-tests-" + Guid.NewGuid().ToString("N"));
-		PlayerPrefs.DeleteAll();
+		TestSetup.ResetEngine("debug-tests");
 		SysDebug.Activate = false;
-	}
-
-	static string SourcePath([CallerFilePath] string path = null) { return path; }
-
-	static void SetField(object target, string name, object value)
-	{
-		target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
 	}
 
 	// The debug overlay as a scene holds it: its gesture object set before it becomes active.
@@ -36,7 +24,7 @@ public class DebugTests
 		GameObject go = new GameObject("SysDebug");
 		go.SetActive(false);
 		SysDebug debug = go.AddComponent<SysDebug>();
-		SetField(debug, "GestureData", new GameObject("GestureData").AddComponent<GestureDetector>().gameObject);
+		Set(debug, "GestureData", new GameObject("GestureData").AddComponent<GestureDetector>().gameObject);
 		go.SetActive(true);
 		return debug;
 	}
@@ -138,7 +126,7 @@ public class DebugTests
 		managerObj.SetActive(false);
 		DRObjectRecycleManager manager = managerObj.AddComponent<DRObjectRecycleManager>();
 		var data = new DRObjectRecycleManager.CommonEffectData { KEY = DRObjectRecycleManager.CommonEffectID.ShieldResistEffect, RefEffectPath = "Effect/ShieldResist", ReserveCount = 1 };
-		SetField(manager, "RefCommonEffectData", new[] { data });
+		Set(manager, "RefCommonEffectData", new[] { data });
 		managerObj.SetActive(true);
 		EngineHost.Step();
 
@@ -150,8 +138,8 @@ public class DebugTests
 		ps.loop = false;
 		ps.duration = 1f;
 		ps.startLifetime = 0.5f;
-		SetField(manager, "CommonEffectList", new List<List<DRRecycleEffect>> { new List<DRRecycleEffect>() });
-		SetField(manager, "LoadCommonEffectList", new List<GameObject> { prefab });
+		Set(manager, "CommonEffectList", new List<List<DRRecycleEffect>> { new List<DRRecycleEffect>() });
+		Set(manager, "LoadCommonEffectList", new List<GameObject> { prefab });
 
 		DRRecycleEffect effect = manager.GetCommonEffect(DRObjectRecycleManager.CommonEffectID.ShieldResistEffect);
 		GameObject owner = new GameObject("Shield");

@@ -4,6 +4,7 @@ using System.IO;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static SceneObjects;
 
 /// <summary>
 /// The screens' logic that needs no scene: exchange-shop limits, sort settings of the lists, the
@@ -124,7 +125,7 @@ public class ScreensTests
 	{
 		Assert.Equal(DRSortUtility.SortTypeID.Element, DRSortUtility.GetSaveSortType(DRSortUtility.ListTypeID.FriendList));
 		// The player's friends as the home data leaves them in the database.
-		EngineHost.ResourcesRoot = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(SourcePath()), "..", "..", "Resources"));
+		EngineHost.ResourcesRoot = TestSetup.Resources;
 		StartDatabase();
 		DRDatabaseManager.Instance.InsertRecordWithColumnName("user_friends", "id,friend_user_id,user_id,favorite,created_at\n"
 			+ "1,11,1,0,'2026-12-01 10:00:00'\n2,12,1,0,'2026-12-10 10:00:00'\n3,13,1,1,'2026-11-20 10:00:00'");
@@ -140,8 +141,6 @@ public class ScreensTests
 		// Another list keeps its own default.
 		Assert.Equal(DRSortUtility.SortTypeID.ObtainingDate, DRSortUtility.GetSaveSortType(DRSortUtility.ListTypeID.UnitDataList));
 	}
-
-	static string SourcePath([System.Runtime.CompilerServices.CallerFilePath] string path = null) { return path; }
 
 	[Fact]
 	public void Bringing_a_sortie_party_back_early_costs_one_unit_price_per_started_time_unit()
@@ -296,19 +295,6 @@ public class ScreensTests
 		Assert.Equal(new long[] { 3, 1 }, listed.ConvertAll(p => p.ID).ToArray());
 	}
 
-
-	static void Set(object target, string name, object value)
-	{
-		for (Type t = target.GetType(); t != null; t = t.BaseType)
-		{
-			const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-			PropertyInfo property = t.GetProperty(name, flags);
-			if (property != null && property.GetSetMethod(true) != null) { property.SetValue(target, value); return; }
-			FieldInfo field = t.GetField(name, flags);
-			if (field != null) { field.SetValue(target, value); return; }
-		}
-		throw new MissingMemberException(target.GetType().Name, name);
-	}
 
 	/// <summary>
 	/// The player's own units as the unit master and the unit list hold them after loading.

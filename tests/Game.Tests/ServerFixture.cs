@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Runtime.CompilerServices;
 using UnityEngine;
 using WebApi;
 
@@ -17,18 +16,16 @@ public class ServerFixture : IDisposable
 		"'last_sync_time','2020-01-01 00:00:00'\n'asset_update_time','2020-01-01 00:00:00'\n'master_data_encrypt','1'\n";
 
 	public readonly int Port;
-	public readonly string Repo;
 	public readonly string MasterFolder;
+	/// <summary>The folder of resource files that the server serves; none until a test writes it.</summary>
+	public readonly string DownloadFolder;
 	readonly GameServerStandIn.GameServer process;
-
-	/// <summary>The in-process server, for a test's own calls into its state.</summary>
-	public GameServerStandIn.GameServer Server { get { return process; } }
 
 	public ServerFixture()
 	{
-		Repo = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(SourcePath()), "..", ".."));
 		MasterFolder = Path.Combine(Path.GetTempPath(), "network-tests-" + Guid.NewGuid().ToString("N"), "masters");
 		Directory.CreateDirectory(MasterFolder);
+		DownloadFolder = Path.Combine(Path.GetDirectoryName(MasterFolder), "downloads");
 		// The tables in the client's form: the column line, then SQL values. The settings ask for
 		// the master tables deflated and in Base64.
 		WriteTable("settings", SETTINGS);
@@ -37,18 +34,40 @@ public class ServerFixture : IDisposable
 		WriteTable("gachas", "id,type,name,description,consume_type,max_draw_count,image_id,end_at\n99999,12,'First draw','Tutorial gacha',2,1,1,'2099/12/31 23:59:59'\n");
 		// and the stones, packs and feedback shops (1, 2, 3)
 		WriteTable("shops", "id,name\n1,'Stones'\n2,'Packs'\n3,'Feedback'\n");
+		// a new user's tutorial (NewUser): the initial unit of group Fire and the tutorial draw's unit, unit 1001 of base unit 1001
+		// (the client's own tutorial rows hold unit 1001 for Fire; a drop's collection entry is looked up by the unit's id)
+		WriteTable("units", "id,base_unit_id,over_rank,max_level,hp,attack,recovery_capacity,cost,growth_up_exp_type,growth_up_hp_type,growth_up_attack_type," +
+			"growth_up_recovery_capacity_type,price,price_plus,growth_up_price_type,composition_exp,growth_up_composition_gold_type,growth_up_composition_exp_type," +
+			"over_max_level_wildcard\n1001,1001,0,50,100,10,10,5,1,1,1,1,100,0,1,10,1,1,0\n");
+		WriteTable("base_units", "id,order_number,name,arousal_level,flavor,rank,unit_main_trademark_id,unit_class_id,skeleton_id,show_model\n" +
+			"1001,1,'Knight',0,'A knight',1,1,1,'s1',1\n");
+		WriteTable("initial_units", "id,unit_id,trademark\n1,1001,1\n");
+		WriteTable("gacha_topics", "id,gacha_id,unit_id,order_number,image_id\n1,99999,1001,1,1\n");
+		// a quest that a sortie can take (Sortie): quest 101 of group 11 on route 10101 (reward set 7), one wave whose enemy drops
+		// unit 1001 (its doping unit)
+		WriteTable("quests", "id,name,difficulty,consumption_stamina,wave_count,reward_set_id,order_number,map_x,map_y,bg_id,quest_group_id\n" +
+			"101,'Meadow',1,3,1,7,1,0,0,1,11\n");
+		WriteTable("quest_groups", "id,name,kind,order_number,trademark\n11,'Fields',1,1,1\n");
+		WriteTable("quest_routes", "id,grade,gold_amount_limit,reward_set_id\n10101,1,500,NULL\n");
+		WriteTable("quest_routes_waves", "quest_route_id,wave_id\n10101,1\n");
+		WriteTable("waves", "id,wave_type,exp\n1,1,30\n");
+		WriteTable("battle_schedules", "id,wave_id\n1,1\n");
+		WriteTable("battle_schedule_lots", "id,battle_schedule_id,line,enemy_count,unit_priority\n1,1,1,1,1\n");
+		WriteTable("wave_enemies", "id,enemy_grid,enemy_id,level,drop_unit,reinforcement,fever,reinforcement_when_discreate,fill_reinforcement,boss,wave_id\n" +
+			"1,1,1,1,1,0,0,0,0,0,1\n");
+		WriteTable("enemies", "id,base_unit_id,model_size,hp,attack,defense,hp_calculate_1,hp_calculate_2,attack_calculate_1,attack_calculate_2," +
+			"defense_calculate_1,defense_calculate_2,doping_unit_id,resistance_set_id\n1,1001,1,100,10,1,0,0,0,0,0,0,1,1\n");
+		WriteTable("doping_units", "id,unit_id\n1,1001\n");
 
 		var listener = new TcpListener(IPAddress.Loopback, 0);
 		listener.Start();
 		Port = ((IPEndPoint)listener.LocalEndpoint).Port;
 		listener.Stop();
 
-		process = new GameServerStandIn.GameServer(Port, MasterFolder, null, Path.Combine(Repo, "Resources"));
+		process = new GameServerStandIn.GameServer(Port, MasterFolder, DownloadFolder, TestSetup.Resources);
 		process.Start();
 		Environment.SetEnvironmentVariable(Preferences.SERVER_PORT_VARIABLE, Port.ToString());
 	}
-
-	static string SourcePath([CallerFilePath] string path = null) { return path; }
 
 	public void WriteTable(string table, string text)
 	{
@@ -59,7 +78,7 @@ public class ServerFixture : IDisposable
 	public void ResetClient()
 	{
 		EngineHost.Reset();
-		EngineHost.ResourcesRoot = Path.Combine(Repo, "Resources");
+		EngineHost.ResourcesRoot = TestSetup.Resources;
 		EngineHost.DataRoot = Path.Combine(Path.GetDirectoryName(MasterFolder), "unity-data-" + Guid.NewGuid().ToString("N"));
 		PlayerPrefs.DeleteAll();
 
@@ -110,12 +129,55 @@ public class ServerFixture : IDisposable
 		DRData.DRDataManager.Instance.InitializeParameterManager();
 		// the folder's tables that the client defines (a server-only table such as banners stays on the server)
 		string[] tables = Directory.GetFiles(MasterFolder, "*.csv").Select(Path.GetFileNameWithoutExtension)
-			.Where(t => t != "settings" && File.Exists(Path.Combine(Repo, "Resources", "Database", "TableCreates", t + ".txt"))).ToArray();
+			.Where(t => t != "settings" && File.Exists(Path.Combine(TestSetup.Resources, "Database", "TableCreates", t + ".txt"))).ToArray();
 		if (!Run(ok => Ctrl<DRGetMasterNetworkCtrl>(DRConstant.ECommunicationType.GetMasterTable).Init(string.Join(",", tables), DRData.DRDataManager.Instance.ParameterManager.ServerInfos.LastSyncTime, Event(ok)))) return false;
 		foreach (string table in tables) DRDatabaseManager.Instance.FileLoadTableToDB(table);
 		if (!Run(ok => Ctrl<DRGetUserHomeNetworkCtrl>(DRConstant.ECommunicationType.GetUserHome).Init(Event(ok)))) return false;
 		DRData.DRDataManager.Instance.Initialize();
 		return true;
+	}
+
+	/// <summary>A fresh client that starts as the user of this uuid.</summary>
+	public bool StartAs(string uuid)
+	{
+		ResetClient();
+		DRPlayerPrefs.SetString("EditorGUID", uuid);
+		return StartSession();
+	}
+
+	/// <summary>A new user of this uuid through its tutorial as the screens send it, then started again: the initial unit group
+	/// Fire, whose units the server places in the current party, and the tutorial draw, which ends the tutorial.</summary>
+	public bool NewUser(string uuid)
+	{
+		if (!StartAs(uuid)) return false;
+		// the Play Games utility that the scene holds; it reports the tutorial's end as an achievement
+		var gpgs = new GameObject("GpgsUtility");
+		gpgs.AddComponent<DRGpgsUtility>().RefGpgsModel = gpgs.AddComponent<DRGpgsModel>();
+		EngineHost.Step();
+		return Run(ok => Ctrl<DRPutTutorialInitialUnitNetworkCtrl>(DRConstant.ECommunicationType.PutTutorialInitialUnit).Init(DRData.EInitialUnitsType.Fire, Event(ok)))
+			&& Run(ok => Ctrl<DRPostTutorialGachaResultNetworkCtrl>(DRConstant.ECommunicationType.PostTutorialGachaResult)
+				.Init(0, new DRNetworkEvent<DRPostGachaResultNetworkData> { OnSuccess = r => ok() }))
+			&& StartAs(uuid);
+	}
+
+	/// <summary>A quest's sortie as the sortie screen sends it, with the current party, whose leader is also the helper.</summary>
+	public static bool Sortie(long questId)
+	{
+		DRData.DRDataPlayer player = DRData.DRDataManager.Instance.UserManager.Player;
+		DRData.DRDataPlayerUnitInstance helper = DRData.DRDataManager.Instance.UnitManager.GetPlayerParty(player.CurrentSelectParty).PlayerUnitList[0];
+		DRTemporaryGameData.DRHelperSelectData.SelectPlayerData = player;
+		DRTemporaryGameData.DRHelperSelectData.SelectPlayerUnitData = helper;
+		return Run(ok => Ctrl<DRPutQuestPrepareNetworkCtrl>(DRConstant.ECommunicationType.PutQuestPrepare)
+			.Init(new DRNetworkEventQuestResume { OnSuccess = ok }, player.ID, helper.ID, helper.UnitBase.ID, questId, player.CurrentSelectParty, false, 0));
+	}
+
+	/// <summary>A fragment soul exchange as the exchange screen sends it: the presents of the reward's set (null on a failure).</summary>
+	public static System.Collections.Generic.List<DRData.DRDataPresent> ExchangeSouls(long rewardId)
+	{
+		System.Collections.Generic.List<DRData.DRDataPresent> presents = null;
+		Run(ok => Ctrl<DRPutUserFragmentSoulExchangeNetworkCtrl>(DRConstant.ECommunicationType.PutUserFragmentSoulExchange)
+			.Init(rewardId, new DRNetworkEvent<System.Collections.Generic.List<DRData.DRDataPresent>> { OnSuccess = p => { presents = p; ok(); } }));
+		return presents;
 	}
 
 	public void Dispose()

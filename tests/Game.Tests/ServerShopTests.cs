@@ -1,12 +1,11 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Prime31;
 using UnityEngine;
 using Xunit;
 using static DRConstant;
+using static SceneObjects;
 using static ServerFixture;
 
 /// <summary>
@@ -25,23 +24,19 @@ public class ServerShopTests : IClassFixture<ServerFixture>
 		fixture.WriteTable("items", "id,name,body,icon_id\n7,'Stone','',1\n9,'Unit box','',1\n19,'Yell','',1\n");
 	}
 
-	/// <summary>The presents of a reward set for the session's user, as the server's rewards give them (its AddPresents).</summary>
-	void GivePresents(long rewardSetId)
-	{
-		const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
-		object server = typeof(ServerFixture).GetField("process", Private).GetValue(fixture);
-		object user = ((IDictionary)server.GetType().GetField("usersById", Private).GetValue(server))[DRData.DRDataUserManager.PlayerID];
-		server.GetType().GetMethod("AddPresents", Private).Invoke(server, new object[] { user, rewardSetId });
-	}
-
 	[Fact]
-	public void Presents_are_listed_and_received_into_the_users_row_and_the_missions_come_from_the_master()
+	public void A_soul_exchange_brings_presents_that_are_listed_and_received_into_the_users_row_and_the_missions_come_from_the_master()
 	{
+		// exchange reward 4, for no souls: reward set 1, 30 stones and a yell
+		fixture.WriteTable("fragment_soul_exchange_rewards", "id,exchange_type,priority,reward_set_id,banner_id,consume_fragment_soul,max_exchange_count," +
+			"period_type,period_count\n4,1,1,1,1,0,3,0,1\n");
+		fixture.WriteTable("reward_sets", "id,name\n1,'Soul exchange'\n");
 		fixture.WriteTable("rewards", "id,reward_set_id,parent_type,parent_id,amount\n1,1,1001,7,30\n2,1,1001,19,1\n");
 		fixture.WriteTable("missions", "id,name,term,type,target_id,target_count,reward_set_id,description,next_mission_id\n1,'Clear three',1,1,0,3,1,'',NULL\n");
 		Assert.True(fixture.StartSession());
-		GivePresents(1);
 		var economy = DRData.DRDataManager.Instance.EconomyManager;
+		Assert.Equal(new[] { "Soul exchange", "Soul exchange" }, ExchangeSouls(4).ConvertAll(p => p.Message));
+		Assert.Equal(1L, Convert.ToInt64(DRDatabaseManager.Instance.ExecuteScalar("SELECT exchange_count FROM user_fragment_soul_exchange_rewards WHERE fragment_soul_exchange_reward_id = 4")));
 
 		Assert.True(Run(ok => Ctrl<DRGetUserPresentsNetworkCtrl>(ECommunicationType.GetUserPresents).Init(Event(ok))));
 		Assert.Equal(1, DRTemporaryGameData.Network.PresentCount);
@@ -90,14 +85,25 @@ public class ServerShopTests : IClassFixture<ServerFixture>
 		EngineHost.Run(3000, () => PlayerPrefs.GetInt("drif_transaction_status") == 82);
 		Assert.True(bought);
 		Assert.Equal(82, PlayerPrefs.GetInt("drif_transaction_status"));
-		Assert.True(Run(ok => Ctrl<DRGetUserHomeNetworkCtrl>(ECommunicationType.GetUserHome).Init(Event(ok))));
-		Assert.Equal(10L, Convert.ToInt64(DRDatabaseManager.Instance.ExecuteScalar("SELECT magic_stone_amount FROM users")));
+		// the receipt's reply brings the stones
+		Assert.Equal(10, economy.MagicStones);
 		Assert.Equal(10, economy.PaidMagicStones);
 
-		// the unit expansion button: 4 stones for 10 more units
-		Assert.True(Run(ok => Ctrl<DRPostShopExchangeNetworkCtrl>(ECommunicationType.PostShopExchange).Init(economy.ProductExpansionUnitsDict[DRData.EPlatformType.Android].ID, 1, Event(ok))));
+		// the shop's unit box button, the player answering yes on its pop-up: 4 stones for 10 more units
+		DRPopUpUIManager popUps = CommonUI();
+		GameObject shop = new GameObject("MagicStoneShopScene");
+		DRBootPurchaseUnitButton button = Add<DRBootPurchaseUnitButton>(shop, "UnitBoxButton");
+		button.RefButton = button.gameObject.AddComponent<UIButton>();
+		button.RefIconSprite = Add<UISprite>(button.gameObject, "Icon");
+		button.RefLabel = Add<UILabel>(button.gameObject, "Label");
+		shop.BroadcastMessage("OnStartScene", SendMessageOptions.DontRequireReceiver);
+		Set(button, "PushButtonYesNo", DRBootPurchaseButtonBase.EMSPopUpPushButtonYesNo.Yes);
+		button.OnPurchasePopUpClose();
+		EngineHost.Run(3000, () => popUps.IsCreatedSystemPopUp());
+		// the success pop-up reads the box size when it opens
+		Assert.True(popUps.IsCreatedSystemPopUp());
+		Assert.Equal(110, DRData.DRDataManager.Instance.UnitManager.UnitCountMyMax);
 		Assert.Equal(6, economy.MagicStones);
 		Assert.Equal(6, economy.PaidMagicStones);
-		Assert.Equal(110L, Convert.ToInt64(DRDatabaseManager.Instance.ExecuteScalar("SELECT max_unit_amount FROM users")));
 	}
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using WebApi;
 using Xunit;
 
@@ -16,18 +17,22 @@ public class ServerUnitTests : IClassFixture<ServerFixture>
 	{
 		this.server = server;
 		server.ResetClient();
-		// a unit worth 300 gold and 40 composition exp, and a sword that costs 100 gold to equip
+		// the tutorial's unit (ServerFixture) worth 300 gold and 40 composition exp, and a sword that costs 100 gold to equip
 		server.WriteTable("units", "id,base_unit_id,over_rank,max_level,hp,attack,recovery_capacity,cost,weapon_set_id,growth_up_exp_type," +
 			"growth_up_hp_type,growth_up_attack_type,growth_up_recovery_capacity_type,price,price_plus,growth_up_price_type,leader_skill_id,skill_id," +
 			"composition_exp,growth_up_composition_gold_type,growth_up_composition_exp_type,fragment_soul_value,skill_composition_up_rate,root_unit_rank," +
 			"unit_support_skill_id,skill_composition_wildcard,skill_composition_correction_to_base,skill_composition_correction_to_add,equipment_limit_id," +
 			"party_unit_type,utmost_skill_id,arousal_ability_set_id,voice_set_id,is_cheap,can_stack,hint_url,over_max_level_wildcard,trusty\n" +
-			"101,1,0,50,100,50,20,5,NULL,0,0,0,0,300,0,0,NULL,NULL,40,0,0,2,0,NULL,NULL,0,0,0,NULL,0,NULL,NULL,NULL,0,0,NULL,0,0\n");
+			"1001,1001,0,50,100,50,20,5,NULL,0,0,0,0,300,0,0,NULL,NULL,40,0,0,2,0,NULL,NULL,0,0,0,NULL,0,NULL,NULL,NULL,0,0,NULL,0,0\n");
 		server.WriteTable("base_units", "id,order_number,name,arousal_level,flavor,rank,unit_main_trademark_id,unit_class_id,unit_body,skeleton_id," +
-			"is_model_casting,is_use_model_face_texture,is_humanoid,show_model\n1,1,'Knight',0,'A knight',1,1,1,NULL,'s1',0,0,1,1\n");
+			"is_model_casting,is_use_model_face_texture,is_humanoid,show_model\n1001,1,'Knight',0,'A knight',1,1,1,NULL,'s1',0,0,1,1\n");
 		server.WriteTable("equipments", "id,order_number,name,rarity,cost,hp,attack,recovery_capacity,equipment_type,target_trademark,target_class," +
 			"image_icon,flavor,price,fragment_soul_value,equipment_limit_description,killer_damage_value_ratio,unit_rarity,unit_rarity_operator," +
 			"equipping_cost,detach_cost,weapon_set_id,equipment_limit_id,equipment_skill_ids\n7,1,'Sword',1,3,10,10,0,1,'1','1',1,'A sword',50,1,NULL,NULL,NULL,NULL,100,20,NULL,NULL,NULL\n");
+		// exchange reward 4, for no souls: one more of the unit and the sword (reward types 1002 and 1006)
+		server.WriteTable("fragment_soul_exchange_rewards", "id,exchange_type,priority,reward_set_id,banner_id,consume_fragment_soul,max_exchange_count," +
+			"period_type,period_count\n4,1,1,7,1,0,3,0,1\n");
+		server.WriteTable("rewards", "id,reward_set_id,parent_type,parent_id,amount\n1,7,1002,1001,1\n2,7,1006,7,1\n");
 	}
 
 	static object Scalar(string sql)
@@ -38,15 +43,16 @@ public class ServerUnitTests : IClassFixture<ServerFixture>
 	[Fact]
 	public void A_unit_is_enhanced_favoured_and_equipped_and_another_sold_as_the_server_answers()
 	{
-		Assert.True(ServerFixture.Login());
-		long knight = server.Server.GiveUnit(HttpRequest.SessionID, 101);
-		long material = server.Server.GiveUnit(HttpRequest.SessionID, 101);
-		long sold = server.Server.GiveUnit(HttpRequest.SessionID, 101);
-		long sword = server.Server.GiveEquipment(HttpRequest.SessionID, 7);
-		Assert.True(server.StartSession());
-		// a user past the tutorial, whose enhance goes to the server
-		DRData.DRDataManager.Instance.MiscManager.SetFinishedTutorialProgress();
+		// a user past the tutorial (whose enhance goes to the server) with its initial unit and its draw, then the exchange's
+		// presents received from the present box
+		Assert.True(server.NewUser("units"));
 		var units = DRData.DRDataManager.Instance.UnitManager;
+		long knight = units.GetPlayerParty(DRData.DRDataManager.Instance.UserManager.Player.CurrentSelectParty).PlayerUnitList[0].ID;
+		long material = units.PlayerUnitOwnedDict.Keys.Single(id => id != knight);
+		Assert.True(ServerFixture.Run(ok => ServerFixture.Ctrl<DRPutUserPresentReceiveNetworkCtrl>(DRConstant.ECommunicationType.PutUserPresentsReceive)
+			.Init(ServerFixture.ExchangeSouls(4).ConvertAll(p => p.ID), new DRNetworkEvent<DRPutUserPresentReceiveNetworkCtrl.Result> { OnSuccess = r => ok() })));
+		long sold = units.PlayerUnitOwnedDict.Keys.Single(id => id != knight && id != material);
+		long sword = Convert.ToInt64(Scalar("SELECT id FROM user_equipments"));
 
 		// the synthesis screen's StartReinforcedSynthetic
 		DRPutUnitsGrownNetworkCtrl.Result grown = null;

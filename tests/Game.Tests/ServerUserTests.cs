@@ -28,9 +28,6 @@ public class ServerUserTests : IClassFixture<ServerFixture>
 		server.WriteTable("base_units", "id,order_number,name,arousal_level,flavor,rank,unit_main_trademark_id,unit_class_id,skeleton_id,show_model\n" +
 			"11,1,'Knight',0,'-',1,1,1,'s1',1\n12,2,'Archer',0,'-',1,1,1,'s2',1\n");
 		server.WriteTable("options", "id,name\n1,'Push'\n2,'Winner names'\n");
-		server.WriteTable("fragment_soul_exchange_rewards", "id,exchange_type,priority,reward_set_id,banner_id,consume_fragment_soul,max_exchange_count,period_type,period_count\n4,1,1,7,1,0,3,0,1\n");
-		server.WriteTable("reward_sets", "id,name\n7,'Soul exchange'\n");
-		server.WriteTable("rewards", "id,reward_set_id,parent_type,parent_id,amount\n1,7,2,0,5\n");
 		server.WriteTable("banners", "url,resource_path\n'https://example.invalid/event','banner/event'\n");
 		server.ResetClient();
 		Assert.True(server.StartSession());
@@ -47,7 +44,7 @@ public class ServerUserTests : IClassFixture<ServerFixture>
 	}
 
 	[Fact]
-	public void The_profile_comment_and_a_soul_exchange_change_the_users_row_and_bring_presents()
+	public void The_profile_comment_changes_the_users_row()
 	{
 		// the profile screen's greeting field and its submit button
 		var window = new GameObject("ProfileTextInputWindow").AddComponent<DRProfileTextInputWindow>();
@@ -58,18 +55,9 @@ public class ServerUserTests : IClassFixture<ServerFixture>
 		EngineHost.Run(3000, () => DRDataManager.Instance.UserManager.Player.Greeting == "Hello, all");
 		Assert.Equal("Hello, all", DRDataManager.Instance.UserManager.Player.Greeting);
 
-		System.Collections.Generic.List<DRDataPresent> presents = null;
-		var exchanged = new DRNetworkEvent<System.Collections.Generic.List<DRDataPresent>>();
-		exchanged.OnSuccess = p => presents = p;
-		ServerFixture.Ctrl<DRPutUserFragmentSoulExchangeNetworkCtrl>(DRConstant.ECommunicationType.PutUserFragmentSoulExchange).Init(4, exchanged);
-		EngineHost.Run(3000, () => presents != null);
-		Assert.Equal("Soul exchange", Assert.Single(presents).Message);
-		Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT exchange_count FROM user_fragment_soul_exchange_rewards WHERE fragment_soul_exchange_reward_id = 4")));
-
-		// the server keeps both: the next home data carries them
+		// the server keeps it: the next home data carries it
 		Assert.True(Home());
 		Assert.Equal(Uri.EscapeDataString("Hello, all"), Scalar("SELECT comment FROM users WHERE id = " + DRDataUserManager.PlayerID));
-		Assert.Equal(1, DRTemporaryGameData.Network.PresentCount);
 	}
 
 	[Fact]

@@ -1,5 +1,4 @@
 using System.IO;
-using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
@@ -8,9 +7,7 @@ public class StartTests
 	[Fact]
 	public void StartRunsFromStartupToTheStartSceneWithCommunicationOff()
 	{
-		EngineHost.Reset();
-		EngineHost.ResourcesRoot = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(SourcePath()), "..", "..", "Resources"));
-		EngineHost.DataRoot = Path.Combine(Path.GetTempPath(), "start-tests-" + System.Guid.NewGuid().ToString("N"));
+		TestSetup.ResetEngine("start-tests");
 		bool communication = SysGame.CommunicationEnabled;
 		SysGame.Sound = null;
 		SysGame.Config = null;
@@ -41,7 +38,4 @@ public class StartTests
 		{
 			SysGame.CommunicationEnabled = communication;
 		}
-	}
-
-	static string SourcePath([CallerFilePath] string path = null) { return path; }
-}
+	}}

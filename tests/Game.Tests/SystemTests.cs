@@ -1,5 +1,6 @@
 using UnityEngine;
 using Xunit;
+using static SceneObjects;
 
 // The system jobs: a scene change (loads the scene, moves the roots, sends OnFinishScene/OnStartScene),
 // a common pop-up (shows its text, calls back the pressed button, closes), a fade (runs its time on
@@ -23,42 +24,11 @@ public class SystemTests
 		void OnFocusPushed() { Calls += "FocusPushed;"; }
 	}
 
-	static GameObject Child(GameObject parent, string name)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go;
-	}
-
-	/// <summary>The common pop-up root of the common UI scene, with a message box prefab.</summary>
-	static DRPopUpUIManager MakePopUpRoot()
-	{
-		GameObject root = new GameObject("02_CommonPopUpRoot");
-		DRPopUpUIManager manager = root.AddComponent<DRPopUpUIManager>();
-		manager.RefPopupRootNormal = Child(root, "Normal");
-		manager.RefPopupRootGame = Child(root, "Game");
-		manager.RefPopupRootSystem = Child(root, "System");
-		manager.RefPopupRootCommunication = Child(root, "Communication");
-
-		GameObject prefab = EngineHost.CreateAsset("MessageBox");
-		DRCommonPopUpMessageBox box = prefab.AddComponent<DRCommonPopUpMessageBox>();
-		box.RefTitleLabel = Child(prefab, "Title").AddComponent<UILabel>();
-		box.RefMessageLabel = Child(prefab, "Message").AddComponent<UILabel>();
-		GameObject button1 = Child(prefab, "Button1");
-		box.RefButton1 = button1.AddComponent<UIButton>();
-		box.RefButton1Label = Child(button1, "Label").AddComponent<UILabel>();
-		GameObject button2 = Child(prefab, "Button2");
-		box.RefButton2 = button2.AddComponent<UIButton>();
-		box.RefButton2Label = Child(button2, "Label").AddComponent<UILabel>();
-		manager.RefMessageBoxPrefab = prefab;
-		return manager;
-	}
-
 	[Fact]
 	public void CommonPopUpShowsItsTextAndCallsBackThePressedButton()
 	{
 		EngineHost.Reset();
-		DRPopUpUIManager manager = MakePopUpRoot();
+		DRPopUpUIManager manager = CommonUI();
 
 		DRCommonPopUpFrameBase pressedBox = null;
 		DRCommonPopUpUIBase.EButtonType? pressed = null;
@@ -129,23 +99,13 @@ public class SystemTests
 		EngineHost.Reset();
 
 		// The common UI scene's objects that a transition goes through.
-		MakePopUpRoot();
-		DRFadeManager fade = new GameObject("03_CommonFadeUIRoot").AddComponent<DRFadeManager>();
-		new GameObject("TalkSystem").AddComponent<DRTalkSystemController>();
-		new GameObject("GlobalCalculate").AddComponent<DRGlobalCalculateManager>().enabled = false;
-		GameObject scrollMessage = new GameObject("BottomScrollMessage");
-		scrollMessage.AddComponent<DRBottomScrollMessageUI>().RefScrollMessageLabel = Child(scrollMessage, "Label").AddComponent<UILabel>();
+		CommonUI();
+		DRFadeManager fade = DRFadeManager.Inst;
 
 		// The scene manager with the first scene's root under NowScene.
-		GameObject sceneManagerObj = new GameObject("SceneManager");
-		sceneManagerObj.SetActive(false);
-		DRSceneManager sceneManager = sceneManagerObj.AddComponent<DRSceneManager>();
-		sceneManager.NowSceneObj = Child(sceneManagerObj, "NowScene");
-		sceneManager.SceneCachesObj = Child(sceneManagerObj, "SceneCaches");
-		GameObject topRoot = Child(sceneManager.NowSceneObj, "TopSceneRoot");
-		topRoot.AddComponent<DRSceneRootComp>();
-		SceneMessageRecorder top = topRoot.AddComponent<SceneMessageRecorder>();
-		sceneManagerObj.SetActive(true);
+		SceneMessageRecorder top = null;
+		DRSceneManager sceneManager = SceneManager("TopSceneRoot", root => top = root.AddComponent<SceneMessageRecorder>());
+		GameObject topRoot = top.gameObject;
 
 		EngineHost.Run(30, () => top.StartCount > 0);
 		Assert.Equal(1, top.StartCount);

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using DRData;
 using UnityEngine;
 using Xunit;
@@ -23,28 +21,15 @@ public class TableTests : IDisposable
 		"growth_up_recovery_capacity_type,price,price_plus,growth_up_price_type,composition_exp,growth_up_composition_gold_type,growth_up_composition_exp_type,over_max_level_wildcard";
 	const string MasterUnitStats = ",500,100,50,1,1,1,1,100,0,1,0,1,1,0";
 
-	static string SourcePath([CallerFilePath] string path = null) { return path; }
-
 	readonly List<string> sqlErrors = new List<string>();
 
 	public TableTests()
 	{
-		EngineHost.Reset();
-		// the table definitions (Resources/Database/TableCreates) of this repository
-		EngineHost.ResourcesRoot = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(SourcePath()), "..", "..", "Resources"));
-		EngineHost.DataRoot = Path.Combine(Path.GetTempPath(), "table-tests-" + Guid.NewGuid().ToString("N"));
-		PlayerPrefs.DeleteAll();
+		TestSetup.ResetOfflineClient("table-tests");
 		Application.RegisterLogCallback((message, stack, type) =>
 		{
 			if (message.StartsWith("Failed to execute")) sqlErrors.Add(message);
 		});
-
-		SysGame.CommunicationEnabled = false;
-		DRDataUserManager.SetPlayerID(1);
-		DRDataUserManager.SetUserRole(0);
-		SysGame.File = new GameObject("SysFile").AddComponent<SysFile>();
-		DRDatabaseManager.Instance.Start();
-		Directory.CreateDirectory(DRDatabaseManager.Instance.FileDataPath);
 	}
 
 	public void Dispose()
