@@ -1,8 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using DRData;
 using UnityEngine;
 using WebApi;
 
@@ -105,6 +107,11 @@ public class ServerFixture : IDisposable
 		return done;
 	}
 
+	public static object Scalar(string sql)
+	{
+		return DRDatabaseManager.Instance.ExecuteScalar(sql);
+	}
+
 	public static T Ctrl<T>(DRConstant.ECommunicationType type) where T : NetworkBase
 	{
 		return (T)DRCommunicationManager.StartCommunication(type, false, true);
@@ -126,14 +133,14 @@ public class ServerFixture : IDisposable
 	public bool StartSession()
 	{
 		if (!Login() || !Run(ok => Ctrl<DRGetSettingsNetworkCtrl>(DRConstant.ECommunicationType.GetSettings).Init(Event(ok)))) return false;
-		DRData.DRDataManager.Instance.InitializeParameterManager();
+		DRDataManager.Instance.InitializeParameterManager();
 		// the folder's tables that the client defines (a server-only table such as banners stays on the server)
 		string[] tables = Directory.GetFiles(MasterFolder, "*.csv").Select(Path.GetFileNameWithoutExtension)
 			.Where(t => t != "settings" && File.Exists(Path.Combine(TestSetup.Resources, "Database", "TableCreates", t + ".txt"))).ToArray();
-		if (!Run(ok => Ctrl<DRGetMasterNetworkCtrl>(DRConstant.ECommunicationType.GetMasterTable).Init(string.Join(",", tables), DRData.DRDataManager.Instance.ParameterManager.ServerInfos.LastSyncTime, Event(ok)))) return false;
+		if (!Run(ok => Ctrl<DRGetMasterNetworkCtrl>(DRConstant.ECommunicationType.GetMasterTable).Init(string.Join(",", tables), DRDataManager.Instance.ParameterManager.ServerInfos.LastSyncTime, Event(ok)))) return false;
 		foreach (string table in tables) DRDatabaseManager.Instance.FileLoadTableToDB(table);
 		if (!Run(ok => Ctrl<DRGetUserHomeNetworkCtrl>(DRConstant.ECommunicationType.GetUserHome).Init(Event(ok)))) return false;
-		DRData.DRDataManager.Instance.Initialize();
+		DRDataManager.Instance.Initialize();
 		return true;
 	}
 
@@ -150,21 +157,26 @@ public class ServerFixture : IDisposable
 	public bool NewUser(string uuid)
 	{
 		if (!StartAs(uuid)) return false;
-		// the Play Games utility that the scene holds; it reports the tutorial's end as an achievement
-		var gpgs = new GameObject("GpgsUtility");
-		gpgs.AddComponent<DRGpgsUtility>().RefGpgsModel = gpgs.AddComponent<DRGpgsModel>();
-		EngineHost.Step();
-		return Run(ok => Ctrl<DRPutTutorialInitialUnitNetworkCtrl>(DRConstant.ECommunicationType.PutTutorialInitialUnit).Init(DRData.EInitialUnitsType.Fire, Event(ok)))
+		PlayGames();
+		return Run(ok => Ctrl<DRPutTutorialInitialUnitNetworkCtrl>(DRConstant.ECommunicationType.PutTutorialInitialUnit).Init(EInitialUnitsType.Fire, Event(ok)))
 			&& Run(ok => Ctrl<DRPostTutorialGachaResultNetworkCtrl>(DRConstant.ECommunicationType.PostTutorialGachaResult)
 				.Init(0, new DRNetworkEvent<DRPostGachaResultNetworkData> { OnSuccess = r => ok() }))
 			&& StartAs(uuid);
 	}
 
+	/// <summary>The Play Games utility that the scene holds; the tutorial draw reports the tutorial's end to it as an achievement.</summary>
+	public static void PlayGames()
+	{
+		var gpgs = new GameObject("GpgsUtility");
+		gpgs.AddComponent<DRGpgsUtility>().RefGpgsModel = gpgs.AddComponent<DRGpgsModel>();
+		EngineHost.Step();
+	}
+
 	/// <summary>A quest's sortie as the sortie screen sends it, with the current party, whose leader is also the helper.</summary>
 	public static bool Sortie(long questId)
 	{
-		DRData.DRDataPlayer player = DRData.DRDataManager.Instance.UserManager.Player;
-		DRData.DRDataPlayerUnitInstance helper = DRData.DRDataManager.Instance.UnitManager.GetPlayerParty(player.CurrentSelectParty).PlayerUnitList[0];
+		DRDataPlayer player = DRDataManager.Instance.UserManager.Player;
+		DRDataPlayerUnitInstance helper = DRDataManager.Instance.UnitManager.GetPlayerParty(player.CurrentSelectParty).PlayerUnitList[0];
 		DRTemporaryGameData.DRHelperSelectData.SelectPlayerData = player;
 		DRTemporaryGameData.DRHelperSelectData.SelectPlayerUnitData = helper;
 		return Run(ok => Ctrl<DRPutQuestPrepareNetworkCtrl>(DRConstant.ECommunicationType.PutQuestPrepare)
@@ -172,11 +184,11 @@ public class ServerFixture : IDisposable
 	}
 
 	/// <summary>A fragment soul exchange as the exchange screen sends it: the presents of the reward's set (null on a failure).</summary>
-	public static System.Collections.Generic.List<DRData.DRDataPresent> ExchangeSouls(long rewardId)
+	public static List<DRDataPresent> ExchangeSouls(long rewardId)
 	{
-		System.Collections.Generic.List<DRData.DRDataPresent> presents = null;
+		List<DRDataPresent> presents = null;
 		Run(ok => Ctrl<DRPutUserFragmentSoulExchangeNetworkCtrl>(DRConstant.ECommunicationType.PutUserFragmentSoulExchange)
-			.Init(rewardId, new DRNetworkEvent<System.Collections.Generic.List<DRData.DRDataPresent>> { OnSuccess = p => { presents = p; ok(); } }));
+			.Init(rewardId, new DRNetworkEvent<List<DRDataPresent>> { OnSuccess = p => { presents = p; ok(); } }));
 		return presents;
 	}
 

@@ -1,10 +1,11 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using DRData;
 using UnityEngine;
 using WebApi;
 using Xunit;
+using static DRConstant;
+using static ServerFixture;
 using static SceneObjects;
 
 /// <summary>
@@ -25,18 +26,13 @@ public class ServerFriendQuestTests : IClassFixture<ServerFixture>
 		server.WriteTable("treasure_groups", "id,name,description,reward_set_id\n21,'Gems','',7\n");
 	}
 
-	static object Scalar(string sql)
-	{
-		return DRDatabaseManager.Instance.ExecuteScalar(sql);
-	}
-
 	static DRDataUserManager Users { get { return DRDataManager.Instance.UserManager; } }
 
 	/// <summary>The other user of this invite code, as the friend search screen finds it.</summary>
 	static DRDataPlayer Search(string code)
 	{
 		DRDataPlayer found = null;
-		Assert.True(ServerFixture.Run(ok => ServerFixture.Ctrl<DRGetUserSearchByInviteCodeNetworkCtrl>(DRConstant.ECommunicationType.GetUserSearchByInviteCode)
+		Assert.True(Run(ok => Ctrl<DRGetUserSearchByInviteCodeNetworkCtrl>(ECommunicationType.GetUserSearchByInviteCode)
 			.Init(code, new DRNetworkEvent<DRDataPlayer> { OnSuccess = p => { found = p; ok(); } })));
 		return found;
 	}
@@ -47,7 +43,7 @@ public class ServerFriendQuestTests : IClassFixture<ServerFixture>
 		var drop = new DRBattleDropData.GetBattleDropInfo { EnemyId = 1, Type = DRBattleDropData.GetBattleDropInfo.BattleDropType.Unit,
 			DropUnit = new DRBattleDropUnitData { UnitData = DRDataManager.Instance.UnitManager.GetPlayerUnitBase(1001) } };
 		DRPutQuestResultNetworkData result = null;
-		Assert.True(ServerFixture.Run(ok => ServerFixture.Ctrl<DRPutQuestResultNetworkCtrl>(DRConstant.ECommunicationType.PutQuestResult)
+		Assert.True(Run(ok => Ctrl<DRPutQuestResultNetworkCtrl>(ECommunicationType.PutQuestResult)
 			.Init(101, 50, 1234L, new long[0], DRPutQuestResultNetworkCtrl.ResultType.Clear, new List<DRBattleDropData.GetBattleDropInfo> { drop }, null,
 				new DRNetworkEvent<DRPutQuestResultNetworkData> { OnSuccess = r => { result = r; ok(); } })));
 		return result;
@@ -56,11 +52,7 @@ public class ServerFriendQuestTests : IClassFixture<ServerFixture>
 	[Fact]
 	public void Friends_are_found_requested_accepted_favoured_yelled_and_deleted_and_points_charged()
 	{
-		string settings = Path.Combine(server.MasterFolder, "settings.csv");
-		if (!File.ReadAllText(settings).Contains("max_friend_point_charge"))
-		{
-			File.AppendAllText(settings, "'max_friend_point_charge','100'\n'friend_point_recovery_second','60'\n'sender_stamina_recovery_value','5'\n");
-		}
+		server.WriteTable("settings", SETTINGS + "'max_friend_point_charge','100'\n'friend_point_recovery_second','60'\n'sender_stamina_recovery_value','5'\n");
 		// B's unit (searches and invitations show the other user's leader unit) comes from the tutorial
 		Assert.True(server.NewUser("friend-b"));
 		long b = DRDataUserManager.PlayerID;
@@ -80,7 +72,7 @@ public class ServerFriendQuestTests : IClassFixture<ServerFixture>
 		Assert.Equal(b, Convert.ToInt64(Scalar("SELECT requested_user_id FROM user_friend_requests WHERE user_id = " + a)));
 		Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT friend_pending_amount FROM users WHERE id = " + b)));
 		DRDataPlayer inviter = null;
-		Assert.True(ServerFixture.Run(ok => ServerFixture.Ctrl<DRPostUserInviteRegistNetworkCtrl>(DRConstant.ECommunicationType.PostUserInviteRegistNetwork)
+		Assert.True(Run(ok => Ctrl<DRPostUserInviteRegistNetworkCtrl>(ECommunicationType.PostUserInviteRegistNetwork)
 			.Init(code, new DRNetworkEvent<DRDataPlayer> { OnSuccess = p => { inviter = p; ok(); } })));
 		Assert.Equal(b, inviter.ID);
 		Assert.True(Users.Player.InviteFlag);
@@ -92,20 +84,20 @@ public class ServerFriendQuestTests : IClassFixture<ServerFixture>
 		WWW www = accept.GetWWW(Users.FriendRequestOutgoingList[0].ID);
 		EngineHost.Run(3000, () => www.isDone);
 		Assert.True(accept.DeserializeJSON(www).isOk<PutFriendRequestAccept>());
-		Assert.True(ServerFixture.Run(ok => ServerFixture.Ctrl<DRPutUserFriendPointChargeNetworkCtrl>(DRConstant.ECommunicationType.PutUserFriendPointCharge).Init(ServerFixture.Event(ok))));
+		Assert.True(Run(ok => Ctrl<DRPutUserFriendPointChargeNetworkCtrl>(ECommunicationType.PutUserFriendPointCharge).Init(Event(ok))));
 		Assert.Equal(100L, Convert.ToInt64(Scalar("SELECT friend_point FROM users WHERE id = " + b)));
 
 		// now friends: B favours A, yells to A, then ends the friendship
 		Assert.True(server.StartAs("friend-b"));
 		Assert.True(Users.FriendDict.ContainsKey(a));
-		Assert.True(ServerFixture.Run(ok => ServerFixture.Ctrl<DRPutFriendFavoriteNetworkCtrl>(DRConstant.ECommunicationType.PutFriendFavorite)
-			.Init(a, DRPutFriendFavoriteNetworkCtrl.EState.Regist, ServerFixture.Event(ok))));
+		Assert.True(Run(ok => Ctrl<DRPutFriendFavoriteNetworkCtrl>(ECommunicationType.PutFriendFavorite)
+			.Init(a, DRPutFriendFavoriteNetworkCtrl.EState.Regist, Event(ok))));
 		Assert.True(Users.GetFriend(a).Favorite);
 		int stamina = Users.Player.Stamina;
-		Assert.True(ServerFixture.Run(ok => ServerFixture.Ctrl<DRPostFriendYellNetworkCtrl>(DRConstant.ECommunicationType.PostFriendYell).Init(a, ServerFixture.Event(ok))));
+		Assert.True(Run(ok => Ctrl<DRPostFriendYellNetworkCtrl>(ECommunicationType.PostFriendYell).Init(a, Event(ok))));
 		Assert.True(Users.GetFriend(a).IsYellTransmited);
 		Assert.Equal(stamina + 5, Users.Player.Stamina);
-		Assert.True(ServerFixture.Run(ok => ServerFixture.Ctrl<DRDeleteFriendNetworkCtrl>(DRConstant.ECommunicationType.DeleteFriend).Init(a, ServerFixture.Event(ok))));
+		Assert.True(Run(ok => Ctrl<DRDeleteFriendNetworkCtrl>(ECommunicationType.DeleteFriend).Init(a, Event(ok))));
 		Assert.False(Users.FriendDict.ContainsKey(a));
 		Assert.True(server.StartAs("friend-a"));
 		Assert.Empty(Users.FriendDict);
@@ -116,13 +108,13 @@ public class ServerFriendQuestTests : IClassFixture<ServerFixture>
 	{
 		Assert.True(server.NewUser("quest-a"));
 		DRBattleResumeManager.Delete();
-		Assert.True(ServerFixture.Sortie(101));
+		Assert.True(Sortie(101));
 		DRBattleResumeManager.Load();
 		Assert.True(DRBattleResumeManager.IsExists);
 		Assert.Equal(DRConstant.BattleResumeType.New, DRBattleResumeManager.BattleResumeType);
 		Assert.Equal(10101, DRDataManager.Instance.QuestManager.PlayerCurrentQuest.Route.ID);
 		Assert.Equal(7, Users.Player.Stamina);
-		Assert.True(ServerFixture.Run(ok => ServerFixture.Ctrl<DRPutQuestContinueNetworkCtrl>(DRConstant.ECommunicationType.PutQuestContinue).Init(101, 0, ServerFixture.Event(ok))));
+		Assert.True(Run(ok => Ctrl<DRPutQuestContinueNetworkCtrl>(ECommunicationType.PutQuestContinue).Init(101, 0, Event(ok))));
 
 		int presents = DRTemporaryGameData.Network.PresentCount;
 		DRPutQuestResultNetworkData result = Clear();
@@ -135,7 +127,7 @@ public class ServerFriendQuestTests : IClassFixture<ServerFixture>
 		Assert.Equal(presents + 1, DRTemporaryGameData.Network.PresentCount);
 
 		List<DRDataPresent> got = null;
-		Assert.True(ServerFixture.Run(ok => ServerFixture.Ctrl<DRPutTreasureGroupCompleteNetworkCtrl>(DRConstant.ECommunicationType.PutTreasureGroupComplete)
+		Assert.True(Run(ok => Ctrl<DRPutTreasureGroupCompleteNetworkCtrl>(ECommunicationType.PutTreasureGroupComplete)
 			.Init(21, new DRNetworkEvent<List<DRDataPresent>> { OnSuccess = p => { got = p; ok(); } })));
 		Assert.Single(got);
 	}

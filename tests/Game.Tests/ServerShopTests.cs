@@ -36,7 +36,7 @@ public class ServerShopTests : IClassFixture<ServerFixture>
 		Assert.True(fixture.StartSession());
 		var economy = DRData.DRDataManager.Instance.EconomyManager;
 		Assert.Equal(new[] { "Soul exchange", "Soul exchange" }, ExchangeSouls(4).ConvertAll(p => p.Message));
-		Assert.Equal(1L, Convert.ToInt64(DRDatabaseManager.Instance.ExecuteScalar("SELECT exchange_count FROM user_fragment_soul_exchange_rewards WHERE fragment_soul_exchange_reward_id = 4")));
+		Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT exchange_count FROM user_fragment_soul_exchange_rewards WHERE fragment_soul_exchange_reward_id = 4")));
 
 		Assert.True(Run(ok => Ctrl<DRGetUserPresentsNetworkCtrl>(ECommunicationType.GetUserPresents).Init(Event(ok))));
 		Assert.Equal(1, DRTemporaryGameData.Network.PresentCount);
@@ -63,7 +63,7 @@ public class ServerShopTests : IClassFixture<ServerFixture>
 		Assert.Equal(30, economy.MagicStones);
 
 		Assert.True(Run(ok => Ctrl<DRGetUserMissionNetworkCtrl>(ECommunicationType.GetUserMission).Init(Event(ok))));
-		Assert.Equal(0L, Convert.ToInt64(DRDatabaseManager.Instance.ExecuteScalar("SELECT value FROM user_missions WHERE mission_id = 1")));
+		Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT value FROM user_missions WHERE mission_id = 1")));
 	}
 
 	[Fact]

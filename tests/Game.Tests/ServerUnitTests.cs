@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using WebApi;
 using Xunit;
+using static DRConstant;
+using static ServerFixture;
 
 /// <summary>
 /// The unit, equipment and party requests, sent by the game's own controllers as their screens call them, against the server
@@ -35,11 +37,6 @@ public class ServerUnitTests : IClassFixture<ServerFixture>
 		server.WriteTable("rewards", "id,reward_set_id,parent_type,parent_id,amount\n1,7,1002,1001,1\n2,7,1006,7,1\n");
 	}
 
-	static object Scalar(string sql)
-	{
-		return DRDatabaseManager.Instance.ExecuteScalar(sql);
-	}
-
 	[Fact]
 	public void A_unit_is_enhanced_favoured_and_equipped_and_another_sold_as_the_server_answers()
 	{
@@ -49,17 +46,17 @@ public class ServerUnitTests : IClassFixture<ServerFixture>
 		var units = DRData.DRDataManager.Instance.UnitManager;
 		long knight = units.GetPlayerParty(DRData.DRDataManager.Instance.UserManager.Player.CurrentSelectParty).PlayerUnitList[0].ID;
 		long material = units.PlayerUnitOwnedDict.Keys.Single(id => id != knight);
-		Assert.True(ServerFixture.Run(ok => ServerFixture.Ctrl<DRPutUserPresentReceiveNetworkCtrl>(DRConstant.ECommunicationType.PutUserPresentsReceive)
-			.Init(ServerFixture.ExchangeSouls(4).ConvertAll(p => p.ID), new DRNetworkEvent<DRPutUserPresentReceiveNetworkCtrl.Result> { OnSuccess = r => ok() })));
+		Assert.True(Run(ok => Ctrl<DRPutUserPresentReceiveNetworkCtrl>(ECommunicationType.PutUserPresentsReceive)
+			.Init(ExchangeSouls(4).ConvertAll(p => p.ID), new DRNetworkEvent<DRPutUserPresentReceiveNetworkCtrl.Result> { OnSuccess = r => ok() })));
 		long sold = units.PlayerUnitOwnedDict.Keys.Single(id => id != knight && id != material);
 		long sword = Convert.ToInt64(Scalar("SELECT id FROM user_equipments"));
 
 		// the synthesis screen's StartReinforcedSynthetic
 		DRPutUnitsGrownNetworkCtrl.Result grown = null;
-		Assert.True(ServerFixture.Run(ok => {
+		Assert.True(Run(ok => {
 			var ev = new DRNetworkEvent<DRPutUnitsGrownNetworkCtrl.Result>();
 			ev.OnSuccess = r => { grown = r; ok(); };
-			ServerFixture.Ctrl<DRPutUnitsGrownNetworkCtrl>(DRConstant.ECommunicationType.PutUnitsGrown).Init(knight, new List<long> { material }, ev);
+			Ctrl<DRPutUnitsGrownNetworkCtrl>(ECommunicationType.PutUnitsGrown).Init(knight, new List<long> { material }, ev);
 		}));
 		Assert.Equal(40, grown.Unit.Experience);
 		Assert.Equal(DRConstant.EGrownStatus.Good, grown.Status);
@@ -67,20 +64,20 @@ public class ServerUnitTests : IClassFixture<ServerFixture>
 		Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM user_units WHERE id = " + material)));
 
 		// the unit detail's favourite button
-		Assert.True(ServerFixture.Run(ok => ServerFixture.Ctrl<DRPutUnitsFavoriteNetworkCtrl>(DRConstant.ECommunicationType.PutUnitsFavorite)
-			.Init(knight, DRPutUnitsFavoriteNetworkCtrl.EState.Favorite, ServerFixture.Event(ok))));
+		Assert.True(Run(ok => Ctrl<DRPutUnitsFavoriteNetworkCtrl>(ECommunicationType.PutUnitsFavorite)
+			.Init(knight, DRPutUnitsFavoriteNetworkCtrl.EState.Favorite, Event(ok))));
 		Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT favorite FROM user_units WHERE id = " + knight)));
 
 		// the sale pop-up's OnCommunicationUnitSale: the 300 gold shows in the users row that the equip answers
-		Assert.True(ServerFixture.Run(ok => ServerFixture.Ctrl<DRDeleteUnitNetworkCtrl>(DRConstant.ECommunicationType.DeleteUnit)
-			.Init(new List<long> { sold }, ServerFixture.Event(ok))));
+		Assert.True(Run(ok => Ctrl<DRDeleteUnitNetworkCtrl>(ECommunicationType.DeleteUnit)
+			.Init(new List<long> { sold }, Event(ok))));
 		Assert.Null(units.GetPlayerUnitOwned(sold, false));
 
 		// the equip screen's confirmation: 100 gold for the sword
-		Assert.True(ServerFixture.Run(ok => {
+		Assert.True(Run(ok => {
 			var ev = new DRNetworkEvent<DRData.DRDataPlayerUnitInstance>();
 			ev.OnSuccess = u => ok();
-			ServerFixture.Ctrl<DRPutUnitsEquipmentNetworkCtrl>(DRConstant.ECommunicationType.PutUnitsEquipment).Init(knight, sword, ev, false);
+			Ctrl<DRPutUnitsEquipmentNetworkCtrl>(ECommunicationType.PutUnitsEquipment).Init(knight, sword, ev, false);
 		}));
 		Assert.Equal(sword, Convert.ToInt64(Scalar("SELECT user_equipment_id FROM user_units WHERE id = " + knight)));
 		Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT equipment_state FROM user_equipments WHERE id = " + sword)));
@@ -91,8 +88,8 @@ public class ServerUnitTests : IClassFixture<ServerFixture>
 	public void A_unit_that_the_user_does_not_hold_gets_the_not_found_error()
 	{
 		Assert.True(server.StartSession());
-		var ctrl = ServerFixture.Ctrl<DRPutUnitsFavoriteNetworkCtrl>(DRConstant.ECommunicationType.PutUnitsFavorite);
-		Assert.False(ServerFixture.Run(ok => ctrl.Init(999999, DRPutUnitsFavoriteNetworkCtrl.EState.Favorite, ServerFixture.Event(ok))));
+		var ctrl = Ctrl<DRPutUnitsFavoriteNetworkCtrl>(ECommunicationType.PutUnitsFavorite);
+		Assert.False(Run(ok => ctrl.Init(999999, DRPutUnitsFavoriteNetworkCtrl.EState.Favorite, Event(ok))));
 		Assert.Equal(ErrorCode.AE_R_MNF, Assert.IsType<HttpResponse.ErrorResponse>(ctrl.json).error_code);
 	}
 }

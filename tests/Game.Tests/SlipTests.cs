@@ -4,6 +4,7 @@ using DRData;
 using UnityEngine;
 using Xunit;
 using static SceneObjects;
+using static ServerFixture;
 
 /// <summary>
 /// Jobs that stopped on a join or a slip in the added classes: each runs from the handler that its screen calls, on objects
@@ -68,8 +69,8 @@ public class SlipTests : IClassFixture<ServerFixture>
 		fixture.WriteTable("quest_routes_waves", "quest_route_id,wave_id\n10101,1\n20101,1\n");
 		// a sortie opens its quest's group for the user: the Forest's and the Cave's
 		Assert.True(fixture.NewUser("categories"));
-		Assert.True(ServerFixture.Sortie(101));
-		Assert.True(ServerFixture.Sortie(201));
+		Assert.True(Sortie(101));
+		Assert.True(Sortie(201));
 
 		// The row prefab of the list and the scene's list objects.
 		GameObject row = EngineHost.CreateAsset("QuestCategoryData");

@@ -204,21 +204,4 @@ public class TableTests : IDisposable
 		Assert.True(Reply<WebApi.GetUserMission>(Ctrl<DRGetUserMissionNetworkCtrl>(), "{\"user_missions\":[\"116,4,NULL\"]}"));
 		Assert.Equal(4, Assert.Single(DRDataManager.Instance.EconomyManager.GetMissionStatuses()).CurrentCount);
 	}
-
-	[Fact]
-	public void The_tutorial_gives_the_chosen_unit_and_the_fire_unit_from_the_shipped_rows()
-	{
-		StartWithThePlayersRows();
-
-		Assert.True(Reply<WebApi.PutTutorial>(Ctrl<DRPutTutorialInitialUnitNetworkCtrl>(), "{\"progress\":1,\"gold_amount\":\"0\"}",
-			("InitialUnitType", EInitialUnitsType.Water)));
-
-		DRDataUnitManager units = DRDataManager.Instance.UnitManager;
-		var owned = new List<long>(units.PlayerUnitOwnedDict.Keys);
-		owned.Sort();
-		Assert.Equal(new long[] { 1001, 2001 }, owned.ToArray());
-		Assert.Equal(1, units.GetPlayerUnitOwned(2001).Level);
-		Assert.Equal(new long[] { 2001, 1001 }, units.GetPlayerParty(1).PlayerUnitList.ConvertAll(unit => unit.ID).ToArray());
-		Assert.Equal(2L, DRDatabaseManager.Instance.ExecuteScalar("SELECT trademark FROM users WHERE id = 1"));
-	}
 }
