@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
+using static SceneObjects;
 
 /// <summary>
 /// The battle's phases through DRPhaseManager on a quest of two waves read from master rows.
@@ -13,8 +13,6 @@ using Xunit;
 [Collection("engine")]
 public class BattlePhaseTests
 {
-	static string SourcePath([CallerFilePath] string path = null) { return path; }
-
 	const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
 	static IEnumerable<FieldInfo> SerializedFields(Type type)
@@ -29,24 +27,6 @@ public class BattlePhaseTests
 				}
 			}
 		}
-	}
-
-	/// <summary>Sets a serialized field, private or public, as the scene file does.</summary>
-	static void Set(object target, string field, object value)
-	{
-		SerializedFields(target.GetType()).First(f => f.Name == field).SetValue(target, value);
-	}
-
-	static GameObject Child(GameObject parent, string name)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go;
-	}
-
-	static T Add<T>(GameObject parent, string name) where T : Component
-	{
-		return Child(parent, name).AddComponent<T>();
 	}
 
 	/// <summary>
@@ -157,20 +137,14 @@ public class BattlePhaseTests
 
 	public BattlePhaseTests()
 	{
-		EngineHost.Reset();
-		EngineHost.ResourcesRoot = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(SourcePath()), "..", "..", "Resources"));
-		EngineHost.DataRoot = Path.Combine(Path.GetTempPath(), "battle-phase-tests-" + Guid.NewGuid().ToString("N"));
-		PlayerPrefs.DeleteAll();
-		SysGame.CommunicationEnabled = false;
-		DRData.DRDataUserManager.SetPlayerID(1);
-		DRData.DRDataUserManager.SetUserRole(0);
-		SysGame.File = new GameObject("SysFile").AddComponent<SysFile>();
+		TestSetup.ResetOfflineClient("battle-phase-tests");
 		SysGame.Sound = new GameObject("SysSound").AddComponent<SysSound>();
 		SysGame.Bundle = new GameObject("SysBundle").AddComponent<SysBundle>();
 		SysGame.Bundle.DisposeAll();
+		// No helper chosen on the sortie screen.
+		DRTemporaryGameData.DRHelperSelectData.SelectPlayerData = null;
+		DRTemporaryGameData.DRHelperSelectData.SelectPlayerUnitData = null;
 		DRDatabaseManager db = DRDatabaseManager.Instance;
-		db.Start();
-		Directory.CreateDirectory(db.FileDataPath);
 
 		db.SaveTableToFile("users", "id,name,comment,level,exp,stamina,max_stamina,current_user_party_id,party_cost,app_version,user_review_version\n1,'Alice','Hi',12,340,20,30,1,50,'1.0','1.0'\n");
 		// One unit in the party; one enemy in each wave.
