@@ -167,12 +167,5 @@ namespace GameServerStandIn
 			AddOtherUser(data, "inviter_user", inviter);
 			return Success(data);
 		}
-
-		/// <summary>A number of the settings table; 0 when it has none.</summary>
-		long SettingNumber(string key)
-		{
-			long value;
-			return long.TryParse(Setting(key), NumberStyles.Integer, CultureInfo.InvariantCulture, out value) ? value : 0;
-		}
 	}
 }

@@ -43,14 +43,6 @@ namespace GameServerStandIn
 			On("put", "user_treasure_groups/{id}/completed", PutTreasureCompleted);
 		}
 
-		/// <summary>The numbers of an array of the request; none when it has none.</summary>
-		static long[] Numbers(JsonElement request, string key)
-		{
-			JsonElement value;
-			if (request.ValueKind != JsonValueKind.Object || !request.TryGetProperty(key, out value) || value.ValueKind != JsonValueKind.Array) return new long[0];
-			return value.EnumerateArray().Select(v => v.ValueKind == JsonValueKind.String ? long.Parse(v.GetString(), CultureInfo.InvariantCulture) : v.GetInt64()).ToArray();
-		}
-
 		/// <summary>The master rows of a table that keep says, as the client inserts them by column name: the master's column
 		/// line (the client's when the folder has no such table), then one line of SQL values per row.</summary>
 		string MasterText(string table, Func<Dictionary<string, object>, bool> keep)

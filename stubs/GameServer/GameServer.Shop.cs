@@ -102,9 +102,7 @@ namespace GameServerStandIn
 			}
 			else if (type == REWARD_ITEM && id == ITEM_YELL)
 			{
-				long stamina;
-				long.TryParse(Setting("receiver_stamina_recovery_value"), out stamina);
-				user.row["stamina"] = Long(user.row, "stamina") + stamina * amount;
+				user.row["stamina"] = Long(user.row, "stamina") + SettingNumber("receiver_stamina_recovery_value") * amount;
 			}
 			else if (type == REWARD_ITEM && id == ITEM_PARTY_RANGE_EXPANSION)
 			{

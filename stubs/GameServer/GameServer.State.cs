@@ -206,6 +206,14 @@ namespace GameServerStandIn
 			return value.ValueKind == JsonValueKind.String ? long.Parse(value.GetString(), CultureInfo.InvariantCulture) : value.GetInt64();
 		}
 
+		/// <summary>The numbers of an array of the request; none when it has none.</summary>
+		static long[] Numbers(JsonElement request, string key)
+		{
+			JsonElement value;
+			if (request.ValueKind != JsonValueKind.Object || !request.TryGetProperty(key, out value) || value.ValueKind != JsonValueKind.Array) return new long[0];
+			return value.EnumerateArray().Select(v => v.ValueKind == JsonValueKind.String ? long.Parse(v.GetString(), CultureInfo.InvariantCulture) : v.GetInt64()).ToArray();
+		}
+
 		/// <summary>A text of the request; null when it has none.</summary>
 		static string Text(JsonElement request, string key)
 		{

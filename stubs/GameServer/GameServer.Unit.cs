@@ -49,14 +49,6 @@ namespace GameServerStandIn
 			On("put", "quests/{id}/user_quests/clear_used_units", ClearUsedUnits);
 		}
 
-		/// <summary>The numbers of a request's array (an empty one when it has none).</summary>
-		static long[] IdList(JsonElement request, string key)
-		{
-			JsonElement value;
-			if (request.ValueKind != JsonValueKind.Object || !request.TryGetProperty(key, out value) || value.ValueKind != JsonValueKind.Array) return new long[0];
-			return value.EnumerateArray().Select(e => e.ValueKind == JsonValueKind.String ? long.Parse(e.GetString(), CultureInfo.InvariantCulture) : e.GetInt64()).ToArray();
-		}
-
 		/// <summary>The user's units of these ids; null when one of them is not the user's.</summary>
 		static List<Dictionary<string, object>> UserUnits(User user, IEnumerable<long> ids)
 		{
@@ -127,19 +119,11 @@ namespace GameServerStandIn
 			return user.Rows("user_unit_records").Where(r => Long(r, "base_unit_id") == baseUnitId).Select(r => Row("user_unit_records", r)).ToArray();
 		}
 
-		/// <summary>Takes gold from the user; false (and nothing taken) when it holds less.</summary>
-		static bool PayGold(User user, long cost)
-		{
-			if (Long(user.row, "gold_amount") < cost) return false;
-			user.row["gold_amount"] = Long(user.row, "gold_amount") - cost;
-			return true;
-		}
-
 		/// <summary>The base (the path's id) and the materials (element_user_unit_id) of a composition: null when the user lacks
 		/// one, else the base first.</summary>
 		static List<Dictionary<string, object>> Composition(User user, JsonElement request, string[] ids)
 		{
-			return UserUnits(user, new[] { long.Parse(ids[0], CultureInfo.InvariantCulture) }.Concat(IdList(request, "element_user_unit_id")));
+			return UserUnits(user, new[] { long.Parse(ids[0], CultureInfo.InvariantCulture) }.Concat(Numbers(request, "element_user_unit_id")));
 		}
 
 		/// <summary>Enhance (WebApi.PutEnhance): the materials' composition_exp goes to the base, the materials leave.</summary>
@@ -149,7 +133,7 @@ namespace GameServerStandIn
 			if (units == null) return NotFound("user unit");
 			var unit = units[0];
 			var master = Master("units", Long(unit, "unit_id"));
-			if (!PayGold(user, CompositionGold(unit, master))) return NotEnough("gold");
+			if (!Spend(user, "gold_amount", CompositionGold(unit, master))) return NotEnough("gold");
 
 			var materials = units.Skip(1).ToList();
 			long exp = Long(unit, "exp") + materials.Sum(m => Long(m, "composition_exp"));
@@ -188,7 +172,7 @@ namespace GameServerStandIn
 			{
 				cost = rankCost.ValueKind == JsonValueKind.String ? long.Parse(rankCost.GetString(), CultureInfo.InvariantCulture) : rankCost.GetInt64();
 			}
-			if (!PayGold(user, cost)) return NotEnough("gold");
+			if (!Spend(user, "gold_amount", cost)) return NotEnough("gold");
 
 			var records = new List<string>();
 			var evolved = AddUnit(user, Long(pattern, "evolution_unit_id"), records);
@@ -230,7 +214,7 @@ namespace GameServerStandIn
 		/// base and the materials leave.</summary>
 		Dictionary<string, object> Reissue(User user, List<Dictionary<string, object>> units, Dictionary<string, object> master, Dictionary<string, object> next, object growthUpLimitId)
 		{
-			if (!PayGold(user, CompositionGold(units[0], master))) return NotEnough("gold");
+			if (!Spend(user, "gold_amount", CompositionGold(units[0], master))) return NotEnough("gold");
 			var unit = new Dictionary<string, object>(units[0]);
 			unit.Remove("id");
 			unit["unit_id"] = next["id"];
@@ -261,7 +245,7 @@ namespace GameServerStandIn
 			var before = user.Find("user_equipments", Long(unit, "user_equipment_id"));
 			long detach = before == null ? 0 : Long(Master("equipments", Long(before, "equipment_id")), "detach_cost");
 			long cost = equipment != null ? Long(Master("equipments", Long(equipment, "equipment_id")), "equipping_cost") + detach : delete ? 0 : detach;
-			if (!PayGold(user, cost)) return NotEnough("gold");
+			if (!Spend(user, "gold_amount", cost)) return NotEnough("gold");
 
 			if (before != null)
 			{
@@ -288,7 +272,7 @@ namespace GameServerStandIn
 		/// <summary>Sale of units (WebApi.DeleteSale): their price and fragment_soul_value go to the user; their equipment goes with them.</summary>
 		Dictionary<string, object> SellUnits(User user, JsonElement request, string[] ids)
 		{
-			var units = UserUnits(user, IdList(request, "user_unit_ids"));
+			var units = UserUnits(user, Numbers(request, "user_unit_ids"));
 			if (units == null) return NotFound("user unit");
 			user.row["gold_amount"] = Long(user.row, "gold_amount") + units.Sum(u => Long(u, "price"));
 			user.row["fragment_soul_amount"] = Long(user.row, "fragment_soul_amount") + units.Sum(u => Long(Master("units", Long(u, "unit_id")), "fragment_soul_value"));
@@ -302,7 +286,7 @@ namespace GameServerStandIn
 		/// <summary>Sale of equipment (WebApi.DeleteSaleEquipment): its master's price and fragment_soul_value go to the user.</summary>
 		Dictionary<string, object> SellEquipments(User user, JsonElement request, string[] ids)
 		{
-			var equipments = IdList(request, "user_equipment_ids").Select(id => user.Find("user_equipments", id)).ToList();
+			var equipments = Numbers(request, "user_equipment_ids").Select(id => user.Find("user_equipments", id)).ToList();
 			if (equipments.Contains(null)) return NotFound("user equipment");
 			foreach (var equipment in equipments)
 			{
@@ -336,7 +320,7 @@ namespace GameServerStandIn
 		{
 			var unit = user.Find("user_units", long.Parse(ids[0], CultureInfo.InvariantCulture));
 			if (unit == null) return NotFound("user unit");
-			long cost = long.Parse(Setting("economy_status_point_reset_cost") ?? "0", CultureInfo.InvariantCulture);
+			long cost = SettingNumber("economy_status_point_reset_cost");
 			long stones = Long(user.row, "magic_stone_amount");
 			long paid = Long(user.row, "paid_magic_stone_amount");
 			if (stones < cost) return NotEnough("magic stones");
@@ -356,7 +340,7 @@ namespace GameServerStandIn
 			long current = Number(request, "set_party_id");
 			if (user.Find("user_parties", current) == null || parties.Any(p => user.Find("user_parties", Number(p, "user_party_id")) == null)) return NotFound("user party");
 			var slots = parties.SelectMany(p => p.GetProperty("user_support_slot_units").EnumerateArray()).ToList();
-			if (UserUnits(user, parties.SelectMany(p => IdList(p, "user_unit_ids")).Concat(slots.Where(s => Text(s, "user_unit_id") != null).Select(s => Number(s, "user_unit_id")))) == null)
+			if (UserUnits(user, parties.SelectMany(p => Numbers(p, "user_unit_ids")).Concat(slots.Where(s => Text(s, "user_unit_id") != null).Select(s => Number(s, "user_unit_id")))) == null)
 			{
 				return NotFound("user unit");
 			}
@@ -364,7 +348,7 @@ namespace GameServerStandIn
 			foreach (var party in parties)
 			{
 				long partyId = Number(party, "user_party_id");
-				long[] units = IdList(party, "user_unit_ids");
+				long[] units = Numbers(party, "user_unit_ids");
 				user.Rows("user_party_units").RemoveAll(p => Long(p, "user_party_id") == partyId);
 				for (int i = 0; i < units.Length; i++)
 				{
@@ -408,8 +392,8 @@ namespace GameServerStandIn
 				string setting = force == 1 ? "force_feedback_consumption_gold" : "force_feedback_consumption_magic_coin";
 				object scheduled = Value(party, "feedback_scheduled_time");
 				double left = scheduled is DateTime ? ((DateTime)scheduled - ServerTime()).TotalSeconds : 0;
-				long seconds = long.Parse(Setting(setting + "_seconds") ?? "0", CultureInfo.InvariantCulture);
-				long cost = left <= 0 || seconds <= 0 ? 0 : (long)Math.Ceiling(left / seconds) * long.Parse(Setting(setting) ?? "0", CultureInfo.InvariantCulture);
+				long seconds = SettingNumber(setting + "_seconds");
+				long cost = left <= 0 || seconds <= 0 ? 0 : (long)Math.Ceiling(left / seconds) * SettingNumber(setting);
 				if (Long(user.row, column) < cost) return NotEnough(force == 1 ? "gold" : "magic coins");
 				user.row[column] = Long(user.row, column) - cost;
 			}

@@ -315,6 +315,13 @@ namespace GameServerStandIn
 			return value == null ? null : Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture);
 		}
 
+		/// <summary>A number of the settings table; 0 when it has none.</summary>
+		long SettingNumber(string key)
+		{
+			long value;
+			return long.TryParse(Setting(key), System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture, out value) ? value : 0;
+		}
+
 		/// <summary>The settings table's master_data_encrypt: the client then expects each table zlib-deflated in Base64.</summary>
 		bool MasterDataEncrypt()
 		{
