@@ -75,7 +75,7 @@ public static partial class DRUtility
 	/// <param name="ignoreLoading">trueなら読み込み中画像を出さない</param>
 	public static Material AsyncLoadAssetBundle(DRConstant.DetailedAssetBundleType type, object data, UITexture texture, Action onLoaded = null, bool ignoreLoading = false)
 	{
-		return DRAssetBundleUtility.Instance.LoadMaterial(type, UnitOf(data), texture, null, ignoreLoading, onLoaded);
+		return DRAssetBundleUtility.Instance.LoadMaterial(type, data, texture, null, ignoreLoading, onLoaded);
 	}
 
 	/// <summary>
@@ -83,7 +83,7 @@ public static partial class DRUtility
 	/// </summary>
 	public static Material AsyncLoadAssetBundle(DRConstant.DetailedAssetBundleType type, object data, Material material, Action onLoaded = null, bool ignoreLoading = false)
 	{
-		return DRAssetBundleUtility.Instance.LoadMaterial(type, UnitOf(data), null, material, ignoreLoading, onLoaded);
+		return DRAssetBundleUtility.Instance.LoadMaterial(type, data, null, material, ignoreLoading, onLoaded);
 	}
 
 	/// <summary>
@@ -108,14 +108,7 @@ public static partial class DRUtility
 	/// </summary>
 	public static void AsyncDownloadAssetBundle(DRConstant.DetailedAssetBundleType type, object data, Action onDownloaded = null)
 	{
-		DRAssetBundleUtility.Instance.DownloadMaterial(type, UnitOf(data), onDownloaded);
-	}
-
-	/// <summary>所持ユニットはそのユニットの画像を読む</summary>
-	static object UnitOf(object data)
-	{
-		DRData.DRDataPlayerUnitInstance instance = data as DRData.DRDataPlayerUnitInstance;
-		return instance != null ? instance.PlayerUnitBase : data;
+		DRAssetBundleUtility.Instance.DownloadMaterial(type, data, onDownloaded);
 	}
 
 	/// <summary>読み込んだテクスチャを全て解放する</summary>
