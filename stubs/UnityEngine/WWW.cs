@@ -52,11 +52,6 @@ namespace UnityEngine
 		{
 			try
 			{
-				if (url.StartsWith("file://", StringComparison.Ordinal))
-				{
-					body = System.IO.File.ReadAllBytes(url.Substring("file://".Length));
-					return;
-				}
 				var req = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, url);
 				if (postData != null)
 				{
