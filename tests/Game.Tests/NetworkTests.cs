@@ -70,7 +70,7 @@ public class NetworkTests : IClassFixture<ServerFixture>
 
 		DRDatabaseManager.Instance.ClearTable("users");
 		Assert.True(ServerFixture.Run(ok => ServerFixture.Ctrl<DRGetUserHomeNetworkCtrl>(DRConstant.ECommunicationType.GetUserHome).Init(ServerFixture.Event(ok))));
-		Assert.Equal("Alice", DRDatabaseManager.Instance.ExecuteScalar("SELECT name FROM users WHERE id = " + DRData.DRDataUserManager.PlayerID));
+		Assert.Equal("Alice", ServerFixture.Scalar("SELECT name FROM users WHERE id = ?", DRData.DRDataUserManager.PlayerID));
 	}
 
 	[Fact]

@@ -4,6 +4,8 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
+using Mono.Data.Sqlite;
 using DRData;
 using UnityEngine;
 using WebApi;
@@ -107,9 +109,16 @@ public class ServerFixture : IDisposable
 		return done;
 	}
 
-	public static object Scalar(string sql)
+	/// <summary>A value of the client's database: the query's ? marks take values, in order.</summary>
+	public static object Scalar(string sql, params object[] values)
 	{
-		return DRDatabaseManager.Instance.ExecuteScalar(sql);
+		var connection = (SqliteConnection)typeof(DRDatabaseManager).GetField("_dbConnectionMemory", BindingFlags.NonPublic | BindingFlags.Instance)
+			.GetValue(DRDatabaseManager.Instance);
+		using (var command = new SqliteCommand(sql, connection))
+		{
+			foreach (object value in values) command.Parameters.Add(new SqliteParameter { Value = value });
+			return command.ExecuteScalar();
+		}
 	}
 
 	public static T Ctrl<T>(DRConstant.ECommunicationType type) where T : NetworkBase

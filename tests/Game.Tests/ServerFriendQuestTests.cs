@@ -69,8 +69,8 @@ public class ServerFriendQuestTests : IClassFixture<ServerFixture>
 		popUp.OnRegistrationButtonClick();
 		EngineHost.Run(3000, () => DRPopUpRequestFriendUserUtility.IsRequestSuccess);
 		Assert.Equal(b, Assert.Single(Users.FriendRequestIncomingList).Player.ID);
-		Assert.Equal(b, Convert.ToInt64(Scalar("SELECT requested_user_id FROM user_friend_requests WHERE user_id = " + a)));
-		Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT friend_pending_amount FROM users WHERE id = " + b)));
+		Assert.Equal(b, Convert.ToInt64(Scalar("SELECT requested_user_id FROM user_friend_requests WHERE user_id = ?", a)));
+		Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT friend_pending_amount FROM users WHERE id = ?", b)));
 		DRDataPlayer inviter = null;
 		Assert.True(Run(ok => Ctrl<DRPostUserInviteRegistNetworkCtrl>(ECommunicationType.PostUserInviteRegistNetwork)
 			.Init(code, new DRNetworkEvent<DRDataPlayer> { OnSuccess = p => { inviter = p; ok(); } })));
@@ -85,7 +85,7 @@ public class ServerFriendQuestTests : IClassFixture<ServerFixture>
 		EngineHost.Run(3000, () => www.isDone);
 		Assert.True(accept.DeserializeJSON(www).isOk<PutFriendRequestAccept>());
 		Assert.True(Run(ok => Ctrl<DRPutUserFriendPointChargeNetworkCtrl>(ECommunicationType.PutUserFriendPointCharge).Init(Event(ok))));
-		Assert.Equal(100L, Convert.ToInt64(Scalar("SELECT friend_point FROM users WHERE id = " + b)));
+		Assert.Equal(100L, Convert.ToInt64(Scalar("SELECT friend_point FROM users WHERE id = ?", b)));
 
 		// now friends: B favours A, yells to A, then ends the friendship
 		Assert.True(server.StartAs("friend-b"));
@@ -122,8 +122,8 @@ public class ServerFriendQuestTests : IClassFixture<ServerFixture>
 		Assert.Equal(DRPutQuestResultNetworkData.EDropType.Unit, Assert.Single(result.DropInfos).Type);
 		// the initial unit, the tutorial's draw and the drop
 		Assert.Equal(3L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM user_units WHERE unit_id = 1001")));
-		Assert.Equal(50L, Convert.ToInt64(Scalar("SELECT gold_amount FROM users WHERE id = " + DRDataUserManager.PlayerID)));
-		Assert.Equal(30L, Convert.ToInt64(Scalar("SELECT exp FROM users WHERE id = " + DRDataUserManager.PlayerID)));
+		Assert.Equal(50L, Convert.ToInt64(Scalar("SELECT gold_amount FROM users WHERE id = ?", DRDataUserManager.PlayerID)));
+		Assert.Equal(30L, Convert.ToInt64(Scalar("SELECT exp FROM users WHERE id = ?", DRDataUserManager.PlayerID)));
 		Assert.Equal(presents + 1, DRTemporaryGameData.Network.PresentCount);
 
 		List<DRDataPresent> got = null;

@@ -61,12 +61,12 @@ public class ServerUnitTests : IClassFixture<ServerFixture>
 		Assert.Equal(40, grown.Unit.Experience);
 		Assert.Equal(DRConstant.EGrownStatus.Good, grown.Status);
 		Assert.Null(units.GetPlayerUnitOwned(material, false));
-		Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM user_units WHERE id = " + material)));
+		Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM user_units WHERE id = ?", material)));
 
 		// the unit detail's favourite button
 		Assert.True(Run(ok => Ctrl<DRPutUnitsFavoriteNetworkCtrl>(ECommunicationType.PutUnitsFavorite)
 			.Init(knight, DRPutUnitsFavoriteNetworkCtrl.EState.Favorite, Event(ok))));
-		Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT favorite FROM user_units WHERE id = " + knight)));
+		Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT favorite FROM user_units WHERE id = ?", knight)));
 
 		// the sale pop-up's OnCommunicationUnitSale: the 300 gold shows in the users row that the equip answers
 		Assert.True(Run(ok => Ctrl<DRDeleteUnitNetworkCtrl>(ECommunicationType.DeleteUnit)
@@ -79,8 +79,8 @@ public class ServerUnitTests : IClassFixture<ServerFixture>
 			ev.OnSuccess = u => ok();
 			Ctrl<DRPutUnitsEquipmentNetworkCtrl>(ECommunicationType.PutUnitsEquipment).Init(knight, sword, ev, false);
 		}));
-		Assert.Equal(sword, Convert.ToInt64(Scalar("SELECT user_equipment_id FROM user_units WHERE id = " + knight)));
-		Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT equipment_state FROM user_equipments WHERE id = " + sword)));
+		Assert.Equal(sword, Convert.ToInt64(Scalar("SELECT user_equipment_id FROM user_units WHERE id = ?", knight)));
+		Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT equipment_state FROM user_equipments WHERE id = ?", sword)));
 		Assert.Equal(200, DRData.DRDataManager.Instance.EconomyManager.Gold);
 	}
 

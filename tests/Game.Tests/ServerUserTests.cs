@@ -57,7 +57,7 @@ public class ServerUserTests : IClassFixture<ServerFixture>
 
 		// the server keeps it: the next home data carries it
 		Assert.True(Home());
-		Assert.Equal(Uri.EscapeDataString("Hello, all"), Scalar("SELECT comment FROM users WHERE id = " + DRDataUserManager.PlayerID));
+		Assert.Equal(Uri.EscapeDataString("Hello, all"), Scalar("SELECT comment FROM users WHERE id = ?", DRDataUserManager.PlayerID));
 	}
 
 	[Fact]
@@ -68,7 +68,7 @@ public class ServerUserTests : IClassFixture<ServerFixture>
 		Assert.True(Run(ok => Ctrl<DRPutTutorialInitialUnitNetworkCtrl>(ECommunicationType.PutTutorialInitialUnit)
 			.Init(EInitialUnitsType.Water, Event(ok))));
 		Assert.Equal(new long[] { 2001, 1001 }, DRDataManager.Instance.UnitManager.GetPlayerParty(1).PlayerUnitList.ConvertAll(unit => unit.ID).ToArray());
-		Assert.Equal(2L, Convert.ToInt64(Scalar("SELECT trademark FROM users WHERE id = " + DRDataUserManager.PlayerID)));
+		Assert.Equal(2L, Convert.ToInt64(Scalar("SELECT trademark FROM users WHERE id = ?", DRDataUserManager.PlayerID)));
 
 		Assert.True(Run(ok => Ctrl<DRPutTutorialNetworkCtrl>(ECommunicationType.PutTutorial).Init(ETutorialProgress.Progress02, 1500, Event(ok))));
 
@@ -84,9 +84,9 @@ public class ServerUserTests : IClassFixture<ServerFixture>
 
 		Assert.True(Home());
 		Assert.Equal((long)ETutorialProgress.Finished, Convert.ToInt64(Scalar("SELECT progress FROM user_tutorials")));
-		Assert.NotEqual(DBNull.Value, Scalar("SELECT tutorial_ended_at FROM users WHERE id = " + DRDataUserManager.PlayerID));
+		Assert.NotEqual(DBNull.Value, Scalar("SELECT tutorial_ended_at FROM users WHERE id = ?", DRDataUserManager.PlayerID));
 		Assert.Equal(102L, Convert.ToInt64(Scalar("SELECT unit_id FROM user_units WHERE id IN (SELECT user_unit_id FROM user_party_units WHERE user_party_id = " +
-			"(SELECT current_user_party_id FROM users WHERE id = " + DRDataUserManager.PlayerID + "))")));
+			"(SELECT current_user_party_id FROM users WHERE id = ?))", DRDataUserManager.PlayerID)));
 	}
 
 	[Fact]
