@@ -21,7 +21,7 @@ namespace GameServerStandIn
 			On("get", "gachas/winners", (user, request, ids) => Success(new Dictionary<string, object> { { "winner_users", winners.ToArray() } }));
 		}
 
-		/// <summary>The users column that a gacha's consume_type (DRData.EConsumeType) spends.</summary>
+		/// <summary>The users column that a consume_type (DRData.EConsumeType) of a gacha or a shop exchange spends.</summary>
 		static readonly Dictionary<long, string> ConsumeColumns = new Dictionary<long, string> {
 			{ 2, "magic_stone_amount" }, { 3, "friend_point" }, { 6, "gold_amount" }, { 7, "stamina" }, { 8, "magic_coin_amount" }, { 9, "ring_amount" } };
 

@@ -1,6 +1,6 @@
 // Stands in for the game server's other routes: the title banners (an optional banners.csv of the master folder: url,
-// resource_path), the secret questions (the settings' secret_question), the options, the account transfer, the video and
-// SNS reports and the sports day ranking. The state holds no sports day points, so every user stands at 0.
+// resource_path), the secret questions (the settings' secret_question), the options, the account transfer and the sports day
+// ranking. The state holds no sports day points, so every user stands at 0.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json;
@@ -24,10 +24,6 @@ namespace GameServerStandIn
 			On("put", "user_transfer", PutTransfer);
 			On("put", "user/shifted", Shift);
 			On("post", "user_transfer/backup_support_mission_achieved", (user, request, ids) => { Transfer(user)["backup_support_mission_achieved"] = true; return Success(null); });
-			// reports that the server only takes note of (EmptyResponse)
-			On("post", "videos/uploaded_information", (user, request, ids) => Success(null));
-			On("post", "videos/viewed_information", (user, request, ids) => Success(null));
-			On("post", "cooperation_incentives", (user, request, ids) => Success(null));
 			On("get", "event_sports_day/event/{id}", SportsDayRanking, plain: true);
 		}
 

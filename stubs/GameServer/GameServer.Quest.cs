@@ -91,8 +91,7 @@ namespace GameServerStandIn
 			if (quest == null || route == null) return NotFound("quest");
 			if (party == null || (assist != 0 && !usersById.ContainsKey(assist))) return NotFound(party == null ? "party" : "assist user");
 			long cost = Long(quest, "consumption_stamina");
-			if (Long(user.row, "stamina") < cost) return NotEnough("stamina");
-			user.row["stamina"] = Long(user.row, "stamina") - cost;
+			if (!Spend(user, "stamina", cost)) return NotEnough("stamina");
 			// 4: EQuestType.Gate, whose party goes out for the quest
 			if (Long(Master("quest_groups", Long(quest, "quest_group_id")), "kind") == 4)
 			{
@@ -153,11 +152,7 @@ namespace GameServerStandIn
 		Dictionary<string, object> PutQuestContinue(User user, JsonElement request, string[] ids)
 		{
 			if (SortieOf(user, ids[0]) == null) return NotFound("sortie");
-			long cost = Number(request, "consume_magic_stone_amount");
-			long stones = Long(user.row, "magic_stone_amount"), paid = Long(user.row, "paid_magic_stone_amount");
-			if (stones < cost) return NotEnough("magic stones");
-			user.row["paid_magic_stone_amount"] = paid - Math.Max(0, cost - (stones - paid));
-			user.row["magic_stone_amount"] = stones - cost;
+			if (!Spend(user, "magic_stone_amount", Number(request, "consume_magic_stone_amount"))) return NotEnough("magic stones");
 			return Success(new Dictionary<string, object> { { "user", new Dictionary<string, object> { { "id", user.id }, { "magic_stone_amount", user.row["magic_stone_amount"] } } } });
 		}
 

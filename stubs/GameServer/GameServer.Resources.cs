@@ -26,13 +26,7 @@ namespace GameServerStandIn
 			string root = Path.GetFullPath(downloadFolder) + Path.DirectorySeparatorChar;
 			string file = Path.GetFullPath(Path.Combine(root, Uri.UnescapeDataString(path)));
 			if (!file.StartsWith(root, StringComparison.Ordinal) || !File.Exists(file)) return false;
-
-			byte[] bytes = File.ReadAllBytes(file);
-			ctx.Response.StatusCode = 200;
-			ctx.Response.ContentType = "application/octet-stream";
-			ctx.Response.ContentLength64 = bytes.Length;
-			ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
-			ctx.Response.OutputStream.Close();
+			Reply(ctx, 200, File.ReadAllBytes(file), "application/octet-stream");
 			return true;
 		}
 

@@ -33,10 +33,6 @@ namespace GameServerStandIn
 			{ 20, "max_yell_transmission_number" }, { 21, "max_sortie_number" }, { 22, "sortie_number_parts_amount" }, { 24, "ring_amount" },
 			{ 25, "magic_coin_amount" } };
 
-		/// <summary>The users column of each consume type (EConsumeType) that a shop exchange is paid with.</summary>
-		static readonly Dictionary<long, string> consumeColumns = new Dictionary<long, string> {
-			{ 2, "magic_stone_amount" }, { 3, "friend_point" }, { 6, "gold_amount" }, { 7, "stamina" }, { 8, "magic_coin_amount" }, { 9, "ring_amount" } };
-
 		partial void RegisterShopRoutes()
 		{
 			On("get", "user_presents", (user, request, ids) => Success(PresentBox(user, new Dictionary<string, object> { { "user_collabo_serial_codes", new object[0] } })));
@@ -205,7 +201,8 @@ namespace GameServerStandIn
 		}
 
 		/// <summary>The receipt (WebApi.PutMagicStonePaymentComplete): for a draft of the user whose payment was reported successful and
-		/// whose product the receipt names, the item's sets are given, its stones as paid stones, and the draft is done.</summary>
+		/// whose product the receipt names, the item's sets are given, its stones as paid stones, and the draft is done. The receipt's
+		/// reader takes the stones from the data's dpoint (PostReceiptController.Apply), not from the envelope's.</summary>
 		Dictionary<string, object> CompletePurchase(User user, JsonElement request, string[] ids)
 		{
 			var draft = user.Find("magic_stone_drafts", long.Parse(ids[0]));
@@ -229,7 +226,7 @@ namespace GameServerStandIn
 		Dictionary<string, object> BeginExchange(User user, JsonElement request, string[] ids)
 		{
 			var item = Master("shop_items", long.Parse(ids[0]));
-			if (item == null || !consumeColumns.ContainsKey(Long(item, "consume_type"))) return NotFound("shop item");
+			if (item == null || !ConsumeColumns.ContainsKey(Long(item, "consume_type"))) return NotFound("shop item");
 			var exchange = Add(user, "shop_exchanges", new Dictionary<string, object> { { "id", nextRowId++ }, { "shop_item_id", item["id"] }, { "amount", Number(request, "amount") } });
 			return Success(new Dictionary<string, object> { { "transaction_id", exchange["id"] } });
 		}
@@ -242,12 +239,10 @@ namespace GameServerStandIn
 			if (exchange == null) return NotFound("exchange");
 			var item = Master("shop_items", Long(exchange, "shop_item_id"));
 			long amount = Long(exchange, "amount");
-			string column = consumeColumns[Long(item, "consume_type")];
+			string column = ConsumeColumns[Long(item, "consume_type")];
 			long price = Long(item, "consume_amount") * amount;
-			if (Long(user.row, column) < price) return NotEnough(column);
+			if (!Spend(user, column, price)) return NotEnough(column);
 			user.Rows("shop_exchanges").Remove(exchange);
-			user.row[column] = Long(user.row, column) - price;
-			user.row["paid_magic_stone_amount"] = Math.Min(Long(user.row, "paid_magic_stone_amount"), Long(user.row, "magic_stone_amount"));
 			var changes = Changes("user_parties");
 			foreach (var set in MasterRows("shop_item_sets").Where(s => Long(s, "shop_item_id") == Long(item, "id")))
 			{

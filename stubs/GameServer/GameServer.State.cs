@@ -298,10 +298,15 @@ namespace GameServerStandIn
 				User other = usersById[Long(f, "friend_user_id")];
 				return new Dictionary<string, object> { { "user", Row("users", other.row) }, { "user_friend", Row("user_friends", f) }, { "leader_units", LeaderUnits(other) } };
 			}).ToArray();
-			var pending = usersById.Values.SelectMany(other => other.Rows("user_friend_requests").Where(r => Long(r, "requested_user_id") == user.id).Select(r =>
-				new Dictionary<string, object> { { "user_friend_request", Row("user_friend_requests", r) }, { "user", Row("users", other.row) },
-					{ "leader_units", LeaderUnits(other) }, { "user_equipment", string.Empty } })).ToArray();
+			var pending = usersById.Values.SelectMany(other => other.Rows("user_friend_requests").Where(r => Long(r, "requested_user_id") == user.id).Select(r => FriendRequest(r, other))).ToArray();
 			return new Dictionary<string, object> { { "user_friends", friends }, { "pending_user_friend_requests", pending } };
+		}
+
+		/// <summary>A friend request with the other user's users row and leader units, as the replies list it.</summary>
+		Dictionary<string, object> FriendRequest(Dictionary<string, object> request, User other)
+		{
+			return new Dictionary<string, object> { { "user_friend_request", Row("user_friend_requests", request) }, { "user", Row("users", other.row) },
+				{ "leader_units", LeaderUnits(other) }, { "user_equipment", string.Empty } };
 		}
 
 		/// <summary>The assist lists of a reply: every friend is a helper that has not given its points yet; no other users.</summary>
@@ -326,11 +331,8 @@ namespace GameServerStandIn
 			foreach (string table in tables) data[table] = Rows(user, table);
 			data["user"] = Row("users", user.row);
 			data["user_tutorial"] = Row("user_tutorials", user.Rows("user_tutorials")[0]);
-			data["user_friend_requests"] = new Dictionary<string, object> { { "requesting", user.Rows("user_friend_requests").Where(r => usersById.ContainsKey(Long(r, "requested_user_id"))).Select(r => {
-				User other = usersById[Long(r, "requested_user_id")];
-				return new Dictionary<string, object> { { "user_friend_request", Row("user_friend_requests", r) }, { "user", Row("users", other.row) },
-					{ "leader_units", LeaderUnits(other) }, { "user_equipment", string.Empty } };
-			}).ToArray() } };
+			data["user_friend_requests"] = new Dictionary<string, object> { { "requesting", user.Rows("user_friend_requests").Where(r => usersById.ContainsKey(Long(r, "requested_user_id")))
+				.Select(r => FriendRequest(r, usersById[Long(r, "requested_user_id")])).ToArray() } };
 			Assists(user, data);
 			data["not_cleared_daily_quest_ids"] = new long[0];
 			data["cleared_daily_quest_ids"] = new long[0];

@@ -320,12 +320,7 @@ namespace GameServerStandIn
 		{
 			var unit = user.Find("user_units", long.Parse(ids[0], CultureInfo.InvariantCulture));
 			if (unit == null) return NotFound("user unit");
-			long cost = SettingNumber("economy_status_point_reset_cost");
-			long stones = Long(user.row, "magic_stone_amount");
-			long paid = Long(user.row, "paid_magic_stone_amount");
-			if (stones < cost) return NotEnough("magic stones");
-			user.row["paid_magic_stone_amount"] = Math.Min(paid, stones - cost);
-			user.row["magic_stone_amount"] = stones - cost;
+			if (!Spend(user, "magic_stone_amount", SettingNumber("economy_status_point_reset_cost"))) return NotEnough("magic stones");
 			unit["status_point"] = Long(unit, "status_point") + Long(unit, "hp_plus") + Long(unit, "attack_plus") + Long(unit, "recovery_plus");
 			unit["hp_plus"] = unit["attack_plus"] = unit["recovery_plus"] = 0;
 			return Success(new Dictionary<string, object> { { "user", Row("users", user.row) }, { "user_unit", Row("user_units", unit) } });
@@ -394,8 +389,7 @@ namespace GameServerStandIn
 				double left = scheduled is DateTime ? ((DateTime)scheduled - ServerTime()).TotalSeconds : 0;
 				long seconds = SettingNumber(setting + "_seconds");
 				long cost = left <= 0 || seconds <= 0 ? 0 : (long)Math.Ceiling(left / seconds) * SettingNumber(setting);
-				if (Long(user.row, column) < cost) return NotEnough(force == 1 ? "gold" : "magic coins");
-				user.row[column] = Long(user.row, column) - cost;
+				if (!Spend(user, column, cost)) return NotEnough(force == 1 ? "gold" : "magic coins");
 			}
 
 			var quest = Master("quests", Long(party, "sortie_quest_id"));

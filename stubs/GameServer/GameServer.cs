@@ -222,11 +222,6 @@ namespace GameServerStandIn
 				Reply(ctx, 200, Encrypted(Error("AE_LS", "session lost")));
 				return;
 			}
-			if (route == null)
-			{
-				Reply(ctx, 200, Encrypted(Success(null)));
-				return;
-			}
 
 			Dictionary<string, object> content;
 			lock (stateLock)
@@ -240,7 +235,7 @@ namespace GameServerStandIn
 				}
 				else
 				{
-					content = routes[route](user, request, ids);
+					content = route == null ? Success(null) : routes[route](user, request, ids);
 					// every success carries the stones: the client sets its free and paid stones from it (NetworkBase.UpdateMagicStones)
 					if (content.TryGetValue("code", out object code) && Equals(code, 1)) content["dpoint"] = Stones(user);
 					if (transaction != null)
@@ -419,9 +414,13 @@ namespace GameServerStandIn
 
 		static void Reply(HttpListenerContext ctx, int status, string json)
 		{
-			byte[] bytes = Encoding.UTF8.GetBytes(json);
+			Reply(ctx, status, Encoding.UTF8.GetBytes(json), "application/json");
+		}
+
+		static void Reply(HttpListenerContext ctx, int status, byte[] bytes, string contentType)
+		{
 			ctx.Response.StatusCode = status;
-			ctx.Response.ContentType = "application/json";
+			ctx.Response.ContentType = contentType;
 			ctx.Response.ContentLength64 = bytes.Length;
 			ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
 			ctx.Response.OutputStream.Close();
