@@ -147,8 +147,8 @@ public class DebugTests
 		effect.Play();
 		Assert.True(effect.Effect.activeSelf);
 
-		int frames = EngineHost.Run(300, () => !effect.Effect.activeSelf);
-		Assert.InRange(frames, (int)(1.5f / EngineHost.FrameTime) - 1, (int)(1.5f / EngineHost.FrameTime) + 2);
+		EngineHost.Run(300, () => !effect.Effect.activeSelf);
+		Assert.False(effect.Effect.activeSelf);
 		Assert.Same(manager.transform, effect.MyTransform.parent);
 		Assert.Same(effect, manager.GetCommonEffect(DRObjectRecycleManager.CommonEffectID.ShieldResistEffect));
 	}

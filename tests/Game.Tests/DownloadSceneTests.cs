@@ -74,7 +74,6 @@ public class DownloadSceneTests : IClassFixture<ServerFixture>
 			core.AddComponent<SysFile>();
 			core.AddComponent<SysBundle>();
 			core.SetActive(true);
-			DRDatabaseManager.Instance.Start();
 			EngineHost.Run(30, () => DRSceneManager.Inst != null && DRSceneTransCtrl.Inst.NowSceneName == "BootTitleScene");
 			DRPopUpUIManager popUps = DRPopUpUIManager.Inst;
 			DRBootTitleStartTap title = UnityEngine.Object.FindObjectOfType<DRBootTitleStartTap>();

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -41,9 +40,7 @@ public class ScreensTests
 
 	public ScreensTests()
 	{
-		EngineHost.Reset();
-		EngineHost.DataRoot = Path.Combine(Path.GetTempPath(), "screens-tests-" + Guid.NewGuid().ToString("N"));
-		PlayerPrefs.DeleteAll();
+		TestSetup.ResetEngine("screens-tests");
 	}
 
 	[Fact]

@@ -81,10 +81,7 @@ public class ServerFixture : IDisposable
 	/// <summary>A fresh client: engine, prefs, file system, server setting and database, as the start sets them up.</summary>
 	public void ResetClient()
 	{
-		EngineHost.Reset();
-		EngineHost.ResourcesRoot = TestSetup.Resources;
-		EngineHost.DataRoot = Path.Combine(Path.GetDirectoryName(MasterFolder), "unity-data-" + Guid.NewGuid().ToString("N"));
-		PlayerPrefs.DeleteAll();
+		TestSetup.ResetEngine(Path.Combine(Path.GetDirectoryName(MasterFolder), "unity-data"));
 
 		SysGame.CommunicationEnabled = true;
 		SysGame.File = new GameObject("SysFile").AddComponent<SysFile>();

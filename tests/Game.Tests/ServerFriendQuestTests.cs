@@ -19,8 +19,11 @@ public class ServerFriendQuestTests : IClassFixture<ServerFixture>
 	public ServerFriendQuestTests(ServerFixture server)
 	{
 		this.server = server;
-		// quest 101 (ServerFixture) gives reward set 7 on its first clear, and its treasure of group 21 that set too
-		server.WriteTable("rewards", "id,reward_set_id,parent_type,parent_id,amount\n1,7,1001,5,100\n");
+		// quest 101 (ServerFixture) gives reward set 7 on its first clear, and its treasure of group 21 that set too; exchange reward
+		// 4, for no souls, reward set 8: 30 stones
+		server.WriteTable("rewards", "id,reward_set_id,parent_type,parent_id,amount\n1,7,1001,5,100\n2,8,1001,7,30\n");
+		server.WriteTable("fragment_soul_exchange_rewards", "id,exchange_type,priority,reward_set_id,banner_id,consume_fragment_soul,max_exchange_count," +
+			"period_type,period_count\n4,1,1,8,1,0,3,0,1\n");
 		server.WriteTable("quest_treasures", "treasure_id,quest_id\n1,101\n");
 		server.WriteTable("treasures", "id,name,quest_id,quest_group_id,treasure_group_id\n1,'Gem',101,11,21\n");
 		server.WriteTable("treasure_groups", "id,name,description,reward_set_id\n21,'Gems','',7\n");
@@ -49,62 +52,101 @@ public class ServerFriendQuestTests : IClassFixture<ServerFixture>
 		return result;
 	}
 
-	[Fact]
-	public void Friends_are_found_requested_accepted_favoured_yelled_and_deleted_and_points_charged()
+	/// <summary>B, a user past the tutorial (searches and invitations show the other user's leader unit), and A, who finds B by its
+	/// invite code and asks to be friends on the found user's request pop-up; A's client stays on. A's and B's ids.</summary>
+	long[] Request(string name)
 	{
-		server.WriteTable("settings", SETTINGS + "'max_friend_point_charge','100'\n'friend_point_recovery_second','60'\n'sender_stamina_recovery_value','5'\n");
-		// B's unit (searches and invitations show the other user's leader unit) comes from the tutorial
-		Assert.True(server.NewUser("friend-b"));
+		Assert.True(server.NewUser(name + "-b"));
 		long b = DRDataUserManager.PlayerID;
 		string code = Users.Player.InviteCode;
-
-		// A finds B, asks to be friends on the found user's request pop-up (the request joins A's sent requests) and registers
-		// B's invitation
-		Assert.True(server.StartAs("friend-a"));
-		long a = DRDataUserManager.PlayerID;
+		Assert.True(server.StartAs(name + "-a"));
 		CommonUI();
 		DRPopUpRequestFriendUserManager popUp = Add<DRPopUpRequestFriendUserManager>(null, "PopUpRequestFriendUser");
 		Set(popUp, "PlayerData", Search(code));
 		DRPopUpRequestFriendUserUtility.IsRequestSuccess = false;
 		popUp.OnRegistrationButtonClick();
 		EngineHost.Run(3000, () => DRPopUpRequestFriendUserUtility.IsRequestSuccess);
-		Assert.Equal(b, Assert.Single(Users.FriendRequestIncomingList).Player.ID);
-		Assert.Equal(b, Convert.ToInt64(Scalar("SELECT requested_user_id FROM user_friend_requests WHERE user_id = ?", a)));
-		Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT friend_pending_amount FROM users WHERE id = ?", b)));
+		return new[] { DRDataUserManager.PlayerID, b };
+	}
+
+	/// <summary>A's request (Request) accepted by B from its home data, then B's client started again, A's friend now; the game
+	/// has no controller for the answer, so its template goes out as it is. A's and B's ids.</summary>
+	long[] Friends(string name)
+	{
+		long[] ids = Request(name);
+		Assert.True(server.StartAs(name + "-b"));
+		var accept = new WWWTemplete.UserFriendsRequestAccept();
+		WWW www = accept.GetWWW(Users.FriendRequestOutgoingList[0].ID);
+		EngineHost.Run(3000, () => www.isDone);
+		Assert.True(accept.DeserializeJSON(www).isOk<PutFriendRequestAccept>());
+		Assert.True(server.StartAs(name + "-b"));
+		return ids;
+	}
+
+	[Fact]
+	public void A_friend_request_from_the_found_users_pop_up_reaches_the_other_user()
+	{
+		long[] ids = Request("request");
+		Assert.Equal(ids[1], Assert.Single(Users.FriendRequestIncomingList).Player.ID);
+		Assert.Equal(ids[1], Convert.ToInt64(Scalar("SELECT requested_user_id FROM user_friend_requests WHERE user_id = ?", ids[0])));
+		Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT friend_pending_amount FROM users WHERE id = ?", ids[1])));
+		Assert.True(server.StartAs("request-b"));
+		Assert.Equal(ids[0], Assert.Single(Users.FriendRequestOutgoingList).Player.ID);
+	}
+
+	[Fact]
+	public void An_invitation_code_registers_its_inviter()
+	{
+		Assert.True(server.NewUser("inviter"));
+		long b = DRDataUserManager.PlayerID;
+		string code = Users.Player.InviteCode;
+		Assert.True(server.StartAs("invited"));
 		DRDataPlayer inviter = null;
 		Assert.True(Run(ok => Ctrl<DRPostUserInviteRegistNetworkCtrl>(ECommunicationType.PostUserInviteRegistNetwork)
 			.Init(code, new DRNetworkEvent<DRDataPlayer> { OnSuccess = p => { inviter = p; ok(); } })));
 		Assert.Equal(b, inviter.ID);
 		Assert.True(Users.Player.InviteFlag);
+	}
 
-		// B's home data holds A's request; the game has no controller for the answer, so its template goes out as it is
-		Assert.True(server.StartAs("friend-b"));
-		Assert.Equal(a, Assert.Single(Users.FriendRequestOutgoingList).Player.ID);
-		var accept = new WWWTemplete.UserFriendsRequestAccept();
-		WWW www = accept.GetWWW(Users.FriendRequestOutgoingList[0].ID);
-		EngineHost.Run(3000, () => www.isDone);
-		Assert.True(accept.DeserializeJSON(www).isOk<PutFriendRequestAccept>());
-		Assert.True(Run(ok => Ctrl<DRPutUserFriendPointChargeNetworkCtrl>(ECommunicationType.PutUserFriendPointCharge).Init(Event(ok))));
-		Assert.Equal(100L, Convert.ToInt64(Scalar("SELECT friend_point FROM users WHERE id = ?", b)));
-
-		// now friends: B favours A, yells to A, then ends the friendship
-		Assert.True(server.StartAs("friend-b"));
+	[Fact]
+	public void An_accepted_request_makes_the_users_friends()
+	{
+		long a = Friends("accept")[0];
 		Assert.True(Users.FriendDict.ContainsKey(a));
+	}
+
+	[Fact]
+	public void A_friend_is_favoured()
+	{
+		long a = Friends("favourite")[0];
 		Assert.True(Run(ok => Ctrl<DRPutFriendFavoriteNetworkCtrl>(ECommunicationType.PutFriendFavorite)
 			.Init(a, DRPutFriendFavoriteNetworkCtrl.EState.Regist, Event(ok))));
 		Assert.True(Users.GetFriend(a).Favorite);
+	}
+
+	[Fact]
+	public void A_yell_to_a_friend_gives_the_settings_stamina()
+	{
+		server.WriteTable("settings", SETTINGS + "'sender_stamina_recovery_value','5'\n");
+		long a = Friends("yell")[0];
 		int stamina = Users.Player.Stamina;
 		Assert.True(Run(ok => Ctrl<DRPostFriendYellNetworkCtrl>(ECommunicationType.PostFriendYell).Init(a, Event(ok))));
 		Assert.True(Users.GetFriend(a).IsYellTransmited);
 		Assert.Equal(stamina + 5, Users.Player.Stamina);
+	}
+
+	[Fact]
+	public void An_ended_friendship_leaves_both_users()
+	{
+		long a = Friends("delete")[0];
 		Assert.True(Run(ok => Ctrl<DRDeleteFriendNetworkCtrl>(ECommunicationType.DeleteFriend).Init(a, Event(ok))));
 		Assert.False(Users.FriendDict.ContainsKey(a));
-		Assert.True(server.StartAs("friend-a"));
+		Assert.True(server.StartAs("delete-a"));
 		Assert.Empty(Users.FriendDict);
 	}
 
 	[Fact]
-	public void A_sortie_is_prepared_continued_and_cleared_and_its_treasure_group_completed()
+	public void A_sortie_is_prepared_and_cleared_and_its_treasure_group_completed()
 	{
 		Assert.True(server.NewUser("quest-a"));
 		DRBattleResumeManager.Delete();
@@ -114,7 +156,6 @@ public class ServerFriendQuestTests : IClassFixture<ServerFixture>
 		Assert.Equal(DRConstant.BattleResumeType.New, DRBattleResumeManager.BattleResumeType);
 		Assert.Equal(10101, DRDataManager.Instance.QuestManager.PlayerCurrentQuest.Route.ID);
 		Assert.Equal(7, Users.Player.Stamina);
-		Assert.True(Run(ok => Ctrl<DRPutQuestContinueNetworkCtrl>(ECommunicationType.PutQuestContinue).Init(101, 0, Event(ok))));
 
 		int presents = DRTemporaryGameData.Network.PresentCount;
 		DRPutQuestResultNetworkData result = Clear();
@@ -130,5 +171,17 @@ public class ServerFriendQuestTests : IClassFixture<ServerFixture>
 		Assert.True(Run(ok => Ctrl<DRPutTreasureGroupCompleteNetworkCtrl>(ECommunicationType.PutTreasureGroupComplete)
 			.Init(21, new DRNetworkEvent<List<DRDataPresent>> { OnSuccess = p => { got = p; ok(); } })));
 		Assert.Single(got);
+	}
+
+	[Fact]
+	public void A_continue_spends_the_stones_that_it_names()
+	{
+		// the exchange's 30 stones received from the present box
+		Assert.True(server.NewUser("continue"));
+		Assert.True(Run(ok => Ctrl<DRPutUserPresentReceiveNetworkCtrl>(ECommunicationType.PutUserPresentsReceive)
+			.Init(ExchangeSouls(4).ConvertAll(p => p.ID), new DRNetworkEvent<DRPutUserPresentReceiveNetworkCtrl.Result> { OnSuccess = r => ok() })));
+		Assert.True(Sortie(101));
+		Assert.True(Run(ok => Ctrl<DRPutQuestContinueNetworkCtrl>(ECommunicationType.PutQuestContinue).Init(101, 10, Event(ok))));
+		Assert.Equal(20, DRDataManager.Instance.EconomyManager.MagicStones);
 	}
 }

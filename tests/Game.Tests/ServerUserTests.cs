@@ -107,12 +107,16 @@ public class ServerUserTests : IClassFixture<ServerFixture>
 	}
 
 	[Fact]
-	public void Banners_options_secret_questions_and_the_transfer_registration_are_answered_and_applied()
+	public void The_title_banners_come_from_the_server()
 	{
 		Assert.True(Run(ok => Ctrl<DRGetAdvertisementNetworkCtrl>(ECommunicationType.GetAdvertisement).Init(Event(ok))));
 		Assert.True(DRTemporaryGameData.Advertisement.ViewTitleBanner);
 		Assert.Equal("banner/event", Assert.Single(DRTemporaryGameData.Advertisement.Banners).bannerPath);
+	}
 
+	[Fact]
+	public void The_winner_name_toggle_turns_its_option_off()
+	{
 		// the options screen's winner-name toggle: on (1) from the start, the tap turns it off
 		var options = new GameObject("Option").AddComponent<DROptionManager>();
 		options.RefDummyUserNameButtonSprite = new GameObject("Sprite").AddComponent<UISprite>();
@@ -120,10 +124,18 @@ public class ServerUserTests : IClassFixture<ServerFixture>
 		EngineHost.Run(3000, () => options.RefDummyUserNameButtonSprite.spriteName == "Option_Checkbox_Off");
 		Assert.True(Home());
 		Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT value FROM user_options WHERE option_id = 2")));
+	}
 
+	[Fact]
+	public void The_secret_questions_come_from_the_settings()
+	{
 		Assert.True(Run(ok => Ctrl<DRGetSecretQuestionsNetworkCtrl>(ECommunicationType.GetSecretQuestions).Init(Event(ok))));
 		Assert.Equal("First pet?", DRTemporaryGameData.AccountTransfer.SecretQuestionDict[1]);
+	}
 
+	[Fact]
+	public void A_transfer_registration_is_read_back()
+	{
 		DRPutMigrateRegistNetworkCtrl.Result registered = null;
 		var register = new DRNetworkEvent<DRPutMigrateRegistNetworkCtrl.Result>();
 		register.OnSuccess = r => registered = r;

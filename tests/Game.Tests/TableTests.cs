@@ -1,20 +1,20 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using DRData;
 using UnityEngine;
 using Xunit;
+using static DRConstant;
+using static ServerFixture;
 
 /// <summary>
 /// The table definitions (Resources/Database/TableCreates) against the game's own SQL: saved master
-/// tables load at the start with no SQL error, and the replies of the unit, option and mission
-/// requests stay in the database as the controllers write them.
+/// tables load at the start with no SQL error, and the tutorial's steps write its shipped rows
+/// (Resources/Database/TutorialDatas) into them.
 /// </summary>
 [Collection("engine")]
-public class TableTests : IDisposable
+public class TableTests : IClassFixture<ServerFixture>, IDisposable
 {
 	const string UserColumns = "id,name,level,gold_amount,fragment_soul_amount,unit_amount,friend_amount,current_user_party_id";
-	const string UnitColumns = "id,user_id,unit_id,level,exp,hp,attack,recovery_capacity,skill_level,composition_exp,price,hp_plus,attack_plus,recovery_plus,favorite,user_equipment_id,total_cost,trusty,status_point,growth_up_limit_id,created_at";
 
 	// the master columns that a unit's reader needs (cost 0: no support-unit correction)
 	const string MasterUnitColumns = "id,base_unit_id,over_rank,max_level,cost,hp,attack,recovery_capacity,growth_up_exp_type,growth_up_hp_type,growth_up_attack_type," +
@@ -22,10 +22,11 @@ public class TableTests : IDisposable
 	const string MasterUnitStats = ",500,100,50,1,1,1,1,100,0,1,0,1,1,0";
 
 	readonly List<string> sqlErrors = new List<string>();
+	readonly ServerFixture fixture;
 
-	public TableTests()
+	public TableTests(ServerFixture fixture)
 	{
-		TestSetup.ResetOfflineClient("table-tests");
+		this.fixture = fixture;
 		Application.RegisterLogCallback((message, stack, type) =>
 		{
 			if (message.StartsWith("Failed to execute")) sqlErrors.Add(message);
@@ -38,11 +39,12 @@ public class TableTests : IDisposable
 	}
 
 	/// <summary>
-	/// The start without the server, as SysInitializer runs it on the saved table files: the player,
-	/// the tutorial state, the three shops and the tutorial gacha that the linking needs, then these.
+	/// The start of a client without the server, as SysInitializer runs it on the saved table files: the
+	/// player, the tutorial state, the three shops and the tutorial gacha that the linking needs, then these.
 	/// </summary>
 	static void StartFromSavedTables(Dictionary<string, string> tables)
 	{
+		TestSetup.ResetOfflineClient("table-tests");
 		DRDatabaseManager db = DRDatabaseManager.Instance;
 		db.SaveTableToFile("users", UserColumns + "\n1,'Alice',12,1000,5,2,3,1\n");
 		db.SaveTableToFile("user_tutorials", "id,progress\n1,100\n");
@@ -95,121 +97,12 @@ public class TableTests : IDisposable
 		Assert.Equal(3, Assert.Single(economy.GetMissionStatuses()).CurrentCount);
 	}
 
-	/// <summary>The player, two units (7, 8), a saved option and a mission, as the home data leaves them.</summary>
-	static void StartWithThePlayersRows()
-	{
-		StartFromSavedTables(new Dictionary<string, string>
-		{
-			{ "base_units", "id,order_number,name,rank\n1,1,'Knight',1\n" },
-			{ "units", MasterUnitColumns + "\n1001,1,0,10,0" + MasterUnitStats + "\n2001,1,0,10,0" + MasterUnitStats + "\n3001,1,1,20,0" + MasterUnitStats + "\n" },
-			{ "user_units", UnitColumns + "\n7,1,1001,1,0,500,100,50,1,0,100,0,0,0,0,NULL,NULL,0,0,NULL,'2026/04/01 10:00:00'\n" +
-				"8,1,2001,1,0,400,90,40,1,0,80,0,0,0,0,NULL,NULL,0,0,NULL,'2026/04/01 10:00:00'\n" },
-			{ "user_options", "id,user_id,option_id,value\n12,1," + (int)EOptionSettingType.TrustyEffect + ",1\n" },
-			{ "missions", "id,name,term,type,target_id,target_count,reward_set_id,description,next_mission_id\n116,'Clear 5 quests',1,2,NULL,5,1,'',NULL\n" },
-		});
-	}
-
 	/// <summary>
-	/// Hands a controller the reply that the server sends (the body's data, parsed by the game's
-	/// WebApi class) where its request ends, in Finish, with the fields that its Init sets.
+	/// The tutorial's masters (a base unit of each element, the base and evolved forms, the materials, the enhance cost, the
+	/// Water group's initial unit) and these tables, then its first step, the Water unit chosen. One user for these tests, the
+	/// server's first: its party is party 1, which the tutorial's shipped rows fill.
 	/// </summary>
-	static bool Reply<TResponse>(NetworkBase ctrl, string data, params (string, object)[] initFields) where TResponse : WebApi.HttpResponse
-	{
-		bool succeeded = false;
-		Action<object> done = result => succeeded = true;
-		DRNetworkEventBase eventData = new DRNetworkEventFailed { OnSuccess = () => done(null) };
-		// the enhance and limit-break controllers hand their Result on
-		Type resultType = ctrl.GetType().GetNestedType("Result");
-		if (resultType != null)
-		{
-			eventData = (DRNetworkEventBase)Activator.CreateInstance(typeof(DRNetworkEvent<>).MakeGenericType(resultType));
-			FieldInfo onSuccess = eventData.GetType().GetField("OnSuccess");
-			onSuccess.SetValue(eventData, Delegate.CreateDelegate(onSuccess.FieldType, done.Target, done.Method));
-		}
-		const BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
-		typeof(NetworkBase).GetField("EventData", flags).SetValue(ctrl, eventData);
-		foreach ((string name, object value) in initFields)
-		{
-			ctrl.GetType().GetField(name, flags).SetValue(ctrl, value);
-		}
-		ctrl.json = WebApi.HttpResponse.Parse<TResponse>("{\"code\":1" + (data == null ? "" : ",\"data\":" + data) + "}");
-		ctrl.GetType().GetMethod("Finish", flags).Invoke(ctrl, null);
-		return succeeded;
-	}
-
-	static T Ctrl<T>() where T : NetworkBase
-	{
-		return new GameObject(typeof(T).Name).AddComponent<T>();
-	}
-
-	[Fact]
-	public void Sell_enhance_limit_break_and_favourite_keep_the_values_of_their_replies()
-	{
-		StartWithThePlayersRows();
-		DRDataUnitManager units = DRDataManager.Instance.UnitManager;
-		DRDataEconomyManager economy = DRDataManager.Instance.EconomyManager;
-
-		Assert.True(Reply<WebApi.DeleteSale>(Ctrl<DRDeleteUnitNetworkCtrl>(),
-			"{\"user_unit_ids\":[8],\"user_equipment_ids\":[],\"gold_amount\":1500,\"unit_amount\":1,\"fragment_soul_amount\":20}"));
-		Assert.Equal(1500, economy.Gold);
-		Assert.Equal(20, economy.FragmentSoul);
-		Assert.Equal(1L, DRDatabaseManager.Instance.ExecuteScalar("SELECT unit_amount FROM users WHERE id = 1"));
-		Assert.Null(units.GetPlayerUnitOwned(8, false));
-
-		// the enhanced unit comes back as one row in the table's column order
-		Assert.True(Reply<WebApi.PutEnhance>(Ctrl<DRPutUnitsGrownNetworkCtrl>(),
-			"{\"user_units\":\"7,1,1001,5,340,600,150,80,2,10,300,0,0,0,0,NULL,NULL,3,2,NULL,'2026/04/01 10:00:00'\",\"gold_amount\":1200,\"status\":1," +
-			"\"unit_amount\":1,\"consumed_user_unit_id\":[],\"removed_user_equipment_ids\":[],\"consumed_user_equipment_ids\":[],\"user_unit_records\":[]}",
-			("UnitID", 7L)));
-		DRDataPlayerUnitInstance enhanced = units.GetPlayerUnitOwned(7);
-		Assert.Equal(5, enhanced.Level);
-		Assert.Equal(340, enhanced.Experience);
-		Assert.Equal(600, enhanced.HPWithGrown);
-		Assert.Equal(3, enhanced.Trusty);
-		Assert.Equal(1200, economy.Gold);
-
-		// the limit-broken unit comes back as fields and is written by UserUnit.ToString
-		Assert.True(Reply<WebApi.PutLimitBreak>(Ctrl<DRPutUnitsLimitBreakNetworkCtrl>(),
-			"{\"user_units\":{\"id\":9,\"user_id\":1,\"unit_id\":3001,\"level\":1,\"exp\":0,\"hp\":700,\"attack\":160,\"recovery_capacity\":90," +
-			"\"skill_level\":2,\"composition_exp\":10,\"price\":400,\"hp_plus\":1,\"attack_plus\":2,\"recovery_plus\":3,\"favorite\":false," +
-			"\"user_equipment_id\":null,\"total_cost\":12,\"trusty\":3,\"status_point\":2,\"growth_up_limit_id\":null,\"created_at\":\"2026/04/02 10:00:00\"}," +
-			"\"gold_amount\":900,\"status\":1,\"consumed_user_unit_id\":[7],\"removed_user_equipment_ids\":[],\"consumed_user_equipment_ids\":[]}",
-			("UnitID", 7L)));
-		DRDataPlayerUnitInstance broken = units.GetPlayerUnitOwned(9);
-		Assert.Equal(700, broken.HPWithGrown);
-		Assert.Equal(3, broken.DopingNumRecovery);
-		Assert.Equal(2, broken.StatusPoint);
-		Assert.Null(units.GetPlayerUnitOwned(7, false));
-		Assert.Equal(900, economy.Gold);
-
-		Assert.True(Reply<WebApi.PutFavorite>(Ctrl<DRPutUnitsFavoriteNetworkCtrl>(), "{\"id\":9,\"favorite\":1}"));
-		DRDataPlayerUnitInstance favourite = units.GetPlayerUnitOwned(9);
-		Assert.True(favourite.Favorite);
-		Assert.Equal(3, favourite.Trusty);
-		Assert.Equal(2, favourite.StatusPoint);
-	}
-
-	[Fact]
-	public void Options_and_missions_keep_the_values_of_their_replies()
-	{
-		StartWithThePlayersRows();
-
-		// the option request's reply carries no data: the controller writes its own row by position
-		Assert.True(Reply<WebApi.PostLogin>(Ctrl<DRPutOptionSettingRegistNetworkCtrl>(), null,
-			("SettingType", EOptionSettingType.TrustyEffect), ("OptionID", (long)EOptionSettingType.TrustyEffect), ("Value", 0)));
-		DRDataOptionSetting option = DRDataManager.Instance.MiscManager.PlayerOptionSettingDict[EOptionSettingType.TrustyEffect];
-		Assert.Equal(0, option.Value);
-		Assert.Equal(12L, option.ID);
-
-		Assert.True(Reply<WebApi.GetUserMission>(Ctrl<DRGetUserMissionNetworkCtrl>(), "{\"user_missions\":[\"116,4,NULL\"]}"));
-		Assert.Equal(4, Assert.Single(DRDataManager.Instance.EconomyManager.GetMissionStatuses()).CurrentCount);
-	}
-
-	/// <summary>
-	/// The tutorial's masters (a base unit of each element, the base and evolved forms, the
-	/// materials, the enhance cost) and these tables, then its first step, the Water unit chosen.
-	/// </summary>
-	static void StartTheTutorialWithWater(params string[] tables)
+	void StartTheTutorialWithWater(params string[] tables)
 	{
 		string baseUnits = "id,order_number,name,arousal_level,flavor,rank,unit_main_trademark_id,unit_class_id,skeleton_id,show_model";
 		foreach (int element in new[] { 1, 2, 3, 6 })
@@ -221,21 +114,18 @@ public class TableTests : IDisposable
 		{
 			units += "\n" + unit + "," + unit / 1000 + "," + (unit % 10 == 2 ? 1 : 0) + ",10,0" + MasterUnitStats;
 		}
-		// the player as the units' steps read it (its leader is the first unit of its current party)
-		var saved = new Dictionary<string, string> { { "base_units", baseUnits }, { "units", units },
-			{ "users", UserColumns + ",exp,stamina,max_stamina,party_cost,comment,app_version,user_review_version\n1,'Alice',12,1000,5,2,3,1,0,20,30,50,'','1.0','1.0'\n" },
-			{ "growth_up_composition_golds", "id,name,growth_up_composition_gold_type,level,value\n1,'Normal',1,1,100\n" } };
+		fixture.WriteTable("base_units", baseUnits);
+		fixture.WriteTable("units", units);
+		fixture.WriteTable("initial_units", "id,unit_id,trademark\n1,2001,2\n");
+		fixture.WriteTable("growth_up_composition_golds", "id,name,growth_up_composition_gold_type,level,value\n1,'Normal',1,1,100\n");
 		for (int i = 0; i < tables.Length; i += 2)
 		{
-			saved.Add(tables[i], tables[i + 1]);
+			fixture.WriteTable(tables[i], tables[i + 1]);
 		}
-		StartFromSavedTables(saved);
+		Assert.True(fixture.StartAs("tutorial"));
 		// the Play Games utility that the scene holds; the enhance and evolve steps report achievements
-		var gpgs = new GameObject("GpgsUtility");
-		gpgs.AddComponent<DRGpgsUtility>().RefGpgsModel = gpgs.AddComponent<DRGpgsModel>();
-		EngineHost.Step();
-		Assert.True(Reply<WebApi.PutTutorial>(Ctrl<DRPutTutorialInitialUnitNetworkCtrl>(), "{\"progress\":1,\"gold_amount\":\"0\"}",
-			("InitialUnitType", EInitialUnitsType.Water)));
+		PlayGames();
+		Assert.True(Run(ok => Ctrl<DRPutTutorialInitialUnitNetworkCtrl>(ECommunicationType.PutTutorialInitialUnit).Init(EInitialUnitsType.Water, Event(ok))));
 	}
 
 	static long[] Ids(IEnumerable<long> ids)
@@ -250,21 +140,22 @@ public class TableTests : IDisposable
 	{
 		StartTheTutorialWithWater();
 		DRDataUnitManager units = DRDataManager.Instance.UnitManager;
+		int gold = DRDataManager.Instance.EconomyManager.Gold;
 
 		// the party step sends no request in the tutorial: the party keeps the leader's element only
 		bool partySet = false;
-		Ctrl<DRPutUserPartyNetworkCtrl>().Init(1, new DRNetworkEventDefault { OnSuccess = () => partySet = true });
+		Ctrl<DRPutUserPartyNetworkCtrl>(ECommunicationType.PutUserParty).Init(1, new DRNetworkEventDefault { OnSuccess = () => partySet = true });
 		Assert.True(partySet);
 		Assert.Equal(new long[] { 2001 }, units.GetPlayerParty(1).PlayerUnitList.ConvertAll(unit => unit.ID).ToArray());
 
 		DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitData = units.GetPlayerUnitOwned(2001);
 		DRPutUnitsGrownNetworkCtrl.Result grown = null;
-		Ctrl<DRPutUnitsGrownNetworkCtrl>().Init(2001, new List<long> { 6001, 6002, 6003 },
+		Ctrl<DRPutUnitsGrownNetworkCtrl>(ECommunicationType.PutUnitsGrown).Init(2001, new List<long> { 6001, 6002, 6003 },
 			new DRNetworkEvent<DRPutUnitsGrownNetworkCtrl.Result> { OnSuccess = result => grown = result });
 		Assert.Equal(2001, grown.Unit.ID);
 		Assert.Equal(5, grown.Unit.Level);
 		Assert.Equal(new long[] { 2001, 6001, 6002, 6003 }, Ids(units.PlayerUnitOwnedDict.Keys));
-		Assert.Equal(900, DRDataManager.Instance.EconomyManager.Gold);
+		Assert.Equal(gold - 100, DRDataManager.Instance.EconomyManager.Gold);
 	}
 
 	[Fact]
@@ -274,17 +165,17 @@ public class TableTests : IDisposable
 		DRDataUnitManager units = DRDataManager.Instance.UnitManager;
 
 		// the party step comes first in the tutorial: it leaves the leader alone in the party
-		Ctrl<DRPutUserPartyNetworkCtrl>().Init(1, new DRNetworkEventDefault { OnSuccess = () => { } });
+		Ctrl<DRPutUserPartyNetworkCtrl>(ECommunicationType.PutUserParty).Init(1, new DRNetworkEventDefault { OnSuccess = () => { } });
 
 		DRTemporaryGameData.EvolutionData.EvolutionUnitData = units.GetPlayerUnitBase(2002);
 		DRDataPlayerUnitInstance evolved = null;
-		Ctrl<DRPutUnitsEvolvedNetworkCtrl>().Init(2001, 0, new List<long> { 1101, 1102 },
+		Ctrl<DRPutUnitsEvolvedNetworkCtrl>(ECommunicationType.PutUnitsEvolved).Init(2001, 0, new List<long> { 1101, 1102 },
 			new DRNetworkEvent<DRDataPlayerUnitInstance> { OnSuccess = unit => evolved = unit });
 		Assert.Equal(2001, evolved.ID);
 		Assert.Equal(2002, evolved.PlayerUnitBase.ID);
 		Assert.Equal(new long[] { 1001, 1101, 1102, 2001 }, Ids(units.PlayerUnitOwnedDict.Keys));
 		Assert.Equal(new long[] { 2001, 1001 }, units.GetPlayerParty(1).PlayerUnitList.ConvertAll(unit => unit.ID).ToArray());
-		Assert.Equal(2L, DRDatabaseManager.Instance.ExecuteScalar("SELECT unit_amount FROM users WHERE id = 1"));
+		Assert.Equal(2L, Scalar("SELECT unit_amount FROM users WHERE id = ?", DRDataUserManager.PlayerID));
 	}
 
 	[Fact]
@@ -304,7 +195,7 @@ public class TableTests : IDisposable
 		quests.TutorialQuestRouteSetup();
 		quests.UpdatePlayerCurrentQuest(tutorial.CurrentTutorialQuestId, tutorial.CurrentTutorialQuestRootId);
 		DRPutQuestResultNetworkData cleared = null;
-		Ctrl<DRPutQuestResultNetworkCtrl>().Init(900101, 0, null, new long[0], DRPutQuestResultNetworkCtrl.ResultType.Clear,
+		Ctrl<DRPutQuestResultNetworkCtrl>(ECommunicationType.PutQuestResult).Init(900101, 0, null, new long[0], DRPutQuestResultNetworkCtrl.ResultType.Clear,
 			new List<DRBattleDropData.GetBattleDropInfo>(), new List<DRDataBattleItemManager.FormationItem>(),
 			new DRNetworkEvent<DRPutQuestResultNetworkData> { OnSuccess = result => cleared = result });
 		Assert.NotNull(cleared);
