@@ -10,7 +10,15 @@
 // - a clear gives the route's waves' exp, one of the quest's first quest_treasures row's treasure, and on the first clear
 //   the quest's reward set as presents (a gate quest: as the party's possessions); the gold is the request's; the level
 //   does not change;
-// - a quest group is cleared when every quest of it has been cleared.
+// - a quest group is cleared when every quest of it has been cleared;
+// - a main quest (its group's kind 1) opens once its previous_quest_id has a clear and the quest of each
+//   quest_open_conditions row of its quest_open_condition_set_id has that row's clear_count (with no such conditions: at
+//   once). The home data of a user whose tutorial has ended and each clear open what may open; a clear answers the opened
+//   quests. An opened quest's user_quests row has clear count -1 (the client shows it New) until its first sortie, which
+//   makes it 0;
+// - a clear raises the trust of each unit of the sortie's party by the quest's trusty, to at most 9999
+//   (DRDataTrusty.MAX_POINT), and gives the unit as many status points as trust it gained; the trusties rows whose point
+//   the trust passes report their unlock_function.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -79,6 +87,44 @@ namespace GameServerStandIn
 				{ "user_id", user.id }, { "quest_group_id", questGroupId }, { "clear", 0 }, { "entried_ranking_quest_id", null }, { "special_quest_point", 0 } });
 		}
 
+		/// <summary>Opens the main quests that may open now and that the user has no row of (see the file's top): each gets its
+		/// user_quests row, with clear count -1, and its group its user_quest_groups row. The opened quests' rows.</summary>
+		List<Dictionary<string, object>> OpenQuests(User user)
+		{
+			Func<long, long> clears = id => Long(user.Rows("user_quests").FirstOrDefault(q => Long(q, "quest_id") == id), "clear_count");
+			// 1: EQuestType.Main
+			var groups = MasterRows("quest_groups").Where(g => Long(g, "kind") == 1).Select(g => Long(g, "id")).ToList();
+			var conditions = MasterRows("quest_open_conditions");
+			var opened = new List<Dictionary<string, object>>();
+			foreach (var quest in MasterRows("quests").Where(q => groups.Contains(Long(q, "quest_group_id"))))
+			{
+				long setId = Long(quest, "quest_open_condition_set_id");
+				if (user.Rows("user_quests").Any(q => Long(q, "quest_id") == Long(quest, "id"))) continue;
+				if (Value(quest, "previous_quest_id") != null && clears(Long(quest, "previous_quest_id")) < 1) continue;
+				if (setId != 0 && conditions.Any(c => Long(c, "set_id") == setId && clears(Long(c, "quest_id")) < Long(c, "clear_count"))) continue;
+				var row = UserQuest(user, Long(quest, "id"));
+				row["clear_count"] = -1;
+				UserQuestGroup(user, Long(quest, "quest_group_id"));
+				opened.Add(row);
+			}
+			return opened;
+		}
+
+		/// <summary>The trust that a clear of the quest gives each unit of the party, in the party's order (see the file's top), each
+		/// as the client's PutQuestResult.TrustyData reads it: "user unit id,trust,status points gained,unlocked functions".</summary>
+		List<string> Trusties(User user, long partyId, Dictionary<string, object> quest)
+		{
+			var ranks = MasterRows("trusties");
+			return user.Rows("user_party_units").Where(p => Long(p, "user_party_id") == partyId).OrderBy(p => Long(p, "order_number")).Select(p => {
+				var unit = user.Find("user_units", Long(p, "user_unit_id"));
+				long before = Long(unit, "trusty"), after = Math.Min(9999, before + Long(quest, "trusty"));
+				unit["trusty"] = after;
+				unit["status_point"] = Long(unit, "status_point") + after - before;
+				var unlocks = ranks.Where(r => before < Long(r, "point") && Long(r, "point") <= after && Value(r, "unlock_function") != null).Select(r => Long(r, "unlock_function"));
+				return string.Join(",", unit["id"], after, after - before, string.Join(" ", unlocks));
+			}).ToList();
+		}
+
 		/// <summary>The sortie of the quest {id} (WebApi.PostQuestPrepare): the stamina, the user's quest and quest group rows,
 		/// the helper's unit record, the party, the route and each wave's drops.</summary>
 		Dictionary<string, object> PostQuestPrepare(User user, JsonElement request, string[] ids)
@@ -116,8 +162,10 @@ namespace GameServerStandIn
 					{ "drop_enemies", enemies.Select(e => new Dictionary<string, object> { { "drop", Long(e, "drop_unit") }, { "wave_enemy_id", Long(e, "id") }, { "doping", string.Empty } }).ToArray() },
 					{ "drop_equipments", new object[0] }, { "drop_items", new object[0] } };
 			}).ToArray();
+			var userQuest = UserQuest(user, questId);
+			if (Long(userQuest, "clear_count") < 0) userQuest["clear_count"] = 0;
 			var data = new Dictionary<string, object> {
-				{ "user", Row("users", user.row) }, { "user_quest", Row("user_quests", UserQuest(user, questId)) },
+				{ "user", Row("users", user.row) }, { "user_quest", Row("user_quests", userQuest) },
 				{ "user_unit_record", record == null ? string.Empty : Row("user_unit_records", record) },
 				{ "user_quest_group", Row("user_quest_groups", UserQuestGroup(user, Long(quest, "quest_group_id"))) },
 				{ "user_parties", Row("user_parties", party) }, { "user_quest_history_id", nextQuestHistoryId++ }, { "quest_route_id", routeId },
@@ -193,7 +241,7 @@ namespace GameServerStandIn
 		}
 
 		/// <summary>The result of the sortie of the quest {id} (WebApi.PutQuestResult): gold, dropped units, and on a clear the
-		/// exp, the clear count, the treasure and the first clear's presents.</summary>
+		/// exp, the clear count, the treasure, the first clear's presents, the quests it opens and the party's trust.</summary>
 		Dictionary<string, object> PutQuestResult(User user, JsonElement request, string[] ids)
 		{
 			Sortie sortie = SortieOf(user, ids[0]);
@@ -204,6 +252,8 @@ namespace GameServerStandIn
 			var records = new List<string>();
 			var units = DroppedUnits(user, sortie, request, records);
 			var presents = new List<string>();
+			var opened = new List<Dictionary<string, object>>();
+			var trusties = new List<string>();
 			Dictionary<string, object> treasure = null, treasureGroup = null;
 			// 1: DRPutQuestResultNetworkCtrl.ResultType.Clear
 			if (Number(request, "cleared") == 1)
@@ -211,6 +261,8 @@ namespace GameServerStandIn
 				List<long> waves = RouteWaves(sortie.routeId);
 				user.row["exp"] = Long(user.row, "exp") + MasterRows("waves").Where(w => waves.Contains(Long(w, "id"))).Sum(w => Long(w, "exp"));
 				if (ClearQuest(user, sortie.questId, request)) presents = AddPresents(user, Long(quest, "reward_set_id"));
+				opened = OpenQuests(user);
+				trusties = Trusties(user, sortie.partyId, quest);
 				var found = Master("treasures", Long(MasterRows("quest_treasures").FirstOrDefault(t => Long(t, "quest_id") == sortie.questId), "treasure_id"));
 				if (found != null)
 				{
@@ -225,16 +277,18 @@ namespace GameServerStandIn
 			var none = new string[0];
 			return Success(new Dictionary<string, object> {
 				{ "user", Row("users", user.row) }, { "user_quest_group_special_point", null },
-				{ "user_quests", new[] { Row("user_quests", UserQuest(user, sortie.questId)) } },
+				{ "user_quests", new[] { UserQuest(user, sortie.questId) }.Concat(opened).Select(q => Row("user_quests", q)).ToArray() },
 				{ "user_units", units.Select(u => Row("user_units", u)).ToArray() }, { "user_unit_records", records.ToArray() },
 				{ "user_equipments", none }, { "user_equipment_records", none },
 				{ "user_treasure", treasure == null ? null : Row("user_treasures", treasure) },
 				{ "user_treasure_group", treasureGroup == null ? null : Row("user_treasure_groups", treasureGroup) },
 				{ "user_quest_reward_conditions", none }, { "new_user_parties", none }, { "new_user_party_units", none }, { "new_user_support_slot_units", none },
-				{ "user_quest_groups", new[] { Row("user_quest_groups", UserQuestGroup(user, Long(quest, "quest_group_id"))) } },
+				{ "user_quest_groups", new[] { quest }.Concat(opened.Select(q => Master("quests", Long(q, "quest_id")))).Select(q => Long(q, "quest_group_id")).Distinct()
+					.Select(g => Row("user_quest_groups", UserQuestGroup(user, g))).ToArray() },
 				{ "not_cleared_daily_quest_ids", new long[0] }, { "cleared_daily_quest_ids", new long[0] },
 				{ "drop_user_unit_ids", units.Select(u => Long(u, "id")).ToArray() }, { "drop_user_equipment_ids", new long[0] }, { "drop_items", none },
-				{ "user_battle_items", none }, { "user_tickets", none }, { "quest_tip_ids", new long[0] }, { "user_presents_count", presents.Count } });
+				{ "user_battle_items", none }, { "user_tickets", none }, { "quest_tip_ids", new long[0] }, { "user_presents_count", presents.Count },
+				{ "trusties", trusties.ToArray() } });
 		}
 
 		/// <summary>The result of a gate quest's sortie (WebApi.PostQuestPartyPossession): the party back, cleared or retired,

@@ -2,7 +2,8 @@
 // dictionaries by column name and answered in the client's SQL-value form, in the column order of the client's table
 // definition (Resources/Database/TableCreates/<table>.txt, read at run time). Master rows come from the master CSV folder.
 // A new user starts plain: level 1, 10 stamina, no gold, stones, points or units, one party, every option of the options
-// master on (1), tutorial progress 0. No master holds these starting values.
+// master on (1), tutorial progress 0. No master holds these starting values. Its party holds the support slots (empty) of
+// the support_slot_levels rows whose level its level has reached.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -70,6 +71,11 @@ namespace GameServerStandIn
 				{ "invite_code", (100000000L + user.id).ToString() }, { "max_yell_transmission_number", 0 }, { "yell_addition_current_day", 0 },
 				{ "magic_coin_feedback_count", 0 } };
 			foreach (var pair in values) user.row[pair.Key] = pair.Value;
+			foreach (var slot in MasterRows("support_slot_levels").Where(s => Long(s, "level") <= Long(user.row, "level")))
+			{
+				Add(user, "user_support_slot_units", new Dictionary<string, object> { { "user_unit_id", null }, { "user_party_id", party["id"] },
+					{ "slot_row_number", slot["slot_row_number"] }, { "slot_column_number", slot["slot_column_number"] } });
+			}
 			Add(user, "user_tutorials", new Dictionary<string, object> { { "id", user.id }, { "progress", 0 } });
 			foreach (var option in MasterRows("options"))
 			{
@@ -313,9 +319,11 @@ namespace GameServerStandIn
 		}
 
 		/// <summary>The home data of the user (WebApi.GetUser): its users row, its rows of every user table, the tutorial row, its
-		/// friend requests, and the friends in the reply's "friends".</summary>
+		/// friend requests, and the friends in the reply's "friends". A user whose tutorial has ended first gets the main quests
+		/// that may open (GameServer.Quest.cs).</summary>
 		Dictionary<string, object> Home(User user)
 		{
+			if (Value(user.row, "tutorial_ended_at") != null) OpenQuests(user);
 			string[] tables = { "user_units", "user_equipments", "user_unit_records", "user_equipment_records", "user_parties",
 				"user_party_possessions", "user_party_units", "user_tickets", "user_quests", "user_treasures", "user_options",
 				"user_login_board_bonuses", "user_login_total_bonuses", "user_quest_reward_conditions", "user_gachas",

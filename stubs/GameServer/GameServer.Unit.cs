@@ -19,6 +19,7 @@
 //   equipment with them.
 // - A party sent out comes back after its quest's consumption_stamina in hours (DRDataParty.SortieTime); its possessions then
 //   go to the present box.
+// - A party's save puts units only in the support slots that the party holds; the others stay locked.
 // - The used units are the user's "used_units" rows (quest_group_id, quest_id, user_unit_id) that the quest results keep.
 using System;
 using System.Collections.Generic;
@@ -331,8 +332,9 @@ namespace GameServerStandIn
 			return Success(new Dictionary<string, object> { { "user", Row("users", user.row) }, { "user_unit", Row("user_units", unit) } });
 		}
 
-		/// <summary>Parties and support slots (WebApi.PutUserParty): each party given gets its units in the order sent and its
-		/// slots; set_party_id becomes the current party.</summary>
+		/// <summary>Parties and support slots (WebApi.PutUserParty): each party given gets its units in the order sent and, in the
+		/// support slots that it holds, the units sent for them (a slot that it does not hold stays locked); set_party_id becomes
+		/// the current party.</summary>
 		Dictionary<string, object> SaveParties(User user, JsonElement request, string[] ids)
 		{
 			JsonElement list;
@@ -361,7 +363,6 @@ namespace GameServerStandIn
 					object unitId = Text(slot, "user_unit_id") == null ? null : (object)Number(slot, "user_unit_id");
 					var place = user.Rows("user_support_slot_units").FirstOrDefault(s => Long(s, "user_party_id") == partyId && Long(s, "slot_row_number") == row && Long(s, "slot_column_number") == column);
 					if (place != null) place["user_unit_id"] = unitId;
-					else Add(user, "user_support_slot_units", new Dictionary<string, object> { { "user_unit_id", unitId }, { "user_party_id", partyId }, { "slot_row_number", row }, { "slot_column_number", column } });
 				}
 			}
 			user.row["current_user_party_id"] = current;

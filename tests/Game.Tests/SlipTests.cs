@@ -59,18 +59,14 @@ public class SlipTests : IClassFixture<ServerFixture>
 	[Fact]
 	public void The_main_quest_category_scene_lists_the_main_categories_that_have_a_quest_open()
 	{
-		// quest 101 (ServerFixture) in the Forest and one in each other category; a sortie on 201 shares 101's wave
+		// quest 101 (ServerFixture) in the Forest and one in each other category, Ruins 1 after Cave 1
 		fixture.WriteTable("quest_categories", "id,name,kind,order_number\n1,'Forest',1,1\n2,'Cave',1,2\n3,'Ruins',1,3\n4,'Friends',4,4\n");
 		fixture.WriteTable("quest_groups", "id,quest_category_id,order_number,name,kind,trademark\n" +
 			"11,1,1,'Forest',1,3\n20,2,1,'Cave',1,1\n30,3,1,'Ruins',1,1\n40,4,1,'Friends',4,1\n");
-		fixture.WriteTable("quests", "id,name,quest_group_id,order_number,difficulty,consumption_stamina,wave_count,map_x,map_y,bg_id\n" +
-			"101,'Forest 1',11,1,1,3,1,0,0,1\n201,'Cave 1',20,1,1,3,1,0,0,1\n301,'Ruins 1',30,1,1,3,1,0,0,1\n401,'Friends 1',40,1,1,3,1,0,0,1\n");
-		fixture.WriteTable("quest_routes", "id,grade,gold_amount_limit,reward_set_id\n10101,1,500,NULL\n20101,1,500,NULL\n");
-		fixture.WriteTable("quest_routes_waves", "quest_route_id,wave_id\n10101,1\n20101,1\n");
-		// a sortie opens its quest's group for the user: the Forest's and the Cave's
+		fixture.WriteTable("quests", "id,name,quest_group_id,order_number,difficulty,consumption_stamina,wave_count,map_x,map_y,bg_id,previous_quest_id\n" +
+			"101,'Forest 1',11,1,1,3,1,0,0,1,NULL\n201,'Cave 1',20,1,1,3,1,0,0,1,NULL\n301,'Ruins 1',30,1,1,3,1,0,0,1,201\n401,'Friends 1',40,1,1,3,1,0,0,1,NULL\n");
+		// the user's open quests: the Forest's and the Cave's, whose quests follow none
 		Assert.True(fixture.NewUser("categories"));
-		Assert.True(Sortie(101));
-		Assert.True(Sortie(201));
 
 		// The row prefab of the list and the scene's list objects.
 		GameObject row = EngineHost.CreateAsset("QuestCategoryData");
