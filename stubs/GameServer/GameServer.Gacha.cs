@@ -1,8 +1,11 @@
-// Stands in for the game server's gacha routes: the draws (free, paid and ticket draws share one endpoint) and the winners.
-// Only the real server's lottery could say which unit a draw gives: here every draw gives the first of the gacha's lottery
-// rows that the master holds, its first gacha_topics row (by order_number). The price is the gacha's master price per draw
+// Stands in for the game server's gacha routes: the draws (free, paid and ticket draws share one endpoint). Only the real
+// server's lottery could say what a draw gives: here every draw of an equipment gacha (EGachaType.Equipment) gives the first
+// equipment of the equipments master (by order_number), as no master lists such a gacha's lineup, and every draw of another
+// gacha the unit of its first gacha_topics row (by order_number). The price is the gacha's master price per draw
 // (consume_amount_per_draw in its consume_type, coin_consume_amount_per_draw in rings when the request asks for rings)
-// times the draw count; the consumption sets' price steps and the time service are not applied. A draw gives units only.
+// times the draw count; the consumption sets' price steps and the time service are not applied. Every unit drawn on this
+// server is a gacha winner: the winners go at the top level of each draw's reply and of the home data, where the client
+// reads them.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,13 +15,15 @@ namespace GameServerStandIn
 {
 	public partial class GameServer
 	{
+		/// <summary>EGachaType.Equipment: its draws give equipment.</summary>
+		const long GACHA_EQUIPMENT = 15;
+
 		/// <summary>Every unit drawn on this server: the gacha winners.</summary>
 		readonly List<Dictionary<string, object>> winners = new List<Dictionary<string, object>>();
 
 		partial void RegisterGachaRoutes()
 		{
 			On("post", "gachas/{id}/user_units", DrawGacha);
-			On("get", "gachas/winners", (user, request, ids) => Success(new Dictionary<string, object> { { "winner_users", winners.ToArray() } }));
 		}
 
 		/// <summary>The users column that a gacha's consume_type (DRData.EConsumeType) spends.</summary>
@@ -54,27 +59,39 @@ namespace GameServerStandIn
 			return Draw(user, gacha, count, ticket);
 		}
 
-		/// <summary>The gacha's first lottery row whose unit the units master holds; null when there is none.</summary>
+		/// <summary>What a draw of the gacha gives: for an equipment gacha the equipments master's first row (by order_number), for
+		/// another its first lottery row (gacha_topics, by order_number); null when there is none or the units master lacks that
+		/// row's unit.</summary>
 		Dictionary<string, object> Lottery(Dictionary<string, object> gacha)
 		{
+			if (Long(gacha, "type") == GACHA_EQUIPMENT) return MasterRows("equipments").OrderBy(e => Long(e, "order_number")).ThenBy(e => Long(e, "id")).FirstOrDefault();
 			var lottery = MasterRows("gacha_topics").Where(t => Long(t, "gacha_id") == Long(gacha, "id")).OrderBy(t => Long(t, "order_number")).ThenBy(t => Long(t, "id")).FirstOrDefault();
 			return lottery != null && Master("units", Long(lottery, "unit_id")) != null ? lottery : null;
 		}
 
-		/// <summary>count units of the gacha's first lottery row (Lottery must have found it), the user's gacha row counting the
-		/// draw, and the reply of a draw.</summary>
+		/// <summary>count draws of what Lottery gives (it must have found it): equipment, or units that are winners; the user's
+		/// gacha row counting the draw, the draw missions, and the reply of a draw.</summary>
 		Dictionary<string, object> Draw(User user, Dictionary<string, object> gacha, long count, Dictionary<string, object> ticket)
 		{
 			long gachaId = Long(gacha, "id");
 			var lottery = Lottery(gacha);
 			var units = new List<string>();
 			var records = new List<string>();
-			for (long i = 0; i < count; i++)
+			var equipments = Changes("user_equipments", "user_equipment_records");
+			if (Long(gacha, "type") == GACHA_EQUIPMENT)
 			{
-				var unit = AddUnit(user, Long(lottery, "unit_id"), records);
-				units.Add(Row("user_units", unit));
-				winners.Add(new Dictionary<string, object> { { "user_name", user.row["name"] }, { "base_unit_id", Long(Master("units", Long(unit, "unit_id")), "base_unit_id") }, { "gacha_id", gachaId } });
+				Give(user, REWARD_EQUIPMENT, Long(lottery, "id"), count, equipments, null);
 			}
+			else
+			{
+				for (long i = 0; i < count; i++)
+				{
+					var unit = AddUnit(user, Long(lottery, "unit_id"), records);
+					units.Add(Row("user_units", unit));
+					winners.Add(new Dictionary<string, object> { { "user_name", user.row["name"] }, { "base_unit_id", Long(Master("units", Long(unit, "unit_id")), "base_unit_id") }, { "gacha_id", gachaId } });
+				}
+			}
+			CountMissions(user, MISSION_DRAW, gachaId, count);
 
 			var userGacha = user.Rows("user_gachas").FirstOrDefault(g => Long(g, "gacha_id") == gachaId)
 				?? Add(user, "user_gachas", new Dictionary<string, object> { { "user_id", user.id }, { "gacha_id", gachaId } });
@@ -86,13 +103,15 @@ namespace GameServerStandIn
 			userGacha["drew"] = drew;
 			userGacha["params"] = JsonSerializer.Serialize(new Dictionary<string, object> { { "drew_serial_gacha_count_by_draw_count", drew } });
 
-			return Success(new Dictionary<string, object> {
-				{ "users", Row("users", user.row) }, { "user_units", units.ToArray() }, { "user_equipments", new string[0] },
+			var content = Success(Changed(equipments, new Dictionary<string, object> {
+				{ "users", Row("users", user.row) }, { "user_units", units.ToArray() },
 				{ "user_tickets", ticket == null ? null : Row("user_tickets", ticket) }, { "user_unit_records", records.ToArray() },
-				{ "user_equipment_records", new string[0] }, { "user_presents", new string[0] },
+				{ "user_presents", new string[0] },
 				{ "last_drew_free_gacha_at", user.row.ContainsKey("last_drew_free_gacha_at") ? ((DateTime)user.row["last_drew_free_gacha_at"]).ToString("yyyy-MM-dd HH:mm:ss") : null },
 				{ "user_gachas", Row("user_gachas", userGacha) },
-				{ "display_gachas_count", new[] { new Dictionary<string, object> { { "id", gachaId }, { "single_count", Long(userGacha, "single_count") }, { "multiple_count", Long(userGacha, "multiple_count") } } } } });
+				{ "display_gachas_count", new[] { new Dictionary<string, object> { { "id", gachaId }, { "single_count", Long(userGacha, "single_count") }, { "multiple_count", Long(userGacha, "multiple_count") } } } } }));
+			content["winner_users"] = winners.ToArray();
+			return content;
 		}
 	}
 }

@@ -10,7 +10,8 @@
 // - a clear gives the route's waves' exp, one of the quest's first quest_treasures row's treasure, and on the first clear
 //   the quest's reward set as presents (a gate quest: as the party's possessions); the gold is the request's; the level
 //   does not change;
-// - a quest group is cleared when every quest of it has been cleared.
+// - a quest group is cleared when every quest of it has been cleared; a clear counts for the quest clear missions
+//   (GameServer.Shop.cs).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -183,6 +184,7 @@ namespace GameServerStandIn
 			var userQuest = UserQuest(user, questId);
 			long clearCount = Long(userQuest, "clear_count");
 			userQuest["clear_count"] = clearCount + 1;
+			CountMissions(user, MISSION_QUEST_CLEAR, questId, 1);
 			long time = Number(request, "clear_time");
 			if (time > 0 && (Value(userQuest, "best_record") == null || time < Long(userQuest, "best_record"))) userQuest["best_record"] = time;
 			long groupId = Long(quest, "quest_group_id");

@@ -9,7 +9,10 @@
 // - A stone purchase: the server's draft (its id is the transaction id) moves through the statuses that the client reports
 //   (the payment's start, then its end: success, cancel, error or deferred). The receipt is accepted once, for a draft of the
 //   user whose payment was reported successful and whose product it names; nothing else of it is checked. Its stones are paid.
-// - A mission's progress is 0 until something counts it; nothing here does.
+// - A mission counts the actions of its type (missions.type; the client names no types, these numbers are the stand-in's):
+//   1 quest clears, 2 gacha draws (each draw of a multiple draw), of its target_id (a quest or a gacha; NULL or 0: any).
+//   A daily mission (term 1) counts only the day's actions. One that reaches its target_count is achieved: its reward set
+//   goes to the present box as presents, and its id to the reply's achieve_mission_ids. Other types are not counted.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -23,6 +26,8 @@ namespace GameServerStandIn
 		const long REWARD_ITEM = 1001, REWARD_UNIT = 1002, REWARD_TICKET = 1003, REWARD_DOPED_UNIT = 1004, REWARD_EQUIPMENT = 1006, REWARD_BATTLE_ITEM = 1007;
 		// EItemType
 		const long ITEM_PAID_CURRENCY = 7, ITEM_PARTY_RANGE_EXPANSION = 18, ITEM_YELL = 19;
+		// the mission types that the stand-in counts (missions.type)
+		const long MISSION_QUEST_CLEAR = 1, MISSION_DRAW = 2;
 		// EConsumeType.RealMoney, and PaymentController.PaymentStatus
 		const long CONSUME_REAL_MONEY = 1, PAYMENT_START = 1500, PAYMENT_SUCCESS = 4000, PAYMENT_CANCEL = 4100, PAYMENT_ERROR = 4200, PAYMENT_DEFERRED = 4300;
 
@@ -163,14 +168,42 @@ namespace GameServerStandIn
 			return Success(data);
 		}
 
-		/// <summary>The progress of each mission of the master (WebApi.GetUserMission); a mission the user has no row for starts at 0.</summary>
+		/// <summary>The progress of each mission of the master (WebApi.GetUserMission).</summary>
 		Dictionary<string, object> Missions(User user, JsonElement request, string[] ids)
 		{
-			foreach (var mission in MasterRows("missions").Where(m => !user.Rows("user_missions").Any(r => Long(r, "mission_id") == Long(m, "id"))))
-			{
-				Add(user, "user_missions", new Dictionary<string, object> { { "mission_id", Long(mission, "id") }, { "value", 0 }, { "achieved_at", null } });
-			}
+			foreach (var mission in MasterRows("missions")) UserMission(user, mission);
 			return Success(new Dictionary<string, object> { { "user_missions", Rows(user, "user_missions") } });
+		}
+
+		/// <summary>The user's row of a mission: it starts at 0, and a daily mission's (term 1) starts again on each day.</summary>
+		Dictionary<string, object> UserMission(User user, Dictionary<string, object> mission)
+		{
+			var row = user.Rows("user_missions").FirstOrDefault(r => Long(r, "mission_id") == Long(mission, "id"))
+				?? Add(user, "user_missions", new Dictionary<string, object> { { "mission_id", Long(mission, "id") }, { "value", 0L }, { "achieved_at", null }, { "day", Day() } });
+			if (Long(mission, "term") == 1 && !Equals(row["day"], Day()))
+			{
+				row["value"] = 0L;
+				row["achieved_at"] = null;
+				row["day"] = Day();
+			}
+			return row;
+		}
+
+		/// <summary>Counts amount actions of a mission type on a target (a quest or a gacha) for each mission of that type whose
+		/// target is this one or any; one that reaches its target_count is achieved: its reward set as presents, its id kept for
+		/// the reply's achieve_mission_ids.</summary>
+		void CountMissions(User user, long type, long target, long amount)
+		{
+			foreach (var mission in MasterRows("missions").Where(m => Long(m, "type") == type && (Long(m, "target_id") == 0 || Long(m, "target_id") == target)))
+			{
+				var row = UserMission(user, mission);
+				if (Value(row, "achieved_at") != null) continue;
+				row["value"] = Long(row, "value") + amount;
+				if (Long(row, "value") < Long(mission, "target_count")) continue;
+				row["achieved_at"] = ServerTime();
+				AddPresents(user, Long(mission, "reward_set_id"));
+				user.achievedMissions.Add(Long(mission, "id"));
+			}
 		}
 
 		/// <summary>The statuses that may follow a draft's status: the payment's start, then its end.</summary>

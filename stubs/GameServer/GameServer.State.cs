@@ -3,6 +3,11 @@
 // definition (Resources/Database/TableCreates/<table>.txt, read at run time). Master rows come from the master CSV folder.
 // A new user starts plain: level 1, 10 stamina, no gold, stones, points or units, one party, every option of the options
 // master on (1), tutorial progress 0. No master holds these starting values.
+// The day's first home data (the day starts at the settings' date_change_time hour, as the client's DRDateChangeCheck says)
+// of a user whose tutorial has ended counts a login day (total_login_count) and gives the day's login bonuses as presents:
+// the next number (login_board_bonuses) after the user's current_number on the first login board that runs at the time, and
+// the login total bonus whose play_day_count is the login days; the reply's login_board_bonus_receive and
+// login_total_bonus_receive say which it gave.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -22,7 +27,11 @@ namespace GameServerStandIn
 			public string ssid;
 			/// <summary>The User-Agent of the request being answered.</summary>
 			public string agent = string.Empty;
-			public int logins;
+			/// <summary>The days with a login bonus check (total_login_count), the last of them, and the missions achieved since the
+			/// last reply.</summary>
+			public int loginDays;
+			public DateTime loginDay;
+			public readonly List<long> achievedMissions = new List<long>();
 			public string lastTransaction;
 			public Dictionary<string, object> lastReply;
 			/// <summary>The users row. A key that is no column of the client's table (paid_magic_stone_amount, the paid part of
@@ -228,6 +237,12 @@ namespace GameServerStandIn
 			return DateTime.UtcNow.AddHours(9);
 		}
 
+		/// <summary>The server's day, which starts at the settings' date_change_time hour.</summary>
+		DateTime Day()
+		{
+			return ServerTime().AddHours(-SettingNumber("date_change_time")).Date;
+		}
+
 		/// <summary>The free and paid stones of the user, as every reply's dpoint.</summary>
 		static Dictionary<string, object> Stones(User user)
 		{
@@ -312,8 +327,39 @@ namespace GameServerStandIn
 			data["not_friend_users"] = new object[0];
 		}
 
-		/// <summary>The home data of the user (WebApi.GetUser): its users row, its rows of every user table, the tutorial row, its
-		/// friend requests, and the friends in the reply's "friends".</summary>
+		/// <summary>The day's login bonuses (see the file's top) for the home data's flags, on the day's first home data of a user
+		/// whose tutorial has ended.</summary>
+		void LoginBonus(User user, Dictionary<string, object> data)
+		{
+			data["login_board_bonus_receive"] = false;
+			data["login_total_bonus_receive"] = false;
+			if (!user.row.ContainsKey("tutorial_ended_at") || user.loginDay == Day()) return;
+			user.loginDay = Day();
+			user.loginDays++;
+			DateTime now = ServerTime();
+			var board = MasterRows("login_boards").FirstOrDefault(b => Value(b, "start_at") != null && Value(b, "end_at") != null
+				&& DateTime.Parse((string)b["start_at"], CultureInfo.InvariantCulture) <= now && now <= DateTime.Parse((string)b["end_at"], CultureInfo.InvariantCulture));
+			var row = user.Rows("user_login_board_bonuses").FirstOrDefault(r => Long(r, "login_board_id") == Long(board, "id"));
+			var bonus = MasterRows("login_board_bonuses").FirstOrDefault(b => board != null && Long(b, "login_board_id") == Long(board, "id") && Long(b, "number") == Long(row, "current_number") + 1);
+			if (bonus != null)
+			{
+				row = row ?? Add(user, "user_login_board_bonuses", new Dictionary<string, object> { { "login_board_id", board["id"] } });
+				row["current_number"] = bonus["number"];
+				row["received_at"] = now;
+				AddPresents(user, Long(bonus, "reward_set_id"));
+				data["login_board_bonus_receive"] = true;
+			}
+			var total = MasterRows("login_total_bonuses").FirstOrDefault(b => Long(b, "play_day_count") == user.loginDays);
+			if (total != null)
+			{
+				Add(user, "user_login_total_bonuses", new Dictionary<string, object> { { "login_total_bonus_id", total["id"] } });
+				AddPresents(user, Long(total, "reward_set_id"));
+				data["login_total_bonus_receive"] = true;
+			}
+		}
+
+		/// <summary>The home data of the user (WebApi.GetUser): the day's login bonuses, its users row, its rows of every user table,
+		/// the tutorial row, its friend requests, the friends in the reply's "friends" and the gacha winners in its "winner_users".</summary>
 		Dictionary<string, object> Home(User user)
 		{
 			string[] tables = { "user_units", "user_equipments", "user_unit_records", "user_equipment_records", "user_parties",
@@ -323,6 +369,7 @@ namespace GameServerStandIn
 				"user_support_slot_units", "user_battle_items", "user_fragment_soul_exchange_rewards", "user_ring_exchange_rewards",
 				"user_shop_item_set_bonuses" };
 			var data = new Dictionary<string, object>();
+			LoginBonus(user, data);
 			foreach (string table in tables) data[table] = Rows(user, table);
 			data["user"] = Row("users", user.row);
 			data["user_tutorial"] = Row("user_tutorials", user.Rows("user_tutorials")[0]);
@@ -337,17 +384,16 @@ namespace GameServerStandIn
 			data["already_transmitted_yell_user_ids"] = yellsSent.ContainsKey(user.id) ? yellsSent[user.id].ToArray() : new long[0];
 			data["display_gachas_count"] = user.Rows("user_gachas").Select(g => new Dictionary<string, object> {
 				{ "id", Long(g, "gacha_id") }, { "single_count", Long(g, "single_count") }, { "multiple_count", Long(g, "multiple_count") } }).ToArray();
-			data["total_login_count"] = user.logins;
+			data["total_login_count"] = user.loginDays;
 			data["user_presents_count"] = user.Rows("user_presents").Count;
 			foreach (string key in new[] { "assist_count_friend_only", "assist_count_without_friend", "yell_items_count", "user_collabo_serial_codes_count", "user_type", "team_id" })
 			{
 				data[key] = 0;
 			}
-			data["login_board_bonus_receive"] = false;
-			data["login_total_bonus_receive"] = false;
 			data["invited_flag"] = Value(user.row, "invited_flag") != null;
 			var content = Success(data);
 			content["friends"] = Friends(user);
+			content["winner_users"] = winners.ToArray();
 			return content;
 		}
 	}

@@ -243,6 +243,9 @@ namespace GameServerStandIn
 					content = routes[route](user, request, ids);
 					// every success carries the stones: the client sets its free and paid stones from it (NetworkBase.UpdateMagicStones)
 					if (content.TryGetValue("code", out object code) && Equals(code, 1)) content["dpoint"] = Stones(user);
+					// and the missions that it achieved (NetworkBase.UpdateAchievedMission)
+					if (user.achievedMissions.Count > 0) content["achieve_mission_ids"] = user.achievedMissions.ToArray();
+					user.achievedMissions.Clear();
 					if (transaction != null)
 					{
 						user.lastTransaction = transaction;
@@ -265,7 +268,6 @@ namespace GameServerStandIn
 				if (user.ssid != null) usersBySession.Remove(user.ssid);
 				user.ssid = Guid.NewGuid().ToString("N");
 				usersBySession[user.ssid] = user;
-				user.logins++;
 				user.row["accessed_at"] = ServerTime();
 			}
 			return Success(new Dictionary<string, object> { { "ssid", user.ssid }, { "secret_code", user.row["secret_code"] } });
