@@ -10,7 +10,8 @@
 // - a clear gives the route's waves' exp, one of the quest's first quest_treasures row's treasure, and on the first clear
 //   the quest's reward set as presents (a gate quest: as the party's possessions); the gold is the request's; the level
 //   does not change;
-// - a quest group is cleared when every quest of it has been cleared;
+// - a quest group is cleared when every quest of it has been cleared; a clear counts for the quest clear missions
+//   (GameServer.Shop.cs);
 // - a main quest (its group's kind 1) opens once its previous_quest_id has a clear and the quest of each
 //   quest_open_conditions row of its quest_open_condition_set_id has that row's clear_count (with no such conditions: at
 //   once). The home data of a user whose tutorial has ended and each clear open what may open; a clear answers the opened
@@ -226,6 +227,7 @@ namespace GameServerStandIn
 			var userQuest = UserQuest(user, questId);
 			long clearCount = Long(userQuest, "clear_count");
 			userQuest["clear_count"] = clearCount + 1;
+			CountMissions(user, MISSION_QUEST_CLEAR, questId, 1);
 			long time = Number(request, "clear_time");
 			if (time > 0 && (Value(userQuest, "best_record") == null || time < Long(userQuest, "best_record"))) userQuest["best_record"] = time;
 			long groupId = Long(quest, "quest_group_id");
