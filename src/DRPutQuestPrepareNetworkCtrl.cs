@@ -651,6 +651,8 @@ public class DRPutQuestPrepareNetworkCtrl : DRNetworkCtrl
         DRDataManager dataMgr = DRDataManager.Instance;
         // Only tutorial step Progress04 forces every enemy drop to None.
         long questRootId = dataMgr.MiscManager.Tutorial.CurrentTutorialQuestRootId;
+        // チュートリアルのルート情報は同梱のデータから読む
+        dataMgr.QuestManager.TutorialQuestRouteSetup();
 
         // チュートリアルの進捗度を元にドロップ設定を処理する
         if (DRDataManager.Instance.MiscManager.Tutorial.TutorialProgress == ETutorialProgress.Progress04)

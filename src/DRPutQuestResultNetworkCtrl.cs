@@ -95,7 +95,7 @@ public class DRPutQuestResultNetworkCtrl : DRNetworkCtrl
 				case DRBattleDropData.GetBattleDropInfo.BattleDropType.Unit:
 					DroppedUnitWaveEnemyIDs.Add(drop.EnemyId);
 					long unitId = drop.DropUnit.UnitData.ID;
-					if (!NotHaveUnitIDs.Contains(unitId) && mgr.UnitManager.GetEncyclopediaEntry(unitId).CollectionStatus != ECollectionStatus.Owned)
+					if (!NotHaveUnitIDs.Contains(unitId) && mgr.UnitManager.GetEncyclopediaEntry(drop.DropUnit.UnitData.UnitBase.ID).CollectionStatus != ECollectionStatus.Owned)
 					{
 						NotHaveUnitIDs.Add(unitId);
 					}

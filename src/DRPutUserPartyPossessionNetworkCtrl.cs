@@ -162,7 +162,7 @@ public class DRPutUserPartyPossessionNetworkCtrl : DRNetworkCtrl
 			
 			if( unitID != null ){
 				// A unit is listed once, and only when its encyclopedia entry is not Owned.
-				if( !NotHaveUnitIDs.Contains((long)unitID) && DRMgr.UnitManager.GetEncyclopediaEntry((long)unitID).CollectionStatus != DRData.ECollectionStatus.Owned ){
+				if( !NotHaveUnitIDs.Contains((long)unitID) && DRMgr.UnitManager.GetEncyclopediaEntry(DRMgr.UnitManager.GetPlayerUnitBase((long)unitID).UnitBase.ID).CollectionStatus != DRData.ECollectionStatus.Owned ){
 					NotHaveUnitIDs.Add((long)unitID);
 				}
 				continue;

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using DRData;
 
 /// <summary>
-/// クエストカテゴリー選択画面の処理を行う (メインクエスト・フレンドクエスト)
+/// クエストカテゴリー選択画面の処理を行う (RefQuestCategoryType が Gate ならゲートクエスト、ほかはメインクエストのカテゴリー)
 /// RefQuestListType は QuestCategory、カテゴリーを選ぶとそのクエストグループ一覧へ移る
 /// </summary>
 public class DRQuestCategoryDataManager

@@ -39,7 +39,7 @@ public class ServerFixture : IDisposable
 		// and the stones, packs and feedback shops (1, 2, 3)
 		WriteTable("shops", "id,name\n1,'Stones'\n2,'Packs'\n3,'Feedback'\n");
 		// a new user's tutorial (NewUser): the initial unit of group Fire and the tutorial draw's unit, unit 1001 of base unit 1001
-		// (the client's own tutorial rows hold unit 1001 for Fire; a drop's collection entry is looked up by the unit's id)
+		// (the client's own tutorial rows hold unit 1001 for Fire)
 		WriteTable("units", "id,base_unit_id,over_rank,max_level,hp,attack,recovery_capacity,cost,growth_up_exp_type,growth_up_hp_type,growth_up_attack_type," +
 			"growth_up_recovery_capacity_type,price,price_plus,growth_up_price_type,composition_exp,growth_up_composition_gold_type,growth_up_composition_exp_type," +
 			"over_max_level_wildcard\n1001,1001,0,50,100,10,10,5,1,1,1,1,100,0,1,10,1,1,0\n");
