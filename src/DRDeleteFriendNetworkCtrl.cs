@@ -57,6 +57,10 @@ public class DRDeleteFriendNetworkCtrl : DRNetworkCtrl
 
     private void UpdateData()
     {
+        // The user_friends rows that the reply names leave the database, the friend leaves memory.
+        foreach ( long id in ( json as WebApi.DeleteFriend ).user_friends ) {
+            DRDataManager.Instance.UserManager.DeleteRecord( "user_friends", id );
+        }
         DRDataManager.Instance.UserManager.DeleteFriendRecord( FriendUserID );
 
         (EventData as DRNetworkEventDefault).OnSuccess();

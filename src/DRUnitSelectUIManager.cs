@@ -507,6 +507,22 @@ public class DRUnitSelectUIManager : MonoBehaviour
         else
         {
             this.RefSceneChange.FadeType = this.RefSceneChange.NextSceneName == "QuestSortieConfirmationScene" ? DRFadeManager.FadeType.Normal : DRFadeManager.FadeType.DarkFade;
+
+            // Leaving a party's unit select with its party or support edited sends the focused party first; the scene changes
+            // once the server has it.
+            List<DRConstant.SupportSlot> supportSlotList;
+            bool isSupportFormationDifference = false;
+            if (DRFormationDataListUIUtility.UIType == DRFormationDataListUIUtility.UITypeID.PartyUnitSelect && DRTemporaryGameData.SelectPartyUnitData.CheckPartyAndSupportUnitDifference(out supportSlotList, ref isSupportFormationDifference))
+            {
+                DRData.DRDataParty focusParty = DRTemporaryGameData.SelectPartyUnitData.FocusPartyData;
+                DRPutUserPartyNetworkCtrl networkCtrl = DRCommunicationManager.StartCommunication(DRConstant.ECommunicationType.PutUserParty, false, false) as DRPutUserPartyNetworkCtrl;
+                DRNetworkEventDefault defaultEvent = new DRNetworkEventDefault();
+                defaultEvent.OnSuccess = this.RefSceneChange.OnFlagCheckSceneChange;
+                networkCtrl.SetPartyInfo(focusParty.ID, DRTemporaryGameData.SelectPartyUnitData.PartyUnitList[DRTemporaryGameData.SelectPartyUnitData.GetNowFocusPartyIndex()].FindAll(unit => unit != null).ConvertAll(unit => unit.ID));
+                networkCtrl.SetSupportSlotInfo(supportSlotList);
+                networkCtrl.Init(focusParty.ID, defaultEvent);
+                return;
+            }
             this.RefSceneChange.OnFlagCheckSceneChange();
         }
     }

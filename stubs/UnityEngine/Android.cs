@@ -1,5 +1,8 @@
-// Stands in for the Unity engine: the Android Java bridge (no device here: calls return their type's default) and Handheld.
+// Stands in for the Unity engine: the Android Java bridge and Handheld. No device here: calls do nothing and return their type's
+// default, but the FCM helper's obtainRegistrationToken(key, object, tokenMethod, ...) answers as the plug-in does: it makes a
+// token and, on the next frame, sends it to that GameObject's tokenMethod by SendMessage (as UnitySendMessage delivers it).
 using System;
+using System.Collections;
 
 namespace UnityEngine
 {
@@ -10,7 +13,17 @@ namespace UnityEngine
 		internal string ClassName { get; set; }
 		public void Call(string methodName, params object[] args) { }
 		public ReturnType Call<ReturnType>(string methodName, params object[] args) { return default(ReturnType); }
-		public void CallStatic(string methodName, params object[] args) { }
+		public void CallStatic(string methodName, params object[] args)
+		{
+			if (methodName != "obtainRegistrationToken") return;
+			GameObject receiver = GameObject.Find((string)args[1]);
+			receiver.GetComponent<MonoBehaviour>().StartCoroutine(SendNextFrame(receiver, (string)args[2], "fcm-" + Guid.NewGuid().ToString("N")));
+		}
+		static IEnumerator SendNextFrame(GameObject receiver, string methodName, string value)
+		{
+			yield return null;
+			receiver.SendMessage(methodName, value);
+		}
 		public ReturnType CallStatic<ReturnType>(string methodName, params object[] args) { return default(ReturnType); }
 		public FieldType Get<FieldType>(string fieldName) { return default(FieldType); }
 		public void Set<FieldType>(string fieldName, FieldType val) { }
