@@ -7,7 +7,7 @@ using static ServerFixture;
 using static SceneObjects;
 
 /// <summary>
-/// A quest's result and the tutorial's sortie through the game's controllers against the server stand-in.
+/// A gate party's result and the tutorial's sortie through the game's controllers against the server stand-in.
 /// </summary>
 [Collection("engine")]
 public class QuestJoinTests : IClassFixture<ServerFixture>
@@ -17,37 +17,14 @@ public class QuestJoinTests : IClassFixture<ServerFixture>
 	public QuestJoinTests(ServerFixture server)
 	{
 		this.server = server;
-		// quest 101's enemy drops unit 13 of base unit 3 (its doping unit); gate quest 201's first clear gives that unit (reward set 8)
-		// as the party's possession; the tutorial's first quest is 900101
-		server.WriteTable("units", "id,base_unit_id,over_rank,max_level,hp,attack,recovery_capacity,cost,growth_up_exp_type,growth_up_hp_type,growth_up_attack_type," +
-			"growth_up_recovery_capacity_type,price,price_plus,growth_up_price_type,composition_exp,growth_up_composition_gold_type,growth_up_composition_exp_type," +
-			"over_max_level_wildcard\n1001,1001,0,50,100,10,10,5,1,1,1,1,100,0,1,10,1,1,0\n13,3,0,50,100,10,10,5,1,1,1,1,100,0,1,10,1,1,0\n");
-		server.WriteTable("base_units", "id,order_number,name,arousal_level,flavor,rank,unit_main_trademark_id,unit_class_id,skeleton_id,show_model\n" +
-			"1001,1,'Knight',0,'A knight',1,1,1,'s1',1\n3,2,'Archer',0,'An archer',1,1,1,'s1',1\n");
-		server.WriteTable("doping_units", "id,unit_id\n1,13\n");
+		// gate quest 201's first clear gives unit 13 of base unit 3 (ServerFixture) as the party's possession (reward set 8); the
+		// tutorial's first quest is 900101
 		server.WriteTable("quests", "id,name,difficulty,consumption_stamina,wave_count,reward_set_id,order_number,map_x,map_y,bg_id,quest_group_id\n" +
 			"101,'Meadow',1,3,1,7,1,0,0,1,11\n201,'Gate',1,3,1,8,1,0,0,1,12\n900101,'First battle',1,0,1,NULL,2,0,0,1,11\n");
 		server.WriteTable("quest_groups", "id,name,kind,order_number,trademark\n11,'Fields',1,1,1\n12,'Gates',4,2,1\n");
 		server.WriteTable("quest_routes", "id,grade,gold_amount_limit,reward_set_id\n10101,1,500,NULL\n20101,1,500,NULL\n");
 		server.WriteTable("quest_routes_waves", "quest_route_id,wave_id\n10101,1\n20101,1\n");
 		server.WriteTable("rewards", "id,reward_set_id,parent_type,parent_id,amount\n1,8,1002,13,1\n");
-	}
-
-	[Fact]
-	public void A_clear_with_a_drop_of_a_unit_of_another_base_reaches_the_result_with_its_gold_exp_and_unit()
-	{
-		Assert.True(server.NewUser("joins-drop"));
-		Assert.True(Sortie(101));
-		var drop = new DRBattleDropData.GetBattleDropInfo { EnemyId = 1, Type = DRBattleDropData.GetBattleDropInfo.BattleDropType.Unit,
-			DropUnit = new DRBattleDropUnitData { UnitData = DRDataManager.Instance.UnitManager.GetPlayerUnitBase(13) } };
-		DRPutQuestResultNetworkData result = null;
-		Assert.True(Run(ok => Ctrl<DRPutQuestResultNetworkCtrl>(ECommunicationType.PutQuestResult)
-			.Init(101, 50, 1234L, new long[0], DRPutQuestResultNetworkCtrl.ResultType.Clear, new List<DRBattleDropData.GetBattleDropInfo> { drop }, null,
-				new DRNetworkEvent<DRPutQuestResultNetworkData> { OnSuccess = r => { result = r; ok(); } })));
-		Assert.True(Assert.Single(result.DropInfos).IsNew);
-		Assert.Equal(50L, Convert.ToInt64(Scalar("SELECT gold_amount FROM users WHERE id = ?", DRDataUserManager.PlayerID)));
-		Assert.Equal(30L, Convert.ToInt64(Scalar("SELECT exp FROM users WHERE id = ?", DRDataUserManager.PlayerID)));
-		Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM user_units WHERE unit_id = 13")));
 	}
 
 	[Fact]

@@ -39,16 +39,16 @@ public class ServerFixture : IDisposable
 		// and the stones, packs and feedback shops (1, 2, 3)
 		WriteTable("shops", "id,name\n1,'Stones'\n2,'Packs'\n3,'Feedback'\n");
 		// a new user's tutorial (NewUser): the initial unit of group Fire and the tutorial draw's unit, unit 1001 of base unit 1001
-		// (the client's own tutorial rows hold unit 1001 for Fire)
+		// (the client's own tutorial rows hold unit 1001 for Fire); unit 13 of base unit 3, an enemy's drop
 		WriteTable("units", "id,base_unit_id,over_rank,max_level,hp,attack,recovery_capacity,cost,growth_up_exp_type,growth_up_hp_type,growth_up_attack_type," +
 			"growth_up_recovery_capacity_type,price,price_plus,growth_up_price_type,composition_exp,growth_up_composition_gold_type,growth_up_composition_exp_type," +
-			"over_max_level_wildcard\n1001,1001,0,50,100,10,10,5,1,1,1,1,100,0,1,10,1,1,0\n");
+			"over_max_level_wildcard\n1001,1001,0,50,100,10,10,5,1,1,1,1,100,0,1,10,1,1,0\n13,3,0,50,100,10,10,5,1,1,1,1,100,0,1,10,1,1,0\n");
 		WriteTable("base_units", "id,order_number,name,arousal_level,flavor,rank,unit_main_trademark_id,unit_class_id,skeleton_id,show_model\n" +
-			"1001,1,'Knight',0,'A knight',1,1,1,'s1',1\n");
+			"1001,1,'Knight',0,'A knight',1,1,1,'s1',1\n3,2,'Archer',0,'An archer',1,1,1,'s1',1\n");
 		WriteTable("initial_units", "id,unit_id,trademark\n1,1001,1\n");
 		WriteTable("gacha_topics", "id,gacha_id,unit_id,order_number,image_id\n1,99999,1001,1,1\n");
 		// a quest that a sortie can take (Sortie): quest 101 of group 11 on route 10101 (reward set 7), one wave whose enemy drops
-		// unit 1001 (its doping unit)
+		// unit 13 (its doping unit)
 		WriteTable("quests", "id,name,difficulty,consumption_stamina,wave_count,reward_set_id,order_number,map_x,map_y,bg_id,quest_group_id\n" +
 			"101,'Meadow',1,3,1,7,1,0,0,1,11\n");
 		WriteTable("quest_groups", "id,name,kind,order_number,trademark\n11,'Fields',1,1,1\n");
@@ -61,7 +61,7 @@ public class ServerFixture : IDisposable
 			"1,1,1,1,1,0,0,0,0,0,1\n");
 		WriteTable("enemies", "id,base_unit_id,model_size,hp,attack,defense,hp_calculate_1,hp_calculate_2,attack_calculate_1,attack_calculate_2," +
 			"defense_calculate_1,defense_calculate_2,doping_unit_id,resistance_set_id\n1,1001,1,100,10,1,0,0,0,0,0,0,1,1\n");
-		WriteTable("doping_units", "id,unit_id\n1,1001\n");
+		WriteTable("doping_units", "id,unit_id\n1,13\n");
 
 		var listener = new TcpListener(IPAddress.Loopback, 0);
 		listener.Start();

@@ -40,11 +40,12 @@ public class ServerFriendQuestTests : IClassFixture<ServerFixture>
 		return found;
 	}
 
-	/// <summary>The clear of quest 101 as the battle's clear window sends it, wave enemy 1 dropping its unit.</summary>
+	/// <summary>The clear of quest 101 as the battle's clear window sends it, wave enemy 1 dropping its unit (13, whose base unit
+	/// id differs).</summary>
 	static DRPutQuestResultNetworkData Clear()
 	{
 		var drop = new DRBattleDropData.GetBattleDropInfo { EnemyId = 1, Type = DRBattleDropData.GetBattleDropInfo.BattleDropType.Unit,
-			DropUnit = new DRBattleDropUnitData { UnitData = DRDataManager.Instance.UnitManager.GetPlayerUnitBase(1001) } };
+			DropUnit = new DRBattleDropUnitData { UnitData = DRDataManager.Instance.UnitManager.GetPlayerUnitBase(13) } };
 		DRPutQuestResultNetworkData result = null;
 		Assert.True(Run(ok => Ctrl<DRPutQuestResultNetworkCtrl>(ECommunicationType.PutQuestResult)
 			.Init(101, 50, 1234L, new long[0], DRPutQuestResultNetworkCtrl.ResultType.Clear, new List<DRBattleDropData.GetBattleDropInfo> { drop }, null,
@@ -136,10 +137,13 @@ public class ServerFriendQuestTests : IClassFixture<ServerFixture>
 	}
 
 	[Fact]
-	public void An_ended_friendship_leaves_both_users()
+	public void An_ended_friendship_leaves_both_users_and_the_devices_table()
 	{
 		long a = Friends("delete")[0];
 		Assert.True(Run(ok => Ctrl<DRDeleteFriendNetworkCtrl>(ECommunicationType.DeleteFriend).Init(a, Event(ok))));
+		Assert.False(Users.FriendDict.ContainsKey(a));
+		// nor is it back when the data managers start again from the device's tables, as the end of the download scene starts them
+		DRDataManager.Instance.Initialize();
 		Assert.False(Users.FriendDict.ContainsKey(a));
 		Assert.True(server.StartAs("delete-a"));
 		Assert.Empty(Users.FriendDict);
@@ -160,9 +164,8 @@ public class ServerFriendQuestTests : IClassFixture<ServerFixture>
 		int presents = DRTemporaryGameData.Network.PresentCount;
 		DRPutQuestResultNetworkData result = Clear();
 		Assert.True(result.Cleared);
-		Assert.Equal(DRPutQuestResultNetworkData.EDropType.Unit, Assert.Single(result.DropInfos).Type);
-		// the initial unit, the tutorial's draw and the drop
-		Assert.Equal(3L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM user_units WHERE unit_id = 1001")));
+		Assert.True(Assert.Single(result.DropInfos).IsNew);
+		Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM user_units WHERE unit_id = 13")));
 		Assert.Equal(50L, Convert.ToInt64(Scalar("SELECT gold_amount FROM users WHERE id = ?", DRDataUserManager.PlayerID)));
 		Assert.Equal(30L, Convert.ToInt64(Scalar("SELECT exp FROM users WHERE id = ?", DRDataUserManager.PlayerID)));
 		Assert.Equal(presents + 1, DRTemporaryGameData.Network.PresentCount);

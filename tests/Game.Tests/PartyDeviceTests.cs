@@ -1,28 +1,25 @@
 using System.Linq;
 using DRData;
 using UnityEngine;
-using WebApi;
 using Xunit;
 using static DRConstant;
 using static ServerFixture;
 using static SceneObjects;
 
 /// <summary>
-/// What the device keeps of the party edit, the friend delete and the push option, each through the game's own screen or
+/// What the device keeps of the party edit and the push option, each through the game's own screen or
 /// controller against the server stand-in.
 /// </summary>
 [Collection("engine")]
-public class PartyFriendDeviceTests : IClassFixture<ServerFixture>
+public class PartyDeviceTests : IClassFixture<ServerFixture>
 {
 	readonly ServerFixture server;
 
-	public PartyFriendDeviceTests(ServerFixture server)
+	public PartyDeviceTests(ServerFixture server)
 	{
 		this.server = server;
 		server.WriteTable("options", "id,name\n1,'Push'\n");
 	}
-
-	static DRDataUserManager Users { get { return DRDataManager.Instance.UserManager; } }
 
 	/// <summary>The unit select scene's objects that its back handler reads: the sort button with its closed window, the banner's
 	/// closed support unit menu, the scene change back to the formation, and the five unit lists that it hooks when enabled.</summary>
@@ -75,33 +72,6 @@ public class PartyFriendDeviceTests : IClassFixture<ServerFixture>
 
 		Assert.True(server.StartAs("party-edit"));
 		Assert.Equal(drawn.ID, Assert.Single(DRDataManager.Instance.UnitManager.PlayerMainParty.PlayerUnitList).ID);
-	}
-
-	[Fact]
-	public void A_deleted_friend_leaves_the_devices_table_and_stays_gone_when_the_data_start_again_from_it()
-	{
-		Assert.True(server.NewUser("keep-b"));
-		long b = DRDataUserManager.PlayerID;
-		string code = Users.Player.InviteCode;
-		// A finds B by its invite code and asks to be friends
-		Assert.True(server.StartAs("keep-a"));
-		long a = DRDataUserManager.PlayerID;
-		Assert.True(Run(ok => Ctrl<DRGetUserSearchByInviteCodeNetworkCtrl>(ECommunicationType.GetUserSearchByInviteCode)
-			.Init(code, new DRNetworkEvent<DRDataPlayer> { OnSuccess = p => ok() })));
-		Assert.True(Run(ok => Ctrl<DRPostFriendRequestNetworkCtrl>(ECommunicationType.PostFriendRequest).Init(b, new DRNetworkEventFriend { OnSuccess = () => ok() })));
-
-		// B accepts; the game has no controller for the answer, so its template goes out as it is
-		Assert.True(server.StartAs("keep-b"));
-		var accept = new WWWTemplete.UserFriendsRequestAccept();
-		WWW www = accept.GetWWW(Users.FriendRequestOutgoingList[0].ID);
-		EngineHost.Run(3000, () => www.isDone);
-		Assert.True(accept.DeserializeJSON(www).isOk<PutFriendRequestAccept>());
-
-		Assert.True(server.StartAs("keep-b"));
-		Assert.True(Run(ok => Ctrl<DRDeleteFriendNetworkCtrl>(ECommunicationType.DeleteFriend).Init(a, Event(ok))));
-		// the data managers start again from the device's tables, as the end of the download scene starts them
-		DRDataManager.Instance.Initialize();
-		Assert.False(Users.FriendDict.ContainsKey(a));
 	}
 
 	[Fact]
