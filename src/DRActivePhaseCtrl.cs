@@ -62,7 +62,7 @@ public class DRActivePhaseCtrl : DRPhaseCtrlBase
 	}
 
 	/// <summary>
-	/// 選ばれたユニット（DRPlayerManager.ActivePlayerCtrl）の攻撃を始める
+	/// 選ばれたユニット（DRPlayerManager.ActivePlayerCtrl）の攻撃を始める（攻撃コマンド、射撃、攻撃時間のゲージはActivatePlayerUnitが始める）
 	/// </summary>
 	public void StartPlayerAttack()
 	{
@@ -72,19 +72,7 @@ public class DRActivePhaseCtrl : DRPhaseCtrlBase
 		{
 			return;
 		}
-		foreach (DRPlayerCtrl playerCtrl in playerMng.RefPlayerCtrls)
-		{
-			if (playerCtrl == activeCtrl)
-			{
-				playerCtrl.DragMoveByWaitPhase();
-				playerCtrl.ActivePhaseActivePlayerStartInit();
-			}
-			else
-			{
-				playerCtrl.ActivePhaseNonActivePlayerStartInit();
-			}
-		}
-		playerMng.PauseActiveTime = false;
+		playerMng.ActivatePlayerUnit(activeCtrl.RefPlayerObj);
 	}
 
 	/// <summary>

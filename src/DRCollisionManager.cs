@@ -248,6 +248,16 @@ public class DRCollisionManager : MonoBehaviour
 		EnemyCharacters.RemoveAll(e => !IsAlive(e));
 		EnemyBarriers.RemoveAll(b => b == null);
 
+		// 敵の当たり位置を今の位置に合わせる（前回の当たり位置は覚えておく）
+		foreach (DREnemyCtrlBase enemy in EnemyCharacters)
+		{
+			if (enemy.IsLoadedModel)
+			{
+				enemy.UpdateLastPosition();
+				enemy.SetCollisionPosition();
+			}
+		}
+
 		// 判定中に弾が追加・削除されても良いようにコピーで回す
 		foreach (PlayerShotCollisionCtrl shotCtrl in PlayerShots.ToArray())
 		{

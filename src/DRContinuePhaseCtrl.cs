@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// 継続・終了選択フェーズ。全滅時にコンティニューUIを出し、
-/// コンティニュー（リベンジ）が決まったらパーティーを立て直して待機フェーズへ戻る。
+/// コンティニュー（リベンジ）が決まったらパーティーを立て直し、敵をスタートラインへ戻してから解説待機フェーズへ戻る。
 /// 諦めた場合はUI側がシーンを移る。
 /// </summary>
 public class DRContinuePhaseCtrl : DRPhaseCtrlBase
@@ -11,14 +11,22 @@ public class DRContinuePhaseCtrl : DRPhaseCtrlBase
 	[SerializeField]
 	protected DRContinueUIManager RefContinueUIManager;
 
+	/// <summary> 背景のスクロール（敵と一緒に戻る） </summary>
+	[SerializeField]
+	protected DRBackgroundMove RefBgMove;
+
 	/// <summary> コンティニューが決まって再開処理をしたか </summary>
 	public bool IsRevenged { get; protected set; }
+
+	/// <summary> 敵がスタートラインへ戻り終わって次のフェーズへ進んだか </summary>
+	public bool IsFinished { get; protected set; }
 
 	protected override void OnEnable()
 	{
 		base.OnEnable();
 
 		IsRevenged = false;
+		IsFinished = false;
 		DRBattleUtility.Inst.InitializeCommonUIBattleSettingOnContinue();
 
 		// 各コントロールへの通知.
@@ -35,7 +43,17 @@ public class DRContinuePhaseCtrl : DRPhaseCtrlBase
 	{
 		base.Update();
 
-		if (IsRevenged || RefContinueUIManager == null)
+		if (IsRevenged)
+		{
+			// 敵がスタートラインへ戻り終わったら解説待機フェーズから再開する
+			if (!IsFinished && !DRDeadlinePhaseCtrl.IsEnemyReturnMoving())
+			{
+				IsFinished = true;
+				DRDeadlinePhaseCtrl.FinishEnemyReturn(true);
+			}
+			return;
+		}
+		if (RefContinueUIManager == null)
 		{
 			return;
 		}
@@ -52,7 +70,7 @@ public class DRContinuePhaseCtrl : DRPhaseCtrlBase
 	}
 
 	/// <summary>
-	/// コンティニュー：体力とゲージを戻して待機フェーズから再開する
+	/// コンティニュー：体力とゲージを戻し、デッドラインにいる敵をスタートラインへ戻し始める
 	/// </summary>
 	protected void Revenge(DRConstant.ERevengeType revengeType)
 	{
@@ -66,8 +84,6 @@ public class DRContinuePhaseCtrl : DRPhaseCtrlBase
 		NGUITools.SetActive(RefContinueUIManager.gameObject, false);
 		DRBattleUtility.Inst.FinalizeCommonUIBattleSettingOnContinue();
 
-		DRPhaseManager.Inst.StartStandbyPhase(true);
-		// 敵は入場せずその場にいるので、揃ったことをすぐ知らせる（解説待機フェーズはこれを待つ）
-		DRBattleUtility.Inst.BroadcastMessageForControllers(DRConstant.StandbyMethodName.StartEnemyMoved, SendMessageOptions.DontRequireReceiver);
+		DRDeadlinePhaseCtrl.StartEnemyReturn(RefBgMove);
 	}
 }

@@ -97,42 +97,52 @@ public class DRDeadlinePhaseCtrl : DRPhaseCtrlBase
 				return;
 			}
 
-			StartEnemyReturn();
+			IsEnemyReturning = true;
+			StartEnemyReturn(RefBgMove);
 			return;
 		}
 
 		// 敵がスタートラインへ戻るのを待つ
+		if (IsEnemyReturnMoving())
+		{
+			return;
+		}
+		IsFinished = true;
+		FinishEnemyReturn(false);
+	}
+
+	/// <summary>
+	/// 敵（と背景）をスタートラインへ戻し始める（コンティニューの後も使う）
+	/// </summary>
+	public static void StartEnemyReturn(DRBackgroundMove bgMove)
+	{
+		float backValue = DREnemyManager.Inst.GetDeadlineBackValue();
+		DRBattleUtility.Inst.BroadcastMessageForControllers(DRConstant.DeadlineMethodName.ReturnToStartlineStart, SendMessageOptions.DontRequireReceiver);
+		DREnemyManager.Inst.SetDeadLineMoveCmd(backValue);
+		bgMove.enabled = true;
+		bgMove.StartDeadLineMove(backValue);
+	}
+
+	/// <summary>
+	/// スタートラインへ戻っている途中の敵がいるか
+	/// </summary>
+	public static bool IsEnemyReturnMoving()
+	{
 		foreach (DREnemyManager.EnemyCtrlInfo info in DREnemyManager.Inst.WaveInfo.AppearedLesserInfos)
 		{
 			if (info.Ctrl.NowCmd is DREnemyCmdDeadLineBack)
 			{
-				return;
+				return true;
 			}
 		}
-		FinishDeadline();
+		return false;
 	}
 
 	/// <summary>
-	/// 敵（と背景）をスタートラインへ戻し始める
+	/// 戻り終わり：敵を元の列に揃え、ユニットを規定線へ戻して解説待機フェーズへ（resetStandbyはStartStandbyPhaseのreset）
 	/// </summary>
-	protected void StartEnemyReturn()
+	public static void FinishEnemyReturn(bool resetStandby)
 	{
-		IsEnemyReturning = true;
-
-		float backValue = DREnemyManager.Inst.GetDeadlineBackValue();
-		DRBattleUtility.Inst.BroadcastMessageForControllers(DRConstant.DeadlineMethodName.ReturnToStartlineStart, SendMessageOptions.DontRequireReceiver);
-		DREnemyManager.Inst.SetDeadLineMoveCmd(backValue);
-		RefBgMove.enabled = true;
-		RefBgMove.StartDeadLineMove(backValue);
-	}
-
-	/// <summary>
-	/// 戻り終わり：敵を元の列に揃え、ユニットを規定線へ戻して解説待機フェーズへ
-	/// </summary>
-	protected void FinishDeadline()
-	{
-		IsFinished = true;
-
 		DRBattleUtility.Inst.BroadcastMessageForControllers(DRConstant.DeadlineMethodName.ReturnToStartlineFinished, SendMessageOptions.DontRequireReceiver);
 		DREnemyManager.Inst.SetDefaultPosMoveCmd();
 		DRBattleUtility.Inst.BroadcastMessageForControllers(DRConstant.DeadlineMethodName.Finished, SendMessageOptions.DontRequireReceiver);
@@ -141,7 +151,7 @@ public class DRDeadlinePhaseCtrl : DRPhaseCtrlBase
 			playerCtrl.OnDeadlineFinished();
 		}
 
-		DRPhaseManager.Inst.StartStandbyPhase();
+		DRPhaseManager.Inst.StartStandbyPhase(resetStandby);
 		// 敵は入場せずその場にいるので、揃ったことをすぐ知らせる（解説待機フェーズはこれを待つ）
 		DRBattleUtility.Inst.BroadcastMessageForControllers(DRConstant.StandbyMethodName.StartEnemyMoved, SendMessageOptions.DontRequireReceiver);
 	}

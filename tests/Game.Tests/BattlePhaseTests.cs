@@ -8,10 +8,10 @@ using Xunit;
 using static SceneObjects;
 
 /// <summary>
-/// The battle's phases through DRPhaseManager on a quest of two waves read from master rows.
+/// The battle's phases through DRPhaseManager on a quest of two waves, for a new user's sortie against the server stand-in.
 /// </summary>
 [Collection("engine")]
-public class BattlePhaseTests
+public class BattlePhaseTests : IClassFixture<ServerFixture>
 {
 	const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
@@ -135,53 +135,53 @@ public class BattlePhaseTests
 		}
 	}
 
-	public BattlePhaseTests()
-	{
-		TestSetup.ResetOfflineClient("battle-phase-tests");
-		SysGame.Sound = new GameObject("SysSound").AddComponent<SysSound>();
-		SysGame.Bundle = new GameObject("SysBundle").AddComponent<SysBundle>();
-		SysGame.Bundle.DisposeAll();
-		// No helper chosen on the sortie screen.
-		DRTemporaryGameData.DRHelperSelectData.SelectPlayerData = null;
-		DRTemporaryGameData.DRHelperSelectData.SelectPlayerUnitData = null;
-		DRDatabaseManager db = DRDatabaseManager.Instance;
+	readonly ServerFixture server;
 
-		db.SaveTableToFile("users", "id,name,comment,level,exp,stamina,max_stamina,current_user_party_id,party_cost,app_version,user_review_version\n1,'Alice','Hi',12,340,20,30,1,50,'1.0','1.0'\n");
-		// One unit in the party; one enemy in each wave.
-		db.SaveTableToFile("user_parties", "id,order_number,sortie_quest_id,sortie_status,feedback_scheduled_time\n1,1,NULL,0,NULL\n");
-		db.SaveTableToFile("user_party_units", "user_unit_id,user_party_id,order_number\n1,1,0\n");
-		db.SaveTableToFile("user_units", "id,unit_id,user_id,level,exp,hp,attack,recovery_capacity,hp_plus,attack_plus,recovery_plus,favorite,price,skill_level,composition_exp,created_at,user_equipment_id,trusty,status_point,growth_up_limit_id\n1,101,1,1,0,1000,100,10,0,0,0,0,0,1,0,'2026/01/01 00:00:00',NULL,0,0,NULL\n");
-		db.SaveTableToFile("units", "id,base_unit_id,over_rank,max_level,hp,attack,recovery_capacity,cost,weapon_set_id,growth_up_exp_type,growth_up_hp_type,growth_up_attack_type,growth_up_recovery_capacity_type,price,price_plus,growth_up_price_type,leader_skill_id,skill_id,composition_exp,growth_up_composition_gold_type,growth_up_composition_exp_type,fragment_soul_value,skill_composition_up_rate,root_unit_rank,unit_support_skill_id,skill_composition_wildcard,skill_composition_correction_to_base,skill_composition_correction_to_add,equipment_limit_id,party_unit_type,utmost_skill_id,arousal_ability_set_id,voice_set_id,is_cheap,can_stack,hint_url,over_max_level_wildcard,trusty\n"
-			+ "101,11,0,10,1000,100,10,1,1,1,1,1,1,0,0,1,NULL,1,0,1,1,0,0,1,NULL,0,0,0,NULL,0,NULL,NULL,NULL,0,0,NULL,0,0\n");
-		db.SaveTableToFile("base_units", "id,order_number,name,arousal_level,flavor,rank,unit_main_trademark_id,unit_class_id,unit_body,skeleton_id,is_model_casting,is_use_model_face_texture,is_humanoid,show_model\n11,1,'Hero',0,'',1,1,1,1,'s1',0,0,1,1\n21,2,'Slime',0,'',1,1,1,2,'s2',0,0,0,1\n");
-		db.SaveTableToFile("enemies", "id,base_unit_id,model_size,hp,attack,defense,hp_calculate_1,hp_calculate_2,attack_calculate_1,attack_calculate_2,defense_calculate_1,defense_calculate_2,enemy_battle_ability_id,move_type,move_speed,move_type_time,move_type_stop,drop_on_death_id,doping_unit_id,drop_on_hit_id,weapon_set_id,ellipse_radius_sin,ellipse_radius_cos,is_counterattack,is_invalid_penetrating,is_forced_battle_schedule,resistance_set_id,voice_set_id,params\n"
+	/// <summary>
+	/// A new user of the server, through its tutorial. The masters: the party's unit is the tutorial's initial unit of group
+	/// Fire (unit 1001); quest 1 on route 101 has two waves of one enemy each.
+	/// </summary>
+	public BattlePhaseTests(ServerFixture server)
+	{
+		this.server = server;
+		server.WriteTable("units", "id,base_unit_id,over_rank,max_level,hp,attack,recovery_capacity,cost,weapon_set_id,growth_up_exp_type,growth_up_hp_type,growth_up_attack_type,growth_up_recovery_capacity_type,price,price_plus,growth_up_price_type,leader_skill_id,skill_id,composition_exp,growth_up_composition_gold_type,growth_up_composition_exp_type,fragment_soul_value,skill_composition_up_rate,root_unit_rank,unit_support_skill_id,skill_composition_wildcard,skill_composition_correction_to_base,skill_composition_correction_to_add,equipment_limit_id,party_unit_type,utmost_skill_id,arousal_ability_set_id,voice_set_id,is_cheap,can_stack,hint_url,over_max_level_wildcard,trusty\n"
+			+ "1001,1001,0,10,1000,100,10,1,1,1,1,1,1,0,0,1,NULL,1,0,1,1,0,0,1,NULL,0,0,0,NULL,0,NULL,NULL,NULL,0,0,NULL,0,0\n");
+		server.WriteTable("base_units", "id,order_number,name,arousal_level,flavor,rank,unit_main_trademark_id,unit_class_id,unit_body,skeleton_id,is_model_casting,is_use_model_face_texture,is_humanoid,show_model\n1001,1,'Hero',0,'',1,1,1,1,'s1',0,0,1,1\n21,2,'Slime',0,'',1,1,1,2,'s2',0,0,0,1\n");
+		server.WriteTable("enemies", "id,base_unit_id,model_size,hp,attack,defense,hp_calculate_1,hp_calculate_2,attack_calculate_1,attack_calculate_2,defense_calculate_1,defense_calculate_2,enemy_battle_ability_id,move_type,move_speed,move_type_time,move_type_stop,drop_on_death_id,doping_unit_id,drop_on_hit_id,weapon_set_id,ellipse_radius_sin,ellipse_radius_cos,is_counterattack,is_invalid_penetrating,is_forced_battle_schedule,resistance_set_id,voice_set_id,params\n"
 			+ "201,21,0,100,10,0,1000,0,1000,0,1000,0,1,0,0,0,0,NULL,NULL,NULL,NULL,0,0,0,0,0,1,NULL,NULL\n");
-		db.SaveTableToFile("user_tutorials", "id,progress\n1,100\n");
-		db.SaveTableToFile("gachas", "id,type,name,description,consume_type,max_draw_count,image_id,end_at\n5,12,'First draw','Tutorial gacha',1,1,3,'2099/12/31 23:59:59'\n");
-		db.SaveTableToFile("shops", "id,name\n1,'Stones'\n2,'Packs'\n");
-		db.SaveTableToFile("quest_groups", "id,quest_category_id,order_number,name,kind,reward_set_id,url,trademark,time_condition_set_id,special_quest_type,icon_id,is_impossible_rec,ranking_url,hint_url,enemy_drop_texture_change_set_id,user_grade,params\n1,1,1,'Forest',1,NULL,NULL,0,NULL,0,1,0,NULL,NULL,NULL,0,NULL\n");
-		db.SaveTableToFile("quests", "id,name,difficulty,consumption_stamina,wave_count,reward_set_id,order_number,map_x,map_y,bg_id,secret_type,quest_group_id,technical,is_enemy_level_up,is_route_transformation,difficulty_coefficient,previous_quest_id,time_condition_set_id,is_continue_impossible,is_special_continue_impossible,level_up_limit,is_beginner,daily_clear_limit,quest_open_condition_set_id,quest_reward_condition_open_clear_count,review_type,review_title,review_description,time_limit,time_attack,is_super_unit_skill_impossible,trusty,win_bgm_id\n"
-			+ "1,'Edge',1,5,2,NULL,1,0,0,1,0,1,0,0,0,1000,NULL,NULL,0,0,0,0,0,NULL,0,0,NULL,NULL,0,0,0,0,NULL\n");
-		db.SaveTableToFile("quest_routes", "id,grade,gold_amount_limit,reward_set_id\n1,1,0,NULL\n");
-		db.SaveTableToFile("quest_routes_waves", "quest_route_id,wave_id\n1,1001\n1,1002\n");
-		db.SaveTableToFile("waves", "id,wave_type,bgm_id,start_rendition,start_rendition_text,appearance_rendition,battle_schedule_interval,wave_speed_x,wave_speed_y,exp,dead_line_damage,enemy_pop_set_id,no_change,servant_level,fever_enemy_skill_id,discreate_wave_id,reinforcement_speed_x,reinforcement_speed_y,fill_reinforcement_amount\n"
-			+ "1001,6,1,0,NULL,0,600000,1000,1000,30,600,NULL,0,0,NULL,NULL,0,0,0\n"
+		server.WriteTable("quest_groups", "id,quest_category_id,order_number,name,kind,reward_set_id,url,trademark,time_condition_set_id,special_quest_type,icon_id,is_impossible_rec,ranking_url,hint_url,enemy_drop_texture_change_set_id,user_grade,params\n1,1,1,'Forest',1,NULL,NULL,0,NULL,0,1,0,NULL,NULL,NULL,0,NULL\n");
+		server.WriteTable("quests", "id,name,difficulty,consumption_stamina,wave_count,reward_set_id,order_number,map_x,map_y,bg_id,secret_type,quest_group_id,technical,is_enemy_level_up,is_route_transformation,difficulty_coefficient,previous_quest_id,time_condition_set_id,is_continue_impossible,is_special_continue_impossible,level_up_limit,is_beginner,daily_clear_limit,quest_open_condition_set_id,quest_reward_condition_open_clear_count,review_type,review_title,review_description,time_limit,time_attack,is_super_unit_skill_impossible,trusty,win_bgm_id\n"
+			+ "1,'Edge',1,5,2,NULL,1,0,0,1,0,1,0,0,0,1000,NULL,NULL,0,0,0,0,0,NULL,0,0,NULL,NULL,NULL,0,0,0,NULL\n");
+		server.WriteTable("quest_routes", "id,grade,gold_amount_limit,reward_set_id\n101,1,0,NULL\n");
+		server.WriteTable("quest_routes_waves", "quest_route_id,wave_id\n101,1001\n101,1002\n");
+		// The first wave walks 10 a second, to the deadline within one turn of the unit's three shots, half a second apart.
+		server.WriteTable("waves", "id,wave_type,bgm_id,start_rendition,start_rendition_text,appearance_rendition,battle_schedule_interval,wave_speed_x,wave_speed_y,exp,dead_line_damage,enemy_pop_set_id,no_change,servant_level,fever_enemy_skill_id,discreate_wave_id,reinforcement_speed_x,reinforcement_speed_y,fill_reinforcement_amount\n"
+			+ "1001,6,1,0,NULL,0,600000,0,10000,30,600,NULL,0,0,NULL,NULL,0,0,0\n"
 			+ "1002,6,1,0,NULL,0,600000,1000,1000,40,500,NULL,0,0,NULL,NULL,0,0,0\n");
-		db.SaveTableToFile("trusties", "id,point,unlock_function\n1,0,0\n");
-		db.SaveTableToFile("unit_skills", "id,kind,description,skill_effect,skill_motion,damage_resistance_kind,unit_skill_ids,invalid_enemy_react,hit_effect,params,recover,recover_percentage,name,gauge_require,max_skill_level,normal_unit_skill_id,super_unit_skill_id,unit_skill_group_id,combo_counts,combo_unit_skill_ids\n1,2,'Heal',0,0,NULL,NULL,0,NULL,NULL,100,NULL,'Heal',10,1,1,1,NULL,NULL,NULL\n");
-		db.SaveTableToFile("weapon_sets", "id,weapon_ids,weapon_ids2,weapon_ids3,description,normal_quest_cooldown_time,technical_quest_cooldown_time,charge_time_min,charge_time_max\n1,'1',NULL,NULL,NULL,3000,3000,NULL,NULL\n");
-		db.SaveTableToFile("weapons", "id,shot_id,shot_angle,aim_type,first_shot_timing,shot_interval,sign_time,rapid_of_fire_count,rapid_of_fire,shot_count,sign_effect,launching_coordinates_x,launching_coordinates_y,coordinate_type_x,coordinate_type_y,disappear_position_z,target_point,params\n1,1,0,0,0,500,0,1,0,NULL,0,NULL,NULL,NULL,NULL,NULL,NULL,NULL\n");
-		db.SaveTableToFile("shots", "id,effect_shot,effect_scale,collision_offset,kind,damage_class,damage,speed,duration,hit_detect_range,death_motion,minimum_damage,damage_resistance_kind,effect_hit,resistance_set_id,damage_level_ratio,reflection_angle,barrier_damage_ratio,breakable_shot_damage_ratio,acceleration,ellipse,homing,avatar,params\n1,'1',NULL,NULL,1,1,1000,10000,NULL,500,0,NULL,NULL,NULL,NULL,NULL,NULL,1000,1000,NULL,NULL,NULL,NULL,NULL\n");
-		db.SaveTableToFile("enemy_battle_abilities", "id,numbering,hp_percentage,battle_ability_set_id,transformation_element,transformation_weight,enemy_react_skill_group_id,enemy_penalty_skill_id,params,group_id\n1,0,100000,1,NULL,NULL,NULL,NULL,NULL,1\n");
-		db.SaveTableToFile("battle_ability_sets", "id,battle_ability_ids\n1,'1'\n");
-		db.SaveTableToFile("battle_abilities", "id,priority,count,enemy_skill_id,weapon_id,servant_ids,need_seconds\n1,1,1,NULL,NULL,NULL,NULL\n");
-		db.SaveTableToFile("battle_schedules", "id,wave_id\n1,1001\n2,1002\n");
-		db.SaveTableToFile("battle_schedule_lots", "id,battle_schedule_id,line,enemy_count,unit_priority\n1,1,1,1,0\n2,2,1,1,0\n");
-		db.Start();
-		DRUtility.Data.SetupInitializeFromLocalData();
-		DRData.DRDataManager.Instance.QuestManager.UpdatePlayerCurrentQuest(1, 1);
-		// The quest's enemies come with the reply to the quest start, as the sortie screen receives it.
-		DRData.DRDataManager.Instance.QuestManager.InitializeFromPutQuestPrepareNetwork("id,enemy_grid,wave_id,enemy_id,level,drop_set_id,drop_unit,reinforcement,fever,reinforcement_when_discreate,fill_reinforcement,boss\n1,45,1001,201,1,NULL,0,0,0,0,0,0\n2,45,1002,201,1,NULL,0,0,0,0,0,0\n");
+		server.WriteTable("trusties", "id,point,unlock_function\n1,0,0\n");
+		server.WriteTable("unit_skills", "id,kind,description,skill_effect,skill_motion,damage_resistance_kind,unit_skill_ids,invalid_enemy_react,hit_effect,params,recover,recover_percentage,name,gauge_require,max_skill_level,normal_unit_skill_id,super_unit_skill_id,unit_skill_group_id,combo_counts,combo_unit_skill_ids\n1,2,'Heal',0,0,NULL,NULL,0,NULL,NULL,100,NULL,'Heal',10,1,1,1,NULL,NULL,NULL\n");
+		server.WriteTable("weapon_sets", "id,weapon_ids,weapon_ids2,weapon_ids3,description,normal_quest_cooldown_time,technical_quest_cooldown_time,charge_time_min,charge_time_max\n1,'1',NULL,NULL,NULL,3000,3000,NULL,NULL\n");
+		server.WriteTable("weapons", "id,shot_id,shot_angle,aim_type,first_shot_timing,shot_interval,sign_time,rapid_of_fire_count,rapid_of_fire,shot_count,sign_effect,launching_coordinates_x,launching_coordinates_y,coordinate_type_x,coordinate_type_y,disappear_position_z,target_point,params\n1,1,0,0,0,500,0,1,0,3,0,NULL,NULL,NULL,NULL,NULL,NULL,NULL\n");
+		server.WriteTable("shots", "id,effect_shot,effect_scale,collision_offset,kind,damage_class,damage,speed,duration,hit_detect_range,death_motion,minimum_damage,damage_resistance_kind,effect_hit,resistance_set_id,damage_level_ratio,reflection_angle,barrier_damage_ratio,breakable_shot_damage_ratio,acceleration,ellipse,homing,avatar,params\n1,'1',NULL,NULL,1,1,1000,10000,NULL,500,0,NULL,NULL,NULL,NULL,NULL,NULL,1000,1000,NULL,NULL,NULL,NULL,NULL\n");
+		server.WriteTable("enemy_battle_abilities", "id,numbering,hp_percentage,battle_ability_set_id,transformation_element,transformation_weight,enemy_react_skill_group_id,enemy_penalty_skill_id,params,group_id\n1,0,100000,1,NULL,NULL,NULL,NULL,NULL,1\n");
+		server.WriteTable("battle_ability_sets", "id,battle_ability_ids\n1,'1'\n");
+		server.WriteTable("battle_abilities", "id,priority,count,enemy_skill_id,weapon_id,servant_ids,need_seconds\n1,1,1,NULL,NULL,NULL,NULL\n");
+		server.WriteTable("battle_schedules", "id,wave_id\n1,1001\n2,1002\n");
+		server.WriteTable("battle_schedule_lots", "id,battle_schedule_id,line,enemy_count,unit_priority\n1,1,1,1,0\n2,2,1,1,0\n");
+		WriteWaveEnemies(45);
+		// Soul exchange reward 4, for no souls: a present of 30 stones.
+		server.WriteTable("items", "id,name,body,icon_id\n7,'Stone','',1\n");
+		server.WriteTable("fragment_soul_exchange_rewards", "id,exchange_type,priority,reward_set_id,banner_id,consume_fragment_soul,max_exchange_count,period_type,period_count\n4,1,1,1,1,0,3,0,1\n");
+		server.WriteTable("reward_sets", "id,name\n1,'Soul exchange'\n");
+		server.WriteTable("rewards", "id,reward_set_id,parent_type,parent_id,amount\n1,1,1001,7,30\n");
+		Assert.True(server.NewUser("battle-" + Guid.NewGuid().ToString("N")));
+	}
+
+	/// <summary>The enemy of each wave, on the grid cell given (row 4: a cell's column is its x, from -4.5 at column 0).</summary>
+	void WriteWaveEnemies(int firstWaveGrid)
+	{
+		server.WriteTable("wave_enemies", "id,enemy_grid,wave_id,enemy_id,level,drop_set_id,drop_unit,reinforcement,fever,reinforcement_when_discreate,fill_reinforcement,boss\n"
+			+ "1," + firstWaveGrid + ",1001,201,1,NULL,0,0,0,0,0,0\n2,45,1002,201,1,NULL,0,0,0,0,0,0\n");
 	}
 
 	/// <summary>A placeholder prefab in the asset bundle file that the game loads from its content folder.</summary>
@@ -308,6 +308,14 @@ public class BattlePhaseTests
 		Add<DRBGCtrl>(ctrls, "BG");
 		Add<DRBackgroundMove>(root, "BGMove");
 		Add<DRUIPlayerSkillButton>(Add<DRUIBattleUnitCommandCtrl>(root, "UnitCommand").gameObject, "SkillButton");
+		Add<DRPlayerFaceIconCtrl>(root, "FaceIcons");
+		// The continue screen that the continue phase shows; its top panel, with the continue buttons, shows once the game
+		// over effect ends.
+		DRContinueUIManager continueUI = Add<DRContinueUIManager>(root, "ContinueUI");
+		GameObject top = Child(continueUI.gameObject, "Top");
+		top.SetActive(false);
+		continueUI.ContinueTopData = new DRContinueUIManager.ContinueUIData { RefContinueUIObj = top, RefMoveUIController = Add<DRUIMoveSceneStart>(top, "Slide"), RefBackButtonInput = Add<DRAndroidBackButtonInput>(top, "BackKey") };
+		Add<DRContinueTopUIManager>(top, "Buttons");
 
 		// The quest start demo prefab: its camera and its camera animation.
 		GameObject demo = EngineHost.CreateAsset("QuestStartDemo");
@@ -327,9 +335,19 @@ public class BattlePhaseTests
 	readonly List<string> errors = new List<string>();
 	readonly List<DRConstant.PhaseType> phases = new List<DRConstant.PhaseType>();
 
-	/// <summary>Loads the battle scene as a scene load does and starts it, with the logged exceptions collected.</summary>
+	/// <summary>
+	/// The user takes quest 1 as the sortie screen sends it; then the battle scene loads as a scene load does and starts, with
+	/// the logged exceptions collected.
+	/// </summary>
 	void StartBattle()
 	{
+		Assert.True(ServerFixture.Sortie(1));
+		// The scene holds the party's one unit: no helper comes along.
+		DRTemporaryGameData.DRHelperSelectData.SelectPlayerData = null;
+		DRTemporaryGameData.DRHelperSelectData.SelectPlayerUnitData = null;
+		SysGame.Sound = new GameObject("SysSound").AddComponent<SysSound>();
+		SysGame.Bundle = new GameObject("SysBundle").AddComponent<SysBundle>();
+		SysGame.Bundle.DisposeAll();
 		Application.RegisterLogCallback((msg, stack, type) => { if (type == LogType.Exception) errors.Add(msg); });
 		// The player's option: no enemy introductions before the waves.
 		DRPlayerPrefs.SetString(DRCommonUIUtility.IntroductionSaveKey, "False");
@@ -363,23 +381,41 @@ public class BattlePhaseTests
 		Assert.True(Run(() => DRPhaseManager.Inst.NowPhase == DRConstant.PhaseType.Active));
 	}
 
-	[Fact]
-	public void A_quest_of_two_waves_goes_from_the_first_wave_through_the_next_wave_to_the_result()
+	/// <summary>Beats the two waves: in each an attack, a hit on each enemy, then the unit command's change button ends the turn.</summary>
+	void BeatTheWaves()
 	{
-		StartBattle();
 		for (int wave = 0; wave < 2; wave++)
 		{
 			Attack();
-			// A shot's hit on each enemy of the wave, then the unit command's change button ends the turn.
 			foreach (DREnemyManager.EnemyCtrlInfo info in DREnemyManager.Inst.WaveInfo.AppearedLesserInfos.ToArray())
 			{
 				info.Ctrl.TakeDamage(null, 1000, false, 0.1f, DRConstant.AttributeRelativeMeritsType.None, false, false);
 			}
 			DRPlayerManager.Inst.RefCommandButtonCtrl.SendMessage("OnPressedButtonChange");
 		}
-
 		Assert.True(Run(() => DRPhaseManager.Inst.NowPhase == DRConstant.PhaseType.Result));
+	}
+
+	[Fact]
+	public void A_quest_of_two_waves_goes_from_the_first_wave_through_the_next_wave_to_the_result()
+	{
+		StartBattle();
+		BeatTheWaves();
 		Assert.Equal(new[] { "QuestStartDemo", "Start", "InitialWave", "Standby", "Wait", "Active", "Interval", "NextWave", "InitialWave", "Standby", "Wait", "Active", "Interval", "Result" }, phases.Select(p => p.ToString()));
+		Assert.True(errors.Count == 0, string.Join("\n", errors));
+	}
+
+	[Fact]
+	public void A_unit_tapped_in_the_wait_phase_shoots_and_its_shots_beat_the_wave()
+	{
+		// The first wave's enemy stands in column 0, in the line of the unit's straight shots.
+		WriteWaveEnemies(40);
+		StartBattle();
+		Attack();
+		DREnemyCtrlBase enemy = DREnemyManager.Inst.WaveInfo.AppearedLesserInfos[0].Ctrl;
+		Assert.True(Run(() => DRPhaseManager.Inst.NowPhase == DRConstant.PhaseType.NextWave));
+		Assert.True(enemy.InstanceData.Hp <= 0);
+		Assert.Equal(new[] { "QuestStartDemo", "Start", "InitialWave", "Standby", "Wait", "Active", "Interval", "NextWave" }, phases.Select(p => p.ToString()));
 		Assert.True(errors.Count == 0, string.Join("\n", errors));
 	}
 
@@ -396,6 +432,32 @@ public class BattlePhaseTests
 		Assert.True(Run(() => DRPhaseManager.Inst.NowPhase == DRConstant.PhaseType.Continue));
 		Assert.Equal(new[] { "QuestStartDemo", "Start", "InitialWave", "Standby", "Wait", "Active", "Deadline", "Standby", "Wait", "Active", "Deadline", "Continue" }, phases.Select(p => p.ToString()));
 		Assert.Equal(0, DRPlayerManager.Inst.PlayerHP);
+		Assert.True(errors.Count == 0, string.Join("\n", errors));
+	}
+
+	[Fact]
+	public void After_a_continue_paid_in_stones_the_enemies_walk_back_and_the_quest_is_still_cleared()
+	{
+		// The user's 30 stones: the soul exchange's present, received.
+		long present = ServerFixture.ExchangeSouls(4)[0].ID;
+		Assert.True(ServerFixture.Run(ok => ServerFixture.Ctrl<DRPutUserPresentReceiveNetworkCtrl>(DRConstant.ECommunicationType.PutUserPresentsReceive)
+			.Init(new List<long> { present }, new DRNetworkEvent<DRPutUserPresentReceiveNetworkCtrl.Result> { OnSuccess = r => ok() })));
+		StartBattle();
+		// Two deadlines take the party's 1000 HP.
+		Attack();
+		Assert.True(Run(() => DRPhaseManager.Inst.NowPhase == DRConstant.PhaseType.Standby));
+		Attack();
+		Assert.True(Run(() => DRPhaseManager.Inst.NowPhase == DRConstant.PhaseType.Continue));
+		// The continue screen's top panel, once the game over effect ends: its continue button.
+		GameObject top = UnityEngine.Object.FindObjectOfType<DRContinueUIManager>().ContinueTopData.RefContinueUIObj;
+		Assert.True(Run(() => top.activeSelf));
+		top.GetComponentInChildren<DRContinueTopUIManager>().OnContinueButtonClick();
+		Assert.True(Run(() => DRPhaseManager.Inst.NowPhase == DRConstant.PhaseType.Standby));
+		Assert.Equal(29, DRData.DRDataManager.Instance.EconomyManager.MagicStones);
+		// The enemy has walked back from the deadline past its first line.
+		Assert.True(DREnemyManager.Inst.WaveInfo.AppearedLesserInfos[0].Ctrl.MyTransform.localPosition.z > 3.5f);
+		BeatTheWaves();
+		Assert.Equal(new[] { "QuestStartDemo", "Start", "InitialWave", "Standby", "Wait", "Active", "Deadline", "Standby", "Wait", "Active", "Deadline", "Continue", "Standby", "Wait", "Active", "Interval", "NextWave", "InitialWave", "Standby", "Wait", "Active", "Interval", "Result" }, phases.Select(p => p.ToString()));
 		Assert.True(errors.Count == 0, string.Join("\n", errors));
 	}
 }
