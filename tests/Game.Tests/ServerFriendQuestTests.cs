@@ -19,11 +19,14 @@ public class ServerFriendQuestTests : IClassFixture<ServerFixture>
 	public ServerFriendQuestTests(ServerFixture server)
 	{
 		this.server = server;
-		// quest 101 (ServerFixture) gives reward set 7 on its first clear, and its treasure of group 21 that set too; exchange reward
-		// 4, for no souls, reward set 8: 30 stones
-		server.WriteTable("rewards", "id,reward_set_id,parent_type,parent_id,amount\n1,7,1001,5,100\n2,8,1001,7,30\n");
-		server.WriteTable("fragment_soul_exchange_rewards", "id,exchange_type,priority,reward_set_id,banner_id,consume_fragment_soul,max_exchange_count," +
-			"period_type,period_count\n4,1,1,8,1,0,3,0,1\n");
+		// quest 101 (ServerFixture) gives reward set 7 on its first clear, and its treasure of group 21 that set too; gate quest 201's
+		// first clear gives unit 13 of base unit 3 (ServerFixture) as the party's possession (reward set 8)
+		server.WriteTable("quests", "id,name,difficulty,consumption_stamina,wave_count,reward_set_id,order_number,map_x,map_y,bg_id,quest_group_id\n" +
+			"101,'Meadow',1,3,1,7,1,0,0,1,11\n201,'Gate',1,3,1,8,1,0,0,1,12\n");
+		server.WriteTable("quest_groups", "id,name,kind,order_number,trademark\n11,'Fields',1,1,1\n12,'Gates',4,2,1\n");
+		server.WriteTable("quest_routes", "id,grade,gold_amount_limit,reward_set_id\n10101,1,500,NULL\n20101,1,500,NULL\n");
+		server.WriteTable("quest_routes_waves", "quest_route_id,wave_id\n10101,1\n20101,1\n");
+		server.WriteTable("rewards", "id,reward_set_id,parent_type,parent_id,amount\n1,7,1001,5,100\n2,8,1002,13,1\n");
 		server.WriteTable("quest_treasures", "treasure_id,quest_id\n1,101\n");
 		server.WriteTable("treasures", "id,name,quest_id,quest_group_id,treasure_group_id\n1,'Gem',101,11,21\n");
 		server.WriteTable("treasure_groups", "id,name,description,reward_set_id\n21,'Gems','',7\n");
@@ -177,14 +180,16 @@ public class ServerFriendQuestTests : IClassFixture<ServerFixture>
 	}
 
 	[Fact]
-	public void A_continue_spends_the_stones_that_it_names()
+	public void A_party_back_from_a_gate_with_a_unit_of_another_base_reaches_the_result()
 	{
-		// the exchange's 30 stones received from the present box
-		Assert.True(server.NewUser("continue"));
-		Assert.True(Run(ok => Ctrl<DRPutUserPresentReceiveNetworkCtrl>(ECommunicationType.PutUserPresentsReceive)
-			.Init(ExchangeSouls(4).ConvertAll(p => p.ID), new DRNetworkEvent<DRPutUserPresentReceiveNetworkCtrl.Result> { OnSuccess = r => ok() })));
-		Assert.True(Sortie(101));
-		Assert.True(Run(ok => Ctrl<DRPutQuestContinueNetworkCtrl>(ECommunicationType.PutQuestContinue).Init(101, 10, Event(ok))));
-		Assert.Equal(20, DRDataManager.Instance.EconomyManager.MagicStones);
+		Assert.True(server.NewUser("gate"));
+		long party = DRDataManager.Instance.UserManager.Player.CurrentSelectParty;
+		Assert.True(Sortie(201));
+		Assert.True(Run(ok => Ctrl<DRPutQuestResultNetworkCtrl>(ECommunicationType.PutQuestResult)
+			.Init(201, 0, null, new long[0], DRPutQuestResultNetworkCtrl.ResultType.Clear, new List<DRBattleDropData.GetBattleDropInfo>(), null, Event(ok))));
+		Assert.Equal(1L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM user_party_possessions")));
+		Assert.True(Run(ok => Ctrl<DRPutUserPartyPossessionNetworkCtrl>(ECommunicationType.PutUserPartyPossession)
+			.Init(party, DRPutUserPartyPossessionNetworkCtrl.EFeedbackType.Complete, new DRNetworkEvent<DRPutQuestResultNetworkData> { OnSuccess = r => ok() })));
+		Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM user_party_possessions")));
 	}
 }

@@ -190,10 +190,13 @@ public class TableTests : IClassFixture<ServerFixture>, IDisposable
 		DRDataQuestManager quests = DRDataManager.Instance.QuestManager;
 		DRDataTutorial tutorial = DRDataManager.Instance.MiscManager.Tutorial;
 
-		// the quest manager's tutorial routes, the tutorial quest as the tutorial's quest preparation
-		// sets it, then the tutorial's result, which sends nothing: it reloads the enemies and the clears
-		quests.TutorialQuestRouteSetup();
-		quests.UpdatePlayerCurrentQuest(tutorial.CurrentTutorialQuestId, tutorial.CurrentTutorialQuestRootId);
+		// the sortie screen's button on the tutorial's quest with the tutorial's party 1, whose preparation takes the tutorial's
+		// routes, then the tutorial's result, which sends nothing: it reloads the enemies and the clears
+		DRTemporaryGameData.SelectPartyUnitData.FocusPartyData = DRDataManager.Instance.UnitManager.GetPlayerParty(1);
+		DRTemporaryGameData.DRHelperSelectData.SelectPlayerData = DRDataManager.Instance.UserManager.Player;
+		DRTemporaryGameData.DRHelperSelectData.SelectPlayerUnitData = DRTemporaryGameData.SelectPartyUnitData.FocusPartyData.PlayerUnitList[0];
+		DRTemporaryGameData.DRQuestSelectData.SelectQuestData = quests.GetQuest(tutorial.CurrentTutorialQuestId);
+		SceneObjects.Add<DRQuestSortieBottomMenu>(null, "QuestSortieBottomMenu").OnQuestSortieButtonClick();
 		DRPutQuestResultNetworkData cleared = null;
 		Ctrl<DRPutQuestResultNetworkCtrl>(ECommunicationType.PutQuestResult).Init(900101, 0, null, new long[0], DRPutQuestResultNetworkCtrl.ResultType.Clear,
 			new List<DRBattleDropData.GetBattleDropInfo>(), new List<DRDataBattleItemManager.FormationItem>(),
