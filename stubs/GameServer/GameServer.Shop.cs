@@ -174,13 +174,14 @@ namespace GameServerStandIn
 		/// <summary>The user's row of a mission: it starts at 0, and a daily mission's (term 1) starts again on each day.</summary>
 		Dictionary<string, object> UserMission(User user, Dictionary<string, object> mission)
 		{
+			DateTime day = Day();
 			var row = user.Rows("user_missions").FirstOrDefault(r => Long(r, "mission_id") == Long(mission, "id"))
-				?? Add(user, "user_missions", new Dictionary<string, object> { { "mission_id", Long(mission, "id") }, { "value", 0L }, { "achieved_at", null }, { "day", Day() } });
-			if (Long(mission, "term") == 1 && !Equals(row["day"], Day()))
+				?? Add(user, "user_missions", new Dictionary<string, object> { { "mission_id", Long(mission, "id") }, { "value", 0L }, { "achieved_at", null }, { "day", day } });
+			if (Long(mission, "term") == 1 && !Equals(row["day"], day))
 			{
 				row["value"] = 0L;
 				row["achieved_at"] = null;
-				row["day"] = Day();
+				row["day"] = day;
 			}
 			return row;
 		}

@@ -344,8 +344,9 @@ namespace GameServerStandIn
 		{
 			data["login_board_bonus_receive"] = false;
 			data["login_total_bonus_receive"] = false;
-			if (Value(user.row, "tutorial_ended_at") == null || user.loginDay == Day()) return;
-			user.loginDay = Day();
+			DateTime day = Day();
+			if (Value(user.row, "tutorial_ended_at") == null || user.loginDay == day) return;
+			user.loginDay = day;
 			user.loginDays++;
 			DateTime now = ServerTime();
 			var board = MasterRows("login_boards").FirstOrDefault(b => Value(b, "start_at") != null && Value(b, "end_at") != null
