@@ -651,8 +651,11 @@ public class DRPutQuestPrepareNetworkCtrl : DRNetworkCtrl
         DRDataManager dataMgr = DRDataManager.Instance;
         // Only tutorial step Progress04 forces every enemy drop to None.
         long questRootId = dataMgr.MiscManager.Tutorial.CurrentTutorialQuestRootId;
-        // チュートリアルのルート情報は同梱のデータから読む
-        dataMgr.QuestManager.TutorialQuestRouteSetup();
+        // チュートリアルのルート情報は、同梱のルートのステップ（Step3以前）だけ同梱のデータから読む
+        if (dataMgr.MiscManager.Tutorial.TutorialProgress != ETutorialProgress.Progress04)
+        {
+            dataMgr.QuestManager.TutorialQuestRouteSetup();
+        }
 
         // チュートリアルの進捗度を元にドロップ設定を処理する
         if (DRDataManager.Instance.MiscManager.Tutorial.TutorialProgress == ETutorialProgress.Progress04)
@@ -680,6 +683,10 @@ public class DRPutQuestPrepareNetworkCtrl : DRNetworkCtrl
 
         // 進行状態データの更新
         dataMgr.QuestManager.UpdatePlayerCurrentQuest(dataMgr.MiscManager.Tutorial.CurrentTutorialQuestId, questRootId);
+
+        // チュートリアルの敵情報は同梱のデータから読む（敵のレベルは進行中のクエストから決まるので、その更新の後）
+        dataMgr.QuestManager.TutorialInitializeFromDB();
+        dataMgr.QuestManager.TutorialLinkDataReferences();
 
         // クエストの通信データ復帰ようのデータ削除
         DRNetworkUtility.Quest.DeleteQuestParams();
