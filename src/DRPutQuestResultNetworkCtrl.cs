@@ -57,15 +57,23 @@ public class DRPutQuestResultNetworkCtrl : DRNetworkCtrl
 
 		SetDropInfo(battleDropList);
 
-		// チュートリアル中はサーバーに送らず、結果をローカルで作る
+		// チュートリアル中は結果をローカルで作り、次の進行状態とゴールドだけサーバーに送ってから結果を渡す
+		// （チュートリアルの終わりはチュートリアルガチャが送るので、進行度04の次は04のまま）
 		if (!DRDataManager.Instance.MiscManager.Tutorial.IsFinishedTutorial)
 		{
 			DRPutQuestResultNetworkData tutorialResult = DRNetworkUtility.Result.ReflectQuestResultForTutorial(GoldAmount, QuestID, DroppedUnitWaveEnemyIDs);
 			DRNetworkEvent<DRPutQuestResultNetworkData> tutorialEvent = EventData as DRNetworkEvent<DRPutQuestResultNetworkData>;
-			if (tutorialEvent != null && tutorialEvent.OnSuccess != null)
+			ETutorialProgress progress = DRDataManager.Instance.MiscManager.Tutorial.TutorialProgress;
+			DRNetworkEventDefault progressEvent = new DRNetworkEventDefault();
+			progressEvent.OnSuccess = () =>
 			{
-				tutorialEvent.OnSuccess(tutorialResult);
-			}
+				if (tutorialEvent != null && tutorialEvent.OnSuccess != null)
+				{
+					tutorialEvent.OnSuccess(tutorialResult);
+				}
+			};
+			DRPutTutorialNetworkCtrl progressCtrl = DRCommunicationManager.StartCommunication(DRConstant.ECommunicationType.PutTutorial, false, true) as DRPutTutorialNetworkCtrl;
+			progressCtrl.Init(progress < ETutorialProgress.Progress04 ? progress + 1 : progress, DRDataManager.Instance.EconomyManager.Gold, progressEvent);
 			DRCommunicationManager.StopCommunication(this);
 			return;
 		}

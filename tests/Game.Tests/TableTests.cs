@@ -191,17 +191,16 @@ public class TableTests : IClassFixture<ServerFixture>, IDisposable
 		DRDataTutorial tutorial = DRDataManager.Instance.MiscManager.Tutorial;
 
 		// the sortie screen's button on the tutorial's quest with the tutorial's party 1, whose preparation takes the tutorial's
-		// routes, then the tutorial's result, which sends nothing: it reloads the enemies and the clears
+		// routes, then the tutorial's result, which sends only the next progress with the gold: it reloads the enemies and the
+		// clears
 		DRTemporaryGameData.SelectPartyUnitData.FocusPartyData = DRDataManager.Instance.UnitManager.GetPlayerParty(1);
 		DRTemporaryGameData.DRHelperSelectData.SelectPlayerData = DRDataManager.Instance.UserManager.Player;
 		DRTemporaryGameData.DRHelperSelectData.SelectPlayerUnitData = DRTemporaryGameData.SelectPartyUnitData.FocusPartyData.PlayerUnitList[0];
 		DRTemporaryGameData.DRQuestSelectData.SelectQuestData = quests.GetQuest(tutorial.CurrentTutorialQuestId);
 		SceneObjects.Add<DRQuestSortieBottomMenu>(null, "QuestSortieBottomMenu").OnQuestSortieButtonClick();
-		DRPutQuestResultNetworkData cleared = null;
-		Ctrl<DRPutQuestResultNetworkCtrl>(ECommunicationType.PutQuestResult).Init(900101, 0, null, new long[0], DRPutQuestResultNetworkCtrl.ResultType.Clear,
+		Assert.True(Run(ok => Ctrl<DRPutQuestResultNetworkCtrl>(ECommunicationType.PutQuestResult).Init(900101, 0, null, new long[0], DRPutQuestResultNetworkCtrl.ResultType.Clear,
 			new List<DRBattleDropData.GetBattleDropInfo>(), new List<DRDataBattleItemManager.FormationItem>(),
-			new DRNetworkEvent<DRPutQuestResultNetworkData> { OnSuccess = result => cleared = result });
-		Assert.NotNull(cleared);
+			new DRNetworkEvent<DRPutQuestResultNetworkData> { OnSuccess = result => ok() })));
 
 		DRDataRoute route = quests.PlayerCurrentQuest.Route;
 		Assert.Equal(90010101L, route.ID);
