@@ -34,7 +34,7 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 	/// child object (with the component that the field names), a list one per party slot, a table of
 	/// settings its default entries, and a reference to one of the game's own components the scene's one.
 	/// </summary>
-	static void Fill(GameObject root, object target, GameObject host = null, int depth = 0)
+	internal static void Fill(GameObject root, object target, GameObject host = null, int depth = 0)
 	{
 		host = host ?? ((Component)target).gameObject;
 		foreach (FieldInfo f in SerializedFields(target.GetType()))
@@ -137,13 +137,20 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 
 	readonly ServerFixture server;
 
-	/// <summary>
-	/// A new user of the server, through its tutorial. The masters: the party's unit is the tutorial's initial unit of group
-	/// Fire (unit 1001); quest 1 on route 101 has two waves of one enemy each.
-	/// </summary>
+	/// <summary>A new user of the server, through its tutorial, with these tests' masters.</summary>
 	public BattlePhaseTests(ServerFixture server)
 	{
 		this.server = server;
+		WriteBattleMasters(server);
+		Assert.True(server.NewUser("battle-" + Guid.NewGuid().ToString("N")));
+	}
+
+	/// <summary>
+	/// The masters (the tutorial's test uses them too): the party's unit is the tutorial's initial unit of group Fire (unit
+	/// 1001); quest 1 on route 101 has two waves of one enemy each.
+	/// </summary>
+	internal static void WriteBattleMasters(ServerFixture server)
+	{
 		server.WriteTable("units", "id,base_unit_id,over_rank,max_level,hp,attack,recovery_capacity,cost,weapon_set_id,growth_up_exp_type,growth_up_hp_type,growth_up_attack_type,growth_up_recovery_capacity_type,price,price_plus,growth_up_price_type,leader_skill_id,skill_id,composition_exp,growth_up_composition_gold_type,growth_up_composition_exp_type,fragment_soul_value,skill_composition_up_rate,root_unit_rank,unit_support_skill_id,skill_composition_wildcard,skill_composition_correction_to_base,skill_composition_correction_to_add,equipment_limit_id,party_unit_type,utmost_skill_id,arousal_ability_set_id,voice_set_id,is_cheap,can_stack,hint_url,over_max_level_wildcard,trusty\n"
 			+ "1001,1001,0,10,1000,100,10,1,1,1,1,1,1,0,0,1,NULL,1,0,1,1,0,0,1,NULL,0,0,0,NULL,0,NULL,NULL,NULL,0,0,NULL,0,0\n");
 		server.WriteTable("base_units", "id,order_number,name,arousal_level,flavor,rank,unit_main_trademark_id,unit_class_id,unit_body,skeleton_id,is_model_casting,is_use_model_face_texture,is_humanoid,show_model\n1001,1,'Hero',0,'',1,1,1,1,'s1',0,0,1,1\n21,2,'Slime',0,'',1,1,1,2,'s2',0,0,0,1\n");
@@ -168,17 +175,16 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 		server.WriteTable("battle_abilities", "id,priority,count,enemy_skill_id,weapon_id,servant_ids,need_seconds\n1,1,1,NULL,NULL,NULL,NULL\n");
 		server.WriteTable("battle_schedules", "id,wave_id\n1,1001\n2,1002\n");
 		server.WriteTable("battle_schedule_lots", "id,battle_schedule_id,line,enemy_count,unit_priority\n1,1,1,1,0\n2,2,1,1,0\n");
-		WriteWaveEnemies(45);
+		WriteWaveEnemies(server, 45);
 		// Soul exchange reward 4, for no souls: a present of 30 stones.
 		server.WriteTable("items", "id,name,body,icon_id\n7,'Stone','',1\n");
 		server.WriteTable("fragment_soul_exchange_rewards", "id,exchange_type,priority,reward_set_id,banner_id,consume_fragment_soul,max_exchange_count,period_type,period_count\n4,1,1,1,1,0,3,0,1\n");
 		server.WriteTable("reward_sets", "id,name\n1,'Soul exchange'\n");
 		server.WriteTable("rewards", "id,reward_set_id,parent_type,parent_id,amount\n1,1,1001,7,30\n");
-		Assert.True(server.NewUser("battle-" + Guid.NewGuid().ToString("N")));
 	}
 
 	/// <summary>The enemy of each wave, on the grid cell given (row 4: a cell's column is its x, from -4.5 at column 0).</summary>
-	void WriteWaveEnemies(int firstWaveGrid)
+	static void WriteWaveEnemies(ServerFixture server, int firstWaveGrid)
 	{
 		server.WriteTable("wave_enemies", "id,enemy_grid,wave_id,enemy_id,level,drop_set_id,drop_unit,reinforcement,fever,reinforcement_when_discreate,fill_reinforcement,boss\n"
 			+ "1," + firstWaveGrid + ",1001,201,1,NULL,0,0,0,0,0,0\n2,45,1002,201,1,NULL,0,0,0,0,0,0\n");
@@ -201,7 +207,7 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 	}
 
 	/// <summary>The battle scene's root with the objects and serialized fields that its managers read.</summary>
-	static GameObject BuildScene()
+	internal static GameObject BuildScene()
 	{
 		// The art in the asset bundles: the quest's background, its start demo, the unit and enemy models.
 		Bundle("prefab/bg_main/pref_bg_main_0001.bin", "ground");
@@ -242,7 +248,13 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 			Set(phaseMng, t.Name.Substring(2), ctrl);
 		}
 
-		Set(phase.GetComponent<DRResultPhaseCtrl>(), "RefTestQuestEndDemoPf", Prefab(root, "QuestEndDemo", typeof(DRQuestEndDemo)));
+		// The quest end demo, which shows the clear window, whose button sends the result.
+		GameObject endDemo = Prefab(root, "QuestEndDemo", typeof(DRQuestEndDemo));
+		Set(phase.GetComponent<DRResultPhaseCtrl>(), "RefTestQuestEndDemoPf", endDemo);
+		DRBattleClearWindowManager clearWindow = EngineHost.CreateAsset("ClearWindow").AddComponent<DRBattleClearWindowManager>();
+		clearWindow.RefWindowTweenScale = clearWindow.gameObject.AddComponent<TweenScale>();
+		clearWindow.RefTextPrefab = Child(clearWindow.gameObject, "Text");
+		Set(endDemo.GetComponent<DRQuestEndDemo>(), "DemoObject", clearWindow.gameObject);
 
 		GameObject enemy = Child(ctrls, "Enemy");
 		DREnemyManager enemyMng = enemy.AddComponent<DREnemyManager>();
@@ -296,6 +308,7 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 		GameObject damageNumber = Prefab(root, "DamageNumber", typeof(UILabel));
 		Set(recycle, "RefEnemyDamageObjectData", Enumerable.Range(0, 3).Select(i => new DRObjectRecycleManager.EnemyDamageObjectData { RefObject = damageNumber }).ToArray());
 		Add<DRBattleItemManager>(ctrls, "BattleItem");
+		Add<DRBattleStopwatchCtrl>(Add<DRBattleStopwatchManager>(ctrls, "Stopwatch").gameObject, "StopwatchCtrl");
 		Add<DRHitComboManager>(ctrls, "HitCombo");
 		// The battle UI that the managers and phases show and hide.
 		Add<DRUIInfoBar>(root, "Health");
@@ -409,7 +422,7 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 	public void A_unit_tapped_in_the_wait_phase_shoots_and_its_shots_beat_the_wave()
 	{
 		// The first wave's enemy stands in column 0, in the line of the unit's straight shots.
-		WriteWaveEnemies(40);
+		WriteWaveEnemies(server, 40);
 		StartBattle();
 		Attack();
 		DREnemyCtrlBase enemy = DREnemyManager.Inst.WaveInfo.AppearedLesserInfos[0].Ctrl;
