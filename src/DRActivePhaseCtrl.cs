@@ -175,5 +175,10 @@ public class DRActivePhaseCtrl : DRPhaseCtrlBase
 		{
 			DRPhaseManager.Inst.StartWaitPhase();
 		}
+		else
+		{
+			// スキル（アイテム）の使用者は発動位置への移動コマンドのままなので、攻撃を戻す
+			StartPlayerAttack();
+		}
 	}
 }

@@ -169,12 +169,16 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 		server.WriteTable("battle_schedules", "id,wave_id\n1,1001\n2,1002\n");
 		server.WriteTable("battle_schedule_lots", "id,battle_schedule_id,line,enemy_count,unit_priority\n1,1,1,1,0\n2,2,1,1,0\n");
 		WriteWaveEnemies(45);
-		// Soul exchange reward 4, for no souls: a present of 30 stones.
+		// Soul exchange reward 4, for no souls: a present of 30 stones; reward 5: 3 Potions (battle item 7, the unit skill's heal).
 		server.WriteTable("items", "id,name,body,icon_id\n7,'Stone','',1\n");
-		server.WriteTable("fragment_soul_exchange_rewards", "id,exchange_type,priority,reward_set_id,banner_id,consume_fragment_soul,max_exchange_count,period_type,period_count\n4,1,1,1,1,0,3,0,1\n");
-		server.WriteTable("reward_sets", "id,name\n1,'Soul exchange'\n");
-		server.WriteTable("rewards", "id,reward_set_id,parent_type,parent_id,amount\n1,1,1001,7,30\n");
+		server.WriteTable("battle_items", "id,order_number,kind,cool_time,max_amount,max_formation_amount,unit_skill_id,name,icon_id\n7,1,1,2500,99,3,1,'Potion',12\n");
+		server.WriteTable("fragment_soul_exchange_rewards", "id,exchange_type,priority,reward_set_id,banner_id,consume_fragment_soul,max_exchange_count,period_type,period_count\n4,1,1,1,1,0,3,0,1\n5,1,2,2,1,0,3,0,1\n");
+		server.WriteTable("reward_sets", "id,name\n1,'Soul exchange'\n2,'Potions'\n");
+		server.WriteTable("rewards", "id,reward_set_id,parent_type,parent_id,amount\n1,1,1001,7,30\n2,2,1007,7,3\n");
 		Assert.True(server.NewUser("battle-" + Guid.NewGuid().ToString("N")));
+		// The core prefab's sound and asset bundle systems, as the start makes them.
+		SysGame.Sound = new GameObject("SysSound").AddComponent<SysSound>();
+		SysGame.Bundle = new GameObject("SysBundle").AddComponent<SysBundle>();
 	}
 
 	/// <summary>The enemy of each wave, on the grid cell given (row 4: a cell's column is its x, from -4.5 at column 0).</summary>
@@ -210,6 +214,11 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 		Bundle("prefab/model_body/pref_model_b_0001.bin", "sk_root/j_cog");
 		Bundle("prefab/model_body/pref_model_b_0002.bin", "sk_root/j_cog");
 		EngineHost.AddResource("Effect", EngineHost.CreateAsset("Effect"));
+		// The skill cut-ins and their effects, which the build keeps under Resources.
+		foreach (string path in new[] { "UI/Battle/DRD/UiBattleSkillCutInDemo_01", "UI/Battle/DRD/UiBattleSkillCutInDemo_02", "UI/Battle/Prefabs/UiBattleSkillCutInDemo_02_effect", "UI/Battle/Prefabs/UiBattleSkillCutInDemo_03_effect" })
+		{
+			EngineHost.AddResource(path, EngineHost.CreateAsset(Path.GetFileName(path)));
+		}
 		SoundSetting bgm = ScriptableObject.CreateInstance<SoundSetting>();
 		bgm.BGM = new AudioClip[] { new AudioClip { name = "BGM_Battle_0001" } };
 		bgm.SE = new AudioClip[0];
@@ -231,6 +240,9 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 			Set(utility, "RefRoot3D" + n + "CameraObj", cameraObj);
 			Set(utility, "RefRoot3D" + (n == "" ? "Default" : n) + "Camera", Add<Camera>(cameraObj, "Camera"));
 		}
+
+		// The damage skills' target icons, in a panel that the skill window hides.
+		Set(utility, "RefRootTargetIconParentTrans", Child(Child(root, "TargetIconPanel"), "TargetIcons").transform);
 
 		GameObject phase = Child(ctrls, "Phase");
 		DRPhaseManager phaseMng = phase.AddComponent<DRPhaseManager>();
@@ -278,9 +290,18 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 		unit.RefActiveTimerSlider = Add<UISlider>(unit.gameObject, "ActiveTimer");
 		Commands(unit, ("CmdIdle", typeof(DRPlayerIdleCmd)), ("CmdMove", typeof(DRPlayerMoveCmd)), ("CmdActivePhaseAttack", typeof(DRPlayerActivePhaseAttackCmd)),
 			("CmdFinishedActive", typeof(DRPlayerFinishedActiveCmd)), ("CmdNextWaveMove", typeof(DRPlayerNextWaveMoveCmd)),
-			("CmdDeadLineMove", typeof(DRPlayerDeadLineMoveCmd)), ("CmdQuestEndMove", typeof(DRPlayerQuestEndMoveCmd)), ("CmdDead", typeof(DRPlayerDeadCmd)));
+			("CmdDeadLineMove", typeof(DRPlayerDeadLineMoveCmd)), ("CmdQuestEndMove", typeof(DRPlayerQuestEndMoveCmd)), ("CmdDead", typeof(DRPlayerDeadCmd)),
+			("CmdSkillTriggerMove", typeof(DRPlayerSkillTriggerMoveCmd)));
 		playerMng.RefPlayerCtrls = new[] { unit };
 		playerMng.RefPlayerSkillSubUnitManager = Prefab(root, "SubUnits", typeof(DRPlayerSkillSubUnitManager));
+		// The skill window, with its skill's panel, and the skill start prefab, with its heal.
+		DRPlayerSkillWindow skillWindow = Add<DRPlayerSkillWindow>(unit.gameObject, "SkillWindow");
+		Set(skillWindow, "RefSkillDataUIObj", Add<DRPlayerSkillData>(skillWindow.gameObject, "SkillData").gameObject);
+		Add<DRSkillsDescriptionWindow>(skillWindow.gameObject, "Description");
+		Set(unit, "RefSkillObj", skillWindow.gameObject);
+		skillWindow.gameObject.SetActive(false);
+		playerMng.RefPrefPlayerSkill = Prefab(root, "PlayerSkill", typeof(DRPlayerSkillStart));
+		Set(playerMng.RefPrefPlayerSkill.GetComponent<DRPlayerSkillStart>(), "RefRecoverPf", Prefab(root, "RecoverSkill", typeof(DRPlayerChainSkillCtrl), typeof(DRPlayerSkillRecover)));
 
 		ctrls.AddComponent<DRCollisionManager>();
 		ctrls.AddComponent<DRShieldSkillManager>();
@@ -295,11 +316,16 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 		recycle.RefRecycleUnitModel = Prefab(root, "RecycleUnitModel", typeof(DRRecycleUnitModel));
 		GameObject damageNumber = Prefab(root, "DamageNumber", typeof(UILabel));
 		Set(recycle, "RefEnemyDamageObjectData", Enumerable.Range(0, 3).Select(i => new DRObjectRecycleManager.EnemyDamageObjectData { RefObject = damageNumber }).ToArray());
-		Add<DRBattleItemManager>(ctrls, "BattleItem");
+		// The battle item slots: the formation's first item goes in the first.
+		DRBattleItemManager items = Add<DRBattleItemManager>(ctrls, "BattleItem");
+		items.RefBattleItemCtrls = new[] { Add<DRBattleItemCtrl>(items.gameObject, "Slot0") };
 		Add<DRHitComboManager>(ctrls, "HitCombo");
 		// The battle UI that the managers and phases show and hide.
 		Add<DRUIInfoBar>(root, "Health");
 		Add<DRUIGaugeTrail>(root, "HealthTrail");
+		// The party's damage and heal numbers, one label a digit.
+		DRPlayerDamageLabel damageLabel = Add<DRPlayerDamageLabel>(root, "DamageLabel");
+		Set(damageLabel, "RefDamageLabel", new DRPlayerDamageLabel.DamageLabel[6]);
 		DRUIActiveSliderCtrl slider = Add<DRUIActiveSliderCtrl>(root, "ActiveSlider");
 		slider.RefUIActiveSliderIcon = Add<UISprite>(slider.gameObject, "Icon").gameObject;
 		slider.RefUIArrow = Add<UISprite>(slider.gameObject, "Arrow").gameObject;
@@ -345,13 +371,53 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 		// The scene holds the party's one unit: no helper comes along.
 		DRTemporaryGameData.DRHelperSelectData.SelectPlayerData = null;
 		DRTemporaryGameData.DRHelperSelectData.SelectPlayerUnitData = null;
-		SysGame.Sound = new GameObject("SysSound").AddComponent<SysSound>();
-		SysGame.Bundle = new GameObject("SysBundle").AddComponent<SysBundle>();
 		SysGame.Bundle.DisposeAll();
 		Application.RegisterLogCallback((msg, stack, type) => { if (type == LogType.Exception) errors.Add(msg); });
 		// The player's option: no enemy introductions before the waves.
 		DRPlayerPrefs.SetString(DRCommonUIUtility.IntroductionSaveKey, "False");
 		BuildScene().BroadcastMessage("OnStartScene", SendMessageOptions.DontRequireReceiver);
+	}
+
+	/// <summary>The present of a soul exchange's reward, received from the present box.</summary>
+	static void ReceiveSoulExchange(long rewardId)
+	{
+		long present = ServerFixture.ExchangeSouls(rewardId)[0].ID;
+		Assert.True(ServerFixture.Run(ok => ServerFixture.Ctrl<DRPutUserPresentReceiveNetworkCtrl>(DRConstant.ECommunicationType.PutUserPresentsReceive)
+			.Init(new List<long> { present }, new DRNetworkEvent<DRPutUserPresentReceiveNetworkCtrl.Result> { OnSuccess = r => ok() })));
+	}
+
+	/// <summary>
+	/// The user's 3 Potions (soul exchange 5) put in the formation's left slot as the item screen does: its formation button opens
+	/// the formation pop-up, whose possession list selects the Potion and whose left slot takes it.
+	/// </summary>
+	static void BringPotions()
+	{
+		ReceiveSoulExchange(5);
+		CommonUI();
+		GameObject screen = new GameObject("ItemListSceneRoot");
+		screen.SetActive(false);
+		DRItemListManager itemList = screen.AddComponent<DRItemListManager>();
+		GameObject popUpPf = EngineHost.CreateAsset("ItemFormationPopUp");
+		popUpPf.AddComponent<UIPanel>();
+		DRItemFormationPopUp popUp = popUpPf.AddComponent<DRItemFormationPopUp>();
+		Fill(screen, popUp);
+		DRSelectItemData element = Add<DRSelectItemData>(popUp.RefPossessionItemListData.WrapContent.gameObject, "Item0");
+		popUp.RefPossessionItemDataElementList.Add(element);
+		popUp.RefFormationItemDataList.Add(Add<DRFormationItemData>(popUpPf, "Left"));
+		foreach (Component c in popUpPf.GetComponentsInChildren<Component>(true))
+		{
+			Fill(screen, c);
+		}
+		Set(itemList, "RefItemFormationPopUpObj", popUpPf);
+		Fill(screen, itemList);
+		screen.SetActive(true);
+
+		itemList.OnItemFormationButtonClick();
+		DRItemFormationPopUp opened = UnityEngine.Object.FindObjectOfType<DRItemFormationPopUp>();
+		opened.RefPossessionItemDataElementList[0].OnItemSelectButtonClick();
+		opened.RefFormationItemDataList[0].OnItemIconButtonClick();
+		UnityEngine.Object.Destroy(screen);
+		EngineHost.Step();
 	}
 
 	/// <summary>Runs frames until the condition holds, recording each phase that DRPhaseManager goes through.</summary>
@@ -381,10 +447,11 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 		Assert.True(Run(() => DRPhaseManager.Inst.NowPhase == DRConstant.PhaseType.Active));
 	}
 
-	/// <summary>Beats the two waves: in each an attack, a hit on each enemy, then the unit command's change button ends the turn.</summary>
-	void BeatTheWaves()
+	/// <summary>Beats the two waves, or those from the given one: in each an attack, a hit on each enemy, then the unit command's
+	/// change button ends the turn.</summary>
+	void BeatTheWaves(int from = 0)
 	{
-		for (int wave = 0; wave < 2; wave++)
+		for (int wave = from; wave < 2; wave++)
 		{
 			Attack();
 			foreach (DREnemyManager.EnemyCtrlInfo info in DREnemyManager.Inst.WaveInfo.AppearedLesserInfos.ToArray())
@@ -436,12 +503,36 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 	}
 
 	[Fact]
+	public void A_potion_used_in_the_wait_phase_heals_its_user_attacks_until_the_turn_ends_and_the_battle_is_won()
+	{
+		BringPotions();
+		StartBattle();
+		// The enemies walk to the deadline: the party falls to 400 of its 1000 HP.
+		Attack();
+		Assert.True(Run(() => DRPhaseManager.Inst.NowPhase == DRConstant.PhaseType.Wait && DRPlayerManager.Inst.LinedUp()));
+		Assert.Equal(400, DRPlayerManager.Inst.PlayerHP);
+		// The Potion's slot, then the skill window's activate button.
+		DRBattleItemCtrl slot = DRBattleItemManager.Inst.RefBattleItemCtrls[0];
+		Assert.Equal(3, slot.ItemAmount);
+		slot.OnClick();
+		DRPlayerManager.Inst.RefPlayerCtrls[0].PlayerSkillWindow.PushPlayerSkillActivateButton();
+		Assert.True(Run(() => DRPlayerManager.Inst.PlayerHP > 400));
+		Assert.Equal(500, DRPlayerManager.Inst.PlayerHP);
+		Assert.Equal(2, slot.ItemAmount);
+		// Its user gets its attack back: the enemy falls to a hit, and the turn ends when the unit's time runs out.
+		Assert.True(Run(() => DRPlayerManager.Inst.RefPlayerCtrls[0].IsCanCalcActiveTime));
+		DREnemyManager.Inst.WaveInfo.AppearedLesserInfos[0].Ctrl.TakeDamage(null, 1000, false, 0.1f, DRConstant.AttributeRelativeMeritsType.None, false, false);
+		Assert.True(Run(() => DRPhaseManager.Inst.NowPhase == DRConstant.PhaseType.NextWave));
+		BeatTheWaves(1);
+		Assert.Equal(new[] { "QuestStartDemo", "Start", "InitialWave", "Standby", "Wait", "Active", "Deadline", "Standby", "Wait", "Active", "Interval", "NextWave", "InitialWave", "Standby", "Wait", "Active", "Interval", "Result" }, phases.Select(p => p.ToString()));
+		Assert.True(errors.Count == 0, string.Join("\n", errors));
+	}
+
+	[Fact]
 	public void After_a_continue_paid_in_stones_the_enemies_walk_back_and_the_quest_is_still_cleared()
 	{
 		// The user's 30 stones: the soul exchange's present, received.
-		long present = ServerFixture.ExchangeSouls(4)[0].ID;
-		Assert.True(ServerFixture.Run(ok => ServerFixture.Ctrl<DRPutUserPresentReceiveNetworkCtrl>(DRConstant.ECommunicationType.PutUserPresentsReceive)
-			.Init(new List<long> { present }, new DRNetworkEvent<DRPutUserPresentReceiveNetworkCtrl.Result> { OnSuccess = r => ok() })));
+		ReceiveSoulExchange(4);
 		StartBattle();
 		// Two deadlines take the party's 1000 HP.
 		Attack();

@@ -50,9 +50,9 @@ public static class SceneObjects
 		return manager;
 	}
 
-	/// <summary>The common UI scene's objects that taps, requests and scene changes go through: the pop-up root with its message
-	/// and attachment boxes, the communication pop-ups (wait and error), the fade, the talk system, the global calculation and
-	/// the bottom scroll message.</summary>
+	/// <summary>The common UI scene's objects that taps, requests and scene changes go through: the pop-up root with its message,
+	/// attachment and original boxes, the communication pop-ups (wait and error), the fade, the talk system, the global calculation
+	/// and the bottom scroll message.</summary>
 	public static DRPopUpUIManager CommonUI()
 	{
 		DRPopUpUIManager manager = Add<DRPopUpUIManager>(null, "02_CommonPopUpRoot");
@@ -62,6 +62,8 @@ public static class SceneObjects
 		manager.RefPopupRootCommunication = Child(manager.gameObject, "Communication");
 		manager.RefAttachmentBoxPrefab = EngineHost.CreateAsset("AttachmentBox");
 		manager.RefAttachmentBoxPrefab.AddComponent<DRPopUpAttachmentBox>();
+		manager.RefOriginalBoxPrefab = EngineHost.CreateAsset("OriginalBox");
+		manager.RefOriginalBoxPrefab.AddComponent<DRPopUpOriginalBox>();
 		manager.RefMessageBoxPrefab = EngineHost.CreateAsset("MessageBox");
 		DRCommonPopUpMessageBox box = manager.RefMessageBoxPrefab.AddComponent<DRCommonPopUpMessageBox>();
 		box.RefTitleLabel = Add<UILabel>(box.gameObject, "Title");
