@@ -2,6 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// ドロップアイテムの見た目（エフェクト）を出し、取られた時・消える時の後始末をする。
+/// ユニット・装備・報酬はUIへ飛んでいくアイコンも出し、着いたら終わる。
 /// </summary>
 public class DRItemCreateComp : DRItemCompBase
 {
@@ -12,6 +13,8 @@ public class DRItemCreateComp : DRItemCompBase
 	private DRRecycleEffect Effect;
 	/// <summary> 取られたか、消えたか </summary>
 	public bool IsUseEnd { get; private set; }
+	/// <summary> UIへ飛んでいくアイコン（ユニット・装備・報酬） </summary>
+	private GameObject DropIcon;
 
 	public DRRecycleEffect GetEffect()
 	{
@@ -40,24 +43,45 @@ public class DRItemCreateComp : DRItemCompBase
 	{
 		base.SettingUnitMaster(dropUnitData);
 		CreateEffect(0, DRObjectRecycleManager.ItemType.Unit);
+		CreateDropIcon(DRObjectRecycleManager.Inst.RefUnitSoulIcon);
 	}
 
 	public override void SettingEquipMaster(DRData.DRDataEquipment dropEquipData)
 	{
 		base.SettingEquipMaster(dropEquipData);
 		CreateEffect(0, DRObjectRecycleManager.ItemType.Equip);
+		CreateDropIcon(DRObjectRecycleManager.Inst.RefEquipIcon);
 	}
 
 	public override void SettingRewardMaster(DRData.DRDataRewardSet dropRewardData)
 	{
 		base.SettingRewardMaster(dropRewardData);
 		CreateEffect(0, DRObjectRecycleManager.ItemType.Reward);
+		CreateDropIcon(DRObjectRecycleManager.Inst.RefRewardIcon);
 	}
 
 	public override void SettingFever()
 	{
 		base.SettingFever();
 		CreateEffect((int)DRConstant.ChatchItemEffectType.Fever - 1, DRObjectRecycleManager.ItemType.Item);
+	}
+
+	/// <summary>
+	/// UIのアイコンが着いた（アイコンからのBroadcastMessage）：アイコンを消してアイテムを終える
+	/// </summary>
+	protected void OnArriveUnitUI()
+	{
+		ArriveDropIcon();
+	}
+
+	protected void OnArriveEquipUI()
+	{
+		ArriveDropIcon();
+	}
+
+	protected void OnArriveRewardUI()
+	{
+		ArriveDropIcon();
 	}
 
 	/// <summary>
@@ -112,6 +136,22 @@ public class DRItemCreateComp : DRItemCompBase
 			Effect.Setup(DRTime.Group.Item, MyTransform, MyTransform.position);
 			Effect.Play();
 		}
+	}
+
+	/// <summary>
+	/// 落とした敵の位置からRefUnitDropTargetObjへ飛んでいくアイコンを出す（このアイテムが持ち主）
+	/// </summary>
+	private void CreateDropIcon(GameObject iconPf)
+	{
+		DropIcon = DRUtility.Instantiate(iconPf, DRBattleUtility.Inst.Ref2DItemParentObj.transform);
+		DropIcon.GetComponent<DRUIDropItemCtrl>().Init(gameObject, DRUtility.GetPositionToScreen(DRPhaseManager.Inst.Ref3DCamera, Owner.MyTransform.position));
+	}
+
+	private void ArriveDropIcon()
+	{
+		Destroy(DropIcon);
+		DropIcon = null;
+		UseEnd();
 	}
 
 	private void DespawnEffect()

@@ -139,16 +139,19 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 
 	/// <summary>
 	/// A new user of the server, through its tutorial. The masters: the party's unit is the tutorial's initial unit of group
-	/// Fire (unit 1001); quest 1 on route 101 has two waves of one enemy each.
+	/// Fire (unit 1001); quest 1 on route 101 has two waves of one enemy each, whose drop (where its wave enemy drops) is unit 13
+	/// of base unit 3.
 	/// </summary>
 	public BattlePhaseTests(ServerFixture server)
 	{
 		this.server = server;
 		server.WriteTable("units", "id,base_unit_id,over_rank,max_level,hp,attack,recovery_capacity,cost,weapon_set_id,growth_up_exp_type,growth_up_hp_type,growth_up_attack_type,growth_up_recovery_capacity_type,price,price_plus,growth_up_price_type,leader_skill_id,skill_id,composition_exp,growth_up_composition_gold_type,growth_up_composition_exp_type,fragment_soul_value,skill_composition_up_rate,root_unit_rank,unit_support_skill_id,skill_composition_wildcard,skill_composition_correction_to_base,skill_composition_correction_to_add,equipment_limit_id,party_unit_type,utmost_skill_id,arousal_ability_set_id,voice_set_id,is_cheap,can_stack,hint_url,over_max_level_wildcard,trusty\n"
-			+ "1001,1001,0,10,1000,100,10,1,1,1,1,1,1,0,0,1,NULL,1,0,1,1,0,0,1,NULL,0,0,0,NULL,0,NULL,NULL,NULL,0,0,NULL,0,0\n");
-		server.WriteTable("base_units", "id,order_number,name,arousal_level,flavor,rank,unit_main_trademark_id,unit_class_id,unit_body,skeleton_id,is_model_casting,is_use_model_face_texture,is_humanoid,show_model\n1001,1,'Hero',0,'',1,1,1,1,'s1',0,0,1,1\n21,2,'Slime',0,'',1,1,1,2,'s2',0,0,0,1\n");
+			+ "1001,1001,0,10,1000,100,10,1,1,1,1,1,1,0,0,1,NULL,1,0,1,1,0,0,1,NULL,0,0,0,NULL,0,NULL,NULL,NULL,0,0,NULL,0,0\n"
+			+ "13,3,0,10,1000,100,10,1,1,1,1,1,1,0,0,1,NULL,1,0,1,1,0,0,1,NULL,0,0,0,NULL,0,NULL,NULL,NULL,0,0,NULL,0,0\n");
+		server.WriteTable("base_units", "id,order_number,name,arousal_level,flavor,rank,unit_main_trademark_id,unit_class_id,unit_body,skeleton_id,is_model_casting,is_use_model_face_texture,is_humanoid,show_model\n1001,1,'Hero',0,'',1,1,1,1,'s1',0,0,1,1\n21,2,'Slime',0,'',1,1,1,2,'s2',0,0,0,1\n3,3,'Archer',0,'',1,1,1,1,'s1',0,0,1,1\n");
 		server.WriteTable("enemies", "id,base_unit_id,model_size,hp,attack,defense,hp_calculate_1,hp_calculate_2,attack_calculate_1,attack_calculate_2,defense_calculate_1,defense_calculate_2,enemy_battle_ability_id,move_type,move_speed,move_type_time,move_type_stop,drop_on_death_id,doping_unit_id,drop_on_hit_id,weapon_set_id,ellipse_radius_sin,ellipse_radius_cos,is_counterattack,is_invalid_penetrating,is_forced_battle_schedule,resistance_set_id,voice_set_id,params\n"
-			+ "201,21,0,100,10,0,1000,0,1000,0,1000,0,1,0,0,0,0,NULL,NULL,NULL,NULL,0,0,0,0,0,1,NULL,NULL\n");
+			+ "201,21,0,100,10,0,1000,0,1000,0,1000,0,1,0,0,0,0,NULL,1,NULL,NULL,0,0,0,0,0,1,NULL,NULL\n");
+		server.WriteTable("doping_units", "id,unit_id\n1,13\n");
 		server.WriteTable("quest_groups", "id,quest_category_id,order_number,name,kind,reward_set_id,url,trademark,time_condition_set_id,special_quest_type,icon_id,is_impossible_rec,ranking_url,hint_url,enemy_drop_texture_change_set_id,user_grade,params\n1,1,1,'Forest',1,NULL,NULL,0,NULL,0,1,0,NULL,NULL,NULL,0,NULL\n");
 		server.WriteTable("quests", "id,name,difficulty,consumption_stamina,wave_count,reward_set_id,order_number,map_x,map_y,bg_id,secret_type,quest_group_id,technical,is_enemy_level_up,is_route_transformation,difficulty_coefficient,previous_quest_id,time_condition_set_id,is_continue_impossible,is_special_continue_impossible,level_up_limit,is_beginner,daily_clear_limit,quest_open_condition_set_id,quest_reward_condition_open_clear_count,review_type,review_title,review_description,time_limit,time_attack,is_super_unit_skill_impossible,trusty,win_bgm_id\n"
 			+ "1,'Edge',1,5,2,NULL,1,0,0,1,0,1,0,0,0,1000,NULL,NULL,0,0,0,0,0,NULL,0,0,NULL,NULL,NULL,0,0,0,NULL\n");
@@ -181,11 +184,12 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 		SysGame.Bundle = new GameObject("SysBundle").AddComponent<SysBundle>();
 	}
 
-	/// <summary>The enemy of each wave, on the grid cell given (row 4: a cell's column is its x, from -4.5 at column 0).</summary>
-	void WriteWaveEnemies(int firstWaveGrid)
+	/// <summary>The enemy of each wave, on the grid cell given (row 4: a cell's column is its x, from -4.5 at column 0); the first
+	/// wave's enemy drops its unit where firstWaveDrop is 1.</summary>
+	void WriteWaveEnemies(int firstWaveGrid, int firstWaveDrop = 0)
 	{
 		server.WriteTable("wave_enemies", "id,enemy_grid,wave_id,enemy_id,level,drop_set_id,drop_unit,reinforcement,fever,reinforcement_when_discreate,fill_reinforcement,boss\n"
-			+ "1," + firstWaveGrid + ",1001,201,1,NULL,0,0,0,0,0,0\n2,45,1002,201,1,NULL,0,0,0,0,0,0\n");
+			+ "1," + firstWaveGrid + ",1001,201,1,NULL," + firstWaveDrop + ",0,0,0,0,0\n2,45,1002,201,1,NULL,0,0,0,0,0,0\n");
 	}
 
 	/// <summary>A placeholder prefab in the asset bundle file that the game loads from its content folder.</summary>
@@ -254,7 +258,10 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 			Set(phaseMng, t.Name.Substring(2), ctrl);
 		}
 
-		Set(phase.GetComponent<DRResultPhaseCtrl>(), "RefTestQuestEndDemoPf", Prefab(root, "QuestEndDemo", typeof(DRQuestEndDemo)));
+		// The quest end demo, whose object holds the clear window.
+		GameObject endDemo = Prefab(root, "QuestEndDemo", typeof(DRQuestEndDemo));
+		Set(endDemo.GetComponent<DRQuestEndDemo>(), "DemoObject", Prefab(root, "ClearDemo", typeof(DRBattleClearWindowManager)));
+		Set(phase.GetComponent<DRResultPhaseCtrl>(), "RefTestQuestEndDemoPf", endDemo);
 
 		GameObject enemy = Child(ctrls, "Enemy");
 		DREnemyManager enemyMng = enemy.AddComponent<DREnemyManager>();
@@ -316,10 +323,18 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 		recycle.RefRecycleUnitModel = Prefab(root, "RecycleUnitModel", typeof(DRRecycleUnitModel));
 		GameObject damageNumber = Prefab(root, "DamageNumber", typeof(UILabel));
 		Set(recycle, "RefEnemyDamageObjectData", Enumerable.Range(0, 3).Select(i => new DRObjectRecycleManager.EnemyDamageObjectData { RefObject = damageNumber }).ToArray());
+		// The drop item, and a dropped unit's icon, which flies to the unit drop target at the screen's top right.
+		Set(recycle, "RefItemObjectData", new[] { new DRObjectRecycleManager.ItemObjectData { RefObject = Prefab(root, "DropItem", typeof(DRItemObserver), typeof(DRItemMoveComp), typeof(DRItemCreateComp), typeof(DRItemCollisionComp), typeof(DRItemInfluenceComp)) } });
+		recycle.RefUnitSoulIcon = Prefab(root, "UnitSoulIcon", typeof(DRUIDropUnitCtrl));
+		GameObject dropTarget = Child(Child(root, "Header"), "UnitDropTarget");
+		dropTarget.transform.localPosition = new Vector3(250, 440, 0);
+		Set(utility, "RefRootUnitDropTargetObj", dropTarget);
 		// The battle item slots: the formation's first item goes in the first.
 		DRBattleItemManager items = Add<DRBattleItemManager>(ctrls, "BattleItem");
 		items.RefBattleItemCtrls = new[] { Add<DRBattleItemCtrl>(items.gameObject, "Slot0") };
 		Add<DRHitComboManager>(ctrls, "HitCombo");
+		// The battle's stopwatch, whose time the clear sends.
+		Add<DRBattleStopwatchCtrl>(Add<DRBattleStopwatchManager>(root, "Stopwatch").gameObject, "Watch");
 		// The battle UI that the managers and phases show and hide.
 		Add<DRUIInfoBar>(root, "Health");
 		Add<DRUIGaugeTrail>(root, "HealthTrail");
@@ -464,12 +479,22 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 	}
 
 	[Fact]
-	public void A_quest_of_two_waves_goes_from_the_first_wave_through_the_next_wave_to_the_result()
+	public void A_quest_of_two_waves_goes_from_the_first_wave_through_the_next_wave_to_the_result_and_sends_its_dropped_unit()
 	{
+		// The first wave's enemy drops unit 13: the unit's icon flies to its target, which adds the unit to the battle's drops.
+		WriteWaveEnemies(45, 1);
 		StartBattle();
 		BeatTheWaves();
 		Assert.Equal(new[] { "QuestStartDemo", "Start", "InitialWave", "Standby", "Wait", "Active", "Interval", "NextWave", "InitialWave", "Standby", "Wait", "Active", "Interval", "Result" }, phases.Select(p => p.ToString()));
+		Assert.Equal(13, Assert.Single(DRPlayerManager.Inst.GetBattleDrop.GetBattleDropList).DropUnit.UnitData.ID);
 		Assert.True(errors.Count == 0, string.Join("\n", errors));
+		// The clear window's button, once its text shows, sends the result, whose reply gives the user the unit. (The result
+		// scene's load that follows needs the scene manager, which this scene leaves out.)
+		DRBattleClearWindowManager clear = UnityEngine.Object.FindObjectOfType<DRBattleClearWindowManager>();
+		Assert.True(Run(() => clear.RefTextPrefab.activeSelf));
+		clear.OnClearButtonClick();
+		Assert.True(Run(() => DRTemporaryGameData.BattleClearResultData.ClearData != null));
+		Assert.Equal(1L, Convert.ToInt64(ServerFixture.Scalar("SELECT COUNT(*) FROM user_units WHERE unit_id = 13")));
 	}
 
 	[Fact]
