@@ -39,10 +39,12 @@ public class ServerFixture : IDisposable
 		// and the stones, packs and feedback shops (1, 2, 3)
 		WriteTable("shops", "id,name\n1,'Stones'\n2,'Packs'\n3,'Feedback'\n");
 		// a new user's tutorial (NewUser): the initial unit of group Fire and the tutorial draw's unit, unit 1001 of base unit 1001
-		// (the client's own tutorial rows hold unit 1001 for Fire); unit 13 of base unit 3, an enemy's drop
+		// (the client's own tutorial rows hold unit 1001 for Fire); unit 13 of base unit 3, an enemy's drop; unit 3, base unit 3's own unit,
+		// which its collection entry names
 		WriteTable("units", "id,base_unit_id,over_rank,max_level,hp,attack,recovery_capacity,cost,growth_up_exp_type,growth_up_hp_type,growth_up_attack_type," +
 			"growth_up_recovery_capacity_type,price,price_plus,growth_up_price_type,composition_exp,growth_up_composition_gold_type,growth_up_composition_exp_type," +
-			"over_max_level_wildcard\n1001,1001,0,50,100,10,10,5,1,1,1,1,100,0,1,10,1,1,0\n13,3,0,50,100,10,10,5,1,1,1,1,100,0,1,10,1,1,0\n");
+			"over_max_level_wildcard\n1001,1001,0,50,100,10,10,5,1,1,1,1,100,0,1,10,1,1,0\n13,3,0,50,100,10,10,5,1,1,1,1,100,0,1,10,1,1,0\n" +
+			"3,3,0,50,100,10,10,5,1,1,1,1,100,0,1,10,1,1,0\n");
 		WriteTable("base_units", "id,order_number,name,arousal_level,flavor,rank,unit_main_trademark_id,unit_class_id,skeleton_id,show_model\n" +
 			"1001,1,'Knight',0,'A knight',1,1,1,'s1',1\n3,2,'Archer',0,'An archer',1,1,1,'s1',1\n");
 		WriteTable("initial_units", "id,unit_id,trademark\n1,1001,1\n");
