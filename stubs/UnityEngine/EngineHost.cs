@@ -15,7 +15,7 @@ namespace UnityEngine
 		/// <summary>Whether the player is a development build (Debug.isDebugBuild), as the build settings say.</summary>
 		public static bool DevelopmentBuild { get; set; }
 
-		/// <summary>A user's tap on the immediate-mode GUI: on the next OnGUI pass, the first GUI.Button with this text reports a click.</summary>
+		/// <summary>A user's tap on the immediate-mode GUI: on the next OnGUI pass, the first GUI.Button with this text reports a click, or the first GUI.Toggle with it flips.</summary>
 		public static void ClickButton(string text) { GUI.pendingClick = text; }
 
 		/// <summary>A prefab-like GameObject kept outside the scene: its components get no lifecycle calls until it is Instantiated.</summary>

@@ -1,4 +1,4 @@
-// Stands in for the Unity engine: the immediate-mode GUI (the frame loop calls OnGUI once a frame; nothing is drawn; a button reports the click that the host gives by its text, EngineHost.ClickButton).
+// Stands in for the Unity engine: the immediate-mode GUI (the frame loop calls OnGUI once a frame; nothing is drawn; a button reports the click that the host gives by its text, EngineHost.ClickButton, and a toggle flips on it).
 namespace UnityEngine
 {
 	public class GUIStyle
@@ -29,7 +29,7 @@ namespace UnityEngine
 		public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
 		public static int depth { get; set; }
 
-		// The text of the button that the host clicks on the next OnGUI pass; the first button with that text takes it.
+		// The text of the button or toggle that the host clicks on the next OnGUI pass; the first one with that text takes it.
 		internal static string pendingClick;
 		static bool Clicked(string text)
 		{
@@ -45,7 +45,7 @@ namespace UnityEngine
 		public static bool Button(Rect position, string text) { return Clicked(text); }
 		public static bool Button(Rect position, string text, GUIStyle style) { return Clicked(text); }
 		public static bool RepeatButton(Rect position, string text) { return false; }
-		public static bool Toggle(Rect position, bool value, string text) { return value; }
+		public static bool Toggle(Rect position, bool value, string text) { return Clicked(text) ? !value : value; }
 		public static int Toolbar(Rect position, int selected, string[] texts) { return selected; }
 		public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue) { return value; }
 		public static void DrawTexture(Rect position, Texture image) { }

@@ -57,6 +57,12 @@ public class DebugTests
 		// An entry of the shipped menu's first tab.
 		Tap("チュートリアル進捗削除");
 		Assert.False(DRPlayerPrefs.HasKey("TutorialProgress"));
+		// A toggle of the second tab: a tap on its text switches the log display on, another switches it off.
+		Tap("表示");
+		Tap(" ログ表示");
+		Assert.True(SysDebugLog.LogDrawSw);
+		Tap(" ログ表示");
+		Assert.False(SysDebugLog.LogDrawSw);
 	}
 
 	[Fact]
