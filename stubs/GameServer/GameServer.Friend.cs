@@ -1,7 +1,7 @@
-// Stands in for the game server's friend routes: the search by invite code, friend requests (sent, cancelled, accepted,
-// rejected), friends (deleted, favourite, yells) and the invitation. Friends are other users of
-// this server. A request is a user_friend_requests row of its sender (status 1: sent); accepting it removes it and gives
-// both users a user_friends row. friend_pending_amount counts the requests that a user has sent or received and not yet
+// Stands in for the game server's friend routes: the search by invite code, friend requests (sent, accepted), friends
+// (deleted, favourite, yells) and the invitation. Friends are other users of this server.
+// A request is a user_friend_requests row of its sender (status 1: sent); accepting it removes it and gives both users a
+// user_friends row. friend_pending_amount counts the requests that a user has sent or received and not yet
 // had answered. A yell gives the sender sender_stamina_recovery_value stamina
 // (settings). An invitation counts on the inviter's user_invites row of the first invites master row; no master names an
 // invitation's presents, so it gives none.
@@ -22,9 +22,7 @@ namespace GameServerStandIn
 		{
 			On("get", "user_searches/{id}/by_invite_code", SearchByInviteCode);
 			On("post", "user_friend_requests", PostFriendRequest);
-			On("put", "user_friend_requests/{id}/cancel", (user, request, ids) => AnswerFriendRequest(user, long.Parse(ids[0]), true, false));
-			On("put", "user_friend_requests/{id}/accept", (user, request, ids) => AnswerFriendRequest(user, long.Parse(ids[0]), false, true));
-			On("put", "user_friend_requests/{id}/reject", (user, request, ids) => AnswerFriendRequest(user, long.Parse(ids[0]), false, false));
+			On("put", "user_friend_requests/{id}/accept", (user, request, ids) => AcceptFriendRequest(user, long.Parse(ids[0])));
 			On("delete", "user_friends/{id}", DeleteFriend);
 			On("put", "user_friends/{id}/favorite", PutFriendFavorite);
 			On("post", "user_friends/{id}/yell", PostFriendYell);
@@ -86,29 +84,19 @@ namespace GameServerStandIn
 				{ "leader_units", leaders }, { "leader_unit_ids", string.Join(",", leaders.Select(l => l.Split(',')[0])) } });
 		}
 
-		/// <summary>Cancels a request that the user sent, or accepts or rejects one that it received (WebApi.PutFriendRequestCancel,
-		/// PutFriendRequestAccept, PutFriendRequestReject). Accepting makes both users friends.</summary>
-		Dictionary<string, object> AnswerFriendRequest(User user, long requestId, bool sent, bool accept)
+		/// <summary>Accepts a request that the user received (WebApi.PutFriendRequestAccept): both users become friends.</summary>
+		Dictionary<string, object> AcceptFriendRequest(User user, long requestId)
 		{
-			User sender = sent ? user : usersById.Values.FirstOrDefault(u => u.Find("user_friend_requests", requestId) != null);
+			User sender = usersById.Values.FirstOrDefault(u => u.Find("user_friend_requests", requestId) != null);
 			var row = sender == null ? null : sender.Find("user_friend_requests", requestId);
-			long other = sent ? Long(row, "requested_user_id") : Long(row, "user_id");
-			if (row == null || !usersById.ContainsKey(other) || (!sent && Long(row, "requested_user_id") != user.id)) return NotFound("friend request");
+			if (row == null || Long(row, "requested_user_id") != user.id) return NotFound("friend request");
 			sender.Rows("user_friend_requests").Remove(row);
-			var data = new Dictionary<string, object> { { "user_friend_request", requestId } };
-			if (accept)
-			{
-				DateTime now = ServerTime();
-				var friend = Add(user, "user_friends", new Dictionary<string, object> { { "friend_user_id", sender.id }, { "user_id", user.id }, { "favorite", 0 }, { "created_at", now } });
-				Add(sender, "user_friends", new Dictionary<string, object> { { "friend_user_id", user.id }, { "user_id", sender.id }, { "favorite", 0 }, { "created_at", now } });
-				data["user_friend"] = Row("user_friends", friend);
-				Assists(user, data);
-			}
-			else if (sent)
-			{
-				data["user_friend"] = null;
-			}
-			data["users"] = new[] { FriendCounts(user), FriendCounts(usersById[other]) };
+			DateTime now = ServerTime();
+			var friend = Add(user, "user_friends", new Dictionary<string, object> { { "friend_user_id", sender.id }, { "user_id", user.id }, { "favorite", 0 }, { "created_at", now } });
+			Add(sender, "user_friends", new Dictionary<string, object> { { "friend_user_id", user.id }, { "user_id", sender.id }, { "favorite", 0 }, { "created_at", now } });
+			var data = new Dictionary<string, object> { { "user_friend_request", requestId }, { "user_friend", Row("user_friends", friend) } };
+			Assists(user, data);
+			data["users"] = new[] { FriendCounts(user), FriendCounts(sender) };
 			return Success(data);
 		}
 

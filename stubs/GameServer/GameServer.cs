@@ -189,7 +189,7 @@ namespace GameServerStandIn
 			if (path == "client_informations/global_ip_address")
 			{
 				// the client reads this one without encryption
-				Reply(ctx, 200, Serialize(new Dictionary<string, object> { { "content", Success(new Dictionary<string, object> { { "ip_address", "127.0.0.1" } }) } }));
+				Reply(ctx, 200, Serialize(new Dictionary<string, object> { { "content", Success(new Dictionary<string, object> { { "ip_address", req.RemoteEndPoint.Address.ToString() } }) } }));
 				return;
 			}
 			if (path == "unauthenticateds/endpoint_hosts")
