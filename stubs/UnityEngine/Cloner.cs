@@ -47,8 +47,9 @@ namespace UnityEngine
 			}
 			var type = v.GetType();
 			if (type.IsPrimitive || type.IsEnum || v is string || v is decimal) return true;
-			if (type.IsValueType) return true;
-			if (depth > 7) return copyAll;
+			bool serializable = type.IsDefined(typeof(SerializableAttribute), false) && !(type.Namespace ?? "").StartsWith("System");
+			if (type.IsValueType && !serializable) return true;
+			if (depth > 7) return copyAll || type.IsValueType;
 			var arr = v as Array;
 			if (arr != null && arr.Rank == 1)
 			{
@@ -75,10 +76,11 @@ namespace UnityEngine
 				result = list;
 				return true;
 			}
-			if (type.IsClass && !typeof(Delegate).IsAssignableFrom(type) && type.IsDefined(typeof(SerializableAttribute), false) && !(type.Namespace ?? "").StartsWith("System"))
+			// A serializable class is made anew, a serializable struct starts as a copy of its value; their serialized fields are copied and remapped.
+			if ((type.IsValueType || (type.IsClass && !typeof(Delegate).IsAssignableFrom(type))) && serializable)
 			{
-				object copy;
-				try { copy = Activator.CreateInstance(type, true); }
+				object copy = type.IsValueType ? System.Runtime.CompilerServices.RuntimeHelpers.GetObjectValue(v) : null;
+				try { if (copy == null) copy = Activator.CreateInstance(type, true); }
 				catch { copy = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type); }
 				for (var t = type; t != null && t != typeof(object); t = t.BaseType)
 				{

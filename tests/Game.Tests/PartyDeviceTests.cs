@@ -21,27 +21,52 @@ public class PartyDeviceTests : IClassFixture<ServerFixture>
 		server.WriteTable("options", "id,name\n1,'Push'\n");
 	}
 
-	/// <summary>The unit select scene's objects that its back handler reads: the sort button with its closed window, the banner's
-	/// closed support unit menu, the scene change back to the formation, and the five unit lists that it hooks when enabled.</summary>
+	/// <summary>The unit select scene's objects: the list screen that starts it (tabs, equipment list and banner, slide), the party
+	/// page (its list panel and page dot prefab, the UI pool), the unit select screen with its sort button (a collider on its
+	/// button) and closed window, the scene change back to the formation, and the card group prefab that the unit list copies:
+	/// five cards, each with its select button (press and click messages) and select frame; every other reference its own object.</summary>
 	static DRUnitSelectUIManager UnitSelect(GameObject root)
 	{
+		root.AddComponent<DRFormationDataListManager>();
+		Add<DRFormationListTabManager>(root, "Tabs");
+		Add<DREquipmentListManager>(root, "EquipmentList");
+		Add<DRSelectedEquipmentDataBanner>(root, "EquipmentBanner");
+		Add<DRUIMoveSceneStart>(root, "Slide");
+		DRSelectPartyListManager page = Add<DRSelectPartyListManager>(root, "PartyPage");
+		GameObject pageList = Add<UIPanel>(page.gameObject, "PartyList").gameObject;
+		DRScrollListData pageScroll = new DRScrollListData { ListScrollView = pageList.AddComponent<UIScrollView>() };
+		Fill(root, pageScroll, page.gameObject);
+		Set(page, "RefScrollListData", pageScroll);
+		Set(page, "RefPartyListObj", pageList);
+		Set(page, "RefDotIconObj", Prefab(root, "PageDot", typeof(UISprite)));
+		Add<PathologicalGames.SpawnPool>(root, "UIDataPool");
 		DRUnitSelectUIManager screen = Add<DRUnitSelectUIManager>(root, "UnitSelectUI");
 		DRSortButtonManager sort = Add<DRSortButtonManager>(root, "SortButton");
 		sort.RefSortWindow = Add<DRSortPopUpWindow>(root, "SortWindow");
 		sort.RefSortWindow.gameObject.SetActive(false);
-		sort.RefSortTitleLabel = Add<UILabel>(sort.gameObject, "Title");
-		sort.RefSortTypeLabel = Add<UILabel>(sort.gameObject, "Type");
-		sort.RefSortOrderLabel = Add<UILabel>(sort.gameObject, "Order");
-		sort.RefSortTitleTweenAlpha = sort.RefSortTitleLabel.gameObject.AddComponent<TweenAlpha>();
+		sort.RefUIButton = Add<UIButton>(sort.gameObject, "Button");
+		sort.RefUIButton.gameObject.AddComponent<BoxCollider2D>();
 		screen.RefSortWindowData = new DRUnitSelectUIManager.SortData { SortButtonManager = sort };
 		screen.SelectedUnitDataBanner = Add<DRSelectedUnitDataBanner>(root, "Banner");
-		screen.SelectedUnitDataBanner.SelectSupportUnitMenu = new DRSelectedUnitDataBanner.SelectSupportUnitMenuData { SelectUnitMenuObj = Child(root, "SupportMenu") };
-		screen.SelectedUnitDataBanner.SelectSupportUnitMenu.SelectUnitMenuObj.SetActive(false);
 		screen.RefSceneChange = Add<DRSceneChange>(root, "Back");
 		screen.RefSceneChange.NextSceneName = "FormationTopScene";
-		foreach (string list in new[] { "RefNormalUnitListData", "RefSelectUnitListData", "RefPartyUnitListData", "RefEquipmentUnitListData", "RefPossessionUnitListData" })
+
+		screen.RefUnitIconGroupData = EngineHost.CreateAsset("UnitIconGroup").AddComponent<DRUnitIconGroupData>();
+		for (int i = 0; i < 5; i++)
 		{
-			Set(screen, list, new DRScrollListData { ListScrollView = Add<UIScrollView>(root, list) });
+			DRSelectUnitData card = Add<DRSelectUnitData>(screen.RefUnitIconGroupData.gameObject, "Card" + i);
+			GameObject button = Child(card.gameObject, "SelectButton");
+			button.AddComponent<UIButtonMessage>();
+			button.AddComponent<UIButtonMessage>();
+			GameObject frame = Child(card.gameObject, "SelectFrame");
+			frame.AddComponent<TweenAlpha>();
+			Set(card, "UnitData", new DRSelectableUnitIconBase.CardUnitData { UnitSelectButtonObj = button, UnitSelectFrameObj = frame });
+			Fill(root, card);
+			screen.RefUnitIconGroupData.RefUnitIconList.Add(card);
+		}
+		foreach (Component c in root.GetComponentsInChildren<Component>(true))
+		{
+			Fill(root, c);
 		}
 		return screen;
 	}
@@ -53,19 +78,28 @@ public class PartyDeviceTests : IClassFixture<ServerFixture>
 		DRDataParty party = DRDataManager.Instance.UnitManager.PlayerMainParty;
 		DRDataPlayerUnitInstance drawn = DRDataManager.Instance.UnitManager.PlayerUnitOwnedDict.Values.First(unit => unit.ID != party.PlayerUnitList[0].ID);
 
-		// The formation's working copy of the parties, the focused party's leader swapped for the drawn unit as the unit select's
-		// taps leave it.
+		// The formation's working copy of the parties, the main party focused.
 		DRFormationDataListUIUtility.SetUpUnitSelectUI(DRFormationDataListUIUtility.ListTypeID.Unit, DRFormationDataListUIUtility.UITypeID.PartyUnitSelect,
 			DRFormationDataListUIUtility.SelectTypeID.SoloParty, "FormationTopScene", "Formation_UnitSelect_Deck");
 		DRTemporaryGameData.SelectPartyUnitData.AllClear();
 		DRTemporaryGameData.SelectPartyUnitData.CachePartyListData();
 		DRTemporaryGameData.SelectPartyUnitData.FocusPartyData = party;
-		DRTemporaryGameData.SelectPartyUnitData.PartyUnitList[0][0] = drawn;
 
 		CommonUI();
+		// The cards load their icons through the core object's bundles, play its sounds and follow the common UI's shared tweens.
+		SysGame.Bundle = new GameObject("SysBundle").AddComponent<SysBundle>();
+		SysGame.Sound = new GameObject("SysSound").AddComponent<SysSound>();
+		Fill(DRGlobalCalculateManager.Inst.gameObject, DRGlobalCalculateManager.Inst);
 		DRUnitSelectUIManager screen = null;
 		SceneManager("UnitSelectSceneRoot", root => screen = UnitSelect(root));
 		EngineHost.Run(300, () => DRSceneTransCtrl.Inst.NowSceneName == "UnitSelectScene" && !DRFadeUtility.CheckEnableFadeCollision());
+		// The drawn unit's card, copied from the card group prefab into the unit list: a tap on its own select button picks it.
+		DRSelectUnitData card = screen.RefPartyUnitListData.WrapContent.GetComponentsInChildren<DRSelectUnitData>().First(c => c.GetUnitData() == drawn);
+		card.transform.FindChild("SelectButton").gameObject.SendMessage("OnClick");
+		Assert.Same(drawn, DRTemporaryGameData.SelectPartyUnitData.SelectedUnitInUnitList);
+		Assert.True(card.transform.FindChild("SelectFrame").gameObject.activeSelf);
+		// The working copy as the party page's leader slot leaves it once it takes the picked unit.
+		DRTemporaryGameData.SelectPartyUnitData.PartyUnitList[0][0] = drawn;
 		screen.BackScene();
 		EngineHost.Run(3000, () => DRSceneTransCtrl.Inst.NextSceneName == "FormationTopScene");
 		Assert.Equal("FormationTopScene", DRSceneTransCtrl.Inst.NextSceneName);

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 
@@ -85,5 +86,122 @@ public static class SceneObjects
 		DRBottomScrollMessageUI scrollMessage = Add<DRBottomScrollMessageUI>(null, "BottomScrollMessage");
 		scrollMessage.RefScrollMessageLabel = Add<UILabel>(scrollMessage.gameObject, "Label");
 		return manager;
+	}
+
+	const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+
+	static IEnumerable<FieldInfo> SerializedFields(Type type)
+	{
+		for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+		{
+			foreach (FieldInfo f in t.GetFields(Fields))
+			{
+				if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute)))
+				{
+					yield return f;
+				}
+			}
+		}
+	}
+
+	/// <summary>
+	/// The scene's references that the test does not set one by one: each empty reference gets its own
+	/// child object (with the component that the field names), a list one per party slot, a table of
+	/// settings or a struct of references its default entries, and a reference to one of the game's own
+	/// components the scene's one.
+	/// </summary>
+	public static void Fill(GameObject root, object target, GameObject host = null, int depth = 0)
+	{
+		host = host ?? ((Component)target).gameObject;
+		foreach (FieldInfo f in SerializedFields(target.GetType()))
+		{
+			object value = f.GetValue(target);
+			if (value == null || (value is UnityEngine.Object && (UnityEngine.Object)value == null))
+			{
+				f.SetValue(target, Make(root, host, f.FieldType, f.Name, depth));
+			}
+			else if (f.FieldType.IsValueType && f.FieldType.IsDefined(typeof(SerializableAttribute), false) && f.FieldType.Assembly == typeof(DRPhaseManager).Assembly && depth < 3)
+			{
+				Fill(root, value, host, depth + 1);
+				f.SetValue(target, value);
+			}
+			else if (value is System.Collections.IList && f.FieldType.IsArray)
+			{
+				System.Collections.IList list = (System.Collections.IList)value;
+				for (int i = 0; i < list.Count; i++)
+				{
+					list[i] = list[i] ?? Make(root, host, f.FieldType.GetElementType(), f.Name + i, depth + 1);
+				}
+			}
+		}
+	}
+
+	static object Make(GameObject root, GameObject host, Type t, string name, int depth)
+	{
+		Type element = t.IsArray ? t.GetElementType() : t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : null;
+		if (element != null)
+		{
+			System.Collections.IList list = (System.Collections.IList)Activator.CreateInstance(t.IsArray ? typeof(List<>).MakeGenericType(element) : t);
+			int count = element.IsAbstract || (element.Name.StartsWith("DR") && typeof(Component).IsAssignableFrom(element)) ? 0 : typeof(UnityEngine.Object).IsAssignableFrom(element) ? 6 : 128;
+			for (int i = 0; i < count && depth < 3; i++)
+			{
+				list.Add(Make(root, host, element, name + i, depth + 1));
+			}
+			if (!t.IsArray)
+			{
+				return list;
+			}
+			Array array = Array.CreateInstance(element, list.Count);
+			list.CopyTo(array, 0);
+			return array;
+		}
+		if (t == typeof(string))
+		{
+			// Unity saves an unset text as an empty one; every effect of the effect tables is the placeholder effect.
+			return name == "RefEffectPath" ? "Effect" : "";
+		}
+		if (t == typeof(GameObject))
+		{
+			return Child(host, name);
+		}
+		if (t == typeof(Transform))
+		{
+			return Child(host, name).transform;
+		}
+		if (typeof(Component).IsAssignableFrom(t))
+		{
+			t = t == typeof(UIWidget) ? typeof(UISprite) : t;
+			if (t.Name.StartsWith("DR") || t.IsAbstract)
+			{
+				return t.IsAbstract ? null : root.GetComponentInChildren(t, true);
+			}
+			Component added = Child(host, name).AddComponent(t);
+			if (depth < 3)
+			{
+				Fill(root, added, null, depth + 1);
+			}
+			return added;
+		}
+		if (t.IsClass && t.IsDefined(typeof(SerializableAttribute), false) && t.Assembly == typeof(DRPhaseManager).Assembly && t.GetConstructor(Type.EmptyTypes) != null)
+		{
+			object data = Activator.CreateInstance(t);
+			if (depth < 3)
+			{
+				Fill(root, data, host, depth + 1);
+			}
+			return data;
+		}
+		return null;
+	}
+
+	/// <summary>A prefab that the scene names: a saved object with the given components, its references filled.</summary>
+	public static GameObject Prefab(GameObject root, string name, params Type[] components)
+	{
+		GameObject prefab = EngineHost.CreateAsset(name);
+		foreach (Type t in components)
+		{
+			Fill(root, prefab.AddComponent(t));
+		}
+		return prefab;
 	}
 }
