@@ -682,6 +682,8 @@ public class DRPhaseManager : MonoBehaviour
 		else
 		{
 			DRPlayerManager.Inst.ShowEnduranceIcon();
+			// 新しいバトルは前のバトルの行動ログ（敗北の記録も）を持ち越さない
+			DRTemporaryGameData.DRActionLogData.ClearTempActionLog();
 		}
 		
 		if (!isResume)

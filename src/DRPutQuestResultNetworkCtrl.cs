@@ -134,9 +134,10 @@ public class DRPutQuestResultNetworkCtrl : DRNetworkCtrl
 			}
 		}
 
-		RequestActionLog actionLog = (Result == ResultType.Clear)
-			? DRTemporaryGameData.DRActionLogData.CreateGameClearActionLog()
-			: DRTemporaryGameData.DRActionLogData.CreateGameOverActionLog();
+		// 敗北の記録（LoseData）は倒された時だけのもの。諦めた時はこのバトルの記録を送る
+		RequestActionLog actionLog = (Result == ResultType.Lose)
+			? DRTemporaryGameData.DRActionLogData.CreateGameOverActionLog()
+			: DRTemporaryGameData.DRActionLogData.CreateGameClearActionLog();
 		long historyId = DRNetworkUtility.Quest.GetLastQuestHistoryID();
 
 		QuestResultBase<PutQuestResult> sender = template;
