@@ -20,6 +20,8 @@
 // - a clear raises the trust of each unit of the sortie's party by the quest's trusty, to at most 9999
 //   (DRDataTrusty.MAX_POINT), and gives the unit as many status points as trust it gained; the trusties rows whose point
 //   the trust passes report their unlock_function.
+// - a result's used battle items (its battle_items) leave the user's user_battle_items rows as a disposal's do
+//   (GameServer.Unit.cs); the result answers the user's battle item rows.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -237,12 +239,14 @@ namespace GameServerStandIn
 			return clearCount == 0;
 		}
 
-		/// <summary>The result of the sortie of the quest {id} (WebApi.PutQuestResult): gold, dropped units, and on a clear the
-		/// exp, the clear count, the treasure, the first clear's presents, the quests it opens and the party's trust.</summary>
+		/// <summary>The result of the sortie of the quest {id} (WebApi.PutQuestResult): gold, used battle items, dropped units, and on a
+		/// clear the exp, the clear count, the treasure, the first clear's presents, the quests it opens and the party's trust.</summary>
 		Dictionary<string, object> PutQuestResult(User user, JsonElement request, string[] ids)
 		{
 			Sortie sortie = SortieOf(user, ids[0]);
 			if (sortie == null) return NotFound("sortie");
+			var used = DisposeBattleItems(user, request, ids);
+			if (!Equals(used["code"], 1)) return used;
 			sorties.Remove(user.id);
 			var quest = Master("quests", sortie.questId);
 			user.row["gold_amount"] = Long(user.row, "gold_amount") + Number(request, "gold_amount");
@@ -284,7 +288,7 @@ namespace GameServerStandIn
 					.Select(g => Row("user_quest_groups", UserQuestGroup(user, g))).ToArray() },
 				{ "not_cleared_daily_quest_ids", new long[0] }, { "cleared_daily_quest_ids", new long[0] },
 				{ "drop_user_unit_ids", units.Select(u => Long(u, "id")).ToArray() }, { "drop_user_equipment_ids", new long[0] }, { "drop_items", none },
-				{ "user_battle_items", none }, { "user_tickets", none }, { "quest_tip_ids", new long[0] }, { "user_presents_count", presents.Count },
+				{ "user_battle_items", Rows(user, "user_battle_items") }, { "user_tickets", none }, { "quest_tip_ids", new long[0] }, { "user_presents_count", presents.Count },
 				{ "trusties", trusties.ToArray() } });
 		}
 
