@@ -136,6 +136,7 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 	}
 
 	readonly ServerFixture server;
+	readonly string uuid = "battle-" + Guid.NewGuid().ToString("N");
 
 	/// <summary>
 	/// A new user of the server, through its tutorial. The masters: the party's unit is the tutorial's initial unit of group
@@ -171,10 +172,16 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 		WriteWaveEnemies(45);
 		// Soul exchange reward 4, for no souls: a present of 30 stones.
 		server.WriteTable("items", "id,name,body,icon_id\n7,'Stone','',1\n");
-		server.WriteTable("fragment_soul_exchange_rewards", "id,exchange_type,priority,reward_set_id,banner_id,consume_fragment_soul,max_exchange_count,period_type,period_count\n4,1,1,1,1,0,3,0,1\n");
-		server.WriteTable("reward_sets", "id,name\n1,'Soul exchange'\n");
-		server.WriteTable("rewards", "id,reward_set_id,parent_type,parent_id,amount\n1,1,1001,7,30\n");
-		Assert.True(server.NewUser("battle-" + Guid.NewGuid().ToString("N")));
+		// Soul exchange reward 5, a present of 3 Potions: battle item 1, whose skill is the unit's Heal.
+		server.WriteTable("battle_items", "id,order_number,kind,cool_time,max_amount,max_formation_amount,unit_skill_id,name,icon_id\n1,1,1,2500,99,3,1,'Potion',1\n");
+		server.WriteTable("fragment_soul_exchange_rewards", "id,exchange_type,priority,reward_set_id,banner_id,consume_fragment_soul,max_exchange_count,period_type,period_count\n4,1,1,1,1,0,3,0,1\n5,1,2,2,1,0,3,0,1\n");
+		server.WriteTable("reward_sets", "id,name\n1,'Soul exchange'\n2,'Potions'\n");
+		server.WriteTable("rewards", "id,reward_set_id,parent_type,parent_id,amount\n1,1,1001,7,30\n2,2,1007,1,3\n");
+		Assert.True(server.NewUser(uuid));
+		// The core object's sound and bundle systems.
+		SysGame.Sound = new GameObject("SysSound").AddComponent<SysSound>();
+		SysGame.Bundle = new GameObject("SysBundle").AddComponent<SysBundle>();
+		SysGame.Bundle.DisposeAll();
 	}
 
 	/// <summary>The enemy of each wave, on the grid cell given (row 4: a cell's column is its x, from -4.5 at column 0).</summary>
@@ -210,6 +217,9 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 		Bundle("prefab/model_body/pref_model_b_0001.bin", "sk_root/j_cog");
 		Bundle("prefab/model_body/pref_model_b_0002.bin", "sk_root/j_cog");
 		EngineHost.AddResource("Effect", EngineHost.CreateAsset("Effect"));
+		// A skill's cut-in and its effect.
+		EngineHost.AddResource("UI/Battle/DRD/UiBattleSkillCutInDemo_01", EngineHost.CreateAsset("SkillCutIn"));
+		EngineHost.AddResource("UI/Battle/Prefabs/UiBattleSkillCutInDemo_02_effect", EngineHost.CreateAsset("SkillCutInEffect"));
 		SoundSetting bgm = ScriptableObject.CreateInstance<SoundSetting>();
 		bgm.BGM = new AudioClip[] { new AudioClip { name = "BGM_Battle_0001" } };
 		bgm.SE = new AudioClip[0];
@@ -278,7 +288,7 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 		unit.RefActiveTimerSlider = Add<UISlider>(unit.gameObject, "ActiveTimer");
 		Commands(unit, ("CmdIdle", typeof(DRPlayerIdleCmd)), ("CmdMove", typeof(DRPlayerMoveCmd)), ("CmdActivePhaseAttack", typeof(DRPlayerActivePhaseAttackCmd)),
 			("CmdFinishedActive", typeof(DRPlayerFinishedActiveCmd)), ("CmdNextWaveMove", typeof(DRPlayerNextWaveMoveCmd)),
-			("CmdDeadLineMove", typeof(DRPlayerDeadLineMoveCmd)), ("CmdQuestEndMove", typeof(DRPlayerQuestEndMoveCmd)), ("CmdDead", typeof(DRPlayerDeadCmd)));
+			("CmdDeadLineMove", typeof(DRPlayerDeadLineMoveCmd)), ("CmdSkillTriggerMove", typeof(DRPlayerSkillTriggerMoveCmd)), ("CmdQuestEndMove", typeof(DRPlayerQuestEndMoveCmd)), ("CmdDead", typeof(DRPlayerDeadCmd)));
 		playerMng.RefPlayerCtrls = new[] { unit };
 		playerMng.RefPlayerSkillSubUnitManager = Prefab(root, "SubUnits", typeof(DRPlayerSkillSubUnitManager));
 
@@ -295,7 +305,26 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 		recycle.RefRecycleUnitModel = Prefab(root, "RecycleUnitModel", typeof(DRRecycleUnitModel));
 		GameObject damageNumber = Prefab(root, "DamageNumber", typeof(UILabel));
 		Set(recycle, "RefEnemyDamageObjectData", Enumerable.Range(0, 3).Select(i => new DRObjectRecycleManager.EnemyDamageObjectData { RefObject = damageNumber }).ToArray());
-		Add<DRBattleItemManager>(ctrls, "BattleItem");
+		// The battle item slot, and the unit's skill window that it opens, with the skill's prefab.
+		Add<DRBattleItemManager>(ctrls, "BattleItem").RefBattleItemCtrls = new[] { Add<DRBattleItemCtrl>(root, "ItemSlot") };
+		DRPlayerSkillWindow window = Add<DRPlayerSkillWindow>(unit.gameObject, "SkillWindow");
+		Set(window, "RefSkillDataUIObj", Add<DRPlayerSkillData>(window.gameObject, "SkillData").gameObject);
+		Add<DRSkillsDescriptionWindow>(window.gameObject, "Description");
+		window.gameObject.SetActive(false);
+		Set(unit, "RefSkillObj", window.gameObject);
+		Set(utility, "RefRootTargetIconParentTrans", Child(Child(root, "TargetIconPanel"), "TargetIcons").transform);
+		playerMng.RefPrefPlayerSkill = Prefab(root, "PlayerSkill", typeof(DRPlayerSkillStart));
+		// The pause menu that the menu button opens, each of its panels with its slide.
+		DRPauseCtrl pause = Add<DRPauseCtrl>(root, "Pause");
+		DRBattlePauseManager menu = Add<DRBattlePauseManager>(pause.gameObject, "PauseMenu");
+		menu.gameObject.SetActive(false);
+		menu.PauseCtrl = pause;
+		Set(pause, "RefPauseManager", menu);
+		foreach (string panel in new[] { "MenuData", "OptionData", "ItemData", "SpecialClearingConditionsData", "GiveUpData" })
+		{
+			GameObject obj = Child(menu.gameObject, panel);
+			Set(menu, panel, new DRBattlePauseManager.PauseUIData { RefPauseUIObj = obj, RefMoveUIController = obj.AddComponent<DRUIMoveSceneStart>() });
+		}
 		Add<DRHitComboManager>(ctrls, "HitCombo");
 		// The battle UI that the managers and phases show and hide.
 		Add<DRUIInfoBar>(root, "Health");
@@ -345,13 +374,18 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 		// The scene holds the party's one unit: no helper comes along.
 		DRTemporaryGameData.DRHelperSelectData.SelectPlayerData = null;
 		DRTemporaryGameData.DRHelperSelectData.SelectPlayerUnitData = null;
-		SysGame.Sound = new GameObject("SysSound").AddComponent<SysSound>();
-		SysGame.Bundle = new GameObject("SysBundle").AddComponent<SysBundle>();
-		SysGame.Bundle.DisposeAll();
 		Application.RegisterLogCallback((msg, stack, type) => { if (type == LogType.Exception) errors.Add(msg); });
 		// The player's option: no enemy introductions before the waves.
 		DRPlayerPrefs.SetString(DRCommonUIUtility.IntroductionSaveKey, "False");
 		BuildScene().BroadcastMessage("OnStartScene", SendMessageOptions.DontRequireReceiver);
+	}
+
+	/// <summary>The present of a soul exchange reward, received as the present box's button receives it.</summary>
+	static void Receive(long exchangeRewardId)
+	{
+		long present = ServerFixture.ExchangeSouls(exchangeRewardId)[0].ID;
+		Assert.True(ServerFixture.Run(ok => ServerFixture.Ctrl<DRPutUserPresentReceiveNetworkCtrl>(DRConstant.ECommunicationType.PutUserPresentsReceive)
+			.Init(new List<long> { present }, new DRNetworkEvent<DRPutUserPresentReceiveNetworkCtrl.Result> { OnSuccess = r => ok() })));
 	}
 
 	/// <summary>Runs frames until the condition holds, recording each phase that DRPhaseManager goes through.</summary>
@@ -439,9 +473,7 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 	public void After_a_continue_paid_in_stones_the_enemies_walk_back_and_the_quest_is_still_cleared()
 	{
 		// The user's 30 stones: the soul exchange's present, received.
-		long present = ServerFixture.ExchangeSouls(4)[0].ID;
-		Assert.True(ServerFixture.Run(ok => ServerFixture.Ctrl<DRPutUserPresentReceiveNetworkCtrl>(DRConstant.ECommunicationType.PutUserPresentsReceive)
-			.Init(new List<long> { present }, new DRNetworkEvent<DRPutUserPresentReceiveNetworkCtrl.Result> { OnSuccess = r => ok() })));
+		Receive(4);
 		StartBattle();
 		// Two deadlines take the party's 1000 HP.
 		Attack();
@@ -459,5 +491,52 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 		BeatTheWaves();
 		Assert.Equal(new[] { "QuestStartDemo", "Start", "InitialWave", "Standby", "Wait", "Active", "Deadline", "Standby", "Wait", "Active", "Deadline", "Continue", "Standby", "Wait", "Active", "Interval", "NextWave", "InitialWave", "Standby", "Wait", "Active", "Interval", "Result" }, phases.Select(p => p.ToString()));
 		Assert.True(errors.Count == 0, string.Join("\n", errors));
+	}
+
+	[Fact]
+	public void After_a_Potion_a_give_up_from_the_pause_menu_is_sent_and_leaves_its_scene_with_one_Potion_fewer()
+	{
+		// The user's 3 Potions, a present received; the item formation pop-up puts them in its left slot.
+		Receive(5);
+		GameObject popUpObj = new GameObject("ItemFormation");
+		popUpObj.SetActive(false);
+		DRItemFormationPopUp popUp = popUpObj.AddComponent<DRItemFormationPopUp>();
+		popUp.RefFormationItemDataList.Add(Add<DRFormationItemData>(popUpObj, "Left"));
+		Fill(popUpObj, popUp);
+		Fill(popUpObj, popUp.RefFormationItemDataList[0]);
+		// The list's one row, under its wrap content.
+		popUp.RefPossessionItemDataElementList.Add(Add<DRSelectItemData>(popUp.RefPossessionItemListData.WrapContent.gameObject, "Row"));
+		Fill(popUpObj, popUp.RefPossessionItemDataElementList[0]);
+		popUpObj.SetActive(true);
+		popUp.SetUpItemFormation(null);
+		popUp.RefPossessionItemDataElementList[0].OnItemSelectButtonClick();
+		popUp.RefFormationItemDataList[0].OnItemIconButtonClick();
+
+		StartBattle();
+		// The enemies at the deadline take 600 of the party's 1000 HP, so the Potion may heal; in the next wait phase, its slot,
+		// then the skill window's activate button.
+		Attack();
+		Assert.True(Run(() => DRPhaseManager.Inst.NowPhase == DRConstant.PhaseType.Wait && DRPlayerManager.Inst.LinedUp()));
+		DRBattleItemManager.Inst.RefBattleItemCtrls[0].OnClick();
+		DRPlayerManager.Inst.RefPlayerCtrls[0].PlayerSkillWindow.PushPlayerSkillActivateButton();
+		Assert.Equal(2, DRBattleItemManager.Inst.RefBattleItemCtrls[0].ItemAmount);
+
+		// The scene change goes through the common UI and the scene manager.
+		CommonUI();
+		new GameObject("SceneManager").AddComponent<DRSceneManager>();
+		// The menu button, the menu's give-up button, then the give-up panel's button.
+		DRPauseCtrl pause = UnityEngine.Object.FindObjectOfType<DRPauseCtrl>();
+		pause.OnUIPause();
+		DRBattlePauseManager menu = pause.GetComponentInChildren<DRBattlePauseManager>();
+		menu.OnGiveUpButtonClick();
+		Assert.True(Run(() => menu.GiveUpData.RefPauseUIObj.activeSelf));
+		menu.OnQuestGiveUpButtonClick();
+		Assert.True(Run(() => DRSceneTransCtrl.Inst.NextSceneName == "MainQuestCategoryScene"));
+		Assert.True(errors.Count == 0, string.Join("\n", errors));
+		// Given up, not cleared; the Potion used is gone from the client's table and the server's.
+		Assert.Equal(0L, Convert.ToInt64(ServerFixture.Scalar("SELECT clear_count FROM user_quests WHERE quest_id = 1")));
+		Assert.Equal(2L, Convert.ToInt64(ServerFixture.Scalar("SELECT amount FROM user_battle_items WHERE battle_item_id = 1")));
+		Assert.True(server.StartAs(uuid));
+		Assert.Equal(2L, Convert.ToInt64(ServerFixture.Scalar("SELECT amount FROM user_battle_items WHERE battle_item_id = 1")));
 	}
 }
