@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
@@ -25,6 +26,20 @@ public class DRResourceDownloadSceneManager : MonoBehaviour
 
 	private void OnStartScene()
 	{
+		base.StartCoroutine(StartDownload());
+	}
+
+	/// <summary>
+	/// OnStartScene はこのシーンを読み込むシーン遷移の中で呼ばれ、遷移中のシーン遷移は捨てられるので
+	/// (ダウンロードするものがない時はすぐ次のシーンへ進む)、遷移が終わってから始める
+	/// </summary>
+	private IEnumerator StartDownload()
+	{
+		while (DRSceneTransCtrl.Inst.NowSceneName != "ResourceDownloadScene")
+		{
+			yield return new WaitForEndOfFrame();
+		}
+
 		if (ResourceSave == null)
 		{
 			ResourceSave = gameObject.AddComponent<DRResourceSave>();

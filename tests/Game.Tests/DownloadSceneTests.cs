@@ -21,7 +21,7 @@ public class DownloadSceneTests : IClassFixture<ServerFixture>
 	}
 
 	/// <summary>What a loaded scene holds: the title scene (the start scene here) its objects, the download scene its root class, the next scene its root.</summary>
-	static void SupplyScene(string sceneName)
+	internal static void SupplyScene(string sceneName)
 	{
 		if (sceneName == "BootTitleScene")
 		{

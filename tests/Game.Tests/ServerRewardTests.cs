@@ -60,14 +60,7 @@ public class ServerRewardTests : IClassFixture<ServerFixture>
 		server.WriteTable("login_total_bonuses", "id,play_day_count,reward_set_id\n1,1,2\n");
 		// the home data after the tutorial is the day's first
 		Assert.True(server.NewUser("bonus"));
-		// the download scene, with nothing new to download as the title's update check leaves it
-		DRTemporaryGameData.DownloadData.MasterTableNames = new List<string>();
-		DRTemporaryGameData.DownloadData.LocalMasterTableUpdateDict = new Dictionary<string, DateTime>();
-		DRTemporaryGameData.DownloadData.DownloadResources = null;
-		CommonUI();
-		SceneManager("ResourceDownloadSceneRoot", root => root.AddComponent<DRResourceDownloadSceneManager>());
-		EngineHost.Run(300, () => DRSceneTransCtrl.Inst.NextSceneName == "HomeLoginBonusScene");
-		Assert.Equal("HomeLoginBonusScene", DRSceneTransCtrl.Inst.NextSceneName);
+		Assert.Equal("HomeLoginBonusScene", StartFromTheTitle());
 		Assert.Equal(new[] { "TotalLoginBonusScene" }, DRTemporaryGameData.SceneSchedule.Scenes);
 		// the board scene stamps day 1, the total scene shows the bonus of the first login day, and both rewards wait in the box
 		var economy = DRDataManager.Instance.EconomyManager;
@@ -75,9 +68,32 @@ public class ServerRewardTests : IClassFixture<ServerFixture>
 		Assert.True(economy.GetSortedLoginTotalBonus().Single(b => b.Count == economy.LoginTotalCount).Received);
 		Assert.Equal(2, DRTemporaryGameData.Network.PresentCount);
 
-		// the day's next home data gives nothing
+		// the day's next home data gives nothing, and the download scene goes on to the home
 		Assert.True(server.StartAs("bonus"));
 		Assert.False(DRTemporaryGameData.BonusData.GotLoginBoardBonus || DRTemporaryGameData.BonusData.GotLoginTotalBonus);
+		Assert.Equal("HomeScene", StartFromTheTitle());
+	}
+
+	/// <summary>The title's end as a start with nothing new to download leaves it (DRBootTitleStartTap.ChangeScene after the update
+	/// check), which takes the title to the download scene: the scene that the download scene goes on to.</summary>
+	static string StartFromTheTitle()
+	{
+		DRTemporaryGameData.DownloadData.MasterTableNames = new List<string>();
+		DRTemporaryGameData.DownloadData.LocalMasterTableUpdateDict = new Dictionary<string, DateTime>();
+		DRTemporaryGameData.DownloadData.DownloadResources = null;
+		EngineHost.SceneLoading += DownloadSceneTests.SupplyScene;
+		try
+		{
+			DownloadSceneTests.SupplyScene("BootTitleScene");
+			EngineHost.Run(30, () => DRSceneTransCtrl.Inst.NowSceneName == "BootTitleScene");
+			UnityEngine.Object.FindObjectOfType<DRBootTitleStartTap>().ChangeScene();
+			EngineHost.Run(300, () => DRSceneTransCtrl.Inst.NextSceneName != "ResourceDownloadScene");
+			return DRSceneTransCtrl.Inst.NextSceneName;
+		}
+		finally
+		{
+			EngineHost.SceneLoading -= DownloadSceneTests.SupplyScene;
+		}
 	}
 
 	[Fact]
