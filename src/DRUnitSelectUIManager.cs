@@ -517,7 +517,13 @@ public class DRUnitSelectUIManager : MonoBehaviour
                 DRData.DRDataParty focusParty = DRTemporaryGameData.SelectPartyUnitData.FocusPartyData;
                 DRPutUserPartyNetworkCtrl networkCtrl = DRCommunicationManager.StartCommunication(DRConstant.ECommunicationType.PutUserParty, false, false) as DRPutUserPartyNetworkCtrl;
                 DRNetworkEventDefault defaultEvent = new DRNetworkEventDefault();
-                defaultEvent.OnSuccess = this.RefSceneChange.OnFlagCheckSceneChange;
+                defaultEvent.OnSuccess = () =>
+                {
+                    // The reply clears the edit data that the list's cards read (DRPutUserPartyNetworkCtrl.UpdateParty), so
+                    // the list stops refreshing them before the scene change.
+                    this.CancelInvoke("RefreshWrapContent");
+                    this.RefSceneChange.OnFlagCheckSceneChange();
+                };
                 networkCtrl.SetPartyInfo(focusParty.ID, DRTemporaryGameData.SelectPartyUnitData.PartyUnitList[DRTemporaryGameData.SelectPartyUnitData.GetNowFocusPartyIndex()].FindAll(unit => unit != null).ConvertAll(unit => unit.ID));
                 networkCtrl.SetSupportSlotInfo(supportSlotList);
                 networkCtrl.Init(focusParty.ID, defaultEvent);
