@@ -904,12 +904,18 @@ public static class DRTemporaryGameData
                 // A new list is made so editing the working copy does not change the stored
                 // party's unit list.
                 PartyUnitList.Add(new List<DRData.DRDataPlayerUnitInstance>(DRData.DRDataManager.Instance.UnitManager.PlayerPartyOrderedList[i].PlayerUnitList));
+                // A party of fewer units gets empty places up to SupportSlotColumnMax, the places
+                // that the unit select's party page reads.
+                for (int j = PartyUnitList[i].Count; j < DRData.DRDataParty.SupportSlotColumnMax; j++)
+                {
+                    PartyUnitList[i].Add(null);
+                }
 
                 // 縦
                 List<SupportUnitsData> tmpSupportUnits = new List<SupportUnitsData>();
                 // One SupportUnitsData per party member position j, holding that position's
                 // support slots in order k.
-                for (int j = 0; j < DRData.DRDataManager.Instance.UnitManager.PlayerPartyOrderedList[i].PlayerUnitList.Count; j++)
+                for (int j = 0; j < PartyUnitList[i].Count; j++)
                 {
                     tmpSupporetUnitData = new SupportUnitsData();
                     SupportUnitList = new List<DRData.DRDataSupportSlotInfo>(DRData.DRDataManager.Instance.UnitManager.PlayerPartyOrderedList[i].SupportSlots[j]);
@@ -971,26 +977,28 @@ public static class DRTemporaryGameData
                 {
                     break;
                 }
-                // Walks the stored party's length and indexes the cached list with the same j, so
-                // both lists must have the same length for each party.
-                for (int j = 0; j < DRData.DRDataManager.Instance.UnitManager.PlayerPartyOrderedList[i].PlayerUnitList.Count; j++)
+                // Walks the cached list's places and reads the stored party's unit at the same j; a
+                // stored party of fewer units is empty past its end.
+                for (int j = 0; j < PartyUnitList[i].Count; j++)
                 {
+                    DRData.DRDataPlayerUnitInstance storedUnit = (j < DRData.DRDataManager.Instance.UnitManager.PlayerPartyOrderedList[i].PlayerUnitList.Count)
+                        ? DRData.DRDataManager.Instance.UnitManager.PlayerPartyOrderedList[i].PlayerUnitList[j] : null;
                     // パーティユニットチェック
-                    if (PartyUnitList[i][j] == null && DRData.DRDataManager.Instance.UnitManager.PlayerPartyOrderedList[i].PlayerUnitList[j] != null)
+                    if (PartyUnitList[i][j] == null && storedUnit != null)
                     {
                         result = true;
                         break;
                     }
-                    else if (PartyUnitList[i][j] != null && DRData.DRDataManager.Instance.UnitManager.PlayerPartyOrderedList[i].PlayerUnitList[j] == null)
+                    else if (PartyUnitList[i][j] != null && storedUnit == null)
                     {
                         result = true;
                         break;
                     }
-                    else if (PartyUnitList[i][j] == null && DRData.DRDataManager.Instance.UnitManager.PlayerPartyOrderedList[i].PlayerUnitList[j] == null)
+                    else if (PartyUnitList[i][j] == null && storedUnit == null)
                     {
                         continue;
                     }
-                    else if (PartyUnitList[i][j].ID != DRData.DRDataManager.Instance.UnitManager.PlayerPartyOrderedList[i].PlayerUnitList[j].ID)
+                    else if (PartyUnitList[i][j].ID != storedUnit.ID)
                     {
                         result = true;
                         break;
