@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 using static SceneObjects;
@@ -13,117 +12,6 @@ using static SceneObjects;
 [Collection("engine")]
 public class BattlePhaseTests : IClassFixture<ServerFixture>
 {
-	const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-
-	static IEnumerable<FieldInfo> SerializedFields(Type type)
-	{
-		for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
-		{
-			foreach (FieldInfo f in t.GetFields(Fields))
-			{
-				if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute)))
-				{
-					yield return f;
-				}
-			}
-		}
-	}
-
-	/// <summary>
-	/// The scene's references that the test does not set one by one: each empty reference gets its own
-	/// child object (with the component that the field names), a list one per party slot, a table of
-	/// settings its default entries, and a reference to one of the game's own components the scene's one.
-	/// </summary>
-	static void Fill(GameObject root, object target, GameObject host = null, int depth = 0)
-	{
-		host = host ?? ((Component)target).gameObject;
-		foreach (FieldInfo f in SerializedFields(target.GetType()))
-		{
-			object value = f.GetValue(target);
-			if (value == null || (value is UnityEngine.Object && (UnityEngine.Object)value == null))
-			{
-				f.SetValue(target, Make(root, host, f.FieldType, f.Name, depth));
-			}
-			else if (value is System.Collections.IList && f.FieldType.IsArray)
-			{
-				System.Collections.IList list = (System.Collections.IList)value;
-				for (int i = 0; i < list.Count; i++)
-				{
-					list[i] = list[i] ?? Make(root, host, f.FieldType.GetElementType(), f.Name + i, depth + 1);
-				}
-			}
-		}
-	}
-
-	static object Make(GameObject root, GameObject host, Type t, string name, int depth)
-	{
-		Type element = t.IsArray ? t.GetElementType() : t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : null;
-		if (element != null)
-		{
-			System.Collections.IList list = (System.Collections.IList)Activator.CreateInstance(t.IsArray ? typeof(List<>).MakeGenericType(element) : t);
-			int count = element.IsAbstract || (element.Name.StartsWith("DR") && typeof(Component).IsAssignableFrom(element)) ? 0 : typeof(UnityEngine.Object).IsAssignableFrom(element) ? 6 : 128;
-			for (int i = 0; i < count && depth < 3; i++)
-			{
-				list.Add(Make(root, host, element, name + i, depth + 1));
-			}
-			if (!t.IsArray)
-			{
-				return list;
-			}
-			Array array = Array.CreateInstance(element, list.Count);
-			list.CopyTo(array, 0);
-			return array;
-		}
-		if (t == typeof(string))
-		{
-			// Unity saves an unset text as an empty one; every effect of the effect tables is the placeholder effect.
-			return name == "RefEffectPath" ? "Effect" : "";
-		}
-		if (t == typeof(GameObject))
-		{
-			return Child(host, name);
-		}
-		if (t == typeof(Transform))
-		{
-			return Child(host, name).transform;
-		}
-		if (typeof(Component).IsAssignableFrom(t))
-		{
-			t = t == typeof(UIWidget) ? typeof(UISprite) : t;
-			if (t.Name.StartsWith("DR") || t.IsAbstract)
-			{
-				return t.IsAbstract ? null : root.GetComponentInChildren(t, true);
-			}
-			Component added = Child(host, name).AddComponent(t);
-			if (depth < 3)
-			{
-				Fill(root, added, null, depth + 1);
-			}
-			return added;
-		}
-		if (t.IsClass && t.IsDefined(typeof(SerializableAttribute), false) && t.Assembly == typeof(DRPhaseManager).Assembly && t.GetConstructor(Type.EmptyTypes) != null)
-		{
-			object data = Activator.CreateInstance(t);
-			if (depth < 3)
-			{
-				Fill(root, data, host, depth + 1);
-			}
-			return data;
-		}
-		return null;
-	}
-
-	/// <summary>A prefab that the scene names: a saved object with the given components, its references filled.</summary>
-	static GameObject Prefab(GameObject root, string name, params Type[] components)
-	{
-		GameObject prefab = EngineHost.CreateAsset(name);
-		foreach (Type t in components)
-		{
-			Fill(root, prefab.AddComponent(t));
-		}
-		return prefab;
-	}
-
 	/// <summary>The character's command components, saved disabled in its slots.</summary>
 	static void Commands(Component ctrl, params (string field, Type type)[] cmds)
 	{
@@ -136,6 +24,7 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 	}
 
 	readonly ServerFixture server;
+	readonly string uuid = "battle-" + Guid.NewGuid().ToString("N");
 
 	/// <summary>
 	/// A new user of the server, through its tutorial. The masters: the party's unit is the tutorial's initial unit of group
@@ -172,16 +61,21 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 		server.WriteTable("battle_schedules", "id,wave_id\n1,1001\n2,1002\n");
 		server.WriteTable("battle_schedule_lots", "id,battle_schedule_id,line,enemy_count,unit_priority\n1,1,1,1,0\n2,2,1,1,0\n");
 		WriteWaveEnemies(45);
-		// Soul exchange reward 4, for no souls: a present of 30 stones; reward 5: 3 Potions (battle item 7, the unit skill's heal).
+		// Soul exchange reward 4, for no souls: a present of 30 stones.
 		server.WriteTable("items", "id,name,body,icon_id\n7,'Stone','',1\n");
-		server.WriteTable("battle_items", "id,order_number,kind,cool_time,max_amount,max_formation_amount,unit_skill_id,name,icon_id\n7,1,1,2500,99,3,1,'Potion',12\n");
+		// Soul exchange reward 5, a present of 3 Potions: battle item 1, whose skill is the unit's Heal.
+		server.WriteTable("battle_items", "id,order_number,kind,cool_time,max_amount,max_formation_amount,unit_skill_id,name,icon_id\n1,1,1,2500,99,3,1,'Potion',1\n");
 		server.WriteTable("fragment_soul_exchange_rewards", "id,exchange_type,priority,reward_set_id,banner_id,consume_fragment_soul,max_exchange_count,period_type,period_count\n4,1,1,1,1,0,3,0,1\n5,1,2,2,1,0,3,0,1\n");
 		server.WriteTable("reward_sets", "id,name\n1,'Soul exchange'\n2,'Potions'\n");
-		server.WriteTable("rewards", "id,reward_set_id,parent_type,parent_id,amount\n1,1,1001,7,30\n2,2,1007,7,3\n");
-		Assert.True(server.NewUser("battle-" + Guid.NewGuid().ToString("N")));
-		// The core prefab's sound and asset bundle systems, as the start makes them.
+		server.WriteTable("rewards", "id,reward_set_id,parent_type,parent_id,amount\n1,1,1001,7,30\n2,2,1007,1,3\n");
+		Assert.True(server.NewUser(uuid));
+		// The core object's sound and bundle systems.
 		SysGame.Sound = new GameObject("SysSound").AddComponent<SysSound>();
 		SysGame.Bundle = new GameObject("SysBundle").AddComponent<SysBundle>();
+		SysGame.Bundle.DisposeAll();
+		// The common UI and the scene manager, which scene changes go through.
+		CommonUI();
+		new GameObject("SceneManager").AddComponent<DRSceneManager>();
 	}
 
 	/// <summary>The enemy of each wave, on the grid cell given (row 4: a cell's column is its x, from -4.5 at column 0); the first
@@ -218,11 +112,9 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 		Bundle("prefab/model_body/pref_model_b_0001.bin", "sk_root/j_cog");
 		Bundle("prefab/model_body/pref_model_b_0002.bin", "sk_root/j_cog");
 		EngineHost.AddResource("Effect", EngineHost.CreateAsset("Effect"));
-		// The skill cut-ins and their effects, which the build keeps under Resources.
-		foreach (string path in new[] { "UI/Battle/DRD/UiBattleSkillCutInDemo_01", "UI/Battle/DRD/UiBattleSkillCutInDemo_02", "UI/Battle/Prefabs/UiBattleSkillCutInDemo_02_effect", "UI/Battle/Prefabs/UiBattleSkillCutInDemo_03_effect" })
-		{
-			EngineHost.AddResource(path, EngineHost.CreateAsset(Path.GetFileName(path)));
-		}
+		// A skill's cut-in and its effect.
+		EngineHost.AddResource("UI/Battle/DRD/UiBattleSkillCutInDemo_01", EngineHost.CreateAsset("SkillCutIn"));
+		EngineHost.AddResource("UI/Battle/Prefabs/UiBattleSkillCutInDemo_02_effect", EngineHost.CreateAsset("SkillCutInEffect"));
 		SoundSetting bgm = ScriptableObject.CreateInstance<SoundSetting>();
 		bgm.BGM = new AudioClip[] { new AudioClip { name = "BGM_Battle_0001" } };
 		bgm.SE = new AudioClip[0];
@@ -297,8 +189,7 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 		unit.RefActiveTimerSlider = Add<UISlider>(unit.gameObject, "ActiveTimer");
 		Commands(unit, ("CmdIdle", typeof(DRPlayerIdleCmd)), ("CmdMove", typeof(DRPlayerMoveCmd)), ("CmdActivePhaseAttack", typeof(DRPlayerActivePhaseAttackCmd)),
 			("CmdFinishedActive", typeof(DRPlayerFinishedActiveCmd)), ("CmdNextWaveMove", typeof(DRPlayerNextWaveMoveCmd)),
-			("CmdDeadLineMove", typeof(DRPlayerDeadLineMoveCmd)), ("CmdQuestEndMove", typeof(DRPlayerQuestEndMoveCmd)), ("CmdDead", typeof(DRPlayerDeadCmd)),
-			("CmdSkillTriggerMove", typeof(DRPlayerSkillTriggerMoveCmd)));
+			("CmdDeadLineMove", typeof(DRPlayerDeadLineMoveCmd)), ("CmdSkillTriggerMove", typeof(DRPlayerSkillTriggerMoveCmd)), ("CmdQuestEndMove", typeof(DRPlayerQuestEndMoveCmd)), ("CmdDead", typeof(DRPlayerDeadCmd)));
 		playerMng.RefPlayerCtrls = new[] { unit };
 		playerMng.RefPlayerSkillSubUnitManager = Prefab(root, "SubUnits", typeof(DRPlayerSkillSubUnitManager));
 		// The skill window, with its skill's panel, and the skill start prefab, with its heal.
@@ -332,6 +223,17 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 		// The battle item slots: the formation's first item goes in the first.
 		DRBattleItemManager items = Add<DRBattleItemManager>(ctrls, "BattleItem");
 		items.RefBattleItemCtrls = new[] { Add<DRBattleItemCtrl>(items.gameObject, "Slot0") };
+		// The pause menu that the menu button opens, each of its panels with its slide.
+		DRPauseCtrl pause = Add<DRPauseCtrl>(root, "Pause");
+		DRBattlePauseManager menu = Add<DRBattlePauseManager>(pause.gameObject, "PauseMenu");
+		menu.gameObject.SetActive(false);
+		menu.PauseCtrl = pause;
+		Set(pause, "RefPauseManager", menu);
+		foreach (string panel in new[] { "MenuData", "OptionData", "ItemData", "SpecialClearingConditionsData", "GiveUpData" })
+		{
+			GameObject obj = Child(menu.gameObject, panel);
+			Set(menu, panel, new DRBattlePauseManager.PauseUIData { RefPauseUIObj = obj, RefMoveUIController = obj.AddComponent<DRUIMoveSceneStart>() });
+		}
 		Add<DRHitComboManager>(ctrls, "HitCombo");
 		// The battle's stopwatch, whose time the clear sends.
 		Add<DRBattleStopwatchCtrl>(Add<DRBattleStopwatchManager>(root, "Stopwatch").gameObject, "Watch");
@@ -386,17 +288,16 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 		// The scene holds the party's one unit: no helper comes along.
 		DRTemporaryGameData.DRHelperSelectData.SelectPlayerData = null;
 		DRTemporaryGameData.DRHelperSelectData.SelectPlayerUnitData = null;
-		SysGame.Bundle.DisposeAll();
 		Application.RegisterLogCallback((msg, stack, type) => { if (type == LogType.Exception) errors.Add(msg); });
 		// The player's option: no enemy introductions before the waves.
 		DRPlayerPrefs.SetString(DRCommonUIUtility.IntroductionSaveKey, "False");
 		BuildScene().BroadcastMessage("OnStartScene", SendMessageOptions.DontRequireReceiver);
 	}
 
-	/// <summary>The present of a soul exchange's reward, received from the present box.</summary>
-	static void ReceiveSoulExchange(long rewardId)
+	/// <summary>The present of a soul exchange reward, received as the present box's button receives it.</summary>
+	static void Receive(long exchangeRewardId)
 	{
-		long present = ServerFixture.ExchangeSouls(rewardId)[0].ID;
+		long present = ServerFixture.ExchangeSouls(exchangeRewardId)[0].ID;
 		Assert.True(ServerFixture.Run(ok => ServerFixture.Ctrl<DRPutUserPresentReceiveNetworkCtrl>(DRConstant.ECommunicationType.PutUserPresentsReceive)
 			.Init(new List<long> { present }, new DRNetworkEvent<DRPutUserPresentReceiveNetworkCtrl.Result> { OnSuccess = r => ok() })));
 	}
@@ -407,8 +308,7 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 	/// </summary>
 	static void BringPotions()
 	{
-		ReceiveSoulExchange(5);
-		CommonUI();
+		Receive(5);
 		GameObject screen = new GameObject("ItemListSceneRoot");
 		screen.SetActive(false);
 		DRItemListManager itemList = screen.AddComponent<DRItemListManager>();
@@ -488,13 +388,15 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 		Assert.Equal(new[] { "QuestStartDemo", "Start", "InitialWave", "Standby", "Wait", "Active", "Interval", "NextWave", "InitialWave", "Standby", "Wait", "Active", "Interval", "Result" }, phases.Select(p => p.ToString()));
 		Assert.Equal(13, Assert.Single(DRPlayerManager.Inst.GetBattleDrop.GetBattleDropList).DropUnit.UnitData.ID);
 		Assert.True(errors.Count == 0, string.Join("\n", errors));
-		// The clear window's button, once its text shows, sends the result, whose reply gives the user the unit. (The result
-		// scene's load that follows needs the scene manager, which this scene leaves out.)
+		// The clear window's button, once its text shows, sends the result, whose reply gives the user the unit and goes on to
+		// the result scene.
 		DRBattleClearWindowManager clear = UnityEngine.Object.FindObjectOfType<DRBattleClearWindowManager>();
 		Assert.True(Run(() => clear.RefTextPrefab.activeSelf));
 		clear.OnClearButtonClick();
-		Assert.True(Run(() => DRTemporaryGameData.BattleClearResultData.ClearData != null));
+		Assert.True(Run(() => DRSceneTransCtrl.Inst.NextSceneName == "BattleResultScene"));
+		Assert.NotNull(DRTemporaryGameData.BattleClearResultData.ClearData);
 		Assert.Equal(1L, Convert.ToInt64(ServerFixture.Scalar("SELECT COUNT(*) FROM user_units WHERE unit_id = 13")));
+		Assert.True(errors.Count == 0, string.Join("\n", errors));
 	}
 
 	[Fact]
@@ -557,7 +459,7 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 	public void After_a_continue_paid_in_stones_the_enemies_walk_back_and_the_quest_is_still_cleared()
 	{
 		// The user's 30 stones: the soul exchange's present, received.
-		ReceiveSoulExchange(4);
+		Receive(4);
 		StartBattle();
 		// Two deadlines take the party's 1000 HP.
 		Attack();
@@ -575,5 +477,34 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 		BeatTheWaves();
 		Assert.Equal(new[] { "QuestStartDemo", "Start", "InitialWave", "Standby", "Wait", "Active", "Deadline", "Standby", "Wait", "Active", "Deadline", "Continue", "Standby", "Wait", "Active", "Interval", "NextWave", "InitialWave", "Standby", "Wait", "Active", "Interval", "Result" }, phases.Select(p => p.ToString()));
 		Assert.True(errors.Count == 0, string.Join("\n", errors));
+	}
+
+	[Fact]
+	public void After_a_Potion_a_give_up_from_the_pause_menu_is_sent_and_leaves_its_scene_with_one_Potion_fewer()
+	{
+		BringPotions();
+		StartBattle();
+		// The enemies at the deadline take 600 of the party's 1000 HP, so the Potion may heal; in the next wait phase, its slot,
+		// then the skill window's activate button.
+		Attack();
+		Assert.True(Run(() => DRPhaseManager.Inst.NowPhase == DRConstant.PhaseType.Wait && DRPlayerManager.Inst.LinedUp()));
+		DRBattleItemManager.Inst.RefBattleItemCtrls[0].OnClick();
+		DRPlayerManager.Inst.RefPlayerCtrls[0].PlayerSkillWindow.PushPlayerSkillActivateButton();
+		Assert.Equal(2, DRBattleItemManager.Inst.RefBattleItemCtrls[0].ItemAmount);
+
+		// The menu button, the menu's give-up button, then the give-up panel's button.
+		DRPauseCtrl pause = UnityEngine.Object.FindObjectOfType<DRPauseCtrl>();
+		pause.OnUIPause();
+		DRBattlePauseManager menu = pause.GetComponentInChildren<DRBattlePauseManager>();
+		menu.OnGiveUpButtonClick();
+		Assert.True(Run(() => menu.GiveUpData.RefPauseUIObj.activeSelf));
+		menu.OnQuestGiveUpButtonClick();
+		Assert.True(Run(() => DRSceneTransCtrl.Inst.NextSceneName == "MainQuestCategoryScene"));
+		Assert.True(errors.Count == 0, string.Join("\n", errors));
+		// Given up, not cleared; the Potion used is gone from the client's table and the server's.
+		Assert.Equal(0L, Convert.ToInt64(ServerFixture.Scalar("SELECT clear_count FROM user_quests WHERE quest_id = 1")));
+		Assert.Equal(2L, Convert.ToInt64(ServerFixture.Scalar("SELECT amount FROM user_battle_items WHERE battle_item_id = 1")));
+		Assert.True(server.StartAs(uuid));
+		Assert.Equal(2L, Convert.ToInt64(ServerFixture.Scalar("SELECT amount FROM user_battle_items WHERE battle_item_id = 1")));
 	}
 }
