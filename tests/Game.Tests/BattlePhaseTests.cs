@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 using static SceneObjects;
@@ -13,117 +12,6 @@ using static SceneObjects;
 [Collection("engine")]
 public class BattlePhaseTests : IClassFixture<ServerFixture>
 {
-	const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-
-	static IEnumerable<FieldInfo> SerializedFields(Type type)
-	{
-		for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
-		{
-			foreach (FieldInfo f in t.GetFields(Fields))
-			{
-				if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute)))
-				{
-					yield return f;
-				}
-			}
-		}
-	}
-
-	/// <summary>
-	/// The scene's references that the test does not set one by one: each empty reference gets its own
-	/// child object (with the component that the field names), a list one per party slot, a table of
-	/// settings its default entries, and a reference to one of the game's own components the scene's one.
-	/// </summary>
-	internal static void Fill(GameObject root, object target, GameObject host = null, int depth = 0)
-	{
-		host = host ?? ((Component)target).gameObject;
-		foreach (FieldInfo f in SerializedFields(target.GetType()))
-		{
-			object value = f.GetValue(target);
-			if (value == null || (value is UnityEngine.Object && (UnityEngine.Object)value == null))
-			{
-				f.SetValue(target, Make(root, host, f.FieldType, f.Name, depth));
-			}
-			else if (value is System.Collections.IList && f.FieldType.IsArray)
-			{
-				System.Collections.IList list = (System.Collections.IList)value;
-				for (int i = 0; i < list.Count; i++)
-				{
-					list[i] = list[i] ?? Make(root, host, f.FieldType.GetElementType(), f.Name + i, depth + 1);
-				}
-			}
-		}
-	}
-
-	static object Make(GameObject root, GameObject host, Type t, string name, int depth)
-	{
-		Type element = t.IsArray ? t.GetElementType() : t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : null;
-		if (element != null)
-		{
-			System.Collections.IList list = (System.Collections.IList)Activator.CreateInstance(t.IsArray ? typeof(List<>).MakeGenericType(element) : t);
-			int count = element.IsAbstract || (element.Name.StartsWith("DR") && typeof(Component).IsAssignableFrom(element)) ? 0 : typeof(UnityEngine.Object).IsAssignableFrom(element) ? 6 : 128;
-			for (int i = 0; i < count && depth < 3; i++)
-			{
-				list.Add(Make(root, host, element, name + i, depth + 1));
-			}
-			if (!t.IsArray)
-			{
-				return list;
-			}
-			Array array = Array.CreateInstance(element, list.Count);
-			list.CopyTo(array, 0);
-			return array;
-		}
-		if (t == typeof(string))
-		{
-			// Unity saves an unset text as an empty one; every effect of the effect tables is the placeholder effect.
-			return name == "RefEffectPath" ? "Effect" : "";
-		}
-		if (t == typeof(GameObject))
-		{
-			return Child(host, name);
-		}
-		if (t == typeof(Transform))
-		{
-			return Child(host, name).transform;
-		}
-		if (typeof(Component).IsAssignableFrom(t))
-		{
-			t = t == typeof(UIWidget) ? typeof(UISprite) : t;
-			if (t.Name.StartsWith("DR") || t.IsAbstract)
-			{
-				return t.IsAbstract ? null : root.GetComponentInChildren(t, true);
-			}
-			Component added = Child(host, name).AddComponent(t);
-			if (depth < 3)
-			{
-				Fill(root, added, null, depth + 1);
-			}
-			return added;
-		}
-		if (t.IsClass && t.IsDefined(typeof(SerializableAttribute), false) && t.Assembly == typeof(DRPhaseManager).Assembly && t.GetConstructor(Type.EmptyTypes) != null)
-		{
-			object data = Activator.CreateInstance(t);
-			if (depth < 3)
-			{
-				Fill(root, data, host, depth + 1);
-			}
-			return data;
-		}
-		return null;
-	}
-
-	/// <summary>A prefab that the scene names: a saved object with the given components, its references filled.</summary>
-	static GameObject Prefab(GameObject root, string name, params Type[] components)
-	{
-		GameObject prefab = EngineHost.CreateAsset(name);
-		foreach (Type t in components)
-		{
-			Fill(root, prefab.AddComponent(t));
-		}
-		return prefab;
-	}
-
 	/// <summary>The character's command components, saved disabled in its slots.</summary>
 	static void Commands(Component ctrl, params (string field, Type type)[] cmds)
 	{
@@ -136,26 +24,37 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 	}
 
 	readonly ServerFixture server;
+	readonly string uuid = "battle-" + Guid.NewGuid().ToString("N");
 
 	/// <summary>A new user of the server, through its tutorial, with these tests' masters.</summary>
 	public BattlePhaseTests(ServerFixture server)
 	{
 		this.server = server;
 		WriteBattleMasters(server);
-		Assert.True(server.NewUser("battle-" + Guid.NewGuid().ToString("N")));
+		Assert.True(server.NewUser(uuid));
+		// The core object's sound and bundle systems.
+		SysGame.Sound = new GameObject("SysSound").AddComponent<SysSound>();
+		SysGame.Bundle = new GameObject("SysBundle").AddComponent<SysBundle>();
+		SysGame.Bundle.DisposeAll();
+		// The common UI and the scene manager, which scene changes go through.
+		CommonUI();
+		new GameObject("SceneManager").AddComponent<DRSceneManager>();
 	}
 
 	/// <summary>
 	/// The masters (the tutorial's test uses them too): the party's unit is the tutorial's initial unit of group Fire (unit
-	/// 1001); quest 1 on route 101 has two waves of one enemy each.
+	/// 1001); quest 1 on route 101 has two waves of one enemy each, whose drop (where its wave enemy drops) is unit 13 of base
+	/// unit 3.
 	/// </summary>
 	internal static void WriteBattleMasters(ServerFixture server)
 	{
 		server.WriteTable("units", "id,base_unit_id,over_rank,max_level,hp,attack,recovery_capacity,cost,weapon_set_id,growth_up_exp_type,growth_up_hp_type,growth_up_attack_type,growth_up_recovery_capacity_type,price,price_plus,growth_up_price_type,leader_skill_id,skill_id,composition_exp,growth_up_composition_gold_type,growth_up_composition_exp_type,fragment_soul_value,skill_composition_up_rate,root_unit_rank,unit_support_skill_id,skill_composition_wildcard,skill_composition_correction_to_base,skill_composition_correction_to_add,equipment_limit_id,party_unit_type,utmost_skill_id,arousal_ability_set_id,voice_set_id,is_cheap,can_stack,hint_url,over_max_level_wildcard,trusty\n"
-			+ "1001,1001,0,10,1000,100,10,1,1,1,1,1,1,0,0,1,NULL,1,0,1,1,0,0,1,NULL,0,0,0,NULL,0,NULL,NULL,NULL,0,0,NULL,0,0\n");
-		server.WriteTable("base_units", "id,order_number,name,arousal_level,flavor,rank,unit_main_trademark_id,unit_class_id,unit_body,skeleton_id,is_model_casting,is_use_model_face_texture,is_humanoid,show_model\n1001,1,'Hero',0,'',1,1,1,1,'s1',0,0,1,1\n21,2,'Slime',0,'',1,1,1,2,'s2',0,0,0,1\n");
+			+ "1001,1001,0,10,1000,100,10,1,1,1,1,1,1,0,0,1,NULL,1,0,1,1,0,0,1,NULL,0,0,0,NULL,0,NULL,NULL,NULL,0,0,NULL,0,0\n"
+			+ "13,3,0,10,1000,100,10,1,1,1,1,1,1,0,0,1,NULL,1,0,1,1,0,0,1,NULL,0,0,0,NULL,0,NULL,NULL,NULL,0,0,NULL,0,0\n");
+		server.WriteTable("base_units", "id,order_number,name,arousal_level,flavor,rank,unit_main_trademark_id,unit_class_id,unit_body,skeleton_id,is_model_casting,is_use_model_face_texture,is_humanoid,show_model\n1001,1,'Hero',0,'',1,1,1,1,'s1',0,0,1,1\n21,2,'Slime',0,'',1,1,1,2,'s2',0,0,0,1\n3,3,'Archer',0,'',1,1,1,1,'s1',0,0,1,1\n");
 		server.WriteTable("enemies", "id,base_unit_id,model_size,hp,attack,defense,hp_calculate_1,hp_calculate_2,attack_calculate_1,attack_calculate_2,defense_calculate_1,defense_calculate_2,enemy_battle_ability_id,move_type,move_speed,move_type_time,move_type_stop,drop_on_death_id,doping_unit_id,drop_on_hit_id,weapon_set_id,ellipse_radius_sin,ellipse_radius_cos,is_counterattack,is_invalid_penetrating,is_forced_battle_schedule,resistance_set_id,voice_set_id,params\n"
-			+ "201,21,0,100,10,0,1000,0,1000,0,1000,0,1,0,0,0,0,NULL,NULL,NULL,NULL,0,0,0,0,0,1,NULL,NULL\n");
+			+ "201,21,0,100,10,0,1000,0,1000,0,1000,0,1,0,0,0,0,NULL,1,NULL,NULL,0,0,0,0,0,1,NULL,NULL\n");
+		server.WriteTable("doping_units", "id,unit_id\n1,13\n");
 		server.WriteTable("quest_groups", "id,quest_category_id,order_number,name,kind,reward_set_id,url,trademark,time_condition_set_id,special_quest_type,icon_id,is_impossible_rec,ranking_url,hint_url,enemy_drop_texture_change_set_id,user_grade,params\n1,1,1,'Forest',1,NULL,NULL,0,NULL,0,1,0,NULL,NULL,NULL,0,NULL\n");
 		server.WriteTable("quests", "id,name,difficulty,consumption_stamina,wave_count,reward_set_id,order_number,map_x,map_y,bg_id,secret_type,quest_group_id,technical,is_enemy_level_up,is_route_transformation,difficulty_coefficient,previous_quest_id,time_condition_set_id,is_continue_impossible,is_special_continue_impossible,level_up_limit,is_beginner,daily_clear_limit,quest_open_condition_set_id,quest_reward_condition_open_clear_count,review_type,review_title,review_description,time_limit,time_attack,is_super_unit_skill_impossible,trusty,win_bgm_id\n"
 			+ "1,'Edge',1,5,2,NULL,1,0,0,1,0,1,0,0,0,1000,NULL,NULL,0,0,0,0,0,NULL,0,0,NULL,NULL,NULL,0,0,0,NULL\n");
@@ -178,16 +77,19 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 		WriteWaveEnemies(server, 45);
 		// Soul exchange reward 4, for no souls: a present of 30 stones.
 		server.WriteTable("items", "id,name,body,icon_id\n7,'Stone','',1\n");
-		server.WriteTable("fragment_soul_exchange_rewards", "id,exchange_type,priority,reward_set_id,banner_id,consume_fragment_soul,max_exchange_count,period_type,period_count\n4,1,1,1,1,0,3,0,1\n");
-		server.WriteTable("reward_sets", "id,name\n1,'Soul exchange'\n");
-		server.WriteTable("rewards", "id,reward_set_id,parent_type,parent_id,amount\n1,1,1001,7,30\n");
+		// Soul exchange reward 5, a present of 3 Potions: battle item 1, whose skill is the unit's Heal.
+		server.WriteTable("battle_items", "id,order_number,kind,cool_time,max_amount,max_formation_amount,unit_skill_id,name,icon_id\n1,1,1,2500,99,3,1,'Potion',1\n");
+		server.WriteTable("fragment_soul_exchange_rewards", "id,exchange_type,priority,reward_set_id,banner_id,consume_fragment_soul,max_exchange_count,period_type,period_count\n4,1,1,1,1,0,3,0,1\n5,1,2,2,1,0,3,0,1\n");
+		server.WriteTable("reward_sets", "id,name\n1,'Soul exchange'\n2,'Potions'\n");
+		server.WriteTable("rewards", "id,reward_set_id,parent_type,parent_id,amount\n1,1,1001,7,30\n2,2,1007,1,3\n");
 	}
 
-	/// <summary>The enemy of each wave, on the grid cell given (row 4: a cell's column is its x, from -4.5 at column 0).</summary>
-	static void WriteWaveEnemies(ServerFixture server, int firstWaveGrid)
+	/// <summary>The enemy of each wave, on the grid cell given (row 4: a cell's column is its x, from -4.5 at column 0); the first
+	/// wave's enemy drops its unit where firstWaveDrop is 1.</summary>
+	static void WriteWaveEnemies(ServerFixture server, int firstWaveGrid, int firstWaveDrop = 0)
 	{
 		server.WriteTable("wave_enemies", "id,enemy_grid,wave_id,enemy_id,level,drop_set_id,drop_unit,reinforcement,fever,reinforcement_when_discreate,fill_reinforcement,boss\n"
-			+ "1," + firstWaveGrid + ",1001,201,1,NULL,0,0,0,0,0,0\n2,45,1002,201,1,NULL,0,0,0,0,0,0\n");
+			+ "1," + firstWaveGrid + ",1001,201,1,NULL," + firstWaveDrop + ",0,0,0,0,0\n2,45,1002,201,1,NULL,0,0,0,0,0,0\n");
 	}
 
 	/// <summary>A placeholder prefab in the asset bundle file that the game loads from its content folder.</summary>
@@ -216,6 +118,9 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 		Bundle("prefab/model_body/pref_model_b_0001.bin", "sk_root/j_cog");
 		Bundle("prefab/model_body/pref_model_b_0002.bin", "sk_root/j_cog");
 		EngineHost.AddResource("Effect", EngineHost.CreateAsset("Effect"));
+		// A skill's cut-in and its effect.
+		EngineHost.AddResource("UI/Battle/DRD/UiBattleSkillCutInDemo_01", EngineHost.CreateAsset("SkillCutIn"));
+		EngineHost.AddResource("UI/Battle/Prefabs/UiBattleSkillCutInDemo_02_effect", EngineHost.CreateAsset("SkillCutInEffect"));
 		SoundSetting bgm = ScriptableObject.CreateInstance<SoundSetting>();
 		bgm.BGM = new AudioClip[] { new AudioClip { name = "BGM_Battle_0001" } };
 		bgm.SE = new AudioClip[0];
@@ -238,6 +143,9 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 			Set(utility, "RefRoot3D" + (n == "" ? "Default" : n) + "Camera", Add<Camera>(cameraObj, "Camera"));
 		}
 
+		// The damage skills' target icons, in a panel that the skill window hides.
+		Set(utility, "RefRootTargetIconParentTrans", Child(Child(root, "TargetIconPanel"), "TargetIcons").transform);
+
 		GameObject phase = Child(ctrls, "Phase");
 		DRPhaseManager phaseMng = phase.AddComponent<DRPhaseManager>();
 		foreach (Type t in new[] { typeof(DRQuestStartDemoPhaseCtrl), typeof(DRBattleStartPhaseCtrl), typeof(DRInitialWavePhaseCtrl), typeof(DRStandbyPhaseCtrl), typeof(DRWaitPhaseCtrl), typeof(DRActivePhaseCtrl), typeof(DRFeverModePhaseCtrl), typeof(DRIntervalPhaseCtrl), typeof(DRDeadlinePhaseCtrl), typeof(DRNextWavePhaseCtrl), typeof(DRContinuePhaseCtrl), typeof(DRTutorialContinuePhaseCtrl), typeof(DRResultPhaseCtrl) })
@@ -248,13 +156,10 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 			Set(phaseMng, t.Name.Substring(2), ctrl);
 		}
 
-		// The quest end demo, which shows the clear window, whose button sends the result.
+		// The quest end demo, whose object holds the clear window.
 		GameObject endDemo = Prefab(root, "QuestEndDemo", typeof(DRQuestEndDemo));
+		Set(endDemo.GetComponent<DRQuestEndDemo>(), "DemoObject", Prefab(root, "ClearDemo", typeof(DRBattleClearWindowManager)));
 		Set(phase.GetComponent<DRResultPhaseCtrl>(), "RefTestQuestEndDemoPf", endDemo);
-		DRBattleClearWindowManager clearWindow = EngineHost.CreateAsset("ClearWindow").AddComponent<DRBattleClearWindowManager>();
-		clearWindow.RefWindowTweenScale = clearWindow.gameObject.AddComponent<TweenScale>();
-		clearWindow.RefTextPrefab = Child(clearWindow.gameObject, "Text");
-		Set(endDemo.GetComponent<DRQuestEndDemo>(), "DemoObject", clearWindow.gameObject);
 
 		GameObject enemy = Child(ctrls, "Enemy");
 		DREnemyManager enemyMng = enemy.AddComponent<DREnemyManager>();
@@ -290,9 +195,17 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 		unit.RefActiveTimerSlider = Add<UISlider>(unit.gameObject, "ActiveTimer");
 		Commands(unit, ("CmdIdle", typeof(DRPlayerIdleCmd)), ("CmdMove", typeof(DRPlayerMoveCmd)), ("CmdActivePhaseAttack", typeof(DRPlayerActivePhaseAttackCmd)),
 			("CmdFinishedActive", typeof(DRPlayerFinishedActiveCmd)), ("CmdNextWaveMove", typeof(DRPlayerNextWaveMoveCmd)),
-			("CmdDeadLineMove", typeof(DRPlayerDeadLineMoveCmd)), ("CmdQuestEndMove", typeof(DRPlayerQuestEndMoveCmd)), ("CmdDead", typeof(DRPlayerDeadCmd)));
+			("CmdDeadLineMove", typeof(DRPlayerDeadLineMoveCmd)), ("CmdSkillTriggerMove", typeof(DRPlayerSkillTriggerMoveCmd)), ("CmdQuestEndMove", typeof(DRPlayerQuestEndMoveCmd)), ("CmdDead", typeof(DRPlayerDeadCmd)));
 		playerMng.RefPlayerCtrls = new[] { unit };
 		playerMng.RefPlayerSkillSubUnitManager = Prefab(root, "SubUnits", typeof(DRPlayerSkillSubUnitManager));
+		// The skill window, with its skill's panel, and the skill start prefab, with its heal.
+		DRPlayerSkillWindow skillWindow = Add<DRPlayerSkillWindow>(unit.gameObject, "SkillWindow");
+		Set(skillWindow, "RefSkillDataUIObj", Add<DRPlayerSkillData>(skillWindow.gameObject, "SkillData").gameObject);
+		Add<DRSkillsDescriptionWindow>(skillWindow.gameObject, "Description");
+		Set(unit, "RefSkillObj", skillWindow.gameObject);
+		skillWindow.gameObject.SetActive(false);
+		playerMng.RefPrefPlayerSkill = Prefab(root, "PlayerSkill", typeof(DRPlayerSkillStart));
+		Set(playerMng.RefPrefPlayerSkill.GetComponent<DRPlayerSkillStart>(), "RefRecoverPf", Prefab(root, "RecoverSkill", typeof(DRPlayerChainSkillCtrl), typeof(DRPlayerSkillRecover)));
 
 		ctrls.AddComponent<DRCollisionManager>();
 		ctrls.AddComponent<DRShieldSkillManager>();
@@ -307,17 +220,42 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 		recycle.RefRecycleUnitModel = Prefab(root, "RecycleUnitModel", typeof(DRRecycleUnitModel));
 		GameObject damageNumber = Prefab(root, "DamageNumber", typeof(UILabel));
 		Set(recycle, "RefEnemyDamageObjectData", Enumerable.Range(0, 3).Select(i => new DRObjectRecycleManager.EnemyDamageObjectData { RefObject = damageNumber }).ToArray());
-		Add<DRBattleItemManager>(ctrls, "BattleItem");
-		Add<DRBattleStopwatchCtrl>(Add<DRBattleStopwatchManager>(ctrls, "Stopwatch").gameObject, "StopwatchCtrl");
+		// The drop item, and a dropped unit's icon, which flies to the unit drop target at the screen's top right.
+		Set(recycle, "RefItemObjectData", new[] { new DRObjectRecycleManager.ItemObjectData { RefObject = Prefab(root, "DropItem", typeof(DRItemObserver), typeof(DRItemMoveComp), typeof(DRItemCreateComp), typeof(DRItemCollisionComp), typeof(DRItemInfluenceComp)) } });
+		recycle.RefUnitSoulIcon = Prefab(root, "UnitSoulIcon", typeof(DRUIDropUnitCtrl));
+		GameObject dropTarget = Child(Child(root, "Header"), "UnitDropTarget");
+		dropTarget.transform.localPosition = new Vector3(250, 440, 0);
+		Set(utility, "RefRootUnitDropTargetObj", dropTarget);
+		// The battle item slots: the formation's first item goes in the first.
+		DRBattleItemManager items = Add<DRBattleItemManager>(ctrls, "BattleItem");
+		items.RefBattleItemCtrls = new[] { Add<DRBattleItemCtrl>(items.gameObject, "Slot0") };
+		// The pause menu that the menu button opens, each of its panels with its slide.
+		DRPauseCtrl pause = Add<DRPauseCtrl>(root, "Pause");
+		DRBattlePauseManager menu = Add<DRBattlePauseManager>(pause.gameObject, "PauseMenu");
+		menu.gameObject.SetActive(false);
+		menu.PauseCtrl = pause;
+		Set(pause, "RefPauseManager", menu);
+		foreach (string panel in new[] { "MenuData", "OptionData", "ItemData", "SpecialClearingConditionsData", "GiveUpData" })
+		{
+			GameObject obj = Child(menu.gameObject, panel);
+			Set(menu, panel, new DRBattlePauseManager.PauseUIData { RefPauseUIObj = obj, RefMoveUIController = obj.AddComponent<DRUIMoveSceneStart>() });
+		}
 		Add<DRHitComboManager>(ctrls, "HitCombo");
+		// The battle's stopwatch, whose time the clear sends.
+		Add<DRBattleStopwatchCtrl>(Add<DRBattleStopwatchManager>(root, "Stopwatch").gameObject, "Watch");
 		// The battle UI that the managers and phases show and hide.
 		Add<DRUIInfoBar>(root, "Health");
 		Add<DRUIGaugeTrail>(root, "HealthTrail");
+		// The party's damage and heal numbers, one label a digit.
+		DRPlayerDamageLabel damageLabel = Add<DRPlayerDamageLabel>(root, "DamageLabel");
+		Set(damageLabel, "RefDamageLabel", new DRPlayerDamageLabel.DamageLabel[6]);
 		DRUIActiveSliderCtrl slider = Add<DRUIActiveSliderCtrl>(root, "ActiveSlider");
 		slider.RefUIActiveSliderIcon = Add<UISprite>(slider.gameObject, "Icon").gameObject;
 		slider.RefUIArrow = Add<UISprite>(slider.gameObject, "Arrow").gameObject;
 		slider.RefUIHandIcon = Child(slider.gameObject, "Hand");
 		Add<UISprite>(slider.RefUIHandIcon, "HandIcon").gameObject.AddComponent<TweenPosition>();
+		// The enemy introduction, which the standby phase shows and hides (hidden until then).
+		Add<DRIntroductionWaveManager>(root, "Introduction").gameObject.SetActive(false);
 		Add<DRBGCtrl>(ctrls, "BG");
 		Add<DRBackgroundMove>(root, "BGMove");
 		Add<DRUIPlayerSkillButton>(Add<DRUIBattleUnitCommandCtrl>(root, "UnitCommand").gameObject, "SkillButton");
@@ -358,13 +296,51 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 		// The scene holds the party's one unit: no helper comes along.
 		DRTemporaryGameData.DRHelperSelectData.SelectPlayerData = null;
 		DRTemporaryGameData.DRHelperSelectData.SelectPlayerUnitData = null;
-		SysGame.Sound = new GameObject("SysSound").AddComponent<SysSound>();
-		SysGame.Bundle = new GameObject("SysBundle").AddComponent<SysBundle>();
-		SysGame.Bundle.DisposeAll();
 		Application.RegisterLogCallback((msg, stack, type) => { if (type == LogType.Exception) errors.Add(msg); });
 		// The player's option: no enemy introductions before the waves.
 		DRPlayerPrefs.SetString(DRCommonUIUtility.IntroductionSaveKey, "False");
 		BuildScene().BroadcastMessage("OnStartScene", SendMessageOptions.DontRequireReceiver);
+	}
+
+	/// <summary>The present of a soul exchange reward, received as the present box's button receives it.</summary>
+	static void Receive(long exchangeRewardId)
+	{
+		long present = ServerFixture.ExchangeSouls(exchangeRewardId)[0].ID;
+		Assert.True(ServerFixture.Run(ok => ServerFixture.Ctrl<DRPutUserPresentReceiveNetworkCtrl>(DRConstant.ECommunicationType.PutUserPresentsReceive)
+			.Init(new List<long> { present }, new DRNetworkEvent<DRPutUserPresentReceiveNetworkCtrl.Result> { OnSuccess = r => ok() })));
+	}
+
+	/// <summary>
+	/// The user's 3 Potions (soul exchange 5) put in the formation's left slot as the item screen does: its formation button opens
+	/// the formation pop-up, whose possession list selects the Potion and whose left slot takes it.
+	/// </summary>
+	static void BringPotions()
+	{
+		Receive(5);
+		GameObject screen = new GameObject("ItemListSceneRoot");
+		screen.SetActive(false);
+		DRItemListManager itemList = screen.AddComponent<DRItemListManager>();
+		GameObject popUpPf = EngineHost.CreateAsset("ItemFormationPopUp");
+		popUpPf.AddComponent<UIPanel>();
+		DRItemFormationPopUp popUp = popUpPf.AddComponent<DRItemFormationPopUp>();
+		Fill(screen, popUp);
+		DRSelectItemData element = Add<DRSelectItemData>(popUp.RefPossessionItemListData.WrapContent.gameObject, "Item0");
+		popUp.RefPossessionItemDataElementList.Add(element);
+		popUp.RefFormationItemDataList.Add(Add<DRFormationItemData>(popUpPf, "Left"));
+		foreach (Component c in popUpPf.GetComponentsInChildren<Component>(true))
+		{
+			Fill(screen, c);
+		}
+		Set(itemList, "RefItemFormationPopUpObj", popUpPf);
+		Fill(screen, itemList);
+		screen.SetActive(true);
+
+		itemList.OnItemFormationButtonClick();
+		DRItemFormationPopUp opened = UnityEngine.Object.FindObjectOfType<DRItemFormationPopUp>();
+		opened.RefPossessionItemDataElementList[0].OnItemSelectButtonClick();
+		opened.RefFormationItemDataList[0].OnItemIconButtonClick();
+		UnityEngine.Object.Destroy(screen);
+		EngineHost.Step();
 	}
 
 	/// <summary>Runs frames until the condition holds, recording each phase that DRPhaseManager goes through.</summary>
@@ -394,10 +370,11 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 		Assert.True(Run(() => DRPhaseManager.Inst.NowPhase == DRConstant.PhaseType.Active));
 	}
 
-	/// <summary>Beats the two waves: in each an attack, a hit on each enemy, then the unit command's change button ends the turn.</summary>
-	void BeatTheWaves()
+	/// <summary>Beats the two waves, or those from the given one: in each an attack, a hit on each enemy, then the unit command's
+	/// change button ends the turn.</summary>
+	void BeatTheWaves(int from = 0)
 	{
-		for (int wave = 0; wave < 2; wave++)
+		for (int wave = from; wave < 2; wave++)
 		{
 			Attack();
 			foreach (DREnemyManager.EnemyCtrlInfo info in DREnemyManager.Inst.WaveInfo.AppearedLesserInfos.ToArray())
@@ -410,11 +387,23 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 	}
 
 	[Fact]
-	public void A_quest_of_two_waves_goes_from_the_first_wave_through_the_next_wave_to_the_result()
+	public void A_quest_of_two_waves_goes_from_the_first_wave_through_the_next_wave_to_the_result_and_sends_its_dropped_unit()
 	{
+		// The first wave's enemy drops unit 13: the unit's icon flies to its target, which adds the unit to the battle's drops.
+		WriteWaveEnemies(server, 45, 1);
 		StartBattle();
 		BeatTheWaves();
 		Assert.Equal(new[] { "QuestStartDemo", "Start", "InitialWave", "Standby", "Wait", "Active", "Interval", "NextWave", "InitialWave", "Standby", "Wait", "Active", "Interval", "Result" }, phases.Select(p => p.ToString()));
+		Assert.Equal(13, Assert.Single(DRPlayerManager.Inst.GetBattleDrop.GetBattleDropList).DropUnit.UnitData.ID);
+		Assert.True(errors.Count == 0, string.Join("\n", errors));
+		// The clear window's button, once its text shows, sends the result, whose reply gives the user the unit and goes on to
+		// the result scene.
+		DRBattleClearWindowManager clear = UnityEngine.Object.FindObjectOfType<DRBattleClearWindowManager>();
+		Assert.True(Run(() => clear.RefTextPrefab.activeSelf));
+		clear.OnClearButtonClick();
+		Assert.True(Run(() => DRSceneTransCtrl.Inst.NextSceneName == "BattleResultScene"));
+		Assert.NotNull(DRTemporaryGameData.BattleClearResultData.ClearData);
+		Assert.Equal(1L, Convert.ToInt64(ServerFixture.Scalar("SELECT COUNT(*) FROM user_units WHERE unit_id = 13")));
 		Assert.True(errors.Count == 0, string.Join("\n", errors));
 	}
 
@@ -449,12 +438,36 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 	}
 
 	[Fact]
+	public void A_potion_used_in_the_wait_phase_heals_its_user_attacks_until_the_turn_ends_and_the_battle_is_won()
+	{
+		BringPotions();
+		StartBattle();
+		// The enemies walk to the deadline: the party falls to 400 of its 1000 HP.
+		Attack();
+		Assert.True(Run(() => DRPhaseManager.Inst.NowPhase == DRConstant.PhaseType.Wait && DRPlayerManager.Inst.LinedUp()));
+		Assert.Equal(400, DRPlayerManager.Inst.PlayerHP);
+		// The Potion's slot, then the skill window's activate button.
+		DRBattleItemCtrl slot = DRBattleItemManager.Inst.RefBattleItemCtrls[0];
+		Assert.Equal(3, slot.ItemAmount);
+		slot.OnClick();
+		DRPlayerManager.Inst.RefPlayerCtrls[0].PlayerSkillWindow.PushPlayerSkillActivateButton();
+		Assert.True(Run(() => DRPlayerManager.Inst.PlayerHP > 400));
+		Assert.Equal(500, DRPlayerManager.Inst.PlayerHP);
+		Assert.Equal(2, slot.ItemAmount);
+		// Its user gets its attack back: the enemy falls to a hit, and the turn ends when the unit's time runs out.
+		Assert.True(Run(() => DRPlayerManager.Inst.RefPlayerCtrls[0].IsCanCalcActiveTime));
+		DREnemyManager.Inst.WaveInfo.AppearedLesserInfos[0].Ctrl.TakeDamage(null, 1000, false, 0.1f, DRConstant.AttributeRelativeMeritsType.None, false, false);
+		Assert.True(Run(() => DRPhaseManager.Inst.NowPhase == DRConstant.PhaseType.NextWave));
+		BeatTheWaves(1);
+		Assert.Equal(new[] { "QuestStartDemo", "Start", "InitialWave", "Standby", "Wait", "Active", "Deadline", "Standby", "Wait", "Active", "Interval", "NextWave", "InitialWave", "Standby", "Wait", "Active", "Interval", "Result" }, phases.Select(p => p.ToString()));
+		Assert.True(errors.Count == 0, string.Join("\n", errors));
+	}
+
+	[Fact]
 	public void After_a_continue_paid_in_stones_the_enemies_walk_back_and_the_quest_is_still_cleared()
 	{
 		// The user's 30 stones: the soul exchange's present, received.
-		long present = ServerFixture.ExchangeSouls(4)[0].ID;
-		Assert.True(ServerFixture.Run(ok => ServerFixture.Ctrl<DRPutUserPresentReceiveNetworkCtrl>(DRConstant.ECommunicationType.PutUserPresentsReceive)
-			.Init(new List<long> { present }, new DRNetworkEvent<DRPutUserPresentReceiveNetworkCtrl.Result> { OnSuccess = r => ok() })));
+		Receive(4);
 		StartBattle();
 		// Two deadlines take the party's 1000 HP.
 		Attack();
@@ -472,5 +485,34 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 		BeatTheWaves();
 		Assert.Equal(new[] { "QuestStartDemo", "Start", "InitialWave", "Standby", "Wait", "Active", "Deadline", "Standby", "Wait", "Active", "Deadline", "Continue", "Standby", "Wait", "Active", "Interval", "NextWave", "InitialWave", "Standby", "Wait", "Active", "Interval", "Result" }, phases.Select(p => p.ToString()));
 		Assert.True(errors.Count == 0, string.Join("\n", errors));
+	}
+
+	[Fact]
+	public void After_a_Potion_a_give_up_from_the_pause_menu_is_sent_and_leaves_its_scene_with_one_Potion_fewer()
+	{
+		BringPotions();
+		StartBattle();
+		// The enemies at the deadline take 600 of the party's 1000 HP, so the Potion may heal; in the next wait phase, its slot,
+		// then the skill window's activate button.
+		Attack();
+		Assert.True(Run(() => DRPhaseManager.Inst.NowPhase == DRConstant.PhaseType.Wait && DRPlayerManager.Inst.LinedUp()));
+		DRBattleItemManager.Inst.RefBattleItemCtrls[0].OnClick();
+		DRPlayerManager.Inst.RefPlayerCtrls[0].PlayerSkillWindow.PushPlayerSkillActivateButton();
+		Assert.Equal(2, DRBattleItemManager.Inst.RefBattleItemCtrls[0].ItemAmount);
+
+		// The menu button, the menu's give-up button, then the give-up panel's button.
+		DRPauseCtrl pause = UnityEngine.Object.FindObjectOfType<DRPauseCtrl>();
+		pause.OnUIPause();
+		DRBattlePauseManager menu = pause.GetComponentInChildren<DRBattlePauseManager>();
+		menu.OnGiveUpButtonClick();
+		Assert.True(Run(() => menu.GiveUpData.RefPauseUIObj.activeSelf));
+		menu.OnQuestGiveUpButtonClick();
+		Assert.True(Run(() => DRSceneTransCtrl.Inst.NextSceneName == "MainQuestCategoryScene"));
+		Assert.True(errors.Count == 0, string.Join("\n", errors));
+		// Given up, not cleared; the Potion used is gone from the client's table and the server's.
+		Assert.Equal(0L, Convert.ToInt64(ServerFixture.Scalar("SELECT clear_count FROM user_quests WHERE quest_id = 1")));
+		Assert.Equal(2L, Convert.ToInt64(ServerFixture.Scalar("SELECT amount FROM user_battle_items WHERE battle_item_id = 1")));
+		Assert.True(server.StartAs(uuid));
+		Assert.Equal(2L, Convert.ToInt64(ServerFixture.Scalar("SELECT amount FROM user_battle_items WHERE battle_item_id = 1")));
 	}
 }

@@ -54,7 +54,7 @@ public class TutorialTests : IClassFixture<ServerFixture>
 			// the start scene: the common UI scene's objects with the header, and the scene manager on its root
 			CommonUI();
 			DRSharedUIManager header = Add<DRSharedUIManager>(null, "01_CommonSharedUIRoot");
-			BattlePhaseTests.Fill(header.gameObject, header);
+			Fill(header.gameObject, header);
 			SceneManager(sceneName + "Root", root => FillScene(sceneName, root));
 			return;
 		}
@@ -78,7 +78,7 @@ public class TutorialTests : IClassFixture<ServerFixture>
 			// the sortie button's menu, and the tutorial's handler of the same button, which goes to the battle
 			DRQuestSortieBottomMenu menu = Add<DRQuestSortieBottomMenu>(root, "BottomMenu");
 			menu.RefAndroidBackButtonInput = Add<DRAndroidBackButtonInput>(root, "BackKey");
-			BattlePhaseTests.Fill(root, menu);
+			Fill(root, menu);
 			menu.RefNormalSortieButtonObj.AddComponent<BoxCollider2D>();
 			Add<DRQuestSortieTutorial>(root, "Tutorial");
 		}
@@ -159,9 +159,10 @@ public class TutorialTests : IClassFixture<ServerFixture>
 		Assert.True(RunUntil(() => DRPhaseManager.Inst.NowPhase == DRConstant.PhaseType.Wait));
 		Assert.NotEmpty(DREnemyManager.Inst.WaveInfo.AppearedLesserInfos);
 		(fight ?? (() => Assert.True(Attack(DRConstant.PhaseType.Result))))();
-		// The quest end demo shows the clear window; its button works once the window's text is up.
-		RunUntil(() => false, 120);
-		UnityEngine.Object.FindObjectOfType<DRBattleClearWindowManager>().OnClearButtonClick();
+		// The quest end demo shows the clear window; its button works once the window's text shows.
+		DRBattleClearWindowManager clear = UnityEngine.Object.FindObjectOfType<DRBattleClearWindowManager>();
+		Assert.True(RunUntil(() => clear.RefTextPrefab.activeSelf));
+		clear.OnClearButtonClick();
 		Assert.True(RunUntil(() => SceneIs("BattleResultScene")));
 	}
 
