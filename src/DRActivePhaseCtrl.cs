@@ -73,6 +73,11 @@ public class DRActivePhaseCtrl : DRPhaseCtrlBase
 			return;
 		}
 		playerMng.ActivatePlayerUnit(activeCtrl.RefPlayerObj);
+		// 敵が全滅していれば攻撃時間は始まらない（ActivatePlayerUnit）ので、その終わりを待たずに撃破後フェーズへ
+		if (DREnemyManager.Inst.AreAllEnemiesDead)
+		{
+			ActivePlayerSelect();
+		}
 	}
 
 	/// <summary>
