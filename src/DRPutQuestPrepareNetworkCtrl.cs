@@ -651,7 +651,8 @@ public class DRPutQuestPrepareNetworkCtrl : DRNetworkCtrl
         DRDataManager dataMgr = DRDataManager.Instance;
         // Only tutorial step Progress04 forces every enemy drop to None.
         long questRootId = dataMgr.MiscManager.Tutorial.CurrentTutorialQuestRootId;
-        // チュートリアルのルート情報は、同梱のルートのステップ（Step3以前）だけ同梱のデータから読む
+        // チュートリアルのルート情報は、進行度04より前のステップだけ同梱のデータから読む
+        // （進行度04のルートも同梱のデータにあり、それより前のステップで入れた行をそのまま使う）
         if (dataMgr.MiscManager.Tutorial.TutorialProgress != ETutorialProgress.Progress04)
         {
             dataMgr.QuestManager.TutorialQuestRouteSetup();
