@@ -658,6 +658,13 @@ public class DRPutQuestPrepareNetworkCtrl : DRNetworkCtrl
             dataMgr.QuestManager.TutorialQuestRouteSetup();
         }
 
+        // 進行状態データの更新
+        dataMgr.QuestManager.UpdatePlayerCurrentQuest(dataMgr.MiscManager.Tutorial.CurrentTutorialQuestId, questRootId);
+
+        // チュートリアルの敵情報は同梱のデータから読む（敵のレベルは進行中のクエストから決まるのでその更新の後、ドロップ設定はこの敵情報に行うのでその前）
+        dataMgr.QuestManager.TutorialInitializeFromDB();
+        dataMgr.QuestManager.TutorialLinkDataReferences();
+
         // チュートリアルの進捗度を元にドロップ設定を処理する
         if (DRDataManager.Instance.MiscManager.Tutorial.TutorialProgress == ETutorialProgress.Progress04)
         {
@@ -681,13 +688,6 @@ public class DRPutQuestPrepareNetworkCtrl : DRNetworkCtrl
 
         // メインパーティの再設定
         dataMgr.UnitManager.ResetMainParty();
-
-        // 進行状態データの更新
-        dataMgr.QuestManager.UpdatePlayerCurrentQuest(dataMgr.MiscManager.Tutorial.CurrentTutorialQuestId, questRootId);
-
-        // チュートリアルの敵情報は同梱のデータから読む（敵のレベルは進行中のクエストから決まるので、その更新の後）
-        dataMgr.QuestManager.TutorialInitializeFromDB();
-        dataMgr.QuestManager.TutorialLinkDataReferences();
 
         // クエストの通信データ復帰ようのデータ削除
         DRNetworkUtility.Quest.DeleteQuestParams();
