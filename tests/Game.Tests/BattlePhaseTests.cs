@@ -75,8 +75,8 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 		server.WriteTable("battle_schedules", "id,wave_id\n1,1001\n2,1002\n");
 		server.WriteTable("battle_schedule_lots", "id,battle_schedule_id,line,enemy_count,unit_priority\n1,1,1,1,0\n2,2,1,1,0\n");
 		WriteWaveEnemies(server, 45);
-		// Soul exchange reward 4, for no souls: a present of 30 stones.
-		server.WriteTable("items", "id,name,body,icon_id\n7,'Stone','',1\n");
+		// Soul exchange reward 4, for no souls: a present of 30 stones (item 7). Item 5 is gold, which a tutorial result's box holds.
+		server.WriteTable("items", "id,name,body,icon_id\n5,'Gold','',1\n7,'Stone','',1\n");
 		// Soul exchange reward 5, a present of 3 Potions: battle item 1, whose skill is the unit's Heal.
 		server.WriteTable("battle_items", "id,order_number,kind,cool_time,max_amount,max_formation_amount,unit_skill_id,name,icon_id\n1,1,1,2500,99,3,1,'Potion',1\n");
 		server.WriteTable("fragment_soul_exchange_rewards", "id,exchange_type,priority,reward_set_id,banner_id,consume_fragment_soul,max_exchange_count,period_type,period_count\n4,1,1,1,1,0,3,0,1\n5,1,2,2,1,0,3,0,1\n");

@@ -7,11 +7,13 @@ using static SceneObjects;
 using static ServerFixture;
 
 /// <summary>
-/// A new user's tutorial after the unit type is chosen, through the screens' handlers and the tutorial's own event methods
-/// against the server stand-in: the three tutorial battles with the shipped enemies, won by the unit's shots, each result
-/// sending the next progress with the gold; after a restart, the Progress04 battle with a tutorial continue; the tutorial
-/// draw paid with the stones of the results; then the title's requests, the download scene and HomeScene. The user is the
-/// server's first, as the shipped tutorial rows say (user 1, party 1); the scenes hold the objects whose handlers are called.
+/// A new user's tutorial from the title's tap, through the screens' handlers and the tutorial's own event methods against
+/// the server stand-in, in one session: the name and unit type screens; the three tutorial battles with the shipped enemies,
+/// won by the unit's shots, each result sending the next progress with the gold, and its result screen; the Progress04
+/// battle on its shipped route, with a tutorial continue after which the enemy walks back, and its result screen; the
+/// tutorial draw paid with the stones of the results; then the title's requests, the download scene and HomeScene. The user
+/// is the server's first, as the shipped tutorial rows say (user 1, party 1); the scenes hold the objects whose handlers are
+/// called.
 /// </summary>
 [Collection("engine")]
 public class TutorialTests : IClassFixture<ServerFixture>
@@ -23,9 +25,8 @@ public class TutorialTests : IClassFixture<ServerFixture>
 	{
 		this.server = server;
 		BattlePhaseTests.WriteBattleMasters(server);
-		// The tutorial's quests: its first three, whose routes are shipped, and Progress04's quest 100101 (the user's secret
-		// type 1), whose route 10010106 is a master. Its wave 9003 (one of the shipped wave enemies' waves, whose enemy 1
-		// this is) walks fast and its deadline damage fells the party.
+		// The tutorial's quests: its first three and Progress04's quest 100101 (the user's secret type 1), whose routes,
+		// waves and wave enemies are shipped; the shipped wave enemies' enemy 1.
 		server.WriteTable("enemies", "id,base_unit_id,model_size,hp,attack,defense,hp_calculate_1,hp_calculate_2,attack_calculate_1,attack_calculate_2,defense_calculate_1,defense_calculate_2,enemy_battle_ability_id,move_type,move_speed,move_type_time,move_type_stop,drop_on_death_id,doping_unit_id,drop_on_hit_id,weapon_set_id,ellipse_radius_sin,ellipse_radius_cos,is_counterattack,is_invalid_penetrating,is_forced_battle_schedule,resistance_set_id,voice_set_id,params\n"
 			+ "1,21,0,100,10,0,1000,0,1000,0,1000,0,1,0,0,0,0,NULL,NULL,NULL,NULL,0,0,0,0,0,1,NULL,NULL\n");
 		server.WriteTable("quest_groups", "id,quest_category_id,order_number,name,kind,reward_set_id,url,trademark,time_condition_set_id,special_quest_type,icon_id,is_impossible_rec,ranking_url,hint_url,enemy_drop_texture_change_set_id,user_grade,params\n9001,90,1,'Tutorial',1,NULL,NULL,0,NULL,0,1,0,NULL,NULL,NULL,0,NULL\n");
@@ -35,12 +36,10 @@ public class TutorialTests : IClassFixture<ServerFixture>
 			quests += "\n" + quest + ",'Tutorial',1,0,1,NULL,1,0,0,1,0,9001,0,0,0,1000,NULL,NULL,0,0,0,0,0,NULL,0,0,NULL,NULL,NULL,0,0,0,NULL";
 		}
 		server.WriteTable("quests", quests);
-		server.WriteTable("quest_routes", "id,grade,gold_amount_limit,reward_set_id\n10010106,1,100,NULL\n");
-		server.WriteTable("quest_routes_waves", "quest_route_id,wave_id\n10010106,9003\n");
-		server.WriteTable("waves", "id,wave_type,bgm_id,start_rendition,start_rendition_text,appearance_rendition,battle_schedule_interval,wave_speed_x,wave_speed_y,exp,dead_line_damage,enemy_pop_set_id,no_change,servant_level,fever_enemy_skill_id,discreate_wave_id,reinforcement_speed_x,reinforcement_speed_y,fill_reinforcement_amount\n"
-			+ "9003,1,1,NULL,NULL,NULL,3000,10000,10000,10,100000,NULL,0,NULL,NULL,NULL,NULL,NULL,NULL\n");
-		server.WriteTable("battle_schedules", "id,wave_id\n9003,9003\n");
-		server.WriteTable("battle_schedule_lots", "id,battle_schedule_id,line,enemy_count,unit_priority\n9003,9003,1,1,NULL\n");
+		// Progress04's quest's secret treasure, which its result gives (its group's reward: reward set 1).
+		server.WriteTable("treasures", "id,name,quest_id,quest_group_id,treasure_group_id\n10010101,'Secret',100101,9001,10000101\n");
+		server.WriteTable("quest_treasures", "treasure_id,quest_id\n10010101,100101\n");
+		server.WriteTable("treasure_groups", "id,name,description,reward_set_id\n10000101,'Secrets','',1\n");
 		// The tutorial draw's lottery: unit 1001. The tips that the title loads ahead.
 		server.WriteTable("tips", "id,description\n1,'tip'\n");
 		server.WriteTable("gacha_topics", "id,gacha_id,unit_id,order_number,image_id\n1,99999,1001,1,1\n");
@@ -51,11 +50,13 @@ public class TutorialTests : IClassFixture<ServerFixture>
 	{
 		if (DRSceneManager.Inst == null)
 		{
-			// the start scene: the common UI scene's objects with the header, and the scene manager on its root
-			CommonUI();
+			// the start scene, the title: its tap, the common UI scene's objects with the header (its upper and lower bars
+			// hidden until a scene shows them), and the scene manager
+			DownloadSceneTests.SupplyScene(sceneName);
 			DRSharedUIManager header = Add<DRSharedUIManager>(null, "01_CommonSharedUIRoot");
 			Fill(header.gameObject, header);
-			SceneManager(sceneName + "Root", root => FillScene(sceneName, root));
+			header.UpsideUIObj.SetActive(false);
+			header.BottomUIObj.SetActive(false);
 			return;
 		}
 		GameObject root = sceneName == "BattleScene" ? BattlePhaseTests.BuildScene() : new GameObject(sceneName + "Root");
@@ -93,6 +94,54 @@ public class TutorialTests : IClassFixture<ServerFixture>
 		{
 			root.AddComponent<DRResourceDownloadSceneManager>();
 		}
+		else if (sceneName == "BattleResultScene")
+		{
+			// the result's presentation: its three groups, the drop list, and the tutorial's event methods (no conversations)
+			DRBattleResultManager result = root.AddComponent<DRBattleResultManager>();
+			result.RefBaseRenditionData = Add<DRBattleResultBaseRenditionGroup>(root, "Base");
+			result.RefTreasureBoxRenditionData = Add<DRBattleResultTreasureBoxRenditionGroup>(root, "TreasureBox");
+			result.RefGetRewardRenditionData = Add<DRBattleResultGetRewardRenditionGroup>(root, "GetReward");
+			Add<DRBattleResultGetDropItemRendition>(result.RefBaseRenditionData.gameObject, "DropItems");
+			Add<DRBattleResultTutorial>(root, "Tutorial").RefTutorialConversationDatas = new GameObject[0];
+			result.RefTreasureBoxRenditionData.RefTreasureBoxPopUpObj = Prefab(root, "TreasureBoxPopUp", typeof(UIPanel), typeof(DRBattleResultTreasureBoxRewardPopUp));
+			result.RefTreasureBoxRenditionData.RefMissionPopUpObj = Prefab(root, "MissionPopUp", typeof(UIPanel), typeof(DRBattleResultMissionPopUp));
+			result.RefGetRewardRenditionData.RefBattleClearRewardPopUpObj = Prefab(root, "ClearRewardPopUp", typeof(UIPanel), typeof(DRBattleResultClearRewardPopUp));
+			foreach (Component c in root.GetComponentsInChildren<Component>(true))
+			{
+				Fill(root, c);
+			}
+		}
+		else if (sceneName == "UserNameRegistrationScene")
+		{
+			// the name's input and its button, which goes on to the unit type screen
+			DRTutorialUserNameRegist name = Add<DRTutorialUserNameRegist>(root, "NameRegist");
+			name.Button = Add<UIButton>(root, "Button");
+			name.Button.gameObject.AddComponent<DRSceneChange>().NextSceneName = "UserCharacterRegistrationScene";
+			name.Label = Add<UILabel>(name.Button.gameObject, "Label");
+			name.InputName = Add<UIInput>(root, "Input");
+		}
+		else if (sceneName == "UserCharacterRegistrationScene")
+		{
+			// the three starter parties' cards on a scroll view (the first in view; a card's member icons as many as its
+			// party's members besides the leader, none here), the dots, the arrows, the finish button to the quest screen,
+			// and the registration pop-up's prefab
+			DRTutorialUserCharacterRegist type = Add<DRTutorialUserCharacterRegist>(root, "CharacterRegist");
+			type.RefStarterUnits = new List<DRUserCharacterSelectUnitData>();
+			for (int i = 0; i < 3; i++)
+			{
+				DRUserCharacterSelectUnitData card = Add<DRUserCharacterSelectUnitData>(root, "Party" + i);
+				card.RefPartyMemberTextures = new List<UITexture>();
+				type.RefStarterUnits.Add(card);
+			}
+			Add<DRTutorialCharacterRegistDotSelector>(root, "Dots");
+			type.RefFinishButton = Add<UIButton>(root, "FinishButton");
+			type.RefFinishButton.gameObject.AddComponent<DRSceneChange>().NextSceneName = "MainQuestCategoryScene";
+			type.RefRegistrationPopUpObj = Prefab(root, "RegistrationPopUp", typeof(UIPanel), typeof(DRTutorialRegistrationPopup));
+			foreach (Component c in root.GetComponentsInChildren<Component>(true))
+			{
+				Fill(root, c);
+			}
+		}
 	}
 
 	/// <summary>Runs frames until the condition holds.</summary>
@@ -107,11 +156,12 @@ public class TutorialTests : IClassFixture<ServerFixture>
 		return DRSceneTransCtrl.Inst.NowSceneName == name;
 	}
 
-	/// <summary>A fresh client of the tutorial's user, with the common UI scene and a scene manager on the given scene.</summary>
-	void StartClient(string firstScene)
+	/// <summary>A fresh client of a new user, with the common UI scene and a scene manager on the title.</summary>
+	void StartClient()
 	{
+		const string firstScene = "BootTitleScene";
 		Application.RegisterLogCallback(null);
-		Assert.True(server.StartAs("tutorial"));
+		server.ResetClient();
 		// The core object as the start makes it; it loads the start scene.
 		GameObject core = new GameObject("SysGame");
 		core.SetActive(false);
@@ -166,6 +216,32 @@ public class TutorialTests : IClassFixture<ServerFixture>
 		Assert.True(RunUntil(() => SceneIs("BattleResultScene")));
 	}
 
+	/// <summary>
+	/// The result screen's presentation, with its taps: the drop list's screen once it shows; the box's skip button once it
+	/// shows (the gold box, or Progress04's secret treasure, whose pop-up and mission pop-up are closed by their buttons);
+	/// the clear reward pop-up's close button; then it goes on to the quest screen.
+	/// </summary>
+	void Result(bool secretTreasure)
+	{
+		DRBattleResultManager result = UnityEngine.Object.FindObjectOfType<DRBattleResultManager>();
+		Assert.True(RunUntil(() => result.GetNowRenditionData() != null && result.GetNowRenditionData().RenditionTypeID == DRBattleResultManager.ResultRenditionTypeID.GetDropItem));
+		result.RefBaseRenditionData.OnGetDropItemRenditionScreenClick();
+		DRBattleResultManager.ResultRenditionTypeID box = secretTreasure ? DRBattleResultManager.ResultRenditionTypeID.GetTreasureInTreasureBox : DRBattleResultManager.ResultRenditionTypeID.GetGoldInTreasureBox;
+		Assert.True(RunUntil(() => result.GetNowRenditionData().RenditionTypeID == box && result.RefTreasureBoxRenditionData.RefSkipButtonObj.activeSelf));
+		result.RefTreasureBoxRenditionData.OnSkipButtonClick();
+		if (secretTreasure)
+		{
+			Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<DRBattleResultTreasureBoxRewardPopUp>() != null));
+			UnityEngine.Object.FindObjectOfType<DRBattleResultTreasureBoxRewardPopUp>().ClosePopUpWindow();
+			Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<DRBattleResultMissionPopUp>() != null));
+			UnityEngine.Object.FindObjectOfType<DRBattleResultMissionPopUp>().ClosePopUpWindow();
+		}
+		Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<DRBattleResultClearRewardPopUp>() != null));
+		UnityEngine.Object.FindObjectOfType<DRBattleResultClearRewardPopUp>().OnPushCloseButton();
+		Assert.True(RunUntil(() => SceneIs("MainQuestCategoryScene")));
+		Assert.True(errors.Count == 0, string.Join("\n", errors));
+	}
+
 	/// <summary>Taps the unit in each wait phase once it stands in its place, until the battle reaches the phase.</summary>
 	static bool Attack(DRConstant.PhaseType until)
 	{
@@ -180,54 +256,69 @@ public class TutorialTests : IClassFixture<ServerFixture>
 	}
 
 	[Fact]
-	public void A_new_users_tutorial_runs_its_battles_continue_and_draw_to_the_home_scene()
+	public void A_new_user_from_the_title_tap_goes_through_the_tutorial_battles_continue_and_draw_to_the_home_scene()
 	{
 		EngineHost.SceneLoading += SupplyScene;
 		try
 		{
-			StartClient("MainQuestCategoryScene");
-			// The unit type screen's choice (Fire): progress 1.
-			Assert.True(Run(ok => Ctrl<DRPutTutorialInitialUnitNetworkCtrl>(DRConstant.ECommunicationType.PutTutorialInitialUnit).Init(EInitialUnitsType.Fire, Event(ok))));
+			StartClient();
+			// The title's tap: the new user's login, the tables and the download scene, which goes on to the name screen.
+			UnityEngine.Object.FindObjectOfType<DRBootTitleStartTap>().TapScreen();
+			Assert.True(RunUntil(() => SceneIs("UserNameRegistrationScene")));
+			Assert.True(errors.Count == 0, string.Join("\n", errors));
+
+			// The name screen: the name typed, its button sends it and goes on to the unit type screen.
+			DRTutorialUserNameRegist nameScreen = UnityEngine.Object.FindObjectOfType<DRTutorialUserNameRegist>();
+			nameScreen.InputName.value = "Tester";
+			nameScreen.OnChangeInput();
+			nameScreen.OnPushButton();
+			Assert.True(RunUntil(() => SceneIs("UserCharacterRegistrationScene")));
+			Assert.Equal("Tester", DRDataManager.Instance.UserManager.Player.Name);
+
+			// The unit type screen: the first party (Fire) in view, its select button opens the registration pop-up, whose
+			// button sends the choice; the finish button goes on to the quest screen.
+			DRTutorialUserCharacterRegist typeScreen = UnityEngine.Object.FindObjectOfType<DRTutorialUserCharacterRegist>();
+			// a frame, in which the screen's update takes the party in view
+			EngineHost.Step();
+			typeScreen.OnPushSelectButton();
+			DRTutorialRegistrationPopup popUp = UnityEngine.Object.FindObjectOfType<DRTutorialRegistrationPopup>();
+			Assert.Equal(EInitialUnitsType.Fire, popUp.SelectType);
+			popUp.OnPushRegistButton();
+			Assert.True(RunUntil(() => SceneIs("MainQuestCategoryScene")));
 			DRDataTutorial tutorial = DRDataManager.Instance.MiscManager.Tutorial;
+			Assert.Equal(ETutorialProgress.Progress01, tutorial.TutorialProgress);
+			Assert.True(errors.Count == 0, string.Join("\n", errors));
 
 			// The three tutorial battles; each result sends the next progress with the gold before the result scene, and gives
-			// its stones (1, 1, 3). The tutorial's result screen, not built here, ends on the quest category scene.
+			// its stones (1, 1, 3); its result screen ends on the quest category scene.
 			foreach (int stones in new[] { 1, 2, 5 })
 			{
 				ETutorialProgress progress = tutorial.TutorialProgress;
 				Battle();
 				Assert.Equal(progress + 1, tutorial.TutorialProgress);
 				Assert.Equal(stones, DRDataManager.Instance.EconomyManager.MagicStones);
-				DRCommonUIUtility.ChangeScene("MainQuestCategoryScene");
-				Assert.True(RunUntil(() => SceneIs("MainQuestCategoryScene")));
+				Result(false);
 			}
 
-			// The client started again: the server kept the progress and the gold. (In the same session Progress04's route
-			// is gone: the shipped steps' route setup has replaced the route tables with the shipped rows.)
-			StartClient("MainQuestCategoryScene");
-			tutorial = DRDataManager.Instance.MiscManager.Tutorial;
 			Assert.Equal(ETutorialProgress.Progress04, tutorial.TutorialProgress);
 			Assert.Equal(300, DRDataManager.Instance.EconomyManager.Gold);
 
-			// Progress04's battle: its first deadline fells the party; the tutorial continue restores it and sends the enemy
-			// back to its line; the next turn a hit beats it, and the unit command's change button ends the turn.
+			// Progress04's battle, on its shipped route (the user's secret type 1) and wave: the party falls at the first deadline;
+			// the tutorial continue restores it and the enemy walks back to its start line; then the unit's shots beat it.
 			Battle(() =>
 			{
+				Assert.Equal(10010106L, DRDataManager.Instance.QuestManager.PlayerCurrentQuest.Route.ID);
 				DREnemyCtrlBase enemy = DREnemyManager.Inst.WaveInfo.AppearedLesserInfos[0].Ctrl;
 				float startLine = enemy.MyTransform.localPosition.z;
 				Assert.True(Attack(DRConstant.PhaseType.TutorialContinue));
 				Assert.True(RunUntil(() => DRPhaseManager.Inst.NowPhase == DRConstant.PhaseType.Standby));
 				Assert.True(enemy.MyTransform.localPosition.z >= startLine);
 				Assert.Equal(DRPlayerManager.Inst.PlayerHPMax, DRPlayerManager.Inst.PlayerHP);
-				Assert.True(Attack(DRConstant.PhaseType.Active));
-				enemy.TakeDamage(null, 1000, false, 0.1f, DRConstant.AttributeRelativeMeritsType.None, false, false);
-				DRPlayerManager.Inst.RefCommandButtonCtrl.SendMessage("OnPressedButtonChange");
-				Assert.True(RunUntil(() => DRPhaseManager.Inst.NowPhase == DRConstant.PhaseType.Result));
+				Assert.True(Attack(DRConstant.PhaseType.Result));
 			});
 			Assert.Equal(ETutorialProgress.Progress04, tutorial.TutorialProgress);
 			Assert.Equal(6, DRDataManager.Instance.EconomyManager.MagicStones);
-			DRCommonUIUtility.ChangeScene("MainQuestCategoryScene");
-			Assert.True(RunUntil(() => SceneIs("MainQuestCategoryScene")));
+			Result(true);
 
 			// The draw screen: the single rare draw's button asks to pay (no shortage); its yes draws the tutorial's unit.
 			GameObject.Find("GachaButton").GetComponent<DRSceneChange>().OnSceneChange();
