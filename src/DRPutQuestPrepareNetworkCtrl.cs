@@ -651,8 +651,19 @@ public class DRPutQuestPrepareNetworkCtrl : DRNetworkCtrl
         DRDataManager dataMgr = DRDataManager.Instance;
         // Only tutorial step Progress04 forces every enemy drop to None.
         long questRootId = dataMgr.MiscManager.Tutorial.CurrentTutorialQuestRootId;
-        // チュートリアルのルート情報は同梱のデータから読む
-        dataMgr.QuestManager.TutorialQuestRouteSetup();
+        // チュートリアルのルート情報は、進行度04より前のステップだけ同梱のデータから読む
+        // （進行度04のルートも同梱のデータにあり、それより前のステップで入れた行をそのまま使う）
+        if (dataMgr.MiscManager.Tutorial.TutorialProgress != ETutorialProgress.Progress04)
+        {
+            dataMgr.QuestManager.TutorialQuestRouteSetup();
+        }
+
+        // 進行状態データの更新
+        dataMgr.QuestManager.UpdatePlayerCurrentQuest(dataMgr.MiscManager.Tutorial.CurrentTutorialQuestId, questRootId);
+
+        // チュートリアルの敵情報は同梱のデータから読む（敵のレベルは進行中のクエストから決まるのでその更新の後、ドロップ設定はこの敵情報に行うのでその前）
+        dataMgr.QuestManager.TutorialInitializeFromDB();
+        dataMgr.QuestManager.TutorialLinkDataReferences();
 
         // チュートリアルの進捗度を元にドロップ設定を処理する
         if (DRDataManager.Instance.MiscManager.Tutorial.TutorialProgress == ETutorialProgress.Progress04)
@@ -677,9 +688,6 @@ public class DRPutQuestPrepareNetworkCtrl : DRNetworkCtrl
 
         // メインパーティの再設定
         dataMgr.UnitManager.ResetMainParty();
-
-        // 進行状態データの更新
-        dataMgr.QuestManager.UpdatePlayerCurrentQuest(dataMgr.MiscManager.Tutorial.CurrentTutorialQuestId, questRootId);
 
         // クエストの通信データ復帰ようのデータ削除
         DRNetworkUtility.Quest.DeleteQuestParams();

@@ -26,14 +26,28 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 	readonly ServerFixture server;
 	readonly string uuid = "battle-" + Guid.NewGuid().ToString("N");
 
-	/// <summary>
-	/// A new user of the server, through its tutorial. The masters: the party's unit is the tutorial's initial unit of group
-	/// Fire (unit 1001); quest 1 on route 101 has two waves of one enemy each, whose drop (where its wave enemy drops) is unit 13
-	/// of base unit 3.
-	/// </summary>
+	/// <summary>A new user of the server, through its tutorial, with these tests' masters.</summary>
 	public BattlePhaseTests(ServerFixture server)
 	{
 		this.server = server;
+		WriteBattleMasters(server);
+		Assert.True(server.NewUser(uuid));
+		// The core object's sound and bundle systems.
+		SysGame.Sound = new GameObject("SysSound").AddComponent<SysSound>();
+		SysGame.Bundle = new GameObject("SysBundle").AddComponent<SysBundle>();
+		SysGame.Bundle.DisposeAll();
+		// The common UI and the scene manager, which scene changes go through.
+		CommonUI();
+		new GameObject("SceneManager").AddComponent<DRSceneManager>();
+	}
+
+	/// <summary>
+	/// The masters (the tutorial's test uses them too): the party's unit is the tutorial's initial unit of group Fire (unit
+	/// 1001); quest 1 on route 101 has two waves of one enemy each, whose drop (where its wave enemy drops) is unit 13 of base
+	/// unit 3.
+	/// </summary>
+	internal static void WriteBattleMasters(ServerFixture server)
+	{
 		server.WriteTable("units", "id,base_unit_id,over_rank,max_level,hp,attack,recovery_capacity,cost,weapon_set_id,growth_up_exp_type,growth_up_hp_type,growth_up_attack_type,growth_up_recovery_capacity_type,price,price_plus,growth_up_price_type,leader_skill_id,skill_id,composition_exp,growth_up_composition_gold_type,growth_up_composition_exp_type,fragment_soul_value,skill_composition_up_rate,root_unit_rank,unit_support_skill_id,skill_composition_wildcard,skill_composition_correction_to_base,skill_composition_correction_to_add,equipment_limit_id,party_unit_type,utmost_skill_id,arousal_ability_set_id,voice_set_id,is_cheap,can_stack,hint_url,over_max_level_wildcard,trusty\n"
 			+ "1001,1001,0,10,1000,100,10,1,1,1,1,1,1,0,0,1,NULL,1,0,1,1,0,0,1,NULL,0,0,0,NULL,0,NULL,NULL,NULL,0,0,NULL,0,0\n"
 			+ "13,3,0,10,1000,100,10,1,1,1,1,1,1,0,0,1,NULL,1,0,1,1,0,0,1,NULL,0,0,0,NULL,0,NULL,NULL,NULL,0,0,NULL,0,0\n");
@@ -60,27 +74,19 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 		server.WriteTable("battle_abilities", "id,priority,count,enemy_skill_id,weapon_id,servant_ids,need_seconds\n1,1,1,NULL,NULL,NULL,NULL\n");
 		server.WriteTable("battle_schedules", "id,wave_id\n1,1001\n2,1002\n");
 		server.WriteTable("battle_schedule_lots", "id,battle_schedule_id,line,enemy_count,unit_priority\n1,1,1,1,0\n2,2,1,1,0\n");
-		WriteWaveEnemies(45);
-		// Soul exchange reward 4, for no souls: a present of 30 stones.
-		server.WriteTable("items", "id,name,body,icon_id\n7,'Stone','',1\n");
+		WriteWaveEnemies(server, 45);
+		// Soul exchange reward 4, for no souls: a present of 30 stones (item 7). Item 5 is gold, which a tutorial result's box holds.
+		server.WriteTable("items", "id,name,body,icon_id\n5,'Gold','',1\n7,'Stone','',1\n");
 		// Soul exchange reward 5, a present of 3 Potions: battle item 1, whose skill is the unit's Heal.
 		server.WriteTable("battle_items", "id,order_number,kind,cool_time,max_amount,max_formation_amount,unit_skill_id,name,icon_id\n1,1,1,2500,99,3,1,'Potion',1\n");
 		server.WriteTable("fragment_soul_exchange_rewards", "id,exchange_type,priority,reward_set_id,banner_id,consume_fragment_soul,max_exchange_count,period_type,period_count\n4,1,1,1,1,0,3,0,1\n5,1,2,2,1,0,3,0,1\n");
 		server.WriteTable("reward_sets", "id,name\n1,'Soul exchange'\n2,'Potions'\n");
 		server.WriteTable("rewards", "id,reward_set_id,parent_type,parent_id,amount\n1,1,1001,7,30\n2,2,1007,1,3\n");
-		Assert.True(server.NewUser(uuid));
-		// The core object's sound and bundle systems.
-		SysGame.Sound = new GameObject("SysSound").AddComponent<SysSound>();
-		SysGame.Bundle = new GameObject("SysBundle").AddComponent<SysBundle>();
-		SysGame.Bundle.DisposeAll();
-		// The common UI and the scene manager, which scene changes go through.
-		CommonUI();
-		new GameObject("SceneManager").AddComponent<DRSceneManager>();
 	}
 
 	/// <summary>The enemy of each wave, on the grid cell given (row 4: a cell's column is its x, from -4.5 at column 0); the first
 	/// wave's enemy drops its unit where firstWaveDrop is 1.</summary>
-	void WriteWaveEnemies(int firstWaveGrid, int firstWaveDrop = 0)
+	static void WriteWaveEnemies(ServerFixture server, int firstWaveGrid, int firstWaveDrop = 0)
 	{
 		server.WriteTable("wave_enemies", "id,enemy_grid,wave_id,enemy_id,level,drop_set_id,drop_unit,reinforcement,fever,reinforcement_when_discreate,fill_reinforcement,boss\n"
 			+ "1," + firstWaveGrid + ",1001,201,1,NULL," + firstWaveDrop + ",0,0,0,0,0\n2,45,1002,201,1,NULL,0,0,0,0,0,0\n");
@@ -103,7 +109,7 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 	}
 
 	/// <summary>The battle scene's root with the objects and serialized fields that its managers read.</summary>
-	static GameObject BuildScene()
+	internal static GameObject BuildScene()
 	{
 		// The art in the asset bundles: the quest's background, its start demo, the unit and enemy models.
 		Bundle("prefab/bg_main/pref_bg_main_0001.bin", "ground");
@@ -248,6 +254,8 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 		slider.RefUIArrow = Add<UISprite>(slider.gameObject, "Arrow").gameObject;
 		slider.RefUIHandIcon = Child(slider.gameObject, "Hand");
 		Add<UISprite>(slider.RefUIHandIcon, "HandIcon").gameObject.AddComponent<TweenPosition>();
+		// The enemy introduction, which the standby phase shows and hides (hidden until then).
+		Add<DRIntroductionWaveManager>(root, "Introduction").gameObject.SetActive(false);
 		Add<DRBGCtrl>(ctrls, "BG");
 		Add<DRBackgroundMove>(root, "BGMove");
 		Add<DRUIPlayerSkillButton>(Add<DRUIBattleUnitCommandCtrl>(root, "UnitCommand").gameObject, "SkillButton");
@@ -382,7 +390,7 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 	public void A_quest_of_two_waves_goes_from_the_first_wave_through_the_next_wave_to_the_result_and_sends_its_dropped_unit()
 	{
 		// The first wave's enemy drops unit 13: the unit's icon flies to its target, which adds the unit to the battle's drops.
-		WriteWaveEnemies(45, 1);
+		WriteWaveEnemies(server, 45, 1);
 		StartBattle();
 		BeatTheWaves();
 		Assert.Equal(new[] { "QuestStartDemo", "Start", "InitialWave", "Standby", "Wait", "Active", "Interval", "NextWave", "InitialWave", "Standby", "Wait", "Active", "Interval", "Result" }, phases.Select(p => p.ToString()));
@@ -403,7 +411,7 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 	public void A_unit_tapped_in_the_wait_phase_shoots_and_its_shots_beat_the_wave()
 	{
 		// The first wave's enemy stands in column 0, in the line of the unit's straight shots.
-		WriteWaveEnemies(40);
+		WriteWaveEnemies(server, 40);
 		StartBattle();
 		Attack();
 		DREnemyCtrlBase enemy = DREnemyManager.Inst.WaveInfo.AppearedLesserInfos[0].Ctrl;
