@@ -44,10 +44,7 @@ public class DRContinuityGachaResultManager : MonoBehaviour
 
             if (!finishRotate)
             {
-                // 順番に回り始める
-                iconData.IconTweenRotation.delay = RotateStartInterval * i;
-                iconData.IconTweenRotation.ResetToBeginning();
-                iconData.IconTweenRotation.PlayForward();
+                PlayRotate(iconData.IconTweenRotation, i);
             }
         }
 
@@ -69,15 +66,22 @@ public class DRContinuityGachaResultManager : MonoBehaviour
 
             if (!finishRotate)
             {
-                // 順番に回り始める
-                iconData.IconTweenRotation.delay = RotateStartInterval * i;
-                iconData.IconTweenRotation.ResetToBeginning();
-                iconData.IconTweenRotation.PlayForward();
+                PlayRotate(iconData.IconTweenRotation, i);
             }
         }
 
         // 新規入手で止めていた回転を再開する
         DRTemporaryGameData.GachaResultData.StopUnitIconRotate = false;
+    }
+
+    /// <summary>
+    /// i番目のアイコンとして、順番に回り始める
+    /// </summary>
+    private void PlayRotate(TweenRotation iconTweenRotation, int i)
+    {
+        iconTweenRotation.delay = RotateStartInterval * i;
+        iconTweenRotation.ResetToBeginning();
+        iconTweenRotation.PlayForward();
     }
 
     /// <summary>
