@@ -275,10 +275,7 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 		Add<Camera>(demo, "Main Camera");
 		Set(utility, "RefRootPrefQuestStartDemo", demo);
 
-		foreach (Component c in root.GetComponentsInChildren<Component>(true))
-		{
-			Fill(root, c);
-		}
+		FillTree(root, root);
 		root.SetActive(true);
 		return root;
 	}
@@ -302,21 +299,13 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 		BuildScene().BroadcastMessage("OnStartScene", SendMessageOptions.DontRequireReceiver);
 	}
 
-	/// <summary>The present of a soul exchange reward, received as the present box's button receives it.</summary>
-	static void Receive(long exchangeRewardId)
-	{
-		long present = ServerFixture.ExchangeSouls(exchangeRewardId)[0].ID;
-		Assert.True(ServerFixture.Run(ok => ServerFixture.Ctrl<DRPutUserPresentReceiveNetworkCtrl>(DRConstant.ECommunicationType.PutUserPresentsReceive)
-			.Init(new List<long> { present }, new DRNetworkEvent<DRPutUserPresentReceiveNetworkCtrl.Result> { OnSuccess = r => ok() })));
-	}
-
 	/// <summary>
 	/// The user's 3 Potions (soul exchange 5) put in the formation's left slot as the item screen does: its formation button opens
 	/// the formation pop-up, whose possession list selects the Potion and whose left slot takes it.
 	/// </summary>
 	static void BringPotions()
 	{
-		Receive(5);
+		Assert.True(ServerFixture.ReceiveSoulExchange(5));
 		GameObject screen = new GameObject("ItemListSceneRoot");
 		screen.SetActive(false);
 		DRItemListManager itemList = screen.AddComponent<DRItemListManager>();
@@ -327,10 +316,7 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 		DRSelectItemData element = Add<DRSelectItemData>(popUp.RefPossessionItemListData.WrapContent.gameObject, "Item0");
 		popUp.RefPossessionItemDataElementList.Add(element);
 		popUp.RefFormationItemDataList.Add(Add<DRFormationItemData>(popUpPf, "Left"));
-		foreach (Component c in popUpPf.GetComponentsInChildren<Component>(true))
-		{
-			Fill(screen, c);
-		}
+		FillTree(screen, popUpPf);
 		Set(itemList, "RefItemFormationPopUpObj", popUpPf);
 		Fill(screen, itemList);
 		screen.SetActive(true);
@@ -467,7 +453,7 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 	public void After_a_continue_paid_in_stones_the_enemies_walk_back_and_the_quest_is_still_cleared()
 	{
 		// The user's 30 stones: the soul exchange's present, received.
-		Receive(4);
+		Assert.True(ServerFixture.ReceiveSoulExchange(4));
 		StartBattle();
 		// Two deadlines take the party's 1000 HP.
 		Attack();

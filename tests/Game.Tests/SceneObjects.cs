@@ -138,6 +138,15 @@ public static class SceneObjects
 		}
 	}
 
+	/// <summary>Fills every component of the tree, its children's included, as Fill does.</summary>
+	public static void FillTree(GameObject root, GameObject tree)
+	{
+		foreach (Component c in tree.GetComponentsInChildren<Component>(true))
+		{
+			Fill(root, c);
+		}
+	}
+
 	static object Make(GameObject root, GameObject host, Type t, string name, int depth)
 	{
 		Type element = t.IsArray ? t.GetElementType() : t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : null;

@@ -200,6 +200,13 @@ public class ServerFixture : IDisposable
 		return presents;
 	}
 
+	/// <summary>A fragment soul exchange whose presents are then received, as the present box's button receives them.</summary>
+	public static bool ReceiveSoulExchange(long rewardId)
+	{
+		return Run(ok => Ctrl<DRPutUserPresentReceiveNetworkCtrl>(DRConstant.ECommunicationType.PutUserPresentsReceive)
+			.Init(ExchangeSouls(rewardId).ConvertAll(p => p.ID), new DRNetworkEvent<DRPutUserPresentReceiveNetworkCtrl.Result> { OnSuccess = r => ok() }));
+	}
+
 	public void Dispose()
 	{
 		Environment.SetEnvironmentVariable(Preferences.SERVER_PORT_VARIABLE, null);

@@ -105,8 +105,7 @@ public class ServerUnitTests : IClassFixture<ServerFixture>
 	{
 		// the exchange's presents received from the present box: one more of the unit and the sword; the unit's sale pays
 		long knight = NewUser("equip")[0];
-		Assert.True(Run(ok => Ctrl<DRPutUserPresentReceiveNetworkCtrl>(ECommunicationType.PutUserPresentsReceive)
-			.Init(ExchangeSouls(4).ConvertAll(p => p.ID), new DRNetworkEvent<DRPutUserPresentReceiveNetworkCtrl.Result> { OnSuccess = r => ok() })));
+		Assert.True(ReceiveSoulExchange(4));
 		long sword = Convert.ToInt64(Scalar("SELECT id FROM user_equipments"));
 		Sell(Units.PlayerUnitOwnedDict.Keys.First(id => id != knight));
 

@@ -106,10 +106,7 @@ public class TutorialTests : IClassFixture<ServerFixture>
 			result.RefTreasureBoxRenditionData.RefTreasureBoxPopUpObj = Prefab(root, "TreasureBoxPopUp", typeof(UIPanel), typeof(DRBattleResultTreasureBoxRewardPopUp));
 			result.RefTreasureBoxRenditionData.RefMissionPopUpObj = Prefab(root, "MissionPopUp", typeof(UIPanel), typeof(DRBattleResultMissionPopUp));
 			result.RefGetRewardRenditionData.RefBattleClearRewardPopUpObj = Prefab(root, "ClearRewardPopUp", typeof(UIPanel), typeof(DRBattleResultClearRewardPopUp));
-			foreach (Component c in root.GetComponentsInChildren<Component>(true))
-			{
-				Fill(root, c);
-			}
+			FillTree(root, root);
 		}
 		else if (sceneName == "UserNameRegistrationScene")
 		{
@@ -137,10 +134,7 @@ public class TutorialTests : IClassFixture<ServerFixture>
 			type.RefFinishButton = Add<UIButton>(root, "FinishButton");
 			type.RefFinishButton.gameObject.AddComponent<DRSceneChange>().NextSceneName = "MainQuestCategoryScene";
 			type.RefRegistrationPopUpObj = Prefab(root, "RegistrationPopUp", typeof(UIPanel), typeof(DRTutorialRegistrationPopup));
-			foreach (Component c in root.GetComponentsInChildren<Component>(true))
-			{
-				Fill(root, c);
-			}
+			FillTree(root, root);
 		}
 	}
 
