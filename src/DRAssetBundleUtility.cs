@@ -1327,7 +1327,7 @@ public class DRAssetBundleUtility : MonoBehaviour
                     DRData.DRDataUnit textedData = data as DRData.DRDataUnit;
                     if (textedData != null)
                     {
-                        string path = textedData.ImageSkillPath.ToString();
+                        string path = GetImagePath(type, textedData).ToString();
                         LoadData loadData = null;
                         if (LoadedDataDictionary.TryGetValue(path, out loadData) == true)
                         {
@@ -1485,7 +1485,7 @@ public class DRAssetBundleUtility : MonoBehaviour
     {
         // Waits frame by frame before releasing bundles. Object.Destroy takes effect at the end of
         // the frame, so bundles are released only after the destroys requested above.
-        while (loadedDataList.Find(v => (v != null)) != null)
+        while (loadedDataList.Find(v => ((v as LoadPrefabData).DummyParentObj != null)) != null)
         {
             // 全部誰かがいなくなるまで待つ
             foreach (LoadData data in loadedDataList)
