@@ -76,7 +76,8 @@ public class DRBattleClearWindowManager : MonoBehaviour
 
         long? dataClearTime = DRBattleStopwatchManager.Inst.GetPaintedTicks();
         DRTemporaryGameData.BattleClearResultData.ClearTime = dataClearTime;
-        DRTemporaryGameData.BattleClearResultData.FormerBestRecord = DRDataManager.Instance.QuestManager.PlayerCurrentQuest.Quest.BestRecord;
+        if (currentQuest != null)
+            DRTemporaryGameData.BattleClearResultData.FormerBestRecord = currentQuest.Quest.BestRecord;
         if (currentQuest != null && currentQuest.Group.Type == EQuestType.Gate)
         {
             BeforeQuestName = DRDataManager.Instance.QuestManager.PlayerCurrentQuest.Quest.Name;
@@ -100,8 +101,9 @@ public class DRBattleClearWindowManager : MonoBehaviour
         DRBattleMenuButtonActiveCtrl.Inst.SetButtonActive(false);
         DRTemporaryGameData.BattleClearResultData.ClearData = resultData;
 
-        // Check wether clear-talk exists
-        DRDataTalk clearTalk  = DRDataManager.Instance.TalkManager.GetTalk(ETalkPurposeType.AfterBattle, DRDataManager.Instance.QuestManager.PlayerCurrentQuest.Route.ID);
+        // Check wether clear-talk exists (none without a current quest)
+        var currentQuest = DRDataManager.Instance.QuestManager.PlayerCurrentQuest;
+        DRDataTalk clearTalk  = (currentQuest != null) ? DRDataManager.Instance.TalkManager.GetTalk(ETalkPurposeType.AfterBattle, currentQuest.Route.ID) : null;
         bool       isShowTalk = (clearTalk != null) && (clearTalk.TalkTimelineList != null) && (clearTalk.TalkTimelineList.Count != 0) && (DRTalkSystemPlayerPrefs.HasKeyValue(DRDataManager.Instance.QuestManager.PlayerCurrentQuest.Quest.ID, clearTalk.TalkManagedID) != true);
 
         // Move to appropriate scene
