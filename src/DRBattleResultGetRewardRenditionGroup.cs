@@ -219,9 +219,9 @@ public class DRBattleResultGetRewardRenditionGroup : MonoBehaviour
 
     public void CreateBestRecordPopUp()
     {
-        // This stored record is shown in yellow. If it is null, the placeholder dashes are shown
-        // instead.
-        var beforeClearTime = this.BattleResultManager.GetNowQuestResultData().AfterUserInfo.BestRecord;
+        // This stored record is shown in yellow: for time attack the best before this clear, else
+        // the best after it. If it is null, the placeholder dashes are shown instead.
+        var beforeClearTime = this.BattleResultManager.GetNowQuestResultData().ClearQuest.TimeAttack ? DRTemporaryGameData.BattleClearResultData.FormerBestRecord : this.BattleResultManager.GetNowQuestResultData().AfterUserInfo.BestRecord;
         var yellowStr = GetRecordTimeStr(beforeClearTime, "[FFFF00]");
 
         if (this.BattleResultManager.GetNowQuestResultData().ClearQuest.TimeAttack)
