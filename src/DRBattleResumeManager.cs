@@ -234,7 +234,9 @@ public static class DRBattleResumeManager
         // also resets the in-memory state.
         if (PreviewLabs.PlayerPrefs.IsExists)
         {
+            DRConstant.BattleResumeType type = BattleResumeType;
             Delete();
+            BattleResumeType = type;
         }
 
         PreviewLabs.PlayerPrefs.SetInt(WaveResumeData.KeyBattleResumeType, (int)BattleResumeType);
@@ -399,7 +401,7 @@ public static class DRBattleResumeManager
                 continue;
             }
 
-            string key = i.ToString("D3");
+            string key = enemyCount.ToString("D3");
             PreviewLabs.PlayerPrefs.SetInt(EnemyResumeData.KeyMyNumber + key, ctrl.MyNumber);
             PreviewLabs.PlayerPrefs.SetInt(EnemyResumeData.KeyHp + key, ctrl.InstanceData.Hp);
             PreviewLabs.PlayerPrefs.SetBool(EnemyResumeData.KeyIsBossHelper + key, ctrl.IsBossHelper);
