@@ -372,7 +372,7 @@ public class DRBattleStopwatchCtrl : MonoBehaviour
 	{
 		// The offset carries time set through ResetElapsedTicks, such as time restored after a
 		// pause, on top of the stopwatch's own count.
-		return _elapsedTicksOffset + _activeTimeStopwatch.ElapsedTicks;
+		return _elapsedTicksOffset + _activeTimeStopwatch.Elapsed.Ticks;
 	}
 
 	/// <summary>
