@@ -51,7 +51,7 @@ public class DRBootTitleModelChangePopUp : DRPopUpWindowBase
 	/// </summary>
 	public string GetPassword()
 	{
-		return RefPasswordInput.label.text;
+		return RefPasswordInput.value;
 	}
 
 	/// <summary>
