@@ -85,9 +85,11 @@ public class DRBootTitleStartTap : MonoBehaviour
 	{
 		// Runs when the pre-download step fails, so the screen can be tapped again.
 		IsTapped = false;
+		IsTapTween = false;
 
 		RefTapTweenAlpha.ResetToBeginning();
 		RefTapTweenScale.ResetToBeginning();
+		RefTapStartIconSprite.SetDimensions(Mathf.RoundToInt(RefTapTweenScale.value.x), Mathf.RoundToInt(RefTapTweenScale.value.y));
 
 		RefBlinkTweenAlpha.ResetToBeginning();
 		RefBlinkTweenAlpha.Play(true);
