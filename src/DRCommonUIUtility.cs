@@ -1494,7 +1494,7 @@ public class DRCommonUIUtility
             }
 
             // 素材所持スキル数分、同じことをやる
-            if (materialUnitList [i].ActiveSkill != null && baseUnit.ActiveSkill.ID == materialUnitList[i].ActiveSkill.ID)
+            if (materialUnitList [i].ActiveSkill != null && baseUnit.ActiveSkill != null && baseUnit.ActiveSkill.ID == materialUnitList[i].ActiveSkill.ID)
             {
                 continue;
             }
