@@ -89,11 +89,10 @@ namespace DRData
 				        if(amountRecFixNormal != null || amountRecFixBase != null || amountRecFixChainFactor != null)
 				        {
 					        AmountType  = EAmountType.Fixed;
-					        // If only base or factor is set, .Value throws here. The catch then
-					        // leaves AmountType as Fixed and the amounts unset.
-					        AmountChainless	= amountRecFixNormal.Value;
+					        // If only base or factor is set, AmountChainless is left at 0.
 					        AmountChainBase	= amountRecFixBase;
 					        AmountChainFactor	= amountRecFixChainFactor;
+					        AmountChainless	= amountRecFixNormal.GetValueOrDefault();
 				        }
 				        else
 				        {
