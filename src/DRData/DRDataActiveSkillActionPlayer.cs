@@ -108,8 +108,8 @@ namespace DRData
 			// be called afterwards, once every skill is registered.
 			DRDatabaseManager databaseManager = DRDatabaseManager.Instance;
 
-			// Any exception stops the loop silently, leaving the dictionary holding only the rows
-			// added before the failure.
+			// A row that fails is logged and skipped; an exception outside a row stops the load
+			// and is logged.
 			try
 			{
 				using (SqliteDataReader	reader
@@ -119,15 +119,27 @@ namespace DRData
 					{
 						while (reader.Read())
 						{
-							// CreateInstance returns null for an unlisted kind, and the next call
-							// then throws, which ends the whole load.
-							DRDataActiveSkillActionPlayer instance
-							= CreateInstance(reader);
-							instance.InitializeFromDB();
-							// Add is used rather than an indexer, so a duplicate id throws and
-							// stops the load.
-							_activeSkillActionPlayerDict.Add
-							(instance.ID, instance);
+							try
+							{
+								// CreateInstance returns null for an unlisted kind; such a row is
+								// logged and skipped.
+								DRDataActiveSkillActionPlayer instance
+								= CreateInstance(reader);
+								if (instance == null)
+								{
+									Debug.LogWarning("Unlisted skill kind, id " + reader.GetInt64(0));
+									continue;
+								}
+								instance.InitializeFromDB();
+								// Add is used rather than an indexer, so a duplicate id throws;
+								// that row is logged and skipped.
+								_activeSkillActionPlayerDict.Add
+								(instance.ID, instance);
+							}
+							catch (Exception e)
+							{
+								Debug.LogException(e);
+							}
 						}
 					}
 					else
@@ -136,9 +148,10 @@ namespace DRData
 					}
 				}
 			}
-			catch (Exception)
+			catch (Exception e)
 			{
 				// 例外.
+				Debug.LogException(e);
 			}
 		}
 
