@@ -65,7 +65,7 @@ namespace DRData
                     {
                         AmountType = EAmountType.Fixed;
                         Recover = (int)recoverNullable;
-                        RecoverPercentage = (float)RecoverPercentageNullable;
+                        RecoverPercentage = RecoverPercentageNullable ?? 0;
                     }
                     else
                     {
