@@ -309,9 +309,16 @@ namespace DRData
             
             for (int i = 0; i < this.Settings.Count; i++)
             {
+                if (settingUnits[i] == null)
+                {
+                    continue;
+                }
                 ret.Add(settingUnits[i], this.Settings[i]);
             }
-            skillUser.UnisonSettigs = ret[skillUser];
+            if (ret.ContainsKey(skillUser))
+            {
+                skillUser.UnisonSettigs = ret[skillUser];
+            }
 
             return ret;
         }
