@@ -28,7 +28,7 @@ namespace DRData
             "FROM battle_ability_sets ";
 
         /// <summary>
-        /// Loads all sets without linking; a duplicate id or read error is swallowed and leaves a
+        /// Loads all sets without linking; a duplicate id or read error is logged and leaves a
         /// partial dictionary.
         /// </summary>
         public static void LoadFromDB(ref DRDataDictionary<long, DRDataBattleAbilitySet> _battleAbilitySetDict)
@@ -52,6 +52,7 @@ namespace DRData
             }
             catch (Exception ex)
             {
+                UnityEngine.Debug.LogException(ex);
             }
         }
 
