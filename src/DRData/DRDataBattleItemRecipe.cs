@@ -79,9 +79,9 @@ namespace DRData
 
 			_battleItemMaterialSets = new List<DRDataBattleItemMaterialSet>();
 
-			// The id list can be null for a recipe with no material rows, and this loop would then
-			// throw.
-			for ( int i = 0; i < _battleItemMaterialSetIds.Count; i++ )
+			// The id list can be null for a recipe with no material rows, and this loop then adds
+			// nothing.
+			for ( int i = 0; _battleItemMaterialSetIds != null && i < _battleItemMaterialSetIds.Count; i++ )
 			{
 				_battleItemMaterialSets.Add( battleItemMan.GetBattleItemMaterialSet( _battleItemMaterialSetIds[i] ) );
 			}
