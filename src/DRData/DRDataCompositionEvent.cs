@@ -148,15 +148,16 @@ namespace DRData
 			                
 							DRDataTimeConditionDateRange dr = new DRDataTimeConditionDateRange( start_at, end_at );
 							DRDataCompositionEvent eventDef = new DRDataCompositionEvent( id, dr, skillUp, greatSuccess, superSuccess );
-							// A duplicate id or a bad row throws into the empty catch, which ends
-							// the whole load silently, leaving only the rows added before it.
+							// A duplicate id or a bad row ends the load and is logged, leaving
+							// only the rows added before it.
 							compEventDict.Add( eventDef.ID, eventDef );
 						}
 					} else {
 					}
 				}
 				
-			} catch( System.Exception ) {
+			} catch( System.Exception e ) {
+				Debug.LogException( e );
 			}
 		}
 
