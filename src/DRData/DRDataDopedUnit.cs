@@ -91,8 +91,9 @@ namespace DRData
                 }
 
             }
-            catch( System.Exception )
+            catch( System.Exception e )
             {
+                Debug.LogException( e );
             }
         }
 
