@@ -142,6 +142,7 @@ namespace DRData
 						while( sqlReader.Read() ) {			
 					
 							int index = 0;							
+							try {
 							long id = sqlReader.GetInt64( index ); index++;
 							int effectID = sqlReader.GetInt32( index ); index++;
 							int obtainEffectID = sqlReader.GetInt32( index ); index++;
@@ -183,9 +184,13 @@ namespace DRData
 							    hommingRange
 							);
 
-							// A duplicate id throws and the empty catch ends the load, dropping
-							// every later row.
+							// A duplicate id or a bad row throws; the row is logged and skipped.
 							dropDict.Add( drop.ID, drop );
+							}
+							catch( System.Exception e )
+							{
+								Debug.LogException( e );
+							}
 						}
 					}
 					else
@@ -194,8 +199,9 @@ namespace DRData
 				}
 				
 			}
-			catch( System.Exception )
+			catch( System.Exception e )
 			{
+				Debug.LogException( e );
 			}
 		}
 	}
