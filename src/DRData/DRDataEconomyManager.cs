@@ -2810,8 +2810,8 @@ namespace DRData
         /// </summary>
         public void UpdateUserData(long id, DRDataDictionary<string, string> data)
         {
-            // プレイヤー情報は取得しない
-            if (DRDataUserManager.PlayerID == id)
+            // プレイヤー以外の情報は取得しない
+            if (DRDataUserManager.PlayerID != id)
             {
                 return;
             }
