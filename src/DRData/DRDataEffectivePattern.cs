@@ -115,7 +115,8 @@ namespace DRData {
 					}
 				}
 			}
-			catch (Exception) {
+			catch (Exception e) {
+				Debug.LogException(e);
 			}
 		}
 
