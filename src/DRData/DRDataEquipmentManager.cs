@@ -156,6 +156,8 @@ namespace DRData
                 userEquip.LinkDataReferences();
             }
 
+            _myUserAllEquipumentDict.Clear();
+            _otherUserAllEquipumentDict.Clear();
             long playerID = DRDataUserManager.PlayerID;
             foreach (DRDataUserEquipment userEquip in _userAllEquipumentDict.Values)
             {
