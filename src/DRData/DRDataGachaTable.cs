@@ -306,7 +306,7 @@ namespace DRData
 		{
 			get
 			{
-				if( Type == EGachaType.Paid )
+				if( Type == EGachaType.Paid || Type == EGachaType.Tutorial )
 				{
 					// 課金ガチャ.
 					return DRDataManager.Instance.EconomyManager.MagicStones;
