@@ -76,7 +76,7 @@ namespace DRData
 			// currently hardcoded; initial unit group table just contains a list of unit IDs with trademarks, 
 			// and the leader is determined according to a hardcoded list of IDs,
 			// since the table doesn't contain leader IDs
-			_leaderUnitID = _unitIDList[0];
+			_leaderUnitID = _unitIDList.Count > 0 ? _unitIDList[0] : 0;
 			foreach(long unitID in _unitIDList)
 			{
 				if(unitID == 201100001 || // nuru starter	
