@@ -623,9 +623,8 @@ namespace DRData
 
         private void ReplaceOptionSetting(long id)
         {
-            // Relies on the indexer returning null for a missing key; a plain Dictionary indexer
-            // would throw instead.
-            DRDataOptionSetting record = this._optionSettingDict[id];
+            // DRGetValue returns null for a missing key, where the indexer would throw.
+            DRDataOptionSetting record = this._optionSettingDict.DRGetValue(id, false);
 
             if (record != null)
             {
@@ -637,6 +636,7 @@ namespace DRData
             else
             {
                 record = new DRDataOptionSetting(id);
+                record.LinkDataReferences();
                 this._optionSettingDict.Add(id, record);
 
                 // The constructor has already read UserID from the database, so this check sees
