@@ -121,8 +121,8 @@ namespace DRData
 							mission.Description		= ( !reader.IsDBNull( columnIndex ) ) ? ( string )reader.GetString( columnIndex ) : string.Empty; columnIndex++;
 							mission.NextMissionID	= ( reader.IsDBNull( columnIndex ) == true ) ? ( long? ) null : reader.GetInt64( columnIndex ); columnIndex++;
 						
-							// A duplicate mission ID throws, and the catch silently ends the load
-							// with the earlier missions kept.
+							// A duplicate mission ID throws, and the catch logs it and ends
+							// the load with the earlier missions kept.
 							missionDict.Add( mission.ID, mission );
 						}
 						while( reader.Read() == true );
@@ -134,6 +134,7 @@ namespace DRData
 			}
 			catch (System.Exception error)
 			{
+				DRDataDebug.LogException( error );
 			}
 		}
 		
