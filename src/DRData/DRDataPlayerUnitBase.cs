@@ -405,15 +405,16 @@ namespace DRData
                             element.OverMaxLevelWildcard = DRUtility.Data.DBIntegerToBool(reader.GetInt32(index)); ++index;
                             element.Trusty = reader.IsDBNull(index) ? 0 : reader.GetInt32(index); ++index;
 
-                            // A duplicate id would make Add throw, which the catch below swallows,
+                            // A duplicate id would make Add throw, which the catch below logs,
                             // ending the load there.
                             unitDict.Add(element.ID, element);
                         }
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                Debug.LogException(e);
             }
         }
 
