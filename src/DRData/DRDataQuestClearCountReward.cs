@@ -112,9 +112,10 @@ namespace DRData
 					}
 				}
 			}
-			catch (Exception)
+			catch (Exception e)
 			{
 				// ERROR
+				DRDataDebug.LogException(e);
 			}
 		}
 
@@ -145,9 +146,10 @@ namespace DRData
 					}
 				}
 			}
-			catch (Exception)
+			catch (Exception e)
 			{
 				// ERROR
+				DRDataDebug.LogException(e);
 			}
 		}
 
