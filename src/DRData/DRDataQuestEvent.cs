@@ -204,9 +204,10 @@ namespace DRData
 					}
 				}
 			}
-			catch (Exception)
+			catch (Exception e)
 			{
 				// ERROR
+				DRDataDebug.LogException(e);
 			}
 		}
 	}
