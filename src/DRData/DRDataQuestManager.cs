@@ -1228,8 +1228,11 @@ namespace DRData
                 case "user_quest_group_special_points":
                     // クエストグループ特別評価地状態情報は複合IDが姑息な感じなので、更新がかかった時に
                     // そのIDがわかるように紐付いているデータの再初期化を行う。
-					_questGroupSpecialPointsDict[id].InitializeFromDB();
-					_questGroupSpecialPointsDict[id].LinkDataReferences();
+					if (_questGroupSpecialPointsDict.ContainsKey(id))
+					{
+						_questGroupSpecialPointsDict[id].InitializeFromDB();
+						_questGroupSpecialPointsDict[id].LinkDataReferences();
+					}
                     break;
 			}
 		}
