@@ -223,8 +223,13 @@ public class DRDataRecommendQuest : ADRDatabaseInitializedData
     /// <returns></returns>
     public bool IsAvailable(DateTime checkTime)
     {
-        // With no time condition set, TimeConditionGroupSet is null and this call throws.
-        return TimeConditionGroupSet.IsConditionMet(checkTime);
+        // With no time condition set, the quest is always available.
+        var groupSet = TimeConditionGroupSet;
+        if (groupSet == null && _timeConditionSetId == null)
+        {
+            return true;
+        }
+        return groupSet.IsConditionMet(checkTime);
     }
 }
 }
