@@ -115,6 +115,7 @@ namespace DRData {
           }
         }
       } catch(System.Exception ex) {
+        DRDataDebug.LogException(ex);
       }
     }
 
@@ -203,6 +204,7 @@ namespace DRData {
           }
         }
       } catch(System.Exception ex) {
+        DRDataDebug.LogException(ex);
       }
     }
   }
