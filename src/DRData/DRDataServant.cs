@@ -107,6 +107,8 @@ namespace DRData
 						while (reader.Read())
 						{	
 							var data = CreateInstance(reader);
+							List<long> idList = servantAppearancePointIDDict.DRGetValue(data.ID, false);
+							if (idList != null) data._servantAppearancePointIDList = idList;
                             data.InitializeFromDB();
 							_servantDict.Add(data.ID,data);
 						}
