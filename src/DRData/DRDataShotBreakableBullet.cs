@@ -205,7 +205,9 @@ namespace DRData {
             }
 
             // The effect is taken from the first entry of the comma-separated effect_shot list.
-            EffectShot = (EShotBreakableBullet)shotAttributes[0];
+            if (shotAttributes != null) {
+                EffectShot = (EShotBreakableBullet)shotAttributes[0];
+            }
         }
 
         /// <summary>
