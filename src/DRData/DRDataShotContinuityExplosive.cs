@@ -114,7 +114,9 @@ namespace DRData {
             }
 
             // Only the first effect_shot entry is used for this type.
-            EffectShot = (EShotContinuityExplosive)shotAttributes[0];
+            if (shotAttributes != null) {
+                EffectShot = (EShotContinuityExplosive)shotAttributes[0];
+            }
         }
 
         /// <summary>
