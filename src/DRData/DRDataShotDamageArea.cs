@@ -109,8 +109,10 @@ namespace DRData {
 
             // effect_shot must hold at least two entries: the first is the fired shot, the second
             // the damage area.
-            EffectShot = (EShotDamageAreaEffect)shotAttributes[0];
-            EffectDamageArea = (EShotDamageAreaEffect)shotAttributes[1];
+            if (shotAttributes != null && shotAttributes.Length > 1) {
+                EffectShot = (EShotDamageAreaEffect)shotAttributes[0];
+                EffectDamageArea = (EShotDamageAreaEffect)shotAttributes[1];
+            }
         }
 
         /// <summary>
