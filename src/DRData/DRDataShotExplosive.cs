@@ -146,8 +146,10 @@ namespace DRData {
             }
 
             // Two effect entries are required: the shot and the large explosion.
-            EffectShot = (EShotExplosiveEffect)shotAttributes[0];
-            EffectExplosion = (EShotExplosiveEffect)shotAttributes[1];
+            if (shotAttributes != null) {
+                EffectShot = (EShotExplosiveEffect)shotAttributes[0];
+                EffectExplosion = (EShotExplosiveEffect)shotAttributes[1];
+            }
         }
 
         /// <summary>
