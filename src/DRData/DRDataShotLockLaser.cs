@@ -125,8 +125,10 @@ namespace DRData {
 
             // effect_shot needs two entries: the first is the lock-on effect, the second the laser
             // effect.
-            EffectLockOn = (EShotLockLaserEffect)shotAttributes[0];
-            EffectLaser = (EShotLockLaserEffect)shotAttributes[1];
+            if (shotAttributes != null && shotAttributes.Length >= 2) {
+                EffectLockOn = (EShotLockLaserEffect)shotAttributes[0];
+                EffectLaser = (EShotLockLaserEffect)shotAttributes[1];
+            }
         }
 
         /// <summary>
