@@ -81,7 +81,7 @@ namespace DRData
 			// The list is rebuilt on every call, and its order follows the ID array.
 			this._gunSetList = new List<DRDataGunSet>();
 			DRDataWeaponManager wm = DRDataManager.Instance.WeaponManager;
-			for (int i = 0; i < this._gunSetIDArray.Length; i++)
+			for (int i = 0; this._gunSetIDArray != null && i < this._gunSetIDArray.Length; i++)
 			{
 				// GetGunSet only reads the preloaded gun-set dictionary.
 				this._gunSetList.Add(wm.GetGunSet(this._gunSetIDArray[i]));
