@@ -334,12 +334,14 @@ namespace DRData
 		/// </summary>
 		public DRDataLeaderSkill GetLeaderSkill(long id)
 		{
-			// Loads on a cache miss; the result is added without a null check, so a missing ID
-			// ends up stored as null.
+			// Loads on a cache miss and caches only results that are not null, so a missing ID
+			// is never stored.
 			DRDataLeaderSkill leaderSkill = this._leaderSkillDict.DRGetValue(id, false);
 			if(leaderSkill == null) {
 				leaderSkill = DRDataLeaderSkill.LoadFromDB(id);
-				this._leaderSkillDict.Add(id, leaderSkill);
+				if(leaderSkill != null) {
+					this._leaderSkillDict.Add(id, leaderSkill);
+				}
 			}
 
 			return leaderSkill;
@@ -352,9 +354,10 @@ namespace DRData
 			DRDataLeaderSkillCondition leaderSkillCond = this._leaderSkillConditionDict.DRGetValue(id, false);
 			if (leaderSkillCond == null) {
 				leaderSkillCond = DRDataLeaderSkillCondition.LoadFromDB(id);
-				// Uses the loaded object's ID, so a missing row throws a NullReferenceException
-				// here.
-				this._leaderSkillConditionDict.Add(leaderSkillCond.ID, leaderSkillCond);
+				// Uses the loaded object's ID; a missing row is not cached.
+				if (leaderSkillCond != null) {
+					this._leaderSkillConditionDict.Add(leaderSkillCond.ID, leaderSkillCond);
+				}
 			}
 
 			return leaderSkillCond;
@@ -367,7 +370,9 @@ namespace DRData
 			DRDataEquipmentSkill equipmentSkill = this._equipmentSkillDict.DRGetValue(id, false);
 			if (equipmentSkill == null) {
 				equipmentSkill = DRDataEquipmentSkill.LoadFromDB(id);
-				this._equipmentSkillDict.Add(id, equipmentSkill);
+				if (equipmentSkill != null) {
+					this._equipmentSkillDict.Add(id, equipmentSkill);
+				}
 			}
 			
 			return equipmentSkill;
@@ -380,7 +385,9 @@ namespace DRData
 			DRDataEquipmentSkillCondition equipmentSkillCond = this._equipmentSkillConditionDict.DRGetValue(id, false);
 			if (equipmentSkillCond == null) {
 				equipmentSkillCond = DRDataEquipmentSkillCondition.LoadFromDB(id);
-				this._equipmentSkillConditionDict.Add(equipmentSkillCond.ID, equipmentSkillCond);
+				if (equipmentSkillCond != null) {
+					this._equipmentSkillConditionDict.Add(equipmentSkillCond.ID, equipmentSkillCond);
+				}
 			}
 			
 			return equipmentSkillCond;
@@ -473,8 +480,10 @@ namespace DRData
 			DRDataSupportSkill supportSkill = this._supportSkillDict.DRGetValue(id, false);
 			if (supportSkill == null) {
 				supportSkill = DRDataSupportSkill.LoadFromDB(id);
-				// A missing row makes supportSkill null, and reading .ID then throws.
-				this._supportSkillDict.Add(supportSkill.ID, supportSkill);
+				// A missing row makes supportSkill null, and it is then not cached.
+				if (supportSkill != null) {
+					this._supportSkillDict.Add(supportSkill.ID, supportSkill);
+				}
 			}
 			
 			return supportSkill;
@@ -517,8 +526,10 @@ namespace DRData
 			DRDataUtmostSkill skill = this._utmostSkillDict.DRGetValue(id, false);
 			if (skill == null) {
 				skill = DRDataUtmostSkill.LoadFromDB(id);
-				// As with support skills, a missing row throws when .ID is read.
-				this._utmostSkillDict.Add(skill.ID, skill);
+				// As with support skills, a missing row is not cached.
+				if (skill != null) {
+					this._utmostSkillDict.Add(skill.ID, skill);
+				}
 			}
 			return skill;
 		}
