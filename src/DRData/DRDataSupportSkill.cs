@@ -282,9 +282,13 @@ namespace DRData
                             ESupportSkillType type = (ESupportSkillType)data.GetInt32( 1 );
 
                             // CreateInstance returns null for any type other than Default, and
-                            // record.ID then throws. That exception aborts the loop through the
-                            // catch, so the rows after it are not loaded.
+                            // such a row is skipped so the rows after it are still loaded.
                             DRDataSupportSkill record = CreateInstance( id , type );
+                            if ( record == null )
+                            {
+                                DRDebug.LogWarning( string.Format( "unit_support_skills id={0} has unhandled type={1}" , id , type ) );
+                                continue;
+                            }
                             // A duplicate id makes Add throw, which also stops loading the
                             // remaining rows.
                             supportSkillDict.Add( record.ID , record );
