@@ -140,11 +140,10 @@ namespace DRData
                     int cnt = 0;
                     data.Read();
 
-                    // This column has no null check, unlike most of the others, so a NULL here
-                    // throws and the remaining fields keep their defaults.
-                    EnemyElementFlags = DRUtility.Data.BoolListStringToArray (data.GetString(cnt)); ++cnt;
+                    // A NULL value leaves the flags null, as with the other trademark columns.
+                    EnemyElementFlags = (data.IsDBNull(cnt)) ? null : DRUtility.Data.BoolListStringToArray (data.GetString(cnt)); ++cnt;
                     DamageBonusRatio = (data.IsDBNull(cnt)) ? 0 : DRUtility.Data.DBIntegerToFloat( data.GetInt32( cnt ) ); ++cnt;
-                    BreakBonusTrademarkFlags = DRUtility.Data.BoolListStringToArray (data.GetString(cnt)); ++cnt;
+                    BreakBonusTrademarkFlags = (data.IsDBNull(cnt)) ? null : DRUtility.Data.BoolListStringToArray (data.GetString(cnt)); ++cnt;
                     BreakBonusAmount = (data.IsDBNull(cnt)) ? 0 : data.GetInt32( cnt); ++cnt;
                     // A NULL value leaves the flags null and also skips the length check below.
                     SkillResourceBonusTrademarkFlags = (data.IsDBNull(cnt)) ? null : DRUtility.Data.BoolListStringToArray(data.GetString(cnt)); ++cnt;
