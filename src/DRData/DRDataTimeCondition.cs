@@ -240,11 +240,19 @@ namespace DRData
                 var time = ( boundaryType == EPeriodBoundaryType.Start ) ? StartTime : EndTime;
                 resultTime = new DateTime( queryTime.Year, queryTime.Month, queryTime.Day );
 
-                // A wrapping window ends on the next calendar day. A query after midnight gets the
-                // day after that, and a Start query before midnight still uses today.
-                if( ( boundaryType == EPeriodBoundaryType.End ) && EndTime <= StartTime )
+                // A wrapping window queried before midnight ends on the next calendar day; queried
+                // after midnight it started on the previous calendar day.
+                if( EndTime <= StartTime )
                 {
-                    resultTime = resultTime.Value.AddDays( 1.000001f );
+                    var clock = new TimeSpan( queryTime.Hour, queryTime.Minute, queryTime.Second );
+                    if( ( boundaryType == EPeriodBoundaryType.End ) && clock >= StartTime )
+                    {
+                        resultTime = resultTime.Value.AddDays( 1.000001f );
+                    }
+                    else if( ( boundaryType == EPeriodBoundaryType.Start ) && clock < EndTime )
+                    {
+                        resultTime = resultTime.Value.AddDays( -1 );
+                    }
                 }
 
 
