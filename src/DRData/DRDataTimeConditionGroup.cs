@@ -216,6 +216,8 @@ namespace DRData
                     {
                         while( reader.Read() )
                         {
+                            try
+                            {
                             int cursor = 0;
                             long id = reader.GetInt64( cursor ); // ID
                             cursor++;
@@ -246,7 +248,7 @@ namespace DRData
                             DRDataTimeConditionDayOfWeek dayOfWeek = null;
                             if( dayOfWeekString != null )
                             {
-                                // int.Parse throws on a malformed entry, which ends the whole load
+                                // int.Parse throws on a malformed entry, which skips this row
                                 // through the catch below.
                                 var dayOfWeekList = ( from x in dayOfWeekString.Split( ',' )
                                                       select ( EDayOfWeek ) int.Parse( x ) ).ToList();
@@ -278,6 +280,11 @@ namespace DRData
                             var timeConditionGroup = new DRDataTimeConditionGroup( id, userGroup, clockRange, dateRange, dayOfWeek, monthOfYear );
 
                             timeConditionGroupDict.Add( timeConditionGroup.ID, timeConditionGroup );
+                            }
+                            catch( System.Exception e )
+                            {
+                                Debug.LogException( e );
+                            }
                         }
                     }
                     else
@@ -285,8 +292,9 @@ namespace DRData
                     }
                 }
             }
-            catch( System.Exception )
+            catch( System.Exception e )
             {
+                Debug.LogException( e );
             }
         }
 
