@@ -99,15 +99,24 @@ public class DRDataUserInvites : ADRDatabaseInitializedData
                     while (reader.Read())
                     {
 						DRDataUserInvites item = new DRDataUserInvites(reader.GetInt64(0));
-						// Entries are keyed by InviteID, not by the row id. Two rows with the same
-						// invite id make Add throw and stop loading.
-						inviteDict.Add(item.InviteID, item);
+						// Entries are keyed by InviteID, not by the row id. A second row with the same
+						// invite id is logged and skipped.
+						try
+						{
+							inviteDict.Add(item.InviteID, item);
+						}
+						catch (ArgumentException e)
+						{
+							UnityEngine.Debug.LogException(e);
+						}
 					}
                 }
             }
 		}
         catch (Exception e)
-        {}
+        {
+			UnityEngine.Debug.LogException(e);
+		}
 	}
 
 }
