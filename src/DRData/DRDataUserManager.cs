@@ -619,6 +619,7 @@ namespace DRData
             if (deleteRequest != null)
             {
                 DeleteUserFriendRequest(deleteRequest.ID);
+                AllPlayerDict.Add(user_id, player);
             }
         }
 
