@@ -149,9 +149,9 @@ namespace DRData
                             long id = data.GetInt64( 0 );
                             EUtmostSkillType type = (EUtmostSkillType)data.GetInt32(1);
 
-                            // A kind that is not handled yields null, and then record.ID throws,
-                            // which ends loading through the catch.
+                            // A kind that is not handled yields null, and that row is skipped.
                             DRDataUtmostSkill record = CreateInstance(id, type);
+                            if (record == null) continue;
                             utmostSkillDict.Add(record.ID, record);
                         }
                     }
