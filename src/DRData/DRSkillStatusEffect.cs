@@ -208,6 +208,7 @@ namespace DRData
       _pointList.Clear();
       _loopList.Clear();
       _loopPointsList.Clear();
+      _rewardSetIDList.Clear();
 
       try
       {
@@ -324,6 +325,7 @@ namespace DRData
           else
           {
             NextRewardSet = item.RewardSet;
+            NowPointRewardIndex = NextPointRewardIndex - 1;
             if (CurrentPoints < item.Points)
             {
               NextRewardPoints = item.Points;
