@@ -13,9 +13,9 @@ namespace DRData
         /// <param name="SettingsDict">Settingsデータ.</param>
         public ServerInfos(DRDataDictionary<string, string> SettingsDict)
         {
-            // All reads share one try block, so the first missing key or parse failure leaves
-            // every later property at its default. For example a bad date_change_time leaves both
-            // DateTime values at DateTime.MinValue and MasterDataEncrypt false.
+            // The URL and time reads share one try block, so the first missing key or parse
+            // failure leaves every later one at its default. For example a bad date_change_time
+            // leaves both DateTime values at DateTime.MinValue. MasterDataEncrypt is read on its own.
             try
             {
                 // 値を展開しておく
@@ -33,10 +33,15 @@ namespace DRData
                 
                 // アセット更新タイミング
                 AssetUpdateTime = DateTime.Parse(SettingsDict.DRGetValue("asset_update_time", logWarning: true));
+            }
+            catch (Exception)
+            {
+            }
 
-                // 基本は暗号化されているのでデフォルトはtrue
-                MasterDataEncrypt = true;
-                
+            // 基本は暗号化されているのでデフォルトはtrue
+            MasterDataEncrypt = true;
+            try
+            {
                 // マスターデータ暗号化設定(trueがデフォルト値)
                 if (SettingsDict.ContainsKey("master_data_encrypt"))
                 {
