@@ -423,7 +423,7 @@ public class DRDatabaseManager
 		// to go before a file with the same name can be written.
 		if (Directory.Exists(builder.ToString()))
 		{
-			Directory.Delete(builder.ToString());
+			Directory.Delete(builder.ToString(), true);
 		}
 
 		File.WriteAllText(builder.ToString(), records);
