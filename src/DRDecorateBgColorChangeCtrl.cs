@@ -86,9 +86,9 @@ public class DRDecorateBgColorChangeCtrl : MonoBehaviour
 			colorTw.to					=	twColor.to;
 			colorTw.tweenGroup			=	twColor.tweenGroup;
 			
-			// A renderer that already has a TweenColor will have that one returned by GetComponent
-			// rather than the copy just added.
-			TwColor[i] = renderers[i].GetComponent<TweenColor>();
+			// The copy just added is stored directly, as GetComponent could return another
+			// TweenColor already on the renderer.
+			TwColor[i] = colorTw;
 			TwColor[i].ResetToBeginning();
 			TwColor[i].Play(true);
 		}
