@@ -13,6 +13,8 @@ public class DRDecorateCreateMultiplePrefab2DCommon : DRCreatePrefab2DCommonBase
 		public float WaitTime;
 		[HideInInspector]
 		public bool IsCreated;
+		[System.NonSerialized]
+		public GameObject CreatedObj;
 		public bool IsPrevObjDestroyed;
 	}
 
@@ -42,9 +44,8 @@ public class DRDecorateCreateMultiplePrefab2DCommon : DRCreatePrefab2DCommonBase
 					continue;
 				}
 
-				// CreatedObjects holds items in creation order, so prevIdx matches only when
-				// creation happens in array order.
-				if (CreatedObjects[prevIdx] == null) {
+				// Each entry keeps the object it created, so prevIdx refers to the array entry.
+				if (DataArray[prevIdx].CreatedObj == null) {
 					AddCreatedObject(DataArray[i]);
 				}
 			} else {
@@ -53,7 +54,7 @@ public class DRDecorateCreateMultiplePrefab2DCommon : DRCreatePrefab2DCommonBase
 				}
 			}
 		}
-		// Ends once at least one object has been made and every made object is gone.
+		// Ends once at least one object has been made, every timed entry has been made and every made object is gone.
 		if (IsEnd()) {
 			End();
 		}
@@ -68,6 +69,7 @@ public class DRDecorateCreateMultiplePrefab2DCommon : DRCreatePrefab2DCommonBase
 			Destroy(addObj, data.DestroyTime);
 		}
 		CreatedObjects.Add(addObj);
+		data.CreatedObj = addObj;
 		data.IsCreated = true;
 		IsPlayed = true;
 	}
@@ -77,6 +79,11 @@ public class DRDecorateCreateMultiplePrefab2DCommon : DRCreatePrefab2DCommonBase
 		bool t_end = true;
 		if (!IsPlayed) {
 			return false;
+		}
+		foreach (var data in DataArray) {
+			if (!data.IsCreated && !data.IsPrevObjDestroyed) {
+				return false;
+			}
 		}
 		foreach (var item in CreatedObjects) {
 			if (item != null) {
