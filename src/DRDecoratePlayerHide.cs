@@ -11,6 +11,8 @@ public class DRDecoratePlayerHide : DRDecorateSimpleUpdate
 
 	private Vector3 DefaultPos;
 
+	private bool IsHiding;
+
 	//===========================================
 
 	void Awake()
@@ -22,9 +24,14 @@ public class DRDecoratePlayerHide : DRDecorateSimpleUpdate
     {
 		// Moves the player 10 units along back (negative z), and the coroutine restores the
 		// position saved in Awake after Duration seconds.
+		if( IsHiding )
+		{
+			return;
+		}
+		IsHiding = true;
 		DRBattleUtility.Inst.RefPlayerParentObj.transform.localPosition += Vector3.back * 10;
-		// LatterAction runs every frame after the wait until End, so later frames can move the
-		// player again and start more Hide coroutines.
+		// LatterAction runs every frame after the wait until End; only the first call moves the
+		// player and starts the Hide coroutine.
 		StartCoroutine( Hide() );
 	}
 
@@ -33,6 +40,7 @@ public class DRDecoratePlayerHide : DRDecorateSimpleUpdate
 		yield return new WaitForSeconds( Duration );
 		DRBattleUtility.Inst.RefPlayerParentObj.transform.localPosition = DefaultPos;
 
+		IsHiding = false;
 		End();
 	}
 }
