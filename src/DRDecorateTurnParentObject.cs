@@ -42,7 +42,7 @@ public class DRDecorateTurnParentObject : DRDecorateSimpleUpdate
 		Vector3 axis = new Vector3( 0, 0, -1 );
 		// Rotating about negative z makes a positive angle turn clockwise on screen, which is the
 		// TurnRight case.
-		Vector3 turnDir = Quaternion.AngleAxis( tmpAngle, axis ) * vec * dir.magnitude;
+		Vector3 turnDir = TurnCenterPos + Quaternion.AngleAxis( tmpAngle, axis ) * vec * dir.magnitude;
 		
 		//拡大指定
 		if( IsSpread )
