@@ -139,7 +139,7 @@ public class DREnemyBattleAbilityLotManager
 		int count = abilityList.Count;
 		while (num != count)
 		{
-			if (abilityList[num].Skill.Type == Type)
+			if (abilityList[num] != null && abilityList[num].Skill.Type == Type)
 			{
 				result = abilityList[num].ID;
 				break;
