@@ -2707,7 +2707,7 @@ public class DREnemyCtrlBase : DRCharacterCtrlBase
         DamageAmplifyFieldOwnerID = damageAmplifyField.SkillOwner.GetInstanceID();
 
         // The coroutine is started by name so TriggerExit can stop it by name.
-        StartCoroutine("DamageAmplifyFieldFlashing", DRData.EDamageLevel.Factor);
+        StartCoroutine("DamageAmplifyFieldFlashing");
 	}
 
     /// <summary> 敵がダメージ増加地点から出たときに呼び出すメソッド </summary>
