@@ -95,7 +95,10 @@ public class DREnemyDrainSpItem : MonoBehaviour
 			this.CreateCatchEffect(isCatch, pos);
 			// The sound and catch effect play only if the orb was ever created; an early end only
 			// destroys the object.
-			SysGame.Sound.PlaySE("SE_Btl_Skill_DrainSpItem", this.User.RefModelObject, 0f);
+			if (this.User != null)
+			{
+				SysGame.Sound.PlaySE("SE_Btl_Skill_DrainSpItem", this.User.RefModelObject, 0f);
+			}
 			this.SpItemEffect.Despawn();
 			this.SpItemEffect = null;
 		}
