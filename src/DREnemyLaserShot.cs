@@ -150,7 +150,7 @@ public class DREnemyLaserShot : DREnemyShotBase
 
 	private void Hit()
 	{
-		IsCollision = false;
+		IsCollision = true;
 
 		GameObject hit = CreateDefaultHitBlastEffect(_myTransform.position, DRConstant.EnemyShotHitEffectColor);
 		//se...
