@@ -190,6 +190,7 @@ public class DREnemyLockLaserDamageShot : DREnemyShotBase {
 			StopPlayerShot( player );
 			Hit();
 			LockLaserTarget.Detonate( this );
+			enabled = false;
 			Destroy( gameObject, 0.5f );
 		}
 	}
