@@ -1317,7 +1317,9 @@ public class DREnemyManager : DRCharacterManager
 		{
 			UnityEngine.Object.Destroy(Info.Ctrl.gameObject);
 		}
-		WaveInfo = null;
+		int index = DRPhaseManager.Inst.NowTournament;
+		index = ( index < 0 ) ? 0 : index;
+		WaveInfoList[ index ] = new EnemyWaveInfo();
 	}
 
 	/// <summary>
@@ -2976,9 +2978,11 @@ public class DREnemyManager : DRCharacterManager
 				{
 					Inst.CreateBlackCurtainSkillEffect( skill, enemy );
 				}
-				// Resume is called even if the effect could not be created. BlackCurtainEffectComp
-				// must already exist.
-				Inst.BlackCurtainEffectComp.Resume( DRBattleResumeManager.EnemyData.EnemyBlackCurtainData.SkillActTime );
+				// Resume is called only when the effect exists.
+				if( null != Inst.BlackCurtainEffectComp )
+				{
+					Inst.BlackCurtainEffectComp.Resume( DRBattleResumeManager.EnemyData.EnemyBlackCurtainData.SkillActTime );
+				}
 				DRBattleResumeManager.IsResumeEnemyBlackCurtainSkill = false;
 			}
 
@@ -3394,6 +3398,9 @@ public class DREnemyManager : DRCharacterManager
 
 		if( 0 == InPlace.Count )
 		{
+			DRTime.SetTimeScale(DRTime.Group.EnemyUnit, 1.0f);
+			IsCreatedWave = true;
+			DRPlayerManager.Inst.RefActiveSliderCtrl.Show(true);
 			yield break;
 		}
 
