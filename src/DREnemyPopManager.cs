@@ -787,6 +787,7 @@ public class DREnemyPopManager : MonoBehaviour
 			{
 				if (0 < this.LoopPopCtrlList.Count)
 				{
+					this.CtrlIndex = 0;
 					this.ChangeState(DREnemyPopManager.PopSetCtrl.PopSetCtrlState.CreateLoop);
 				}
 				else
@@ -804,7 +805,7 @@ public class DREnemyPopManager : MonoBehaviour
 				this.CtrlIndex++;
 				if (this.CtrlIndex < this.LoopPopCtrlList.Count)
 				{
-					this.CurrentPopCtrl.Start();
+					this.CurrentPopCtrl.Restart();
 				}
 				else
 				{
