@@ -66,8 +66,11 @@ public class DREnemySkillBattleSchedule : DREnemySkillBase
 	{
 		// The special-action flag and icon are reset on every finish path, including the user's
 		// death.
-		base.SkillUser.ResetSpecialActionFlag();
-		base.SkillUser.SkillIconAnim.PlayEndAnim(false);
+		if (null != base.SkillUser)
+		{
+			base.SkillUser.ResetSpecialActionFlag();
+			base.SkillUser.SkillIconAnim.PlayEndAnim(false);
+		}
 		base.Finish();
 	}
 
