@@ -285,10 +285,12 @@ public class DREnemySkillPrevAction : DREnemySkillBase
 			}
 			for( int i = 0;i < enemyMng.WaveInfo.EscapeInfos.Count;i++ ) {
 				DREnemyCtrlBase		ctrl	= enemyMng.WaveInfo.EscapeInfos[ i ];
-				// Escaped enemies get the same restore, but their SkillIconAnim is not
-				// null-checked.
+				// Escaped enemies get the same restore; their SkillIconAnim may be
+				// null.
 				ctrl.IsIgnoreTimeScale	= false;
-				ctrl.SkillIconAnim.SetLayer( fromParent, fromPanel, toPanel );
+				if( ctrl.SkillIconAnim != null ) {
+					ctrl.SkillIconAnim.SetLayer( fromParent, fromPanel, toPanel );
+				}
 				SetLayer( ctrl.ModelTrans, false );
 			}
 			if( SkillUser.SkillIconAnim != null && ( SkillUser.SkillIconAnim as MonoBehaviour ).gameObject.activeSelf ) {
