@@ -166,9 +166,8 @@ public class DREnemySkillReduceSkillGauge : DREnemySkillBase
     {
         DRConstant.AnimType animType = DRConstant.AnimType.Natual;
         // The motion from the data is read but not used; this skill always plays the attack action
-        // animation. This line also reads SkillDecreaseData without a null check, unlike
-        // SelectTarget.
-        DRData.ESkillMotion motion = this.SkillDecreaseData.Motion;
+        // animation. This line checks SkillDecreaseData for null, as SelectTarget does.
+        DRData.ESkillMotion motion = this.SkillDecreaseData != null ? this.SkillDecreaseData.Motion : default(DRData.ESkillMotion);
 
         animType = DRConstant.AnimType.SkillActionAttack;
 
