@@ -158,12 +158,17 @@ public class DREquipmentSelectManager : MonoBehaviour
     /// </summary>
     void OnStartScene()
     {
-        IsUseEquippableSort = false;
+        IsUseEquippableSort = (DREquipmentSelectUIUtility.ListType == DREquipmentSelectUIUtility.ListTypeID.SelectAttachEquipment &&
+            DRTemporaryGameData.FormationEquipmentData.SelectAttachEquipTargetUnitData != null);
         IsListOnlySlideMove = false;
         NowEquipmentListData = null;
 
         if (DRTemporaryGameData.DRSceneNameHistory.PrevSceneName == "EquipmentDetailScene")
         {
+            bool isSaleList = (DREquipmentSelectUIUtility.ListType == DREquipmentSelectUIUtility.ListTypeID.EquipmentSale);
+            NowEquipmentListData = new EquipmentListData();
+            NowEquipmentListData.ListObj = isSaleList ? RefSaleEquipmentListObj : RefNormalEquipmentListObj;
+            NowEquipmentListData.ScrollListData = isSaleList ? this.RefSaleEquipmentListData : this.RefNormalEquipmentListData;
             RefSlideFadeUIData.SortingAdditionalUIDataHeight();
             RefSlideFadeUIData.StartMoveUI();
         }
@@ -350,13 +355,15 @@ public class DREquipmentSelectManager : MonoBehaviour
 
         for (int i = 0; i < RefEquipmentDataList.Count; i++)
         {
-            bool isEquippable = RefEquipmentDataList[i].CheckEquippable();
             int tempIndex = RefEquipmentDataList[i].GetNowIndex();
 
             if (tempIndex > UserEquipmentDataList.Count - 1)
             {
                 continue;
             }
+
+            bool isEquippable = (DREquipmentSelectUIUtility.ListType != DREquipmentSelectUIUtility.ListTypeID.SelectAttachEquipment ||
+                UserEquipmentDataList[tempIndex].IsCanEquip());
 
             RefEquipmentDataList[i].SetEquipmentData(UserEquipmentDataList[tempIndex].UserEquip, isEquippable, this, tempIndex);
 
