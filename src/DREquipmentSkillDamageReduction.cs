@@ -28,10 +28,10 @@ public class DREquipmentSkillDamageReduction : DREquipmentSkillBase
     }
 
     // The reduction is a percentage. Example: min 10 plus factor 5 with 2 targets gives 20, which
-    // returns 0.8. Going past 100 yields 1, meaning no reduction.
+    // returns 0.8. Going past 100 yields 0, meaning all damage is removed.
     var reduction = skillData.ReductionMin + skillData.ReductionFactor * this.TargetCount;
     reduction = ( 100f - reduction ) / 100f;
-    reduction = (reduction < 0 ) ? 1f : reduction;
+    reduction = (reduction < 0 ) ? 0f : reduction;
 
     return reduction;
   }
