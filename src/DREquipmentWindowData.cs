@@ -147,7 +147,10 @@ public class DREquipmentWindowData : MonoBehaviour
 		// A null equipment is allowed and means an empty slot: the icon is hidden and
 		// RefreshEquipmentUI shows hyphens.
 		EquipmentData = equipmentData;
-		IconButtonDataList.Clear();
+		if (IconButtonDataList != iconButtonDataList)
+		{
+			IconButtonDataList.Clear();
+		}
 		// The caller's list is kept by reference rather than copied, so later changes the caller
 		// makes to it show up on the next refresh.
 		IconButtonDataList = iconButtonDataList;
