@@ -66,6 +66,10 @@ public class DREventInfoData : MonoBehaviour
         {
             RefCountDownLabel.gameObject.SetActive( false );
         }
+        else
+        {
+            RefCountDownLabel.gameObject.SetActive( true );
+        }
 
         // バナー画像設定.
         DRUtility.AsyncLoadAssetBundle( DRConstant.DetailedAssetBundleType.TexEvent,
