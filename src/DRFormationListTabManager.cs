@@ -347,7 +347,7 @@ public class DRFormationListTabManager : MonoBehaviour
         {
             return;
         }
-        bool isPrevEquipmentTab = this.NowSelectTabType == TabType.History;
+        bool isPrevEquipmentTab = this.NowSelectTabType == TabType.Equipment;
 
         SaveSelectListTabType(TabType.History);
 
@@ -365,7 +365,7 @@ public class DRFormationListTabManager : MonoBehaviour
         {
             return;
         }
-        bool isPrevEquipmentTab = this.NowSelectTabType == TabType.Materials;
+        bool isPrevEquipmentTab = this.NowSelectTabType == TabType.Equipment;
 
         SaveSelectListTabType(TabType.Materials);
 
