@@ -9,6 +9,7 @@ public class DRFriendPointChargeCommunicationController : DRUIMonoBehaviour
     [SerializeField]
     private DRFriendPointChargeObserver refObserver;
     private const float EffectWait = 0.3f;
+    private object preCommunicationContent;
 
     /// <summary>
     /// $チャージ通信を開始
@@ -20,7 +21,9 @@ public class DRFriendPointChargeCommunicationController : DRUIMonoBehaviour
         evnt.OnSuccess = OnSuccess;
         // The friend points are recorded before the request, so the effect can count up from the
         // old value while the data already holds the new one.
-        refObserver.Content.PreCommunication(DRData.DRDataManager.Instance.EconomyManager.FriendPoints);
+        var content = refObserver.Content;
+        content.PreCommunication(DRData.DRDataManager.Instance.EconomyManager.FriendPoints);
+        preCommunicationContent = content;
 
         comm.Init(evnt);
         Log("StartCommunication FP = " + DRData.DRDataManager.Instance.EconomyManager.FriendPoints);
@@ -41,6 +44,6 @@ public class DRFriendPointChargeCommunicationController : DRUIMonoBehaviour
     private IEnumerator StartEffectCoroutine()
     {
         yield return new WaitForSeconds(EffectWait);
-        BroadcastMessage( gameObject, "OnStartFriendPointChargeEffect", refObserver.Content, SendMessageOptions.DontRequireReceiver);
+        BroadcastMessage( gameObject, "OnStartFriendPointChargeEffect", preCommunicationContent, SendMessageOptions.DontRequireReceiver);
     }
 }
