@@ -117,6 +117,8 @@ public class DRGachaResultEquipmentData : MonoBehaviour
     protected void SettingEquipmentAssetBundle()
     {
         UITexture tex = GetEquipmentData.EquipmentIconObj.GetComponent<UITexture>();
+        if (PlayerEquipmentData == null)
+            return;
         DRUtility.AsyncLoadAssetBundle(DRConstant.DetailedAssetBundleType.TexEquipmentIcon,
             PlayerEquipmentData.MasterEquipMent, tex, null, false);
     }
