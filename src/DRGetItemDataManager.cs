@@ -74,7 +74,7 @@ public class DRGetItemDataManager:MonoBehaviour
 		if ( ContinueButtonTransform != null && SpecialContinueButtonTransform != null && NoContinueButtonTransform != null  && SpecialContinueButtonLabel != null) {
             // When special continue is not allowed, that button is hidden and the two remaining
             // buttons sit at +110 and -110 on x.
-            if (DRDataManager.Instance.QuestManager.PlayerCurrentQuest.Quest.IsSpecialContinueImpossible) {
+            if (DRDataManager.Instance.QuestManager.PlayerCurrentQuest != null && DRDataManager.Instance.QuestManager.PlayerCurrentQuest.Quest.IsSpecialContinueImpossible) {
 				SpecialContinueButtonTransform.gameObject.SetActive(false);
                 ContinueButtonTransform.localPosition = new Vector3(ContinueWidthPosition, ContinueButtonTransform.localPosition.y, ContinueButtonTransform.localPosition.z);
 				NoContinueButtonTransform.localPosition = new Vector3(-ContinueWidthPosition,NoContinueButtonTransform.localPosition.y ,NoContinueButtonTransform.localPosition.z);
@@ -98,12 +98,12 @@ public class DRGetItemDataManager:MonoBehaviour
 			SpecialContinueButtonLabel.text = Localization.Format("Battle_Continue_Use_Button",DRDataManager.Instance.EconomyManager.CostSpecialContinue.ToString());
 		}
         
-        var quest = DRDataManager.Instance.QuestManager.PlayerCurrentQuest.Quest;
+        var quest = DRDataManager.Instance.QuestManager.PlayerCurrentQuest != null ? DRDataManager.Instance.QuestManager.PlayerCurrentQuest.Quest : null;
         // A quest with Trusty above zero uses the other retire warning term.
-        string warningTerm = (quest.Trusty > 0.0) ? "Pause_Retire_Text025" : "Pause_Retire_Text02";
+        string warningTerm = (quest != null && quest.Trusty > 0.0) ? "Pause_Retire_Text025" : "Pause_Retire_Text02";
         string warningRejectText = Localization.Get(warningTerm);
         // On a first quest, the stamina used in battle is added to the warning text.
-        if (quest.IsFirstQuest && quest.StaminaUsedInBattle > 0) {
+        if (quest != null && quest.IsFirstQuest && quest.StaminaUsedInBattle > 0) {
             warningRejectText += string.Format(Localization.Get("FirstQuest_StaminaRecover_Retire"), quest.StaminaUsedInBattle);
         }
 
