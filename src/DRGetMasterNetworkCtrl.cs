@@ -147,11 +147,14 @@ public class DRGetMasterNetworkCtrl : NetworkBase
 		// Example: with 4 tables, progress goes 0.5, 0.625, 0.75, 0.875 while they are written.
 		int max_count = master.table_names.Length;
 		int current_count = 0;
+		bool insertFailed = false;
 
 		// Loadは別スレッドでやる
 		DRMultiThreadUtility.AddAction (delegate {
 			// current_count is written by the worker thread and polled by the coroutine below. It
 			// is raised only after a table has been saved.
+			try
+			{
 			while( current_count < max_count )
 			{
                 // テーブル名の取得
@@ -164,11 +167,13 @@ public class DRGetMasterNetworkCtrl : NetworkBase
                 // インクリメントはデコード終わってから
                 current_count++;
 			}
+			}
+			catch (Exception) { insertFailed = true; throw; }
 		});
 
-		// This loop spins until the worker has saved every table. If the worker stops early, it
-		// never ends.
-		while( current_count < max_count )
+		// This loop spins until the worker has saved every table. If the worker stops on an
+		// error, the loop ends and failure is reported.
+		while( current_count < max_count && !insertFailed )
 		{
 			// 進捗率通知
 			if (OnUpdateProgress != null)
@@ -182,6 +187,15 @@ public class DRGetMasterNetworkCtrl : NetworkBase
 			yield return 0;
 		}
 
+
+		if (insertFailed)
+		{
+			// Without a response the failure takes the connection error path, whose popup retries.
+			json = null;
+			FailedEvent += Failed;
+			OnFailed();
+			yield break;
+		}
 
 		SuccessEvent += Success;
 		OnSuccess(true, false, false);
