@@ -179,6 +179,7 @@ public class DRGetUserHomeNetworkCtrl : DRNetworkCtrl
                                                         DRConstant.File.UserRecordLoginTotalBonus,
                                                         DRConstant.File.UserRecordTicket,
                                                         DRConstant.File.UserRecordUnitRecord,
+                                                        "user_equipment_records",
                                                         DRConstant.File.UserRecordGacha,
                                                         DRConstant.File.UserRecordInvite,
                                                         DRConstant.File.UserRecordTutorial,
