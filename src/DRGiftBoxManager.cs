@@ -231,7 +231,7 @@ public class DRGiftBoxManager : DRPopUpWindowBase
         for (int i = 0; i < maxCount; i++)
         {
             // At most 10 gifts go in one request, even though up to 50 are on screen.
-            if (i >= 10)
+            if (List_Present.Count >= 10)
             {
                 break;
             }
