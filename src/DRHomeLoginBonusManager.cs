@@ -64,7 +64,7 @@ public class DRHomeLoginBonusManager : MonoBehaviour
 
 		//現在取れているアイテムのprefabを押印する
 		//※全部取得済みの場合は押印しない
-		DRHomeLoginBonusItem item = ItemList[UnlockedItemNum - 1];
+		DRHomeLoginBonusItem item = ( UnlockedItemNum <= ItemList.Count ) ? ItemList[UnlockedItemNum - 1] : null;
 		if( item )
 		{
 			//押印がなかったら(全部受け取り済み)、ボタンを表示する
