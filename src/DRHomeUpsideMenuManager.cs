@@ -240,11 +240,19 @@ public class DRHomeUpsideMenuManager : MonoBehaviour
             return;
         }
 
-        // The saved value was written with DateTime.ToString and is read back with DateTime.Parse,
-        // so both depend on the same culture settings.
-        DateTime SaveEventDateTime = DateTime.Parse(DRPlayerPrefs.GetString(DRCommonUIUtility.NewBadgeEventDateSaveKey));
+        // The saved value was written with DateTime.ToString and is read back with
+        // DateTime.TryParse, so both depend on the same culture settings.
+        DateTime SaveEventDateTime;
+        if (!DateTime.TryParse(DRPlayerPrefs.GetString(DRCommonUIUtility.NewBadgeEventDateSaveKey), out SaveEventDateTime))
+        {
+            // A value that no longer parses under the current culture is stored again from scratch.
+            DRPlayerPrefs.DeleteKey(DRCommonUIUtility.NewBadgeEventDateSaveKey);
+            this.SaveNewEventDate();
+            return;
+        }
 
-        DRData.DRDataEvent newEventData = DRData.DRDataManager.Instance.MiscManager.GetActiveEvents().Find(EventData => EventData.GetStartDate() < SaveEventDateTime);
+        // The newest active event that started after the saved date.
+        DRData.DRDataEvent newEventData = DRData.DRDataManager.Instance.MiscManager.GetActiveEvents().OrderByDescending(EventData => EventData.GetStartDate()).ToList().Find(EventData => EventData.GetStartDate() > SaveEventDateTime);
 
         if (newEventData != null)
         {
