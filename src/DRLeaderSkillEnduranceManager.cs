@@ -79,9 +79,13 @@ public class DRLeaderSkillEnduranceManager
 
 	public void ShowIcon( bool resume = false )
 	{
-		// HideIcon is an iterator and is only called here, not started as a coroutine. Any
-		// existing icon reference is then overwritten.
-		HideIcon();
+		// Any existing icon is removed from the position manager and despawned at once before a
+		// new one is taken.
+		if ( null != icon )
+		{
+			DRPlayerManager.Inst.ShieldSkillIconPositionManager.Remove( icon.MyTransform.localPosition.x );
+			HideIconInstantly();
+		}
 
 		icon = DRObjectRecycleManager.Inst.GetEnduranceIconObject();
 		icon.MyTransform.parent = DRPlayerManager.Inst.RefSkill2DParent.transform;
