@@ -119,7 +119,7 @@ public class DRLesserEnemyCtrl : DREnemyCtrlBase
 			int length = 0;
 			foreach ( var value in this.EnemyUnitData.GunSet.GunList)
 			{
-				DRShotCtrl ctrl = new DRShotCtrl();
+				DRShotCtrl ctrl = (value.Shot.Type == DRData.EShotType.LockLaser) ? new DRLockLaserCtrl() : new DRShotCtrl();
 				ctrl.SetLaserShotDirection( length );//シュットの内容(ロックマーカー作成用)
 				ctrl.InitializeController( this, value);
 				this.ShotCtrl.Add(ctrl);
@@ -433,9 +433,9 @@ public class DRLesserEnemyCtrl : DREnemyCtrlBase
 			{
 				isEndApplyForetaste = false;
 			}
-			// Only the last controller in the list is checked as a lock laser, so the pending swap
+			// The lock laser holding a pending swap callback is kept, so the pending swap
 			// waits on that one.
-			endLaserCtrl = value as DRLockLaserCtrl;
+			if (value is DRLockLaserCtrl && ((DRLockLaserCtrl)value).OnCheckTarggeting != null) endLaserCtrl = (DRLockLaserCtrl)value;
 		}
 
 		if (endLaserCtrl != null && IsEndLaserCtrl(endLaserCtrl) && endLaserCtrl.OnCheckTarggeting != null)
