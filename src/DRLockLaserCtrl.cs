@@ -74,9 +74,10 @@ public class DRLockLaserCtrl : DRShotCtrl {
 	public override void OnDisable() {
 
 		// Closes an unfinished set on disable so its shots still get released; the reference is
-		// kept.
+		// cleared so the next shot opens a new set.
 		if(_currentLockLaserTargetSetCtrl != null) {
 			_currentLockLaserTargetSetCtrl.OnAttachedAllTargetShots();
+			_currentLockLaserTargetSetCtrl = null;
 		}
 		
 		base.OnDisable();
