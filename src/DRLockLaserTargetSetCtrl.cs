@@ -136,7 +136,7 @@ public class DRLockLaserTargetSetCtrl : MonoBehaviour {
             int index = 0;
             var position = target.transform.localPosition;
             for (index = 0; index < damageShots.Count; ++index) {
-                var nextPosition = damageShots[index].transform.localPosition;
+                var nextPosition = damageShots[index].LockLaserTarget.transform.localPosition;
                 if (position.x < nextPosition.x - PositionError) {
                     break;
                 } else if (position.x < nextPosition.x + PositionError && position.y > nextPosition.y + PositionError) {
@@ -209,7 +209,7 @@ public class DRLockLaserTargetSetCtrl : MonoBehaviour {
             int index = 0;
             var position = target.transform.localPosition;
             for (index = 0; index < damageShots.Count; ++index) {
-                var nextPosition = damageShots[index].transform.localPosition;
+                var nextPosition = damageShots[index].LockLaserTarget.transform.localPosition;
                 if (position.x < nextPosition.x - PositionError) {
                     break;
                 } else if (position.x < nextPosition.x + PositionError && position.y > nextPosition.y + PositionError) {
