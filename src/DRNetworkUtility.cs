@@ -1166,9 +1166,9 @@ class DRNetworkUtility
             tutorialUser.Add(true, new List<long>());
             tutorialUser.Add(false, new List<long>());
 
-            // Arguments are passed in the opposite order from UpdateAssistUsers, so id 2 ends up
-            // in the second dictionary.
-            userManager.SetAssistUser(tutorialUser, tutorialFriend);
+            // Arguments are passed in the same order as UpdateAssistUsers, so id 2 ends up
+            // in the friend dictionary.
+            userManager.SetAssistUser(tutorialFriend, tutorialUser);
         }
 
         /// <summary>
