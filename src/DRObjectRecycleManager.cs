@@ -1455,6 +1455,7 @@ public class DRObjectRecycleManager : MonoBehaviour {
         #endregion
         #region 敵用通常ショットのエフェクトのデストロイ
         DestroyList(ref EnemyNormalShotEffectList, ref LoadEnemyNormalShotEffectList);
+        DestroyList(ref EnemyCustomShotEffectList, ref LoadEnemyCustomShotEffectList);
         #endregion
         #region レーザーショットのエフェクトのデストロイ
         DestroyList(ref LaserShotEffectList, ref LoadLaserShotEffectList);
@@ -3036,7 +3037,7 @@ public class DRObjectRecycleManager : MonoBehaviour {
                         if (changeList[j].UseTrail) {
                             int colorNo = (int)changeList[j].TrailColor;
                             if (colorNo < RefTrailPath.Length && RefTrailPath[colorNo] != string.Empty) {
-                                LoadTrailList.Add((GameObject)Resources.Load(RefTrailPath[colorNo - 1]));
+                                LoadTrailList.Add((GameObject)Resources.Load(RefTrailPath[colorNo]));
                             } else {
                                 LoadTrailList.Add(null);
                             }
