@@ -53,13 +53,12 @@ public class DROtherTopButtonManager : MonoBehaviour
     void SaveNewEventDate()
     {
         // The saved key holds the start date used by the New badge.
-        if (DRPlayerPrefs.HasKey(DRCommonUIUtility.NewBadgeEventDateSaveKey)) {
-            // Parse throws if the saved text is not a readable date.
-            DateTime SaveEventDateTime = DateTime.Parse(DRPlayerPrefs.GetString(DRCommonUIUtility.NewBadgeEventDateSaveKey));
-            // Find returns the first active event in list order that started before the saved
-            // date, not the newest.
-            DRData.DRDataEvent FoundEventData = DRData.DRDataManager.Instance.MiscManager.GetActiveEvents().Find((DRData.DRDataEvent EventData) => {
-                return EventData.GetStartDate() < SaveEventDateTime;
+        // A saved text that is not a readable date is stored again from scratch, as with no key.
+        DateTime SaveEventDateTime;
+        if (DRPlayerPrefs.HasKey(DRCommonUIUtility.NewBadgeEventDateSaveKey) && DateTime.TryParse(DRPlayerPrefs.GetString(DRCommonUIUtility.NewBadgeEventDateSaveKey), out SaveEventDateTime)) {
+            // Find returns the newest active event that started after the saved date.
+            DRData.DRDataEvent FoundEventData = DRData.DRDataManager.Instance.MiscManager.GetActiveEvents().OrderByDescending((DRData.DRDataEvent EventData) => EventData.GetStartDate()).ToList().Find((DRData.DRDataEvent EventData) => {
+                return EventData.GetStartDate() > SaveEventDateTime;
             });
             if (FoundEventData != null) {
                 DRPlayerPrefs.SetString(DRCommonUIUtility.NewBadgeEventDateSaveKey, FoundEventData.GetStartDate().ToString());
