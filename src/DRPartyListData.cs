@@ -199,7 +199,7 @@ public class DRPartyListData : MonoBehaviour
 							if(rii < PartyData.PlayerUnitList.Count)
 							{
 								DRDataPlayerUnitInstance playerUnitData2 = PartyData.PlayerUnitList[rii];
-								if(playerUnitData.UnitBase.ID == playerUnitData2.UnitBase.ID)
+								if(playerUnitData2 != null && playerUnitData.UnitBase.ID == playerUnitData2.UnitBase.ID)
 								{
 									isAlreadyUse = true;
 								}
@@ -218,7 +218,7 @@ public class DRPartyListData : MonoBehaviour
 							if(rii < PartyData.PlayerUnitList.Count)
 							{
 								DRDataPlayerUnitInstance playerUnitData2 = PartyData.PlayerUnitList[rii];
-								if(playerUnitData.UnitBase.ID == playerUnitData2.UnitBase.ID)
+								if(playerUnitData2 != null && playerUnitData.UnitBase.ID == playerUnitData2.UnitBase.ID)
 								{	
 									isAlreadyUse = true;
 								}
