@@ -296,13 +296,13 @@ public class DRPartyListManager : DRSelectPartyListManagerBase
 			}
 			else
 			{
-				bool bIsDisable = DRTemporaryGameData.SelectPartyUnitData.FocusPartyData.PlayerUnitList.TrueForAll(data => data == null);
+				bool bIsDisable = DRTemporaryGameData.SelectPartyUnitData.FocusPartyData == null || DRTemporaryGameData.SelectPartyUnitData.FocusPartyData.PlayerUnitList.TrueForAll(data => data == null);
 				DRCommonUIUtility.ChangeButtonGrayOut(bIsDisable, !bIsDisable, RefPartyDissolveButtonObj);
 			}
 		}
 		
 		// サポート解散ボタン
-		bool bIsAllNullParty = DRTemporaryGameData.SelectPartyUnitData.FocusPartyData.PlayerUnitList.TrueForAll(data => data == null);
+		bool bIsAllNullParty = DRTemporaryGameData.SelectPartyUnitData.FocusPartyData == null || DRTemporaryGameData.SelectPartyUnitData.FocusPartyData.PlayerUnitList.TrueForAll(data => data == null);
 		DRCommonUIUtility.ChangeButtonGrayOut(bIsAllNullParty, !bIsAllNullParty, RefSupportDissolveButtonObj);
 
 		// オートサポート編成ボタン
