@@ -468,8 +468,7 @@ public class DRPlayerActivePhaseAttackCmd : DRPlayerCmdBase
     
     public void OnDisableUserInput()
     {
-        // This mirrors OnEnbaleUserInput: while disabled it attaches the handlers instead of
-        // removing them.
+        // Removes the handlers whether or not the component is currently enabled.
         if (IsEnable) {
             Gesture.onDraggingE -= OnDragging;
             Gesture.onDraggingEndE -= OnDraggingEnd;
@@ -478,12 +477,12 @@ public class DRPlayerActivePhaseAttackCmd : DRPlayerCmdBase
             Gesture.onTouchUpE -= OnTouchUp;
             Gesture.onMouse1UpE -= OnMouse1Up;
         } else {
-            Gesture.onDraggingE += OnDragging;
-            Gesture.onDraggingEndE += OnDraggingEnd;
-            Gesture.onTouchDownE += OnTouchDown;
-            Gesture.onMouse1DownE += OnMouse1Down;
-            Gesture.onTouchUpE += OnTouchUp;
-            Gesture.onMouse1UpE += OnMouse1Up;
+            Gesture.onDraggingE -= OnDragging;
+            Gesture.onDraggingEndE -= OnDraggingEnd;
+            Gesture.onTouchDownE -= OnTouchDown;
+            Gesture.onMouse1DownE -= OnMouse1Down;
+            Gesture.onTouchUpE -= OnTouchUp;
+            Gesture.onMouse1UpE -= OnMouse1Up;
         }
     }
 
