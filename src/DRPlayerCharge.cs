@@ -86,9 +86,11 @@ public class DRPlayerCharge : DRPlayerShotBase
 					if (this.ChargeTime >= this.ShotData.ChargeTimeMin + this._stepTime * (float)i) {
 						this.IsCharged = true;
 						this._stepIndex = i;
-						// Only stops the particles of the old effect. The reference is overwritten
-						// right after, so only the newest effect is despawned later.
-						this._StopLoopEffect();
+						// Returns the old effect to the pool before the reference is overwritten,
+						// so only the newest effect is held.
+						if (this.LoopEffect != null) {
+							this.LoopEffect.Despawn();
+						}
 						this.LoopEffect = this.CreateChargedEffect(base.Ctrl.gameObject, default(Vector3), true);
 						break;
 					}
@@ -108,9 +110,9 @@ public class DRPlayerCharge : DRPlayerShotBase
 		this.ShotData.ChargeTimeMin = gunSet.ChargeTimeMin;
 		this.ShotData.ChargeTimeMax = gunSet.ChargeTimeMax;
 		this._weaponCount = gunSet.GunList3.Count;
-		// With a single gun, stepCount is zero and every step value is divided by zero. The loop
-		// in Update then never runs, because _weaponCount is 1.
-		int stepCount = this._weaponCount - 1;
+		// With a single gun, stepCount is kept at one so no step value is divided by zero; step 0
+		// is then reached at ChargeTimeMin.
+		int stepCount = Mathf.Max(this._weaponCount - 1, 1);
 		this._stepTime = (this.ShotData.ChargeTimeMax - this.ShotData.ChargeTimeMin) / (float)stepCount;
 		// Size goes from 1 at step 0 to MAX_EFFECT_SIZE at the last step. With three guns,
 		// _stepSize is 0.75, giving 1, 1.75 and 2.5.
