@@ -316,6 +316,7 @@ public class DRPlayerFeverMoveCmd : DRPlayerCmdBase
 		// At most one enemy takes damage per cooldown window. The cooldown ends after a random 0.5
 		// to 1.5 s or after 0.5 units of movement, whichever comes first.
 		IsAttackHitInterval = true;
+		AttackHitIntervalDistance = 0.0f;
 
 		// ダメージ処理
 		bool isHit = false;
