@@ -55,7 +55,7 @@ public class DRPlayerFinishedActiveCmd : DRPlayerCmdBase
 		// An arrival time of zero gives a NaN rate, which UnitInit avoids by finishing at once
 		// when From equals To.
 		UnitData.SecendForReachTargetPos = Vector3.Distance(from, to) / speed;
-		UnitData.Angle = PlayerTrans.localRotation.eulerAngles.y;
+		UnitData.Angle = Mathf.DeltaAngle(0f, PlayerTrans.localRotation.eulerAngles.y);
 		UnitData.Arrived = false;
 		UnitData.Inited = true;
 		MovedTime = 0.0f;
