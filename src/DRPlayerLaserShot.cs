@@ -95,6 +95,10 @@ public class DRPlayerLaserShot : DRPlayerShotBase
 
 		// _shotEffect is only assigned inside the branch above, so outside the shot viewer a null
 		// ActivePlayerCtrl leaves it null here.
+		if (_shotEffect == null)
+		{
+			return;
+		}
 		_shotEffect.Setup(DRTime.Group.PlayerShot, _myTransform, _myTransform.position, _myTransform.rotation);
 		_shotEffect.TimeGroup = DRTime.Group.PlayerShot;
 		_shotEffect.EffectColor = DRUtility.AttributeToColor(ShotLaserData.Element);
@@ -289,7 +293,7 @@ public class DRPlayerLaserShot : DRPlayerShotBase
 		}
 
 		// エフェクト生成.
-		_endEffect = CreateLaserEndEffect(Ctrl.UnitData.Class);
+		_endEffect = CreateLaserEndEffect(Ctrl != null ? Ctrl.UnitData.Class : DRData.EClass.Knight);
 		_endEffect.Setup(DRTime.Group.PlayerShot, parent, _myTransform.position, _myTransform.rotation);
 		_endEffect.EffectColor = DRUtility.AttributeToColor(ShotLaserData.Element);
 
