@@ -3230,7 +3230,8 @@ public class DRPlayerManager : DRCharacterManager
     public void OnDeadlineDamageStart(int deadlineDamage)
     {
         SysGame.Sound.PlaySE("SE_Btl_Skill_Atk_DeadLine");
-        if (TakeDamage(null, deadlineDamage, false, DRConstant.AnimType.SkillInfluenceDamage, false, DRConstant.DamageSoundType.DefaultDamage, false))
+        TakeDamage(null, deadlineDamage, false, DRConstant.AnimType.SkillInfluenceDamage, false, DRConstant.DamageSoundType.DefaultDamage, false);
+        if (PlayerHP <= 0)
         {
             foreach(DREnemyManager.EnemyCtrlInfo enemyInfo in DREnemyManager.Inst.WaveInfo.AppearedLesserInfos)
             {

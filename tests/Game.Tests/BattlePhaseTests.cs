@@ -170,7 +170,7 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 		enemyMng.RefPrefLesserEnemysObj = EngineHost.CreateAsset("LesserEnemy");
 		enemyMng.RefPrefLesserEnemysObj.AddComponent<DRCustomCharacterLoader>();
 		Commands(enemyMng.RefPrefLesserEnemysObj.AddComponent<DRLesserEnemyCtrl>(), ("CmdIdle", typeof(DREnemyCmdIdle)), ("CmdWalk", typeof(DREnemyCmdWalk)), ("CmdDie", typeof(DREnemyCmdDie)),
-			("CmdAttack", typeof(DREnemyCmdAttack)), ("CmdDeadlineBack", typeof(DREnemyCmdDeadLineBack)));
+			("CmdAttack", typeof(DREnemyCmdAttack)), ("CmdDeadlineBack", typeof(DREnemyCmdDeadLineBack)), ("CmdPlayerKill", typeof(DREnemyCmdPlayerKill)));
 
 		enemyMng.RefPrefHPSlider = Prefab(root, "HPSlider", typeof(DREnemyHpSlider), typeof(TweenScale));
 
