@@ -60,8 +60,8 @@ public class DRPlayerNormalShot : DRPlayerShotBase
 	private List<DRDelayHitInfo>					DelayHitInfoList				= new List<DRDelayHitInfo>();
 
 	/// <summary>
-	/// Shared by all normal shots and reset each LateUpdate, so across every bullet at most one
-	/// queued hit is resolved per frame.
+	/// Shared by all normal shots and reset each LateUpdate, so across every bullet, apart from
+	/// full flushes, at most one queued hit is resolved per frame.
 	/// </summary>
 	private static int								DelayCreateEffectNum	= 0;
 
@@ -663,6 +663,12 @@ public class DRPlayerNormalShot : DRPlayerShotBase
 		//既に当たり判定を出してる場合は通さない
 		if( IsNowFrameHitTarget( barrier.MyInstanceID ) ) { return; }
 
+		// TriggerStayは連打判定のみ
+		if( !ShotNormalData.IsMultihit )
+		{
+			return;
+		}
+
 		// 連打判定共通処理
 		if( !IsHitTiming( barrier.MyInstanceID, ShotNormalData.MultihitInterval ) )
 		{
@@ -825,8 +831,8 @@ public class DRPlayerNormalShot : DRPlayerShotBase
 			return;
 		}
 
-		// Only the first bullet to reach this in a frame resolves any queued hits.
-		if( DelayCreateEffectNum >= 1 )
+		// Apart from a full flush, only the first bullet to reach this in a frame resolves any queued hits.
+		if( !isAll && DelayCreateEffectNum >= 1 )
 		{
 			return;
 		}
@@ -895,7 +901,7 @@ public class DRPlayerNormalShot : DRPlayerShotBase
 			DelayHitInfoList.RemoveAt( 0 );
 
 			flag--;
-			// Raising the shared count here ends DelayHit for every other bullet this frame.
+			// Raising the shared count here ends a partial DelayHit for every other bullet this frame.
 			DelayCreateEffectNum++;
 
 			if( DelayHitInfoList.Count <= 0 )
