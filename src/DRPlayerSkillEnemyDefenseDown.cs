@@ -320,6 +320,7 @@ public class DRPlayerSkillEnemyDefenseDown : DRPlayerSkillBase
 			// creation.
 			Destroy(obj, 3.0f);
 		}
+		if (obj == null) { return; }
 		ParticleSystem[] particles = obj.GetComponentsInChildren<ParticleSystem>();
 		foreach (ParticleSystem particle in particles)
 		{
