@@ -123,8 +123,7 @@ public class DRPlayerSkillEnemySkillCancel : DRPlayerSkillBase
 
 		bool[] delayElementFlags;
 
-		// Without skill data every flag is on, but the loops below still read the condition types
-		// from the skill data.
+		// Without skill data every flag is on, and the condition types fall back to "OR".
 		if (SkillCancelData == null)
 		{
 			classFlags = new bool[] { true, true, true, true, true, true, true, true, true, true, true, true, true, true, true };
@@ -145,16 +144,20 @@ public class DRPlayerSkillEnemySkillCancel : DRPlayerSkillBase
 
 			delayElementFlags = SkillCancelData.DelayTargetElementFlags;
 		}
+		DRData.EConditionType conditionType = SkillCancelData == null ? DRData.EConditionType.Or : SkillCancelData.ConditionType;
+
+		DRData.EConditionType delayConditionType = SkillCancelData == null ? DRData.EConditionType.Or : SkillCancelData.DelayConditionType;
+
 		for (var i = 0; i < enemyManager.WaveInfo.AppearedLesserInfos.Count; ++i)
 		{
 			var enemy = enemyManager.WaveInfo.AppearedLesserInfos[i].Ctrl;
 
-			if (IsSkillTarget(enemy, SkillCancelData.ConditionType, classFlags, elementFlags))
+			if (IsSkillTarget(enemy, conditionType, classFlags, elementFlags))
 			{
 				TargetList.Add(enemy);
 			}
 
-			if (IsSkillTarget(enemy, SkillCancelData.DelayConditionType, delayClassFlags, delayElementFlags))
+			if (IsSkillTarget(enemy, delayConditionType, delayClassFlags, delayElementFlags))
 			{
 				DelayTargetList.Add(enemy);
 			}
@@ -164,12 +167,12 @@ public class DRPlayerSkillEnemySkillCancel : DRPlayerSkillBase
 		{
 			var enemy = enemyManager.WaveInfo.AppearedServants[i].Ctrl;
 
-			if (IsSkillTarget(enemy, SkillCancelData.ConditionType, classFlags, elementFlags))
+			if (IsSkillTarget(enemy, conditionType, classFlags, elementFlags))
 			{
 				TargetList.Add(enemy);
 			}
 
-			if (IsSkillTarget(enemy, SkillCancelData.DelayConditionType, delayClassFlags, delayElementFlags))
+			if (IsSkillTarget(enemy, delayConditionType, delayClassFlags, delayElementFlags))
 			{
 				DelayTargetList.Add(enemy);
 			}
@@ -179,12 +182,12 @@ public class DRPlayerSkillEnemySkillCancel : DRPlayerSkillBase
 		{
 			var enemy = enemyManager.WaveInfo.AppearedPopInfos[i].Ctrl;
 
-			if (IsSkillTarget(enemy, SkillCancelData.ConditionType, classFlags, elementFlags))
+			if (IsSkillTarget(enemy, conditionType, classFlags, elementFlags))
 			{
 				TargetList.Add(enemy);
 			}
 
-			if (IsSkillTarget(enemy, SkillCancelData.DelayConditionType, delayClassFlags, delayElementFlags))
+			if (IsSkillTarget(enemy, delayConditionType, delayClassFlags, delayElementFlags))
 			{
 				DelayTargetList.Add(enemy);
 			}
@@ -360,8 +363,8 @@ public class DRPlayerSkillEnemySkillCancel : DRPlayerSkillBase
 
 			recycleEffect.Play(false);
 
-			// The delay amount comes from the skill data.
-			enemy.AddSkillDelayTime(SkillCancelData.DelayTime);
+			// The delay amount comes from the skill data; without skill data there is no delay.
+			enemy.AddSkillDelayTime(SkillCancelData == null ? 0.0f : SkillCancelData.DelayTime);
 		}
 	}
 
@@ -401,7 +404,7 @@ public class DRPlayerSkillEnemySkillCancel : DRPlayerSkillBase
 		SetWaitTime(WaitType.InSendEffect);
 
 		// Chained skills receive the cancel target list, not the delay target list.
-		ChainSkillCtrl.Initialize(SkillUser, SkillCancelData.ActiveSkillList, TargetList, isBattleItemSkill, false);
+		ChainSkillCtrl.Initialize(SkillUser, SkillCancelData == null ? null : SkillCancelData.ActiveSkillList, TargetList, isBattleItemSkill, false);
 	}
 
 	/// <summary>
