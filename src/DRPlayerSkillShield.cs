@@ -170,7 +170,7 @@ public class DRPlayerSkillShield : DRPlayerSkillBase
         int attribute = 0;
         // Only the first set flag picks the colour, so a multi-element shield still shows one
         // colour.
-        for ( int i = 0; i < SkillShieldData.ElementFlags.Length; ++i )
+        for ( int i = 0; SkillShieldData.ElementFlags != null && i < SkillShieldData.ElementFlags.Length; ++i )
         {
             if ( !SkillShieldData.ElementFlags[ i ] )
                 continue;
