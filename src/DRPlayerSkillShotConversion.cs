@@ -40,10 +40,10 @@ public class DRPlayerSkillShotConversion : DRPlayerSkillBase
                 if ( ActTime >= WaitTime )
                 {
                     SkillUser.IsShotConversion = true;
-                    // Setting already destroyed the shots, so the list is empty here; this returns
-                    // false only when conversion never ran, which plays the failure sound and
+                    // Setting already destroyed the shots, so the list is empty here; it is null
+                    // only when conversion never ran, which plays the failure sound and
                     // message.
-                    if ( DestroyEnemyShots() == false )
+                    if ( _reservedDestroyShots == null )
                     {
                         SysGame.Sound.PlaySE( "SE_Btl_Skill_Shot_Conversion_Failure" ,SkillUser.Model);
                         ShowSkillMessage();
@@ -284,7 +284,7 @@ public class DRPlayerSkillShotConversion : DRPlayerSkillBase
         SkillShotConversionData = skill as DRDataActiveSkillActionPlayerShotConversion;
         base.Setting( skill, user, isCritical, isBattleItemSkill, isSkipSkillAttackVoice );
         _reservedDestroyShots = ConvertEnemyShots( SkillShotConversionData );
-        // Destroys the converted shots on setup; the later call in Update only tells whether
+        // Destroys the converted shots on setup; the later check in Update only tells whether
         // conversion happened.
         DestroyEnemyShots();
         PlayAnimation();
