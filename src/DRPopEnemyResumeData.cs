@@ -106,8 +106,10 @@ public class DRPopEnemyResumeData
 	/// </summary>
 	public void LoadResumeData(DRConstant.BattleResumeType BattleResumeType)
 	{
-		// Units is emptied so that calling this again does not add duplicate units.
+		// The lists are emptied so that calling this again does not add duplicate entries.
 		Units.Clear();
+		PopSets.Clear();
+		Pops.Clear();
 
 		MyNumberStart = PlayerPrefs.GetInt(KeyMyNumberStart);
 		DataCount = PlayerPrefs.GetInt(KeyPopEnemyDataCount);
