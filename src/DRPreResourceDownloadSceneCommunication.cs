@@ -422,11 +422,12 @@ public class DRPreResourceDownloadSceneCommunication
 	/// </summary>
 	private void PutUserInformation()
 	{
-		// Unlike the other steps, no OnClickNoticePopUpButton handler is set here, so OnFailed is
-		// never wired for this request.
+		// Like the other steps, OnFailed is wired as the OnClickNoticePopUpButton handler for this
+		// request.
 		DRPutUserInformationNetworkCtrl networkCtrl = DRCommunicationManager.StartCommunication(ECommunicationType.PutUserInfo, false, true) as DRPutUserInformationNetworkCtrl;
 		DRNetworkEventDefault networkEvent = new DRNetworkEventDefault();
 		networkEvent.OnSuccess = OnSuccessPutUserInfo;
+		networkEvent.OnClickNoticePopUpButton = OnFailed;
 		networkCtrl.Init(networkEvent);
 	}
 	
