@@ -64,7 +64,8 @@ public class DRQuestDataSpecialMover : MonoBehaviour
 		float PosScale = Weight * 27000.0f;
 		PosScale = ( PosScale < 0.0f ) ? -PosScale : PosScale; 
 		// Move is never positive and is clamped at -150, so far rows stop at a fixed inset; at
-		// zero distance Log(0) gives negative infinity, which makes Move NaN.
+		// zero distance Log(0) would give negative infinity, so the row stays at x 0.
+		if( PosScale <= 0.0f ) { return 0.0f; }
 		float Move = Weight * 2.0f * ( 0.011f * Mathf.Log( PosScale ) ); 
 		if( Move < -150.0f ) { Move = -150.0f; } 
 		return Move; 
