@@ -868,15 +868,17 @@ public class DRQuestDataWindow : DRQuestDataWindowBase
         {
             RefQuestTypeIconSprite.spriteName = ImpossibleContinueIconSpriteName;
         }
-        else if (QuestData.IsSpecialContinueImpossible == false)
+        else if (QuestData.IsSpecialContinueImpossible == true)
         {
             RefQuestTypeIconSprite.spriteName = SpecialContinueSpriteName;
         }
         RefQuestTypeIconSprite.MakePixelPerfect();
+        DRGlobalCalculateManager.OnQuestTypeIconTweenStart -= new DRGlobalCalculateManager.OnQuestTypeIconTween(SwitchQuestTypeIcon);
+        DRGlobalCalculateManager.OnQuestTypeIconTweenStart -= new DRGlobalCalculateManager.OnQuestTypeIconTween(SwitchBestTimeRecord);
         if (IsSwitchQuestTypeIcon == true)
         {
-            // Each SetQuestData call with these flags adds one more subscription. OnFinishScene
-            // removes one per flag.
+            // Earlier subscriptions from this row are removed above, so each flag holds at most
+            // one. OnFinishScene removes one per flag.
             DRGlobalCalculateManager.OnQuestTypeIconTweenStart += new DRGlobalCalculateManager.OnQuestTypeIconTween(SwitchQuestTypeIcon);
         }
 
@@ -1303,18 +1305,18 @@ public class DRQuestDataWindow : DRQuestDataWindowBase
         }
             
         // Which panel shows depends on the flags set above. Best-time-only uses RefTimeAttackData;
-        // the other two cases share their data objects.
+        // each of the other two cases uses its own data object.
         if (RefTimeAttackData.DataObj != null)
         {
             RefTimeAttackData.DataObj.SetActive(isBestTimeOnly);
         }
         if (RefTimeLimitData.DataObj != null)
         {
-            RefTimeLimitData.DataObj.SetActive(isTimeLimitOnly || isTimeLimitAndBestTime);
+            RefTimeLimitData.DataObj.SetActive(isTimeLimitOnly);
         }
         if (RefTimeAttackAndTimeLimitData.DataObj != null)
         {
-            RefTimeAttackAndTimeLimitData.DataObj.SetActive(isTimeLimitOnly || isTimeLimitAndBestTime);
+            RefTimeAttackAndTimeLimitData.DataObj.SetActive(isTimeLimitAndBestTime);
         }
     }
 
