@@ -291,8 +291,8 @@ public class DRQuestGroupDataWindow : DRQuestDataWindowBase
             }
 
             // The first text is shown at once; later ones appear through QuestEventDispacheText.
-            RefSpecialEffectLabel.text = DataQuestTexts[0];
-            SetLabelVisible(RefSpecialEffectLabel, true);
+            RefSpecialEffectLabel.text = DataQuestTexts.Count > 0 ? DataQuestTexts[0] : string.Empty;
+            SetLabelVisible(RefSpecialEffectLabel, DataQuestTexts.Count > 0);
         }
         else
         {
