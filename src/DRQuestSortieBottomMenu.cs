@@ -605,13 +605,13 @@ public class DRQuestSortieBottomMenu : MonoBehaviour
 
 	#region ::::: private void OnStoreReviewCheckPopUpClose() :::::
 	/// <summary>
-	/// A declined review still proceeds to battle only when IsStoreReview is true; otherwise the
-	/// flow stops here.
+	/// A declined review skips recording the review version and proceeds straight to battle.
 	/// </summary>
 	private void OnStoreReviewCheckPopUpClose()
 	{
 		if (!IsStoreReview)
 		{
+			StartBeforeBattleCommunication();
 			return;
 		}
 		var netWorkCtrl = 
