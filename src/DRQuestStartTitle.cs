@@ -30,7 +30,7 @@ public class DRQuestStartTitle : MonoBehaviour
 	{
 		// QuestName comes from the current phase's quest data, read once when Start runs.
 		DRPhaseManager	phase	=	DRPhaseManager.Inst;
-		DRDebug.Assert( phase == null );
+		DRDebug.Assert( phase != null );
 		QuestName = phase.QuestData.Name;
 	}
 }
