@@ -103,9 +103,9 @@ public class DRQuestWindowData : UnityEngine.MonoBehaviour
         RefPartyWindowData.QuestNameLabel.text                              = DRTemporaryGameData.DRQuestSelectData.SelectQuestData.Name;
         // If none of the four condition buttons is shown, the name is centred at y 0. Otherwise it
         // is raised to y 14, above the button row.
-        RefPartyWindowData.QuestNameLabel.transform.localPosition           = (RefSpecialClearConditionData.ButtonObj.activeSelf == false && 
+        RefPartyWindowData.QuestNameLabel.transform.localPosition           = ((RefSpecialClearConditionData.ButtonObj == null || RefSpecialClearConditionData.ButtonObj.activeSelf == false) && 
                                                                                 RefClearCountRewardConditionData.ButtonObj.activeSelf == false && 
-                                                                                RefClearTimeRewardConditionData.ButtonObj.activeSelf == false                                                                                 && RefSortieConditionData.ButtonObj.activeSelf == false) ? new UnityEngine.Vector3(-122, 0, -50) : new UnityEngine.Vector3(-122, 14, -50);
+                                                                                RefClearTimeRewardConditionData.ButtonObj.activeSelf == false                                                                                 && (RefSortieConditionData.ButtonObj == null || RefSortieConditionData.ButtonObj.activeSelf == false)) ? new UnityEngine.Vector3(-122, 0, -50) : new UnityEngine.Vector3(-122, 14, -50);
         RefPartyWindowData.QuestClearNumLabel.text                          = DRTemporaryGameData.DRQuestSelectData.SelectQuestData.ClearCount.ToString();
     }
 
