@@ -83,9 +83,11 @@ public class DRRecommendUnitModelCtrl : DRUnitModelUIViewControlBase
         }
 
         // Skips list entries whose clip this model lacks. If none of the clips exist, this loop
-        // never ends.
-        while (this.AnimCtrl.RefAnim[this.AnimCtrl.GetAnimName(this.PlayAnimationList[this.AnimationPlayCount])] == null)
+        // stops after one pass over the list.
+        int skipCount = 0;
+        while (skipCount < this.PlayAnimationList.Count && this.AnimCtrl.RefAnim[this.AnimCtrl.GetAnimName(this.PlayAnimationList[this.AnimationPlayCount])] == null)
         {
+            skipCount++;
             this.AnimationPlayCount++;
 
             if (this.AnimationPlayCount >= this.PlayAnimationList.Count)
