@@ -63,9 +63,9 @@ public class DRResultPhaseCtrl : DRPhaseCtrlBase {
 
 		//アイコンの表示を消す.
 		DRPlayerManager tmpInst = DRPlayerManager.Inst;
-		// Unlike the loop above, this one has no null check, so every RefPlayerCtrls entry must be
-		// set here.
+		// Like the loop above, empty RefPlayerCtrls entries are skipped.
 		for( int i = 0; i < tmpInst.RefPlayerCtrls.Length; i ++ ) {
+			if( tmpInst.RefPlayerCtrls[i] == null ) continue;
 			tmpInst.RefPlayerCtrls[i].ResetActiveGauge( false );
 			tmpInst.RefPlayerCtrls[i].FadeInFaceIconColor();
 		}
