@@ -275,7 +275,7 @@ public class DRSelectPartyListData : MonoBehaviour
 		
 		// Reaching here means a party slot was held before and no list unit is chosen; the second
 		// tap asks for a swap inside the party.
-		if(null != DRTemporaryGameData.SelectPartyUnitData.SelectedUnitInPartyList 
+		else if(null != DRTemporaryGameData.SelectPartyUnitData.SelectedUnitInPartyList 
 		   && null == DRTemporaryGameData.SelectPartyUnitData.SelectedUnitInUnitList)
 		{
 			// 交換する方と交換される方サポートユニットがどちらか片方でも存在すれば、交換のポップアップを表示
