@@ -29,7 +29,7 @@ public class DRSelectSyntheticMaterialUnitData : DRSelectableUnitIconBase
 	/// Undoes the OnEnable subscriptions and must be called each time, or handlers pile up across
 	/// enables.
 	/// </summary>
-	private void OnStartScene()
+	private void OnDisable()
 	{
 		OnDisableObject();
 		if( IsEnableHaveUnitCountLabel ){ return; }		//必要ないシーンの場合、何もしない。
