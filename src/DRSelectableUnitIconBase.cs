@@ -115,9 +115,9 @@ public class DRSelectableUnitIconBase : MonoBehaviour
     {
         //カウンターを停止する
         IsWaitStartButtonPress = false;
-        // A click ends the press timer and marks a scene change, which makes ChangeScene return
-        // early afterwards.
-        IsChangingScene = true;
+        // A click ends the press timer and leaves the scene-change flag clear, so ChangeScene can
+        // run afterwards.
+        IsChangingScene = false;
     }
 
 
@@ -311,6 +311,10 @@ public class DRSelectableUnitIconBase : MonoBehaviour
             return;
         }
 
+        if (!UnitData.UnitDataLabel.gameObject.activeSelf)
+        {
+            UnitData.UnitDataLabel.gameObject.SetActive(true);
+        }
         UnitData.UnitDataLabel.text = SubDataValue.ToString();
         UnitData.UnitDataLabel.color = new Color(0.255f, 1.0f, 0.0f, UnitData.UnitDataLabel.alpha);
         UnitData.UnitDataLabel.fontSize = 20;
