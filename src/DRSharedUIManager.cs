@@ -764,8 +764,8 @@ public class DRSharedUIManager : MonoBehaviour
 			return;
 		
 		cachedHeaderUIData.data.EquipmentNum 		= equipmentNum;
-		// .Value is read before the null check below, so a missing maximum fails here first.
-		cachedHeaderUIData.data.EquipmentMaxNum 	= DRDataManager.Instance.EquipmentManager.EquipmentCountMyMax.Value;
+		// A missing maximum is cached as the -1 default.
+		cachedHeaderUIData.data.EquipmentMaxNum 	= DRDataManager.Instance.EquipmentManager.EquipmentCountMyMax ?? -1;
 		
 		string val = DRDataManager.Instance.EquipmentManager.EquipmentCountMyMax != null
 			&& equipmentNum >= DRDataManager.Instance.EquipmentManager.EquipmentCountMyMax.Value
