@@ -434,8 +434,12 @@ public class DRSharedUIUtility
 		// The flag is stored before the manager call, so it is updated even if the manager is
 		// missing.
 		IsEnableBottomTapRange = enable;
-		// Unlike the other wrappers this has no null check, so it needs the shared UI root in the
-		// scene.
+		// Like the other wrappers the manager call is skipped when the shared UI root is missing.
+		if (SharedUIManager == null)
+		{
+			return;
+		}
+		
 		SharedUIManager.SwitchBottomButtonCollider(enable);
 	}
 	
@@ -497,7 +501,11 @@ public class DRSharedUIUtility
 	/// </summary>
 	public static void HideDailyMissionQuestCount()
 	{
-		// No null check here either; the shared UI root has to exist when this is called.
+		if (SharedUIManager == null)
+		{
+			return;
+		}
+		
 		SharedUIManager.HideDailyMissionQuestCount();
 	}
 	
@@ -506,7 +514,11 @@ public class DRSharedUIUtility
 	/// </summary>
 	public static void UpdateMagicStone(int count)
 	{
-		// Needs the shared UI root; this call has no null guard.
+		if (SharedUIManager == null)
+		{
+			return;
+		}
+		
 		SharedUIManager.UpdateMagicStone(count);
 	}
 	#endregion 上部バー内表示の値の更新
