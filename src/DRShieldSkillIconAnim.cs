@@ -175,7 +175,7 @@ public class DRShieldSkillIconAnim : MonoBehaviour {
         case AnimState.Out:
             // The looping Update fade is stopped and rewound before fading out, so its alpha does
             // not fight OutAlpha.
-            UpdateAlpha.enabled = isSet;
+            UpdateAlpha.enabled = false;
             OutAlpha.enabled = isSet;
             OutScale.enabled = isSet;
             if (isSet) {
