@@ -60,7 +60,9 @@ public class DRShieldSkillIconPositionManager {
         --this.Head;
         for (int j = index; j < this.Head; ++j) {
             this.Positions[j] = this.Positions[j + 1];
-            this.Positions[j].Move(j);
+            if (this.Positions[j] != null) {
+                this.Positions[j].Move(j);
+            }
         }
         this.Positions[this.Head] = null;
     }
