@@ -472,12 +472,15 @@ public class DRShieldSkillManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// The new icon is always appended, so it sits at the old count. This holds only when user is
+    /// The new icon is always appended, so it sits at the last index. This holds only when user is
     /// not null; otherwise nothing is added.
     /// </summary>
     public void ResumeEnemyShieldIcon(DREnemyCtrlBase user, DRData.EElement ele, float baseTime, float remainTime, float ratio) {
-        int num = this.EnemyShieldIconList.Count;
+        if (user == null) {
+            return;
+        }
         this.CreateEnemyShieldIcon(user, ele, baseTime, ratio, false);
+        int num = this.EnemyShieldIconList.Count - 1;
         
         this.EnemyShieldIconList[num].ResumeRemainTime(remainTime);
     }
