@@ -344,8 +344,8 @@ public abstract class DRShotBase : MonoBehaviour
         public UnityEngine.Vector3 InitialPosition()
         {
             // StartAngle is used as radians by Mathf.Cos and Mathf.Sin.
-            float cos = UnityEngine.Mathf.Cos(this.Data.StartAngle);
-            float sin = UnityEngine.Mathf.Sin(this.Data.StartAngle);
+            float cos = UnityEngine.Mathf.Cos(this.DirectionOfRotation * this.Data.StartAngle);
+            float sin = UnityEngine.Mathf.Sin(this.DirectionOfRotation * this.Data.StartAngle);
 
             float x = this.Data.XAxisLength * cos + this.CurCenter.x;
             float z = this.Data.YAxisLength * sin + this.CurCenter.z;
@@ -427,7 +427,7 @@ public abstract class DRShotBase : MonoBehaviour
             // Static counterpart of InitialPosition that needs no instance. It takes the shooter
             // position as a plain vector.
             UnityEngine.Vector3 center = data.IsAbsoluteCenter ? data.Center : shooterPosition + data.Center;
-            float angle = data.StartAngle;
+            float angle = (data.IsClockwise ? -1 : 1) * data.StartAngle;
             float x = data.XAxisLength * UnityEngine.Mathf.Cos(angle) + center.x;
             float z = data.YAxisLength * UnityEngine.Mathf.Sin(angle) + center.z;
 
