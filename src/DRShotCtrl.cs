@@ -93,6 +93,7 @@ public class DRShotCtrl
 			if (chargeTime <= 0f)
 			{
 				owner.StateMachine.ChangeShotState(owner.StateList[2]);
+				return;
 			}
 
 			CreatePlayerForetasteEffect(owner);
