@@ -91,14 +91,14 @@ public class DRShotTargetFieldCtrl : MonoBehaviour {
 
 		Vector3 intersection = Vector3.zero;
 		bool hit = IntersectPlaneAndLine(ref intersection, near, far, plane);
-		// Taps a little outside the bounds are accepted but clamped back to the edge. Only one
-		// axis is clamped per tap, with bottom z checked first, so a tap past both the bottom and
-		// a side edge keeps its out-of-range x.
+		// Taps a little outside the bounds are accepted but clamped back to the edge. Bottom z is
+		// checked first, and a tap past both the bottom and a side edge is clamped on both
+		// axes.
 		if (hit && IsInTouchRange(intersection)) {
 			Transform tr = FieldEffect.MyTransform;
 
 			if (intersection.z < ZOnWorldBottomEdge) {
-				tr.position = new Vector3(intersection.x, intersection.y, ZOnWorldBottomEdge);
+				tr.position = new Vector3(Mathf.Clamp(intersection.x, XOnWorldLeftEdge, XOnWorldRightEdge), intersection.y, ZOnWorldBottomEdge);
 			} else if (intersection.x < XOnWorldLeftEdge) {
 				tr.position = new Vector3(XOnWorldLeftEdge, intersection.y, intersection.z);
 			} else if (XOnWorldRightEdge < intersection.x) {
