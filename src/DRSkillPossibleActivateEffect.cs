@@ -19,13 +19,18 @@ private DRRecycleEffect		ActiveEffectObj	= null;
 
 	private void OnEnable()
 	{
-		// Reuses the first effect fetched, so a second enable does not fetch or replay another
-		// one.
+		// Skips fetching while an effect from the current enable is still held; the reference
+		// is cleared on disable so each enable fetches and plays a new one.
 		if( ActiveEffectObj != null ){ return; }
 
 		ActiveEffectObj = DRObjectRecycleManager.Inst.GetCommonEffect( DRObjectRecycleManager.CommonEffectID.SkillActiveEffect );
 		ActiveEffectObj.Setup( DRTime.Group.PlayerUnit, this.transform, this.transform.position );
 		ActiveEffectObj.Play();
+	}
+
+	private void OnDisable()
+	{
+		ActiveEffectObj = null;
 	}
 
 	#endregion // Monodevelop
