@@ -169,6 +169,11 @@ public class DRSmallUnitDataWindow : MonoBehaviour
 				ButtonPressMessage.functionName = "OnUnitSelectButtonPress";
 				ButtonPressMessage.trigger = UIButtonMessage.Trigger.OnPress;
 
+				ButtonMouseOutMessage = UnitIconData.UnitSelectButtonObj.AddComponent< UIButtonMessage >();
+				ButtonMouseOutMessage.target = gameObject;
+				ButtonMouseOutMessage.functionName = "OnUnitSelectButtonRelease";
+				ButtonMouseOutMessage.trigger = UIButtonMessage.Trigger.OnRelease;
+
 				ButtonReleaseMessage = UnitIconData.UnitSelectButtonObj.AddComponent< UIButtonMessage >();
 				ButtonReleaseMessage.target = gameObject;
 				ButtonReleaseMessage.functionName = "OnUnitSelectButtonClick";
@@ -223,6 +228,15 @@ public class DRSmallUnitDataWindow : MonoBehaviour
 	{
 		// 押し継続状態に
 		IsWaitStartButtonPress = true;
+	}
+
+	/// <summary>
+	/// ユニット選択時（ボタン離し）
+	/// </summary>
+	private void OnUnitSelectButtonRelease()
+	{
+		// 押し継続状態解除
+		IsWaitStartButtonPress = false;
 	}
 
 	/// <summary>
