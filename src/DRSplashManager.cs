@@ -42,10 +42,13 @@ public class DRSplashManager : MonoBehaviour {
             }
             else
             {
-                // If login has not finished yet, the counter passes 60 and this branch does not
-                // run again, so the title scene is reached only when login finishes within that
-                // window.
+                // If login has not finished yet, the counter is held back so this branch runs
+                // again on the next frame until login finishes.
                 OnNextScene();
+                if (!IsFinishedConnection)
+                {
+                    --WaitCount;
+                }
             }
         }
 	}
