@@ -112,7 +112,10 @@ public class DRSupportFormationPartyUnitData : DRSelectableUnitIconBase
 		UnitData.UnitIconTexture.gameObject.SetActive(!(isEmptyUnit == true));
 		// Empty-slot visibility is set again further down; ResetUnitButtonMessage and
 		// SettingIconButton run in between.
-		UnitData.NoCardDataObj.SetActive(isEmptyUnit);
+		if (UnitData.NoCardDataObj != null)
+		{
+			UnitData.NoCardDataObj.SetActive(isEmptyUnit);
+		}
 
 		// 作成をする前にボタンリストをクリアしておく
 		UnitIconButtonDataList.Clear();
