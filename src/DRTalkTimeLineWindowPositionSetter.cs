@@ -3,16 +3,26 @@ using System.Collections;
 
 public class DRTalkTimeLineWindowPositionSetter : DRObserverSyncComponentBase<Transform>
 {
+    Coroutine shakeRoutine;
+    Vector3 shakeCenter;
+
     #region メッセージ
     #region データ更新通知
     void OnModifiedTalkTimeLine(DRData.DRDataTalkTimeline data)
     {
+        // A running shake ends first and puts the window back on its centre.
+        if (shakeRoutine != null)
+        {
+            StopCoroutine(shakeRoutine);
+            refContent.localPosition = shakeCenter;
+            shakeRoutine = null;
+        }
         // Position is set before the shake starts, so the shake swings around the new place.
         refContent.localPosition = GetPosition(data);
         // The shake runs only when the step has shake data.
         if (data.TalkElementData != null && data.TalkElementData.Shake != null)
         {
-            StartCoroutine(Shake(data.TalkElementData.Shake));
+            shakeRoutine = StartCoroutine(Shake(data.TalkElementData.Shake));
         }
     }
     #endregion // データ更新通知
@@ -46,8 +56,9 @@ public class DRTalkTimeLineWindowPositionSetter : DRObserverSyncComponentBase<Tr
         float curDiff = data.Diff;
         float damping = data.Damping;
         float interval = data.Interval;
-        // Starting a shake during another one takes the shifted position as the centre.
+        // The current position is taken as the centre.
         Vector3 oriPos = refContent.localPosition;
+        shakeCenter = oriPos;
 
         // A count of zero or less skips the shake but still puts the window back.
         while(0 < count)
@@ -64,6 +75,7 @@ public class DRTalkTimeLineWindowPositionSetter : DRObserverSyncComponentBase<Tr
         }
         // The window ends back where it started, whatever the damping.
         refContent.localPosition = oriPos;
+        shakeRoutine = null;
     }
     #endregion // メソッド
 }
