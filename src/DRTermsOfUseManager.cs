@@ -72,9 +72,9 @@ public class DRTermsOfUseManager : MonoBehaviour
         float refPanelDownY = this.MyTransformData.localPosition.y - this.LabelHeight - this.RefUIPanel.baseClipRegion.y;
 
         bool IsVisible = false;
-        // Visible when either edge lies within 400 units of the center; at y 450 with height 100
-        // the bottom edge at 350 keeps it on.
-        if ((RefPanelUpY >= -400.0f && RefPanelUpY <= 400.0f) || (refPanelDownY >= -400.0f && refPanelDownY <= 400.0f)) {
+        // Visible when either edge lies within 400 units of the center, or the label spans that band;
+        // at y 450 with height 100 the bottom edge at 350 keeps it on.
+        if ((RefPanelUpY >= -400.0f && RefPanelUpY <= 400.0f) || (refPanelDownY >= -400.0f && refPanelDownY <= 400.0f) || (RefPanelUpY > 400.0f && refPanelDownY < -400.0f)) {
             IsVisible = true;
         }
         else {
