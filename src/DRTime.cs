@@ -180,6 +180,7 @@ public class DRTime : MonoBehaviour
         }
 
         _lerperArray[(int)timeGroup].Initialize(start, end, duration, onFinished);
+        _lerperArray[(int)timeGroup].Start();
     }
 
     static public bool Paused 
