@@ -187,7 +187,7 @@ public class DRUnitDetailTopUI : MonoBehaviour
     {
         if ( UnitVoiceDataList.Count <= 0 ) return;
 
-        // This runs as a coroutine so playback can wait one frame for the voice load.
+        // This runs as a coroutine so playback can wait for the voice load.
         StartCoroutine( PlayUnitVoice() );
     }
 
@@ -709,10 +709,9 @@ public class DRUnitDetailTopUI : MonoBehaviour
     private IEnumerator PlayUnitVoice()
     {
         // ボイスのロードが完了しているか
-        if ( SysGame.Sound.IsLoaded( VoiceLoadLabel, false ) )
+        while ( !SysGame.Sound.IsLoadedSound( VoiceLoadLabel ) )
         {
-            // This waits one frame only when loading is already complete. If it is still loading,
-            // playback goes ahead without waiting.
+            // This waits frame by frame until loading is complete before playback goes ahead.
             yield return 0;
         }
 
