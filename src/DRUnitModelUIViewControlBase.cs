@@ -179,7 +179,7 @@ public class DRUnitModelUIViewControlBase : MonoBehaviour
 			return ;
 		}
 		// 活性化する必要があるときだけ実行
-		if ( Model.activeSelf == true && isActive == true )
+		if ( Model.activeSelf == false && isActive == true )
 		{
 			if ( AnimCtrl == null )
 			{
