@@ -293,8 +293,10 @@ public class DRUnitModelViewer : MonoBehaviour
 		}
 		
 		// 存在しないアニメーションはスキップする
-		while (RefUnitDetailModelCtrl.AnimCtrl.RefAnim[RefUnitDetailModelCtrl.AnimCtrl.GetAnimName(PlayAnimationList[AnimationPlayCount])] == null)
+		int skipCount = 0;
+		while (skipCount < PlayAnimationList.Count && RefUnitDetailModelCtrl.AnimCtrl.RefAnim[RefUnitDetailModelCtrl.AnimCtrl.GetAnimName(PlayAnimationList[AnimationPlayCount])] == null)
 		{
+			++skipCount;
 			++AnimationPlayCount;
 			
 			if (AnimationPlayCount >= PlayAnimationList.Count)
