@@ -79,9 +79,9 @@ public class DRUnitParamterUIManager : MonoBehaviour
 
 	void OnDisable()
 	{
-		// The tween is cached only in Start or the setting methods, so disabling the object before
-		// any of these has run would dereference a null field here.
-		if (ParameterDataLabelTweenAlpha.enabled)
+		// The tween is cached only in Start or the setting methods, so it may still be null when
+		// the object is disabled before any of these has run.
+		if (null != ParameterDataLabelTweenAlpha && ParameterDataLabelTweenAlpha.enabled)
 		{
 			// 非表示処理が走ったときにドーピングが表示中だと仮にずれたときに小回りが効かない
 			// もう能力値に戻しておくように処理
