@@ -389,7 +389,10 @@ public class DRUnitSelectUIManager : MonoBehaviour
         }
         if (isInitializeUI)
         {
-            this.InitializeUI();
+            if (this.InitializeUI() == false)
+            {
+                return;
+            }
         }
 
         this.InitializeListData(isStackOff);
