@@ -111,9 +111,8 @@ public class DRUserDataWindowBase : MonoBehaviour
 				this.UnitDataList[i].UnitInstanceData = inLeaderUnitData[i];
 			}
 		}
-		// Reads index 0 without a count check, so an empty leader list throws here after the slots
-		// have been cleared.
-		this.SelectPlayersLeader = inLeaderUnitData[0];
+		// An empty leader list leaves no selected leader.
+		this.SelectPlayersLeader = inLeaderUnitData.Count > 0 ? inLeaderUnitData[0] : null;
 
 		// お気に入りマーク設定
 		SettingFavoriteMark();
@@ -260,13 +259,12 @@ public class DRUserDataWindowBase : MonoBehaviour
 				data.UnitDataLabel.text = string.Empty;
 				if (data.UnitInstanceData == null)
 				{
-					// In this branch the rarity widgets are not null-checked, unlike in the
-					// populated branch below.
-					if (data.RarityIcon.gameObject.activeSelf)
+					// The rarity widgets are optional here, as in the populated branch below.
+					if (data.RarityIcon != null && data.RarityIcon.gameObject.activeSelf)
 					{
 						data.RarityIcon.gameObject.SetActive(false);
 					}
-					if (data.RarityLabel.gameObject.activeSelf)
+					if (data.RarityLabel != null && data.RarityLabel.gameObject.activeSelf)
 					{
 						data.RarityLabel.gameObject.SetActive(false);
 					}
