@@ -348,7 +348,7 @@ public static class LoadManager {
 			
 			string[] Files;
 			if(null == li.m_AssetBundlePath){
-				Files = GetBankFiles(li.m_BankIndex, li.m_IsAssetBundle);
+				Files = li.m_IsAssetBundle ? m_AssetBundleList[li.m_BankIndex].ToArray() : GetBankFiles(li.m_BankIndex, li.m_IsAssetBundle);
 			}else{
 				Files = li.m_AssetBundlePath;
 			}
@@ -398,11 +398,11 @@ public static class LoadManager {
 				
 					case State.UnloadAssetBundle:
 						if( li.m_LoadedFileNum > 0 ){
-							for(int j = 0;j < Files.Length;j++){
+							int loadedNum = li.m_LoadedFileNum;
+							for(int j = 0;j < loadedNum;j++){
 								string filename = Files[j];
-								// Files are released from index m_LoadFileNum - m_LoadedFileNum
-								// upward, once for each file in the bank.
-								int tmpNum = li.m_LoadFileNum - li.m_LoadedFileNum;
+								// Each loaded file is released in load order, once per loaded file.
+								int tmpNum = j;
 								
 								// unregist Audioclip
 								for( int ac = 0;ac < ((FileSound)li.m_FileSnd[tmpNum]).SE.Length;ac++ ){
