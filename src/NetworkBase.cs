@@ -825,7 +825,7 @@ public abstract class NetworkBase : MonoBehaviour
     /// </summary>
     private void UpdateMagicStones()
     {
-        if (json != null && DRData.DRDataManager.Instance.EconomyManager != null)
+        if (json != null && DRData.DRDataManager.Instance != null && DRData.DRDataManager.Instance.EconomyManager != null)
         {
             // Free and paid gem counts are both overwritten from every successful response.
             DRData.DRDataManager.Instance.EconomyManager.SetMagicStonesDetail(json.freeMagicStones, json.paidMagicStones);
