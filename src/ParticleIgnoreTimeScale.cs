@@ -38,6 +38,7 @@ public class ParticleIgnoreTimeScale : MonoBehaviour
 		if (Time.timeScale != 0f)
 		{
 			myParticleSystem.playbackSpeed = 1f/Time.timeScale;
+			LastTime = Time.realtimeSinceStartup;
 		}
 		else
 		{
