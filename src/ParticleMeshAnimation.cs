@@ -80,7 +80,7 @@ public class ParticleMeshAnimation : A_ParticleMeshEffect {
 		for (int i = 0;i < this.vertex.Length; i ++) {
 			//Animation
 			//   : Translate xyzToZero -> Scaling -> Translate zeroToxyz
-			this.vertex[i] = ConvertVector4ToVector3(scaleMatrix * moveMatrix * (Vector4)this.vertex[i]);
+			this.vertex[i] = scaleMatrix.MultiplyPoint3x4(moveMatrix.MultiplyPoint3x4(this.vertex[i])) - (Vector3)moveMatrix.GetColumn(3);
 		}
 
 		//Vertices Update
