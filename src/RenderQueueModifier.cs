@@ -10,13 +10,13 @@ public class RenderQueueModifier : MonoBehaviour
 	
 	void Start ()
 	{
-		// Objects without a renderer are skipped. Otherwise queue is added, not assigned.
+		// Objects without a renderer are skipped. Otherwise queue is assigned.
 		if (!gameObject.renderer)
 		{
 			return;
 		}
 
 		// 変更したい数値
-		gameObject.renderer.material.renderQueue += queue;
+		gameObject.renderer.material.renderQueue = queue;
 	}
 }
