@@ -15,7 +15,7 @@ public static class SdConstant
     public const float MaxVolume = 1.0f;
 
     //	AudioSource.pitchの初期値
-    public const float DefaultPitch = 0.0f;
+    public const float DefaultPitch = 1.0f;
 
     //	AudioSource.pitchの最小値
     public const float MinPitch = 0.25f;
