@@ -139,6 +139,9 @@ public class SoundParam {
                 // The preset is written before the single values so that user values are not
                 // replaced by preset values.
                 filter.reverbPreset = m_Preset;
+                if( m_Preset != AudioReverbPreset.User ) {
+                    return;
+                }
                 filter.dryLevel = m_DryLevel;
                 filter.room = m_Room;
                 filter.roomHF = m_RoomHF;
