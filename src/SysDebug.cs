@@ -117,6 +117,7 @@ public class SysDebug : MonoBehaviour {
 		if( !draw ) {
 			if( activate ) {
 				activate = false;
+				gesture.SetActive(true);
 			}
 			return;
 		}
@@ -265,11 +266,14 @@ public class SysDebug : MonoBehaviour {
 			// Gesture input is disabled while the menu is open, so taps do not reach the game.
 			gesture.SetActive(!activate);
 		}
+		if( Event.current.type == EventType.MouseUp ) {
+			presses = 0;
+		}
 		// Set Draw to Off
 		if( GUI.RepeatButton(new Rect(180, 0, 50, 30), "OFF") ) {
 			presses++;
 			// RepeatButton reports true every frame it is held, so 60 frames of holding are
-			// needed; presses is never reset, so later holds do not reach 60 again.
+			// needed; presses is reset on release, so each hold counts from zero.
 			if( presses == 60 ) {
 				Draw = !Draw;
 			}

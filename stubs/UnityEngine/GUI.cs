@@ -54,6 +54,15 @@ namespace UnityEngine
 		public static void EndScrollView() { }
 	}
 
+	public enum EventType { MouseDown, MouseUp, MouseMove, MouseDrag, KeyDown, KeyUp, ScrollWheel, Repaint, Layout }
+
+	// The event that OnGUI handles: the host gives no input events, so it is always a layout pass.
+	public class Event
+	{
+		public static Event current { get; } = new Event();
+		public EventType type { get; set; } = EventType.Layout;
+	}
+
 	public static class GUILayout
 	{
 		public static void BeginArea(Rect screenRect) { }
