@@ -78,6 +78,10 @@ public class SysSound : MonoBehaviour
 
 	float m_TempBGMVol;
 
+	// 遅延再生待ちのAudioSourceと、その待ちを識別する番号
+	static Dictionary<AudioSource, int> m_PendingPlayID = new Dictionary<AudioSource, int>();
+	static int m_PendingPlayCount = 0;
+
 	// 各AudioSourceを保持するGameObjectのレイヤー定義
 	enum LayerType : int
 	{
@@ -586,6 +590,9 @@ public class SysSound : MonoBehaviour
 		m_Reverb = new SoundParam.FX.Reverb[lines.Length];
 		m_ReverbNum = lines.Length;
 		for (int i = 0; i < m_ReverbNum; ++i) {
+			if (string.IsNullOrEmpty(lines[i])){
+				continue;
+			}
 			string[] elements = lines[i].Split(',');
 
 			float dryLevel;
@@ -663,6 +670,9 @@ public class SysSound : MonoBehaviour
 		m_Chorus = new SoundParam.FX.Chorus[lines.Length];
 		m_ChorusNum = lines.Length;
 		for (int i = 0; i < m_ChorusNum; ++i) {
+			if (string.IsNullOrEmpty(lines[i])){
+				continue;
+			}
 			string[] elements = lines[i].Split(',');
 
 			float dryMix;
@@ -712,6 +722,9 @@ public class SysSound : MonoBehaviour
 		m_EchoNum = lines.Length;
 
 		for (int i = 0; i < m_EchoNum; ++i) {
+			if (string.IsNullOrEmpty(lines[i])){
+				continue;
+			}
 			string[] elements = lines[i].Split(',');
 
 			float wetMix;
@@ -766,6 +779,9 @@ public class SysSound : MonoBehaviour
 		m_EQ = new SoundParam.FX.EQ[lines.Length];
 		m_EQNum = lines.Length;
 		for (int i = 0; i < m_EQNum; ++i) {
+			if (string.IsNullOrEmpty(lines[i])){
+				continue;
+			}
 			string[] elements = lines[i].Split(',');
 
 			float cutoffFrequency;
@@ -1633,11 +1649,20 @@ public class SysSound : MonoBehaviour
 
 	private IEnumerator playAudioSourceDelayedCoroutine(AudioSource audioSrc, float delay)
 	{
+		int playID = ++m_PendingPlayCount;
+		m_PendingPlayID[audioSrc] = playID;
 		// Time.realtimeSinceStartup で待ち時間を計る
 		float targetTime = Time.realtimeSinceStartup + delay;
 		while (Time.realtimeSinceStartup < targetTime) {
 			yield return new WaitForEndOfFrame();
 		}
+
+		// 待ちが取り消された、または新しい待ちに置き換えられていたら再生しない
+		int pendingID;
+		if (!m_PendingPlayID.TryGetValue(audioSrc, out pendingID) || pendingID != playID) {
+			yield break;
+		}
+		m_PendingPlayID.Remove(audioSrc);
 
 		// 発音体が残っていたら再生する
 		if (audioSrc != null) {
@@ -1779,9 +1804,9 @@ public class SysSound : MonoBehaviour
 		foreach (AudioSource audioSrc in audioSrcs)
 		{
 			if (ctrlBlk.m_Cue.m_PlayMode == SoundParam.Cue.PlayMode.BGM) {
-				// A loop source still at sample 0 is a BGM loop part that hasn't started yet. It
-				// is stopped, and resumeCue schedules it again.
-				if (audioSrc.loop && audioSrc.timeSamples == 0) {
+				// A loop source whose delayed start is still pending is a BGM loop part that
+				// hasn't started yet. It is stopped, and resumeCue schedules it again.
+				if (audioSrc.loop && m_PendingPlayID.Remove(audioSrc)) {
 					// 再生開始前のループ部分は停止させる
 					audioSrc.Stop();
 					continue;
@@ -1849,10 +1874,12 @@ public class SysSound : MonoBehaviour
 				// AudioSourceコンポーネント参照の取得
 				audioSrcs = ctrlBlk.m_ParentObject.GetComponents<AudioSource>();
 				if (audioSrcs.Length > 0 && audioSrcs != null) {
-					foreach (AudioSource audioSrc in audioSrcs)
+					for (int i = 0; i < audioSrcs.Length; i++)
 					{
 						// ポーズした位置から再生させる
-						audioSrc.Play();
+						if (ctrlBlk.m_CurrentFileIndex < 0 || i == ctrlBlk.m_CurrentFileIndex) {
+							audioSrcs[i].Play();
+						}
 					}
 				}
 			}
