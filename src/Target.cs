@@ -329,6 +329,7 @@ public class DREnemySkillDamage : DREnemySkillBase
             }
 
             // パーティクルに対して「Particle」レイヤーを適用させる
+            if (obj == null) { continue; }
             ParticleSystem[] childParticles = obj.GetComponentsInChildren<ParticleSystem>();
             foreach (ParticleSystem childParticle in childParticles)
             {
