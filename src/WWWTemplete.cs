@@ -95,7 +95,7 @@ public class WWWTemplete : ScriptableObject
 		}
 
 		/// <summary>
-		/// Tries the plain envelope first. If that throws, it falls back to the encrypted envelope,
+		/// Tries the plain envelope first. If that fails, it falls back to the encrypted envelope,
 		/// so both server forms are accepted.
 		/// </summary>
 		public HttpResponse DeserializeJSON(WWW www)
@@ -106,6 +106,15 @@ public class WWWTemplete : ScriptableObject
 				// DeserializeJSON already catches its own exceptions and returns an ErrorResponse,
 				// so this catch only fires on something thrown outside that guard.
 				response = DeserializeJSON<GetGlobalIpAddress>(www, crypted: false);
+				if (response is HttpResponse.ErrorResponse)
+				{
+					// A plain error envelope (e.g. maintenance) fails the encrypted parse too; it stays.
+					HttpResponse cryptedResponse = DeserializeJSON<GetGlobalIpAddress>(www);
+					if (!(cryptedResponse is HttpResponse.ErrorResponse))
+					{
+						response = cryptedResponse;
+					}
+				}
 			}
 			catch
 			{
