@@ -394,6 +394,18 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 	}
 
 	[Fact]
+	public void The_battle_stopwatch_counts_no_more_time_than_the_battle_took()
+	{
+		// The time that the clear sends is counted in 100 ns ticks, as the clock on the wall counts them.
+		System.Diagnostics.Stopwatch wall = System.Diagnostics.Stopwatch.StartNew();
+		StartBattle();
+		Attack();
+		Assert.True(Run(() => DRPhaseManager.Inst.NowPhase != DRConstant.PhaseType.Active));
+		Assert.InRange(DRBattleStopwatchManager.Inst.GetPaintedTicks(), 1L, wall.Elapsed.Ticks);
+		Assert.True(errors.Count == 0, string.Join("\n", errors));
+	}
+
+	[Fact]
 	public void A_unit_tapped_in_the_wait_phase_shoots_and_its_shots_beat_the_wave()
 	{
 		// The first wave's enemy stands in column 0, in the line of the unit's straight shots.
