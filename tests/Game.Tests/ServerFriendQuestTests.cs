@@ -180,6 +180,17 @@ public class ServerFriendQuestTests : IClassFixture<ServerFixture>
 	}
 
 	[Fact]
+	public void A_sortie_over_the_resume_file_of_an_earlier_one_saves_a_new_battle()
+	{
+		Assert.True(server.NewUser("quest-again"));
+		DRBattleResumeManager.Delete();
+		Assert.True(Sortie(101));
+		Assert.True(Sortie(101));
+		DRBattleResumeManager.Load();
+		Assert.Equal(DRConstant.BattleResumeType.New, DRBattleResumeManager.BattleResumeType);
+	}
+
+	[Fact]
 	public void A_party_back_from_a_gate_with_a_unit_of_another_base_reaches_the_result()
 	{
 		Assert.True(server.NewUser("gate"));
