@@ -346,7 +346,8 @@ public class DRSupportSkillController : IDisposable
 		float fAmount = 0f;
 		var dataSkillDefault = dataSupportSkill as DRDataSupportSkillDefault;
 
-		if( dataSkillDefault != null ) {
+		// A null flag array (a NULL trademark column) means no damage bonus.
+		if( dataSkillDefault != null && dataSkillDefault.EnemyElementFlags != null && dataSkillDefault.BreakBonusTrademarkFlags != null ) {
 			int elementIndex = ( int )targetElement - 1;
 
 			// The bound is checked against BreakBonusTrademarkFlags while EnemyElementFlags is
@@ -369,7 +370,7 @@ public class DRSupportSkillController : IDisposable
 		int iAmount = 0;
 		var dataSkillDefault = dataSupportSkill as DRDataSupportSkillDefault;
 
-		if( dataSkillDefault != null ) {
+		if( dataSkillDefault != null && dataSkillDefault.BreakBonusTrademarkFlags != null ) {
 			int elementIndex = ( int )targetElement - 1;
 
 			if( elementIndex < dataSkillDefault.BreakBonusTrademarkFlags.Length && dataSkillDefault.BreakBonusTrademarkFlags[ elementIndex ] ) {
