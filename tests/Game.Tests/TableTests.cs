@@ -97,6 +97,18 @@ public class TableTests : IClassFixture<ServerFixture>, IDisposable
 		Assert.Equal(3, Assert.Single(economy.GetMissionStatuses()).CurrentCount);
 	}
 
+	[Fact]
+	public void The_tutorial_gacha_counts_its_draws_from_the_paid_currency()
+	{
+		StartFromSavedTables(new Dictionary<string, string>
+		{
+			{ "users", UserColumns + ",magic_stone_amount\n1,'Alice',12,1000,5,2,3,1,12\n" },
+		});
+
+		// five stones a draw: twelve stones give two draws
+		Assert.Equal(2, DRDataManager.Instance.EconomyManager.GachaTutorialTable.PossibleCount);
+	}
+
 	/// <summary>
 	/// The tutorial's masters (a base unit of each element, the base and evolved forms, the materials, the enhance cost, the
 	/// Water group's initial unit) and these tables, then its first step, the Water unit chosen. One user for these tests, the
