@@ -109,6 +109,17 @@ public class TableTests : IClassFixture<ServerFixture>, IDisposable
 		Assert.Equal(2, DRDataManager.Instance.EconomyManager.GachaTutorialTable.PossibleCount);
 	}
 
+	[Fact]
+	public void A_recommended_quest_without_a_time_condition_is_always_active()
+	{
+		StartFromSavedTables(new Dictionary<string, string>
+		{
+			{ "recommend_quests", "id,quest_group_id,priority,time_condition_set_id,message,balloon_id\n1,9001,1,NULL,'Try this',NULL\n" },
+		});
+
+		Assert.Equal(1L, DRDataManager.Instance.MiscManager.GetActiveRecommendQuest().ID);
+	}
+
 	/// <summary>
 	/// The tutorial's masters (a base unit of each element, the base and evolved forms, the materials, the enhance cost, the
 	/// Water group's initial unit) and these tables, then its first step, the Water unit chosen. One user for these tests, the
