@@ -120,6 +120,20 @@ public class TableTests : IClassFixture<ServerFixture>, IDisposable
 		Assert.Equal(1L, DRDataManager.Instance.MiscManager.GetActiveRecommendQuest().ID);
 	}
 
+	[Fact]
+	public void Units_that_share_a_leader_skill_without_a_row_both_read_no_leader_skill()
+	{
+		StartFromSavedTables(new Dictionary<string, string>
+		{
+			{ "base_units", "id,order_number,name,arousal_level,flavor,rank,unit_main_trademark_id,unit_class_id,skeleton_id,show_model\n1,1,'Unit',0,'',1,1,1,'S1',1\n" },
+			{ "units", MasterUnitColumns + ",leader_skill_id\n1001,1,0,10,0" + MasterUnitStats + ",'99'\n1002,1,0,10,0" + MasterUnitStats + ",'99'\n" },
+		});
+
+		DRDataUnitManager units = DRDataManager.Instance.UnitManager;
+		Assert.Empty(units.GetPlayerUnitBase(1001).LeaderSkills);
+		Assert.Empty(units.GetPlayerUnitBase(1002).LeaderSkills);
+	}
+
 	/// <summary>
 	/// The tutorial's masters (a base unit of each element, the base and evolved forms, the materials, the enhance cost, the
 	/// Water group's initial unit) and these tables, then its first step, the Water unit chosen. One user for these tests, the
