@@ -110,6 +110,20 @@ public class DataTests
 	}
 
 	[Fact]
+	public void A_night_window_asked_after_midnight_began_the_evening_before_and_ends_that_morning()
+	{
+		DRDataTimeConditionClockRange night = DRUtility.Data.DBStringsToTimeConditionClockRange("22:00:00", "02:00:00");
+		DateTime oneAm = DRUtility.Data.StringToDateTime("2026/04/15 01:00:00");
+		Assert.Equal(new DateTime(2026, 4, 14, 22, 0, 0), night.GetPeriodBoundary(oneAm, DRDataTimeCondition.EPeriodBoundaryType.Start));
+		Assert.Equal(new DateTime(2026, 4, 15, 2, 0, 0), night.GetPeriodBoundary(oneAm, DRDataTimeCondition.EPeriodBoundaryType.End));
+
+		// asked before midnight, it began that evening and ends the next morning
+		DateTime elevenPm = DRUtility.Data.StringToDateTime("2026/04/15 23:00:00");
+		Assert.Equal(new DateTime(2026, 4, 15, 22, 0, 0), night.GetPeriodBoundary(elevenPm, DRDataTimeCondition.EPeriodBoundaryType.Start));
+		Assert.Equal(new DateTime(2026, 4, 16, 2, 0, 0), night.GetPeriodBoundary(elevenPm, DRDataTimeCondition.EPeriodBoundaryType.End));
+	}
+
+	[Fact]
 	public void A_missing_table_file_leaves_the_loaded_rows_in_place()
 	{
 		DRDatabaseManager db = DRDatabaseManager.Instance;
