@@ -139,6 +139,18 @@ public class DataTests
 	}
 
 	[Fact]
+	public void A_table_saved_in_parts_and_then_whole_loads_from_the_whole_file()
+	{
+		DRDatabaseManager db = DRDatabaseManager.Instance;
+		db.SaveTableToFile("battle_items", BattleItemColumns + "\n7,1,1,2500,99,3,0,'Potion',12\n", "1");
+		db.SaveTableToFile("battle_items", BattleItemColumns + "\n8,2,2,10000,50,1,0,'Bomb',13\n");
+
+		Assert.False(db.FileDoesTableExist("battle_items", "1"));
+		Assert.True(db.FileLoadTableToDB("battle_items"));
+		Assert.Equal("Bomb", db.ExecuteScalar("SELECT name FROM battle_items WHERE id = 8"));
+	}
+
+	[Fact]
 	public void Saved_update_times_are_kept_under_a_ciphered_key_and_read_back()
 	{
 		var times = new Dictionary<string, string> { { "battle_items", "2026/04/01 10:00:00" }, { "settings", "2026/04/02 11:30:00" } };
