@@ -74,6 +74,21 @@ public class DataTests
 	}
 
 	[Fact]
+	public void Settings_without_the_sync_times_still_give_the_master_data_encryption()
+	{
+		DRDatabaseManager db = DRDatabaseManager.Instance;
+		db.SaveTableToFile("settings", "key,value\n'date_change_time','4'\n'master_data_encrypt','1'\n");
+		Assert.True(db.FileLoadTableToDB("settings"));
+		DRDataManager.Instance.InitializeParameterManager();
+		Assert.True(DRDataManager.Instance.ParameterManager.ServerInfos.MasterDataEncrypt);
+
+		db.SaveTableToFile("settings", "key,value\n'date_change_time','4'\n'master_data_encrypt','0'\n");
+		Assert.True(db.FileLoadTableToDB("settings"));
+		DRDataManager.Instance.InitializeParameterManager();
+		Assert.False(DRDataManager.Instance.ParameterManager.ServerInfos.MasterDataEncrypt);
+	}
+
+	[Fact]
 	public void A_row_read_back_as_csv_inserts_again_as_the_same_row()
 	{
 		DRDatabaseManager db = DRDatabaseManager.Instance;
