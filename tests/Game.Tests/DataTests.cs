@@ -166,6 +166,19 @@ public class DataTests
 	}
 
 	[Fact]
+	public void Two_invite_rows_of_one_invite_keep_the_rows_after_them()
+	{
+		DRDatabaseManager db = DRDatabaseManager.Instance;
+		db.SaveTableToFile("user_invites", "id,invite_id,invite_count\n1,5,1\n2,5,2\n3,6,1\n");
+		Assert.True(db.FileLoadTableToDB("user_invites"));
+
+		var invites = new DRDataDictionary<long, DRDataUserInvites>();
+		DRDataUserInvites.LoadFromDB(ref invites);
+		Assert.Equal(1, invites[5].InviteCount);
+		Assert.Equal(3L, invites[6].ID);
+	}
+
+	[Fact]
 	public void Saved_update_times_are_kept_under_a_ciphered_key_and_read_back()
 	{
 		var times = new Dictionary<string, string> { { "battle_items", "2026/04/01 10:00:00" }, { "settings", "2026/04/02 11:30:00" } };
