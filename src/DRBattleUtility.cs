@@ -1077,15 +1077,18 @@ public class DRBattleUtility : MonoBehaviour
 		for( int i = 0; i < Mng.WaveInfo.EscapeInfos.Count; ++i )
 		{
 			// 脱走敵
-			Mng.WaveInfo.EscapeInfos[i].SkillIconAnim.SetLayer( parent, outPanel, inPanel );
+			if( Mng.WaveInfo.EscapeInfos[i].SkillIconAnim != null )
+			{
+				Mng.WaveInfo.EscapeInfos[i].SkillIconAnim.SetLayer( parent, outPanel, inPanel );
+			}
 		}
 
 		for( int i = 0; i < Mng.WaveInfo.AppearedServants.Count; ++i )
 		{
 			// 援軍（配置）
 			DREnemyCtrlBase target = Mng.WaveInfo.AppearedServants[i].Ctrl;
-			// Placed enemies are assumed to always have SkillIconAnim. Escaped enemies are not
-			// checked either, while servant and pop-in enemies are null-checked.
+			// Placed enemies are assumed to always have SkillIconAnim, while escaped, servant and
+			// pop-in enemies are null-checked.
 			if( target.SkillIconAnim != null ) 
 			{
 				Mng.WaveInfo.AppearedServants[i].Ctrl.SkillIconAnim.SetLayer( parent, outPanel, inPanel );
