@@ -28,8 +28,8 @@ public class DRLeaderSkillDamageReduction : DRLeaderSkillBase
 		// gives 25%, a multiplier of 0.75.
 		float reduction = skill.ReductionMin + skill.ReductionFactor * TargetCount;
 		reduction = ( 100f - reduction ) / 100f;
-		// A reduction over 100% gives no reduction (1), not a clamp to 0.
-		reduction = reduction < 0f ? 1f : reduction;
+		// A reduction over 100% is clamped to 0, the full reduction.
+		reduction = reduction < 0f ? 0f : reduction;
 		return ( reduction );
 	}
 
