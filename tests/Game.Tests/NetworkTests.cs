@@ -61,6 +61,40 @@ public class NetworkTests : IClassFixture<ServerFixture>
 	}
 
 	[Fact]
+	public void A_master_download_that_cannot_be_decoded_offers_a_retry_that_writes_the_tables()
+	{
+		SceneObjects.CommonUI();
+		Assert.True(Login());
+		Assert.True(ServerFixture.Run(ok => ServerFixture.Ctrl<DRGetSettingsNetworkCtrl>(DRConstant.ECommunicationType.GetSettings).Init(ServerFixture.Event(ok))));
+		DRData.DRDataManager.Instance.InitializeParameterManager();
+
+		// the server stops deflating the tables after the client has read the settings that say they are deflated
+		server.WriteTable("settings", ServerFixture.SETTINGS.Replace("'master_data_encrypt','1'", "'master_data_encrypt','0'"));
+		try
+		{
+			bool done = false;
+			ServerFixture.Ctrl<DRGetMasterNetworkCtrl>(DRConstant.ECommunicationType.GetMasterTable)
+				.Init(TABLE, DRData.DRDataManager.Instance.ParameterManager.ServerInfos.LastSyncTime, ServerFixture.Event(() => done = true));
+			EngineHost.Run(3000, () => UnityEngine.Object.FindObjectOfType<DRCommonErrorPopUpWindow>() != null);
+			DRCommonErrorPopUpWindow error = UnityEngine.Object.FindObjectOfType<DRCommonErrorPopUpWindow>();
+			Assert.NotNull(error);
+			Assert.False(done);
+
+			// the server deflates them again, and the pop-up's retry button downloads them once more
+			server.WriteTable("settings", ServerFixture.SETTINGS);
+			error.GetComponentInParent<DRPopUpAttachmentBox>().OnClickButton1();
+			EngineHost.Run(3000, () => done);
+			Assert.True(done);
+			Assert.True(DRDatabaseManager.Instance.FileLoadTableToDB(TABLE));
+			Assert.Equal(3L, Convert.ToInt64(DRDatabaseManager.Instance.ExecuteScalar("SELECT COUNT(*) FROM " + TABLE)));
+		}
+		finally
+		{
+			server.WriteTable("settings", ServerFixture.SETTINGS);
+		}
+	}
+
+	[Fact]
 	public void A_name_that_the_controller_sends_is_applied_and_comes_back_in_the_home_data()
 	{
 		Assert.True(server.StartSession());
