@@ -61,6 +61,15 @@ public class ServerUserTests : IClassFixture<ServerFixture>
 	}
 
 	[Fact]
+	public void The_home_data_replaces_the_equipment_records()
+	{
+		// an equipment record that the server does not hold: the next home data leaves it out
+		Assert.True(DRDatabaseManager.Instance.InsertRecord("user_equipment_records", "9999,1," + DRDataUserManager.PlayerID));
+		Assert.True(Home());
+		Assert.Equal(0L, Convert.ToInt64(Scalar("SELECT COUNT(*) FROM user_equipment_records WHERE id = 9999")));
+	}
+
+	[Fact]
 	public void The_tutorial_places_the_chosen_units_keeps_its_gold_and_its_draw_gives_the_first_lottery_unit_and_ends_it()
 	{
 		PlayGames();
