@@ -132,9 +132,8 @@ public class DRPlayerMoveCmd : DRPlayerCmdBase
 		// SmoothStepで算出
 		float X = Mathf.SmoothStep(From.x, To.x, Rate);
 		float Z = Mathf.SmoothStep(From.z, To.z, Rate);
-		// The yaw goes from the current angle to Angle with no wrap, so 350 to 0 turns the long
-		// way through 180.
-		PlayerTrans.localRotation = Quaternion.AngleAxis(Mathf.SmoothStep(FromAngle, Angle, Rate), DRConstant.PlayerAxisUp);
+		// The yaw turns from the current angle to Angle the short way, so 350 to 0 turns 10 degrees.
+		PlayerTrans.localRotation = Quaternion.AngleAxis(Mathf.SmoothStep(FromAngle, FromAngle + Mathf.DeltaAngle(FromAngle, Angle), Rate), DRConstant.PlayerAxisUp);
 		PlayerTrans.localPosition = new Vector3(X, 0.0f, Z);
 
 		if (Rate >= 1.0f)
