@@ -52,7 +52,7 @@ public class DRPlayerSkillTriggerMoveCmd : DRPlayerCmdBase
 		MovedTime += DRTime.deltaTime[(int)DRTime.Group.Item];
 		float rate = (SecendForReachTargetPos <= 0.0f) ? 1.0f : Mathf.Clamp01(MovedTime / SecendForReachTargetPos);
 
-		PlayerTrans.localRotation = Quaternion.AngleAxis(Mathf.SmoothStep(FromAngle, Angle, rate), DRConstant.PlayerAxisUp);
+		PlayerTrans.localRotation = Quaternion.AngleAxis(Mathf.SmoothStep(FromAngle, FromAngle + Mathf.DeltaAngle(FromAngle, Angle), rate), DRConstant.PlayerAxisUp);
 		PlayerTrans.localPosition = new Vector3(Mathf.SmoothStep(From.x, To.x, rate), 0.0f, Mathf.SmoothStep(From.z, To.z, rate));
 
 		if (rate >= 1.0f)
