@@ -1857,6 +1857,10 @@ public class DRPlayerChainSkillCtrl : MonoBehaviour
 			// The hit effect is destroyed after 3 seconds.
 			Destroy(work, 3);
 		}
+		if (work == null)
+		{
+			return;
+		}
 
 		//パーティクルの色とサイズを変更する
 		ParticleSystem[] particleSystems = work.GetComponentsInChildren<ParticleSystem>();
