@@ -436,6 +436,20 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 	}
 
 	[Fact]
+	public void The_deadline_damage_that_fells_the_party_sends_the_enemies_their_player_kill()
+	{
+		StartBattle();
+		Attack();
+		Assert.True(Run(() => DRPhaseManager.Inst.NowPhase == DRConstant.PhaseType.Standby));
+		Assert.IsNotType<DREnemyCmdPlayerKill>(DREnemyManager.Inst.WaveInfo.AppearedLesserInfos[0].Ctrl.NowCmd);
+		// The second deadline takes the party's last 400 HP.
+		Attack();
+		Assert.True(Run(() => DRPhaseManager.Inst.NowPhase == DRConstant.PhaseType.Deadline && DRPlayerManager.Inst.PlayerHP == 0));
+		Assert.IsType<DREnemyCmdPlayerKill>(DREnemyManager.Inst.WaveInfo.AppearedLesserInfos[0].Ctrl.NowCmd);
+		Assert.True(errors.Count == 0, string.Join("\n", errors));
+	}
+
+	[Fact]
 	public void A_potion_used_in_the_wait_phase_heals_its_user_attacks_until_the_turn_ends_and_the_battle_is_won()
 	{
 		BringPotions();
