@@ -233,6 +233,35 @@ public class PartyDeviceTests : IClassFixture<ServerFixture>
 			DRDataManager.Instance.UnitManager.PlayerMainParty.PlayerUnitList.Select(unit => unit.ID));
 	}
 
+	/// <summary>A new user's unit select scene, opened as the formation top's party edit button opens it on the main party.</summary>
+	DRUnitSelectUIManager OpenPartyEdit(string uuid)
+	{
+		Assert.True(server.NewUser(uuid));
+		DRFormationDataListUIUtility.SetUpUnitSelectUI(DRFormationDataListUIUtility.ListTypeID.Unit, DRFormationDataListUIUtility.UITypeID.PartyUnitSelect,
+			DRFormationDataListUIUtility.SelectTypeID.SoloParty, "FormationTopScene", "Formation_UnitSelect_Deck");
+		DRTemporaryGameData.SelectPartyUnitData.AllClear();
+		DRTemporaryGameData.SelectPartyUnitData.CachePartyListData();
+		DRTemporaryGameData.SelectPartyUnitData.FocusPartyData = DRDataManager.Instance.UnitManager.PlayerMainParty;
+		SysGame.Sound = new GameObject("SysSound").AddComponent<SysSound>();
+		SysGame.Bundle = new GameObject("SysBundle").AddComponent<SysBundle>();
+		CommonUI();
+		DRUnitSelectUIManager screen = null;
+		SceneManager("UnitSelectSceneRoot", root => screen = UnitSelect(root));
+		EngineHost.Run(300, () => DRSceneTransCtrl.Inst.NowSceneName == "UnitSelectScene" && !DRFadeUtility.CheckEnableFadeCollision());
+		return screen;
+	}
+
+	[Fact]
+	public void A_tap_on_a_party_place_and_then_on_another_swaps_their_units()
+	{
+		DRUnitSelectUIManager screen = OpenPartyEdit("party-swap");
+		DRSelectPartyListData page = screen.SelectedUnitDataBanner.SoloPartyBanner.PartyListObj.GetComponentInChildren<DRSelectPartyListData>();
+		List<DRDataPlayerUnitInstance> before = page.GetSoloPartyUnitDataList().ToList();
+		page.RefPartyUnitDataList[0].GetComponent<DRSelectPartyUnitData>().OnUnitSelectButtonClick();
+		page.RefPartyUnitDataList[1].GetComponent<DRSelectPartyUnitData>().OnUnitSelectButtonClick();
+		Assert.Equal(new[] { before[1], before[0] }, page.GetSoloPartyUnitDataList().Take(2));
+	}
+
 	[Fact]
 	public void The_push_option_is_switched_on_once_the_device_token_arrives()
 	{
