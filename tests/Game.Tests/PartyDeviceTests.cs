@@ -263,6 +263,16 @@ public class PartyDeviceTests : IClassFixture<ServerFixture>
 	}
 
 	[Fact]
+	public void A_unit_card_tapped_in_the_list_still_opens_its_detail_screen()
+	{
+		DRUnitSelectUIManager screen = OpenPartyEdit("unit-detail");
+		DRSelectUnitData card = screen.RefPartyUnitListData.WrapContent.GetComponentsInChildren<DRSelectUnitData>().First();
+		card.transform.FindChild("Button").gameObject.SendMessage("OnClick");
+		card.OnUnitDetailButtonClick();
+		Assert.Equal("UnitDetailScene", DRSceneTransCtrl.Inst.NextSceneName);
+	}
+
+	[Fact]
 	public void The_push_option_is_switched_on_once_the_device_token_arrives()
 	{
 		Assert.True(server.NewUser("push"));
