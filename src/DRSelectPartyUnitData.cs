@@ -144,7 +144,10 @@ public class DRSelectPartyUnitData : DRSelectableUnitIconBase
 		bool isEmptyUnitData = CheckEmptyUnitData();
 		// An empty slot shows the no-card object instead of the unit texture.
 		UnitData.UnitIconTexture.gameObject.SetActive(!(isEmptyUnitData == true));
-		UnitData.NoCardDataObj.SetActive(isEmptyUnitData);
+		if (null != UnitData.NoCardDataObj)
+		{
+			UnitData.NoCardDataObj.SetActive(isEmptyUnitData);
+		}
 
 		// The icon is reused between parties, so its button lists are rebuilt from the prefab
 		// components on each setup.
