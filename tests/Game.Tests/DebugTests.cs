@@ -66,6 +66,28 @@ public class DebugTests
 	}
 
 	[Fact]
+	public void Hiding_the_overlay_while_the_menu_is_open_gives_the_game_its_gesture_input_back()
+	{
+		EngineHost.DevelopmentBuild = true;
+		MakeDebugMenu();
+		Tap("DBG");
+		Assert.True(SysDebug.Activate);
+		Assert.False(SysDebug.GestureDataObj.activeSelf);
+
+		try
+		{
+			SysDebug.Draw = false;
+			EngineHost.Step();
+			Assert.False(SysDebug.Activate);
+			Assert.True(SysDebug.GestureDataObj.activeSelf);
+		}
+		finally
+		{
+			SysDebug.Draw = true;
+		}
+	}
+
+	[Fact]
 	public void The_account_select_lists_the_shipped_accounts_and_a_server_button_switches_to_that_server()
 	{
 		EngineHost.DevelopmentBuild = true;
