@@ -170,7 +170,7 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 		enemyMng.RefPrefLesserEnemysObj = EngineHost.CreateAsset("LesserEnemy");
 		enemyMng.RefPrefLesserEnemysObj.AddComponent<DRCustomCharacterLoader>();
 		Commands(enemyMng.RefPrefLesserEnemysObj.AddComponent<DRLesserEnemyCtrl>(), ("CmdIdle", typeof(DREnemyCmdIdle)), ("CmdWalk", typeof(DREnemyCmdWalk)), ("CmdDie", typeof(DREnemyCmdDie)),
-			("CmdAttack", typeof(DREnemyCmdAttack)), ("CmdDeadlineBack", typeof(DREnemyCmdDeadLineBack)));
+			("CmdAttack", typeof(DREnemyCmdAttack)), ("CmdDeadlineBack", typeof(DREnemyCmdDeadLineBack)), ("CmdPlayerKill", typeof(DREnemyCmdPlayerKill)));
 
 		enemyMng.RefPrefHPSlider = Prefab(root, "HPSlider", typeof(DREnemyHpSlider), typeof(TweenScale));
 
@@ -394,6 +394,18 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 	}
 
 	[Fact]
+	public void The_battle_stopwatch_counts_no_more_time_than_the_battle_took()
+	{
+		// The time that the clear sends is counted in 100 ns ticks, as the clock on the wall counts them.
+		System.Diagnostics.Stopwatch wall = System.Diagnostics.Stopwatch.StartNew();
+		StartBattle();
+		Attack();
+		Assert.True(Run(() => DRPhaseManager.Inst.NowPhase != DRConstant.PhaseType.Active));
+		Assert.InRange(DRBattleStopwatchManager.Inst.GetPaintedTicks(), 1L, wall.Elapsed.Ticks);
+		Assert.True(errors.Count == 0, string.Join("\n", errors));
+	}
+
+	[Fact]
 	public void A_unit_tapped_in_the_wait_phase_shoots_and_its_shots_beat_the_wave()
 	{
 		// The first wave's enemy stands in column 0, in the line of the unit's straight shots.
@@ -420,6 +432,20 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 		Assert.True(Run(() => DRPhaseManager.Inst.NowPhase == DRConstant.PhaseType.Continue));
 		Assert.Equal(new[] { "QuestStartDemo", "Start", "InitialWave", "Standby", "Wait", "Active", "Deadline", "Standby", "Wait", "Active", "Deadline", "Continue" }, phases.Select(p => p.ToString()));
 		Assert.Equal(0, DRPlayerManager.Inst.PlayerHP);
+		Assert.True(errors.Count == 0, string.Join("\n", errors));
+	}
+
+	[Fact]
+	public void The_deadline_damage_that_fells_the_party_sends_the_enemies_their_player_kill()
+	{
+		StartBattle();
+		Attack();
+		Assert.True(Run(() => DRPhaseManager.Inst.NowPhase == DRConstant.PhaseType.Standby));
+		Assert.IsNotType<DREnemyCmdPlayerKill>(DREnemyManager.Inst.WaveInfo.AppearedLesserInfos[0].Ctrl.NowCmd);
+		// The second deadline takes the party's last 400 HP.
+		Attack();
+		Assert.True(Run(() => DRPhaseManager.Inst.NowPhase == DRConstant.PhaseType.Deadline && DRPlayerManager.Inst.PlayerHP == 0));
+		Assert.IsType<DREnemyCmdPlayerKill>(DREnemyManager.Inst.WaveInfo.AppearedLesserInfos[0].Ctrl.NowCmd);
 		Assert.True(errors.Count == 0, string.Join("\n", errors));
 	}
 

@@ -74,6 +74,21 @@ public class DataTests
 	}
 
 	[Fact]
+	public void Settings_without_the_sync_times_still_give_the_master_data_encryption()
+	{
+		DRDatabaseManager db = DRDatabaseManager.Instance;
+		db.SaveTableToFile("settings", "key,value\n'date_change_time','4'\n'master_data_encrypt','1'\n");
+		Assert.True(db.FileLoadTableToDB("settings"));
+		DRDataManager.Instance.InitializeParameterManager();
+		Assert.True(DRDataManager.Instance.ParameterManager.ServerInfos.MasterDataEncrypt);
+
+		db.SaveTableToFile("settings", "key,value\n'date_change_time','4'\n'master_data_encrypt','0'\n");
+		Assert.True(db.FileLoadTableToDB("settings"));
+		DRDataManager.Instance.InitializeParameterManager();
+		Assert.False(DRDataManager.Instance.ParameterManager.ServerInfos.MasterDataEncrypt);
+	}
+
+	[Fact]
 	public void A_row_read_back_as_csv_inserts_again_as_the_same_row()
 	{
 		DRDatabaseManager db = DRDatabaseManager.Instance;
@@ -110,6 +125,20 @@ public class DataTests
 	}
 
 	[Fact]
+	public void A_night_window_asked_after_midnight_began_the_evening_before_and_ends_that_morning()
+	{
+		DRDataTimeConditionClockRange night = DRUtility.Data.DBStringsToTimeConditionClockRange("22:00:00", "02:00:00");
+		DateTime oneAm = DRUtility.Data.StringToDateTime("2026/04/15 01:00:00");
+		Assert.Equal(new DateTime(2026, 4, 14, 22, 0, 0), night.GetPeriodBoundary(oneAm, DRDataTimeCondition.EPeriodBoundaryType.Start));
+		Assert.Equal(new DateTime(2026, 4, 15, 2, 0, 0), night.GetPeriodBoundary(oneAm, DRDataTimeCondition.EPeriodBoundaryType.End));
+
+		// asked before midnight, it began that evening and ends the next morning
+		DateTime elevenPm = DRUtility.Data.StringToDateTime("2026/04/15 23:00:00");
+		Assert.Equal(new DateTime(2026, 4, 15, 22, 0, 0), night.GetPeriodBoundary(elevenPm, DRDataTimeCondition.EPeriodBoundaryType.Start));
+		Assert.Equal(new DateTime(2026, 4, 16, 2, 0, 0), night.GetPeriodBoundary(elevenPm, DRDataTimeCondition.EPeriodBoundaryType.End));
+	}
+
+	[Fact]
 	public void A_missing_table_file_leaves_the_loaded_rows_in_place()
 	{
 		DRDatabaseManager db = DRDatabaseManager.Instance;
@@ -122,6 +151,31 @@ public class DataTests
 		Assert.Null(records);
 		Assert.False(db.FileLoadTableToDB("battle_items"));
 		Assert.Equal(1L, Count("battle_items"));
+	}
+
+	[Fact]
+	public void A_table_saved_in_parts_and_then_whole_loads_from_the_whole_file()
+	{
+		DRDatabaseManager db = DRDatabaseManager.Instance;
+		db.SaveTableToFile("battle_items", BattleItemColumns + "\n7,1,1,2500,99,3,0,'Potion',12\n", "1");
+		db.SaveTableToFile("battle_items", BattleItemColumns + "\n8,2,2,10000,50,1,0,'Bomb',13\n");
+
+		Assert.False(db.FileDoesTableExist("battle_items", "1"));
+		Assert.True(db.FileLoadTableToDB("battle_items"));
+		Assert.Equal("Bomb", db.ExecuteScalar("SELECT name FROM battle_items WHERE id = 8"));
+	}
+
+	[Fact]
+	public void Two_invite_rows_of_one_invite_keep_the_rows_after_them()
+	{
+		DRDatabaseManager db = DRDatabaseManager.Instance;
+		db.SaveTableToFile("user_invites", "id,invite_id,invite_count\n1,5,1\n2,5,2\n3,6,1\n");
+		Assert.True(db.FileLoadTableToDB("user_invites"));
+
+		var invites = new DRDataDictionary<long, DRDataUserInvites>();
+		DRDataUserInvites.LoadFromDB(ref invites);
+		Assert.Equal(1, invites[5].InviteCount);
+		Assert.Equal(3L, invites[6].ID);
 	}
 
 	[Fact]
