@@ -111,12 +111,7 @@ public class DRPlayerActivePhaseAttackCmd : DRPlayerCmdBase
     {
         IsEnable = false;
 
-        Gesture.onDraggingE -= OnDragging;
-        Gesture.onDraggingEndE -= OnDraggingEnd;
-        Gesture.onTouchDownE -= OnTouchDown;
-        Gesture.onMouse1DownE -= OnMouse1Down;
-        Gesture.onTouchUpE -= OnTouchUp;
-        Gesture.onMouse1UpE -= OnMouse1Up;
+        RemoveGestureHandlers();
 
         // Collision is switched off before the shot controllers are torn down; OnStartCmd turns it
         // back on.
@@ -457,33 +452,24 @@ public class DRPlayerActivePhaseAttackCmd : DRPlayerCmdBase
             Gesture.onTouchUpE += OnTouchUp;
             Gesture.onMouse1UpE += OnMouse1Up;
         } else {
-            Gesture.onDraggingE -= OnDragging;
-            Gesture.onDraggingEndE -= OnDraggingEnd;
-            Gesture.onTouchDownE -= OnTouchDown;
-            Gesture.onMouse1DownE -= OnMouse1Down;
-            Gesture.onTouchUpE -= OnTouchUp;
-            Gesture.onMouse1UpE -= OnMouse1Up;
+            RemoveGestureHandlers();
         }
     }
     
     public void OnDisableUserInput()
     {
         // Removes the handlers whether or not the component is currently enabled.
-        if (IsEnable) {
-            Gesture.onDraggingE -= OnDragging;
-            Gesture.onDraggingEndE -= OnDraggingEnd;
-            Gesture.onTouchDownE -= OnTouchDown;
-            Gesture.onMouse1DownE -= OnMouse1Down;
-            Gesture.onTouchUpE -= OnTouchUp;
-            Gesture.onMouse1UpE -= OnMouse1Up;
-        } else {
-            Gesture.onDraggingE -= OnDragging;
-            Gesture.onDraggingEndE -= OnDraggingEnd;
-            Gesture.onTouchDownE -= OnTouchDown;
-            Gesture.onMouse1DownE -= OnMouse1Down;
-            Gesture.onTouchUpE -= OnTouchUp;
-            Gesture.onMouse1UpE -= OnMouse1Up;
-        }
+        RemoveGestureHandlers();
+    }
+
+    private void RemoveGestureHandlers()
+    {
+        Gesture.onDraggingE -= OnDragging;
+        Gesture.onDraggingEndE -= OnDraggingEnd;
+        Gesture.onTouchDownE -= OnTouchDown;
+        Gesture.onMouse1DownE -= OnMouse1Down;
+        Gesture.onTouchUpE -= OnTouchUp;
+        Gesture.onMouse1UpE -= OnMouse1Up;
     }
 
     //------------------------------
