@@ -181,30 +181,16 @@ public class PartyDeviceTests : IClassFixture<ServerFixture>
 	[Fact]
 	public void A_party_edited_in_the_unit_select_is_sent_when_the_user_leaves_it_and_is_the_party_after_a_restart()
 	{
-		Assert.True(server.NewUser("party-edit"));
-		DRDataParty party = DRDataManager.Instance.UnitManager.PlayerMainParty;
-		Assert.Equal(2, party.PlayerUnitList.Count);
-		DRDataPlayerUnitInstance drawn = DRDataManager.Instance.UnitManager.PlayerUnitOwnedDict.Values.Single(unit => !party.PlayerUnitList.Contains(unit));
-
-		// The formation top's party edit button, with the party in focus and the working copy of the parties that the formation top
-		// keeps.
-		DRFormationDataListUIUtility.SetUpUnitSelectUI(DRFormationDataListUIUtility.ListTypeID.Unit, DRFormationDataListUIUtility.UITypeID.PartyUnitSelect,
-			DRFormationDataListUIUtility.SelectTypeID.SoloParty, "FormationTopScene", "Formation_UnitSelect_Deck");
-		DRTemporaryGameData.SelectPartyUnitData.AllClear();
-		DRTemporaryGameData.SelectPartyUnitData.CachePartyListData();
-		DRTemporaryGameData.SelectPartyUnitData.FocusPartyData = party;
-
-		// the core object's sound and bundle loader (the cards' taps and icons)
-		SysGame.Sound = new GameObject("SysSound").AddComponent<SysSound>();
-		SysGame.Bundle = new GameObject("SysBundle").AddComponent<SysBundle>();
 		var exceptions = new List<string>();
 		Application.RegisterLogCallback((message, stack, type) => { if (type == LogType.Exception) exceptions.Add(message); });
+		DRDataParty party;
+		DRDataPlayerUnitInstance drawn;
 		try
 		{
-			CommonUI();
-			DRUnitSelectUIManager screen = null;
-			SceneManager("UnitSelectSceneRoot", root => screen = UnitSelect(root));
-			EngineHost.Run(300, () => DRSceneTransCtrl.Inst.NowSceneName == "UnitSelectScene" && !DRFadeUtility.CheckEnableFadeCollision());
+			DRUnitSelectUIManager screen = OpenPartyEdit("party-edit");
+			party = DRDataManager.Instance.UnitManager.PlayerMainParty;
+			Assert.Equal(2, party.PlayerUnitList.Count);
+			drawn = DRDataManager.Instance.UnitManager.PlayerUnitOwnedDict.Values.Single(unit => !party.PlayerUnitList.Contains(unit));
 
 			// a tap on the party page's empty third place, then the drawn unit's card in the list (copied from the card group prefab,
 			// tapped through its own button) and the third place, which takes it
