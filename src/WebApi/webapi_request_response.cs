@@ -369,7 +369,9 @@ namespace WebApi
 					DRTemporaryGameData.SportsDayRankingData.border_totalcount = 0;
 				}
 			} catch (Exception) {
-				DRTemporaryGameData.SportsDayRankingData.totalpoint = 0;
+				DRTemporaryGameData.SportsDayRankingData.username = string.Empty;
+				DRTemporaryGameData.SportsDayRankingData.point = 0;
+				DRTemporaryGameData.SportsDayRankingData.percentage = string.Empty;
 			}
 		}
 	}
