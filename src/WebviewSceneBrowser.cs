@@ -55,6 +55,7 @@ public class WebviewSceneBrowser : MonoBehaviour
 	public void Close()
 	{
 		URL = null;
+		StopTimeout();
 		DestroyWebViewPlugin();
 	}
 
