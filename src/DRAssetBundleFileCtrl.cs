@@ -275,26 +275,26 @@ public class DRAssetBundleFileCtrl : MonoBehaviour
         {
             foreach (string key in newData.Keys)
             {
-                bool flg = false;
-                string obj = newData[key] as string;
+                bool isChanged = false;
+                string newValue = newData[key] as string;
 
                 object outValue = null;
                 if( oldData.TryGetValue(key,out outValue) )
                 {
-                    string objOld = outValue as string;
-                    if( 0 != String.Compare(objOld,obj))
+                    string oldValue = outValue as string;
+                    if( 0 != String.Compare(oldValue,newValue))
                     {
-                        flg = true;
+                        isChanged = true;
                     }
                 }
                 else
                 {
-                    flg = true;
+                    isChanged = true;
                 }
 
-                if(flg)
+                if(isChanged)
                 {
-                    retData.Add(key, obj);
+                    retData.Add(key, newValue);
                 }
              }
 
