@@ -299,33 +299,33 @@ public class DRBackgroundMove : MonoBehaviour
     /// <summary>
     /// 最前面にある背景の設定
     /// </summary>
-    /// <param name="obj">背景</param>
-    public void SetFrontBg(GameObject obj)
+    /// <param name="bg">背景</param>
+    public void SetFrontBg(GameObject bg)
     {
-        RefBgArray[0] = obj;
+        RefBgArray[0] = bg;
         // The Transform is cached so BgLoop does not look it up every frame. All three setters
         // must run before any move starts.
-        BgTrans[0] = obj.transform;
+        BgTrans[0] = bg.transform;
     }
 
     /// <summary>
     /// デッドライン位置にある背景の設定
     /// </summary>
-    /// <param name="obj">背景</param>
-    public void SetCenterBg(GameObject obj)
+    /// <param name="bg">背景</param>
+    public void SetCenterBg(GameObject bg)
     {
-        RefBgArray[1] = obj;
-        BgTrans[1] = obj.transform;
+        RefBgArray[1] = bg;
+        BgTrans[1] = bg.transform;
     }
 
     /// <summary>
     /// 最背面にある背景の設定
     /// </summary>
-    /// <param name="obj">背景</param>
-    public void SetBackBg(GameObject obj)
+    /// <param name="bg">背景</param>
+    public void SetBackBg(GameObject bg)
     {
-        RefBgArray[2] = obj;
-        BgTrans[2] = obj.transform;
+        RefBgArray[2] = bg;
+        BgTrans[2] = bg.transform;
     }
 
     /// <summary>
