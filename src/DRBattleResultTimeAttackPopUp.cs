@@ -59,13 +59,13 @@ public class DRBattleResultTimeAttackPopUp : DRPopUpWindowBase {
     //=========================================================//
     // ■ Y座標のみ編集する.
     //=========================================================//
-    private void SetPosY(GameObject obj, float y) {
+    private void SetPosY(GameObject target, float y) {
         // Only the Y position changes; X is kept and Z ends up 0 through the Vector2 conversion.
-        Vector2 pos = obj.transform.localPosition;
+        Vector2 pos = target.transform.localPosition;
 
         pos.y = y;
 
-        obj.transform.localPosition = pos;
+        target.transform.localPosition = pos;
     }
 
     //=========================================================//
