@@ -19,10 +19,10 @@ public static class DRBackgroundUIUtility
 		{
 			if (Manager == null)
 			{
-				GameObject obj = GameObject.Find(GameObjectName);
-				if (obj != null)
+				GameObject managerObject = GameObject.Find(GameObjectName);
+				if (managerObject != null)
 				{
-					Manager = obj.GetComponent<DRBackgroundUIManager>();
+					Manager = managerObject.GetComponent<DRBackgroundUIManager>();
 				}
 			}
 
