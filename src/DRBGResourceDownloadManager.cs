@@ -14,9 +14,9 @@ public class DRBGResourceDownloadManager : MonoBehaviour
 		{
 			if (_instance == null)
 			{
-				GameObject obj = new GameObject("DRBGResourceDownloadManager");
-				DontDestroyOnLoad(obj);
-				_instance = obj.AddComponent<DRBGResourceDownloadManager>();
+				GameObject managerObject = new GameObject("DRBGResourceDownloadManager");
+				DontDestroyOnLoad(managerObject);
+				_instance = managerObject.AddComponent<DRBGResourceDownloadManager>();
 			}
 			return _instance;
 		}
