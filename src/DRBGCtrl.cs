@@ -350,14 +350,14 @@ public class DRBGCtrl : MonoBehaviour
 	/// <summary>
 	/// 演出用BG作成
 	/// </summary>
-	public void CreateCoverBG(GameObject obj)
+	public void CreateCoverBG(GameObject parent)
 	{
 		if (BgObj[(int)BgObjType.BgObjType_Demo] != null)
 			return;
 
 		// Reuses the ID that ChangeBG last wrote into BgAssetPath, so ChangeBG must have run
 		// first.
-		BgObj[(int)BgObjType.BgObjType_Demo] = DRUtility.AsyncLoadAssetBundle(DRConstant.DetailedAssetBundleType.PrefDemoBG, BgAssetPath, obj.transform, null);
+		BgObj[(int)BgObjType.BgObjType_Demo] = DRUtility.AsyncLoadAssetBundle(DRConstant.DetailedAssetBundleType.PrefDemoBG, BgAssetPath, parent.transform, null);
 	}
 
 	/// <summary>
