@@ -95,10 +95,10 @@ public static class DRCommunicationManager
 			return null;
 		}
 
-		GameObject obj = new GameObject(ctrlType.Name);
-		GameObject.DontDestroyOnLoad(obj);
+		GameObject ctrlObject = new GameObject(ctrlType.Name);
+		GameObject.DontDestroyOnLoad(ctrlObject);
 
-		NetworkBase ctrl = obj.AddComponent(ctrlType) as NetworkBase;
+		NetworkBase ctrl = ctrlObject.AddComponent(ctrlType) as NetworkBase;
 		ctrl.Type = type;
 		ctrl.IgnoreCommunincationWaitPopUp = ignoreWaitPopUp;
 		ctrl.IgnoreCloseSuccessCommunincationPopUp = ignoreCloseSuccessPopUp;
