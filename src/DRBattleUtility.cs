@@ -542,9 +542,9 @@ public class DRBattleUtility : MonoBehaviour
 	{
 	}
 	
-	private void DestroyCameraAnimComp(GameObject obj)
+	private void DestroyCameraAnimComp(GameObject cameraObj)
 	{
-		var animComp = obj.GetComponent<DRCameraAnimCtrl>();
+		var animComp = cameraObj.GetComponent<DRCameraAnimCtrl>();
 		if (animComp != null) {
 			Object.Destroy(animComp);
 			animComp = null;
