@@ -46,11 +46,11 @@ public class DRChargeCtrl : DRShotCtrl {
 
 	// ゲームオブジェクトの作成
 	GameObject CreateChargeObject() {
-		GameObject obj = new GameObject("Shot");
-		obj.transform.parent = DRBattleUtility.Inst.RefShotParentTrans;
-		obj.layer = DRBattleUtility.Inst.RefShotParentTrans.gameObject.layer;
-		obj.transform.localPosition = PlayerCtrl.PlayerObjTrans.localPosition;
-		return obj;
+		GameObject chargeObject = new GameObject("Shot");
+		chargeObject.transform.parent = DRBattleUtility.Inst.RefShotParentTrans;
+		chargeObject.layer = DRBattleUtility.Inst.RefShotParentTrans.gameObject.layer;
+		chargeObject.transform.localPosition = PlayerCtrl.PlayerObjTrans.localPosition;
+		return chargeObject;
 	}
 	
 	// チャージの作成	
@@ -155,17 +155,17 @@ public class DRChargeCtrl : DRShotCtrl {
 		for( int i = 0; i < gunDataList.Count; ++i ) {
 
 			//1.ゲームオブジェクトの作成
-			GameObject obj = new GameObject("Shot");
-			obj.transform.parent = DRBattleUtility.Inst.RefShotParentTrans;
+			GameObject shotObject = new GameObject("Shot");
+			shotObject.transform.parent = DRBattleUtility.Inst.RefShotParentTrans;
 
 			DRData.DRDataGun gunDataNow = gunDataList[i];
 			Vector3 localPosition = DRBattleUtility.Inst.CalcCharacterShootPosition( PlayerCtrl, gunDataNow );
 			// Shots spawn at the shared battle shot height regardless of the computed firing
 			// position's y.
 			localPosition.y = DRConstant.BattleShotHeight;
-			obj.transform.localPosition = localPosition;
+			shotObject.transform.localPosition = localPosition;
 
-			DRPlayerNormalShot playerShot = obj.AddComponent<DRPlayerNormalShot>();
+			DRPlayerNormalShot playerShot = shotObject.AddComponent<DRPlayerNormalShot>();
 			playerShot.Init(PlayerCtrl, gunDataNow);
 			playerShot.IsNormalShot = false;
 
