@@ -44,22 +44,22 @@ public class DRComboShotCtrl : DRShotCtrl {
 		SpawnMuzzleFire();
 
 		//ゲームオブジェクトを作る
-		GameObject obj = new GameObject("Shot");
-		obj.transform.parent = DRBattleUtility.Inst.RefShotParentTrans;
-		obj.layer = DRBattleUtility.Inst.RefShotParentTrans.gameObject.layer;
+		GameObject shotObject = new GameObject("Shot");
+		shotObject.transform.parent = DRBattleUtility.Inst.RefShotParentTrans;
+		shotObject.layer = DRBattleUtility.Inst.RefShotParentTrans.gameObject.layer;
 
 		//弾のスクリプトをつける
-		DRPlayerComboShot shot = obj.AddComponent<DRPlayerComboShot>();
+		DRPlayerComboShot shot = shotObject.AddComponent<DRPlayerComboShot>();
 
 		shot.Init(OwnerCtrl, ShotData);
 
 		//オブジェクトの初期座標。発射座標から動かないオブジェクトとする。
 		Vector3 pos = OwnerCtrl.PlayerObjTrans.localPosition;
 		Vector3 localPosition = new Vector3(pos.x, DRConstant.BattleShotHeight, pos.z);
-		obj.transform.localPosition = localPosition;
+		shotObject.transform.localPosition = localPosition;
 		
 		//SE
-		PlayShotSE(obj);
+		PlayShotSE(shotObject);
 
 		// Animation
 		OwnerCtrl.AnimCtrl.PlayAnim(DRConstant.AnimType.Shot, false);
@@ -72,8 +72,8 @@ public class DRComboShotCtrl : DRShotCtrl {
 	}
 
 	//SEを鳴らす
-	void PlayShotSE(GameObject ShortObj) {
-		SysGame.Sound.PlaySE( "SE_Btl_ComboShot_Fire", ShortObj );
+	void PlayShotSE(GameObject shotObj) {
+		SysGame.Sound.PlaySE( "SE_Btl_ComboShot_Fire", shotObj );
 	}
 
 	//銃口のエフェクト表示
