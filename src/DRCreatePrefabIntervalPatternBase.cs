@@ -47,24 +47,24 @@ public class DRCreatePrefabIntervalPatternBase : DRObserverSyncComponentBase<Gam
 
         for (int i = 0; i < count; i++)
         {
-            GameObject obj = DRUtility.Instantiate(refContent, refParent);
-            SetPosition(obj, i, count);
-            createdObjectList.Add(obj);
+            GameObject copy = DRUtility.Instantiate(refContent, refParent);
+            SetPosition(copy, i, count);
+            createdObjectList.Add(copy);
         }
     }
 
-    private void SetPosition(GameObject obj, int i, int imax)
+    private void SetPosition(GameObject copy, int i, int imax)
     {
         if (pivot == UIWidget.Pivot.Left)
         {
-            obj.transform.localPosition = interval * i;
+            copy.transform.localPosition = interval * i;
         }
         else if (pivot == UIWidget.Pivot.Center)
         {
             // Center shifts only x so the row centers on the origin, e.g. interval.x 10 and 3
             // items give −10, 0, 10.
-            float ansA = -(interval.x * (imax - 1) / 2.0f);
-            obj.transform.localPosition = new Vector3(ansA + interval.x * i, interval.y * i, interval.z * i);
+            float startX = -(interval.x * (imax - 1) / 2.0f);
+            copy.transform.localPosition = new Vector3(startX + interval.x * i, interval.y * i, interval.z * i);
         }
     }
 }
