@@ -55,38 +55,38 @@ namespace DRData
 					query.Read ();
 
 					string json = (query.IsDBNull (intColumn)==true	) ? null : query.GetString (intColumn);
-					JSONObject obj = (json == null) ? null : JSONObject.Parse (json);
+					JSONObject flyingAttackJson = (json == null) ? null : JSONObject.Parse (json);
 					
-					if(obj != null)
+					if(flyingAttackJson != null)
 					{
-						ElevationAngle = Mathf.PI * ((float)obj.GetNumber("elevation_angle") / 1000.0f) / 180.0f;
-						CenterPoint = new Vector2 (BaseX, (float)obj.GetNumber("center_z") / 1000.0f);
-						Destination = new Vector3 (BaseX, (float)obj.GetNumber("max_y") / 1000.0f ,(float)obj.GetNumber("dest_z") / 1000.0f);
-						IsFree			= obj.ContainsKey("free")		? obj.GetBoolean("free")          : false;
-						IsSpin			= obj.GetBoolean("spin");
-						SpinAnglePerSec = (float)obj.GetNumber("spin_angle");
-						StraightTime = (float)obj.GetNumber("straight_time") / 1000.0f; 
-						TimeForMovingForward 	= (float)obj.GetNumber("time") / 1000.0f; 
-						IsFixed					= obj.ContainsKey("fixed")		? obj.GetBoolean("fixed")         : false;
-						IsInjured				= obj.ContainsKey("injured")	? obj.GetBoolean("injured")       : false;
-						IsUnison				= obj.ContainsKey("unison")		? obj.GetBoolean("unison")        : false;
+						ElevationAngle = Mathf.PI * ((float)flyingAttackJson.GetNumber("elevation_angle") / 1000.0f) / 180.0f;
+						CenterPoint = new Vector2 (BaseX, (float)flyingAttackJson.GetNumber("center_z") / 1000.0f);
+						Destination = new Vector3 (BaseX, (float)flyingAttackJson.GetNumber("max_y") / 1000.0f ,(float)flyingAttackJson.GetNumber("dest_z") / 1000.0f);
+						IsFree			= flyingAttackJson.ContainsKey("free")		? flyingAttackJson.GetBoolean("free")          : false;
+						IsSpin			= flyingAttackJson.GetBoolean("spin");
+						SpinAnglePerSec = (float)flyingAttackJson.GetNumber("spin_angle");
+						StraightTime = (float)flyingAttackJson.GetNumber("straight_time") / 1000.0f; 
+						TimeForMovingForward 	= (float)flyingAttackJson.GetNumber("time") / 1000.0f; 
+						IsFixed					= flyingAttackJson.ContainsKey("fixed")		? flyingAttackJson.GetBoolean("fixed")         : false;
+						IsInjured				= flyingAttackJson.ContainsKey("injured")	? flyingAttackJson.GetBoolean("injured")       : false;
+						IsUnison				= flyingAttackJson.ContainsKey("unison")		? flyingAttackJson.GetBoolean("unison")        : false;
 
-						JSONArray start			= obj.ContainsKey("start_pos")  ? obj.GetArray("start_pos")		  : null;
+						JSONArray start			= flyingAttackJson.ContainsKey("start_pos")  ? flyingAttackJson.GetArray("start_pos")		  : null;
 						if(start != null) {
 							StartPosition = new Vector3( (float)(start[0].Number / 1000.0) , (float)(start[1].Number / 1000.0), (float)(start[2].Number / 1000.0));
 						}
 						
-						JSONArray dst			= obj.ContainsKey("dst_pos")	? obj.GetArray("dst_pos")		  : null;
+						JSONArray dst			= flyingAttackJson.ContainsKey("dst_pos")	? flyingAttackJson.GetArray("dst_pos")		  : null;
 						if(dst != null) {
 							DstPosition = new Vector3( (float)(dst[0].Number / 1000.0) , (float)(dst[1].Number / 1000.0), (float)(dst[2].Number / 1000.0));
 						}
 
-						JSONArray end			= obj.ContainsKey("end_pos")	? obj.GetArray("end_pos")		  : null;
+						JSONArray end			= flyingAttackJson.ContainsKey("end_pos")	? flyingAttackJson.GetArray("end_pos")		  : null;
 						if(end != null) {
 							EndPosition = new Vector3( (float)(end[0].Number / 1000.0) , (float)(end[1].Number / 1000.0), (float)(end[2].Number / 1000.0));
 						}
-						EntrySpeed				= obj.ContainsKey("entry_speed") ? (float)obj.GetNumber("entry_speed")/ 1000.0f : 0.0f;
-						BackSpeed				= obj.ContainsKey("back_speed")  ? (float)obj.GetNumber("back_speed") / 1000.0f : 0.0f;
+						EntrySpeed				= flyingAttackJson.ContainsKey("entry_speed") ? (float)flyingAttackJson.GetNumber("entry_speed")/ 1000.0f : 0.0f;
+						BackSpeed				= flyingAttackJson.ContainsKey("back_speed")  ? (float)flyingAttackJson.GetNumber("back_speed") / 1000.0f : 0.0f;
 						KorinMode				= StartPosition != null;
 
 					}
