@@ -110,7 +110,7 @@ public class DRClearCountRewardConditionPopUp : DRVariablePopUpList
 		// needs an entry for every variant.
 		RefClearCountLabelTransform.localPosition = new Vector3(RefClearCountLabelTransform.localPosition.x, ClearCountLabelHeightList[VariableIndex], RefClearCountLabelTransform.localPosition.z);
 		RefTitleSpriteObj.transform.localPosition = new Vector3(RefTitleSpriteTransform.localPosition.x, TitleLabelHeightList[VariableIndex], RefTitleSpriteTransform.localPosition.z);
-		RefClearCountLabel.text = string.Format((string)Localization.Get("QuestData_ClearNum_NowCount"), (object)QuestData.ClearCount.ToString());
+		RefClearCountLabel.text = string.Format(Localization.Get("QuestData_ClearNum_NowCount"), QuestData.ClearCount.ToString());
 	}
 
 	private void CreateRewardItemData()
@@ -131,7 +131,7 @@ public class DRClearCountRewardConditionPopUp : DRVariablePopUpList
 	/// </summary>
 	private void CreateQuestRewardItemData()
 	{
-		Transform transform = null;
+		Transform itemTransform = null;
 		float startWidth = GetStartWidth();
 		float posX = startWidth;
 		float startHeight = GetStartHeight();
@@ -152,10 +152,10 @@ public class DRClearCountRewardConditionPopUp : DRVariablePopUpList
 				startHeight -= DataHeight;
 				columnCount = 0;
 			}
-			transform = ListItemPoolData.Spawn(RefListItemTransform);
-			transform.localPosition = new Vector3(posX, startHeight, 0f);
-			transform.localScale = Vector3.one;
-			DRCountUpRewardItemData component = transform.gameObject.GetComponent<DRCountUpRewardItemData>();
+			itemTransform = ListItemPoolData.Spawn(RefListItemTransform);
+			itemTransform.localPosition = new Vector3(posX, startHeight, 0f);
+			itemTransform.localScale = Vector3.one;
+			DRCountUpRewardItemData itemData = itemTransform.gameObject.GetComponent<DRCountUpRewardItemData>();
 			bool isStamp = false;
 			bool isAchieved = false;
 			// A looping reward counts as in-loop only once its base clear count has been reached.
@@ -171,7 +171,7 @@ public class DRClearCountRewardConditionPopUp : DRVariablePopUpList
 				scrollIndex = i;
 				// Only the first reward of each set is named in the message; an empty RewardList
 				// would throw here.
-				naviMessage = ((!inLoop) ? string.Format(Localization.Get("QuestData_ClearNum_NextReward"), (object)DRCommonUIUtility.GetRewardDataName(QuestData.QuestClearCountRewardList[i].RewardSet.RewardList[0])) : string.Format(Localization.Get("QuestData_ClearNum_LoopReward"), (object)QuestData.QuestClearCountRewardList[i].ClearCount.ToString(), (object)QuestData.QuestClearCountRewardList[i].LoopPoints.ToString(), (object)DRCommonUIUtility.GetRewardDataName(QuestData.QuestClearCountRewardList[i].RewardSet.RewardList[0])));
+				naviMessage = ((!inLoop) ? string.Format(Localization.Get("QuestData_ClearNum_NextReward"), DRCommonUIUtility.GetRewardDataName(QuestData.QuestClearCountRewardList[i].RewardSet.RewardList[0])) : string.Format(Localization.Get("QuestData_ClearNum_LoopReward"), QuestData.QuestClearCountRewardList[i].ClearCount.ToString(), QuestData.QuestClearCountRewardList[i].LoopPoints.ToString(), DRCommonUIUtility.GetRewardDataName(QuestData.QuestClearCountRewardList[i].RewardSet.RewardList[0])));
 				RefNaviMessageLabel.text = naviMessage;
 			}
 			else
@@ -183,12 +183,12 @@ public class DRClearCountRewardConditionPopUp : DRVariablePopUpList
 					isNextFound = true;
 					isAchieved = true;
 					scrollIndex = i;
-					RefNaviMessageLabel.text = string.Format(Localization.Get("QuestData_ClearNum_NextReward"), (object)DRCommonUIUtility.GetRewardDataName(QuestData.QuestClearCountRewardList[i].RewardSet.RewardList[0]));
+					RefNaviMessageLabel.text = string.Format(Localization.Get("QuestData_ClearNum_NextReward"), DRCommonUIUtility.GetRewardDataName(QuestData.QuestClearCountRewardList[i].RewardSet.RewardList[0]));
 				}
 			}
-			component.SettingItemData(QuestData.QuestClearCountRewardList[i], isStamp, isAchieved, inLoop);
-			component.SettingLayer(PopUpPriorityLevel);
-			ClearCountRewardItemDataList.Add(component);
+			itemData.SettingItemData(QuestData.QuestClearCountRewardList[i], isStamp, isAchieved, inLoop);
+			itemData.SettingLayer(PopUpPriorityLevel);
+			ClearCountRewardItemDataList.Add(itemData);
 			posX += DataWidth;
 			// isAchieved is reset for the next item, although it is declared again inside the
 			// loop.
@@ -210,7 +210,7 @@ public class DRClearCountRewardConditionPopUp : DRVariablePopUpList
 	/// </summary>
 	private void CreateResultRewardItemData()
 	{
-		Transform transform = null;
+		Transform itemTransform = null;
 		float startWidth = GetStartWidth();
 		float posX = startWidth;
 		float startHeight = GetStartHeight();
@@ -225,10 +225,10 @@ public class DRClearCountRewardConditionPopUp : DRVariablePopUpList
 				startHeight -= DataHeight;
 				columnCount = 0;
 			}
-			transform = ListItemPoolData.Spawn(RefListItemTransform);
-			transform.localPosition = new Vector3(posX, startHeight, 0f);
-			transform.localScale = Vector3.one;
-			DRCountUpRewardItemData component = transform.gameObject.GetComponent<DRCountUpRewardItemData>();
+			itemTransform = ListItemPoolData.Spawn(RefListItemTransform);
+			itemTransform.localPosition = new Vector3(posX, startHeight, 0f);
+			itemTransform.localScale = Vector3.one;
+			DRCountUpRewardItemData itemData = itemTransform.gameObject.GetComponent<DRCountUpRewardItemData>();
 			bool isStamp = QuestData.ClearCount >= QuestData.QuestClearCountRewardList[i].ClearCount;
 			// Exact equality means only the reward whose threshold equals the current count counts
 			// as just earned.
@@ -239,10 +239,10 @@ public class DRClearCountRewardConditionPopUp : DRVariablePopUpList
 			{
 				isAchieved = true;
 			}
-			component.SettingResultItemData(QuestData.QuestClearCountRewardList[i], isStamp, isAchieved, delay);
+			itemData.SettingResultItemData(QuestData.QuestClearCountRewardList[i], isStamp, isAchieved, delay);
 			if (isAchieved)
 			{
-				RefNaviMessageLabel.text = string.Format(Localization.Get("Result_Clear_Count_Reward"), (object)QuestData.ClearCount, (object)DRCommonUIUtility.GetRewardDataName(QuestData.QuestClearCountRewardList[i].RewardSet.RewardList[0]));
+				RefNaviMessageLabel.text = string.Format(Localization.Get("Result_Clear_Count_Reward"), QuestData.ClearCount, DRCommonUIUtility.GetRewardDataName(QuestData.QuestClearCountRewardList[i].RewardSet.RewardList[0]));
 				if (QuestData.QuestClearCountRewardList[i].RewardSet.RewardList[0].Type == DRData.ERewardType.Ticket)
 				{
 					// Getting a ticket reward resets the saved ticket check flag to 0.
@@ -252,7 +252,7 @@ public class DRClearCountRewardConditionPopUp : DRVariablePopUpList
 				// message.
 				scrollIndex = i;
 			}
-			ClearCountRewardItemDataList.Add(component);
+			ClearCountRewardItemDataList.Add(itemData);
 			posX += DataWidth;
 			columnCount++;
 		}
@@ -260,7 +260,7 @@ public class DRClearCountRewardConditionPopUp : DRVariablePopUpList
 		// loop above set.
 		if (QuestData.IsAchievedInClearCountLoop)
 		{
-			RefNaviMessageLabel.text = string.Format(Localization.Get("Result_Clear_Count_Reward"), (object)QuestData.ClearCount, (object)DRCommonUIUtility.GetRewardDataName(QuestData.LastClearCountReward.RewardSet.RewardList[0]));
+			RefNaviMessageLabel.text = string.Format(Localization.Get("Result_Clear_Count_Reward"), QuestData.ClearCount, DRCommonUIUtility.GetRewardDataName(QuestData.LastClearCountReward.RewardSet.RewardList[0]));
 		}
 		DRScrollTweener.Scroll(scrollIndex, ListItemNum, WidthLimitCount, HeightLimitCount, RefScrollView.verticalScrollBar.GetComponent<TweenSlider>(), true);
 	}
