@@ -115,7 +115,7 @@ public class DRClearTimeRewardConditionPopUp : DRVariablePopUpList
 
 	private void CreateQuestRewardItemData()
 	{
-		Transform transform = null;
+		Transform itemTransform = null;
 		float startWidth = GetStartWidth();
 		float posX = startWidth;
 		float startHeight = GetStartHeight();
@@ -124,7 +124,7 @@ public class DRClearTimeRewardConditionPopUp : DRVariablePopUpList
 		// The record shows to 4 places here but to 0 on the item labels and in the results
 		// message.
 		string bestRecordStr = DRCommonUIUtility.GetConvertedRecordStr(QuestData.BestRecord, 4);
-		RefNaviMessageLabel.text = string.Format(Localization.Get("QuestData_ClearTime_CurrentBestRecord"), (object)bestRecordStr);
+		RefNaviMessageLabel.text = string.Format(Localization.Get("QuestData_ClearTime_CurrentBestRecord"), bestRecordStr);
 		// With no reward received yet, the start message replaces the best-record message.
 		if (QuestData.ReceivedBestRecordRewardIds.Count == 0)
 		{
@@ -138,16 +138,16 @@ public class DRClearTimeRewardConditionPopUp : DRVariablePopUpList
 				startHeight -= DataHeight;
 				columnCount = 0;
 			}
-			transform = ListItemPoolData.Spawn(RefListItemTransform);
-			transform.localPosition = new Vector3(posX, startHeight, 0f);
-			transform.localScale = Vector3.one;
-			DRCountUpRewardItemData component = transform.gameObject.GetComponent<DRCountUpRewardItemData>();
+			itemTransform = ListItemPoolData.Spawn(RefListItemTransform);
+			itemTransform.localPosition = new Vector3(posX, startHeight, 0f);
+			itemTransform.localScale = Vector3.one;
+			DRCountUpRewardItemData itemData = itemTransform.gameObject.GetComponent<DRCountUpRewardItemData>();
 			// Stamped when this reward's ID is among the received IDs; the check is linear per
 			// item.
 			bool isStamp = QuestData.ReceivedBestRecordRewardIds.Any((long x) => x == QuestData.QuestClearTimeRewardList[i].ID);
-			component.SettingItemData(QuestData.QuestClearTimeRewardList[i], isStamp);
-			component.SettingLayer(PopUpPriorityLevel);
-			ClearRewardItemDataList.Add(component);
+			itemData.SettingItemData(QuestData.QuestClearTimeRewardList[i], isStamp);
+			itemData.SettingLayer(PopUpPriorityLevel);
+			ClearRewardItemDataList.Add(itemData);
 			posX += DataWidth;
 			columnCount++;
 		}
@@ -163,7 +163,7 @@ public class DRClearTimeRewardConditionPopUp : DRVariablePopUpList
 
 	private void CreateResultRewardItemData()
 	{
-		Transform transform = null;
+		Transform itemTransform = null;
 		float startWidth = GetStartWidth();
 		float posX = startWidth;
 		float startHeight = GetStartHeight();
@@ -183,26 +183,26 @@ public class DRClearTimeRewardConditionPopUp : DRVariablePopUpList
 				startHeight -= DataHeight;
 				columnCount = 0;
 			}
-			transform = ListItemPoolData.Spawn(RefListItemTransform);
-			transform.localPosition = new Vector3(posX, startHeight, 0f);
-			transform.localScale = Vector3.one;
-			DRCountUpRewardItemData component = transform.gameObject.GetComponent<DRCountUpRewardItemData>();
+			itemTransform = ListItemPoolData.Spawn(RefListItemTransform);
+			itemTransform.localPosition = new Vector3(posX, startHeight, 0f);
+			itemTransform.localScale = Vector3.one;
+			DRCountUpRewardItemData itemData = itemTransform.gameObject.GetComponent<DRCountUpRewardItemData>();
 			bool isStamp = QuestData.ReceivedBestRecordRewardIds.Any((long x) => x == QuestData.QuestClearTimeRewardList[i].ID);
 			bool isAchieved = QuestData.QuestClearTimeRewardList[i].ID == latestReward.ID;
 			// A longer stamp delay when scrolling, matching the clear-count pop-up.
 			float delay = (!IsEnableScroll) ? 1.2f : 2.6f;
-			component.SettingResultItemData(QuestData.QuestClearTimeRewardList[i], isStamp, isAchieved, delay);
+			itemData.SettingResultItemData(QuestData.QuestClearTimeRewardList[i], isStamp, isAchieved, delay);
 			if (isAchieved)
 			{
 				string convertedRecordStr = DRCommonUIUtility.GetConvertedRecordStr(latestReward.BottomBestRecord, 0);
-				RefNaviMessageLabel.text = string.Format(Localization.Get("Result_Clear_Time_Reward"), (object)convertedRecordStr, (object)DRCommonUIUtility.GetRewardDataName(QuestData.QuestClearTimeRewardList[i].RewardSet.RewardList[0]));
+				RefNaviMessageLabel.text = string.Format(Localization.Get("Result_Clear_Time_Reward"), convertedRecordStr, DRCommonUIUtility.GetRewardDataName(QuestData.QuestClearTimeRewardList[i].RewardSet.RewardList[0]));
 				if (QuestData.QuestClearTimeRewardList[i].RewardSet.RewardList[0].Type == DRData.ERewardType.Ticket)
 				{
 					DRPlayerPrefs.SetInt(DRCommonUIUtility.TicketGetCheckSaveKey, 0);
 				}
 				scrollIndex = i;
 			}
-			ClearRewardItemDataList.Add(component);
+			ClearRewardItemDataList.Add(itemData);
 			posX += DataWidth;
 			columnCount++;
 		}
