@@ -39,7 +39,7 @@ public class DRCountUpRewardItemData : MonoBehaviour
 		SpecialPointRewardData = specialPointRewardData;
 		RewardData = SpecialPointRewardData.RewardSet.RewardList[0];
 		string key = (!SpecialPointRewardData.IsLooping) ? "QuestData_SpecialPoint_Point" : "QuestData_SpecialPoint_Point_Loop";
-		string cntStr = string.Format(Localization.Get(key), (object)SpecialPointRewardData.Points.ToString());
+		string cntStr = string.Format(Localization.Get(key), SpecialPointRewardData.Points.ToString());
 		SettingStateData(isStamp, isNext, false, cntStr, inLoop);
 	}
 
@@ -58,7 +58,7 @@ public class DRCountUpRewardItemData : MonoBehaviour
 		ClearCountRewardData = clearCountRewardData;
 		RewardData = ClearCountRewardData.RewardSet.RewardList[0];
 		string key = (!ClearCountRewardData.IsLooping) ? "QuestData_ClearNum_Count" : "QuestData_ClearNum_Count_Loop";
-		string cntStr = string.Format(Localization.Get(key), (object)ClearCountRewardData.ClearCount.ToString());
+		string cntStr = string.Format(Localization.Get(key), ClearCountRewardData.ClearCount.ToString());
 		SettingStateData(isStamp, isNext, false, cntStr, inLoop);
 	}
 
@@ -91,7 +91,7 @@ public class DRCountUpRewardItemData : MonoBehaviour
 			RefStampTweenAlpha.Play(true);
 		}
 		string key = (!ClearCountRewardData.IsLooping) ? "QuestData_ClearNum_Count" : "QuestData_ClearNum_Count_Loop";
-		string cntStr = string.Format(Localization.Get(key), (object)ClearCountRewardData.ClearCount.ToString());
+		string cntStr = string.Format(Localization.Get(key), ClearCountRewardData.ClearCount.ToString());
 		// Only clear-count results pass isAchieved to the achieved object; the time version always
 		// passes false.
 		SettingStateData(isStamp, false, isAchieved, cntStr);
@@ -104,7 +104,7 @@ public class DRCountUpRewardItemData : MonoBehaviour
 
 	public void OnRewardIconButtonClick()
 	{
-		GameObject gameObject = DRUtility.Instantiate(RefRewardNameListPopUpObj, base.gameObject.transform);
+		GameObject popUpObject = DRUtility.Instantiate(RefRewardNameListPopUpObj, base.gameObject.transform);
 		// The name list opens one priority level above this tile; Communication and other levels
 		// fall back to Game.
 		DRCommonPopUpUIBase.EPriorityLevel priorityLevel = DRCommonPopUpUIBase.EPriorityLevel.Game;
@@ -118,16 +118,16 @@ public class DRCountUpRewardItemData : MonoBehaviour
 			break;
 		}
 		DRPopUpOriginalBox.Settings settings = DRPopUpUtility.GetDefaultOriginalPopupSettings();
-		settings.Panel = gameObject.GetComponent<UIPanel>();
+		settings.Panel = popUpObject.GetComponent<UIPanel>();
 		settings.PriorityLevel = priorityLevel;
 		settings.CenterPanel = false;
 		// It is placed at a fixed offset and not centred on screen.
 		settings.Location = new Vector2(0f, 5f);
-		DRRewardNameListPopUp component = gameObject.GetComponent<DRRewardNameListPopUp>();
-		component.Settings = settings;
-		List<DRData.DRReward> list = new List<DRData.DRReward>();
-		list.Add(RewardData);
-		component.Initialize(list);
+		DRRewardNameListPopUp popUp = popUpObject.GetComponent<DRRewardNameListPopUp>();
+		popUp.Settings = settings;
+		List<DRData.DRReward> rewardList = new List<DRData.DRReward>();
+		rewardList.Add(RewardData);
+		popUp.Initialize(rewardList);
 		DRPopUpUtility.Add(settings);
 	}
 
@@ -137,13 +137,13 @@ public class DRCountUpRewardItemData : MonoBehaviour
 		RefNextObj.SetActive(isNext);
 		RefAchievedObj.SetActive(isAchieved);
 		RefClearNumLabel.text = valueMessage;
-		string text = (!inLoop) ? "Cmn_RankUp_Next" : "Cmn_RankUp_Loop";
-		UISprite component = RefNextObj.GetComponent<UISprite>();
+		string nextSpriteName = (!inLoop) ? "Cmn_RankUp_Next" : "Cmn_RankUp_Loop";
+		UISprite nextSprite = RefNextObj.GetComponent<UISprite>();
 		// The sprite is only assigned when it differs, which avoids setting NGUI sprites again for
 		// no change.
-		if (component.spriteName != text)
+		if (nextSprite.spriteName != nextSpriteName)
 		{
-			component.spriteName = text;
+			nextSprite.spriteName = nextSpriteName;
 		}
 		SettingIconData();
 	}
