@@ -1590,7 +1590,7 @@ public class DRCommonUIUtility
     {
         var presentBoxList = new List<DRDataPresent>(DRDataManager.Instance.EconomyManager.PresentBox.Values);
 
-        int num = 0;
+        int yellCount = 0;
 
         DRRewardItem rewardData = null;
         for (int i = 0; i < presentBoxList.Count; i++)
@@ -1608,10 +1608,10 @@ public class DRCommonUIUtility
                 continue;
             }
 
-            num++;
+            yellCount++;
         }
 
-        return num;
+        return yellCount;
     }
 
     public static int GetRestYellSendNum()
