@@ -1688,34 +1688,34 @@ public static class DRBattleResumeManager
     public class EnemyResumeData
     {
         /// <summary>
-        /// num only sets the starting list capacity. Entries are added later, so the lists begin
+        /// capacity only sets the starting list capacity. Entries are added later, so the lists begin
         /// empty.
         /// </summary>
-        public EnemyResumeData(int num)
+        public EnemyResumeData(int capacity)
         {
-            MyNumber = new List<int>(num);
-            Hp = new List<int>(num);
-            PosX = new List<float>(num);
-            PosZ = new List<float>(num);
-            AbilityID = new List<long>(num);
-            UseAbilityIndex = new List<int>(num);
-            LotAbilityIdArray = new List<long[]>(num);
-            LotPriorityArray = new List<int[]>(num);
-            LotCountArray = new List<int[]>(num);
-            IsBossHelper = new List<bool>(num);
+            MyNumber = new List<int>(capacity);
+            Hp = new List<int>(capacity);
+            PosX = new List<float>(capacity);
+            PosZ = new List<float>(capacity);
+            AbilityID = new List<long>(capacity);
+            UseAbilityIndex = new List<int>(capacity);
+            LotAbilityIdArray = new List<long[]>(capacity);
+            LotPriorityArray = new List<int[]>(capacity);
+            LotCountArray = new List<int[]>(capacity);
+            IsBossHelper = new List<bool>(capacity);
             IsActiveSupport = false;
             ActiveSupportEnemyHp = 0;
             ReserveSupportCount = 0;
-            EnemyShieldData = new List<EnemyShieldResumeData>(num);
-            EnemyShieldEffectData = new List<EnemyShieldEffectResumeData>(num);
-            EnemySkillData = new List<EnemySkillResumeData>(num);
+            EnemyShieldData = new List<EnemyShieldResumeData>(capacity);
+            EnemyShieldEffectData = new List<EnemyShieldEffectResumeData>(capacity);
+            EnemySkillData = new List<EnemySkillResumeData>(capacity);
             // -1 means no coop parent.
             CoopParentMyNumber = -1;
-            CoopMemberMyNumber = new List<int>(num);
+            CoopMemberMyNumber = new List<int>(capacity);
             IsSetFeverSkill = false;
             IsSetHelperEscapeSkill = false;
-            EnemyDefenseDownData = new List<EnemyDefenseDownResumeData>(num);
-            Element = new List<int>(num);
+            EnemyDefenseDownData = new List<EnemyDefenseDownResumeData>(capacity);
+            Element = new List<int>(capacity);
 
             PopEnemyResumeData = new DRPopEnemyResumeData();
         }
