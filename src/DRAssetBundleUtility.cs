@@ -1042,7 +1042,7 @@ public class DRAssetBundleUtility : MonoBehaviour
 
         // A fresh FileTexture is created for every new request. The real bundle is filled by
         // SysGame.Bundle.LoadTexture in TryLoadTexture.
-        LoadTextureData retLoadData2 = new LoadTextureData(DRConstant.RoughAssetBundleType.Texture, detailedType,
+        LoadTextureData newLoadData = new LoadTextureData(DRConstant.RoughAssetBundleType.Texture, detailedType,
             path, isPriority, new FileTexture(), nowUITex, nowMaterial, onLoadedCallBack);
 
         //削減用情報を作成する
@@ -1051,18 +1051,18 @@ public class DRAssetBundleUtility : MonoBehaviour
         {
             if (LoadedOrLoadingUITexDictionary.ContainsKey(nowUITex) == false)
             {
-                LoadedOrLoadingUITexDictionary.Add(nowUITex, new LoadDataTextureForReduction(retLoadData2, nowUITex));
+                LoadedOrLoadingUITexDictionary.Add(nowUITex, new LoadDataTextureForReduction(newLoadData, nowUITex));
             }
         }
         else
         {
             if (LoadedOrLoadingMaterialDictionary.ContainsKey(nowMaterial) == false)
             {
-                LoadedOrLoadingMaterialDictionary.Add(nowMaterial, new LoadDataMaterialForReduction(retLoadData2, nowMaterial));
+                LoadedOrLoadingMaterialDictionary.Add(nowMaterial, new LoadDataMaterialForReduction(newLoadData, nowMaterial));
             }
         }
 
-        return retLoadData2;
+        return newLoadData;
     }
 
     /// <summary>
