@@ -248,8 +248,8 @@ namespace DRData
 			}
 
 			this._action = manager.SkillManager.GetPlayerActiveSkillAction (this._actionIDS[this._actionIDS.Length - 1]);
-			var skill2 = manager.SkillManager.GetPlayerActiveSkill(this._actionIDS[this._actionIDS.Length - 1]);
-			this._superAction = skill2.SuperAction;
+			var lastSkill = manager.SkillManager.GetPlayerActiveSkill(this._actionIDS[this._actionIDS.Length - 1]);
+			this._superAction = lastSkill.SuperAction;
 		}
 
 		/// <summary>
