@@ -238,9 +238,9 @@ public class DRBattlePauseMenuOptionManager : MonoBehaviour
             {
                 int value = DRPlayerPrefs.GetInt(saveKeyName);
 
-                bool changeType1 = false;
-                bool changeType2 = false;
-                bool changeType3 = false;
+                bool isButton1Gray = false;
+                bool isButton2Gray = false;
+                bool isButton3Gray = false;
 
                 // Each case greys the other two buttons. Unknown values fall back to Center, as
                 // does the no-key branch.
@@ -248,26 +248,26 @@ public class DRBattlePauseMenuOptionManager : MonoBehaviour
                 switch(type)
                 {
                     case DRConstant.ChangeButtonType.Left:
-                        changeType2 = true;
-                        changeType3 = true;
+                        isButton2Gray = true;
+                        isButton3Gray = true;
                         break;
                     case DRConstant.ChangeButtonType.Center:
-                        changeType1 = true;
-                        changeType3 = true;
+                        isButton1Gray = true;
+                        isButton3Gray = true;
                         break;
                     case DRConstant.ChangeButtonType.Right:
-                        changeType1 = true;
-                        changeType2 = true;
+                        isButton1Gray = true;
+                        isButton2Gray = true;
                         break;
                     default:
-                        changeType1 = true;
-                        changeType3 = true;
+                        isButton1Gray = true;
+                        isButton3Gray = true;
                         break;
                 }
 
-                DRCommonUIUtility.ChangeButtonGrayOut(changeType1, changeType1, button1Obj);
-                DRCommonUIUtility.ChangeButtonGrayOut(changeType2, changeType2, button2Obj);
-                DRCommonUIUtility.ChangeButtonGrayOut(changeType3, changeType3, button3Obj);
+                DRCommonUIUtility.ChangeButtonGrayOut(isButton1Gray, isButton1Gray, button1Obj);
+                DRCommonUIUtility.ChangeButtonGrayOut(isButton2Gray, isButton2Gray, button2Obj);
+                DRCommonUIUtility.ChangeButtonGrayOut(isButton3Gray, isButton3Gray, button3Obj);
             }
             else
             {
