@@ -203,12 +203,12 @@ public class DRBattlePauseMenuOptionManager : MonoBehaviour
 
             if (DRPlayerPrefs.HasKey(DRCommonUIUtility.BGMSaveKey))
             {
-                BGMSlider.value = (float)DRPlayerPrefs.GetFloat(DRCommonUIUtility.BGMSaveKey);
+                BGMSlider.value = DRPlayerPrefs.GetFloat(DRCommonUIUtility.BGMSaveKey);
             }
 
             if (DRPlayerPrefs.HasKey(DRCommonUIUtility.SESaveKey))
             {
-                SESlider.value = (float)DRPlayerPrefs.GetFloat(DRCommonUIUtility.SESaveKey);
+                SESlider.value = DRPlayerPrefs.GetFloat(DRCommonUIUtility.SESaveKey);
             }
         }
 
