@@ -743,8 +743,7 @@ public class DRBattleUtility : MonoBehaviour
         {
             return null;
         }
-        Transform TargetTrans = RefShotParentTrans.GetChild(Index);
-        return TargetTrans;
+        return RefShotParentTrans.GetChild(Index);
     }
 
     public Transform GetItemTransform(int Index)
@@ -753,8 +752,7 @@ public class DRBattleUtility : MonoBehaviour
         {
             return null;
         }
-        Transform TargetTrans = RefRootItemParentTrans.GetChild(Index);
-        return TargetTrans;
+        return RefRootItemParentTrans.GetChild(Index);
 
     }
 
