@@ -483,8 +483,7 @@ public static class DRDamageUtility
 		partyAttackRatio *= playerCtrl.ReceivedLeaderSkillEffect.FriendBuffPartyHpRatio.Attack;
 		float attack = (float)playerCtrl.UnitData.Attack * partyAttackRatio + buffAttack;
 		// The rate multiplies the flat part as well as the attack-scaled part.
-		int damage = (int)((skillMaster.AmountFactor * attack + skillMaster.AmountFixed) * rate);
-		return damage;
+		return (int)((skillMaster.AmountFactor * attack + skillMaster.AmountFixed) * rate);
 	}
 
 	private static int CheckPlayerDamageSkillModifier(DRPlayerCtrl playerCtrl, DRData.DRDataActiveSkillActionPlayerDamage skillMaster, int totalDamage, int baseDefense, out int defense)
