@@ -45,8 +45,7 @@ namespace DRData
             // This is a two-step lookup: first the arousal set ids for the base unit, then the
             // distinct base units in those sets for the element and level.
             List<long> setIDs = GetArousalSetIDs(arousal_base_unit_id);
-            List<long> ids = GetArousalElementUnitIDs(setIDs, element , arousal_level);
-            return ids;
+            return GetArousalElementUnitIDs(setIDs, element , arousal_level);
         }
 
         private static List<long> GetArousalSetIDs(long arousal_base_unit_id)
