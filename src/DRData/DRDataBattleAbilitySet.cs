@@ -97,8 +97,7 @@ namespace DRData
             // load is abandoned.
             long[] abilityIDArray = DRUtility.Data.StringCSVToLongArray(reader.GetString(i++));
 
-            DRDataBattleAbilitySet data = new DRDataBattleAbilitySet(id, abilityIDArray);
-            return data;
+            return new DRDataBattleAbilitySet(id, abilityIDArray);
         }
 
         #endregion
