@@ -111,8 +111,7 @@ public class DRDataBattleScheduleEntry : ADRDatabaseInitializedData {
     long? priorityUnitID = (reader.IsDBNull(offset)) ? (long?) null : reader.GetInt64(offset);
     offset++;
 
-    DRDataBattleScheduleEntry battleScheduleEntry = new DRDataBattleScheduleEntry(entryID, rowNumber, unitCount, priorityUnitID);
-    return battleScheduleEntry;
+    return new DRDataBattleScheduleEntry(entryID, rowNumber, unitCount, priorityUnitID);
   }
 
   #endregion
