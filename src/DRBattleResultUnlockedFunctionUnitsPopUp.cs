@@ -94,11 +94,11 @@ public class DRBattleResultUnlockedFunctionUnitsPopUp : DRPopUpWindowBase
 
 		// Blank lines in the localized text are folded to single line breaks to fit the speech
 		// bubble.
-		string divDreward2600message = message.Replace("\n\n", "\n");
+		string foldedMessage = message.Replace("\n\n", "\n");
 
 		// Localization.Get returns the key itself when no entry exists, so that comparison drops a
 		// missing message rather than printing the key.
-		_hakaseLabel.text = "おめでとうクマ！\n" + unitData.Name + "\nとの絆が深まったクマ♪\n" + ((message != messageKey) ? divDreward2600message : string.Empty);
+		_hakaseLabel.text = "おめでとうクマ！\n" + unitData.Name + "\nとの絆が深まったクマ♪\n" + ((message != messageKey) ? foldedMessage : string.Empty);
 
 		_particle.SetActive(true);
 	}
