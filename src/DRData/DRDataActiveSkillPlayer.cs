@@ -321,8 +321,8 @@ namespace DRData
 				return true;
 			} else if (this.IsRandomSkill()) {
 				var manager = DRDataManager.Instance;
-				var rsk = manager.SkillManager.GetPlayerActiveSkillAction(this.ID) as DRDataActiveSkillActionPlayerRandom;
-				return rsk.ContainsChargeSkill();
+				var randomSkillAction = manager.SkillManager.GetPlayerActiveSkillAction(this.ID) as DRDataActiveSkillActionPlayerRandom;
+				return randomSkillAction.ContainsChargeSkill();
 			} else {
 				return this.Action.ContainsChargeSkill ();
 			}
