@@ -375,7 +375,7 @@ public class DRBGCtrl : MonoBehaviour
 
 		// Adds this stage's share to the phase manager's load progress. It also marks the setup as
 		// done, which lets Update start blinking.
-		DRPhaseManager.Inst.AddLoadedValue(10.0f);
+		DRPhaseManager.Inst.AddLoadedValue(DRConstant.BattleLoadBgValue);
 		IsEndInitializeSetting = true;
 	}
 
@@ -564,7 +564,7 @@ public class DRBGCtrl : MonoBehaviour
 		if (NearestMeter != null)
 		{
 			// ちょっとだけ補正する
-			float Len = NearestMeter.Value - (-6.0f);
+			float Len = NearestMeter.Value - DRConstant.FieldDeadlinePositionZ;
 
 			// ラインの中心を基準に3メートル手前までしか色を付けない
 			if (Len > DeadLineBlinkStartMeter)
