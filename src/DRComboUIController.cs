@@ -61,7 +61,7 @@ public class DRComboUIController : MonoBehaviour
 		else
 		{
 			// The count is clamped to 999 because the counter can show at most three digits.
-			setCounter = (1000 <= setCounter) ? 999 : setCounter;
+			setCounter = (DRConstant.ComboDisplayMaxCount <= setCounter) ? DRConstant.ComboDisplayMaxCount - 1 : setCounter;
 			
 			if (false == RefBokkoCounterObj.activeSelf)
 			{
