@@ -552,12 +552,12 @@ public static class DRDamageUtility
 		switch (merits)
 		{
 		case DRConstant.AttributeRelativeMeritsType.Advantage:
-			damage = (int)((float)damage * 1.5f);
+			damage = (int)((float)damage * DRConstant.AttributeCriticalRate);
 			break;
 		case DRConstant.AttributeRelativeMeritsType.Disadvantage:
 			// The leader skill removes only the disadvantage penalty. The advantage bonus of ×1.5
 			// still applies.
-			damage = (DRPlayerManager.Inst.HasLeaderSkillIgnoreDamageDisadvantage ? damage : (int)((float)damage * 0.5f));
+			damage = (DRPlayerManager.Inst.HasLeaderSkillIgnoreDamageDisadvantage ? damage : (int)((float)damage * DRConstant.AttributeReduceRate));
 			break;
 		}
 		return damage;
