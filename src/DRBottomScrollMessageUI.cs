@@ -135,7 +135,7 @@ public class DRBottomScrollMessageUI : MonoBehaviour
     /// </summary>
     void CheckSelectUnitSceneType()
     {
-        string _temp = string.Empty;
+        string hintMessage = string.Empty;
         switch ((int)DRFormationDataListUIUtility.SelectType)
         {
             case (int)DRFormationDataListUIUtility.SelectTypeID.SoloParty:
@@ -143,55 +143,55 @@ public class DRBottomScrollMessageUI : MonoBehaviour
                 // of whatever Get returns for an unknown key.
                 if (Localization.Exists("ScrollMessage_Formation_PartyUnitSelectScene"))
                 {
-                    _temp = Localization.Get("ScrollMessage_Formation_PartyUnitSelectScene");
+                    hintMessage = Localization.Get("ScrollMessage_Formation_PartyUnitSelectScene");
                 }
                 break;
             case (int)DRFormationDataListUIUtility.SelectTypeID.ReinforcedSyntheticBase:
                 if (Localization.Exists("ScrollMessage_Formation_ReinforcedBaseUnitSelectScene"))
                 {
-                    _temp = Localization.Get("ScrollMessage_Formation_ReinforcedBaseUnitSelectScene");
+                    hintMessage = Localization.Get("ScrollMessage_Formation_ReinforcedBaseUnitSelectScene");
                 }
                 break;
             case (int)DRFormationDataListUIUtility.SelectTypeID.ReinforcedSyntheticMaterial:
                 if (Localization.Exists("ScrollMessage_Formation_ReinforcedMaterialUnitSelectScene"))
                 {
-                    _temp = Localization.Get("ScrollMessage_Formation_ReinforcedMaterialUnitSelectScene");
+                    hintMessage = Localization.Get("ScrollMessage_Formation_ReinforcedMaterialUnitSelectScene");
                 }
                 break;
             case (int)DRFormationDataListUIUtility.SelectTypeID.EvolutionBase:
                 if (Localization.Exists("ScrollMessage_Formation_EvolutionBaseUnitSelectScene"))
                 {
-                    _temp = Localization.Get("ScrollMessage_Formation_EvolutionBaseUnitSelectScene");
+                    hintMessage = Localization.Get("ScrollMessage_Formation_EvolutionBaseUnitSelectScene");
                 }
                 break;
             case (int)DRFormationDataListUIUtility.SelectTypeID.Sale:
                 if (Localization.Exists("ScrollMessage_Formation_UnitSaleScene"))
                 {
-                    _temp = Localization.Get("ScrollMessage_Formation_UnitSaleScene");
+                    hintMessage = Localization.Get("ScrollMessage_Formation_UnitSaleScene");
                 }
                 break;
             case (int)DRFormationDataListUIUtility.SelectTypeID.Posession:
                 if (Localization.Exists("ScrollMessage_Formation_PossessionUnitScene"))
                 {
-                    _temp = Localization.Get("ScrollMessage_Formation_PossessionUnitScene");
+                    hintMessage = Localization.Get("ScrollMessage_Formation_PossessionUnitScene");
                 }
                 break;
             case (int)DRFormationDataListUIUtility.SelectTypeID.PictorialBook:
                 if (Localization.Exists("ScrollMessage_Formation_PictorialBookScene"))
                 {
-                    _temp = Localization.Get("ScrollMessage_Formation_PictorialBookScene");
+                    hintMessage = Localization.Get("ScrollMessage_Formation_PictorialBookScene");
                 }
                 break;
             case (int)DRFormationDataListUIUtility.SelectTypeID.AttachEquipmentBase:
                 if (Localization.Exists("ScrollMessage_Formation_AttachEquipUnitSelectScene"))
                 {
-                    _temp = Localization.Get("ScrollMessage_Formation_AttachEquipUnitSelectScene");
+                    hintMessage = Localization.Get("ScrollMessage_Formation_AttachEquipUnitSelectScene");
                 }
                 break;
             case (int)DRFormationDataListUIUtility.SelectTypeID.SupportUnit:
                 if (Localization.Exists("ScrollMessage_Formation_SupportUnit"))
                 {
-                    _temp = Localization.Get("ScrollMessage_Formation_SupportUnit");
+                    hintMessage = Localization.Get("ScrollMessage_Formation_SupportUnit");
                 }
                 break;
             default:
@@ -199,7 +199,7 @@ public class DRBottomScrollMessageUI : MonoBehaviour
         }
 
         // Always assigned, so a mode with no hint also clears the earlier text.
-        RefScrollMessageLabel.text = _temp;
+        RefScrollMessageLabel.text = hintMessage;
     }
 
     /// <summary>
@@ -208,31 +208,31 @@ public class DRBottomScrollMessageUI : MonoBehaviour
     /// </summary>
     void CheckSelectEquipmentSceneType()
     {
-        string _temp = string.Empty;
+        string hintMessage = string.Empty;
         switch ((int)DREquipmentSelectUIUtility.ListType )
         {
             case (int)DREquipmentSelectUIUtility.ListTypeID.PossessionEquipment:
                 if (Localization.Exists("ScrollMessage_Formation_PossessionEquipmentScene"))
                 {
-                    _temp = Localization.Get("ScrollMessage_Formation_PossessionEquipmentScene");
+                    hintMessage = Localization.Get("ScrollMessage_Formation_PossessionEquipmentScene");
                 }
                 break;
             case (int)DREquipmentSelectUIUtility.ListTypeID.EquipmentSale:
                 if (Localization.Exists("ScrollMessage_Formation_EquipmentSaleScene"))
                 {
-                    _temp = Localization.Get("ScrollMessage_Formation_EquipmentSaleScene");
+                    hintMessage = Localization.Get("ScrollMessage_Formation_EquipmentSaleScene");
                 }
                 break;
             case (int)DREquipmentSelectUIUtility.ListTypeID.SelectAttachEquipment:
                 if (Localization.Exists("ScrollMessage_Formation_EquipmentSelectScene"))
                 {
-                    _temp = Localization.Get("ScrollMessage_Formation_EquipmentSelectScene");
+                    hintMessage = Localization.Get("ScrollMessage_Formation_EquipmentSelectScene");
                 }
                 break;
             default:
                 break;
         }
 
-        RefScrollMessageLabel.text = _temp;
+        RefScrollMessageLabel.text = hintMessage;
     }
 }
