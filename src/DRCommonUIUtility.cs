@@ -1382,17 +1382,17 @@ public class DRCommonUIUtility
     {
         // Example: 5 incoming units plus 98 owned gives 103, which is over a maximum of 100.
         // Exactly reaching the maximum is allowed.
-        int getNum = getUnitNum + DRDataManager.Instance.UnitManager.PlayerUnitOwnedDict.Count;
+        int countAfterGet = getUnitNum + DRDataManager.Instance.UnitManager.PlayerUnitOwnedDict.Count;
 
-        return getNum > DRDataManager.Instance.UnitManager.UnitCountMyMax;
+        return countAfterGet > DRDataManager.Instance.UnitManager.UnitCountMyMax;
     }
 
 	public static bool CheckGetEquipmentNumOver(int getEquipmentNum)
 	{
-		int getNum = getEquipmentNum + DRDataManager.Instance.EquipmentManager.GetEquipedUnitCount(EEquipmentState.OFF);
+		int countAfterGet = getEquipmentNum + DRDataManager.Instance.EquipmentManager.GetEquipedUnitCount(EEquipmentState.OFF);
 		int? equipmentMax = DRDataManager.Instance.EquipmentManager.EquipmentCountMyMax;
 		// Unlike the scene check, a null equipment maximum means "never over" here.
-		return equipmentMax != null && getNum > equipmentMax.Value;
+		return equipmentMax != null && countAfterGet > equipmentMax.Value;
 	}
 
     public static void CheckDragIfFit(int itemNum, int fitLimitNum, UIScrollView scrollView)
@@ -1701,14 +1701,14 @@ public class DRCommonUIUtility
         }
         else
         {
-            var overMuinuteValue = timeSpan.Minutes;
+            var remainingMinutes = timeSpan.Minutes;
 
-            if (overMuinuteValue < 1)
+            if (remainingMinutes < 1)
             {
-                overMuinuteValue = 1;
+                remainingMinutes = 1;
             }
 
-            remainingTimeString = string.Format(Localization.Get(minutesLocalizekey), overMuinuteValue.ToString());
+            remainingTimeString = string.Format(Localization.Get(minutesLocalizekey), remainingMinutes.ToString());
         }
 
         return remainingTimeString;
@@ -1936,15 +1936,15 @@ public class DRCommonUIUtility
         DRPopUpUtility.Add(settings);
     }
 
-    public static void ConvertTimeRecordToString(TimeSpan timeSpan, out string outMinitue, out string outSeconds, out string outPart, int tickCnt = 4)
+    public static void ConvertTimeRecordToString(TimeSpan timeSpan, out string outMinute, out string outSeconds, out string outPart, int tickCnt = 4)
     {
-        int recordMinitue = timeSpan.Minutes;
+        int recordMinute = timeSpan.Minutes;
         int recordSeconds = timeSpan.Seconds;
         long decimalTicks = DRUtility.Data.GetDecimalTicksFromClearTime(timeSpan.Ticks);
 
         // Only the Minutes component is used, so whole hours are dropped. A record of 1:02:03
         // shows as 02:03.
-        outMinitue = recordMinitue.ToString("D2");
+        outMinute = recordMinute.ToString("D2");
         outSeconds = recordSeconds.ToString("D2");
         // With a tick count of 4, all four digits are shown. Any other count shows only the first
         // two of the four-digit fraction.
@@ -1953,24 +1953,24 @@ public class DRCommonUIUtility
 
     public static string GetConvertedRecordStr(TimeSpan? timeSpan, int tickCnt = 4)
     {
-        string recordMinitue = "- -";
+        string recordMinute = "- -";
         string recordSeconds = "- -";
         string recordPart = tickCnt == 4 ? "- - - -" : "- -";
 
         if (timeSpan != null)
         {
-            ConvertTimeRecordToString(timeSpan.Value, out recordMinitue, out recordSeconds, out recordPart, tickCnt);
+            ConvertTimeRecordToString(timeSpan.Value, out recordMinute, out recordSeconds, out recordPart, tickCnt);
         }
 
         // A tick count of 0 leaves out the fraction part. Its placeholder is still prepared above,
         // but it is not printed.
         if (tickCnt == 0)
         {
-            return recordMinitue + ":" + recordSeconds;
+            return recordMinute + ":" + recordSeconds;
         }
         else
         {
-            return recordMinitue + ":" + recordSeconds + ":" + recordPart;
+            return recordMinute + ":" + recordSeconds + ":" + recordPart;
         }
     }
 
