@@ -526,7 +526,7 @@ public class DRBattleResultManager : MonoBehaviour {
         }
 
         // フレンド申請したかどうか.
-        bool isFlag = false;
+        bool canOfferFriendRequest = false;
         // フレンド承認待ちかどうか.
 
         bool isWaitingFriendReq = false;
@@ -545,15 +545,15 @@ public class DRBattleResultManager : MonoBehaviour {
 
         // Offer a friend request only to a helper who is neither a friend nor waiting on an
         // incoming request from us.
-        isFlag = !DRTemporaryGameData.DRHelperSelectData.SelectPlayerIsFriend && !isWaitingFriendReq;
+        canOfferFriendRequest = !DRTemporaryGameData.DRHelperSelectData.SelectPlayerIsFriend && !isWaitingFriendReq;
 
         // Dummy helpers are never offered as friends.
         if (DRTemporaryGameData.DRHelperSelectData.SelectPlayerData != null && DRTemporaryGameData.DRHelperSelectData.SelectPlayerData.IsDummyUser) {
-            isFlag = false;
+            canOfferFriendRequest = false;
         }
 
         // フレンドではなく　且つ　ゲートではない
-        if (isFlag && ClearResultData.ClearQuestGroup.Type != EQuestType.Gate) {
+        if (canOfferFriendRequest && ClearResultData.ClearQuestGroup.Type != EQuestType.Gate) {
             nextSceneName = "BattleResultFriendScene";
         }
         else {
