@@ -540,12 +540,12 @@ public class DRAttachEquipmentManager : MonoBehaviour
 		DRCommonUIUtility.LimitBreakIcon(RefSelectedUnitParameterData.OverMaxLevelSprite, null, isShowOverMaxLevel, overMaxLevelCount, 10);
 
 		//アイコンの高さ補正
-		float startHeghi = RefSelectedUnitParameterData.LimitBreakSprite.transform.localPosition.y;
+		float startHeight = RefSelectedUnitParameterData.LimitBreakSprite.transform.localPosition.y;
 		// Pushes the over-max icon down by 10 per break step so it sits below the break icon; for
 		// example with 3 breaks and a start y of 0, it goes to -30.
-		float overMaxHeghi = startHeghi - limitBreakCount * 10; 
+		float overMaxHeight = startHeight - limitBreakCount * 10; 
 		Vector3 overMaxPos = RefSelectedUnitParameterData.OverMaxLevelSprite.transform.localPosition;
-		overMaxPos.y = overMaxHeghi;
+		overMaxPos.y = overMaxHeight;
 		RefSelectedUnitParameterData.OverMaxLevelSprite.transform.localPosition = overMaxPos;
 
 		#endregion
@@ -700,7 +700,7 @@ public class DRAttachEquipmentManager : MonoBehaviour
 	{
 		// Called only from OnEquipButtonClick, which is enabled only when SelectedEquipmentData is
 		// set, so it is read here without a null check.
-		int checkParyCost = 0;                //判定算出用
+		int checkPartyCost = 0;                //判定算出用
 		bool isPartyCostOver = false;         //コスト上限を超えていたらtrue
 		bool IsSupportUnitParty = false;     //相方ユニットなのでtrue
 
@@ -716,7 +716,7 @@ public class DRAttachEquipmentManager : MonoBehaviour
 			{
 				// Reset for each party; only the parties that contain the selected unit are
 				// summed.
-				checkParyCost = 0;
+				checkPartyCost = 0;
 				isPartyCostOver = false;
 				IsSupportUnitParty = false;
 
@@ -732,7 +732,7 @@ public class DRAttachEquipmentManager : MonoBehaviour
 						continue;
 
 					// メインコストを足す
-					checkParyCost += DRTemporaryGameData.SelectPartyUnitData.PartyUnitList[i][j].TotalCost;
+					checkPartyCost += DRTemporaryGameData.SelectPartyUnitData.PartyUnitList[i][j].TotalCost;
 				}
 
 				//サポート
@@ -747,7 +747,7 @@ public class DRAttachEquipmentManager : MonoBehaviour
 							continue;
 
 
-						checkParyCost += DRTemporaryGameData.SelectPartyUnitData.SupportUnitDataList[i][j].SupportUnitList[k].Cost;
+						checkPartyCost += DRTemporaryGameData.SelectPartyUnitData.SupportUnitDataList[i][j].SupportUnitList[k].Cost;
 
 						//相方ユニットならtrue
 						if (SelectedUnitData.ID == DRTemporaryGameData.SelectPartyUnitData.SupportUnitDataList[i][j].SupportUnitList[k].ID)
@@ -768,15 +768,15 @@ public class DRAttachEquipmentManager : MonoBehaviour
 						// Removes the fitted gear's cost, which TotalCost already includes, before
 						// adding the new gear; for example TotalCost 40 with gear 5, swapped for
 						// gear 8, gives 43.
-						checkParyCost -= SelectedUnitData.UserEquipment.MasterEquipMent.Cost;
+						checkPartyCost -= SelectedUnitData.UserEquipment.MasterEquipMent.Cost;
 					}
 
 					//装備すると増えるコストの確認
-					checkParyCost += SelectedEquipmentData.MasterEquipMent.Cost;
+					checkPartyCost += SelectedEquipmentData.MasterEquipMent.Cost;
 				}
 
 				// コスト数より高いかどうかの判定
-				if (checkParyCost > DRData.DRDataManager.Instance.UserManager.Player.PartyCostMax) isPartyCostOver = true;
+				if (checkPartyCost > DRData.DRDataManager.Instance.UserManager.Player.PartyCostMax) isPartyCostOver = true;
 
 				//超えていたら抜ける
 				if (isPartyCostOver) break;
@@ -793,11 +793,11 @@ public class DRAttachEquipmentManager : MonoBehaviour
 			// IsSupportUnitParty is not reset per party here, unlike the branch above.
 			for (int i=0; i<SelectedUnitData.PartyList.Count;i++)
 			{
-				checkParyCost = 0;
+				checkPartyCost = 0;
 				//メインパーティ
 				for (int j = 0; j < SelectedUnitData.PartyList[i].PlayerUnitList.Count; j++)
 				{
-					checkParyCost += SelectedUnitData.PartyList[i].PlayerUnitList[j].TotalCost;
+					checkPartyCost += SelectedUnitData.PartyList[i].PlayerUnitList[j].TotalCost;
 
 					//サポート
 					for (int k = 0; k < SelectedUnitData.PartyList[i].SupportSlots[j].Count; k++)
@@ -810,7 +810,7 @@ public class DRAttachEquipmentManager : MonoBehaviour
 							continue;
 
 
-						checkParyCost += SelectedUnitData.PartyList[i].SupportSlots[j][k].DBData.PlayerUnit.Cost;
+						checkPartyCost += SelectedUnitData.PartyList[i].SupportSlots[j][k].DBData.PlayerUnit.Cost;
 
 						//相方ユニットならtrue
 						if ( SelectedUnitData.ID == SelectedUnitData.PartyList[i].SupportSlots[j][k].DBData.PlayerUnit.ID)
@@ -827,15 +827,15 @@ public class DRAttachEquipmentManager : MonoBehaviour
 					// 装備している時
 					if (SelectedUnitData.UserEquipment != null)
 					{
-						checkParyCost -= SelectedUnitData.UserEquipment.MasterEquipMent.Cost;
+						checkPartyCost -= SelectedUnitData.UserEquipment.MasterEquipMent.Cost;
 					}
 
 					//装備すると増えるコストの確認
-					checkParyCost += SelectedEquipmentData.MasterEquipMent.Cost;
+					checkPartyCost += SelectedEquipmentData.MasterEquipMent.Cost;
 				}
 
 				// コスト数より高いかどうかの判定
-				if (checkParyCost > DRData.DRDataManager.Instance.UserManager.Player.PartyCostMax) isPartyCostOver = true;
+				if (checkPartyCost > DRData.DRDataManager.Instance.UserManager.Player.PartyCostMax) isPartyCostOver = true;
 
 				//超えていたら抜ける
 				if (isPartyCostOver) break;
