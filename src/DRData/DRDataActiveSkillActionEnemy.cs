@@ -188,10 +188,10 @@ namespace DRData {
 		{
 			base.LinkDataReferences();
 
-			DRDataManager dataManeger = DRDataManager.Instance;
+			DRDataManager dataManager = DRDataManager.Instance;
             
             // Requires InitializeFromDB to have set _dropSetID first.
-            DropSet = _dropSetID == null ? null : dataManeger.UnitManager.GetDropSet( _dropSetID.Value );
+            DropSet = _dropSetID == null ? null : dataManager.UnitManager.GetDropSet( _dropSetID.Value );
 		}
 	} // public abstract class DRDataActiveSkillActionEnemy : DRDataActiveSkillAction
 } // namespace DRData
