@@ -40,10 +40,10 @@ public static class DRDamageUtility
 		float killerRatio = 1f;
 		if (playerCtrl.UnitData.UserEquipment != null && playerCtrl.UnitData.UserEquipment.MasterEquipMent != null)
 		{
-			DRData.DRDataEquipment masterEquipMent = playerCtrl.UnitData.UserEquipment.MasterEquipMent;
-			if (masterEquipMent.KillerTargetUnitIDList.Contains(enemyCtrl.EnemyUnitData.UnitBase.ID))
+			DRData.DRDataEquipment masterEquipment = playerCtrl.UnitData.UserEquipment.MasterEquipMent;
+			if (masterEquipment.KillerTargetUnitIDList.Contains(enemyCtrl.EnemyUnitData.UnitBase.ID))
 			{
-				killerRatio = 1f + masterEquipMent.KillerDamageRate;
+				killerRatio = 1f + masterEquipment.KillerDamageRate;
 			}
 		}
 		float cleanHitRatio = 1f;
@@ -183,10 +183,10 @@ public static class DRDamageUtility
 		{
 			if (playerCtrl.UnitData.UserEquipment != null && playerCtrl.UnitData.UserEquipment.MasterEquipMent != null)
 			{
-				DRData.DRDataEquipment masterEquipMent = playerCtrl.UnitData.UserEquipment.MasterEquipMent;
-				if (masterEquipMent.KillerTargetUnitIDList.Contains(enemyCtrl.EnemyUnitData.UnitBase.ID))
+				DRData.DRDataEquipment masterEquipment = playerCtrl.UnitData.UserEquipment.MasterEquipMent;
+				if (masterEquipment.KillerTargetUnitIDList.Contains(enemyCtrl.EnemyUnitData.UnitBase.ID))
 				{
-					killerRatio = 1f + masterEquipMent.KillerDamageRate;
+					killerRatio = 1f + masterEquipment.KillerDamageRate;
 				}
 			}
 			supportRatio = 1f + playerCtrl.SupportSkillCtrl.GetDamageBonusValue(enemyCtrl.Element);
