@@ -163,8 +163,8 @@ namespace DRData
         private void LoadUnisonSettings(IDictionary<string, object> setting)
         {
             //ユニゾンの設定のデフォルト値
-            STUnitSettigs temp;
-            temp = new STUnitSettigs()
+            STUnitSettigs unitSettings;
+            unitSettings = new STUnitSettigs()
             {
                 BaseUnitIds = null,
                 Class = EClass.None,
@@ -180,14 +180,14 @@ namespace DRData
             //1.base_unit_ids
             if (setting.ContainsKey("base_unit_ids"))
             {
-                temp.BaseUnitIds = (setting["base_unit_ids"] as IList).OfType<long>().ToArray();
+                unitSettings.BaseUnitIds = (setting["base_unit_ids"] as IList).OfType<long>().ToArray();
             }
 
             //2.class
-            temp.Class = (EClass)(setting.ContainsKey("class") ? int.Parse(setting["class"].ToString()) : 0);
+            unitSettings.Class = (EClass)(setting.ContainsKey("class") ? int.Parse(setting["class"].ToString()) : 0);
 
             //3.trademark
-            temp.Trademark = (EElement)(setting.ContainsKey("trademark") ? int.Parse(setting["trademark"].ToString()) : 0);
+            unitSettings.Trademark = (EElement)(setting.ContainsKey("trademark") ? int.Parse(setting["trademark"].ToString()) : 0);
 
             //4.x
             float xpos = setting.ContainsKey("x") ? float.Parse(setting["x"].ToString()) / 1000 : 0;
@@ -196,18 +196,18 @@ namespace DRData
             float zpos = setting.ContainsKey("y") ? float.Parse(setting["y"].ToString()) / 1000 : 0;
 
             //Vector作成
-            temp.Position = new Vector3(xpos, 0, zpos);
+            unitSettings.Position = new Vector3(xpos, 0, zpos);
 
             //・angle
-            temp.Angle = setting.ContainsKey("angle") ? float.Parse(setting["angle"].ToString()) / 1000 : 0;
+            unitSettings.Angle = setting.ContainsKey("angle") ? float.Parse(setting["angle"].ToString()) / 1000 : 0;
 
             //・motion_number
-            temp.MotionNumber = setting.ContainsKey("motion_number") ? int.Parse(setting["motion_number"].ToString()) : 1;
+            unitSettings.MotionNumber = setting.ContainsKey("motion_number") ? int.Parse(setting["motion_number"].ToString()) : 1;
 
             //・facial_motion_number
-            temp.FacialMotionNumber = setting.ContainsKey("facial_motion_number") ? int.Parse(setting["facial_motion_number"].ToString()) : 0;
+            unitSettings.FacialMotionNumber = setting.ContainsKey("facial_motion_number") ? int.Parse(setting["facial_motion_number"].ToString()) : 0;
 
-            Settings.Add(temp);
+            Settings.Add(unitSettings);
         }
 
         /// <summary>
@@ -272,14 +272,14 @@ namespace DRData
 
                 if (pair.Count > 0)
                 {
-                    var tmp = pair.ToArray();
+                    var settingIndices = pair.ToArray();
                     if (baseIdsExist)
                     {
-                        baseUnitIdPairs.Add(player, tmp);
+                        baseUnitIdPairs.Add(player, settingIndices);
                     }
                     else
                     {
-                        excludePairs.Add(player, tmp);
+                        excludePairs.Add(player, settingIndices);
                     }
                 }
             }
