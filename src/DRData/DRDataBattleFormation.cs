@@ -144,7 +144,7 @@ public class DRDataBattleFormation : ADRDatabaseInitializedData {
       bool spawnsSupport = _spawnsSupportList[listIndex];
       bool triggersFever = _triggersFeverList[listIndex];
       bool triggersHelperWave = _triggersHelperWaveList[listIndex];
-      bool trgiggersFillUpEnemy = _triggersFillUpEnemyList[listIndex];
+      bool triggersFillUpEnemy = _triggersFillUpEnemyList[listIndex];
       bool isBoss = _isBossList[listIndex];
       DREnemyBattleInfo.EDropItemType dropsItem = _dropsItemList[listIndex];
       long dropsItemID = _dropsItemIDList[listIndex];
@@ -155,7 +155,7 @@ public class DRDataBattleFormation : ADRDatabaseInitializedData {
       hp = attack = defense = 0;
 
       DREnemyBattleInfo enemyBattleInfo = new DREnemyBattleInfo(id, enemy, currentLevel, hp, attack, defense, dropSet, dropsUnit, spawnsSupport, triggersFever, triggersHelperWave,
-        trgiggersFillUpEnemy, isBoss, index, dropsItem, dropsItemID);
+        triggersFillUpEnemy, isBoss, index, dropsItem, dropsItemID);
 
       if(index < _battlePositionNum) {
         //フィールド上のポジション番号ならEnemyPositionBattleInfoArrayへ、それ以外はサポートへ
