@@ -1324,10 +1324,10 @@ public class DRAssetBundleUtility : MonoBehaviour
             case DRConstant.DetailedAssetBundleType.TexUnitFace:
             case DRConstant.DetailedAssetBundleType.TexUnitSkill:
                 {
-                    DRData.DRDataUnit textedData = data as DRData.DRDataUnit;
-                    if (textedData != null)
+                    DRData.DRDataUnit unitData = data as DRData.DRDataUnit;
+                    if (unitData != null)
                     {
-                        string path = GetImagePath(type, textedData).ToString();
+                        string path = GetImagePath(type, unitData).ToString();
                         LoadData loadData = null;
                         if (LoadedDataDictionary.TryGetValue(path, out loadData) == true)
                         {
