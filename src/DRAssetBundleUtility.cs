@@ -29,7 +29,7 @@ public class DRAssetBundleUtility : MonoBehaviour
     /// <summary>インスタンス</summary>
     private static DRAssetBundleUtility _Instance = null;
     /// <summary>インスタンス（フィールド外で小文字で始まる参照を充てない為に作成）</summary>
-    public static DRAssetBundleUtility Instance { get { if (_Instance == null) { var _OtherObjects = GameObject.Find("_OtherObjects"); if (_OtherObjects == null) { _OtherObjects = new GameObject("_OtherObjects"); } _Instance = _OtherObjects.AddComponent<DRAssetBundleUtility>(); } return _Instance; } }
+    public static DRAssetBundleUtility Instance { get { if (_Instance == null) { var otherObjects = GameObject.Find("_OtherObjects"); if (otherObjects == null) { otherObjects = new GameObject("_OtherObjects"); } _Instance = otherObjects.AddComponent<DRAssetBundleUtility>(); } return _Instance; } }
 
     /// <summary>シェーダー</summary>
     private Shader _materialShader = Shader.Find("Unlit/Transparent Colored");
