@@ -29,7 +29,7 @@ public class DRAssetBundleUtility : MonoBehaviour
     /// <summary>インスタンス</summary>
     private static DRAssetBundleUtility _Instance = null;
     /// <summary>インスタンス（フィールド外で小文字で始まる参照を充てない為に作成）</summary>
-    public static DRAssetBundleUtility Instance { get { if (_Instance == null) { var _OtherObjects = GameObject.Find("_OtherObjects"); if (_OtherObjects == null) { _OtherObjects = new GameObject("_OtherObjects"); } _Instance = _OtherObjects.AddComponent<DRAssetBundleUtility>(); } return _Instance; } }
+    public static DRAssetBundleUtility Instance { get { if (_Instance == null) { var otherObjects = GameObject.Find("_OtherObjects"); if (otherObjects == null) { otherObjects = new GameObject("_OtherObjects"); } _Instance = otherObjects.AddComponent<DRAssetBundleUtility>(); } return _Instance; } }
 
     /// <summary>シェーダー</summary>
     private Shader _materialShader = Shader.Find("Unlit/Transparent Colored");
@@ -1042,7 +1042,7 @@ public class DRAssetBundleUtility : MonoBehaviour
 
         // A fresh FileTexture is created for every new request. The real bundle is filled by
         // SysGame.Bundle.LoadTexture in TryLoadTexture.
-        LoadTextureData retLoadData2 = new LoadTextureData(DRConstant.RoughAssetBundleType.Texture, detailedType,
+        LoadTextureData newLoadData = new LoadTextureData(DRConstant.RoughAssetBundleType.Texture, detailedType,
             path, isPriority, new FileTexture(), nowUITex, nowMaterial, onLoadedCallBack);
 
         //削減用情報を作成する
@@ -1051,18 +1051,18 @@ public class DRAssetBundleUtility : MonoBehaviour
         {
             if (LoadedOrLoadingUITexDictionary.ContainsKey(nowUITex) == false)
             {
-                LoadedOrLoadingUITexDictionary.Add(nowUITex, new LoadDataTextureForReduction(retLoadData2, nowUITex));
+                LoadedOrLoadingUITexDictionary.Add(nowUITex, new LoadDataTextureForReduction(newLoadData, nowUITex));
             }
         }
         else
         {
             if (LoadedOrLoadingMaterialDictionary.ContainsKey(nowMaterial) == false)
             {
-                LoadedOrLoadingMaterialDictionary.Add(nowMaterial, new LoadDataMaterialForReduction(retLoadData2, nowMaterial));
+                LoadedOrLoadingMaterialDictionary.Add(nowMaterial, new LoadDataMaterialForReduction(newLoadData, nowMaterial));
             }
         }
 
-        return retLoadData2;
+        return newLoadData;
     }
 
     /// <summary>
@@ -1324,10 +1324,10 @@ public class DRAssetBundleUtility : MonoBehaviour
             case DRConstant.DetailedAssetBundleType.TexUnitFace:
             case DRConstant.DetailedAssetBundleType.TexUnitSkill:
                 {
-                    DRData.DRDataUnit textedData = data as DRData.DRDataUnit;
-                    if (textedData != null)
+                    DRData.DRDataUnit unitData = data as DRData.DRDataUnit;
+                    if (unitData != null)
                     {
-                        string path = GetImagePath(type, textedData).ToString();
+                        string path = GetImagePath(type, unitData).ToString();
                         LoadData loadData = null;
                         if (LoadedDataDictionary.TryGetValue(path, out loadData) == true)
                         {

@@ -350,14 +350,14 @@ public class DRBGCtrl : MonoBehaviour
 	/// <summary>
 	/// 演出用BG作成
 	/// </summary>
-	public void CreateCoverBG(GameObject obj)
+	public void CreateCoverBG(GameObject parent)
 	{
 		if (BgObj[(int)BgObjType.BgObjType_Demo] != null)
 			return;
 
 		// Reuses the ID that ChangeBG last wrote into BgAssetPath, so ChangeBG must have run
 		// first.
-		BgObj[(int)BgObjType.BgObjType_Demo] = DRUtility.AsyncLoadAssetBundle(DRConstant.DetailedAssetBundleType.PrefDemoBG, BgAssetPath, obj.transform, null);
+		BgObj[(int)BgObjType.BgObjType_Demo] = DRUtility.AsyncLoadAssetBundle(DRConstant.DetailedAssetBundleType.PrefDemoBG, BgAssetPath, parent.transform, null);
 	}
 
 	/// <summary>
@@ -375,7 +375,7 @@ public class DRBGCtrl : MonoBehaviour
 
 		// Adds this stage's share to the phase manager's load progress. It also marks the setup as
 		// done, which lets Update start blinking.
-		DRPhaseManager.Inst.AddLoadedValue(10.0f);
+		DRPhaseManager.Inst.AddLoadedValue(DRConstant.BattleLoadBgValue);
 		IsEndInitializeSetting = true;
 	}
 
@@ -564,7 +564,7 @@ public class DRBGCtrl : MonoBehaviour
 		if (NearestMeter != null)
 		{
 			// ちょっとだけ補正する
-			float Len = NearestMeter.Value - (-6.0f);
+			float Len = NearestMeter.Value - DRConstant.FieldDeadlinePositionZ;
 
 			// ラインの中心を基準に3メートル手前までしか色を付けない
 			if (Len > DeadLineBlinkStartMeter)

@@ -542,9 +542,9 @@ public class DRBattleUtility : MonoBehaviour
 	{
 	}
 	
-	private void DestroyCameraAnimComp(GameObject obj)
+	private void DestroyCameraAnimComp(GameObject cameraObj)
 	{
-		var animComp = obj.GetComponent<DRCameraAnimCtrl>();
+		var animComp = cameraObj.GetComponent<DRCameraAnimCtrl>();
 		if (animComp != null) {
 			Object.Destroy(animComp);
 			animComp = null;
@@ -743,8 +743,7 @@ public class DRBattleUtility : MonoBehaviour
         {
             return null;
         }
-        Transform TargetTrans = RefShotParentTrans.GetChild(Index);
-        return TargetTrans;
+        return RefShotParentTrans.GetChild(Index);
     }
 
     public Transform GetItemTransform(int Index)
@@ -753,8 +752,7 @@ public class DRBattleUtility : MonoBehaviour
         {
             return null;
         }
-        Transform TargetTrans = RefRootItemParentTrans.GetChild(Index);
-        return TargetTrans;
+        return RefRootItemParentTrans.GetChild(Index);
 
     }
 

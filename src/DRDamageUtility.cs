@@ -40,10 +40,10 @@ public static class DRDamageUtility
 		float killerRatio = 1f;
 		if (playerCtrl.UnitData.UserEquipment != null && playerCtrl.UnitData.UserEquipment.MasterEquipMent != null)
 		{
-			DRData.DRDataEquipment masterEquipMent = playerCtrl.UnitData.UserEquipment.MasterEquipMent;
-			if (masterEquipMent.KillerTargetUnitIDList.Contains(enemyCtrl.EnemyUnitData.UnitBase.ID))
+			DRData.DRDataEquipment masterEquipment = playerCtrl.UnitData.UserEquipment.MasterEquipMent;
+			if (masterEquipment.KillerTargetUnitIDList.Contains(enemyCtrl.EnemyUnitData.UnitBase.ID))
 			{
-				killerRatio = 1f + masterEquipMent.KillerDamageRate;
+				killerRatio = 1f + masterEquipment.KillerDamageRate;
 			}
 		}
 		float cleanHitRatio = 1f;
@@ -183,10 +183,10 @@ public static class DRDamageUtility
 		{
 			if (playerCtrl.UnitData.UserEquipment != null && playerCtrl.UnitData.UserEquipment.MasterEquipMent != null)
 			{
-				DRData.DRDataEquipment masterEquipMent = playerCtrl.UnitData.UserEquipment.MasterEquipMent;
-				if (masterEquipMent.KillerTargetUnitIDList.Contains(enemyCtrl.EnemyUnitData.UnitBase.ID))
+				DRData.DRDataEquipment masterEquipment = playerCtrl.UnitData.UserEquipment.MasterEquipMent;
+				if (masterEquipment.KillerTargetUnitIDList.Contains(enemyCtrl.EnemyUnitData.UnitBase.ID))
 				{
-					killerRatio = 1f + masterEquipMent.KillerDamageRate;
+					killerRatio = 1f + masterEquipment.KillerDamageRate;
 				}
 			}
 			supportRatio = 1f + playerCtrl.SupportSkillCtrl.GetDamageBonusValue(enemyCtrl.Element);
@@ -483,8 +483,7 @@ public static class DRDamageUtility
 		partyAttackRatio *= playerCtrl.ReceivedLeaderSkillEffect.FriendBuffPartyHpRatio.Attack;
 		float attack = (float)playerCtrl.UnitData.Attack * partyAttackRatio + buffAttack;
 		// The rate multiplies the flat part as well as the attack-scaled part.
-		int damage = (int)((skillMaster.AmountFactor * attack + skillMaster.AmountFixed) * rate);
-		return damage;
+		return (int)((skillMaster.AmountFactor * attack + skillMaster.AmountFixed) * rate);
 	}
 
 	private static int CheckPlayerDamageSkillModifier(DRPlayerCtrl playerCtrl, DRData.DRDataActiveSkillActionPlayerDamage skillMaster, int totalDamage, int baseDefense, out int defense)
@@ -553,12 +552,12 @@ public static class DRDamageUtility
 		switch (merits)
 		{
 		case DRConstant.AttributeRelativeMeritsType.Advantage:
-			damage = (int)((float)damage * 1.5f);
+			damage = (int)((float)damage * DRConstant.AttributeCriticalRate);
 			break;
 		case DRConstant.AttributeRelativeMeritsType.Disadvantage:
 			// The leader skill removes only the disadvantage penalty. The advantage bonus of ×1.5
 			// still applies.
-			damage = (DRPlayerManager.Inst.HasLeaderSkillIgnoreDamageDisadvantage ? damage : (int)((float)damage * 0.5f));
+			damage = (DRPlayerManager.Inst.HasLeaderSkillIgnoreDamageDisadvantage ? damage : (int)((float)damage * DRConstant.AttributeReduceRate));
 			break;
 		}
 		return damage;
