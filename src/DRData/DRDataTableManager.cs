@@ -320,12 +320,12 @@ namespace DRData
 					return null;
 				}
 
-				bool flag = false;
+				bool passedCurrentKey = false;
 				// Returns the entry enumerated right after the current key, so rows of one kind
 				// must be enumerated in ascending order with nothing else between them.
 				foreach (var keyValue in this._tableDictStatusPoint)
 				{
-					if (flag)
+					if (passedCurrentKey)
 					{
 						statusPoint = keyValue.Value;
 						break;
@@ -333,7 +333,7 @@ namespace DRData
 
 					if (keyValue.Key.Equals(key))
 					{
-						flag = true;
+						passedCurrentKey = true;
 					}
 				}
 			}
