@@ -153,8 +153,8 @@ namespace DRData
                             // relies on MiniJSON returning integers as long.
                             if (!reader.IsDBNull(index))
                             {
-                                List<object> array = (List<object>)MiniJSON.Json.Deserialize(reader.GetString(index));
-                                foreach (List<object> objectlist in array)
+                                List<object> idGroups = (List<object>)MiniJSON.Json.Deserialize(reader.GetString(index));
+                                foreach (List<object> objectlist in idGroups)
                                 {
                                     List<long> ids = new List<long>();
                                     foreach (object o in objectlist)
