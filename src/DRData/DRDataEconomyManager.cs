@@ -1964,7 +1964,7 @@ namespace DRData
             var databaseManager = DRDatabaseManager.Instance;
 
             var ids = new List<long>();   // 教えてもらったID
-            var treasureIds = new List<long>();   // 教えてもらったチケットID
+            var ticketIds = new List<long>();   // 教えてもらったチケットID
 
             try
             {
@@ -1974,9 +1974,8 @@ namespace DRData
                     while (reader.Read())
                     {
                         ids.Add(reader.GetInt64((int)EDataUserTicketPosition.ID));
-                        // Despite the list's name, these values are ticket_id values. They line up
-                        // by index with ids.
-                        treasureIds.Add(reader.GetInt64((int)EDataUserTicketPosition.TicketID));
+                        // These line up by index with ids.
+                        ticketIds.Add(reader.GetInt64((int)EDataUserTicketPosition.TicketID));
                     }
                 }
                 reader.Dispose();
@@ -1992,11 +1991,11 @@ namespace DRData
                 var id = ids[i];
                 // The two lists are filled together row by row, so index i of each belongs to the
                 // same row.
-                var treasureId = treasureIds[i];
+                var ticketId = ticketIds[i];
                 // Owned tickets are keyed by the ticket master ID (ticket_id) and not by the
                 // user_tickets row id. Because of this, GetTicketOwned takes a ticket ID, and two
                 // rows for the same ticket would make Add throw.
-                this.TicketOwnedDict.Add(treasureId, new DRDataTicketOwned(id));
+                this.TicketOwnedDict.Add(ticketId, new DRDataTicketOwned(id));
             }
         }
 
@@ -2557,14 +2556,14 @@ namespace DRData
                 var databaseManager = DRDatabaseManager.Instance;
                 // If the row cannot be read, the key stays 0, and the new entry is stored under
                 // ticket ID 0.
-                long treasureId = default(long);
+                long ticketId = default(long);
                 try
                 {
                     var reader = databaseManager.ExecuteQuery("SELECT ticket_id FROM user_tickets WHERE id = " + id);
                     if (reader.HasRows)
                     {
                         reader.Read();
-                        treasureId = reader.GetInt64(0);
+                        ticketId = reader.GetInt64(0);
                     }
                     reader.Dispose();
                 }
@@ -2575,7 +2574,7 @@ namespace DRData
                 ticketOwned = new DRDataTicketOwned(id);
                 // The entry is added before it is linked, which is the reverse of the other
                 // Replace methods.
-                TicketOwnedDict.Add(treasureId, ticketOwned);
+                TicketOwnedDict.Add(ticketId, ticketOwned);
                 ticketOwned.LinkDataReferences();
             }
             else
