@@ -77,28 +77,28 @@ namespace DRData
 				{
 					if (sqliteDataReader.HasRows == true)
 					{
-						int sqlLength = 0;
+						int columnIndex = 0;
 
 						// 最初のデータだけ取得（レコードは1つの想定）
 						sqliteDataReader.Read();
 
 						// Columns are read by a running index, so inserting a column in the SELECT
 						// shifts every later read.
-						this.ExchangeType = (EExchangeType)sqliteDataReader.GetInt32((int)sqlLength++);
-						this.Priority = sqliteDataReader.GetInt32((int)sqlLength++);
-						this.RewardSetID = sqliteDataReader.GetInt64((int)sqlLength++);
+						this.ExchangeType = (EExchangeType)sqliteDataReader.GetInt32(columnIndex++);
+						this.Priority = sqliteDataReader.GetInt32(columnIndex++);
+						this.RewardSetID = sqliteDataReader.GetInt64(columnIndex++);
 						// A NULL time condition means no schedule, which IsAlwaysHolding treats as
 						// permanently open.
-						this.TimeConditionSetID = sqliteDataReader.IsDBNull((int)sqlLength) ? (Nullable<long>)null : sqliteDataReader.GetInt64((int)sqlLength);
+						this.TimeConditionSetID = sqliteDataReader.IsDBNull(columnIndex) ? (Nullable<long>)null : sqliteDataReader.GetInt64(columnIndex);
 						// Advanced separately because the ternary reads the same index twice.
-						++sqlLength;
-						this.BannerID = sqliteDataReader.GetInt32((int)sqlLength++);
-						this.ConsumeFragmentSoul = sqliteDataReader.GetInt32((int)sqlLength++);
+						++columnIndex;
+						this.BannerID = sqliteDataReader.GetInt32(columnIndex++);
+						this.ConsumeFragmentSoul = sqliteDataReader.GetInt32(columnIndex++);
 						// A NULL maximum exchange count is kept as null rather than zero.
-						this.MaxExchangeCount = sqliteDataReader.IsDBNull((int)sqlLength) ? (Nullable<int>)null : sqliteDataReader.GetInt32((int)sqlLength);
-						++sqlLength;
-						this.PeriodType = (EExchangePeriodType)sqliteDataReader.GetInt32((int)sqlLength++);
-						this.PeriodCount = sqliteDataReader.GetInt32((int)sqlLength++);
+						this.MaxExchangeCount = sqliteDataReader.IsDBNull(columnIndex) ? (Nullable<int>)null : sqliteDataReader.GetInt32(columnIndex);
+						++columnIndex;
+						this.PeriodType = (EExchangePeriodType)sqliteDataReader.GetInt32(columnIndex++);
+						this.PeriodCount = sqliteDataReader.GetInt32(columnIndex++);
 					}
 				}
 
@@ -113,16 +113,16 @@ namespace DRData
 				{
 					if (sqliteDataReader.HasRows == true)
 					{
-						int sqlLength = 0;
+						int columnIndex = 0;
 
 						// 最初のデータだけ取得（レコードは1つの想定）
 						sqliteDataReader.Read();
 
-						this.ExchangeCount = sqliteDataReader.GetInt32((int)sqlLength++);
-						this.TotalConsumeFragmentSoul = sqliteDataReader.GetInt32((int)sqlLength++);
+						this.ExchangeCount = sqliteDataReader.GetInt32(columnIndex++);
+						this.TotalConsumeFragmentSoul = sqliteDataReader.GetInt32(columnIndex++);
 						// The index only advances on the non-null branch; harmless here because
 						// this is the last column.
-						this.ExchangedAt = (sqliteDataReader.IsDBNull((int)sqlLength) == true) ? (DateTime?)null : DRUtility.Data.StringToDateTime(sqliteDataReader.GetString((int)sqlLength++));
+						this.ExchangedAt = (sqliteDataReader.IsDBNull(columnIndex) == true) ? (DateTime?)null : DRUtility.Data.StringToDateTime(sqliteDataReader.GetString(columnIndex++));
 					}
 				}
 			}
