@@ -689,7 +689,7 @@ namespace DRData {
 			}
 
 			// No time condition id leaves the set null, which IsAvailable treats as always open.
-			TimeConditionGroupSet = (_timeConditionSetID == null) ? null : (DRDataTimeConditionGroupSet)DRDataManager.Instance.MiscManager.GetTimeConditionGroupSet((long)_timeConditionSetID);
+			TimeConditionGroupSet = (_timeConditionSetID == null) ? null : DRDataManager.Instance.MiscManager.GetTimeConditionGroupSet((long)_timeConditionSetID);
 
 		}
 
