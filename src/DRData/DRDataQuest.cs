@@ -347,7 +347,7 @@ namespace DRData {
 				}
 				else
 				{
-					addLevel = (int)(ClearCount * (float)_difficultyCoefficient.Value);
+					addLevel = (int)(ClearCount * _difficultyCoefficient.Value);
 				}
 
 				if (LevelUpLimit.HasValue)
