@@ -222,7 +222,7 @@ namespace DRData
 			for (int i = 0; i < unitIds.Count; ++i)
 			{
 				DRDataPlayerUnitBase baseUnit = unitManager.GetPlayerUnitBase(unitIds[i]);
-				returns.Add((DRDataUnit)baseUnit);
+				returns.Add(baseUnit);
 			}
 			return returns;
 		}
