@@ -308,8 +308,7 @@ namespace DRData
             {
                 // This is worked out on every read against the current server time, so the same
                 // call can give different results as time passes.
-                var resultList = SerialCodes.FindAll(data => data.IsActive(DRServerTime.Time) == true);
-                return resultList;
+                return SerialCodes.FindAll(data => data.IsActive(DRServerTime.Time) == true);
             }
         }
 
@@ -328,8 +327,7 @@ namespace DRData
                     var allActiveList = ActiveGachaPaidTableList;
                     // This is a subset of the tables that are currently drawable, so the level and
                     // draw-count limits apply here too.
-                    var activeList = allActiveList.FindAll(t => t.Announcement == true);
-                    return activeList;
+                    return allActiveList.FindAll(t => t.Announcement == true);
                 }
                 else
                 {
