@@ -736,9 +736,7 @@ namespace DRData
 		{
 			// This returns exactly what GetActiveQuestGroupList returns, with no extra type
 			// filter.
-			List<DRDataQuestGroup> list = GetActiveQuestGroupList(questCategoryID);
-
-			return list;
+			return GetActiveQuestGroupList(questCategoryID);
 		}
 		
 		/// <summary>
@@ -830,8 +828,7 @@ namespace DRData
 		/// <returns>アクティブなゲートクエストグループのリスト</returns>
 		public List<DRDataQuestGroup> GetActiveGateQuestGroupList(long questCategoryID)
 		{
-			List<DRDataQuestGroup> list = GetActiveQuestGroupList(questCategoryID);
-			return list;
+			return GetActiveQuestGroupList(questCategoryID);
 		}
 		
 		/// <summary>
