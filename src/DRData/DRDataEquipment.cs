@@ -149,21 +149,21 @@ namespace DRData
             }
         }
 
-        DRDataDictionary<long, bool> cashedUnitList = new DRDataDictionary<long, bool>();
+        DRDataDictionary<long, bool> canEquipCache = new DRDataDictionary<long, bool>();
 
         public bool isCanEquip(DRDataPlayerUnitBase CheckPlayerUnitBase)
         {
 
             bool bResult = false;
-            bool equipCashed = false;
+            bool cachedResult = false;
             if (CheckPlayerUnitBase == null)
             {
                 return true;
             }
             //一時保存に存在したらそちらを利用して、しなければ通常通りのチェックをしてキャッシュに保存する
-            if (cashedUnitList.TryGetValue(CheckPlayerUnitBase.UnitBase.ID, out equipCashed))
+            if (canEquipCache.TryGetValue(CheckPlayerUnitBase.UnitBase.ID, out cachedResult))
             {
-                return cashedUnitList.DRGetValue(CheckPlayerUnitBase.UnitBase.ID);
+                return canEquipCache.DRGetValue(CheckPlayerUnitBase.UnitBase.ID);
             }
 
 
@@ -211,7 +211,7 @@ namespace DRData
             }
 
             //キャッシュに保存する
-            cashedUnitList.Add(CheckPlayerUnitBase.UnitBase.ID, bResult);
+            canEquipCache.Add(CheckPlayerUnitBase.UnitBase.ID, bResult);
 
             return bResult;
 
@@ -237,41 +237,41 @@ namespace DRData
 
                         while (reader.Read())
                         {
-                            int colmn = 0;
-                            long id = reader.GetInt64(colmn++);
-                            int sortOrder = reader.GetInt32(colmn++);
-                            string name = reader.GetString(colmn++);
-                            int rarity = reader.GetInt32(colmn++);
-                            int cost = reader.GetInt32(colmn++);
-                            int hp = reader.GetInt32(colmn++);
-                            int attack = reader.GetInt32(colmn++);
-                            int recoveryCapacity = reader.GetInt32(colmn++);
+                            int column = 0;
+                            long id = reader.GetInt64(column++);
+                            int sortOrder = reader.GetInt32(column++);
+                            string name = reader.GetString(column++);
+                            int rarity = reader.GetInt32(column++);
+                            int cost = reader.GetInt32(column++);
+                            int hp = reader.GetInt32(column++);
+                            int attack = reader.GetInt32(column++);
+                            int recoveryCapacity = reader.GetInt32(column++);
 
-                            EEquipmentType type = (EEquipmentType)reader.GetInt32(colmn++);
-                            List<EElement> element = GetElementFlag(reader.GetString(colmn++));
-                            List<EClass> classFlag = GetClassFlag(reader.GetString(colmn++));
-                            int imageIcon = reader.GetInt32(colmn++);
-                            string dbFlavor = reader.GetString(colmn++);
-                            int price = reader.GetInt32(colmn++);
-                            int fragmentSoulValue = reader.GetInt32(colmn++);
-                            string limitDescription = reader.IsDBNull(colmn) ? string.Empty : reader.GetString(colmn);
-                            colmn++;
-                            float KillerDamegeRate = reader.IsDBNull(colmn) ? 0 : DRUtility.Data.DBIntegerToFloat(reader.GetInt32(colmn));
-                            colmn++;
-                            int UnitRarity = reader.IsDBNull(colmn) ? 0 : reader.GetInt32(colmn);
-                            colmn++;
-                            EOperatorType UnitRarityOperator = (EOperatorType)(reader.IsDBNull(colmn) ? 0 : reader.GetInt32(colmn)); colmn++;
-                            int EquippingCost = reader.GetInt32(colmn); colmn++;
-                            int DetachCost = reader.GetInt32(colmn); colmn++;
-                            Nullable<long> gunSetID = reader.IsDBNull(colmn) ? default(Nullable<long>) : (Nullable<long>)reader.GetInt64(colmn); colmn++;
-                            Nullable<long> equipmentLimitID = reader.IsDBNull(colmn) ? default(Nullable<long>) : (Nullable<long>)reader.GetInt64(colmn); colmn++;
-                            long[] targetequipmentskillIDs = reader.IsDBNull(colmn) ? null : DRUtility.Data.StringCSVToLongArray(reader.GetString(colmn)); colmn++;
+                            EEquipmentType type = (EEquipmentType)reader.GetInt32(column++);
+                            List<EElement> element = GetElementFlag(reader.GetString(column++));
+                            List<EClass> classFlag = GetClassFlag(reader.GetString(column++));
+                            int imageIcon = reader.GetInt32(column++);
+                            string dbFlavor = reader.GetString(column++);
+                            int price = reader.GetInt32(column++);
+                            int fragmentSoulValue = reader.GetInt32(column++);
+                            string limitDescription = reader.IsDBNull(column) ? string.Empty : reader.GetString(column);
+                            column++;
+                            float killerDamageRate = reader.IsDBNull(column) ? 0 : DRUtility.Data.DBIntegerToFloat(reader.GetInt32(column));
+                            column++;
+                            int UnitRarity = reader.IsDBNull(column) ? 0 : reader.GetInt32(column);
+                            column++;
+                            EOperatorType UnitRarityOperator = (EOperatorType)(reader.IsDBNull(column) ? 0 : reader.GetInt32(column)); column++;
+                            int EquippingCost = reader.GetInt32(column); column++;
+                            int DetachCost = reader.GetInt32(column); column++;
+                            Nullable<long> gunSetID = reader.IsDBNull(column) ? default(Nullable<long>) : (Nullable<long>)reader.GetInt64(column); column++;
+                            Nullable<long> equipmentLimitID = reader.IsDBNull(column) ? default(Nullable<long>) : (Nullable<long>)reader.GetInt64(column); column++;
+                            long[] targetequipmentskillIDs = reader.IsDBNull(column) ? null : DRUtility.Data.StringCSVToLongArray(reader.GetString(column)); column++;
 
                             List<long> targetUnitIDs = targetDict.DRGetValue(id, DRDataDictionary.FLAG_NON_WARNING);
                             List<long> killerTargetUnitIDs = killerDict.DRGetValue(id, DRDataDictionary.FLAG_NON_WARNING);
 
                             DRDataEquipment newData = new DRDataEquipment(id, sortOrder, name, rarity, cost, hp, attack, recoveryCapacity, type, element, classFlag,
-                                imageIcon, dbFlavor, price, fragmentSoulValue, limitDescription, KillerDamegeRate, UnitRarity,
+                                imageIcon, dbFlavor, price, fragmentSoulValue, limitDescription, killerDamageRate, UnitRarity,
                                 UnitRarityOperator, EquippingCost, DetachCost, gunSetID, equipmentLimitID, targetUnitIDs, killerTargetUnitIDs,
                                 targetequipmentskillIDs);
                             equipmentDict.Add(newData.ID, newData);
@@ -310,12 +310,12 @@ namespace DRData
 
                         while (reader.Read())
                         {
-                            long colmn = 0;
+                            long column = 0;
 
-                            long EquipmentID = reader.GetInt64((int)colmn);
-                            colmn++;
-                            long TargetBaseUnitID = reader.GetInt64((int)colmn);
-                            colmn++;
+                            long EquipmentID = reader.GetInt64((int)column);
+                            column++;
+                            long TargetBaseUnitID = reader.GetInt64((int)column);
+                            column++;
                             List<long> targetIDList = targetDict.DRGetValue(EquipmentID, DRDataDictionary.FLAG_NON_WARNING);
                             if (targetIDList == null)
                             {
@@ -359,12 +359,12 @@ namespace DRData
 
                         while (reader.Read())
                         {
-                            long colmn = 0;
+                            long column = 0;
 
-                            long equipmentID = reader.GetInt64((int)colmn);
-                            colmn++;
-                            long TargetBaseUnitID = reader.GetInt64((int)colmn);
-                            colmn++;
+                            long equipmentID = reader.GetInt64((int)column);
+                            column++;
+                            long TargetBaseUnitID = reader.GetInt64((int)column);
+                            column++;
 
                             List<long> targetIDList = killerDict.DRGetValue(equipmentID, DRDataDictionary.FLAG_NON_WARNING);
                             if (targetIDList == null)
@@ -394,15 +394,15 @@ namespace DRData
             }
         }
 
-        public static List<EElement> GetElementFlag(string elemnetString)
+        public static List<EElement> GetElementFlag(string elementString)
         {
             List<EElement> elementList = new List<EElement>();
 
-            if (!string.IsNullOrEmpty(elemnetString) && elemnetString.Length == 6)
+            if (!string.IsNullOrEmpty(elementString) && elementString.Length == 6)
             {
                 for (int i = 1; i < 7; i++)
                 {
-                    if (elemnetString[i - 1] == '1')
+                    if (elementString[i - 1] == '1')
                     {
                         elementList.Add((EElement)i);
                     }
