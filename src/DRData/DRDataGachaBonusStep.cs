@@ -68,15 +68,15 @@ namespace DRData
 					{
                         while (sr.Read() == true)
                         {
-                            int sqlLength = 0;
+                            int columnIndex = 0;
 
-                            long id = sr.GetInt64(sqlLength); sqlLength++;
-                            long gacha_id = sr.GetInt64(sqlLength); sqlLength++;
-                            int count = sr.GetInt32(sqlLength); sqlLength++;
-							int loop_count = sr.GetInt32(sqlLength); sqlLength++;
+                            long id = sr.GetInt64(columnIndex); columnIndex++;
+                            long gacha_id = sr.GetInt64(columnIndex); columnIndex++;
+                            int count = sr.GetInt32(columnIndex); columnIndex++;
+							int loop_count = sr.GetInt32(columnIndex); columnIndex++;
 							// Name is read with GetString, so a NULL name throws and ends the load
 							// at that row.
-							string name = sr.GetString(sqlLength); sqlLength++;
+							string name = sr.GetString(columnIndex); columnIndex++;
 
                             DRDataGachaBonusStep item = new DRDataGachaBonusStep(id, gacha_id, count,loop_count, name);
                             // A duplicate ID makes Add throw; the catch logs it and the remaining

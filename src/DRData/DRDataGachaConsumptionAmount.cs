@@ -66,12 +66,12 @@ namespace DRData
 					{
 						while(sr.Read() == true)
 						{
-							int sqlLength = 0;
+							int columnIndex = 0;
 
-							long id = sr.GetInt64(sqlLength); sqlLength++;
-							long gacha_consumption_amount_set_id = sr.GetInt64(sqlLength); sqlLength++;
-							int number_of_trials = sr.GetInt32(sqlLength); sqlLength++;
-							int consumption_amount = sr.GetInt32(sqlLength); sqlLength++;
+							long id = sr.GetInt64(columnIndex); columnIndex++;
+							long gacha_consumption_amount_set_id = sr.GetInt64(columnIndex); columnIndex++;
+							int number_of_trials = sr.GetInt32(columnIndex); columnIndex++;
+							int consumption_amount = sr.GetInt32(columnIndex); columnIndex++;
 
 							DRDataGachaConsumptionAmount item = new DRDataGachaConsumptionAmount(id, gacha_consumption_amount_set_id, number_of_trials, consumption_amount);
 							// A duplicate ID makes Add throw; the catch logs it and the remaining

@@ -99,15 +99,15 @@ namespace DRData
 					{
 						while(sr.Read() == true)
 						{
-							int sqlLength = 0;
+							int columnIndex = 0;
 
-							long id = sr.GetInt64(sqlLength); sqlLength++;
-							long gacha_id = sr.GetInt64(sqlLength); sqlLength++;
-							int consumption_type = sr.GetInt32(sqlLength); sqlLength++;
-							int draw_count = sr.GetInt32(sqlLength); sqlLength++;
-							int loop_type = sr.GetInt32(sqlLength); sqlLength++;
+							long id = sr.GetInt64(columnIndex); columnIndex++;
+							long gacha_id = sr.GetInt64(columnIndex); columnIndex++;
+							int consumption_type = sr.GetInt32(columnIndex); columnIndex++;
+							int draw_count = sr.GetInt32(columnIndex); columnIndex++;
+							int loop_type = sr.GetInt32(columnIndex); columnIndex++;
 							// daily_reset is read as a boolean column.
-							bool daily_reset = sr.GetBoolean(sqlLength); sqlLength++;
+							bool daily_reset = sr.GetBoolean(columnIndex); columnIndex++;
 
 							DRDataGachaConsumptionAmountSet item = new DRDataGachaConsumptionAmountSet(id, gacha_id, consumption_type, draw_count, loop_type, daily_reset);
 							// A duplicate ID makes Add throw; the catch logs it and the remaining

@@ -129,13 +129,13 @@ namespace DRData
 					{
 						while (sr.Read() == true)
 						{
-							int sqlLength = 0;
+							int columnIndex = 0;
 
-							long id = sr.GetInt64(sqlLength); sqlLength++;
-							long gacha_id = sr.GetInt64(sqlLength); sqlLength++;
-							long unit_id = sr.GetInt64(sqlLength); sqlLength++;
-							int order_number = sr.GetInt32(sqlLength); sqlLength++;
-							int image_id = sr.GetInt32(sqlLength); sqlLength++;
+							long id = sr.GetInt64(columnIndex); columnIndex++;
+							long gacha_id = sr.GetInt64(columnIndex); columnIndex++;
+							long unit_id = sr.GetInt64(columnIndex); columnIndex++;
+							int order_number = sr.GetInt32(columnIndex); columnIndex++;
+							int image_id = sr.GetInt32(columnIndex); columnIndex++;
 
 							DRDataGachaFeaturedUnit item = new DRDataGachaFeaturedUnit(id, gacha_id, unit_id, order_number, image_id);
 							// 同じものが入らないというチェックがあるため、これでいい
