@@ -1514,11 +1514,11 @@ namespace DRData
         /// </summary>
         public void AddGachaWinner(string userName, long baseUnitId)
         {
-            var gachaWinnner = new DRGachaWinner(userName, baseUnitId);
+            var gachaWinner = new DRGachaWinner(userName, baseUnitId);
             // Winners whose unit ID does not resolve to a unit are dropped without any notice.
-            if (gachaWinnner.GotUnit != null)
+            if (gachaWinner.GotUnit != null)
             {
-                _gachaWinnerList.Add(gachaWinnner);
+                _gachaWinnerList.Add(gachaWinner);
             }
         }
 
