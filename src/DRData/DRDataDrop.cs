@@ -151,7 +151,7 @@ namespace DRData
 							int value = sqlReader.GetInt32( index ); index++;
 							// A NULL homing_range_rate defaults to 1.0, otherwise the stored
 							// integer goes through DBIntegerToFloat.
-							float hommingRange = ( sqlReader.IsDBNull( index ) ) ? 1.0f : DRUtility.Data.DBIntegerToFloat( sqlReader.GetInt32( index ) ); index++;
+							float homingRange = ( sqlReader.IsDBNull( index ) ) ? 1.0f : DRUtility.Data.DBIntegerToFloat( sqlReader.GetInt32( index ) ); index++;
 							float amount = 0.0f;
 							
 							// Gold, special points and combo shots take the integer as a count;
@@ -181,7 +181,7 @@ namespace DRData
 							    type,
 							    homingType,
 							    amount,
-							    hommingRange
+							    homingRange
 							);
 
 							// A duplicate id or a bad row throws; the row is logged and skipped.
