@@ -50,7 +50,7 @@ namespace DRData
         /// Undiscovered with trusty 0. Keeping this order stops the defaults from overwriting
         /// stored status.
         /// </summary>
-        public static void LoadFromDB(ref DRDataDictionary<long, DRDataEncyclopediaEntry> encyclepediaEntryDict)
+        public static void LoadFromDB(ref DRDataDictionary<long, DRDataEncyclopediaEntry> encyclopediaEntryDict)
         {
             DRDatabaseManager databaseMgr = DRDatabaseManager.Instance;
             try
@@ -68,7 +68,7 @@ namespace DRData
                             ECollectionStatus status = (ECollectionStatus)reader.GetInt32(1);
                             int trusty = reader.GetInt32(2);
                             DRDataEncyclopediaEntry entry = new DRDataEncyclopediaEntry(base_unit_id, status, trusty);
-                            encyclepediaEntryDict.Add(entry.ID, entry);
+                            encyclopediaEntryDict.Add(entry.ID, entry);
                         }
                     }
                     else
@@ -85,10 +85,10 @@ namespace DRData
                         while (reader.Read() == true)
                         {
                             long base_unit_id = reader.GetInt64(0);
-                            if (encyclepediaEntryDict.ContainsKey(base_unit_id) == false)
+                            if (encyclopediaEntryDict.ContainsKey(base_unit_id) == false)
                             {
                                 DRDataEncyclopediaEntry entry = new DRDataEncyclopediaEntry(base_unit_id, ECollectionStatus.Undiscovered, 0);
-                                encyclepediaEntryDict.Add(entry.ID, entry);
+                                encyclopediaEntryDict.Add(entry.ID, entry);
                             }
                         }
                     }
