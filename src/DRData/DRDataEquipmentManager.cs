@@ -84,12 +84,12 @@ namespace DRData
 
         public List<DRDataUserEquipmentRecords> GetAllUserEquipmentRecord()
         {
-            List<DRDataUserEquipmentRecords> equiprecordList = new List<DRDataUserEquipmentRecords>();
+            List<DRDataUserEquipmentRecords> equipmentRecordList = new List<DRDataUserEquipmentRecords>();
             foreach (DRDataUserEquipmentRecords record in _userAllEquipmentRecordDict.Values)
             {
-                equiprecordList.Add(record);
+                equipmentRecordList.Add(record);
             }
-            return equiprecordList;
+            return equipmentRecordList;
         }
 
 
