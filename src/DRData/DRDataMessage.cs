@@ -71,10 +71,10 @@ namespace DRData
                     System.DateTime StartDateTime = DRUtility.Data.StringToDateTime(Reader.GetString(ColumnIndex)); ++ColumnIndex;
                     System.DateTime EndDateTime = DRUtility.Data.StringToDateTime(Reader.GetString(ColumnIndex)); ++ColumnIndex;
 
-                    string PlarformTypeString = Reader.GetString(ColumnIndex); ++ColumnIndex;
+                    string platformTypeString = Reader.GetString(ColumnIndex); ++ColumnIndex;
 
                     this.DateRange = new DRDataTimeConditionDateRange(StartDateTime, EndDateTime);
-                    this.PlatformType = DRUtility.Data.PlatformTypeFromString(PlarformTypeString);
+                    this.PlatformType = DRUtility.Data.PlatformTypeFromString(platformTypeString);
                 }
 
                 // Dispose is only reached when nothing above throws; the catch below swallows
