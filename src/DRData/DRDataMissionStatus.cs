@@ -99,34 +99,34 @@ namespace DRData
 			}
 			
 			// Missionの順番にする
-			foreach( DRDataMissionStatus missionstate in missionStateDict.Values )
+			foreach( DRDataMissionStatus missionStatus in missionStateDict.Values )
 			{
 				// This pass runs even when the query failed, and it walks whatever statuses were
 				// loaded.
-				if( missionstate.Mission.NextMissionID == null )
+				if( missionStatus.Mission.NextMissionID == null )
 				{
 					// nullの場合はスルー
 					continue;
 				}
 				// 次に表示するmissionをオープンにする
-				DRDataMissionStatus nextMission = missionStateDict.DRGetValue( (long) missionstate.Mission.NextMissionID, true ); 
+				DRDataMissionStatus nextMission = missionStateDict.DRGetValue( (long) missionStatus.Mission.NextMissionID, true ); 
 				// The next mission is shown only once its predecessor is achieved. Each mission
 				// needs to have only one predecessor pointing to it, or the last one visited
 				// decides.
-				nextMission.IsOpened = ( missionstate.AchievedAt != null );
+				nextMission.IsOpened = ( missionStatus.AchievedAt != null );
 				
 				//One2Allはtypeとtarget_idが同じIDが登録されてる
-				if( nextMission.Mission.Type == missionstate.Mission.Type
-				    && nextMission.Mission.TargetID == missionstate.Mission.TargetID )
+				if( nextMission.Mission.Type == missionStatus.Mission.Type
+				    && nextMission.Mission.TargetID == missionStatus.Mission.TargetID )
 				{
 					//One2Allの場合は最新の数値でupdateする
-					if( nextMission.CurrentCount < missionstate.CurrentCount )
+					if( nextMission.CurrentCount < missionStatus.CurrentCount )
 					{
 						// When two chained missions share a type and target, the next one shows
 						// the higher count. For example, with a predecessor at 8 and the next at
 						// 3, the next becomes 8. The target cap from the constructor is not
 						// applied again here.
-						nextMission.CurrentCount = missionstate.CurrentCount;
+						nextMission.CurrentCount = missionStatus.CurrentCount;
 					}
 				}
 			}
