@@ -474,7 +474,7 @@ namespace DRData
         /// </summary>
         public override void LinkDataReferences()
         {
-            var pmanager = DRDataManager.Instance.ParameterManager;
+            var parameterManager = DRDataManager.Instance.ParameterManager;
 
             // サポート専用ユニットの特別計算
             this.SupportUnitLevelCorrection = 0;
@@ -486,8 +486,8 @@ namespace DRData
             if (this.Cost != 0)
             {
                 // サポート用ユニット計算
-                float supportUnitLevelCoefficient = pmanager.SupportUnitParameters.SupportUnitLevelCoefficient;
-                float supportUnitSkillLevelCoefficient = pmanager.SupportUnitParameters.SupportUnitSkillLevelCoefficient;
+                float supportUnitLevelCoefficient = parameterManager.SupportUnitParameters.SupportUnitLevelCoefficient;
+                float supportUnitSkillLevelCoefficient = parameterManager.SupportUnitParameters.SupportUnitSkillLevelCoefficient;
 
                 // Example: level 50 with a coefficient of 0.0123 gives 0.615, which truncates to
                 // 0.615.
