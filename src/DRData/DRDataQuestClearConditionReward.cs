@@ -148,11 +148,11 @@ namespace DRData
 
 							// A row is given a count only when the user has a record for that
 							// exact quest and condition; otherwise it stays null.
-							var questConditonClearCountDict = questConditionClearCountDict.DRGetValue(questID, false);
-							if (questConditonClearCountDict != null
-									&& questConditonClearCountDict.ContainsKey(conditionID) == true)
+							var conditionClearCountDict = questConditionClearCountDict.DRGetValue(questID, false);
+							if (conditionClearCountDict != null
+									&& conditionClearCountDict.ContainsKey(conditionID) == true)
 							{
-								clearCount = questConditonClearCountDict.DRGetValue(conditionID, true);
+								clearCount = conditionClearCountDict.DRGetValue(conditionID, true);
 							}
 
 							var conditionReward = new DRDataQuestClearConditionReward(id, questID, conditionID, rewardSetID, clearCount);
