@@ -1267,10 +1267,10 @@ namespace DRData
 					break;
 
 				case "user_quest_group_special_points":
-					string paramload = DRUtility.Data.GetParamFromCsv(csv, 1);
+					string questGroupIdParam = DRUtility.Data.GetParamFromCsv(csv, 1);
 					// Int64.Parse throws when the field is not numeric after the quotes are
 					// removed.
-					id = Int64.Parse(paramload.Replace("'", string.Empty));
+					id = Int64.Parse(questGroupIdParam.Replace("'", string.Empty));
 					ResetQuestGroupSpecialPoint(id);
 					break;
 
