@@ -293,7 +293,7 @@ namespace DRData
 
 				if (ReflectionAngle != null)
 				{
-					var delfaAngle = ReflectionAngle.Value;
+					var deltaAngle = ReflectionAngle.Value;
 					// With an angle set, the new heading comes from the Z axis rather than from
 					// the incoming direction. The rotation sign is flipped when the X and Z parts
 					// of forward have the same sign, so the reflected heading turns to the side it
@@ -302,9 +302,9 @@ namespace DRData
 					if ((0 < transform.forward.x && 0 < transform.forward.z) ||
 						(transform.forward.x < 0 && transform.forward.z < 0))
 					{
-						delfaAngle *= -1;
+						deltaAngle *= -1;
 					}
-					transform.forward = Quaternion.AngleAxis(delfaAngle, Vector3.up) * norm;
+					transform.forward = Quaternion.AngleAxis(deltaAngle, Vector3.up) * norm;
 					transform.forward.Normalize();
 				}
 				else
@@ -331,16 +331,16 @@ namespace DRData
 
 				if (ReflectionAngle != null)
 				{
-					var delfaAngle = ReflectionAngle.Value;
+					var deltaAngle = ReflectionAngle.Value;
 					// Same scheme as ReflectAtX with the axes swapped: the heading is rotated from
 					// the X axis, and the sign flips when the X and Z parts have opposite signs.
 					var norm = (0.0f < transform.forward.x ? Vector3.right : Vector3.left);
 					if ((0 < transform.forward.x && transform.forward.z < 0) ||
 						(transform.forward.x < 0 && 0 < transform.forward.z))
 					{
-						delfaAngle *= -1;
+						deltaAngle *= -1;
 					}
-					transform.forward = Quaternion.AngleAxis(delfaAngle, Vector3.up) * norm;
+					transform.forward = Quaternion.AngleAxis(deltaAngle, Vector3.up) * norm;
 					transform.forward.Normalize();
 				}
 				else
@@ -770,7 +770,7 @@ namespace DRData
 		public static DRDataShot LoadFromDB(long id)
 		{
 			DRDatabaseManager drDatabaseManager		= DRDatabaseManager.Instance;
-			DRDataShot	drShottData		= null;
+			DRDataShot	shotData		= null;
 
 			try
 			{
@@ -786,7 +786,7 @@ namespace DRData
 							var type		= (EShotType)reader.GetInt32(index);				index++;
 							// Stays null when the id is absent or its kind has no case in
 							// CreateInstance.
-							drShottData = CreateInstance(id, type);
+							shotData = CreateInstance(id, type);
 						}
 					}
 				}
@@ -795,7 +795,7 @@ namespace DRData
 			{
 			}
 
-			return drShottData;
+			return shotData;
 		}
 
 		/// <summary>指定IDのショットを生成する。</summary>
@@ -952,10 +952,10 @@ namespace DRData
 		/// <param name="readIndex">読み込む番地。</param>
 		private void SetAvatar(SqliteDataReader reader, int readIndex)
 		{
-			var dataAvater= reader.IsDBNull(readIndex) ? null : reader.GetString(readIndex);
+			var avatarJson= reader.IsDBNull(readIndex) ? null : reader.GetString(readIndex);
 			readIndex++;
 
-			var paras				= JSONObject.Parse(dataAvater);
+			var paras				= JSONObject.Parse(avatarJson);
 			//	ショットのない可能性があるキャラクター表示データを読み込む
 			if (paras == null)
 			{
