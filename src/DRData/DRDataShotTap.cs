@@ -56,8 +56,8 @@ namespace DRData
 					// params holds JSON text. A null column yields a null string.
 					string str = data.IsDBNull(i) ? null : data.GetString(i);
 					i++;
-					IDictionary<string, object> paramas = MiniJSON.Json.Deserialize(str) as IDictionary<string, object>;
-					SetTapShot(paramas);
+					IDictionary<string, object> paras = MiniJSON.Json.Deserialize(str) as IDictionary<string, object>;
+					SetTapShot(paras);
 				}
 				else
 				{
