@@ -107,11 +107,11 @@ namespace DRData
 
 							long tmpID							= reader.GetInt64	(index)	; index++;
 							long tmpGachaID						= reader.IsDBNull(index) ? 0 : reader.GetInt64	(index)	; index++;
-							int tmpConditonalDrawCount			= reader.IsDBNull(index) ? 0 : reader.GetInt32	(index)	; index++;
+							int tmpConditionalDrawCount			= reader.IsDBNull(index) ? 0 : reader.GetInt32	(index)	; index++;
 							int tmpAdditionalDrawCount			= reader.IsDBNull(index) ? 0 : reader.GetInt32	(index)	; index++;
 							long tmpTimeConditionSetID			= reader.IsDBNull(index) ? 0 : reader.GetInt64	(index)	; index++;
 
-							DRDataSpecificGacha tmpSpecificGacha = new DRDataSpecificGacha(tmpID, tmpGachaID, tmpConditonalDrawCount, tmpAdditionalDrawCount, tmpTimeConditionSetID);
+							DRDataSpecificGacha tmpSpecificGacha = new DRDataSpecificGacha(tmpID, tmpGachaID, tmpConditionalDrawCount, tmpAdditionalDrawCount, tmpTimeConditionSetID);
 
 							//スペシャルメダルガチャ情報テーブルに登録する
 							specificGachaDict.Add(tmpSpecificGacha.ID, tmpSpecificGacha);
