@@ -236,7 +236,7 @@ namespace DRData
         {
             // Appends to _uniqueUnitList without clearing it, so calling this twice after a
             // successful link adds every unit twice.
-            DRDataUnitManager umng = DRDataManager.Instance.UnitManager;
+            DRDataUnitManager unitManager = DRDataManager.Instance.UnitManager;
             int count = 0;
             if (_uniqueUnitArray != null)
             {
@@ -245,7 +245,7 @@ namespace DRData
             for (int idx = 0; idx < count; idx++)
             {
                 long id = _uniqueUnitArray[idx];
-                DRDataPlayerUnitBase unit = umng.GetPlayerUnitBase(id);
+                DRDataPlayerUnitBase unit = unitManager.GetPlayerUnitBase(id);
                 // Ids with no matching unit are skipped, so the list can be shorter than
                 // _uniqueUnitArray.
                 if (unit == null)
