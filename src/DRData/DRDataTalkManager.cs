@@ -185,7 +185,7 @@ namespace DRData
         /// <param name="purpose_id">Purpose identifier.</param>
         public DRDataTalk GetTalk( ETalkPurposeType purpose_type, long purpose_id )
         {
-            string key = PurPoseKey( purpose_type, purpose_id );
+            string key = PurposeKey( purpose_type, purpose_id );
 
             var data = _talksDict.DRGetValue( key, false );
             if( data == null )
@@ -204,7 +204,7 @@ namespace DRData
         /// Plain concatenation with no separator: type 1 with id 23 and type 12 with id 3 both give
         /// "123".
         /// </summary>
-        private string PurPoseKey( ETalkPurposeType purpose_type, long purpose_id )
+        private string PurposeKey( ETalkPurposeType purpose_type, long purpose_id )
         {
             return ( ( int ) purpose_type ).ToString() + purpose_id.ToString();
         }
