@@ -342,11 +342,11 @@ namespace DRData
         {
             DateTime cursorTime;
             // OfType<long> silently drops entries that are not long, which changes the cycle.
-            List<long> scheduleCalandar = ( ( System.Collections.IList )settings["schedule"] ).OfType<long>().ToList();
+            List<long> scheduleCalendar = ( ( System.Collections.IList )settings["schedule"] ).OfType<long>().ToList();
             TimeSpan startTime = TimeSpan.Parse( settings["start_time"].ToString() );
 
             var eventStartDiff = nowDateTime - startAt;
-            double eventTime = scheduleCalandar.ToArray().Sum();
+            double eventTime = scheduleCalendar.ToArray().Sum();
             bool isScheduleStarted = false;
             var rangeStart = "";
             var rangeEnd = "";
@@ -361,18 +361,18 @@ namespace DRData
             }
 
             // 奇数の場合の応急処置（サウンドロイドの開催時期の間隔を半分に変更するためのもの。スケジュール間隔(1,1,2)を扱いやすい計算式にする）
-            backup = new List<long>( scheduleCalandar );
+            backup = new List<long>( scheduleCalendar );
             // An odd count would flip open and closed when repeated, so the last entry absorbs the
             // first. Example: [1,1,2] becomes [1,1,3,1,2], alternating open 1, closed 1, open 3,
             // closed 1, open 2.
-            if( scheduleCalandar.Count % 2 != 0 )
+            if( scheduleCalendar.Count % 2 != 0 )
             {
-                scheduleCalandar[scheduleCalandar.Count - 1] += backup[0];
+                scheduleCalendar[scheduleCalendar.Count - 1] += backup[0];
                 backup.RemoveAt( 0 );
             }
-            scheduleCalandar.AddRange( backup );
+            scheduleCalendar.AddRange( backup );
 
-            foreach( var time in scheduleCalandar )
+            foreach( var time in scheduleCalendar )
             {
                 // Entries at even positions are open periods and the others are closed.
                 isScheduleStarted = !isScheduleStarted; // 開催ターンを切り替える
