@@ -158,7 +158,7 @@ namespace DRData
                             EnemyElementFlags.Length, ID, (int)EElement.Max));
                     }
 
-                    // The expected length is 6, while the message prints EBreakKind.Max, so the
+                    // The expected length is 6, while the message prints EElement.Max, so the
                     // message can show a different number from the one that was tested.
                     if (BreakBonusTrademarkFlags != null && BreakBonusTrademarkFlags.Length != 6)
                     {
