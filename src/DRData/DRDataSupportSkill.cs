@@ -203,7 +203,7 @@ namespace DRData
 
                         // A mismatch is only logged and the array is kept as it is, so readers
                         // must not assume it has exactly 6 entries.
-                        if ( ElementFlags !=null &&  ElementFlags.Length != 6 )
+                        if ( ElementFlags !=null &&  ElementFlags.Length != (int)EUnitElement.NUM )
                         {
                             DRDebug.LogWarning( string.Format( "unit_support_skills DB ElementFlags num={0} in id={1} != Element EnumMax={2}" ,
             ElementFlags.Length , ID , (int)EElement.Max ) );

@@ -152,7 +152,7 @@ namespace DRData
                     // A NULL rate defaults to 1.0, meaning the full gauge is consumed.
                     ComboGaugeDecrementRate = (data.IsDBNull(cnt)) ? 1.0f : DRUtility.Data.DBIntegerToFloat( data.GetInt32( cnt ) ); ++cnt;
 
-                    if (EnemyElementFlags != null && EnemyElementFlags.Length != 6)
+                    if (EnemyElementFlags != null && EnemyElementFlags.Length != (int)EUnitElement.NUM)
                     {
                         DRDebug.LogWarning(string.Format("unit_support_skills DB EnemyElementFlags num={0} in id={1} != Element EnumMax={2}",
                             EnemyElementFlags.Length, ID, (int)EElement.Max));
