@@ -228,7 +228,7 @@ namespace DRData
 
 						// Only special quest type 2 has a point table; every other type, and a
 						// null type, leave it null.
-						if (_specialQuestType.Value == 2)
+						if (_specialQuestType.Value == (int)ESpecialQuestType.SpecialPoint)
 						{
 							_specialPointTable = DRDataManager.Instance.QuestManager.GetQuestGroupSpecialPointTable(this.ID);
 							// Linking here runs after the point table is fetched;
