@@ -15,7 +15,7 @@ namespace DRData
         {
             // The dimensions must match the 20 by 12 loops in InitializeBattleField, which fills
             // every cell.
-            this.BattleFields = new DRDataBattleField[20, 12];
+            this.BattleFields = new DRDataBattleField[DRConstant.FieldHeight, DRConstant.FieldWidth];
         }
 
         #endregion
@@ -484,9 +484,9 @@ namespace DRData
             // origin.
             Vector3 initPos = new Vector3(-5.5f, 0.0f, 9.5f);
             //長さ最大２０の配列を生成
-            for (int y = 0; y < 20; y++)
+            for (int y = 0; y < DRConstant.FieldHeight; y++)
             {
-                for (int x = 0; x < 12; x++)
+                for (int x = 0; x < DRConstant.FieldWidth; x++)
                 {
                     Vector3 battlePosition = new Vector3(initPos.x + x * 1.0f, 0.0f, initPos.z - y * 1.0f);
                     this.BattleFields[y, x] = new DRDataBattleField(y, x, battlePosition);
