@@ -398,7 +398,7 @@ namespace DRData
 			if( Type == EGachaType.Tutorial )
 			{
 				// 回数指定.
-				CostPerDraw = EconomyManager.GenerateRewardFromConsume( EConsumeType.PaidCurrency, 5 );
+				CostPerDraw = EconomyManager.GenerateRewardFromConsume( EConsumeType.PaidCurrency, DRConstant.TutorialGachaConsumptionAmount );
 			}
 			else
 			{
