@@ -1364,7 +1364,7 @@ namespace DRData
             {
                 // This is a fixed price for the tutorial ring gacha and is not multiplied by
                 // continuousCount.
-                totalConsumptionAmount = 5;     // チュートリアル中の指輪ガチャ
+                totalConsumptionAmount = DRConstant.TutorialGachaConsumptionAmount;     // チュートリアル中の指輪ガチャ
             }
             else if (consumeType == EGachaConsumptionAmountConsumeType.Ring)
             {
