@@ -244,8 +244,8 @@ namespace DRData
             {
                 // Example: a base cost of 12 with a cost-3 item gives 15. Without equipment, only
                 // the base cost is returned.
-                int ec = this.UserEquipment == null ? 0 : this.UserEquipment.MasterEquipMent.Cost;
-                return PlayerUnitBase.Cost + ec;
+                int equipmentCost = this.UserEquipment == null ? 0 : this.UserEquipment.MasterEquipMent.Cost;
+                return PlayerUnitBase.Cost + equipmentCost;
             }
         }
 
