@@ -255,10 +255,10 @@ namespace DRData
 				{
 					// Comma-separated ints, e.g. "1,3" gives [1, 3]; an empty string or a stray
 					// space makes int.Parse throw.
-					var ss = s.Split(',');
-					foreach (var sss in ss)
+					var parts = s.Split(',');
+					foreach (var part in parts)
 					{
-						rets.Add(int.Parse(sss));
+						rets.Add(int.Parse(part));
 					}
 				}
 			}
