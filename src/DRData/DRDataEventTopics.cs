@@ -155,9 +155,7 @@ namespace DRData
 		{
 			// Without a set ID the reference is cleared; otherwise it comes from the misc manager,
 			// which must already be loaded.
-			long? param = this._timeConditionSetID;
-			
-			if(param == null)
+			if(this._timeConditionSetID == null)
 			{
 				this._timeConditionGroupSet = null;
 			}

@@ -143,9 +143,7 @@ namespace DRData
 		{
 			// A null set ID clears the reference; otherwise the group set is fetched from the misc
 			// manager.
-			long? param = this._timeConditionSetID;
-			
-			if(param == null)
+			if(this._timeConditionSetID == null)
 			{
 				this._timeConditionGroupSet = null;
 			}
