@@ -13,7 +13,7 @@ namespace DRData
 
         private DRDataDictionary<long, DRDataEquipment> _allEquipumentDict;
         private DRDataDictionary<long, DRDataUserEquipment> _userAllEquipumentDict;
-        private DRDataDictionary<long, DRDataUserEquipment> _myUserAllEquipumentDict;
+        private DRDataDictionary<long, DRDataUserEquipment> _myUserAllEquipmentDict;
         private DRDataDictionary<long, DRDataUserEquipment> _otherUserAllEquipumentDict;
 
         private DRDataDictionary<long, DRDataUserEquipmentRecords> _userAllEquipmentRecordDict;
@@ -26,7 +26,7 @@ namespace DRData
             _allEquipumentDict = new DRDataDictionary<long, DRDataEquipment>();
             _userAllEquipmentRecordDict = new DRDataDictionary<long, DRDataUserEquipmentRecords>();
             _userAllEquipumentDict = new DRDataDictionary<long, DRDataUserEquipment>();
-            _myUserAllEquipumentDict = new DRDataDictionary<long, DRDataUserEquipment>();
+            _myUserAllEquipmentDict = new DRDataDictionary<long, DRDataUserEquipment>();
             _otherUserAllEquipumentDict = new DRDataDictionary<long, DRDataUserEquipment>();
             _myUserAllEquipumentCountDict = new DRDataDictionary<EEquipmentState, int>();
         }
@@ -37,7 +37,7 @@ namespace DRData
         private void OnUpdateEquipumentData()
         {
             _myUserAllEquipumentCountDict.Clear();
-            foreach (DRDataUserEquipment UserEq in _myUserAllEquipumentDict.Values)
+            foreach (DRDataUserEquipment UserEq in _myUserAllEquipmentDict.Values)
             {
                 if (_myUserAllEquipumentCountDict.ContainsKey(UserEq.EquipmentState))
                 {
@@ -69,7 +69,7 @@ namespace DRData
 
         public DRDataUserEquipment GetMyUserEquipment(long id, bool isWarning = false)
         {
-            return _myUserAllEquipumentDict.DRGetValue(id, isWarning);
+            return _myUserAllEquipmentDict.DRGetValue(id, isWarning);
         }
 
         public DRDataUserEquipment GetOtherUserEquipment(long id, bool isWarning = false)
@@ -156,14 +156,14 @@ namespace DRData
                 userEquip.LinkDataReferences();
             }
 
-            _myUserAllEquipumentDict.Clear();
+            _myUserAllEquipmentDict.Clear();
             _otherUserAllEquipumentDict.Clear();
             long playerID = DRDataUserManager.PlayerID;
             foreach (DRDataUserEquipment userEquip in _userAllEquipumentDict.Values)
             {
                 if (userEquip.UsePlayer.ID == playerID)
                 {
-                    _myUserAllEquipumentDict.Add(userEquip.ID, userEquip);
+                    _myUserAllEquipmentDict.Add(userEquip.ID, userEquip);
                 }
                 else
                 {
@@ -233,11 +233,11 @@ namespace DRData
         List<DRDataUserEquipment> GetMyEquipedList(EEquipmentState equipState)
         {
             List<DRDataUserEquipment> list = new List<DRDataUserEquipment>();
-            foreach (var target in _myUserAllEquipumentDict.Values)
+            foreach (var target in _myUserAllEquipmentDict.Values)
             {
                 if (target.EquipmentState == equipState)
                 {
-                    list.Add(_myUserAllEquipumentDict[target.ID]);
+                    list.Add(_myUserAllEquipmentDict[target.ID]);
                 }
             }
             return list;
@@ -278,7 +278,7 @@ namespace DRData
         public int GetEquipedUnitCount()
         {
 
-            return _myUserAllEquipumentDict.Values.Count;
+            return _myUserAllEquipmentDict.Values.Count;
         }
 
         /// <summary>
@@ -325,7 +325,7 @@ namespace DRData
                 _userAllEquipumentDict.Add(id, userEquip);
 
                 DRDataDictionary<long, DRDataUserEquipment> userEquipDict =
-                    isMine ? _myUserAllEquipumentDict : _otherUserAllEquipumentDict;
+                    isMine ? _myUserAllEquipmentDict : _otherUserAllEquipumentDict;
                 userEquipDict.Add(id, userEquip);
                 userEquip.LinkDataReferences();
             }
@@ -377,7 +377,7 @@ namespace DRData
         public void DeleteUserEquipments(long[] userEquipmentIDs, bool isMine)
         {
             DRDataDictionary<long, DRDataUserEquipment> userEquipDict =
-                isMine ? _myUserAllEquipumentDict : _otherUserAllEquipumentDict;
+                isMine ? _myUserAllEquipmentDict : _otherUserAllEquipumentDict;
 
             for (int i = 0; i < userEquipmentIDs.Length; i++)
             {
