@@ -230,7 +230,7 @@ namespace DRData
         }
 
 
-        List<DRDataUserEquipment> GetMyEquipedList(EEquipmentState equipState)
+        List<DRDataUserEquipment> GetMyEquipmentList(EEquipmentState equipState)
         {
             List<DRDataUserEquipment> list = new List<DRDataUserEquipment>();
             foreach (var target in _myUserAllEquipmentDict.Values)
@@ -246,7 +246,7 @@ namespace DRData
         public void CheckedUserEquipments(DRDataPlayerUnitBase playerUnitBase)
         {
 
-            List<DRDataUserEquipment> UserEquipmentList = GetMyEquipedList(EEquipmentState.OFF);
+            List<DRDataUserEquipment> UserEquipmentList = GetMyEquipmentList(EEquipmentState.OFF);
             DREquipData.NowUnit = playerUnitBase;
 
             _checkedUserEquipmentList = new List<DREquipData>();
