@@ -11,41 +11,41 @@ namespace DRData
         /// <summary>The player's equipment.</summary>
         public const string TableName = DBManagerConstDefine.TABLE_USER_EQUIPMENTS;
 
-        private DRDataDictionary<long, DRDataEquipment> _allEquipumentDict;
-        private DRDataDictionary<long, DRDataUserEquipment> _userAllEquipumentDict;
+        private DRDataDictionary<long, DRDataEquipment> _allEquipmentDict;
+        private DRDataDictionary<long, DRDataUserEquipment> _userAllEquipmentDict;
         private DRDataDictionary<long, DRDataUserEquipment> _myUserAllEquipmentDict;
-        private DRDataDictionary<long, DRDataUserEquipment> _otherUserAllEquipumentDict;
+        private DRDataDictionary<long, DRDataUserEquipment> _otherUserAllEquipmentDict;
 
         private DRDataDictionary<long, DRDataUserEquipmentRecords> _userAllEquipmentRecordDict;
 
         private List<DREquipData> _checkedUserEquipmentList;
-        private DRDataDictionary<EEquipmentState, int> _myUserAllEquipumentCountDict;
+        private DRDataDictionary<EEquipmentState, int> _myUserAllEquipmentCountDict;
 
         public DRDataEquipmentManager()
         {
-            _allEquipumentDict = new DRDataDictionary<long, DRDataEquipment>();
+            _allEquipmentDict = new DRDataDictionary<long, DRDataEquipment>();
             _userAllEquipmentRecordDict = new DRDataDictionary<long, DRDataUserEquipmentRecords>();
-            _userAllEquipumentDict = new DRDataDictionary<long, DRDataUserEquipment>();
+            _userAllEquipmentDict = new DRDataDictionary<long, DRDataUserEquipment>();
             _myUserAllEquipmentDict = new DRDataDictionary<long, DRDataUserEquipment>();
-            _otherUserAllEquipumentDict = new DRDataDictionary<long, DRDataUserEquipment>();
-            _myUserAllEquipumentCountDict = new DRDataDictionary<EEquipmentState, int>();
+            _otherUserAllEquipmentDict = new DRDataDictionary<long, DRDataUserEquipment>();
+            _myUserAllEquipmentCountDict = new DRDataDictionary<EEquipmentState, int>();
         }
 
         public int? EquipmentCountMyMax { get; private set; }
         public int EquipmentCountServerMax { get { return DRDataManager.Instance.ParameterManager.UserParameters.EquipMentCountServerMax; } }
 
-        private void OnUpdateEquipumentData()
+        private void OnUpdateEquipmentData()
         {
-            _myUserAllEquipumentCountDict.Clear();
+            _myUserAllEquipmentCountDict.Clear();
             foreach (DRDataUserEquipment UserEq in _myUserAllEquipmentDict.Values)
             {
-                if (_myUserAllEquipumentCountDict.ContainsKey(UserEq.EquipmentState))
+                if (_myUserAllEquipmentCountDict.ContainsKey(UserEq.EquipmentState))
                 {
-                    _myUserAllEquipumentCountDict[UserEq.EquipmentState]++;
+                    _myUserAllEquipmentCountDict[UserEq.EquipmentState]++;
                 }
                 else
                 {
-                    _myUserAllEquipumentCountDict.Add(UserEq.EquipmentState, 1);
+                    _myUserAllEquipmentCountDict.Add(UserEq.EquipmentState, 1);
                 }
             }
 
@@ -59,12 +59,12 @@ namespace DRData
         /// <returns>DRDataEquipment または null</returns>
         public DRDataEquipment GetEquipment(long id, bool isWarning = false)
         {
-            return _allEquipumentDict.DRGetValue(id, isWarning);
+            return _allEquipmentDict.DRGetValue(id, isWarning);
         }
 
         public DRDataUserEquipment GetUserEquipment(long id, bool isWarning = false)
         {
-            return _userAllEquipumentDict.DRGetValue(id, isWarning);
+            return _userAllEquipmentDict.DRGetValue(id, isWarning);
         }
 
         public DRDataUserEquipment GetMyUserEquipment(long id, bool isWarning = false)
@@ -74,7 +74,7 @@ namespace DRData
 
         public DRDataUserEquipment GetOtherUserEquipment(long id, bool isWarning = false)
         {
-            return _otherUserAllEquipumentDict.DRGetValue(id, isWarning);
+            return _otherUserAllEquipmentDict.DRGetValue(id, isWarning);
         }
 
         public DRDataUserEquipmentRecords GetUserEquipmentRecord(long id)
@@ -146,20 +146,20 @@ namespace DRData
                 equipmentRecords.LinkDataReferences();
             }
             //装備
-            foreach (DRDataEquipment equipment in _allEquipumentDict.Values)
+            foreach (DRDataEquipment equipment in _allEquipmentDict.Values)
             {
                 equipment.LinkDataReferences();
             }
             //所持装備
-            foreach (DRDataUserEquipment userEquip in _userAllEquipumentDict.Values)
+            foreach (DRDataUserEquipment userEquip in _userAllEquipmentDict.Values)
             {
                 userEquip.LinkDataReferences();
             }
 
             _myUserAllEquipmentDict.Clear();
-            _otherUserAllEquipumentDict.Clear();
+            _otherUserAllEquipmentDict.Clear();
             long playerID = DRDataUserManager.PlayerID;
-            foreach (DRDataUserEquipment userEquip in _userAllEquipumentDict.Values)
+            foreach (DRDataUserEquipment userEquip in _userAllEquipmentDict.Values)
             {
                 if (userEquip.UsePlayer.ID == playerID)
                 {
@@ -167,26 +167,26 @@ namespace DRData
                 }
                 else
                 {
-                    _otherUserAllEquipumentDict.Add(userEquip.ID, userEquip);
+                    _otherUserAllEquipmentDict.Add(userEquip.ID, userEquip);
                 }
             }
 
 
-            OnUpdateEquipumentData();
+            OnUpdateEquipmentData();
         }
 
         private void InitializeFromDBEquipment()
         {
-            _allEquipumentDict.Clear();
+            _allEquipmentDict.Clear();
         
-            DRDataEquipment.LoadFromDB(ref _allEquipumentDict);
+            DRDataEquipment.LoadFromDB(ref _allEquipmentDict);
 
         }
 
         private void InitializeFromDBAllUserEquipment()
         {
-            _userAllEquipumentDict.Clear();
-            DRDataUserEquipment.LoadFromDB(ref _userAllEquipumentDict);
+            _userAllEquipmentDict.Clear();
+            DRDataUserEquipment.LoadFromDB(ref _userAllEquipmentDict);
         }
 
         public void ResetEquipMentMyMax()
@@ -268,7 +268,7 @@ namespace DRData
         public int GetEquipedUnitCount(EEquipmentState equipState)
         {
             int Count;
-            if (_myUserAllEquipumentCountDict.TryGetValue(equipState, out Count))
+            if (_myUserAllEquipmentCountDict.TryGetValue(equipState, out Count))
             {
                 return Count;
             }
@@ -318,19 +318,19 @@ namespace DRData
                 userEquip.InitializeFromDB();
                 userEquip.LinkDataReferences();
             }
-            else if (!_userAllEquipumentDict.ContainsKey(id))       //新しいときだけ、新たに作成する
+            else if (!_userAllEquipmentDict.ContainsKey(id))       //新しいときだけ、新たに作成する
             {
                 userEquip = new DRDataUserEquipment(id);
 
-                _userAllEquipumentDict.Add(id, userEquip);
+                _userAllEquipmentDict.Add(id, userEquip);
 
                 DRDataDictionary<long, DRDataUserEquipment> userEquipDict =
-                    isMine ? _myUserAllEquipmentDict : _otherUserAllEquipumentDict;
+                    isMine ? _myUserAllEquipmentDict : _otherUserAllEquipmentDict;
                 userEquipDict.Add(id, userEquip);
                 userEquip.LinkDataReferences();
             }
             CheckedUserEquipments(DREquipData.NowUnit);
-            OnUpdateEquipumentData();
+            OnUpdateEquipmentData();
         }
 
         /// <summary>
@@ -356,14 +356,14 @@ namespace DRData
 
             for (int i = 0; i < ids.Length; i++)
             {
-                DRDataUserEquipment userEquip = _userAllEquipumentDict.DRGetValue(ids[i]);
+                DRDataUserEquipment userEquip = _userAllEquipmentDict.DRGetValue(ids[i]);
                 userEquip.InitializeFromDB();
                 userEquip.LinkDataReferences();
             }
 
             if(0<ids.Length)
             {
-                OnUpdateEquipumentData();
+                OnUpdateEquipmentData();
             }
 
         }
@@ -377,7 +377,7 @@ namespace DRData
         public void DeleteUserEquipments(long[] userEquipmentIDs, bool isMine)
         {
             DRDataDictionary<long, DRDataUserEquipment> userEquipDict =
-                isMine ? _myUserAllEquipmentDict : _otherUserAllEquipumentDict;
+                isMine ? _myUserAllEquipmentDict : _otherUserAllEquipmentDict;
 
             for (int i = 0; i < userEquipmentIDs.Length; i++)
             {
@@ -390,15 +390,15 @@ namespace DRData
                     userEquipDict.Remove(id);
                 }
 
-                if (_userAllEquipumentDict.ContainsKey(id))
+                if (_userAllEquipmentDict.ContainsKey(id))
                 {
-                    _userAllEquipumentDict.Remove(id);
+                    _userAllEquipmentDict.Remove(id);
                 }
             }
             CheckedUserEquipments(DREquipData.NowUnit);
             if (0 < userEquipmentIDs.Length)
             {
-                OnUpdateEquipumentData();
+                OnUpdateEquipmentData();
             }
 
         }
