@@ -154,10 +154,10 @@ namespace DRData
                             if (!reader.IsDBNull(index))
                             {
                                 List<object> idGroups = (List<object>)MiniJSON.Json.Deserialize(reader.GetString(index));
-                                foreach (List<object> objectlist in idGroups)
+                                foreach (List<object> idGroup in idGroups)
                                 {
                                     List<long> ids = new List<long>();
-                                    foreach (object o in objectlist)
+                                    foreach (object o in idGroup)
                                     {
                                         ids.Add((long)o);
                                     }
