@@ -308,8 +308,7 @@ namespace DRData
             {
                 // This is worked out on every read against the current server time, so the same
                 // call can give different results as time passes.
-                var resultList = SerialCodes.FindAll(data => data.IsActive(DRServerTime.Time) == true);
-                return resultList;
+                return SerialCodes.FindAll(data => data.IsActive(DRServerTime.Time) == true);
             }
         }
 
@@ -328,8 +327,7 @@ namespace DRData
                     var allActiveList = ActiveGachaPaidTableList;
                     // This is a subset of the tables that are currently drawable, so the level and
                     // draw-count limits apply here too.
-                    var activeList = allActiveList.FindAll(t => t.Announcement == true);
-                    return activeList;
+                    return allActiveList.FindAll(t => t.Announcement == true);
                 }
                 else
                 {
@@ -1366,7 +1364,7 @@ namespace DRData
             {
                 // This is a fixed price for the tutorial ring gacha and is not multiplied by
                 // continuousCount.
-                totalConsumptionAmount = 5;     // チュートリアル中の指輪ガチャ
+                totalConsumptionAmount = DRConstant.TutorialGachaConsumptionAmount;     // チュートリアル中の指輪ガチャ
             }
             else if (consumeType == EGachaConsumptionAmountConsumeType.Ring)
             {
@@ -1516,11 +1514,11 @@ namespace DRData
         /// </summary>
         public void AddGachaWinner(string userName, long baseUnitId)
         {
-            var gachaWinnner = new DRGachaWinner(userName, baseUnitId);
+            var gachaWinner = new DRGachaWinner(userName, baseUnitId);
             // Winners whose unit ID does not resolve to a unit are dropped without any notice.
-            if (gachaWinnner.GotUnit != null)
+            if (gachaWinner.GotUnit != null)
             {
-                _gachaWinnerList.Add(gachaWinnner);
+                _gachaWinnerList.Add(gachaWinner);
             }
         }
 
@@ -1964,7 +1962,7 @@ namespace DRData
             var databaseManager = DRDatabaseManager.Instance;
 
             var ids = new List<long>();   // 教えてもらったID
-            var treasureIds = new List<long>();   // 教えてもらったチケットID
+            var ticketIds = new List<long>();   // 教えてもらったチケットID
 
             try
             {
@@ -1974,9 +1972,8 @@ namespace DRData
                     while (reader.Read())
                     {
                         ids.Add(reader.GetInt64((int)EDataUserTicketPosition.ID));
-                        // Despite the list's name, these values are ticket_id values. They line up
-                        // by index with ids.
-                        treasureIds.Add(reader.GetInt64((int)EDataUserTicketPosition.TicketID));
+                        // These line up by index with ids.
+                        ticketIds.Add(reader.GetInt64((int)EDataUserTicketPosition.TicketID));
                     }
                 }
                 reader.Dispose();
@@ -1992,11 +1989,11 @@ namespace DRData
                 var id = ids[i];
                 // The two lists are filled together row by row, so index i of each belongs to the
                 // same row.
-                var treasureId = treasureIds[i];
+                var ticketId = ticketIds[i];
                 // Owned tickets are keyed by the ticket master ID (ticket_id) and not by the
                 // user_tickets row id. Because of this, GetTicketOwned takes a ticket ID, and two
                 // rows for the same ticket would make Add throw.
-                this.TicketOwnedDict.Add(treasureId, new DRDataTicketOwned(id));
+                this.TicketOwnedDict.Add(ticketId, new DRDataTicketOwned(id));
             }
         }
 
@@ -2557,14 +2554,14 @@ namespace DRData
                 var databaseManager = DRDatabaseManager.Instance;
                 // If the row cannot be read, the key stays 0, and the new entry is stored under
                 // ticket ID 0.
-                long treasureId = default(long);
+                long ticketId = default(long);
                 try
                 {
                     var reader = databaseManager.ExecuteQuery("SELECT ticket_id FROM user_tickets WHERE id = " + id);
                     if (reader.HasRows)
                     {
                         reader.Read();
-                        treasureId = reader.GetInt64(0);
+                        ticketId = reader.GetInt64(0);
                     }
                     reader.Dispose();
                 }
@@ -2575,7 +2572,7 @@ namespace DRData
                 ticketOwned = new DRDataTicketOwned(id);
                 // The entry is added before it is linked, which is the reverse of the other
                 // Replace methods.
-                TicketOwnedDict.Add(treasureId, ticketOwned);
+                TicketOwnedDict.Add(ticketId, ticketOwned);
                 ticketOwned.LinkDataReferences();
             }
             else

@@ -244,8 +244,8 @@ namespace DRData
             {
                 // Example: a base cost of 12 with a cost-3 item gives 15. Without equipment, only
                 // the base cost is returned.
-                int ec = this.UserEquipment == null ? 0 : this.UserEquipment.MasterEquipMent.Cost;
-                return PlayerUnitBase.Cost + ec;
+                int equipmentCost = this.UserEquipment == null ? 0 : this.UserEquipment.MasterEquipMent.Cost;
+                return PlayerUnitBase.Cost + equipmentCost;
             }
         }
 
@@ -474,7 +474,7 @@ namespace DRData
         /// </summary>
         public override void LinkDataReferences()
         {
-            var pmanager = DRDataManager.Instance.ParameterManager;
+            var parameterManager = DRDataManager.Instance.ParameterManager;
 
             // サポート専用ユニットの特別計算
             this.SupportUnitLevelCorrection = 0;
@@ -486,8 +486,8 @@ namespace DRData
             if (this.Cost != 0)
             {
                 // サポート用ユニット計算
-                float supportUnitLevelCoefficient = pmanager.SupportUnitParameters.SupportUnitLevelCoefficient;
-                float supportUnitSkillLevelCoefficient = pmanager.SupportUnitParameters.SupportUnitSkillLevelCoefficient;
+                float supportUnitLevelCoefficient = parameterManager.SupportUnitParameters.SupportUnitLevelCoefficient;
+                float supportUnitSkillLevelCoefficient = parameterManager.SupportUnitParameters.SupportUnitSkillLevelCoefficient;
 
                 // Example: level 50 with a coefficient of 0.0123 gives 0.615, which truncates to
                 // 0.615.

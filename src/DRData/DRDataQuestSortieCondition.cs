@@ -153,11 +153,11 @@ namespace DRData
                             // relies on MiniJSON returning integers as long.
                             if (!reader.IsDBNull(index))
                             {
-                                List<object> array = (List<object>)MiniJSON.Json.Deserialize(reader.GetString(index));
-                                foreach (List<object> objectlist in array)
+                                List<object> idGroups = (List<object>)MiniJSON.Json.Deserialize(reader.GetString(index));
+                                foreach (List<object> idGroup in idGroups)
                                 {
                                     List<long> ids = new List<long>();
-                                    foreach (object o in objectlist)
+                                    foreach (object o in idGroup)
                                     {
                                         ids.Add((long)o);
                                     }
