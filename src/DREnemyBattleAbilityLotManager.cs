@@ -37,15 +37,15 @@ public class DREnemyBattleAbilityLotManager
 	private void CreateLots(List<DRData.DRDataBattleAbility> abilityList)
 	{
 		this.AbilityLotList = new List<DREnemyBattleAbilityLotManager.BattleAbilityLot>();
-		int num = 0;
-		int num2 = abilityList.Count;
-		while (num != num2)
+		int i = 0;
+		int count = abilityList.Count;
+		while (i != count)
 		{
-			if (abilityList[num] != null)
+			if (abilityList[i] != null)
 			{
-				this.AbilityLotList.Add(new DREnemyBattleAbilityLotManager.BattleAbilityLot(abilityList[num].ID, abilityList[num].Priority, abilityList[num].Count));
+				this.AbilityLotList.Add(new DREnemyBattleAbilityLotManager.BattleAbilityLot(abilityList[i].ID, abilityList[i].Priority, abilityList[i].Count));
 			}
-			num++;
+			i++;
 		}
 	}
 
@@ -55,20 +55,20 @@ public class DREnemyBattleAbilityLotManager
 	/// </summary>
 	private void CheckLot(DREnemyBattleAbilityLotManager.BattleAbilityLot lot)
 	{
-		int num = 0;
+		int i = 0;
 		int count = this.AbilityLotList.Count;
-		while (num != count)
+		while (i != count)
 		{
-			if (this.AbilityLotList[num].AbilityID == lot.AbilityID)
+			if (this.AbilityLotList[i].AbilityID == lot.AbilityID)
 			{
-				this.AbilityLotList[num].Count--;
-				if (this.AbilityLotList[num].Count <= 0)
+				this.AbilityLotList[i].Count--;
+				if (this.AbilityLotList[i].Count <= 0)
 				{
-					this.AbilityLotList.RemoveAt(num);
+					this.AbilityLotList.RemoveAt(i);
 				}
 				break;
 			}
-			num++;
+			i++;
 		}
 	}
 
@@ -83,49 +83,49 @@ public class DREnemyBattleAbilityLotManager
 			this.CreateLots(abilityList);
 		}
 		// Starting bound: entries with a Priority above 10000 are never candidates.
-		int num = 10000;
-		List<DREnemyBattleAbilityLotManager.BattleAbilityLot> list = new List<DREnemyBattleAbilityLotManager.BattleAbilityLot>();
-		int num2 = 0;
+		int lowestPriority = 10000;
+		List<DREnemyBattleAbilityLotManager.BattleAbilityLot> candidates = new List<DREnemyBattleAbilityLotManager.BattleAbilityLot>();
+		int i = 0;
 		int count = this.AbilityLotList.Count;
-		while (num2 != count)
+		while (i != count)
 		{
-			if (this.AbilityLotList[num2].Priority <= num)
+			if (this.AbilityLotList[i].Priority <= lowestPriority)
 			{
-				if (this.AbilityLotList[num2].Priority < num)
+				if (this.AbilityLotList[i].Priority < lowestPriority)
 				{
-					list.Clear();
-					num = this.AbilityLotList[num2].Priority;
+					candidates.Clear();
+					lowestPriority = this.AbilityLotList[i].Priority;
 				}
-				list.Add(this.AbilityLotList[num2]);
+				candidates.Add(this.AbilityLotList[i]);
 			}
-			num2++;
+			i++;
 		}
 		// A single candidate is returned directly, whatever its Count.
-		if (list.Count == 1)
+		if (candidates.Count == 1)
 		{
-			this.CheckLot(list[0]);
-			return list[0].AbilityID;
+			this.CheckLot(candidates[0]);
+			return candidates[0].AbilityID;
 		}
-		List<DREnemyBattleAbilityLotManager.BattleAbilityLot> list2 = new List<DREnemyBattleAbilityLotManager.BattleAbilityLot>();
-		num2 = 0;
-		int count2 = list.Count;
-		while (num2 != count2)
+		List<DREnemyBattleAbilityLotManager.BattleAbilityLot> weightedLots = new List<DREnemyBattleAbilityLotManager.BattleAbilityLot>();
+		i = 0;
+		int candidateCount = candidates.Count;
+		while (i != candidateCount)
 		{
-			int num3 = 0;
-			int count3 = list[num2].Count;
-			while (num3 != count3)
+			int j = 0;
+			int lotCount = candidates[i].Count;
+			while (j != lotCount)
 			{
-				list2.Add(list[num2]);
-				num3++;
+				weightedLots.Add(candidates[i]);
+				j++;
 			}
-			num2++;
+			i++;
 		}
 		// Each entry appears Count times, so a Count of zero or less gives it no weight. If every
 		// candidate has such a Count, this list is empty and Range returns 0, so indexing it
 		// throws.
-		DREnemyBattleAbilityLotManager.BattleAbilityLot battleAbilityLot = list2[UnityEngine.Random.Range(0, list2.Count)];
-		this.CheckLot(battleAbilityLot);
-		return battleAbilityLot.AbilityID;
+		DREnemyBattleAbilityLotManager.BattleAbilityLot drawnLot = weightedLots[UnityEngine.Random.Range(0, weightedLots.Count)];
+		this.CheckLot(drawnLot);
+		return drawnLot.AbilityID;
 	}
 
 	/// <summary>
@@ -135,16 +135,16 @@ public class DREnemyBattleAbilityLotManager
 	public long DrawSelectTypeSkill(List<DRData.DRDataBattleAbility> abilityList, DRData.EEnemySkillType Type)
 	{
 		long result = 0L;
-		int num = 0;
+		int i = 0;
 		int count = abilityList.Count;
-		while (num != count)
+		while (i != count)
 		{
-			if (abilityList[num] != null && abilityList[num].Skill.Type == Type)
+			if (abilityList[i] != null && abilityList[i].Skill.Type == Type)
 			{
-				result = abilityList[num].ID;
+				result = abilityList[i].ID;
 				break;
 			}
-			num++;
+			i++;
 		}
 		return result;
 	}
@@ -158,16 +158,16 @@ public class DREnemyBattleAbilityLotManager
 		{
 			this.CreateLots(abilityList);
 		}
-		int num = 0;
+		int i = 0;
 		int count = this.AbilityLotList.Count;
-		while (num != count)
+		while (i != count)
 		{
-			if (this.AbilityLotList[num].AbilityID == id)
+			if (this.AbilityLotList[i].AbilityID == id)
 			{
-				this.CheckLot(this.AbilityLotList[num]);
+				this.CheckLot(this.AbilityLotList[i]);
 				return true;
 			}
-			num++;
+			i++;
 		}
 		return false;
 	}
@@ -219,12 +219,12 @@ public class DREnemyBattleAbilityLotManager
 		{
 			return null;
 		}
-		long[] array = new long[this.AbilityLotList.Count];
-		for (int i = 0; i < array.Length; i++)
+		long[] abilityIds = new long[this.AbilityLotList.Count];
+		for (int i = 0; i < abilityIds.Length; i++)
 		{
-			array[i] = this.AbilityLotList[i].AbilityID;
+			abilityIds[i] = this.AbilityLotList[i].AbilityID;
 		}
-		return array;
+		return abilityIds;
 	}
 
 	public int[] GetPriorityArray()
@@ -233,12 +233,12 @@ public class DREnemyBattleAbilityLotManager
 		{
 			return null;
 		}
-		int[] array = new int[this.AbilityLotList.Count];
-		for (int i = 0; i < array.Length; i++)
+		int[] priorities = new int[this.AbilityLotList.Count];
+		for (int i = 0; i < priorities.Length; i++)
 		{
-			array[i] = this.AbilityLotList[i].Priority;
+			priorities[i] = this.AbilityLotList[i].Priority;
 		}
-		return array;
+		return priorities;
 	}
 
 	public int[] GetCountArray()
@@ -247,11 +247,11 @@ public class DREnemyBattleAbilityLotManager
 		{
 			return null;
 		}
-		int[] array = new int[this.AbilityLotList.Count];
-		for (int i = 0; i < array.Length; i++)
+		int[] counts = new int[this.AbilityLotList.Count];
+		for (int i = 0; i < counts.Length; i++)
 		{
-			array[i] = this.AbilityLotList[i].Count;
+			counts[i] = this.AbilityLotList[i].Count;
 		}
-		return array;
+		return counts;
 	}
 }
