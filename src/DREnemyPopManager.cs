@@ -124,12 +124,12 @@ public class DREnemyPopManager : MonoBehaviour
         }
 		if (DRPhaseManager.Inst.NowPhase == DRConstant.PhaseType.Active && !DRPlayerManager.Inst.PauseActiveTime)
 		{
-			foreach (DREnemyManager.EnemyCtrlInfo current in DREnemyManager.Inst.WaveInfo.AppearedPopInfos)
+			foreach (DREnemyManager.EnemyCtrlInfo enemyInfo in DREnemyManager.Inst.WaveInfo.AppearedPopInfos)
 			{
 				// Deadline test: the enemy's z, less a margin that grows with its size, at or
 				// below -6 counts as reaching the line. The first enemy found ends the check, so
 				// OnReachedDeadline fires at most once per frame.
-				if (current.Ctrl.MyTransform.localPosition.z - DRUtility.SizeToScaleDeadlineY(current.Ctrl.EnemyUnitData.Size) <= -6f)
+				if (enemyInfo.Ctrl.MyTransform.localPosition.z - DRUtility.SizeToScaleDeadlineY(enemyInfo.Ctrl.EnemyUnitData.Size) <= -6f)
 				{
 					this.IsReachedDeadline = true;
 					DRPhaseManager.Inst.OnReachedDeadline();
@@ -146,15 +146,15 @@ public class DREnemyPopManager : MonoBehaviour
 			// What is left counts point sets not yet reached, enemies on the field, and enemies
 			// still loading their models. Without LoadWaitCount the bar would dip while models
 			// load. Only the non-loop pop list is counted.
-			int num = this.Ctrl.GetRestPopCount() + DREnemyManager.Inst.WaveInfo.AppearedPopCount + this.LoadWaitCount;
+			int restCount = this.Ctrl.GetRestPopCount() + DREnemyManager.Inst.WaveInfo.AppearedPopCount + this.LoadWaitCount;
 			// The bar is only refreshed when the count changes. StartEnemyPop sets HpSliderValue
 			// to -1 so the first call always draws.
-			if (num != this.HpSliderValue)
+			if (restCount != this.HpSliderValue)
 			{
-				this.HpSliderValue = num;
+				this.HpSliderValue = restCount;
 				// The ratio assumes GetTotalPopCount is above zero. The slider is only created
 				// when there are no loop pops.
-				this.HpSlider.RefreshHpSlider(1f * (float)num / (float)this.Ctrl.GetTotalPopCount());
+				this.HpSlider.RefreshHpSlider(1f * (float)restCount / (float)this.Ctrl.GetTotalPopCount());
 			}
 		}
 	}
@@ -201,11 +201,11 @@ public class DREnemyPopManager : MonoBehaviour
 	private DRData.DREnemyBattleInfo GetBattleInfo(DRData.DRDataEnemyUnit enemy)
 	{
 		int currentLevel = this.GetCurrentLevel(this.WaveData.ServantLevel);
-		int num = 0;
-		int num2 = 0;
-		int num3 = 0;
-		enemy.GetParametersForLevel(currentLevel, out num, out num2, out num3);
-		return new DRData.DREnemyBattleInfo(0L, enemy, currentLevel, num, num2, num3, null, DRData.DREnemyBattleInfo.EDropUnitType.None, false, false, false, false, false, 0, DRData.DREnemyBattleInfo.EDropItemType.None, 0L);
+		int hp = 0;
+		int attack = 0;
+		int defense = 0;
+		enemy.GetParametersForLevel(currentLevel, out hp, out attack, out defense);
+		return new DRData.DREnemyBattleInfo(0L, enemy, currentLevel, hp, attack, defense, null, DRData.DREnemyBattleInfo.EDropUnitType.None, false, false, false, false, false, 0, DRData.DREnemyBattleInfo.EDropItemType.None, 0L);
 	}
 
 	private int GetCurrentLevel(int defaultLevel)
@@ -238,21 +238,21 @@ public class DREnemyPopManager : MonoBehaviour
 		// sums to exactly SlideValue. Each frame applies only the step since LastMove. For
 		// example, with SlideValue 4, the first frame at DeadlineTime 0.5 moves about 1.92, and
 		// the total reaches 4 once the value is clamped to pi/2.
-		float num = Mathf.Sin(this.DeadlineTime) * this.SlideValue - this.LastMove;
-		this.LastMove += num;
-		Vector3 vector = Vector3.forward * num;
+		float step = Mathf.Sin(this.DeadlineTime) * this.SlideValue - this.LastMove;
+		this.LastMove += step;
+		Vector3 moveOffset = Vector3.forward * step;
 		for (int i = 0; i < this.SummonEffectObjList.Count; i++)
 		{
 			if (!(this.SummonEffectObjList[i] == null))
 			{
-				this.SummonEffectObjList[i].transform.localPosition += vector;
+				this.SummonEffectObjList[i].transform.localPosition += moveOffset;
 			}
 		}
 		for (int j = 0; j < this.WarningEffectObjList.Count; j++)
 		{
 			if (!(this.WarningEffectObjList[j] == null))
 			{
-				this.WarningEffectObjList[j].transform.localPosition += vector;
+				this.WarningEffectObjList[j].transform.localPosition += moveOffset;
 				// Warning effects are held at z 15 at most, while summon effects are not clamped.
 				if (this.WarningEffectObjList[j].transform.localPosition.z > 15f)
 				{
@@ -281,28 +281,28 @@ public class DREnemyPopManager : MonoBehaviour
 
 	private DREnemyPopManager.PopPointCtrl GetPopPoint(long PopPointID)
 	{
-		foreach (DREnemyPopManager.PopCtrl current in this.Ctrl.PopCtrlList)
+		foreach (DREnemyPopManager.PopCtrl pop in this.Ctrl.PopCtrlList)
 		{
-			foreach (DREnemyPopManager.PopPointSetCtrl current2 in current.PointSets)
+			foreach (DREnemyPopManager.PopPointSetCtrl pointSet in pop.PointSets)
 			{
-				foreach (DREnemyPopManager.PopPointCtrl current3 in current2.Points)
+				foreach (DREnemyPopManager.PopPointCtrl point in pointSet.Points)
 				{
-					if (current3.Data.ID == PopPointID)
+					if (point.Data.ID == PopPointID)
 					{
-						return current3;
+						return point;
 					}
 				}
 			}
 		}
-		foreach (DREnemyPopManager.PopCtrl current4 in this.Ctrl.LoopPopCtrlList)
+		foreach (DREnemyPopManager.PopCtrl pop in this.Ctrl.LoopPopCtrlList)
 		{
-			foreach (DREnemyPopManager.PopPointSetCtrl current5 in current4.PointSets)
+			foreach (DREnemyPopManager.PopPointSetCtrl pointSet in pop.PointSets)
 			{
-				foreach (DREnemyPopManager.PopPointCtrl current6 in current5.Points)
+				foreach (DREnemyPopManager.PopPointCtrl point in pointSet.Points)
 				{
-					if (current6.Data.ID == PopPointID)
+					if (point.Data.ID == PopPointID)
 					{
-						return current6;
+						return point;
 					}
 				}
 			}
@@ -427,11 +427,11 @@ public class DREnemyPopManager : MonoBehaviour
 	private IEnumerator WarningEffect(Vector3 EffectPosition, float SlideValue)
 	{
 		float warningEffectDestroyTime = 2.5f;
-		GameObject obj = DRUtility.Instantiate(this.RefWarningEffectPf, DRBattleUtility.Inst.RefShotEffectTrans);
-		obj.transform.localPosition = EffectPosition + Vector3.forward * SlideValue;
-		obj.AddComponent<DRTimeControlledEffect>().TimeGroup = DRTime.Group.EnemyShot;
-		this.WarningEffectObjList.Add(obj);
-		SysGame.Sound.PlaySE("SE_Btl_Servant_Warning", obj, 0f);
+		GameObject effectObj = DRUtility.Instantiate(this.RefWarningEffectPf, DRBattleUtility.Inst.RefShotEffectTrans);
+		effectObj.transform.localPosition = EffectPosition + Vector3.forward * SlideValue;
+		effectObj.AddComponent<DRTimeControlledEffect>().TimeGroup = DRTime.Group.EnemyShot;
+		this.WarningEffectObjList.Add(effectObj);
+		SysGame.Sound.PlaySE("SE_Btl_Servant_Warning", effectObj, 0f);
 		float waitTime = 0f;
 		// Counts on the paused-aware DeltaTime, so the 2.5 s lifetime stands still while the
 		// battle is stopped.
@@ -439,9 +439,9 @@ public class DREnemyPopManager : MonoBehaviour
 		{
 			yield return 0;
 		}
-		if (obj != null)
+		if (effectObj != null)
 		{
-			UnityEngine.Object.Destroy(obj);
+			UnityEngine.Object.Destroy(effectObj);
 		}
 		// This stops the warning sound by name, which stops every instance and not just this
 		// effect's own.
@@ -451,20 +451,20 @@ public class DREnemyPopManager : MonoBehaviour
 
 	private IEnumerator SummonStartEffect(Vector3 EffectPosition, float SlideValue)
 	{
-		GameObject obj = DRUtility.Instantiate(this.RefSummonStartEffectPf, DRBattleUtility.Inst.RefShotEffectTrans);
-		obj.transform.localPosition = EffectPosition + Vector3.forward * SlideValue;
-		obj.AddComponent<DRTimeControlledEffect>().TimeGroup = DRTime.Group.EnemyShot;
-		this.SummonEffectObjList.Add(obj);
+		GameObject effectObj = DRUtility.Instantiate(this.RefSummonStartEffectPf, DRBattleUtility.Inst.RefShotEffectTrans);
+		effectObj.transform.localPosition = EffectPosition + Vector3.forward * SlideValue;
+		effectObj.AddComponent<DRTimeControlledEffect>().TimeGroup = DRTime.Group.EnemyShot;
+		this.SummonEffectObjList.Add(effectObj);
 
-		SysGame.Sound.PlaySE("SE_Btl_Servant_Summon", obj, 0f);
+		SysGame.Sound.PlaySE("SE_Btl_Servant_Summon", effectObj, 0f);
 		float waitTime = 0f;
 		while ((waitTime += this.DeltaTime) < 3f)
 		{
 			yield return 0;
 		}
-		if (obj != null)
+		if (effectObj != null)
 		{
-			UnityEngine.Object.Destroy(obj);
+			UnityEngine.Object.Destroy(effectObj);
 		}
 		yield break;
 	}
@@ -564,47 +564,47 @@ public class DREnemyPopManager : MonoBehaviour
 		// This must follow StartEnemyPop, because StartEnemyPop leaves the counter untouched and
 		// the resumed numbers continue from the saved start.
 		this.EnemyPopMyNumber = ResumeData.MyNumberStart;
-		int num2 = 0;
+		int popIndex = 0;
 		this.Ctrl.Resume((DREnemyPopManager.PopSetCtrl.PopSetCtrlState)ResumeData.PopSets[0].State, ResumeData.PopSets[0].CtrlIndex);
-		foreach (DREnemyPopManager.PopCtrl current in this.Ctrl.PopCtrlList)
+		foreach (DREnemyPopManager.PopCtrl pop in this.Ctrl.PopCtrlList)
 		{
-			DRPopEnemyResumeData.DREnemyPopResumeData dREnemyPopResumeData = ResumeData.Pops[num2];
-			current.Resume((DREnemyPopManager.PopCtrl.PopState)dREnemyPopResumeData.State, dREnemyPopResumeData.DeltaTime, dREnemyPopResumeData.AppearanceIndex, dREnemyPopResumeData.SlideValueDist);
-			num2++;
+			DRPopEnemyResumeData.DREnemyPopResumeData popResumeData = ResumeData.Pops[popIndex];
+			pop.Resume((DREnemyPopManager.PopCtrl.PopState)popResumeData.State, popResumeData.DeltaTime, popResumeData.AppearanceIndex, popResumeData.SlideValueDist);
+			popIndex++;
 		}
-		foreach (DREnemyPopManager.PopCtrl current2 in this.Ctrl.LoopPopCtrlList)
+		foreach (DREnemyPopManager.PopCtrl loopPop in this.Ctrl.LoopPopCtrlList)
 		{
-			DRPopEnemyResumeData.DREnemyPopResumeData dREnemyPopResumeData2 = ResumeData.Pops[num2];
-			current2.Resume((DREnemyPopManager.PopCtrl.PopState)dREnemyPopResumeData2.State, dREnemyPopResumeData2.DeltaTime, dREnemyPopResumeData2.AppearanceIndex, dREnemyPopResumeData2.SlideValueDist);
-			num2++;
+			DRPopEnemyResumeData.DREnemyPopResumeData loopPopResumeData = ResumeData.Pops[popIndex];
+			loopPop.Resume((DREnemyPopManager.PopCtrl.PopState)loopPopResumeData.State, loopPopResumeData.DeltaTime, loopPopResumeData.AppearanceIndex, loopPopResumeData.SlideValueDist);
+			popIndex++;
 		}
-		foreach (DRPopEnemyResumeData.DRPopEnemyUnitResumeData dRPopEnemyUnitResumeData in ResumeData.Units)
+		foreach (DRPopEnemyResumeData.DRPopEnemyUnitResumeData unitResumeData in ResumeData.Units)
 		{
-			DREnemyPopManager.PopPointCtrl popPoint = this.GetPopPoint(dRPopEnemyUnitResumeData.PopPointID);
+			DREnemyPopManager.PopPointCtrl popPoint = this.GetPopPoint(unitResumeData.PopPointID);
 			// GetPopPoint returns null when the ID is not found, and CreateEnemy would then fail
 			// when it reads PopPoint.BattleInfo.
-			this.StartCheckCoroutineFinish(base.StartCoroutine(this.CreateEnemy(popPoint, this.SlideValue, null, dRPopEnemyUnitResumeData)));
+			this.StartCheckCoroutineFinish(base.StartCoroutine(this.CreateEnemy(popPoint, this.SlideValue, null, unitResumeData)));
 		}
 		this.UpdateHPSlider();
 	}
 
 	public void ResumePopEnemyRouteMove()
 	{
-		foreach (DREnemyManager.EnemyCtrlInfo current in DREnemyManager.Inst.WaveInfo.AppearedPopInfos)
+		foreach (DREnemyManager.EnemyCtrlInfo enemyInfo in DREnemyManager.Inst.WaveInfo.AppearedPopInfos)
 		{
-			DRPopEnemyCtrl dRPopEnemyCtrl = current.Ctrl as DRPopEnemyCtrl;
-			if (dRPopEnemyCtrl != null)
+			DRPopEnemyCtrl popEnemyCtrl = enemyInfo.Ctrl as DRPopEnemyCtrl;
+			if (popEnemyCtrl != null)
 			{
-                DREnemyCmdPatternMove dREnemyCmdPatternMove = dRPopEnemyCtrl.PushCmd(DRConstant.EnemyCmdType.PatternMove) as DREnemyCmdPatternMove;
+                DREnemyCmdPatternMove patternMove = popEnemyCtrl.PushCmd(DRConstant.EnemyCmdType.PatternMove) as DREnemyCmdPatternMove;
 				// Restored enemies use the Skip appear type, so they do not replay their entrance.
 				// A deadline shift that is under way is carried into their route.
-				dREnemyCmdPatternMove.SetRouteMove(dRPopEnemyCtrl.PopPoint, DREnemyCmdPatternMove.EnemyAppearType.Skip, this.IsDeadline, this.SlideValue, DRConstant.AnimType.Run);
-				if (dRPopEnemyCtrl.ResumeData != null)
+				patternMove.SetRouteMove(popEnemyCtrl.PopPoint, DREnemyCmdPatternMove.EnemyAppearType.Skip, this.IsDeadline, this.SlideValue, DRConstant.AnimType.Run);
+				if (popEnemyCtrl.ResumeData != null)
 				{
-                    dREnemyCmdPatternMove.ResumeRouteMove(dRPopEnemyCtrl.ResumeData);
+                    patternMove.ResumeRouteMove(popEnemyCtrl.ResumeData);
 				}
-				this.MoveCmd.Add(dREnemyCmdPatternMove);
-				DRCollisionManager.Inst.AddEnemyCharacter(dRPopEnemyCtrl);
+				this.MoveCmd.Add(patternMove);
+				DRCollisionManager.Inst.AddEnemyCharacter(popEnemyCtrl);
 			}
 		}
 	}
@@ -686,17 +686,17 @@ public class DREnemyPopManager : MonoBehaviour
 			this.PopCtrlList.Clear();
 			this.LoopPopCtrlList.Clear();
 			this.CtrlIndex = 0;
-			foreach (DRData.DRDataWaveEnemyPop current in PopSetData.Pops)
+			foreach (DRData.DRDataWaveEnemyPop pop in PopSetData.Pops)
 			{
 				DREnemyPopManager.PopCtrl popCtrl = new DREnemyPopManager.PopCtrl(this.Manager);
-				popCtrl.Initialize(current);
+				popCtrl.Initialize(pop);
 				this.PopCtrlList.Add(popCtrl);
 			}
-			foreach (DRData.DRDataWaveEnemyPop current2 in PopSetData.LoopPops)
+			foreach (DRData.DRDataWaveEnemyPop loopPop in PopSetData.LoopPops)
 			{
-				DREnemyPopManager.PopCtrl popCtrl2 = new DREnemyPopManager.PopCtrl(this.Manager);
-				popCtrl2.Initialize(current2);
-				this.LoopPopCtrlList.Add(popCtrl2);
+				DREnemyPopManager.PopCtrl loopPopCtrl = new DREnemyPopManager.PopCtrl(this.Manager);
+				loopPopCtrl.Initialize(loopPop);
+				this.LoopPopCtrlList.Add(loopPopCtrl);
 			}
 		}
 
@@ -827,30 +827,30 @@ public class DREnemyPopManager : MonoBehaviour
 
 		public int GetTotalPopCount()
 		{
-			int num = 0;
-			using (List<DREnemyPopManager.PopCtrl>.Enumerator enumerator = this.PopCtrlList.GetEnumerator())
+			int totalCount = 0;
+			using (List<DREnemyPopManager.PopCtrl>.Enumerator popCtrlEnumerator = this.PopCtrlList.GetEnumerator())
 			{
-				while (enumerator.MoveNext())
+				while (popCtrlEnumerator.MoveNext())
 				{
-					DREnemyPopManager.PopCtrl current = enumerator.Current;
-					num += current.GetTotalPopCount();
+					DREnemyPopManager.PopCtrl popCtrl = popCtrlEnumerator.Current;
+					totalCount += popCtrl.GetTotalPopCount();
 				}
 			}
-			return num;
+			return totalCount;
 		}
 
 		public int GetRestPopCount()
 		{
-			int num = 0;
-			using (List<DREnemyPopManager.PopCtrl>.Enumerator enumerator = this.PopCtrlList.GetEnumerator())
+			int restCount = 0;
+			using (List<DREnemyPopManager.PopCtrl>.Enumerator popCtrlEnumerator = this.PopCtrlList.GetEnumerator())
 			{
-				while (enumerator.MoveNext())
+				while (popCtrlEnumerator.MoveNext())
 				{
-					DREnemyPopManager.PopCtrl current = enumerator.Current;
-					num += current.GetRestPopCount();
+					DREnemyPopManager.PopCtrl popCtrl = popCtrlEnumerator.Current;
+					restCount += popCtrl.GetRestPopCount();
 				}
 			}
-			return num;
+			return restCount;
 		}
 
 		public enum PopSetCtrlState
@@ -934,10 +934,10 @@ public class DREnemyPopManager : MonoBehaviour
 			this.IsShowWarningEffect = false;
 			this.IsShowSummonEffect = false;
 			this.PointSets.Clear();
-			foreach (DRData.DRDataWaveEnemyPopPointSet current in PopData.PointSets)
+			foreach (DRData.DRDataWaveEnemyPopPointSet pointSetData in PopData.PointSets)
 			{
 				DREnemyPopManager.PopPointSetCtrl popPointSetCtrl = new DREnemyPopManager.PopPointSetCtrl(this.Manager);
-				popPointSetCtrl.Initialize(current);
+				popPointSetCtrl.Initialize(pointSetData);
 				this.PointSets.Add(popPointSetCtrl);
 			}
 		}
@@ -1048,9 +1048,9 @@ public class DREnemyPopManager : MonoBehaviour
 
 		public void Appearance()
 		{
-			foreach (DREnemyPopManager.PopPointCtrl current in this.CurrentPointSet.Points)
+			foreach (DREnemyPopManager.PopPointCtrl point in this.CurrentPointSet.Points)
 			{
-				this.Manager.Appearance(current, this.Manager.SlideValue - this.SlideValue, current.SummonEffectObj);
+				this.Manager.Appearance(point, this.Manager.SlideValue - this.SlideValue, point.SummonEffectObj);
 			}
 			this.AppearanceIndex++;
 			this.ChangeState(DREnemyPopManager.PopCtrl.PopState.WaitNextAppearance);
@@ -1075,12 +1075,12 @@ public class DREnemyPopManager : MonoBehaviour
 
 		public int GetTotalPopCount()
 		{
-			int num = 0;
+			int totalCount = 0;
 			for (int i = 0; i < this.PointSets.Count; i++)
 			{
-				num += this.PointSets[i].Points.Count;
+				totalCount += this.PointSets[i].Points.Count;
 			}
-			return num;
+			return totalCount;
 		}
 
 		/// <summary>
@@ -1089,20 +1089,20 @@ public class DREnemyPopManager : MonoBehaviour
 		/// </summary>
 		public int GetRestPopCount()
 		{
-			int num = 0;
+			int restCount = 0;
 			for (int i = this.AppearanceIndex; i < this.PointSets.Count; i++)
 			{
-				num += this.PointSets[i].Points.Count;
+				restCount += this.PointSets[i].Points.Count;
 			}
-			return num;
+			return restCount;
 		}
 
 		private void ShowWarningEffect()
 		{
 			this.IsShowWarningEffect = true;
-			foreach (DREnemyPopManager.PopPointCtrl current in this.CurrentPointSet.Points)
+			foreach (DREnemyPopManager.PopPointCtrl point in this.CurrentPointSet.Points)
 			{
-				Vector3 fromPosition = DREnemyCmdPatternMove.GetFromPosition(current.Data);
+				Vector3 fromPosition = DREnemyCmdPatternMove.GetFromPosition(point.Data);
 				this.Manager.StartWarningEffectCoroutine(fromPosition, this.SlideValueDist);
 			}
 		}
@@ -1110,14 +1110,14 @@ public class DREnemyPopManager : MonoBehaviour
 		private void ShowSummonEffect()
 		{
 			this.IsShowSummonEffect = true;
-			foreach (DREnemyPopManager.PopPointCtrl current in this.CurrentPointSet.Points)
+			foreach (DREnemyPopManager.PopPointCtrl point in this.CurrentPointSet.Points)
 			{
 				// Only enemies that appear by magic get a summon effect. Their PopPointCtrl keeps
 				// the object so Appearance can hand it to CreateEnemy.
-				if (DREnemyCmdPatternMove.GetEnemyAppearType(current.Data.Enemy) == DREnemyCmdPatternMove.EnemyAppearType.Magic)
+				if (DREnemyCmdPatternMove.GetEnemyAppearType(point.Data.Enemy) == DREnemyCmdPatternMove.EnemyAppearType.Magic)
 				{
-					Vector3 fromPosition = DREnemyCmdPatternMove.GetFromPosition(current.Data);
-					current.SummonEffectObj = this.Manager.StartSummonEffect(fromPosition, this.SlideValueDist);
+					Vector3 fromPosition = DREnemyCmdPatternMove.GetFromPosition(point.Data);
+					point.SummonEffectObj = this.Manager.StartSummonEffect(fromPosition, this.SlideValueDist);
 				}
 			}
 		}
@@ -1151,10 +1151,10 @@ public class DREnemyPopManager : MonoBehaviour
 		{
 			this.Data = Data;
 			this.Points.Clear();
-			foreach (DRData.DRDataWaveEnemyPopPoint current in this.Data.Points)
+			foreach (DRData.DRDataWaveEnemyPopPoint pointData in this.Data.Points)
 			{
 				DREnemyPopManager.PopPointCtrl popPointCtrl = new DREnemyPopManager.PopPointCtrl(this.Manager);
-				popPointCtrl.Initialize(current);
+				popPointCtrl.Initialize(pointData);
 				this.Points.Add(popPointCtrl);
 			}
 		}
