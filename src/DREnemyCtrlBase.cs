@@ -556,8 +556,8 @@ public class DREnemyCtrlBase : DRCharacterCtrlBase
 			SysGame.Sound.Stop("SE_Btl_Enm_Escape_Charge");
 		}
 
-    	GameObject obj = DRUtility.Instantiate(DREnemyManager.Inst.RefPrefEnemySkill, DRPlayerManager.Inst.RefSkill2DParent.transform);
-		SkillStart = obj.GetComponent<DREnemySkillStart>();
+    	GameObject skillStartObj = DRUtility.Instantiate(DREnemyManager.Inst.RefPrefEnemySkill, DRPlayerManager.Inst.RefSkill2DParent.transform);
+		SkillStart = skillStartObj.GetComponent<DREnemySkillStart>();
 		SkillStart.Setting(UseSkill, this, false);
 		SkillStart.Initialize( false );
 		
@@ -579,8 +579,8 @@ public class DREnemyCtrlBase : DRCharacterCtrlBase
             SysGame.Sound.Stop("SE_Btl_Enm_Escape_Charge");
         }
 
-        GameObject obj = DRUtility.Instantiate(DREnemyManager.Inst.RefPrefEnemySkill, DRPlayerManager.Inst.RefSkill2DParent.transform);
-        SkillStart = obj.GetComponent<DREnemySkillStart>();
+        GameObject skillStartObj = DRUtility.Instantiate(DREnemyManager.Inst.RefPrefEnemySkill, DRPlayerManager.Inst.RefSkill2DParent.transform);
+        SkillStart = skillStartObj.GetComponent<DREnemySkillStart>();
         SkillStart.Setting(counterEnemyData.counterData.ActiveSkillEnemy, this, true);
         SkillStart.Initialize(false);
 
@@ -1249,8 +1249,8 @@ public class DREnemyCtrlBase : DRCharacterCtrlBase
 	        {
 		        if (UseSkill.Type == DRData.EEnemySkillType.SpecialAttack)
 		        {
-			        var obj = DRUtility.Instantiate(DREnemyManager.Inst.RefPrefEnemySkillPrevAct, DRPlayerManager.Inst.RefSkill2DParent.transform);
-			        SkillPrevAct = obj.GetComponent<DREnemySkillPrevAction>();
+			        var prevActObj = DRUtility.Instantiate(DREnemyManager.Inst.RefPrefEnemySkillPrevAct, DRPlayerManager.Inst.RefSkill2DParent.transform);
+			        SkillPrevAct = prevActObj.GetComponent<DREnemySkillPrevAction>();
 			        SkillPrevAct.Setting(UseSkill, this);
 			        SkillPrevAct.Initialize( false );
 			        // スキル発動演出
@@ -1296,8 +1296,8 @@ public class DREnemyCtrlBase : DRCharacterCtrlBase
 
     public void CreateCounterEffect(DRDataActiveSkillEnemy skill)
     {
-        var obj = DRUtility.Instantiate(DREnemyManager.Inst.RefPrefEnemySkillPrevAct, DRPlayerManager.Inst.RefSkill2DParent.transform);
-        SkillPrevAct = obj.GetComponent<DREnemySkillPrevAction>();
+        var prevActObj = DRUtility.Instantiate(DREnemyManager.Inst.RefPrefEnemySkillPrevAct, DRPlayerManager.Inst.RefSkill2DParent.transform);
+        SkillPrevAct = prevActObj.GetComponent<DREnemySkillPrevAction>();
         SkillPrevAct.Setting(skill, this);
         SkillPrevAct.Initialize(false);
 
@@ -2343,8 +2343,8 @@ public class DREnemyCtrlBase : DRCharacterCtrlBase
 	{
 		if(InvalidPenetrateAnimCtrl == null)
 		{
-			GameObject obj = DRUtility.Instantiate(DREnemyManager.Inst.RefInvalidPenetratingIconPf, DRBattleUtility.Inst.RefTemp2DDefaultObj.transform);
-            InvalidPenetrateAnimCtrl = obj.GetComponent<DREnemySpecialActionIconCtrl>();
+			GameObject iconObj = DRUtility.Instantiate(DREnemyManager.Inst.RefInvalidPenetratingIconPf, DRBattleUtility.Inst.RefTemp2DDefaultObj.transform);
+            InvalidPenetrateAnimCtrl = iconObj.GetComponent<DREnemySpecialActionIconCtrl>();
             InvalidPenetrateAnimCtrl.Setup(this, DREnemySpecialActionIconCtrl.IconType.SpecialAction);
 		}
 		if(InvalidPenetrateAnimCtrl.gameObject.activeSelf == false)
@@ -2378,8 +2378,8 @@ public class DREnemyCtrlBase : DRCharacterCtrlBase
     {
         if (SpecialActionAnimCtrl == null)
         {
-            GameObject obj = DRUtility.Instantiate(DREnemyManager.Inst.RefSpecialActionIconPf, DRBattleUtility.Inst.RefTemp2DDefaultObj.transform);
-            SpecialActionAnimCtrl = obj.GetComponent<DREnemySpecialActionIconCtrl>();
+            GameObject iconObj = DRUtility.Instantiate(DREnemyManager.Inst.RefSpecialActionIconPf, DRBattleUtility.Inst.RefTemp2DDefaultObj.transform);
+            SpecialActionAnimCtrl = iconObj.GetComponent<DREnemySpecialActionIconCtrl>();
             SpecialActionAnimCtrl.Setup(this, DREnemySpecialActionIconCtrl.IconType.SpecialAction);
         }
 
@@ -2422,8 +2422,8 @@ public class DREnemyCtrlBase : DRCharacterCtrlBase
     {
         if (ReactSkillAnimCtrl == null)
         {
-            GameObject obj = DRUtility.Instantiate(DREnemyManager.Inst.RefReactSkillIconPf, DRBattleUtility.Inst.RefTemp2DDefaultObj.transform);
-            ReactSkillAnimCtrl = obj.GetComponent<DREnemySpecialActionIconCtrl>();
+            GameObject iconObj = DRUtility.Instantiate(DREnemyManager.Inst.RefReactSkillIconPf, DRBattleUtility.Inst.RefTemp2DDefaultObj.transform);
+            ReactSkillAnimCtrl = iconObj.GetComponent<DREnemySpecialActionIconCtrl>();
             ReactSkillAnimCtrl.Setup(this, DREnemySpecialActionIconCtrl.IconType.ReactSkill);
         }
 
@@ -2450,8 +2450,8 @@ public class DREnemyCtrlBase : DRCharacterCtrlBase
 	{
 		if (DangerIconCtrl == null)
 		{
-			GameObject obj = DRUtility.Instantiate(DREnemyManager.Inst.RefDangerIconPf, DRBattleUtility.Inst.RefTemp2DDefaultObj.transform);
-            DangerIconCtrl = obj.GetComponent<DREnemySpecialActionIconCtrl>();
+			GameObject iconObj = DRUtility.Instantiate(DREnemyManager.Inst.RefDangerIconPf, DRBattleUtility.Inst.RefTemp2DDefaultObj.transform);
+            DangerIconCtrl = iconObj.GetComponent<DREnemySpecialActionIconCtrl>();
             DangerIconCtrl.Setup(this, DREnemySpecialActionIconCtrl.IconType.Danger);
 		}
 
@@ -3209,11 +3209,11 @@ public class DREnemyCtrlBase : DRCharacterCtrlBase
 
 		// The group size of this HP band says how many consecutive entries from index are
 		// candidates for the change.
-		int num = HPAbilityDivisionCountList[hpPart];
+		int candidateCount = HPAbilityDivisionCountList[hpPart];
 		int? tranceWeight;
 
-		int[] tranceWeightArray = new int[num];
-		for (int i = 0; i < num; i++)
+		int[] tranceWeightArray = new int[candidateCount];
+		for (int i = 0; i < candidateCount; i++)
 		{ 
 			tranceWeightArray[i] = 0;
 
@@ -3233,7 +3233,7 @@ public class DREnemyCtrlBase : DRCharacterCtrlBase
         // chosen. If every weight is 0, Range(1,1) returns 1, no band matches, and the first index
         // of the band is used.
         lot = UnityEngine.Random.Range(1, sum + 1);
-		for (int i = 0; i < num; i++)
+		for (int i = 0; i < candidateCount; i++)
 		{
 			if(tranceWeightArray[i]>0)
 			{
@@ -3509,8 +3509,8 @@ public class DREnemyCtrlBase : DRCharacterCtrlBase
             SkillElementChange = null;
         }
 
-        GameObject obj = DRUtility.Instantiate(DREnemyManager.Inst.RefPrefEnemySkillElementChange, DRPlayerManager.Inst.RefSkill2DParent.transform);
-        SkillElementChange = obj.GetComponent<DREnemySkillElementChange>();
+        GameObject elementChangeObj = DRUtility.Instantiate(DREnemyManager.Inst.RefPrefEnemySkillElementChange, DRPlayerManager.Inst.RefSkill2DParent.transform);
+        SkillElementChange = elementChangeObj.GetComponent<DREnemySkillElementChange>();
         SkillElementChange.Setting(user, element);
         SkillElementChange.Initialize(false);
     }
@@ -3746,11 +3746,11 @@ public class DREnemyCtrlBase : DRCharacterCtrlBase
             Shots.Enqueue(shot);
         }
 
-        public void SetActive(bool flag)
+        public void SetActive(bool isActive)
         {
             if(Effect != null && Effect.Effect != null)
             {
-                Effect.Effect.SetActive(flag);
+                Effect.Effect.SetActive(isActive);
             }
         }
 
