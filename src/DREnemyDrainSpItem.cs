@@ -39,15 +39,15 @@ public class DREnemyDrainSpItem : MonoBehaviour
 		{
 			return;
 		}
-		float num = DRTime.deltaTime[1];
-		if (num <= 0f)
+		float deltaTime = DRTime.deltaTime[1];
+		if (deltaTime <= 0f)
 		{
 			return;
 		}
 		// A random delay of up to 0.2 s staggers several orbs created at the same moment.
 		if (!this.IsCreated)
 		{
-			this.WaitTime -= num;
+			this.WaitTime -= deltaTime;
 			if (this.WaitTime > 0f)
 			{
 				return;
@@ -57,19 +57,19 @@ public class DREnemyDrainSpItem : MonoBehaviour
 			this.WaitTime = 0f;
 		}
 		// At 1.2 per second, the flight takes about 0.83 s.
-		this.ActTime += num * 1.2f;
-		bool flag = false;
+		this.ActTime += deltaTime * 1.2f;
+		bool isArrived = false;
 		if (this.ActTime >= 1f)
 		{
 			this.ActTime = 1f;
-			flag = true;
+			isArrived = true;
 		}
 		this.MyTransform.localPosition = Vector3.Lerp(this.StartPos, this.User.MyTransform.localPosition, this.ActTime);
 		this.MyTransform.LookAt(this.User.MyTransform);
 		// The sideways bulge peaks mid-flight and is zero at both ends, since cos(±π/2) = 0.
 		// Example: a target at x = 4 gives AddX = 2, so the path swings up to 2 units sideways.
 		this.MyTransform.localPosition += this.MyTransform.right * (this.AddX * Mathf.Cos((this.ActTime - 0.5f) * 3.1415927f));
-		if (flag)
+		if (isArrived)
 		{
 			this.End(true, Vector3.zero);
 		}

@@ -45,10 +45,9 @@ public abstract class DREnemySkillBase : DRSkillBase
 	{
 		get
 		{
-			bool flag = true;
 			// A skill can be cancelled only once its user's UseSkill has been cleared and the
 			// skill is not a counter.
-			return null == this.SkillUser.UseSkill && this.IsCounter != flag;
+			return null == this.SkillUser.UseSkill && this.IsCounter != true;
 		}
 	}
 

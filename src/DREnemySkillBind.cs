@@ -47,7 +47,7 @@ public class DREnemySkillBind : DREnemySkillBase
 	private void PlayAnimation()
 	{
 		DRConstant.AnimType animType = DRConstant.AnimType.Natual;
-		bool flag = true;
+		bool isPlayVoice = true;
 		switch (this.SkillData.Motion)
 		{
 		case ESkillMotion.Support:
@@ -65,9 +65,9 @@ public class DREnemySkillBind : DREnemySkillBase
 		// the normal skill voice is skipped.
 		if (DRBattleUtility.Inst.IsPlayVoiceFromReductionOption && this.SkillData.Type == EEnemySkillType.SpecialAttack && 0 < base.SkillUser.EnemyUnitData.GetVoiceList(EVoiceType.EnemySuperSkill).Count)
 		{
-			flag = false;
+			isPlayVoice = false;
 		}
-		if (flag)
+		if (isPlayVoice)
 		{
 			SysGame.Sound.PlayVoiceEnemy(EVoiceType.EnemySkill, "VO_Enm_Skill", base.SkillUser.RefModelObject, base.SkillUser.EnemyUnitData, base.SkillUser.EnemyBattleInfo.EnemyUnit.SortOrder);
 		}
