@@ -1170,7 +1170,7 @@ public class DREnemyCtrlBase : DRCharacterCtrlBase
     	float scale = SkillIconAnim.IsActiveTimerSlowDownMode() ? SkillIconAnim.GetTimerDeceleration() : 1.0f;
         // Uses the enemy time group's delta, scaled down while a timer slow-down is active, so
         // slowed and paused time stretches the charge.
-        SkillWaitTime -= DRTime.deltaTime[1] * scale;
+        SkillWaitTime -= DRTime.deltaTime[(int)DRTime.Group.EnemyUnit] * scale;
     	if (SkillWaitTime <= 0.0f)
     	{
     		SkillIconAnim.SetSubSpriteFillAmount(0.0f);
@@ -1881,7 +1881,7 @@ public class DREnemyCtrlBase : DRCharacterCtrlBase
                 yield return 0;
                 
             }
-            float deltaTime = DRTime.deltaTime[1];
+            float deltaTime = DRTime.deltaTime[(int)DRTime.Group.EnemyUnit];
             NowDmgVtxColorScalar = AddCount ? NowDmgVtxColorScalar + 6.0f * deltaTime : NowDmgVtxColorScalar - 6.0f * deltaTime;
             NowDmgVtxColorScalar = Mathf.Clamp(NowDmgVtxColorScalar, 0.5f, 1.0f);
 
@@ -1935,7 +1935,7 @@ public class DREnemyCtrlBase : DRCharacterCtrlBase
             // ダメージ演出中は頂点色が重なるとまばたきするみたいになるためしない
             if (!IsWhileDispDmgVtx)
             {
-                float deltaTime = DRTime.deltaTime[1];
+                float deltaTime = DRTime.deltaTime[(int)DRTime.Group.EnemyUnit];
                 NowSkillWaitColorScalar = AddCount ? NowSkillWaitColorScalar + 6.0f * deltaTime : NowSkillWaitColorScalar - 6.0f * deltaTime;
                 NowSkillWaitColorScalar = Mathf.Clamp(NowSkillWaitColorScalar, 0.5f, 1.0f);
 

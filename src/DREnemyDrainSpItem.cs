@@ -39,7 +39,7 @@ public class DREnemyDrainSpItem : MonoBehaviour
 		{
 			return;
 		}
-		float deltaTime = DRTime.deltaTime[1];
+		float deltaTime = DRTime.deltaTime[(int)DRTime.Group.EnemyUnit];
 		if (deltaTime <= 0f)
 		{
 			return;

@@ -54,7 +54,7 @@ public class DREnemyPopManager : MonoBehaviour
 			{
 				return 0f;
 			}
-			return DRTime.deltaTime[5];
+			return DRTime.deltaTime[(int)DRTime.Group.Other];
 		}
 	}
 

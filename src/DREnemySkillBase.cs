@@ -57,7 +57,7 @@ public abstract class DREnemySkillBase : DRSkillBase
 		{
 			// Counter skills run on unscaled Unity time, so they keep moving when the enemy-unit
 			// time group is slowed or stopped.
-			return (!this.IsCounter) ? DRTime.deltaTime[1] : Time.deltaTime;
+			return (!this.IsCounter) ? DRTime.deltaTime[(int)DRTime.Group.EnemyUnit] : Time.deltaTime;
 		}
 	}
 

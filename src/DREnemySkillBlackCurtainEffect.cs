@@ -82,7 +82,7 @@ public class DREnemySkillBlackCurtainEffect : MonoBehaviour
         {
             // Time only advances during the Active phase and while active time is not paused. Both
             // the effective time and the destroy wait are measured on this clock.
-            ActTime += DRTime.deltaTime[1];
+            ActTime += DRTime.deltaTime[(int)DRTime.Group.EnemyUnit];
         }
 
         switch(State)

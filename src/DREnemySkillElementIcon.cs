@@ -32,7 +32,7 @@ public class DREnemySkillElementIcon : MonoBehaviour
         {
             // The timer counts the same clock as the black curtain, so it only runs in the Active
             // phase.
-            tweenTime -= DRTime.deltaTime[1];
+            tweenTime -= DRTime.deltaTime[(int)DRTime.Group.EnemyUnit];
         }
 
         // If Setting was never called or a tween is missing, tweenTime stays 0 and the icon is

@@ -61,7 +61,7 @@ public class DREnemySkillIconAnim : MonoBehaviour {
 	private List< TweenAlpha >		EndAlphaList			= null;
 
 	/// <summary>
-	/// Remaining seconds of the slowed state, counted down by DRTime.deltaTime[1] in Update. The
+	/// Remaining seconds of the slowed state, counted down by the EnemyUnit group's DRTime.deltaTime in Update. The
 	/// slowed state ends on the first frame it is at or below zero.
 	/// </summary>
 	private float					TimerDecelerationCounter	= 0f;	//!< 敵の行動時間遅延タイマー
@@ -145,7 +145,7 @@ public class DREnemySkillIconAnim : MonoBehaviour {
 		}
 		// 行動遅延タイマー処理
 		else {
-			TimerDecelerationCounter -= DRTime.deltaTime[1];
+			TimerDecelerationCounter -= DRTime.deltaTime[(int)DRTime.Group.EnemyUnit];
 		}
 
 		// 終了アニメーションが開始されていない場合

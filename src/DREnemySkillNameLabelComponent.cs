@@ -61,8 +61,8 @@ public class DREnemySkillNameLabelComponent : MonoBehaviour
 	void UpdateUsual()
 	{
 		// Counter labels run on real frame time, while the others follow the battle clock in
-		// DRTime.deltaTime[1].
-		float deltaTime = _isCounter ? Time.deltaTime : DRTime.deltaTime[1];
+		// the EnemyUnit group's DRTime.deltaTime.
+		float deltaTime = _isCounter ? Time.deltaTime : DRTime.deltaTime[(int)DRTime.Group.EnemyUnit];
 		// While the battle clock is paused, the tweens are frozen so the label does not fade
 		// without time passing.
 		if (deltaTime == 0.0f) {
