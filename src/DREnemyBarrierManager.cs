@@ -703,9 +703,9 @@ public class DREnemyBarrierManager : MonoBehaviour
 			Barrier = new BarrierObject[Count];
 			for(int i = 0 ; i < Count ; i++)
 			{
-				BarrierObject obj = new BarrierObject(user, radius, baseTime, baseHp, defense, isInvincible, isInfinity, isVisibledHp, size, type, useSkill);
-				Barrier[i] = obj;
-				DRCollisionManager.Inst.AddEnemyBarrier(obj);
+				BarrierObject barrierObject = new BarrierObject(user, radius, baseTime, baseHp, defense, isInvincible, isInfinity, isVisibledHp, size, type, useSkill);
+				Barrier[i] = barrierObject;
+				DRCollisionManager.Inst.AddEnemyBarrier(barrierObject);
 			}
 			
 			// Places the barriers once before the first LateUpdate.

@@ -1801,8 +1801,8 @@ public class DREnemyManager : DRCharacterManager
 		penaltyManager.ActivePenalty = penaltySkill;
 
 
-		GameObject obj = DRUtility.Instantiate(RefPrefEnemySkillPenalty, DRPlayerManager.Inst.RefSkill2DParent.transform);
-		SkillPenalty = obj.GetComponent<DREnemySkillPenalty>();
+		GameObject penaltyObj = DRUtility.Instantiate(RefPrefEnemySkillPenalty, DRPlayerManager.Inst.RefSkill2DParent.transform);
+		SkillPenalty = penaltyObj.GetComponent<DREnemySkillPenalty>();
 		SkillPenalty.Setting(user, penaltySkill);
 		SkillPenalty.Initialize(false);
 	}
@@ -1835,11 +1835,11 @@ public class DREnemyManager : DRCharacterManager
 
 		//お知らせ表示.
 		GameObject labelObj = DRUtility.Instantiate(RefNameLabelPf, DRBattleUtility.Inst.RefTemp2DMiddleObj.transform);
-		DREnemySkillNameLabelComponent component = labelObj.GetComponent<DREnemySkillNameLabelComponent>();
+		DREnemySkillNameLabelComponent labelComponent = labelObj.GetComponent<DREnemySkillNameLabelComponent>();
 		Transform traNameLabel = labelObj.transform;
 		traNameLabel.localPosition = new Vector3(0, DREnemySkillNameLabelManager.Inst.GetLabelPosY(labelObj, (user.MyTransform.localPosition.z < 0.0f), false), 0);
-		component.RefSkillNameLabel.text = DRData.DRDataManager.Instance.ParameterManager.BattleParameters.BattleSkillPenaltyEnd;
-		component.RefSkillNameLabel.color = DRConstant.NothingColor;
+		labelComponent.RefSkillNameLabel.text = DRData.DRDataManager.Instance.ParameterManager.BattleParameters.BattleSkillPenaltyEnd;
+		labelComponent.RefSkillNameLabel.color = DRConstant.NothingColor;
 
 		SysGame.Sound.PlaySE("SE_Btl_Skill_Penalty_End");
 	}
@@ -1854,8 +1854,8 @@ public class DREnemyManager : DRCharacterManager
 		penaltyManager.PenaltyUser = user;
 		penaltyManager.ActivePenalty = penaltySkill;
 
-		GameObject obj = DRUtility.Instantiate(RefPrefEnemySkillPenalty, DRPlayerManager.Inst.RefSkill2DParent.transform );
-		SkillPenalty = obj.GetComponent<DREnemySkillPenalty>();
+		GameObject penaltyObj = DRUtility.Instantiate(RefPrefEnemySkillPenalty, DRPlayerManager.Inst.RefSkill2DParent.transform );
+		SkillPenalty = penaltyObj.GetComponent<DREnemySkillPenalty>();
 		SkillPenalty.Setting(user, penaltySkill);
 		SkillPenalty.Initialize(true);
 	}
@@ -3354,9 +3354,9 @@ public class DREnemyManager : DRCharacterManager
 		CheckWaveMove();
 		IsCreateHelper = false;
 		DRTime.SetTimeScale(DRTime.Group.EnemyUnit, 1.0f);
-		GameObject obj = DRUtility.Instantiate(RefHelperAppearPf, DRBattleUtility.Inst.Ref2DForegroundUIPanel.transform);
+		GameObject helperAppearObj = DRUtility.Instantiate(RefHelperAppearPf, DRBattleUtility.Inst.Ref2DForegroundUIPanel.transform);
 		SysGame.Sound.PlaySE("SE_Btl_UI_Helper");
-		UnityEngine.Object.Destroy(obj, 2.5f);
+		UnityEngine.Object.Destroy(helperAppearObj, 2.5f);
 
 		StartMove();
 		DRPlayerManager.Inst.RefActiveSliderCtrl.Show(true);
@@ -3371,9 +3371,9 @@ public class DREnemyManager : DRCharacterManager
 
 		yield return new WaitForSeconds( 1.5f );
 		DRPlayerManager.Inst.RefActiveSliderCtrl.Show(false);
-		GameObject obj = DRUtility.Instantiate(RefHelperAppearPf, DRBattleUtility.Inst.Ref2DForegroundUIPanel.transform);
+		GameObject helperAppearObj = DRUtility.Instantiate(RefHelperAppearPf, DRBattleUtility.Inst.Ref2DForegroundUIPanel.transform);
 		SysGame.Sound.PlaySE("SE_Btl_UI_Helper");
-		UnityEngine.Object.Destroy(obj, 2.5f);
+		UnityEngine.Object.Destroy(helperAppearObj, 2.5f);
 
 		yield return new WaitForSeconds( 1.0f );
 		DRTime.SetTimeScale(DRTime.Group.EnemyUnit, 0.0f);

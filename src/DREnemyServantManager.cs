@@ -130,8 +130,8 @@ public class DREnemyServantManager : MonoBehaviour
 		DRData.DREnemyBattleInfo info = new DRData.DREnemyBattleInfo(0L, enemy, level, hp, attack, defense, null,
 			DRData.DREnemyBattleInfo.EDropUnitType.None, false, false, false, false, false, 0, DRData.DREnemyBattleInfo.EDropItemType.None, 0L);
 
-		GameObject obj = DRUtility.Instantiate(mgr.RefPrefServantEnemysObj, mgr.RefEnemysParentTrans);
-		DRServantEnemyCtrl ctrl = obj.GetComponent<DRServantEnemyCtrl>();
+		GameObject servantObj = DRUtility.Instantiate(mgr.RefPrefServantEnemysObj, mgr.RefEnemysParentTrans);
+		DRServantEnemyCtrl ctrl = servantObj.GetComponent<DRServantEnemyCtrl>();
 		ctrl.Init(info, mgr, owner.MyNumber, servant.IsMoleBehavior, servant.IsUseSkill);
 
 		// 出現位置：ウェーブの配置番号（行×列数＋列）

@@ -321,16 +321,16 @@ public class DREnemySkillDamage : DREnemySkillBase
         for (int i = 0; i < TargetList.Count; i++)
         {
             // エフェクトの作成
-            GameObject obj = Create(DrawPlace.Draw3D, file, ((DRPlayerCtrl)TargetList[i]).PlayerObjTrans, Side.Player);
-            if (obj != null)
+            GameObject effectObj = Create(DrawPlace.Draw3D, file, ((DRPlayerCtrl)TargetList[i]).PlayerObjTrans, Side.Player);
+            if (effectObj != null)
             {
                 // Spawned effects are destroyed after 3 seconds.
-                Destroy(obj, 3f);
+                Destroy(effectObj, 3f);
             }
 
             // パーティクルに対して「Particle」レイヤーを適用させる
-            if (obj == null) { continue; }
-            ParticleSystem[] childParticles = obj.GetComponentsInChildren<ParticleSystem>();
+            if (effectObj == null) { continue; }
+            ParticleSystem[] childParticles = effectObj.GetComponentsInChildren<ParticleSystem>();
             foreach (ParticleSystem childParticle in childParticles)
             {
                 childParticle.gameObject.layer = layer;
@@ -388,18 +388,18 @@ public class DREnemySkillDamage : DREnemySkillBase
         for (int i = 0; i < TargetList.Count; i++)
         {
             // エフェクトの作成
-            GameObject obj = Create(DrawPlace.Draw3D, file, ((DRPlayerCtrl)TargetList[i]).PlayerObjTrans, Side.Player);
+            GameObject effectObj = Create(DrawPlace.Draw3D, file, ((DRPlayerCtrl)TargetList[i]).PlayerObjTrans, Side.Player);
             // A destroy is scheduled for 3 seconds in both places. The second call, inside the
             // block below, repeats the same timer.
-            if (obj != null)
+            if (effectObj != null)
             {
-                Destroy(obj, 3f);
+                Destroy(effectObj, 3f);
             }
 
-            if (obj != null)
+            if (effectObj != null)
             {
                 // パーティクルを取り出す
-                ParticleSystem[] childParticles = obj.GetComponentsInChildren<ParticleSystem>();
+                ParticleSystem[] childParticles = effectObj.GetComponentsInChildren<ParticleSystem>();
                 foreach (ParticleSystem childParticle in childParticles)
                 {
                     // パーティクルの大きさを設定する
@@ -409,7 +409,7 @@ public class DREnemySkillDamage : DREnemySkillBase
                     childParticle.gameObject.layer = layer;
                 }
 
-                Destroy(obj, 3f);
+                Destroy(effectObj, 3f);
             }
         }
 

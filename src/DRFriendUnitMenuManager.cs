@@ -329,13 +329,13 @@ public class DRFriendUnitMenuManager : MonoBehaviour {
 	/// </summary>
 	private void OpenFriendDeletePopup()
 	{
-		GameObject obj = DRUtility.Instantiate(this.FriendDeletePopUpObj, base.gameObject.transform);
+		GameObject popupObj = DRUtility.Instantiate(this.FriendDeletePopUpObj, base.gameObject.transform);
 		DRPopUpOriginalBox.Settings settings = DRPopUpUtility.GetDefaultOriginalPopupSettings();
-		settings.Panel				= obj.GetComponent<UIPanel>();
+		settings.Panel				= popupObj.GetComponent<UIPanel>();
 		settings.CenterPanel		= false;
 		settings.UseDarkFade		= true;
 		settings.PriorityLevel		= DRCommonPopUpUIBase.EPriorityLevel.Game;
-		DRFriendDeletePopup FriendDeletePopUp	= obj.GetComponent<DRFriendDeletePopup>();
+		DRFriendDeletePopup FriendDeletePopUp	= popupObj.GetComponent<DRFriendDeletePopup>();
 		DRCommonPopUpUIBase.OnCloseDelegateType EventOnClose
 				= delegate()
 				{
