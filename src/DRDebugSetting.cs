@@ -1718,8 +1718,8 @@ public class DRDebugSetting
 
 			// Index 0 maps to Success, so it reads as "none". Other indices show as the raw
 			// number, not the enum name; for example, selIdx 5 shows " = 5" for FailSaveIO.
-			string text = node.selIdx == 0 ? "なし" : node.selIdx.ToString();
-			node.selState = System.Environment.NewLine + " = " + text;
+			string stateText = node.selIdx == 0 ? "なし" : node.selIdx.ToString();
+			node.selState = System.Environment.NewLine + " = " + stateText;
 		}
 	}
 	
@@ -1735,24 +1735,24 @@ public class DRDebugSetting
 		{
 			// If selIdx is outside 0 to 2, MasterUpdateCheckType keeps its previous value and the
 			// label shows an empty string after " = ".
-			string text = string.Empty;
+			string stateText = string.Empty;
 			switch (node.selIdx)
 			{
 				case 0:
 					DRConstant.MasterUpdateCheckType = DRConstant.EMasterUpdateCheckType.Default;
-					text = "通常通り";
+					stateText = "通常通り";
 					break;
 				case 1:
 					DRConstant.MasterUpdateCheckType = DRConstant.EMasterUpdateCheckType.ForceMasterUpdate;
-					text = "常に更新あり";
+					stateText = "常に更新あり";
 					break;
 				case 2:
 					DRConstant.MasterUpdateCheckType = DRConstant.EMasterUpdateCheckType.IgnoreMasterUpdate;
-					text = "常に更新なし";
+					stateText = "常に更新なし";
 					break;
 			}
 
-			node.selState = System.Environment.NewLine + " = " + text;
+			node.selState = System.Environment.NewLine + " = " + stateText;
 		}
 	}
 	
@@ -1769,23 +1769,23 @@ public class DRDebugSetting
 			// Each case overwrites a single saved resume key with a value the resume path must
 			// reject. Case 3 writes nothing and only sets the label, so Save then flushes no new
 			// value for it.
-			string text = string.Empty;
+			string stateText = string.Empty;
 			switch (node.selIdx)
 			{
 				case 0:
 					DRPlayerPrefs.SetString("LastQuestAssistUserCsv", "1,");
-					text = "助っ人データ破損";
+					stateText = "助っ人データ破損";
 					break;
 				case 1:
 					DRPlayerPrefs.SetString("LastQuestUserPartyId", "10000000");
-					text = "パーティID不正";
+					stateText = "パーティID不正";
 					break;
 				case 2:
 					DRPlayerPrefs.SetInt("LastQuestQuestKey", -1);
-					text = "クエストキー相違";
+					stateText = "クエストキー相違";
 					break;
 				case 3:
-					text = "通信後強制エラー";
+					stateText = "通信後強制エラー";
 					break;
 			}
 
@@ -1793,7 +1793,7 @@ public class DRDebugSetting
 			// killed before the next automatic save.
 			DRPlayerPrefs.Save();
 
-			node.selState = System.Environment.NewLine + " = " + text;
+			node.selState = System.Environment.NewLine + " = " + stateText;
 		}
 	}
 	

@@ -3,7 +3,7 @@ public class DRExchangeRewardsRestCountLabelSetter : DRObserverSyncComponentBase
 	//交換物
 	private void OnModifiedExchangeData(DRGachaTopExchangeDataListCreator.ExchangeData content)
 	{
-		var text = string.Empty;
+		var restCountText = string.Empty;
 		IExchangeReward data = null;
 		// Fragment-soul data is checked first, and only entries that have a MaxExchangeCount are
 		// used.
@@ -27,17 +27,17 @@ public class DRExchangeRewardsRestCountLabelSetter : DRObserverSyncComponentBase
 			var resetCnt = false;
 			// resetCnt is set by the checker and tells GetRestCount to show the full limit again.
 			var isExchangeable = ExchangeRewardChecker.IsExchangeable<IExchangeReward>(data, ref resetCnt);
-			text = Localization.Format("Common_Rest_Count", GetRestCount(data, resetCnt).ToString());
+			restCountText = Localization.Format("Common_Rest_Count", GetRestCount(data, resetCnt).ToString());
 
 			// Once exchanges are no longer possible, the remaining count is hidden instead of
 			// showing zero.
 			if (isExchangeable == false)
 			{
-				text = string.Empty;
+				restCountText = string.Empty;
 			}
 		}
 
-		refContent.text = text;
+		refContent.text = restCountText;
 	}
 
 	private int GetRestCount(IExchangeReward reward, bool resetCnt)
