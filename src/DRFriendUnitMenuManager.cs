@@ -117,7 +117,6 @@ public class DRFriendUnitMenuManager : MonoBehaviour {
 	
 	private void OnEnable ()
 	{
-		// #819
 		// ファーストフレームで見えてしまうのを防ぐ.
 		this.RefMenuObj.transform.localPosition = new Vector3(800f, 0f, 0f);
 		
@@ -145,7 +144,6 @@ public class DRFriendUnitMenuManager : MonoBehaviour {
 		tween.ResetToBeginning();
 		tween.Play(true);
 
-		// #514
 		if(this.FriendData.Favorite)
 		{
 			this.RefFavoriteButtonObj.GetComponentInChildren<UILabel>().text = Localization.Get("Formation_Unit_Favorite_Release");
@@ -164,7 +162,7 @@ public class DRFriendUnitMenuManager : MonoBehaviour {
 			this.RefReturnButtonObj.transform.localPosition = this.RefButtonPositionData.NoFavoriteUnitReturnButtonPos;
 		}
 
-		// #1297 ポップアップが閉じた後でメニューも閉じた場合、正常に削除成功分が反映できないので削除処理を行う.
+		// ポップアップが閉じた後でメニューも閉じた場合、正常に削除成功分が反映できないので削除処理を行う.
 		if(DRTemporaryGameData.DeleteFriendUserData.FriendUserData != null)
 		{
 			// Reopens the delete popup when a friend was marked for deletion but the menu closed
@@ -210,7 +208,6 @@ public class DRFriendUnitMenuManager : MonoBehaviour {
 	/// </summary>
 	public void OnUnitDetailButton()
 	{
-		// #606
 		DRTemporaryGameData.FriendMenuPropearty.IsMoveToUnitDetailFromFriendDetail = true;
 		DRCommonUIUtility.ChangeUnitDetailScene(DRTemporaryGameData.DRSceneNameHistory.NowSceneName, this.FriendData.LeaderUnit, true);
 	}
@@ -294,10 +291,8 @@ public class DRFriendUnitMenuManager : MonoBehaviour {
 		
 		this.SettingLeaderSkillData();
 
-		// #514
 		this.UnitDataParameter.TrustyRankIcon.Init(this.FriendData.LeaderUnit, DRTrustyRankIcon.Size.Small);
 
-		// #1246
 		int unitNameLabelWidth = this.UnitDataParameter.UnitNameObj.GetComponent<UILabel>().width;
 		Vector3 pos = this.UnitDataParameter.TrustyRankIcon.transform.localPosition;
 		// The icon is placed 28 units left of the name label's left edge, assuming the label is

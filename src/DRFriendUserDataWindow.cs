@@ -48,7 +48,6 @@ public class DRFriendUserDataWindow : DRUserDataWindowBase
 	
 	void Start()
 	{
-		// #824
 		if(this.MyTransform == null){ this.MyTransform = gameObject.transform; }
 	}
 	
@@ -78,7 +77,6 @@ public class DRFriendUserDataWindow : DRUserDataWindowBase
 	/// </summary>
 	public void SetUpFriendData(DRFriendListManager manager, DRUIMoveSceneStart slideFadeUIData, DRData.DRDataFriend inFriendData, int nowListOrderIndex)
 	{
-		// #824
 		if(this.MyTransform == null){ this.MyTransform = gameObject.transform; }
 		
 		this.FriendListManager = manager;
