@@ -1257,14 +1257,14 @@ public class DREnemyCtrlBase : DRCharacterCtrlBase
 			        float scale = DRUtility.GetEnemySpAttackAuraSize(EnemyUnitData.Size);
 			        DRRecycleEffect beginAuraEffect = DRObjectRecycleManager.Inst.GetSkillEffect(DRObjectRecycleManager.SkillEffectID.EnemySpAttackAuraBegin);
 			        beginAuraEffect.Setup(DRTime.Group.EnemyUnit, MyTransform, MyTransform.position, Quaternion.Euler(new Vector3(360.0f - DRConstant.EnemyRotation.eulerAngles.x, 0.0f, 0.0f)));
-			        beginAuraEffect.SetLayer(11);
+			        beginAuraEffect.SetLayer(DRConstant.Layer3DForeground);
 			        beginAuraEffect.SetParticleStartSize(scale);
 			        beginAuraEffect.Play();
                     SysGame.Sound.PlaySE("SE_Btl_Enm_Skill_Invoke_Super", RefModelObject, 0f);
 			        
 			        SpAttackAuraEffectObj = DRObjectRecycleManager.Inst.GetSkillEffect(DRObjectRecycleManager.SkillEffectID.EnemySpAttackAuraLoop);
 			        SpAttackAuraEffectObj.Setup(DRTime.Group.EnemyUnit, MyTransform, MyTransform.position, Quaternion.Euler(new Vector3(360.0f - DRConstant.EnemyRotation.eulerAngles.x, 0.0f, 0.0f)));
-			        SpAttackAuraEffectObj.SetLayer(11);
+			        SpAttackAuraEffectObj.SetLayer(DRConstant.Layer3DForeground);
 			        SpAttackAuraEffectObj.SetParticleStartSize(scale);
 			        SpAttackAuraEffectObj.Play();
 			        
@@ -1305,12 +1305,12 @@ public class DREnemyCtrlBase : DRCharacterCtrlBase
         float scale = DRUtility.GetEnemySpAttackAuraSize(EnemyUnitData.Size);
         DRRecycleEffect effect = DRObjectRecycleManager.Inst.GetSkillEffect(DRObjectRecycleManager.SkillEffectID.EnemySpAttackAuraAttack);
         effect.Setup(null, MyTransform, MyTransform.position);
-        effect.SetLayer(11);
+        effect.SetLayer(DRConstant.Layer3DForeground);
         effect.SetParticleStartSize(scale);
         effect.Play();
         effect = DRObjectRecycleManager.Inst.GetSkillEffect(DRObjectRecycleManager.SkillEffectID.EnemySpAttackAuraAttackColor);
         effect.Setup(null, MyTransform, MyTransform.position);
-        effect.SetLayer(11);
+        effect.SetLayer(DRConstant.Layer3DForeground);
         Color color = DRUtility.AttributeToColor(DRUtility.IntToAttribute((int)Element));
         foreach ( ParticleSystem particle in effect.ParticleSystems )
         {

@@ -108,7 +108,7 @@ public class DREnemySkillBattleSchedule : DREnemySkillBase
 		this.SetWaitTime(DREnemySkillBattleSchedule.WaitType.InStartAnim);
 		DRRecycleEffect skillEffect = DRObjectRecycleManager.Inst.GetSkillEffect(DRObjectRecycleManager.SkillEffectID.SkillStartNormal);
 		skillEffect.Setup(new DRTime.Group?(DRTime.Group.EnemyUnit), base.SkillUserTransform, base.SkillUserTransform.position, Quaternion.Euler(new Vector3(360f - DRConstant.EnemyRotation.eulerAngles.x, 0f, 0f)));
-		skillEffect.SetLayer(10);
+		skillEffect.SetLayer(DRConstant.Layer3DMiddle);
 		skillEffect.SetParticleStartSize(base.GetEffectSize(base.SkillUser.EnemyUnitData.Size));
 		skillEffect.Play(false);
 		SysGame.Sound.PlaySE("SE_Btl_Skill_Invoke_Normal", skillEffect.Effect, 0f);

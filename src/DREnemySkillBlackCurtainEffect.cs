@@ -315,7 +315,7 @@ public class DREnemySkillDamage : DREnemySkillBase
         if (file == null) { return; }
 
         // パーティクルに使用するレイヤー
-        int layer = 11;
+        int layer = DRConstant.Layer3DForeground;
 
         // ターゲットに対して1体づつ処理する
         for (int i = 0; i < TargetList.Count; i++)
@@ -382,7 +382,7 @@ public class DREnemySkillDamage : DREnemySkillBase
         float sizeRate = DRUtility.GetDamageAttributeEffectSize((DRConstant.DamageEffectLevel)((SkillDamageData.EffectID == 0) ? 1 : SkillDamageData.EffectID / 100));
 
         // パーティクルに使用するレイヤー
-        int layer = 11;
+        int layer = DRConstant.Layer3DForeground;
 
         // ターゲットに対して1体づつ処理する
         for (int i = 0; i < TargetList.Count; i++)

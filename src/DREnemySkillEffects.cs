@@ -536,7 +536,7 @@ public class DREnemySkillElementChange : DREnemySkillBase
         }
         var effect = DRObjectRecycleManager.Inst.GetSkillEffect(DRObjectRecycleManager.SkillEffectID.EnemyElementChange);
         effect.Setup(effectType, SkillUser.MyTransform, SkillUser.MyTransform.position, Quaternion.Euler(new Vector3(360.0f - DRConstant.EnemyRotation.eulerAngles.x, 0.0f, 0.0f)));
-        effect.SetLayer(11);
+        effect.SetLayer(DRConstant.Layer3DForeground);
         effect.Play();
 
         // エフェクトの調整

@@ -275,7 +275,7 @@ public class DREnemySkillPenalty : DREnemySkillBase
 		}
 		DRRecycleEffect	effect		= DRObjectRecycleManager.Inst.GetSkillEffect( DRObjectRecycleManager.SkillEffectID.EnemyElementChange );
 		effect.Setup( group, SkillUser.MyTransform, SkillUser.MyTransform.position, UnityEngine.Quaternion.Euler( new UnityEngine.Vector3( (360.0f - DRConstant.EnemyRotation.eulerAngles.x), 0.0f, 0.0f ) ) );
-		effect.SetLayer( 11 );
+		effect.SetLayer( DRConstant.Layer3DForeground );
 		effect.Play();
 		float scale = DRUtility.GetEnemySpAttackAuraSize(SkillUser.EnemyUnitData.Size);
 		foreach (var particle in effect.ParticleSystems)

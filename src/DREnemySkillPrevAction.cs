@@ -280,7 +280,7 @@ public class DREnemySkillPrevAction : DREnemySkillBase
 				SetLayer( data.Ctrl.ModelTrans, false );
 				if( data.Ctrl.SpAttackAuraEffectObj != null ) {
 					// Aura effects go back to layer 10 after the stop.
-					data.Ctrl.SpAttackAuraEffectObj.SetLayer( 10 );
+					data.Ctrl.SpAttackAuraEffectObj.SetLayer( DRConstant.Layer3DMiddle );
 				}
 			}
 			for( int i = 0;i < enemyMng.WaveInfo.EscapeInfos.Count;i++ ) {

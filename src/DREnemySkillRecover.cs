@@ -285,7 +285,7 @@ public class DREnemySkillRecover : DREnemySkillBase
         );
         // Static skills draw on layer 11, which the HP sliders are moved next to in
         // CreateReceiveEffect.
-        effect.SetLayer(this.IsStaticSkill ? 11 : (int)DRConstant.Layer.EnemyAttackNormalEffectOnBoss);
+        effect.SetLayer(this.IsStaticSkill ? DRConstant.Layer3DForeground : DRConstant.Layer.EnemyAttackNormalEffectOnBoss);
         effect.SetParticleStartSize(this.GetEffectSize(this.SkillUser.EnemyUnitData.Size));
         effect.Play(false);
         SysGame.Sound.PlaySE("SE_Btl_Skill_Heal", effect.Effect);
@@ -326,7 +326,7 @@ public class DREnemySkillRecover : DREnemySkillBase
                 enemyCtrl.MyTransform.position,
                 Quaternion.Euler(new Vector3(360 - DRConstant.EnemyRotation.eulerAngles.x, 0, 0))
             );
-            effect.SetLayer(this.IsStaticSkill ? 11 : (int)DRConstant.Layer.EnemyAttackNormalEffectOnBoss);
+            effect.SetLayer(this.IsStaticSkill ? DRConstant.Layer3DForeground : DRConstant.Layer.EnemyAttackNormalEffectOnBoss);
             effect.SetParticleStartSize(this.GetEffectSize(enemyCtrl.EnemyUnitData.Size));
             effect.Play(false);
 

@@ -113,7 +113,7 @@ public class DREnemySkillReduceShotTime : DREnemySkillBase
 
         DRRecycleEffect effect = manager.GetSkillEffect(DRObjectRecycleManager.SkillEffectID.EnemySkillCancelSendNormal);
         effect.Setup(null, this.SkillUser.MyTransform, this.SkillUser.MyTransform.position);
-        effect.SetLayer(11);
+        effect.SetLayer(DRConstant.Layer3DForeground);
         effect.Play(false);
     }
 

@@ -230,7 +230,7 @@ public class DREnemySkillReduceSkillGauge : DREnemySkillBase
         if (damageEffect == null)
             return;
 
-        int effectLayer = 11;
+        int effectLayer = DRConstant.Layer3DForeground;
         for (var i = 0; i < this._targetDamageList.Count; ++i)
         {
             // ダメージエフェクトを生成する
@@ -266,7 +266,7 @@ public class DREnemySkillReduceSkillGauge : DREnemySkillBase
         // gives level 2.
         var effectSize = DRUtility.GetDamageAttributeEffectSize((DRConstant.DamageEffectLevel)(this.SkillDecreaseData.EffectID == 0 ? (int)DRConstant.DamageEffectLevel.Weak : this.SkillDecreaseData.EffectID / 100));
 
-        int effectLayer = 11;
+        int effectLayer = DRConstant.Layer3DForeground;
         for (var i = 0; i < this._targetDamageList.Count; ++i)
         {
             // 属性別ダメージエフェクトを生成する

@@ -187,7 +187,7 @@ public class DREnemySkillShield : DREnemySkillBase
 
 		var effect = DRObjectRecycleManager.Inst.GetSkillEffect( DRObjectRecycleManager.SkillEffectID.ShieldSendNormal );
 		effect.Setup( timeGroup, SkillUserTransform, SkillUserTransform.position, rot );
-		effect.SetLayer( IsStaticSkill ? 11 : 10 );
+		effect.SetLayer( IsStaticSkill ? DRConstant.Layer3DForeground : DRConstant.Layer3DMiddle );
 		effect.SetParticleStartSize( GetEffectSize( SkillUser.EnemyUnitData.Size ) );
 		// Flag indices are zero-based and attributes start at 1, so index i maps to attribute i +
 		// 1.

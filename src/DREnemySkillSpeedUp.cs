@@ -119,7 +119,7 @@ public class DREnemySkillSpeedUp : DREnemySkillBase
 			timeGroup = null;
 		}
 		// The send effect always uses layer 11, even when the skill is not static.
-		var layer = 11;
+		var layer = DRConstant.Layer3DForeground;
 		var rot = Quaternion.Euler( new Vector3( 360f - DRConstant.EnemyRotation.eulerAngles.x, 0f, 0f ) );
 
 		var effect = DRObjectRecycleManager.Inst.GetSkillEffect( DRObjectRecycleManager.SkillEffectID.FeverSend );
