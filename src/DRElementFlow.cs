@@ -16,7 +16,7 @@ public class DRElementFlow : MonoBehaviour
         // state.
         if (DRPlayerPrefs.HasKey(DRCommonUIUtility.ElementSaveKey))
         {
-            gameObject.SetActive((bool)bool.Parse(DRPlayerPrefs.GetString(DRCommonUIUtility.ElementSaveKey)));
+            gameObject.SetActive(bool.Parse(DRPlayerPrefs.GetString(DRCommonUIUtility.ElementSaveKey)));
         }
     }
 }
