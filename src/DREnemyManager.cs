@@ -134,8 +134,7 @@ public class DREnemyManager : DRCharacterManager
 
 				}
 
-				float fSlideValue = BossInfos[BossPosZNum].MyTransform.localPosition.z - posZ;
-				return fSlideValue;
+				return BossInfos[BossPosZNum].MyTransform.localPosition.z - posZ;
 			}
 		}
 
