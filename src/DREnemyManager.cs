@@ -1629,13 +1629,13 @@ public class DREnemyManager : DRCharacterManager
 		{
 			if(null != appearedServantList[i] && null != appearedServantList[i].Ctrl)
 			{
-				DRServantEnemyCtrl cctrl = appearedServantList[i].Ctrl as DRServantEnemyCtrl ;
-				if(null == cctrl )
+				DRServantEnemyCtrl servantCtrl = appearedServantList[i].Ctrl as DRServantEnemyCtrl ;
+				if(null == servantCtrl )
 				{
 					continue;
 				}
 				// Servants are matched to their owner by number, not by reference.
-				if(cctrl.ServantOwnerNumber == owner.MyNumber)
+				if(servantCtrl.ServantOwnerNumber == owner.MyNumber)
 				{
 					appearedServantList[i].Ctrl.ForceDead();
 				}

@@ -64,12 +64,12 @@ public class DREnemySkillBarrier : DREnemySkillBase
 			if (!(this.TargetList[i] == null))
 			{
 				// The cast assumes every target is an enemy controller.
-				DREnemyCtrlBase dreenemyCtrlBase = (DREnemyCtrlBase)this.TargetList[i];
-				if (!dreenemyCtrlBase.IsDying)
+				DREnemyCtrlBase targetEnemy = (DREnemyCtrlBase)this.TargetList[i];
+				if (!targetEnemy.IsDying)
 				{
 					if (this.SkillBarrierData != null)
 					{
-						DREnemyBarrierManager.Inst.CreateBarrier(dreenemyCtrlBase, this.SkillBarrierData.BarrierRadius, this.SkillBarrierData.EffectiveTime, this.SkillBarrierData.GetBarrierLife(base.SkillUser.EnemyBattleInfo.Level), this.SkillBarrierData.GetBarrierDefense(base.SkillUser.EnemyBattleInfo.Level), this.SkillBarrierData.BarrierPositionType, this.SkillBarrierData.IsUnbreakable, this.SkillBarrierData.IsEndlessEffectiveTime, this.SkillBarrierData.EffectSize, this.SkillBarrierData.OffsetX, this.SkillBarrierData.OffsetY, useSkill);
+						DREnemyBarrierManager.Inst.CreateBarrier(targetEnemy, this.SkillBarrierData.BarrierRadius, this.SkillBarrierData.EffectiveTime, this.SkillBarrierData.GetBarrierLife(base.SkillUser.EnemyBattleInfo.Level), this.SkillBarrierData.GetBarrierDefense(base.SkillUser.EnemyBattleInfo.Level), this.SkillBarrierData.BarrierPositionType, this.SkillBarrierData.IsUnbreakable, this.SkillBarrierData.IsEndlessEffectiveTime, this.SkillBarrierData.EffectSize, this.SkillBarrierData.OffsetX, this.SkillBarrierData.OffsetY, useSkill);
 						// Only the first living target gets a barrier. No barrier is made when the
 						// skill data is not barrier data.
 						break;
