@@ -31,7 +31,7 @@ public class DREnemySkillBarrier : DREnemySkillBase
 				this.Take();
 			}
 			break;
-		case 999:
+		case SkillEndState:
 			if (this.ActTime >= this.WaitTime)
 			{
 				this.Finish();
@@ -93,7 +93,7 @@ public class DREnemySkillBarrier : DREnemySkillBase
 		}
 		this.SetWaitTime(DREnemySkillBarrier.WaitType.SkillEnd);
 		this.ActTime = 0f;
-		this.State = 999;
+		this.State = SkillEndState;
 	}
 
 	private void SetWaitTime(DREnemySkillBarrier.WaitType type)

@@ -180,7 +180,7 @@ public abstract class DREnemySkillBase : DRSkillBase
 	{
 		// Setting ActTime to 1000 makes any end wait pass on the next frame.
 		this.ActTime = 1000f;
-		this.State = 999;
+		this.State = SkillEndState;
 		if (!isDead)
 		{
 			this.SkillUser.SkillIconAnim.PlayEndAnim(false);

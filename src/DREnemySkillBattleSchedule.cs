@@ -25,7 +25,7 @@ public class DREnemySkillBattleSchedule : DREnemySkillBase
 		{
 			if (state != 1)
 			{
-				if (state == 999)
+				if (state == SkillEndState)
 				{
 					if (this.ActTime >= this.WaitTime)
 					{
@@ -59,7 +59,7 @@ public class DREnemySkillBattleSchedule : DREnemySkillBase
 		DREnemyManager.Inst.TakeBattleSchedule();
 		this.SetWaitTime(DREnemySkillBattleSchedule.WaitType.SkillEnd);
 		this.ActTime = 0f;
-		this.State = 999;
+		this.State = SkillEndState;
 	}
 
 	protected override void Finish()

@@ -30,7 +30,7 @@ public class DREnemySkillBind : DREnemySkillBase
 		int state = this.State;
 		if (state != 0)
 		{
-			if (state == 999)
+			if (state == SkillEndState)
 			{
 				if (this.ActTime >= this.WaitTime)
 				{
@@ -103,7 +103,7 @@ public class DREnemySkillBind : DREnemySkillBase
 			}
 		}
 		this.ActTime = 0f;
-		this.State = 999;
+		this.State = SkillEndState;
 	}
 
 	private void SetWaitTime(DREnemySkillBind.WaitType type)

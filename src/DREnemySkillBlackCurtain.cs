@@ -24,7 +24,7 @@ public class DREnemySkillBlackCurtain : DREnemySkillBase
 		int state = this.State;
 		if (state != 0)
 		{
-			if (state == 999)
+			if (state == SkillEndState)
 			{
 				if (this.ActTime >= this.WaitTime)
 				{
@@ -93,7 +93,7 @@ public class DREnemySkillBlackCurtain : DREnemySkillBase
 		DREnemyManager.Inst.CreateBlackCurtainSkillEffect(this.SkillBlackCurtainData, base.SkillUser);
 		this.SetWaitTime(DREnemySkillBlackCurtain.WaitType.SkillEnd);
 		this.ActTime = 0f;
-		this.State = 999;
+		this.State = SkillEndState;
 	}
 
 	private void SetWaitTime(DREnemySkillBlackCurtain.WaitType type)

@@ -243,7 +243,7 @@ public class DREnemySkillDamage : DREnemySkillBase
                 break;
 
             // スキル終了
-            case 999:
+            case SkillEndState:
                 if (ActTime >= WaitTime) { Finish(); }
                 break;
         }

@@ -40,7 +40,7 @@ public class DREnemySkillDecreaseShotChangeTime : DREnemySkillBase
                 break;
 
             // スキル終了
-            case 999:
+            case SkillEndState:
                 if (ActTime >= WaitTime)
                 {
                     Finish();

@@ -33,7 +33,7 @@ public class DREnemySkillIncreaseWaitTime : DREnemySkillBase
 			if (ActTime >= WaitTime) {
 				Take();
 			} break;
-		case 999:
+		case SkillEndState:
 			// 終了ステートの待ち時間が過ぎたら終了する
 			if (ActTime >= WaitTime) {
 				Finish();

@@ -81,7 +81,7 @@ public class DREnemySkillRecover : DREnemySkillBase
                 break;
 
             // 999 is the end state set through SkillEndState; Finish runs after the SkillEnd wait.
-            case 999:
+            case SkillEndState:
                 if (this.ActTime >= this.WaitTime)
                     this.Finish();
                 break;

@@ -66,7 +66,7 @@ public class DREnemySkillReduceShotTime : DREnemySkillBase
                 }
                 break;
 
-            case 999:
+            case SkillEndState:
                 if (this.ActTime >= this.WaitTime)
                     this.Finish();
                 break;

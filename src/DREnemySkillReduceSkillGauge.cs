@@ -77,7 +77,7 @@ public class DREnemySkillReduceSkillGauge : DREnemySkillBase
                     this.Take();
                 break;
 
-            case 999:
+            case SkillEndState:
                 if (this.ActTime >= this.WaitTime)
                     this.Finish();
                 break;

@@ -65,7 +65,7 @@ public class DREnemySkillShield : DREnemySkillBase
 				break;
 
 			// 演出終了
-			case 999:
+			case SkillEndState:
 				if ( ActTime >= WaitTime )
 				{
 					Finish();

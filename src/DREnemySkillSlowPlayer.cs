@@ -42,7 +42,7 @@ public class DREnemySkillSlowPlayer : DREnemySkillBase
 				break;
 
 			// 演出完了待ち
-			case 999:
+			case SkillEndState:
 				if ( ActTime >= WaitTime )
 				{
 					Finish();

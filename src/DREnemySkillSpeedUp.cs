@@ -60,7 +60,7 @@ public class DREnemySkillSpeedUp : DREnemySkillBase
 				break;
 
 			// 演出終了
-			case 999:
+			case SkillEndState:
 				if ( ActTime >= WaitTime )
 				{
 					Finish();
