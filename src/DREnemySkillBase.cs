@@ -93,14 +93,14 @@ public abstract class DREnemySkillBase : DRSkillBase
 		int count = DREnemyManager.Inst.CoopMemberList.Count;
 		while (i != count)
 		{
-			DREnemyCtrlBase dreenemyCtrlBase = DREnemyManager.Inst.CoopMemberList[i];
-			if (!(dreenemyCtrlBase == null))
+			DREnemyCtrlBase coopMember = DREnemyManager.Inst.CoopMemberList[i];
+			if (!(coopMember == null))
 			{
-				if (!(dreenemyCtrlBase == this.SkillUser))
+				if (!(coopMember == this.SkillUser))
 				{
-					if (!dreenemyCtrlBase.IsDying)
+					if (!coopMember.IsDying)
 					{
-						dreenemyCtrlBase.AnimCtrl.PlayHighPriorityAnim(animType, false, -1f);
+						coopMember.AnimCtrl.PlayHighPriorityAnim(animType, false, -1f);
 					}
 				}
 			}
@@ -114,14 +114,14 @@ public abstract class DREnemySkillBase : DRSkillBase
 		int count = DREnemyManager.Inst.CoopMemberList.Count;
 		while (i != count)
 		{
-			DREnemyCtrlBase dreenemyCtrlBase = DREnemyManager.Inst.CoopMemberList[i];
-			if (!(dreenemyCtrlBase == null))
+			DREnemyCtrlBase coopMember = DREnemyManager.Inst.CoopMemberList[i];
+			if (!(coopMember == null))
 			{
-				if (!(dreenemyCtrlBase == this.SkillUser))
+				if (!(coopMember == this.SkillUser))
 				{
-					if (!dreenemyCtrlBase.IsDying)
+					if (!coopMember.IsDying)
 					{
-						dreenemyCtrlBase.FacialAnimCtrl.PlayHighPriorityAnim(animType, stopTime);
+						coopMember.FacialAnimCtrl.PlayHighPriorityAnim(animType, stopTime);
 					}
 				}
 			}
