@@ -589,14 +589,14 @@ public class DREnemySpecialShot : DREnemyShotBase
 	/// <returns></returns>
 	public int[] GetPlaceID()
 	{
-		float rayse = ShotRadius;
+		float radius = ShotRadius;
 		// Vector3.Distanceに対する0.1fの割合程度を水増しで補正.
 		if (ShotRadius <= 0.45f)
 		{
-			rayse = 0.45f;
+			radius = 0.45f;
 		}
 
-		return DRUtility.GetPlaceID(this._myTransform.localPosition, rayse);
+		return DRUtility.GetPlaceID(this._myTransform.localPosition, radius);
 	}
 
     /// <summary>HPゲージ破棄</summary>
@@ -812,12 +812,12 @@ public class DREnemySpecialShot : DREnemyShotBase
 	private void CreateDamageLabel(int damage, bool? isMinimumDamage, DRConstant.AttributeRelativeMeritsType advantage, bool isCleanHit, bool isDamageAmplifyEnable, bool isEnabledBreakableShotDamageRatio)
 	{
 		// 最小ダメージ判定（nullの場合は想定外のパラメータから来るのでfalse扱い）
-		bool isMinimumDamageBool = (isMinimumDamage == null) ? false : !isMinimumDamage.Value;
+		bool isNotMinimumDamage = (isMinimumDamage == null) ? false : !isMinimumDamage.Value;
 
 		//-----------------------------
 		// クリーンヒット有効判定
 		//-----------------------------
-		bool enableCleanHit = (isCleanHit || isDamageAmplifyEnable || isEnabledBreakableShotDamageRatio) && isMinimumDamageBool;
+		bool enableCleanHit = (isCleanHit || isDamageAmplifyEnable || isEnabledBreakableShotDamageRatio) && isNotMinimumDamage;
 
 		//-------------------
 		// ダメージラベル
