@@ -118,7 +118,7 @@ public class DREnemySkillRecover : DREnemySkillBase
                     if (targetId[i] != enemyCtrl.MyNumber)
                         continue;
 
-                    this.TargetList.Add((DRCharacterCtrlBase)enemyCtrl);
+                    this.TargetList.Add(enemyCtrl);
                     break;
                 }
             }
@@ -141,7 +141,7 @@ public class DREnemySkillRecover : DREnemySkillBase
                 if (enemyCtrl == null || enemyCtrl.IsDying)
                     continue;
 
-                this.TargetList.Add((DRCharacterCtrlBase)enemyCtrl);
+                this.TargetList.Add(enemyCtrl);
             }
         }
         else
@@ -161,7 +161,7 @@ public class DREnemySkillRecover : DREnemySkillBase
                 // Only enemies below max HP are candidates here; enemies at full HP are left out.
                 if (targetCtrl.InstanceData.Hp < targetCtrl.MaxHp)
                 {
-                    TargetList.Add((DRCharacterCtrlBase)targetCtrl);
+                    TargetList.Add(targetCtrl);
                     missingHpList.Add(targetCtrl.MaxHp - targetCtrl.InstanceData.Hp);
                 }
             }
@@ -223,7 +223,7 @@ public class DREnemySkillRecover : DREnemySkillBase
                     }
 
                     var index = UnityEngine.Random.Range(0, appearedEnemyIndexList.Count);
-                    this.TargetList.Add((DRCharacterCtrlBase)enemyManager.WaveInfo.AppearedLesserInfos[appearedEnemyIndexList[index]].Ctrl);
+                    this.TargetList.Add(enemyManager.WaveInfo.AppearedLesserInfos[appearedEnemyIndexList[index]].Ctrl);
                     appearedEnemyIndexList.RemoveAt(index);
                 }
             }

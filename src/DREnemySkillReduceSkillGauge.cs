@@ -146,7 +146,7 @@ public class DREnemySkillReduceSkillGauge : DREnemySkillBase
                     continue;
             }
 
-            this.TargetList.Add((DRCharacterCtrlBase)playerManager.RefPlayerCtrls[i]);
+            this.TargetList.Add(playerManager.RefPlayerCtrls[i]);
         }
 
         this._targetDamageList = new List<DRCharacterCtrlBase>();
@@ -155,7 +155,7 @@ public class DREnemySkillReduceSkillGauge : DREnemySkillBase
             if (DRPlayerManager.Inst.RefPlayerCtrls[i] == null)
                 continue;
 
-            _targetDamageList.Add((DRCharacterCtrlBase)DRPlayerManager.Inst.RefPlayerCtrls[i]);
+            _targetDamageList.Add(DRPlayerManager.Inst.RefPlayerCtrls[i]);
         }
     }
 
