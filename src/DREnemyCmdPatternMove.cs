@@ -635,11 +635,11 @@ public class DREnemyCmdPatternMove : DREnemyCmdBase
         // The slide eases out: sin(ActTime) reaches 1 after pi/2 / 3, about 0.52 seconds.
         ActTime += 3.0f * Time.deltaTime;
 
-        // 1.5707964 is pi/2. At the end From and To shift as well, so a MoveTo still under way
+        // Rad90 is pi/2. At the end From and To shift as well, so a MoveTo still under way
         // keeps its offset.
-        if (1.5707964f <= ActTime)
+        if (DRConstant.Rad90 <= ActTime)
         {
-            ActTime = 1.5707964f;
+            ActTime = DRConstant.Rad90;
             From.z += SlideValue;
             To.z += SlideValue;
 

@@ -68,7 +68,7 @@ public class DREnemyDrainSpItem : MonoBehaviour
 		this.MyTransform.LookAt(this.User.MyTransform);
 		// The sideways bulge peaks mid-flight and is zero at both ends, since cos(±π/2) = 0.
 		// Example: a target at x = 4 gives AddX = 2, so the path swings up to 2 units sideways.
-		this.MyTransform.localPosition += this.MyTransform.right * (this.AddX * Mathf.Cos((this.ActTime - 0.5f) * 3.1415927f));
+		this.MyTransform.localPosition += this.MyTransform.right * (this.AddX * Mathf.Cos((this.ActTime - 0.5f) * DRConstant.Rad180));
 		if (isArrived)
 		{
 			this.End(true, Vector3.zero);

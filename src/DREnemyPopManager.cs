@@ -129,7 +129,7 @@ public class DREnemyPopManager : MonoBehaviour
 				// Deadline test: the enemy's z, less a margin that grows with its size, at or
 				// below -6 counts as reaching the line. The first enemy found ends the check, so
 				// OnReachedDeadline fires at most once per frame.
-				if (enemyInfo.Ctrl.MyTransform.localPosition.z - DRUtility.SizeToScaleDeadlineY(enemyInfo.Ctrl.EnemyUnitData.Size) <= -6f)
+				if (enemyInfo.Ctrl.MyTransform.localPosition.z - DRUtility.SizeToScaleDeadlineY(enemyInfo.Ctrl.EnemyUnitData.Size) <= DRConstant.FieldDeadlinePositionZ)
 				{
 					this.IsReachedDeadline = true;
 					DRPhaseManager.Inst.OnReachedDeadline();
@@ -223,16 +223,16 @@ public class DREnemyPopManager : MonoBehaviour
 	{
 		// Once DeadlineTime reaches pi/2 the slide is complete. Further calls do nothing until
 		// AddDeadlineMove resets the timer.
-		if (this.DeadlineTime >= 1.57079637f)
+		if (this.DeadlineTime >= DRConstant.Rad90)
 		{
 			return;
 		}
 		// This advances on Time.deltaTime, not the paused DeltaTime, so the slide keeps going
 		// while spawning is stopped. At 3 per second it takes about 0.52 s to reach pi/2.
 		this.DeadlineTime += 3f * Time.deltaTime;
-		if (this.DeadlineTime >= 1.57079637f)
+		if (this.DeadlineTime >= DRConstant.Rad90)
 		{
-			this.DeadlineTime = 1.57079637f;
+			this.DeadlineTime = DRConstant.Rad90;
 		}
 		// Eases the slide with a sine over a quarter turn, so the total move across all frames
 		// sums to exactly SlideValue. Each frame applies only the step since LastMove. For
