@@ -9,7 +9,7 @@ public class DREnemyPopManager : MonoBehaviour
 
 	private int HpSliderValue;
 
-	public int EnemyPopMyNumber = 2000;
+	public int EnemyPopMyNumber = EnemyPopMyNumberStart;
 
 	private bool IsDeadline;
 
@@ -184,7 +184,7 @@ public class DREnemyPopManager : MonoBehaviour
 	private void OnFinishScene()
 	{
 		this.StopEnemyPop();
-		this.EnemyPopMyNumber = 2000;
+		this.EnemyPopMyNumber = EnemyPopMyNumberStart;
 	}
 
 	private void Appearance(DREnemyPopManager.PopPointCtrl PopPoint, float SlideValue, GameObject SummonEffectObj)
@@ -426,7 +426,6 @@ public class DREnemyPopManager : MonoBehaviour
 
 	private IEnumerator WarningEffect(Vector3 EffectPosition, float SlideValue)
 	{
-		float warningEffectDestroyTime = 2.5f;
 		GameObject effectObj = DRUtility.Instantiate(this.RefWarningEffectPf, DRBattleUtility.Inst.RefShotEffectTrans);
 		effectObj.transform.localPosition = EffectPosition + Vector3.forward * SlideValue;
 		effectObj.AddComponent<DRTimeControlledEffect>().TimeGroup = DRTime.Group.EnemyShot;
@@ -435,7 +434,7 @@ public class DREnemyPopManager : MonoBehaviour
 		float waitTime = 0f;
 		// Counts on the paused-aware DeltaTime, so the 2.5 s lifetime stands still while the
 		// battle is stopped.
-		while ((waitTime += this.DeltaTime) < warningEffectDestroyTime)
+		while ((waitTime += this.DeltaTime) < WarningEffectDestroyTime)
 		{
 			yield return 0;
 		}
@@ -458,7 +457,7 @@ public class DREnemyPopManager : MonoBehaviour
 
 		SysGame.Sound.PlaySE("SE_Btl_Servant_Summon", effectObj, 0f);
 		float waitTime = 0f;
-		while ((waitTime += this.DeltaTime) < 3f)
+		while ((waitTime += this.DeltaTime) < SummonStartEffectDestroyTime)
 		{
 			yield return 0;
 		}
@@ -1022,12 +1021,12 @@ public class DREnemyPopManager : MonoBehaviour
 				this.ShowWarningEffect();
 			}
 			this.DeltaTime += DeltaTime;
-			if (2f <= this.DeltaTime)
+			if (WarningEffectWaitingTime <= this.DeltaTime)
 			{
 				// The surplus time carries over into the next state instead of being dropped, so
 				// waits do not drift from the frame rate. For example, 2.1 s goes in, and 0.1 s
 				// carries into the wait before appearance.
-				this.DeltaTime -= 2f;
+				this.DeltaTime -= WarningEffectWaitingTime;
 				this.ChangeState(DREnemyPopManager.PopCtrl.PopState.WaitOnAppearance);
 			}
 		}
