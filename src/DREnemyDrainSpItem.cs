@@ -57,7 +57,7 @@ public class DREnemyDrainSpItem : MonoBehaviour
 			this.WaitTime = 0f;
 		}
 		// At 1.2 per second, the flight takes about 0.83 s.
-		this.ActTime += deltaTime * 1.2f;
+		this.ActTime += deltaTime * MoveSpeed;
 		bool isArrived = false;
 		if (this.ActTime >= 1f)
 		{

@@ -9,8 +9,8 @@ public class DREnemySkillNameLabelManager : UnityEngine.MonoBehaviour
 	private readonly float[]	LowerLabelPosition			= new float[]{ -50.0f,	25.0f,	-125.0f,	100.0f	};
 	private readonly float[]	UpperCounterLabelPosition	= new float[]{ 250.0f,	350.0f,	150.0f,		400.0f	};
 	private readonly float[]	LowerCounterLabelPosition	= new float[]{ -50.0f,	50.0f,	-150.0f,	100.0f	};
-	private UnityEngine.GameObject[]	UpperLabel		= new UnityEngine.GameObject[ 4 ];
-	private UnityEngine.GameObject[]	LowerLabel		= new UnityEngine.GameObject[ 4 ];
+	private UnityEngine.GameObject[]	UpperLabel		= new UnityEngine.GameObject[ LabelMax ];
+	private UnityEngine.GameObject[]	LowerLabel		= new UnityEngine.GameObject[ LabelMax ];
 
 
 	public static DREnemySkillNameLabelManager	Inst {
