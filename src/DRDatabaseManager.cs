@@ -922,14 +922,14 @@ public class DRDatabaseManager
 			SqliteCommand commandCreate = null;
 
 
-			UnityEngine.Object[] defintionFiles = Resources.LoadAll("Database/TableCreates");
-			foreach (UnityEngine.Object object_ in defintionFiles)
+			UnityEngine.Object[] definitionFiles = Resources.LoadAll("Database/TableCreates");
+			foreach (UnityEngine.Object definitionFile in definitionFiles)
 			{
-				TextAsset tmp_textAsset = object_ as TextAsset;
-				if (tmp_textAsset != null)
+				TextAsset definitionAsset = definitionFile as TextAsset;
+				if (definitionAsset != null)
 				{
-					string definitionName = tmp_textAsset.name;
-					string definitionCurr = tmp_textAsset.text;
+					string definitionName = definitionAsset.name;
+					string definitionCurr = definitionAsset.text;
 					string definitionPrev = null;
 
 
@@ -1004,13 +1004,13 @@ public class DRDatabaseManager
 			TransactionBegin();
 
 
-			UnityEngine.Object[] defintionFiles = Resources.LoadAll("Database/TableCreates");
-			foreach (UnityEngine.Object object_ in defintionFiles)
+			UnityEngine.Object[] definitionFiles = Resources.LoadAll("Database/TableCreates");
+			foreach (UnityEngine.Object definitionFile in definitionFiles)
 			{
-				TextAsset tmp_textAsset = object_ as TextAsset;
-				if (tmp_textAsset != null)
+				TextAsset definitionAsset = definitionFile as TextAsset;
+				if (definitionAsset != null)
 				{
-					string[] statements = tmp_textAsset.text.Split(';');
+					string[] statements = definitionAsset.text.Split(';');
 					for (int j = 0; j < statements.Length; j++)
 					{
 						string statement = statements[j].Trim();
