@@ -492,7 +492,7 @@ public class DRDatabaseManager
 
 
 		long currentID = 0;
-		StringBuilder filename = new StringBuilder();
+		StringBuilder fileRecords = new StringBuilder();
 		StringBuilder records = new StringBuilder();
 		foreach (IndexID entry in listIndexID)
 		{
@@ -501,11 +501,11 @@ public class DRDatabaseManager
 				// Skips the write on the first ID change, when nothing has been collected yet.
 				if (records.Length > 0)
 				{
-					filename.Length = 0;
-					filename.Append(columns);
-					filename.Append("\n");
-					filename.Append(records.ToString());
-					SaveTableToFile(tableName, filename.ToString(), currentID.ToString());
+					fileRecords.Length = 0;
+					fileRecords.Append(columns);
+					fileRecords.Append("\n");
+					fileRecords.Append(records.ToString());
+					SaveTableToFile(tableName, fileRecords.ToString(), currentID.ToString());
 				}
 
 
@@ -522,11 +522,11 @@ public class DRDatabaseManager
 		// Writes the last group, since no ID change follows it.
 		if (records.Length > 0)
 		{
-			filename.Length = 0;
-			filename.Append(columns);
-			filename.Append("\n");
-			filename.Append(records.ToString());
-			SaveTableToFile(tableName, filename.ToString(), currentID.ToString());
+			fileRecords.Length = 0;
+			fileRecords.Append(columns);
+			fileRecords.Append("\n");
+			fileRecords.Append(records.ToString());
+			SaveTableToFile(tableName, fileRecords.ToString(), currentID.ToString());
 		}
 	}
 
