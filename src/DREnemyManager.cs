@@ -1473,59 +1473,59 @@ public class DREnemyManager : DRCharacterManager
 	{
 		// Copies are taken first because ForceDead can remove enemies from the live lists while
 		// they are being walked.
-		List<EnemyCtrlInfo> tempList1 = new List<EnemyCtrlInfo>();
+		List<EnemyCtrlInfo> appearedList = new List<EnemyCtrlInfo>();
 		foreach(EnemyCtrlInfo Info in WaveInfo.AppearedInfos)
 		{
-			tempList1.Add(Info);
+			appearedList.Add(Info);
 		}
 		
-		List<EnemyCtrlInfo> tempList2 = new List<EnemyCtrlInfo>();
+		List<EnemyCtrlInfo> servantList = new List<EnemyCtrlInfo>();
 		foreach(EnemyCtrlInfo Info in WaveInfo.AppearedServants)
 		{
-			tempList2.Add(Info);
+			servantList.Add(Info);
 		}
 		
-		List<DREnemyCtrlBase> tempList3 = new List<DREnemyCtrlBase>();
+		List<DREnemyCtrlBase> escapeList = new List<DREnemyCtrlBase>();
 		foreach(DREnemyCtrlBase Ctrl in WaveInfo.EscapeInfos)
 		{
-			tempList3.Add(Ctrl);
+			escapeList.Add(Ctrl);
 		}
 
-		List<EnemyCtrlInfo> tempList4 = new List<EnemyCtrlInfo>();
+		List<EnemyCtrlInfo> popList = new List<EnemyCtrlInfo>();
 		foreach(EnemyCtrlInfo Info in WaveInfo.AppearedPopInfos)
 		{
-			tempList4.Add(Info);
+			popList.Add(Info);
 		}
 
-		for(int i = 0; i < tempList1.Count; i++)
+		for(int i = 0; i < appearedList.Count; i++)
 		{
-			if(tempList1[i] != null && tempList1[i].Ctrl != null)
+			if(appearedList[i] != null && appearedList[i].Ctrl != null)
 			{
-				tempList1[i].Ctrl.ForceDead();
+				appearedList[i].Ctrl.ForceDead();
 			}
 		}
 		
-		for(int i = 0; i < tempList2.Count; i++)
+		for(int i = 0; i < servantList.Count; i++)
 		{
-			if(tempList2[i] != null &&  tempList2[i].Ctrl != null)
+			if(servantList[i] != null &&  servantList[i].Ctrl != null)
 			{
-				tempList2[i].Ctrl.ForceDead();
+				servantList[i].Ctrl.ForceDead();
 			}
 		}
 		
-		for(int i = 0; i < tempList3.Count; i++)
+		for(int i = 0; i < escapeList.Count; i++)
 		{
-			if(tempList3[i] != null)
+			if(escapeList[i] != null)
 			{
-				tempList3[i].ForceDead();
+				escapeList[i].ForceDead();
 			}
 		}
 
-		for(int i = 0; i < tempList4.Count; i++)
+		for(int i = 0; i < popList.Count; i++)
 		{
-			if(tempList4[i] != null)
+			if(popList[i] != null)
 			{
-				tempList4[i].Ctrl.ForceDead();
+				popList[i].Ctrl.ForceDead();
 			}
 		}
 
@@ -1538,75 +1538,75 @@ public class DREnemyManager : DRCharacterManager
 	/// </summary>
 	public void KillAllNonBossEnemiesInWave()
 	{
-		List<EnemyCtrlInfo> tempList1 = new List<EnemyCtrlInfo>();
+		List<EnemyCtrlInfo> appearedList = new List<EnemyCtrlInfo>();
 		foreach(EnemyCtrlInfo Info in WaveInfo.AppearedInfos)
 		{
 			if(true == Info.Ctrl.IsBoss)
 			{
 				continue;
 			}
-			tempList1.Add(Info);
+			appearedList.Add(Info);
 		}
 		
-		List<EnemyCtrlInfo> tempList2 = new List<EnemyCtrlInfo>();
+		List<EnemyCtrlInfo> servantList = new List<EnemyCtrlInfo>();
 		foreach(EnemyCtrlInfo Info in WaveInfo.AppearedServants)
 		{
 			if(true == Info.Ctrl.IsBoss)
 			{
 				continue;
 			}
-			tempList2.Add(Info);
+			servantList.Add(Info);
 		}
 		
-		List<DREnemyCtrlBase> tempList3 = new List<DREnemyCtrlBase>();
+		List<DREnemyCtrlBase> escapeList = new List<DREnemyCtrlBase>();
 		foreach(DREnemyCtrlBase Ctrl in WaveInfo.EscapeInfos)
 		{
 			if(true == Ctrl.IsBoss)
 			{
 				continue;
 			}
-			tempList3.Add(Ctrl);
+			escapeList.Add(Ctrl);
 		}
 
-		List<EnemyCtrlInfo> tempList4 = new List<EnemyCtrlInfo>();
+		List<EnemyCtrlInfo> popList = new List<EnemyCtrlInfo>();
 		foreach(EnemyCtrlInfo Info in WaveInfo.AppearedPopInfos)
 		{
 			if(true == Info.Ctrl.IsBoss)
 			{
 				continue;
 			}
-			tempList4.Add(Info);
+			popList.Add(Info);
 		}
 
-		for(int i = 0; i < tempList1.Count; i++)
+		for(int i = 0; i < appearedList.Count; i++)
 		{
-			if(tempList1[i] != null && tempList1[i].Ctrl != null)
+			if(appearedList[i] != null && appearedList[i].Ctrl != null)
 			{
-				tempList1[i].Ctrl.ForceDead();
+				appearedList[i].Ctrl.ForceDead();
 			}
 		}
 		
-		for(int i = 0; i < tempList2.Count; i++)
+		for(int i = 0; i < servantList.Count; i++)
 		{
-			if(tempList2[i] != null &&  tempList2[i].Ctrl != null)
+			if(servantList[i] != null &&  servantList[i].Ctrl != null)
 			{
-				tempList2[i].Ctrl.ForceDead();
+				servantList[i].Ctrl.ForceDead();
 			}
 		}
 		
-		for(int i = 0; i < tempList3.Count; i++)
+		for(int i = 0; i < escapeList.Count; i++)
 		{
-			if(tempList3[i] != null)
+			if(escapeList[i] != null)
 			{
-				tempList3[i].ForceDead();
+				escapeList[i].ForceDead();
 			}
 		}
 
-		for(int i = 0; i < tempList4.Count; i++)
+		for(int i = 0; i < popList.Count; i++)
 		{
-			if(tempList4[i] != null)
+			if(popList[i] != null)
 			{
-				tempList4[i].Ctrl.ForceDead();
+				popList[i].Ctrl.ForceDead();
 			}
 		}
 
