@@ -1873,8 +1873,6 @@ public class DREnemyManager : DRCharacterManager
 	/// </summary>
 	public void StartCounterSkill( UnityEngine.GameObject playerSkillStartObj )
 	{
-		bool bTrue = true;
-
 		//プレイヤースキル開始エフェクト.
 		ReactTargetPlayerSkillStartObj = playerSkillStartObj;
 
@@ -1929,7 +1927,7 @@ public class DREnemyManager : DRCharacterManager
 				InvocationCounterSkillMemberQueue.RemoveAt( 0 );
 			}
 			bIsDying = nowEnemyData.ctrl.IsDying;
-		}while( bIsDying == bTrue );
+		}while( bIsDying == true );
 
 		IsWaitReactAppeal = true;
 		IsRunningCounter = true;
