@@ -2655,15 +2655,15 @@ public class DREnemyManager : DRCharacterManager
 						{
 							continue;
 						}
-						List<DREnemyCtrlBase> tempList1 = new List<DREnemyCtrlBase>();
-						foreach(DREnemyCtrlBase temp in WaveInfo.BossInfos)
+						List<DREnemyCtrlBase> bossCandidates = new List<DREnemyCtrlBase>();
+						foreach(DREnemyCtrlBase boss in WaveInfo.BossInfos)
 						{
-							if(temp.IsCanBattleSchedule)
+							if(boss.IsCanBattleSchedule)
 							{
-								tempList1.Add(temp);
+								bossCandidates.Add(boss);
 							}
 						}
-						if(0 >= tempList1.Count)
+						if(0 >= bossCandidates.Count)
 						{
 							continue;
 						}
@@ -2671,7 +2671,7 @@ public class DREnemyManager : DRCharacterManager
 						if(EntryData.PriorityUnit != null)
 						{
 							List<DREnemyCtrlBase> priorityList = new List<DREnemyCtrlBase>();
-							var priority = tempList1.Find(v => v.EnemyUnitData == EntryData.PriorityUnit);
+							var priority = bossCandidates.Find(v => v.EnemyUnitData == EntryData.PriorityUnit);
 							if(priority != null)
 							{
 								priorityList.Add(priority);
@@ -2687,7 +2687,7 @@ public class DREnemyManager : DRCharacterManager
 										break;
 									}
 								}
-								tempList1.Remove(sch);
+								bossCandidates.Remove(sch);
 							}
 							if(unitCount <= 0)
 							{
@@ -2695,14 +2695,14 @@ public class DREnemyManager : DRCharacterManager
 							}
 						}
 						List<int> indexList = new List<int>();
-						for(int i2 = 0; i2 < tempList1.Count; i2++)
+						for(int i2 = 0; i2 < bossCandidates.Count; i2++)
 						{
 							indexList.Add(i2);
 						}
 						// The number of random picks is the smaller of the candidate count and the
 						// slots left. For example, 5 candidates with 2 slots gives 2 picks. Each
 						// picked index is removed, so no enemy is picked twice.
-						int n = tempList1.Count > unitCount ? unitCount : tempList1.Count;
+						int n = bossCandidates.Count > unitCount ? unitCount : bossCandidates.Count;
 						if(n <= 0)
 						{
 							continue;
@@ -2711,7 +2711,7 @@ public class DREnemyManager : DRCharacterManager
 						{
 							var Index = UnityEngine.Random.Range(0, indexList.Count);
 							
-							if(tempList1[indexList[Index]].SetBattleAbility())
+							if(bossCandidates[indexList[Index]].SetBattleAbility())
 							{
 								count++;
 								unitCount--;
@@ -2778,25 +2778,25 @@ public class DREnemyManager : DRCharacterManager
 							continue;
 						}
 
-						List<DREnemyCtrlBase> tempList1 = new List<DREnemyCtrlBase>();
-						foreach(EnemyCtrlInfo temp in rowList)
+						List<DREnemyCtrlBase> rowCandidates = new List<DREnemyCtrlBase>();
+						foreach(EnemyCtrlInfo rowInfo in rowList)
 						{
-							if(true == temp.Ctrl.IsCanBattleSchedule)
+							if(true == rowInfo.Ctrl.IsCanBattleSchedule)
 							{
-								tempList1.Add(temp.Ctrl);
+								rowCandidates.Add(rowInfo.Ctrl);
 							}
 						}
 						
-						if(tempList1.Count <= 0)
+						if(rowCandidates.Count <= 0)
 						{
 							continue;
 						}
 
 						// When the row has no more usable enemies than the entry asks for, all of
 						// them are tried. In that case unitCount is not reduced.
-						if(tempList1.Count <= unitCount)
+						if(rowCandidates.Count <= unitCount)
 						{
-							foreach(var Info in tempList1)
+							foreach(var Info in rowCandidates)
 							{
 								if(Info.SetBattleAbility())
 								{
@@ -2810,7 +2810,7 @@ public class DREnemyManager : DRCharacterManager
 							if(EntryData.PriorityUnit != null)
 							{
 								List<DREnemyCtrlBase> priorityList = new List<DREnemyCtrlBase>();
-								var priority = tempList1.Find(v => v.EnemyUnitData == EntryData.PriorityUnit);
+								var priority = rowCandidates.Find(v => v.EnemyUnitData == EntryData.PriorityUnit);
 								if(priority != null)
 								{
 									priorityList.Add(priority);
@@ -2826,7 +2826,7 @@ public class DREnemyManager : DRCharacterManager
 											break;
 										}
 									}
-									tempList1.Remove(sch);
+									rowCandidates.Remove(sch);
 								}
 								if(unitCount <= 0)
 								{
@@ -2834,11 +2834,11 @@ public class DREnemyManager : DRCharacterManager
 								}
 							}
 							List<int> indexList = new List<int>();
-							for(int i2 = 0; i2 < tempList1.Count; i2++)
+							for(int i2 = 0; i2 < rowCandidates.Count; i2++)
 							{
 								indexList.Add(i2);
 							}
-							int n = tempList1.Count > unitCount ? unitCount : tempList1.Count;
+							int n = rowCandidates.Count > unitCount ? unitCount : rowCandidates.Count;
 							if(n <= 0)
 							{
 								continue;
@@ -2847,7 +2847,7 @@ public class DREnemyManager : DRCharacterManager
 							{
 								var Index = UnityEngine.Random.Range(0, indexList.Count);
 								
-								if(tempList1[indexList[Index]].SetBattleAbility())
+								if(rowCandidates[indexList[Index]].SetBattleAbility())
 								{
 									count++;
 									unitCount--;
