@@ -1645,12 +1645,12 @@ public class DREnemyManager : DRCharacterManager
 	
 	public void KillOwnersSpecialShots(DREnemyCtrlBase owner)
 	{
-		DREnemySpecialShot[] temp = DRBattleUtility.Inst.RefShotParentTrans.GetComponentsInChildren<DREnemySpecialShot>();
-		foreach(var k in temp)
+		DREnemySpecialShot[] specialShots = DRBattleUtility.Inst.RefShotParentTrans.GetComponentsInChildren<DREnemySpecialShot>();
+		foreach(var shot in specialShots)
 		{
-			if( k.Ctrl.MyNumber == owner.MyNumber)
+			if( shot.Ctrl.MyNumber == owner.MyNumber)
 			{
-				k.ForceDead();
+				shot.ForceDead();
 			}
 		}
 	}
@@ -3511,36 +3511,36 @@ public class DREnemyManager : DRCharacterManager
 		DownEndCtrl = WaveInfo.AppearedLesserInfos[ 0 ].Ctrl;
 		LeftEndCtrl = WaveInfo.AppearedLesserInfos[ 0 ].Ctrl;
 		RightEndCtrl = WaveInfo.AppearedLesserInfos[ 0 ].Ctrl;
-		Vector3 temp;
+		Vector3 position;
 		Vector2 Size;
 		float check1,check2;
 
 		foreach(EnemyCtrlInfo Info in WaveInfo.AppearedLesserInfos)
 		{
-			temp = Info.Ctrl.MyTransform.localPosition;
+			position = Info.Ctrl.MyTransform.localPosition;
 			Size = DRUtility.SizeToScaleVector2(Info.Ctrl.EnemyUnitData.Size);
 			// Edges are compared on each enemy's position plus or minus its scaled size. A larger
 			// enemy can therefore be the edge even if its center is further in.
 			check1 = LeftEndCtrl.MyTransform.localPosition.x - DRUtility.SizeToScaleVector2(LeftEndCtrl.EnemyUnitData.Size).x;
-			check2 = temp.x - Size.x;
+			check2 = position.x - Size.x;
 			if(check1 > check2)
 			{
 				LeftEndCtrl = Info.Ctrl;
 			}
 			check1 = RightEndCtrl.MyTransform.localPosition.x + DRUtility.SizeToScaleVector2(RightEndCtrl.EnemyUnitData.Size).x;
-			check2 = temp.x + Size.x;
+			check2 = position.x + Size.x;
 			if(check1 < check2)
 			{
 				RightEndCtrl = Info.Ctrl;
 			}
 			check1 = DownEndCtrl.MyTransform.localPosition.z - DRUtility.SizeToScaleVector2(DownEndCtrl.EnemyUnitData.Size).y;
-			check2 = temp.z - Size.y;
+			check2 = position.z - Size.y;
 			if(check1 > check2)
 			{
 				DownEndCtrl = Info.Ctrl;
 			}
 			check1 = UpEndCtrl.MyTransform.localPosition.z + DRUtility.SizeToScaleVector2(UpEndCtrl.EnemyUnitData.Size).y;
-			check2 = temp.z + Size.y;
+			check2 = position.z + Size.y;
 			if(check1 < check2)
 			{
 				UpEndCtrl = Info.Ctrl;
