@@ -239,8 +239,8 @@ public class DREnemyManager : DRCharacterManager
 		/// </summary>
 		public void AddAppearEnemy(int row, int column, DREnemyCtrlBase ctrl)
 		{
-			EnemyCtrlInfo temp = new EnemyCtrlInfo(row, column, ctrl);
-			AppearedInfos.Add(temp);
+			EnemyCtrlInfo info = new EnemyCtrlInfo(row, column, ctrl);
+			AppearedInfos.Add(info);
 
 			if(true == ctrl.IsBoss)
 			{
@@ -251,17 +251,17 @@ public class DREnemyManager : DRCharacterManager
 			{
 				if(null != AppearedSupportInfosForCalc)
 				{
-					AppearedSupportInfosForCalc.Add(temp);
+					AppearedSupportInfosForCalc.Add(info);
 				}
 				else
 				{
-					List<EnemyCtrlInfo> tempList = new List<EnemyCtrlInfo>();
-					tempList.Add(temp);
-					AppearedInfosForCalc.Add(tempList);
-					AppearedSupportInfosForCalc = tempList;
+					List<EnemyCtrlInfo> supportGroup = new List<EnemyCtrlInfo>();
+					supportGroup.Add(info);
+					AppearedInfosForCalc.Add(supportGroup);
+					AppearedSupportInfosForCalc = supportGroup;
 				}
 
-				AppearedSupportInfo = temp;
+				AppearedSupportInfo = info;
 			}
 			else
 			{
@@ -279,27 +279,27 @@ public class DREnemyManager : DRCharacterManager
 					if(AppearedInfosForCalc[i][0].Row == row)
 					{
 						bAdded = true;
-						AppearedInfosForCalc[i].Add(temp);
+						AppearedInfosForCalc[i].Add(info);
 						break;
 					}
 					else if(AppearedInfosForCalc[i][0].Row < row)
 					{
 						bAdded = true;
-						List<EnemyCtrlInfo> tempList = new List<EnemyCtrlInfo>();
-						tempList.Add(temp);
-						AppearedInfosForCalc.Insert(i, tempList);
+						List<EnemyCtrlInfo> rowGroup = new List<EnemyCtrlInfo>();
+						rowGroup.Add(info);
+						AppearedInfosForCalc.Insert(i, rowGroup);
 						break;
 					}
 				}
 
 				if(!bAdded)
 				{
-					List<EnemyCtrlInfo> tempList = new List<EnemyCtrlInfo>();
-					tempList.Add(temp);
-					AppearedInfosForCalc.Add(tempList);
+					List<EnemyCtrlInfo> rowGroup = new List<EnemyCtrlInfo>();
+					rowGroup.Add(info);
+					AppearedInfosForCalc.Add(rowGroup);
 				}
 
-				AppearedLesserInfos.Add(temp);
+				AppearedLesserInfos.Add(info);
 			}
 		}
 
