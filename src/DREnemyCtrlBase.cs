@@ -1204,8 +1204,8 @@ public class DREnemyCtrlBase : DRCharacterCtrlBase
 	        if (IsWhileFeverWait)
 	        {
 		        FeverAuraEffectObj = DRUtility.Instantiate(DREnemyManager.Inst.RefFeverAuraEffectPf, MyTransform);
-		        var effectTimeControlledComponent = FeverAuraEffectObj.AddComponent<DRTimeControlledEffect>();
-		        effectTimeControlledComponent.TimeGroup = DRTime.Group.EnemyUnit;
+		        var auraTimeControl = FeverAuraEffectObj.AddComponent<DRTimeControlledEffect>();
+		        auraTimeControl.TimeGroup = DRTime.Group.EnemyUnit;
                 ParticleSystem[] particles = FeverAuraEffectObj.GetComponentsInChildren<ParticleSystem>();
                 float scale = DRUtility.GetEnemyFeverAuraSize(EnemyUnitData.Size);
                 foreach(ParticleSystem particle in particles)
@@ -1213,8 +1213,8 @@ public class DREnemyCtrlBase : DRCharacterCtrlBase
                     particle.startSize = scale; 
                 }
 		        FeverSignEffectObj = DRUtility.Instantiate(DREnemyManager.Inst.RefFeverSignEffectPf, MyTransform);
-		        var effectTimeControlledComponent2 = FeverSignEffectObj.AddComponent<DRTimeControlledEffect>();
-		        effectTimeControlledComponent2.TimeGroup = DRTime.Group.EnemyUnit;
+		        var signTimeControl = FeverSignEffectObj.AddComponent<DRTimeControlledEffect>();
+		        signTimeControl.TimeGroup = DRTime.Group.EnemyUnit;
 
                 SysGame.Sound.PlayVoiceEnemy(EVoiceType.EnemyFeverCharge, "VO_Enm_Skill_Charge", RefModelObject, this.EnemyUnitData, EnemyBattleInfo.EnemyUnit.SortOrder);
 
@@ -1228,8 +1228,8 @@ public class DREnemyCtrlBase : DRCharacterCtrlBase
 	        else if (IsWhileHelperWait)
 	        {
 		        FeverAuraEffectObj = DRUtility.Instantiate(DREnemyManager.Inst.RefFeverAuraEffectPf, MyTransform);
-		        var effectTimeControlledComponent = FeverAuraEffectObj.AddComponent<DRTimeControlledEffect>();
-		        effectTimeControlledComponent.TimeGroup = DRTime.Group.EnemyUnit;
+		        var auraTimeControl = FeverAuraEffectObj.AddComponent<DRTimeControlledEffect>();
+		        auraTimeControl.TimeGroup = DRTime.Group.EnemyUnit;
                 ParticleSystem[] particles = FeverAuraEffectObj.GetComponentsInChildren<ParticleSystem>();
                 float scale = DRUtility.GetEnemyFeverAuraSize(EnemyUnitData.Size);
                 foreach(ParticleSystem particle in particles)
@@ -1240,8 +1240,8 @@ public class DREnemyCtrlBase : DRCharacterCtrlBase
                 SysGame.Sound.PlayVoiceEnemy(EVoiceType.EnemyHelpCharge, "VO_Enm_Skill_Charge", RefModelObject, this.EnemyUnitData, EnemyBattleInfo.EnemyUnit.SortOrder);
 
                 FeverSignEffectObj = DRUtility.Instantiate(DREnemyManager.Inst.RefAddHelperSignEffectPf, MyTransform);
-		        var effectTimeControlledComponent2 = FeverSignEffectObj.AddComponent<DRTimeControlledEffect>();
-		        effectTimeControlledComponent2.TimeGroup = DRTime.Group.EnemyUnit;
+		        var signTimeControl = FeverSignEffectObj.AddComponent<DRTimeControlledEffect>();
+		        signTimeControl.TimeGroup = DRTime.Group.EnemyUnit;
 		        SysGame.Sound.PlaySE("SE_Btl_Enm_Escape_Charge", FeverAuraEffectObj, 0f);
 				SkillIconAnim.SetupHelperEscape();
 	        }
