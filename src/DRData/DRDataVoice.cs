@@ -551,15 +551,15 @@ namespace DRData
 					{
 						// For other players every unit in user_units is collected as a leader id;
 						// they are resolved to unit objects later in SetLeaderUnitList.
-						SqliteDataReader reader2 = dbManager.ExecuteQuery( "SELECT id FROM user_units WHERE user_id = " + ID );
-						if( reader2.HasRows )
+						SqliteDataReader unitIdReader = dbManager.ExecuteQuery( "SELECT id FROM user_units WHERE user_id = " + ID );
+						if( unitIdReader.HasRows )
 						{
-							while( reader2.Read() )
+							while( unitIdReader.Read() )
 							{
-								leaderUnitIds.Add( reader2.GetInt64( 0 ) );
+								leaderUnitIds.Add( unitIdReader.GetInt64( 0 ) );
 							}
 						}
-						reader2.Dispose();
+						unitIdReader.Dispose();
 					}
 
 					// Guest users get a fixed past access date so they always show as offline.
