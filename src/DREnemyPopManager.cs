@@ -502,8 +502,8 @@ public class DREnemyPopManager : MonoBehaviour
 		// fixed total.
 		if (this.Ctrl.LoopPopCtrlList.Count <= 0)
 		{
-			GameObject gameObject = DRUtility.Instantiate(DREnemyManager.Inst.RefPrefHPSlider, DREnemyManager.Inst.RefHPSliderParentTrans);
-			this.HpSlider = gameObject.GetComponent<DREnemyHpSlider>();
+			GameObject hpSliderObj = DRUtility.Instantiate(DREnemyManager.Inst.RefPrefHPSlider, DREnemyManager.Inst.RefHPSliderParentTrans);
+			this.HpSlider = hpSliderObj.GetComponent<DREnemyHpSlider>();
 			this.HpSlider.SettingSlider(null, DRUtility.SizeToHpBarScale(DRData.EUnitSize.LL));
 			this.HpSlider.transform.localPosition = new Vector3(0f, 425f, 0f);
 			this.HpSlider.AlwaysDisp = true;

@@ -81,24 +81,24 @@ public class DREnemySkillBind : DREnemySkillBase
 
 	protected override void Take()
 	{
-		DRPlayerManager inst = DRPlayerManager.Inst;
+		DRPlayerManager playerManager = DRPlayerManager.Inst;
 		// With a dying user or no active player, no shake, no bind and no drop cancel happen, but
 		// the skill still ends.
-		if (!base.SkillUser.IsDying && inst.ActivePlayerCtrl != null)
+		if (!base.SkillUser.IsDying && playerManager.ActivePlayerCtrl != null)
 		{
-			DRObjectRecycleManager inst2 = DRObjectRecycleManager.Inst;
-			AnimationClip cameraShakeAnimationClip = inst2.GetCameraShakeAnimationClip(DRConstant.CameraShakeAnimID.LL);
+			DRObjectRecycleManager recycleManager = DRObjectRecycleManager.Inst;
+			AnimationClip cameraShakeAnimationClip = recycleManager.GetCameraShakeAnimationClip(DRConstant.CameraShakeAnimID.LL);
 			DRUtility.PlayCameraAnimation(DRUtility.SetAnimCameraType.All3D, cameraShakeAnimationClip);
 			base.ItemDropCancel();
 			// During unbind time the bind is not applied; only the icon animates, and the wait is
 			// left at 0.8 s.
-			if (inst.UnbindTimeCtrl.IsUnbindTime)
+			if (playerManager.UnbindTimeCtrl.IsUnbindTime)
 			{
-				inst.UnbindTimeCtrl.AnimateIcon();
+				playerManager.UnbindTimeCtrl.AnimateIcon();
 			}
 			else
 			{
-				inst.ActivePlayerCtrl.StartBindAbility(this.SkillData.Time);
+				playerManager.ActivePlayerCtrl.StartBindAbility(this.SkillData.Time);
 				this.SetWaitTime(DREnemySkillBind.WaitType.SkillEnd);
 			}
 		}
