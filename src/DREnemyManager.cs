@@ -187,8 +187,7 @@ public class DREnemyManager : DRCharacterManager
 		{
 			get
 			{
-				int iTempCt = AppearedInfosForCalc.Count;
-				return iTempCt - ((null != AppearedSupportInfosForCalc) ? 1 : 0);
+				return AppearedInfosForCalc.Count - ((null != AppearedSupportInfosForCalc) ? 1 : 0);
 			}
 		}
 

@@ -31,9 +31,7 @@ namespace DRData
 				// minutes. For example "04:30" becomes "04:30:00".
 				string Start = SubNode[ItemKey1].ToString() + ":00";
 				string End = SubNode[ItemKey2].ToString() + ":00";
-				DRDataTimeConditionClockRange TimeRange = Data.DBStringsToTimeConditionClockRange(Start, End);
-				
-				return TimeRange;
+				return Data.DBStringsToTimeConditionClockRange(Start, End);
 			}catch(Exception){
 				return null;
 			}
