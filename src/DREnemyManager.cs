@@ -2620,23 +2620,23 @@ public class DREnemyManager : DRCharacterManager
 				}
 			}
 
-			List<DRData.DRDataBattleSchedule> ScheduleList = new List<DRData.DRDataBattleSchedule>();
+			List<DRData.DRDataBattleSchedule> unusedScheduleList = new List<DRData.DRDataBattleSchedule>();
 			foreach(var Schedule in scheduleList)
 			{
 				// Keeps only the schedules whose ID is not yet in UsedBattleScheduleMasterIDs, so
 				// the random draw below picks only from unused ones.
 				if(UsedBattleScheduleMasterIDs.Find(v => v == Schedule.ID) != Schedule.ID)
 				{
-					ScheduleList.Add(Schedule);
+					unusedScheduleList.Add(Schedule);
 				}
 			}
 			
-			int index = UnityEngine.Random.Range(0, ScheduleList.Count);
-			var schedule = ScheduleList[index];
+			int index = UnityEngine.Random.Range(0, unusedScheduleList.Count);
+			var schedule = unusedScheduleList[index];
 			
 			UsedBattleScheduleMasterIDs.Add(schedule.ID);
-			int i = scheduleList.Count;
-			if(i > 0)
+			int scheduleCount = scheduleList.Count;
+			if(scheduleCount > 0)
 			{
 				foreach(var EntryData in schedule.EntryList)
 				{
