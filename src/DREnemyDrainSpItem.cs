@@ -83,7 +83,7 @@ public class DREnemyDrainSpItem : MonoBehaviour
 		this.StartPos = localPosition;
 		this.CreateCatchEffect(false, localPosition);
 		this.SpItemEffect = DRObjectRecycleManager.Inst.GetItemEffect(5, DRObjectRecycleManager.ItemType.Item);
-		this.SpItemEffect.Setup(new DRTime.Group?(DRTime.Group.EnemyUnit), this.MyTransform, this.MyTransform.position);
+		this.SpItemEffect.Setup(DRTime.Group.EnemyUnit, this.MyTransform, this.MyTransform.position);
 		this.SpItemEffect.MyTransform.localPosition = Vector3.zero;
 		this.SpItemEffect.Play(false);
 	}
@@ -112,7 +112,7 @@ public class DREnemyDrainSpItem : MonoBehaviour
 			return;
 		}
 		DRRecycleEffect itemEffect = DRObjectRecycleManager.Inst.GetItemEffect(1, DRObjectRecycleManager.ItemType.ItemCatch);
-		itemEffect.TimeGroup = new DRTime.Group?(DRTime.Group.EnemyUnit);
+		itemEffect.TimeGroup = DRTime.Group.EnemyUnit;
 		itemEffect.MyTransform.parent = ((!isCatch) ? DRBattleUtility.Inst.RefItemParentTrans : this.User.MyTransform);
 		itemEffect.MyTransform.localPosition = pos;
 		itemEffect.Play(false);

@@ -107,7 +107,7 @@ public class DREnemySkillBattleSchedule : DREnemySkillBase
 	{
 		this.SetWaitTime(DREnemySkillBattleSchedule.WaitType.InStartAnim);
 		DRRecycleEffect skillEffect = DRObjectRecycleManager.Inst.GetSkillEffect(DRObjectRecycleManager.SkillEffectID.SkillStartNormal);
-		skillEffect.Setup(new DRTime.Group?(DRTime.Group.EnemyUnit), base.SkillUserTransform, base.SkillUserTransform.position, Quaternion.Euler(new Vector3(360f - DRConstant.EnemyRotation.eulerAngles.x, 0f, 0f)));
+		skillEffect.Setup(DRTime.Group.EnemyUnit, base.SkillUserTransform, base.SkillUserTransform.position, Quaternion.Euler(new Vector3(360f - DRConstant.EnemyRotation.eulerAngles.x, 0f, 0f)));
 		skillEffect.SetLayer(DRConstant.Layer3DMiddle);
 		skillEffect.SetParticleStartSize(base.GetEffectSize(base.SkillUser.EnemyUnitData.Size));
 		skillEffect.Play(false);

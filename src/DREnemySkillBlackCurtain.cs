@@ -73,12 +73,12 @@ public class DREnemySkillBlackCurtain : DREnemySkillBase
 		// still made.
 		if (skillEffect != null)
 		{
-			DRTime.Group? group = new DRTime.Group?(DRTime.Group.EnemyUnit);
+			DRTime.Group? group = DRTime.Group.EnemyUnit;
 			// A counter skill's smoke gets no time group, matching the unscaled time counters run
 			// on.
 			if (base.SkillUser.IsUseCounterSkill)
 			{
-				group = default(DRTime.Group?);
+				group = null;
 			}
 			skillEffect.Setup(group, DRBattleUtility.Inst.RefShotEffectTrans, base.SkillUserTransform.position, Quaternion.identity);
 			skillEffect.Play(false);

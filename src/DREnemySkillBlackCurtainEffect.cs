@@ -345,13 +345,13 @@ public class DREnemySkillDamage : DREnemySkillBase
             // 共通再生待ちオーラエフェクト
             var waitEffect = recycleManager.GetSkillEffect(DRObjectRecycleManager.SkillEffectID.EnemySpAttackAuraAttack);
             // A null time group means the aura is not tied to any scaled time group.
-            waitEffect.Setup(default(DRTime.Group?), SkillUser.MyTransform, SkillUser.MyTransform.position);
+            waitEffect.Setup(null, SkillUser.MyTransform, SkillUser.MyTransform.position);
             waitEffect.SetLayer(layer);
             waitEffect.Play();
 
             // 色付きの再生待ちオーラエフェクト
             var waitColorEffect = recycleManager.GetSkillEffect(DRObjectRecycleManager.SkillEffectID.EnemySpAttackAuraAttackColor);
-            waitColorEffect.Setup(default(DRTime.Group?), SkillUser.MyTransform, SkillUser.MyTransform.position);
+            waitColorEffect.Setup(null, SkillUser.MyTransform, SkillUser.MyTransform.position);
             waitColorEffect.SetLayer(layer);
             waitColorEffect.Play();
 
