@@ -4,7 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 /// <summary>
-/// [DR1-1] 敵オリジナルのIR弾.
+/// 敵オリジナルのIR弾.
 /// </summary>
 public class DREnemySpecialShot : DREnemyShotBase
 {

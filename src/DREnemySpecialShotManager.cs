@@ -3,7 +3,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// [DR1-1] 敵オリジナルのIR弾の管理.
+/// 敵オリジナルのIR弾の管理.
 /// </summary>
 public class DREnemySpecialShotManager : MonoBehaviour
 {
@@ -73,7 +73,7 @@ public class DREnemySpecialShotManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// [1-4-] クエスト終了時.
+	/// クエスト終了時.
 	/// </summary>
 	private void OnFinishScene()
 	{
@@ -98,7 +98,7 @@ public class DREnemySpecialShotManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// [2-5-a] end_dragの場合の移動完了通知.
+	/// end_dragの場合の移動完了通知.
 	/// </summary>
 	public void OnWaitStarted()
 	{
@@ -114,7 +114,7 @@ public class DREnemySpecialShotManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// [2-5-b] 戦闘開始.
+	/// 戦闘開始.
 	/// </summary>
 	public void OnActiveStarted()
 	{
