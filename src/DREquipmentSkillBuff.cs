@@ -17,7 +17,6 @@ public class DREquipmentSkillBuff : DREquipmentSkillBase, IDRSkillBuff
   /// <summary>
   /// 攻撃力係数を取得
   /// </summary>
-  /// <param name="factorAttack"></param>
   /// <returns></returns>
   public float GetFactorAttack()
   {
@@ -29,7 +28,6 @@ public class DREquipmentSkillBuff : DREquipmentSkillBase, IDRSkillBuff
   /// <summary>
   /// HP係数を取得
   /// </summary>
-  /// <param name="factorHP"></param>
   /// <returns></returns>
   public float GetFactorHP()
   {
@@ -39,7 +37,6 @@ public class DREquipmentSkillBuff : DREquipmentSkillBase, IDRSkillBuff
   /// <summary>
   /// 回復力係数を取得
   /// </summary>
-  /// <param name="factorRecover"></param>
   /// <returns></returns>
   public float GetFactorRecover()
   {

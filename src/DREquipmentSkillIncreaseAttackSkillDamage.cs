@@ -17,7 +17,6 @@ public class DREquipmentSkillIncreaseAttackSkillDamage : DREquipmentSkillBase, I
   /// <summary>
   /// 攻撃スキルダメージ増加効果取得
   /// </summary>
-  /// <param name="factorAttack"></param>
   /// <returns></returns>
   public float GetAttackSkillMagnification()
   {

@@ -73,7 +73,7 @@ public class DREquipmentSkillManager
     /// <summary>
     /// 装備スキルの再計算
     /// </summary>
-    /// <param name="unit"></param>
+    /// <param name="skillUnit"></param>
     public void Begin(DRDataPlayerUnitInstance skillUnit)
     {
       // 現在の状態をリセット
