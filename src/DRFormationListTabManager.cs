@@ -95,7 +95,6 @@ public class DRFormationListTabManager : MonoBehaviour
     /// </summary>
     public void Initialize()
     {
-        bool isActive = true;
         float nextTabPositionX = -260f;
         bool isActiveScene = false;
         TabType selectTabType = TabType.Unit;
@@ -215,7 +214,7 @@ public class DRFormationListTabManager : MonoBehaviour
         {
             // A tab is shown only for a known list type and when marked active; inactive tabs are
             // hidden and take no horizontal slot.
-            NowTabButtonDataList[i].TabTransform.gameObject.SetActive(isActiveScene && NowTabButtonDataList[i].IsActive == isActive);
+            NowTabButtonDataList[i].TabTransform.gameObject.SetActive(isActiveScene && NowTabButtonDataList[i].IsActive == true);
             if (NowTabButtonDataList[i].IsActive)
             {
                 NowTabButtonDataList[i].TabTransform.localPosition = new Vector3(nextTabPositionX, 0f, 0f);
