@@ -764,18 +764,18 @@ public class DREnemyCmdPatternMove : DREnemyCmdBase
     {
         // Zig-zag: 30 units at 165 degrees, then at -15 degrees, each cut short at the side
         // limits.
-        float radianWork = 15.0f;
+        float degreeWork = 15.0f;
         float distanceWork = 30;
 
         switch (MoveState)
         {
             case 0:
-                StartMoveTo(EnemyPosition, (-180 + radianWork) * Mathf.Deg2Rad, distanceWork);
+                StartMoveTo(EnemyPosition, (-180 + degreeWork) * Mathf.Deg2Rad, distanceWork);
                 ++MoveState;
                 break;
 
             case 1:
-                StartMoveTo(EnemyPosition, -radianWork * Mathf.Deg2Rad, distanceWork);
+                StartMoveTo(EnemyPosition, -degreeWork * Mathf.Deg2Rad, distanceWork);
                 MoveState = 0;
                 break;
 
