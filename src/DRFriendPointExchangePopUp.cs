@@ -70,12 +70,12 @@ public class DRFriendPointExchangePopUp : DRPopUpWindowBase
         this.IsFaildInputString = false;
 
         // 足りる最大のゴールドから計算
-        int temp = Mathf.FloorToInt(DRData.DRDataManager.Instance.EconomyManager.Gold / DRData.DRDataManager.Instance.ParameterManager.EconomyParameters.FriendPointExchangeGoldRate) * DRData.DRDataManager.Instance.ParameterManager.EconomyParameters.FriendPointExchangeRate;
+        int maxExchangeablePoint = Mathf.FloorToInt(DRData.DRDataManager.Instance.EconomyManager.Gold / DRData.DRDataManager.Instance.ParameterManager.EconomyParameters.FriendPointExchangeGoldRate) * DRData.DRDataManager.Instance.ParameterManager.EconomyParameters.FriendPointExchangeRate;
 
         // 最大値が現在持っているゴールドで交換できる量を超えないようにする
-        if (temp < this.RequestFriendPointValue)
+        if (maxExchangeablePoint < this.RequestFriendPointValue)
         {
-            this.RequestFriendPointValue = temp;
+            this.RequestFriendPointValue = maxExchangeablePoint;
         }
 
         // If adding the request would pass the friend point cap, the request is cut to exactly
