@@ -54,7 +54,7 @@ public class DRDecorateDebugTimeView : DRDecorateSimpleUpdate
 	{
 		GUI.color = TimerColor;
 		// Scales the 640x960 layout coordinates to the real screen.
-		Vector2 t_screen = new Vector2((float)Screen.width/640.0f, (float)Screen.height/960.0f);
+		Vector2 t_screen = new Vector2((float)Screen.width/DRConstant.DefaultScreenWidth, (float)Screen.height/DRConstant.DefaultScreenHeight);
 		GUI.Button(new Rect(TimerPosition.x*t_screen.x, TimerPosition.y*t_screen.y, 100.0f*t_screen.x, 40.0f*t_screen.y), DebugTimer.ToString("f3"));
 		GUI.color = Color.white;
 	}

@@ -70,8 +70,8 @@ public class DRDecoratePlayCutIn : DRDecorateSimpleUpdate
 
 		//width 640 from 1024*768
 		//height 960
-		float Wf = 640f;
-		float Hf = 960f;
+		float Wf = DRConstant.DefaultScreenWidth;
+		float Hf = DRConstant.DefaultScreenHeight;
 		
 		// Position values are bit flags, so a corner such as TopRight (5) passes both the Right
 		// test and the Top test; Right wins over Left if both bits are set.
