@@ -2752,10 +2752,10 @@ public class DREnemyCtrlBase : DRCharacterCtrlBase
     protected void AttachDecisionData()
     {
         float scale = DRUtility.SizeToScale(EnemyUnitData.Size);
-		SphereRadius = 0.5f * scale;
+		SphereRadius = DRConstant.EnemyCollisionRadius * scale;
         // コライダー中央を腰あたりにする
-        CollisionCenterY = 0.4f * scale;
-        CollisionCenterZ = -0.6f * scale;
+        CollisionCenterY = DRConstant.EnemyCollisionCenterY * scale;
+        CollisionCenterZ = DRConstant.EnemyCollisionCenterZ * scale;
         IsCollision = true;
     }
 
