@@ -482,7 +482,7 @@ public class DREnemySkillElementChange : DREnemySkillBase
             SkillUser.IsIgnoreTimeScale = true;
 
             // HPゲージ両方に反映 敵、カウンター
-            DRUtility.SetLayer(SkillUser.HpSlider.transform, 14);
+            DRUtility.SetLayer(SkillUser.HpSlider.transform, (int)DRConstant.DispLayer.Layer2DForeground);
 
             // グレーパネル生成前に敵側レイヤーを変更する
             this.SetLayer(SkillUser.ModelTrans, true);
@@ -498,7 +498,7 @@ public class DREnemySkillElementChange : DREnemySkillBase
                 info.Ctrl.IsIgnoreTimeScale = false;
 
                 this.SetLayer(info.Ctrl.ModelTrans, false);
-                DRUtility.SetLayer(info.Ctrl.HpSlider.transform, 12);
+                DRUtility.SetLayer(info.Ctrl.HpSlider.transform, DRConstant.Layer.EnemyUI);
             }
         }
     }
