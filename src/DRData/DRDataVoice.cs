@@ -469,7 +469,7 @@ namespace DRData
 		/// <summary>
 		/// ゲスト(架空)ユーザーかどうか
 		/// </summary>
-		public bool IsDummyUser { get { return ( ID >= 2000000000L ); } }
+		public bool IsDummyUser { get { return ( ID >= DRConstant.Database.DummyUserIdMin ); } }
 
 		public override void InitializeFromDB()
 		{
