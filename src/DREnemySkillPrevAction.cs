@@ -150,9 +150,9 @@ public class DREnemySkillPrevAction : DREnemySkillBase
 		}
 		// black out
 		if( GrayFilterObj != null ) {
-			float	flamTest	= TwAlpha.from;
+			float	fromAlpha	= TwAlpha.from;
 			TwAlpha.from		= TwAlpha.to;
-			TwAlpha.to			= flamTest;
+			TwAlpha.to			= fromAlpha;
 			TwAlpha.ResetToBeginning();
 			TwAlpha.Play( true );
 			UnityEngine.Object.Destroy( GrayFilterObj, 2.0f );
