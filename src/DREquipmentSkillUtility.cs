@@ -213,7 +213,7 @@ public static class DREquipmentSkillUtility
 	/// </summary>
 	public static float CalculateWaitReduction( DRDataPlayerUnitInstance unit, List< DREquipmentSkillBase > equipmentSkills )
 	{
-		float amount = ( float )( 1.0f );
+		float amount = 1.0f;
 		foreach ( var skill in equipmentSkills )
 		{
 			if ( !( skill is DREquipmentSkillWaitReduction ) )
