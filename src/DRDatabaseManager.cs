@@ -492,7 +492,7 @@ public class DRDatabaseManager
 
 
 		long currentID = 0;
-		StringBuilder filename = new StringBuilder();
+		StringBuilder fileRecords = new StringBuilder();
 		StringBuilder records = new StringBuilder();
 		foreach (IndexID entry in listIndexID)
 		{
@@ -501,11 +501,11 @@ public class DRDatabaseManager
 				// Skips the write on the first ID change, when nothing has been collected yet.
 				if (records.Length > 0)
 				{
-					filename.Length = 0;
-					filename.Append(columns);
-					filename.Append("\n");
-					filename.Append(records.ToString());
-					SaveTableToFile(tableName, filename.ToString(), currentID.ToString());
+					fileRecords.Length = 0;
+					fileRecords.Append(columns);
+					fileRecords.Append("\n");
+					fileRecords.Append(records.ToString());
+					SaveTableToFile(tableName, fileRecords.ToString(), currentID.ToString());
 				}
 
 
@@ -522,11 +522,11 @@ public class DRDatabaseManager
 		// Writes the last group, since no ID change follows it.
 		if (records.Length > 0)
 		{
-			filename.Length = 0;
-			filename.Append(columns);
-			filename.Append("\n");
-			filename.Append(records.ToString());
-			SaveTableToFile(tableName, filename.ToString(), currentID.ToString());
+			fileRecords.Length = 0;
+			fileRecords.Append(columns);
+			fileRecords.Append("\n");
+			fileRecords.Append(records.ToString());
+			SaveTableToFile(tableName, fileRecords.ToString(), currentID.ToString());
 		}
 	}
 
@@ -922,14 +922,14 @@ public class DRDatabaseManager
 			SqliteCommand commandCreate = null;
 
 
-			UnityEngine.Object[] defintionFiles = Resources.LoadAll("Database/TableCreates");
-			foreach (UnityEngine.Object object_ in defintionFiles)
+			UnityEngine.Object[] definitionFiles = Resources.LoadAll("Database/TableCreates");
+			foreach (UnityEngine.Object definitionFile in definitionFiles)
 			{
-				TextAsset tmp_textAsset = object_ as TextAsset;
-				if (tmp_textAsset != null)
+				TextAsset definitionAsset = definitionFile as TextAsset;
+				if (definitionAsset != null)
 				{
-					string definitionName = tmp_textAsset.name;
-					string definitionCurr = tmp_textAsset.text;
+					string definitionName = definitionAsset.name;
+					string definitionCurr = definitionAsset.text;
 					string definitionPrev = null;
 
 
@@ -1004,13 +1004,13 @@ public class DRDatabaseManager
 			TransactionBegin();
 
 
-			UnityEngine.Object[] defintionFiles = Resources.LoadAll("Database/TableCreates");
-			foreach (UnityEngine.Object object_ in defintionFiles)
+			UnityEngine.Object[] definitionFiles = Resources.LoadAll("Database/TableCreates");
+			foreach (UnityEngine.Object definitionFile in definitionFiles)
 			{
-				TextAsset tmp_textAsset = object_ as TextAsset;
-				if (tmp_textAsset != null)
+				TextAsset definitionAsset = definitionFile as TextAsset;
+				if (definitionAsset != null)
 				{
-					string[] statements = tmp_textAsset.text.Split(';');
+					string[] statements = definitionAsset.text.Split(';');
 					for (int j = 0; j < statements.Length; j++)
 					{
 						string statement = statements[j].Trim();

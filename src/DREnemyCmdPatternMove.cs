@@ -635,11 +635,11 @@ public class DREnemyCmdPatternMove : DREnemyCmdBase
         // The slide eases out: sin(ActTime) reaches 1 after pi/2 / 3, about 0.52 seconds.
         ActTime += 3.0f * Time.deltaTime;
 
-        // 1.5707964 is pi/2. At the end From and To shift as well, so a MoveTo still under way
+        // Rad90 is pi/2. At the end From and To shift as well, so a MoveTo still under way
         // keeps its offset.
-        if (1.5707964f <= ActTime)
+        if (DRConstant.Rad90 <= ActTime)
         {
-            ActTime = 1.5707964f;
+            ActTime = DRConstant.Rad90;
             From.z += SlideValue;
             To.z += SlideValue;
 
@@ -764,18 +764,18 @@ public class DREnemyCmdPatternMove : DREnemyCmdBase
     {
         // Zig-zag: 30 units at 165 degrees, then at -15 degrees, each cut short at the side
         // limits.
-        float radianWork = 15.0f;
+        float degreeWork = 15.0f;
         float distanceWork = 30;
 
         switch (MoveState)
         {
             case 0:
-                StartMoveTo(EnemyPosition, (-180 + radianWork) * Mathf.Deg2Rad, distanceWork);
+                StartMoveTo(EnemyPosition, (-180 + degreeWork) * Mathf.Deg2Rad, distanceWork);
                 ++MoveState;
                 break;
 
             case 1:
-                StartMoveTo(EnemyPosition, -radianWork * Mathf.Deg2Rad, distanceWork);
+                StartMoveTo(EnemyPosition, -degreeWork * Mathf.Deg2Rad, distanceWork);
                 MoveState = 0;
                 break;
 

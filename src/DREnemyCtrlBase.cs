@@ -556,8 +556,8 @@ public class DREnemyCtrlBase : DRCharacterCtrlBase
 			SysGame.Sound.Stop("SE_Btl_Enm_Escape_Charge");
 		}
 
-    	GameObject obj = DRUtility.Instantiate(DREnemyManager.Inst.RefPrefEnemySkill, DRPlayerManager.Inst.RefSkill2DParent.transform);
-		SkillStart = obj.GetComponent<DREnemySkillStart>();
+    	GameObject skillStartObj = DRUtility.Instantiate(DREnemyManager.Inst.RefPrefEnemySkill, DRPlayerManager.Inst.RefSkill2DParent.transform);
+		SkillStart = skillStartObj.GetComponent<DREnemySkillStart>();
 		SkillStart.Setting(UseSkill, this, false);
 		SkillStart.Initialize( false );
 		
@@ -579,8 +579,8 @@ public class DREnemyCtrlBase : DRCharacterCtrlBase
             SysGame.Sound.Stop("SE_Btl_Enm_Escape_Charge");
         }
 
-        GameObject obj = DRUtility.Instantiate(DREnemyManager.Inst.RefPrefEnemySkill, DRPlayerManager.Inst.RefSkill2DParent.transform);
-        SkillStart = obj.GetComponent<DREnemySkillStart>();
+        GameObject skillStartObj = DRUtility.Instantiate(DREnemyManager.Inst.RefPrefEnemySkill, DRPlayerManager.Inst.RefSkill2DParent.transform);
+        SkillStart = skillStartObj.GetComponent<DREnemySkillStart>();
         SkillStart.Setting(counterEnemyData.counterData.ActiveSkillEnemy, this, true);
         SkillStart.Initialize(false);
 
@@ -1170,7 +1170,7 @@ public class DREnemyCtrlBase : DRCharacterCtrlBase
     	float scale = SkillIconAnim.IsActiveTimerSlowDownMode() ? SkillIconAnim.GetTimerDeceleration() : 1.0f;
         // Uses the enemy time group's delta, scaled down while a timer slow-down is active, so
         // slowed and paused time stretches the charge.
-        SkillWaitTime -= DRTime.deltaTime[1] * scale;
+        SkillWaitTime -= DRTime.deltaTime[(int)DRTime.Group.EnemyUnit] * scale;
     	if (SkillWaitTime <= 0.0f)
     	{
     		SkillIconAnim.SetSubSpriteFillAmount(0.0f);
@@ -1204,8 +1204,8 @@ public class DREnemyCtrlBase : DRCharacterCtrlBase
 	        if (IsWhileFeverWait)
 	        {
 		        FeverAuraEffectObj = DRUtility.Instantiate(DREnemyManager.Inst.RefFeverAuraEffectPf, MyTransform);
-		        var effectTimeControlledComponent = FeverAuraEffectObj.AddComponent<DRTimeControlledEffect>();
-		        effectTimeControlledComponent.TimeGroup = DRTime.Group.EnemyUnit;
+		        var auraTimeControl = FeverAuraEffectObj.AddComponent<DRTimeControlledEffect>();
+		        auraTimeControl.TimeGroup = DRTime.Group.EnemyUnit;
                 ParticleSystem[] particles = FeverAuraEffectObj.GetComponentsInChildren<ParticleSystem>();
                 float scale = DRUtility.GetEnemyFeverAuraSize(EnemyUnitData.Size);
                 foreach(ParticleSystem particle in particles)
@@ -1213,8 +1213,8 @@ public class DREnemyCtrlBase : DRCharacterCtrlBase
                     particle.startSize = scale; 
                 }
 		        FeverSignEffectObj = DRUtility.Instantiate(DREnemyManager.Inst.RefFeverSignEffectPf, MyTransform);
-		        var effectTimeControlledComponent2 = FeverSignEffectObj.AddComponent<DRTimeControlledEffect>();
-		        effectTimeControlledComponent2.TimeGroup = DRTime.Group.EnemyUnit;
+		        var signTimeControl = FeverSignEffectObj.AddComponent<DRTimeControlledEffect>();
+		        signTimeControl.TimeGroup = DRTime.Group.EnemyUnit;
 
                 SysGame.Sound.PlayVoiceEnemy(EVoiceType.EnemyFeverCharge, "VO_Enm_Skill_Charge", RefModelObject, this.EnemyUnitData, EnemyBattleInfo.EnemyUnit.SortOrder);
 
@@ -1228,8 +1228,8 @@ public class DREnemyCtrlBase : DRCharacterCtrlBase
 	        else if (IsWhileHelperWait)
 	        {
 		        FeverAuraEffectObj = DRUtility.Instantiate(DREnemyManager.Inst.RefFeverAuraEffectPf, MyTransform);
-		        var effectTimeControlledComponent = FeverAuraEffectObj.AddComponent<DRTimeControlledEffect>();
-		        effectTimeControlledComponent.TimeGroup = DRTime.Group.EnemyUnit;
+		        var auraTimeControl = FeverAuraEffectObj.AddComponent<DRTimeControlledEffect>();
+		        auraTimeControl.TimeGroup = DRTime.Group.EnemyUnit;
                 ParticleSystem[] particles = FeverAuraEffectObj.GetComponentsInChildren<ParticleSystem>();
                 float scale = DRUtility.GetEnemyFeverAuraSize(EnemyUnitData.Size);
                 foreach(ParticleSystem particle in particles)
@@ -1240,8 +1240,8 @@ public class DREnemyCtrlBase : DRCharacterCtrlBase
                 SysGame.Sound.PlayVoiceEnemy(EVoiceType.EnemyHelpCharge, "VO_Enm_Skill_Charge", RefModelObject, this.EnemyUnitData, EnemyBattleInfo.EnemyUnit.SortOrder);
 
                 FeverSignEffectObj = DRUtility.Instantiate(DREnemyManager.Inst.RefAddHelperSignEffectPf, MyTransform);
-		        var effectTimeControlledComponent2 = FeverSignEffectObj.AddComponent<DRTimeControlledEffect>();
-		        effectTimeControlledComponent2.TimeGroup = DRTime.Group.EnemyUnit;
+		        var signTimeControl = FeverSignEffectObj.AddComponent<DRTimeControlledEffect>();
+		        signTimeControl.TimeGroup = DRTime.Group.EnemyUnit;
 		        SysGame.Sound.PlaySE("SE_Btl_Enm_Escape_Charge", FeverAuraEffectObj, 0f);
 				SkillIconAnim.SetupHelperEscape();
 	        }
@@ -1249,22 +1249,22 @@ public class DREnemyCtrlBase : DRCharacterCtrlBase
 	        {
 		        if (UseSkill.Type == DRData.EEnemySkillType.SpecialAttack)
 		        {
-			        var obj = DRUtility.Instantiate(DREnemyManager.Inst.RefPrefEnemySkillPrevAct, DRPlayerManager.Inst.RefSkill2DParent.transform);
-			        SkillPrevAct = obj.GetComponent<DREnemySkillPrevAction>();
+			        var prevActObj = DRUtility.Instantiate(DREnemyManager.Inst.RefPrefEnemySkillPrevAct, DRPlayerManager.Inst.RefSkill2DParent.transform);
+			        SkillPrevAct = prevActObj.GetComponent<DREnemySkillPrevAction>();
 			        SkillPrevAct.Setting(UseSkill, this);
 			        SkillPrevAct.Initialize( false );
 			        // スキル発動演出
 			        float scale = DRUtility.GetEnemySpAttackAuraSize(EnemyUnitData.Size);
 			        DRRecycleEffect beginAuraEffect = DRObjectRecycleManager.Inst.GetSkillEffect(DRObjectRecycleManager.SkillEffectID.EnemySpAttackAuraBegin);
 			        beginAuraEffect.Setup(DRTime.Group.EnemyUnit, MyTransform, MyTransform.position, Quaternion.Euler(new Vector3(360.0f - DRConstant.EnemyRotation.eulerAngles.x, 0.0f, 0.0f)));
-			        beginAuraEffect.SetLayer(11);
+			        beginAuraEffect.SetLayer(DRConstant.Layer3DForeground);
 			        beginAuraEffect.SetParticleStartSize(scale);
 			        beginAuraEffect.Play();
                     SysGame.Sound.PlaySE("SE_Btl_Enm_Skill_Invoke_Super", RefModelObject, 0f);
 			        
 			        SpAttackAuraEffectObj = DRObjectRecycleManager.Inst.GetSkillEffect(DRObjectRecycleManager.SkillEffectID.EnemySpAttackAuraLoop);
 			        SpAttackAuraEffectObj.Setup(DRTime.Group.EnemyUnit, MyTransform, MyTransform.position, Quaternion.Euler(new Vector3(360.0f - DRConstant.EnemyRotation.eulerAngles.x, 0.0f, 0.0f)));
-			        SpAttackAuraEffectObj.SetLayer(11);
+			        SpAttackAuraEffectObj.SetLayer(DRConstant.Layer3DForeground);
 			        SpAttackAuraEffectObj.SetParticleStartSize(scale);
 			        SpAttackAuraEffectObj.Play();
 			        
@@ -1296,8 +1296,8 @@ public class DREnemyCtrlBase : DRCharacterCtrlBase
 
     public void CreateCounterEffect(DRDataActiveSkillEnemy skill)
     {
-        var obj = DRUtility.Instantiate(DREnemyManager.Inst.RefPrefEnemySkillPrevAct, DRPlayerManager.Inst.RefSkill2DParent.transform);
-        SkillPrevAct = obj.GetComponent<DREnemySkillPrevAction>();
+        var prevActObj = DRUtility.Instantiate(DREnemyManager.Inst.RefPrefEnemySkillPrevAct, DRPlayerManager.Inst.RefSkill2DParent.transform);
+        SkillPrevAct = prevActObj.GetComponent<DREnemySkillPrevAction>();
         SkillPrevAct.Setting(skill, this);
         SkillPrevAct.Initialize(false);
 
@@ -1305,12 +1305,12 @@ public class DREnemyCtrlBase : DRCharacterCtrlBase
         float scale = DRUtility.GetEnemySpAttackAuraSize(EnemyUnitData.Size);
         DRRecycleEffect effect = DRObjectRecycleManager.Inst.GetSkillEffect(DRObjectRecycleManager.SkillEffectID.EnemySpAttackAuraAttack);
         effect.Setup(null, MyTransform, MyTransform.position);
-        effect.SetLayer(11);
+        effect.SetLayer(DRConstant.Layer3DForeground);
         effect.SetParticleStartSize(scale);
         effect.Play();
         effect = DRObjectRecycleManager.Inst.GetSkillEffect(DRObjectRecycleManager.SkillEffectID.EnemySpAttackAuraAttackColor);
         effect.Setup(null, MyTransform, MyTransform.position);
-        effect.SetLayer(11);
+        effect.SetLayer(DRConstant.Layer3DForeground);
         Color color = DRUtility.AttributeToColor(DRUtility.IntToAttribute((int)Element));
         foreach ( ParticleSystem particle in effect.ParticleSystems )
         {
@@ -1881,7 +1881,7 @@ public class DREnemyCtrlBase : DRCharacterCtrlBase
                 yield return 0;
                 
             }
-            float deltaTime = DRTime.deltaTime[1];
+            float deltaTime = DRTime.deltaTime[(int)DRTime.Group.EnemyUnit];
             NowDmgVtxColorScalar = AddCount ? NowDmgVtxColorScalar + 6.0f * deltaTime : NowDmgVtxColorScalar - 6.0f * deltaTime;
             NowDmgVtxColorScalar = Mathf.Clamp(NowDmgVtxColorScalar, 0.5f, 1.0f);
 
@@ -1935,7 +1935,7 @@ public class DREnemyCtrlBase : DRCharacterCtrlBase
             // ダメージ演出中は頂点色が重なるとまばたきするみたいになるためしない
             if (!IsWhileDispDmgVtx)
             {
-                float deltaTime = DRTime.deltaTime[1];
+                float deltaTime = DRTime.deltaTime[(int)DRTime.Group.EnemyUnit];
                 NowSkillWaitColorScalar = AddCount ? NowSkillWaitColorScalar + 6.0f * deltaTime : NowSkillWaitColorScalar - 6.0f * deltaTime;
                 NowSkillWaitColorScalar = Mathf.Clamp(NowSkillWaitColorScalar, 0.5f, 1.0f);
 
@@ -2343,8 +2343,8 @@ public class DREnemyCtrlBase : DRCharacterCtrlBase
 	{
 		if(InvalidPenetrateAnimCtrl == null)
 		{
-			GameObject obj = DRUtility.Instantiate(DREnemyManager.Inst.RefInvalidPenetratingIconPf, DRBattleUtility.Inst.RefTemp2DDefaultObj.transform);
-            InvalidPenetrateAnimCtrl = obj.GetComponent<DREnemySpecialActionIconCtrl>();
+			GameObject iconObj = DRUtility.Instantiate(DREnemyManager.Inst.RefInvalidPenetratingIconPf, DRBattleUtility.Inst.RefTemp2DDefaultObj.transform);
+            InvalidPenetrateAnimCtrl = iconObj.GetComponent<DREnemySpecialActionIconCtrl>();
             InvalidPenetrateAnimCtrl.Setup(this, DREnemySpecialActionIconCtrl.IconType.SpecialAction);
 		}
 		if(InvalidPenetrateAnimCtrl.gameObject.activeSelf == false)
@@ -2378,8 +2378,8 @@ public class DREnemyCtrlBase : DRCharacterCtrlBase
     {
         if (SpecialActionAnimCtrl == null)
         {
-            GameObject obj = DRUtility.Instantiate(DREnemyManager.Inst.RefSpecialActionIconPf, DRBattleUtility.Inst.RefTemp2DDefaultObj.transform);
-            SpecialActionAnimCtrl = obj.GetComponent<DREnemySpecialActionIconCtrl>();
+            GameObject iconObj = DRUtility.Instantiate(DREnemyManager.Inst.RefSpecialActionIconPf, DRBattleUtility.Inst.RefTemp2DDefaultObj.transform);
+            SpecialActionAnimCtrl = iconObj.GetComponent<DREnemySpecialActionIconCtrl>();
             SpecialActionAnimCtrl.Setup(this, DREnemySpecialActionIconCtrl.IconType.SpecialAction);
         }
 
@@ -2422,8 +2422,8 @@ public class DREnemyCtrlBase : DRCharacterCtrlBase
     {
         if (ReactSkillAnimCtrl == null)
         {
-            GameObject obj = DRUtility.Instantiate(DREnemyManager.Inst.RefReactSkillIconPf, DRBattleUtility.Inst.RefTemp2DDefaultObj.transform);
-            ReactSkillAnimCtrl = obj.GetComponent<DREnemySpecialActionIconCtrl>();
+            GameObject iconObj = DRUtility.Instantiate(DREnemyManager.Inst.RefReactSkillIconPf, DRBattleUtility.Inst.RefTemp2DDefaultObj.transform);
+            ReactSkillAnimCtrl = iconObj.GetComponent<DREnemySpecialActionIconCtrl>();
             ReactSkillAnimCtrl.Setup(this, DREnemySpecialActionIconCtrl.IconType.ReactSkill);
         }
 
@@ -2450,8 +2450,8 @@ public class DREnemyCtrlBase : DRCharacterCtrlBase
 	{
 		if (DangerIconCtrl == null)
 		{
-			GameObject obj = DRUtility.Instantiate(DREnemyManager.Inst.RefDangerIconPf, DRBattleUtility.Inst.RefTemp2DDefaultObj.transform);
-            DangerIconCtrl = obj.GetComponent<DREnemySpecialActionIconCtrl>();
+			GameObject iconObj = DRUtility.Instantiate(DREnemyManager.Inst.RefDangerIconPf, DRBattleUtility.Inst.RefTemp2DDefaultObj.transform);
+            DangerIconCtrl = iconObj.GetComponent<DREnemySpecialActionIconCtrl>();
             DangerIconCtrl.Setup(this, DREnemySpecialActionIconCtrl.IconType.Danger);
 		}
 
@@ -2752,10 +2752,10 @@ public class DREnemyCtrlBase : DRCharacterCtrlBase
     protected void AttachDecisionData()
     {
         float scale = DRUtility.SizeToScale(EnemyUnitData.Size);
-		SphereRadius = 0.5f * scale;
+		SphereRadius = DRConstant.EnemyCollisionRadius * scale;
         // コライダー中央を腰あたりにする
-        CollisionCenterY = 0.4f * scale;
-        CollisionCenterZ = -0.6f * scale;
+        CollisionCenterY = DRConstant.EnemyCollisionCenterY * scale;
+        CollisionCenterZ = DRConstant.EnemyCollisionCenterZ * scale;
         IsCollision = true;
     }
 
@@ -3209,11 +3209,11 @@ public class DREnemyCtrlBase : DRCharacterCtrlBase
 
 		// The group size of this HP band says how many consecutive entries from index are
 		// candidates for the change.
-		int num = HPAbilityDivisionCountList[hpPart];
+		int candidateCount = HPAbilityDivisionCountList[hpPart];
 		int? tranceWeight;
 
-		int[] tranceWeightArray = new int[num];
-		for (int i = 0; i < num; i++)
+		int[] tranceWeightArray = new int[candidateCount];
+		for (int i = 0; i < candidateCount; i++)
 		{ 
 			tranceWeightArray[i] = 0;
 
@@ -3233,7 +3233,7 @@ public class DREnemyCtrlBase : DRCharacterCtrlBase
         // chosen. If every weight is 0, Range(1,1) returns 1, no band matches, and the first index
         // of the band is used.
         lot = UnityEngine.Random.Range(1, sum + 1);
-		for (int i = 0; i < num; i++)
+		for (int i = 0; i < candidateCount; i++)
 		{
 			if(tranceWeightArray[i]>0)
 			{
@@ -3509,8 +3509,8 @@ public class DREnemyCtrlBase : DRCharacterCtrlBase
             SkillElementChange = null;
         }
 
-        GameObject obj = DRUtility.Instantiate(DREnemyManager.Inst.RefPrefEnemySkillElementChange, DRPlayerManager.Inst.RefSkill2DParent.transform);
-        SkillElementChange = obj.GetComponent<DREnemySkillElementChange>();
+        GameObject elementChangeObj = DRUtility.Instantiate(DREnemyManager.Inst.RefPrefEnemySkillElementChange, DRPlayerManager.Inst.RefSkill2DParent.transform);
+        SkillElementChange = elementChangeObj.GetComponent<DREnemySkillElementChange>();
         SkillElementChange.Setting(user, element);
         SkillElementChange.Initialize(false);
     }
@@ -3746,11 +3746,11 @@ public class DREnemyCtrlBase : DRCharacterCtrlBase
             Shots.Enqueue(shot);
         }
 
-        public void SetActive(bool flag)
+        public void SetActive(bool isActive)
         {
             if(Effect != null && Effect.Effect != null)
             {
-                Effect.Effect.SetActive(flag);
+                Effect.Effect.SetActive(isActive);
             }
         }
 

@@ -134,8 +134,7 @@ public class DREnemyManager : DRCharacterManager
 
 				}
 
-				float fSlideValue = BossInfos[BossPosZNum].MyTransform.localPosition.z - posZ;
-				return fSlideValue;
+				return BossInfos[BossPosZNum].MyTransform.localPosition.z - posZ;
 			}
 		}
 
@@ -188,8 +187,7 @@ public class DREnemyManager : DRCharacterManager
 		{
 			get
 			{
-				int iTempCt = AppearedInfosForCalc.Count;
-				return iTempCt - ((null != AppearedSupportInfosForCalc) ? 1 : 0);
+				return AppearedInfosForCalc.Count - ((null != AppearedSupportInfosForCalc) ? 1 : 0);
 			}
 		}
 
@@ -240,8 +238,8 @@ public class DREnemyManager : DRCharacterManager
 		/// </summary>
 		public void AddAppearEnemy(int row, int column, DREnemyCtrlBase ctrl)
 		{
-			EnemyCtrlInfo temp = new EnemyCtrlInfo(row, column, ctrl);
-			AppearedInfos.Add(temp);
+			EnemyCtrlInfo info = new EnemyCtrlInfo(row, column, ctrl);
+			AppearedInfos.Add(info);
 
 			if(true == ctrl.IsBoss)
 			{
@@ -252,17 +250,17 @@ public class DREnemyManager : DRCharacterManager
 			{
 				if(null != AppearedSupportInfosForCalc)
 				{
-					AppearedSupportInfosForCalc.Add(temp);
+					AppearedSupportInfosForCalc.Add(info);
 				}
 				else
 				{
-					List<EnemyCtrlInfo> tempList = new List<EnemyCtrlInfo>();
-					tempList.Add(temp);
-					AppearedInfosForCalc.Add(tempList);
-					AppearedSupportInfosForCalc = tempList;
+					List<EnemyCtrlInfo> supportGroup = new List<EnemyCtrlInfo>();
+					supportGroup.Add(info);
+					AppearedInfosForCalc.Add(supportGroup);
+					AppearedSupportInfosForCalc = supportGroup;
 				}
 
-				AppearedSupportInfo = temp;
+				AppearedSupportInfo = info;
 			}
 			else
 			{
@@ -280,27 +278,27 @@ public class DREnemyManager : DRCharacterManager
 					if(AppearedInfosForCalc[i][0].Row == row)
 					{
 						bAdded = true;
-						AppearedInfosForCalc[i].Add(temp);
+						AppearedInfosForCalc[i].Add(info);
 						break;
 					}
 					else if(AppearedInfosForCalc[i][0].Row < row)
 					{
 						bAdded = true;
-						List<EnemyCtrlInfo> tempList = new List<EnemyCtrlInfo>();
-						tempList.Add(temp);
-						AppearedInfosForCalc.Insert(i, tempList);
+						List<EnemyCtrlInfo> rowGroup = new List<EnemyCtrlInfo>();
+						rowGroup.Add(info);
+						AppearedInfosForCalc.Insert(i, rowGroup);
 						break;
 					}
 				}
 
 				if(!bAdded)
 				{
-					List<EnemyCtrlInfo> tempList = new List<EnemyCtrlInfo>();
-					tempList.Add(temp);
-					AppearedInfosForCalc.Add(tempList);
+					List<EnemyCtrlInfo> rowGroup = new List<EnemyCtrlInfo>();
+					rowGroup.Add(info);
+					AppearedInfosForCalc.Add(rowGroup);
 				}
 
-				AppearedLesserInfos.Add(temp);
+				AppearedLesserInfos.Add(info);
 			}
 		}
 
@@ -1474,59 +1472,59 @@ public class DREnemyManager : DRCharacterManager
 	{
 		// Copies are taken first because ForceDead can remove enemies from the live lists while
 		// they are being walked.
-		List<EnemyCtrlInfo> tempList1 = new List<EnemyCtrlInfo>();
+		List<EnemyCtrlInfo> appearedList = new List<EnemyCtrlInfo>();
 		foreach(EnemyCtrlInfo Info in WaveInfo.AppearedInfos)
 		{
-			tempList1.Add(Info);
+			appearedList.Add(Info);
 		}
 		
-		List<EnemyCtrlInfo> tempList2 = new List<EnemyCtrlInfo>();
+		List<EnemyCtrlInfo> servantList = new List<EnemyCtrlInfo>();
 		foreach(EnemyCtrlInfo Info in WaveInfo.AppearedServants)
 		{
-			tempList2.Add(Info);
+			servantList.Add(Info);
 		}
 		
-		List<DREnemyCtrlBase> tempList3 = new List<DREnemyCtrlBase>();
+		List<DREnemyCtrlBase> escapeList = new List<DREnemyCtrlBase>();
 		foreach(DREnemyCtrlBase Ctrl in WaveInfo.EscapeInfos)
 		{
-			tempList3.Add(Ctrl);
+			escapeList.Add(Ctrl);
 		}
 
-		List<EnemyCtrlInfo> tempList4 = new List<EnemyCtrlInfo>();
+		List<EnemyCtrlInfo> popList = new List<EnemyCtrlInfo>();
 		foreach(EnemyCtrlInfo Info in WaveInfo.AppearedPopInfos)
 		{
-			tempList4.Add(Info);
+			popList.Add(Info);
 		}
 
-		for(int i = 0; i < tempList1.Count; i++)
+		for(int i = 0; i < appearedList.Count; i++)
 		{
-			if(tempList1[i] != null && tempList1[i].Ctrl != null)
+			if(appearedList[i] != null && appearedList[i].Ctrl != null)
 			{
-				tempList1[i].Ctrl.ForceDead();
+				appearedList[i].Ctrl.ForceDead();
 			}
 		}
 		
-		for(int i = 0; i < tempList2.Count; i++)
+		for(int i = 0; i < servantList.Count; i++)
 		{
-			if(tempList2[i] != null &&  tempList2[i].Ctrl != null)
+			if(servantList[i] != null &&  servantList[i].Ctrl != null)
 			{
-				tempList2[i].Ctrl.ForceDead();
+				servantList[i].Ctrl.ForceDead();
 			}
 		}
 		
-		for(int i = 0; i < tempList3.Count; i++)
+		for(int i = 0; i < escapeList.Count; i++)
 		{
-			if(tempList3[i] != null)
+			if(escapeList[i] != null)
 			{
-				tempList3[i].ForceDead();
+				escapeList[i].ForceDead();
 			}
 		}
 
-		for(int i = 0; i < tempList4.Count; i++)
+		for(int i = 0; i < popList.Count; i++)
 		{
-			if(tempList4[i] != null)
+			if(popList[i] != null)
 			{
-				tempList4[i].Ctrl.ForceDead();
+				popList[i].Ctrl.ForceDead();
 			}
 		}
 
@@ -1539,75 +1537,75 @@ public class DREnemyManager : DRCharacterManager
 	/// </summary>
 	public void KillAllNonBossEnemiesInWave()
 	{
-		List<EnemyCtrlInfo> tempList1 = new List<EnemyCtrlInfo>();
+		List<EnemyCtrlInfo> appearedList = new List<EnemyCtrlInfo>();
 		foreach(EnemyCtrlInfo Info in WaveInfo.AppearedInfos)
 		{
 			if(true == Info.Ctrl.IsBoss)
 			{
 				continue;
 			}
-			tempList1.Add(Info);
+			appearedList.Add(Info);
 		}
 		
-		List<EnemyCtrlInfo> tempList2 = new List<EnemyCtrlInfo>();
+		List<EnemyCtrlInfo> servantList = new List<EnemyCtrlInfo>();
 		foreach(EnemyCtrlInfo Info in WaveInfo.AppearedServants)
 		{
 			if(true == Info.Ctrl.IsBoss)
 			{
 				continue;
 			}
-			tempList2.Add(Info);
+			servantList.Add(Info);
 		}
 		
-		List<DREnemyCtrlBase> tempList3 = new List<DREnemyCtrlBase>();
+		List<DREnemyCtrlBase> escapeList = new List<DREnemyCtrlBase>();
 		foreach(DREnemyCtrlBase Ctrl in WaveInfo.EscapeInfos)
 		{
 			if(true == Ctrl.IsBoss)
 			{
 				continue;
 			}
-			tempList3.Add(Ctrl);
+			escapeList.Add(Ctrl);
 		}
 
-		List<EnemyCtrlInfo> tempList4 = new List<EnemyCtrlInfo>();
+		List<EnemyCtrlInfo> popList = new List<EnemyCtrlInfo>();
 		foreach(EnemyCtrlInfo Info in WaveInfo.AppearedPopInfos)
 		{
 			if(true == Info.Ctrl.IsBoss)
 			{
 				continue;
 			}
-			tempList4.Add(Info);
+			popList.Add(Info);
 		}
 
-		for(int i = 0; i < tempList1.Count; i++)
+		for(int i = 0; i < appearedList.Count; i++)
 		{
-			if(tempList1[i] != null && tempList1[i].Ctrl != null)
+			if(appearedList[i] != null && appearedList[i].Ctrl != null)
 			{
-				tempList1[i].Ctrl.ForceDead();
+				appearedList[i].Ctrl.ForceDead();
 			}
 		}
 		
-		for(int i = 0; i < tempList2.Count; i++)
+		for(int i = 0; i < servantList.Count; i++)
 		{
-			if(tempList2[i] != null &&  tempList2[i].Ctrl != null)
+			if(servantList[i] != null &&  servantList[i].Ctrl != null)
 			{
-				tempList2[i].Ctrl.ForceDead();
+				servantList[i].Ctrl.ForceDead();
 			}
 		}
 		
-		for(int i = 0; i < tempList3.Count; i++)
+		for(int i = 0; i < escapeList.Count; i++)
 		{
-			if(tempList3[i] != null)
+			if(escapeList[i] != null)
 			{
-				tempList3[i].ForceDead();
+				escapeList[i].ForceDead();
 			}
 		}
 
-		for(int i = 0; i < tempList4.Count; i++)
+		for(int i = 0; i < popList.Count; i++)
 		{
-			if(tempList4[i] != null)
+			if(popList[i] != null)
 			{
-				tempList4[i].Ctrl.ForceDead();
+				popList[i].Ctrl.ForceDead();
 			}
 		}
 
@@ -1630,13 +1628,13 @@ public class DREnemyManager : DRCharacterManager
 		{
 			if(null != appearedServantList[i] && null != appearedServantList[i].Ctrl)
 			{
-				DRServantEnemyCtrl cctrl = appearedServantList[i].Ctrl as DRServantEnemyCtrl ;
-				if(null == cctrl )
+				DRServantEnemyCtrl servantCtrl = appearedServantList[i].Ctrl as DRServantEnemyCtrl ;
+				if(null == servantCtrl )
 				{
 					continue;
 				}
 				// Servants are matched to their owner by number, not by reference.
-				if(cctrl.ServantOwnerNumber == owner.MyNumber)
+				if(servantCtrl.ServantOwnerNumber == owner.MyNumber)
 				{
 					appearedServantList[i].Ctrl.ForceDead();
 				}
@@ -1646,12 +1644,12 @@ public class DREnemyManager : DRCharacterManager
 	
 	public void KillOwnersSpecialShots(DREnemyCtrlBase owner)
 	{
-		DREnemySpecialShot[] temp = DRBattleUtility.Inst.RefShotParentTrans.GetComponentsInChildren<DREnemySpecialShot>();
-		foreach(var k in temp)
+		DREnemySpecialShot[] specialShots = DRBattleUtility.Inst.RefShotParentTrans.GetComponentsInChildren<DREnemySpecialShot>();
+		foreach(var shot in specialShots)
 		{
-			if( k.Ctrl.MyNumber == owner.MyNumber)
+			if( shot.Ctrl.MyNumber == owner.MyNumber)
 			{
-				k.ForceDead();
+				shot.ForceDead();
 			}
 		}
 	}
@@ -1801,8 +1799,8 @@ public class DREnemyManager : DRCharacterManager
 		penaltyManager.ActivePenalty = penaltySkill;
 
 
-		GameObject obj = DRUtility.Instantiate(RefPrefEnemySkillPenalty, DRPlayerManager.Inst.RefSkill2DParent.transform);
-		SkillPenalty = obj.GetComponent<DREnemySkillPenalty>();
+		GameObject penaltyObj = DRUtility.Instantiate(RefPrefEnemySkillPenalty, DRPlayerManager.Inst.RefSkill2DParent.transform);
+		SkillPenalty = penaltyObj.GetComponent<DREnemySkillPenalty>();
 		SkillPenalty.Setting(user, penaltySkill);
 		SkillPenalty.Initialize(false);
 	}
@@ -1835,11 +1833,11 @@ public class DREnemyManager : DRCharacterManager
 
 		//お知らせ表示.
 		GameObject labelObj = DRUtility.Instantiate(RefNameLabelPf, DRBattleUtility.Inst.RefTemp2DMiddleObj.transform);
-		DREnemySkillNameLabelComponent component = labelObj.GetComponent<DREnemySkillNameLabelComponent>();
+		DREnemySkillNameLabelComponent labelComponent = labelObj.GetComponent<DREnemySkillNameLabelComponent>();
 		Transform traNameLabel = labelObj.transform;
 		traNameLabel.localPosition = new Vector3(0, DREnemySkillNameLabelManager.Inst.GetLabelPosY(labelObj, (user.MyTransform.localPosition.z < 0.0f), false), 0);
-		component.RefSkillNameLabel.text = DRData.DRDataManager.Instance.ParameterManager.BattleParameters.BattleSkillPenaltyEnd;
-		component.RefSkillNameLabel.color = DRConstant.NothingColor;
+		labelComponent.RefSkillNameLabel.text = DRData.DRDataManager.Instance.ParameterManager.BattleParameters.BattleSkillPenaltyEnd;
+		labelComponent.RefSkillNameLabel.color = DRConstant.NothingColor;
 
 		SysGame.Sound.PlaySE("SE_Btl_Skill_Penalty_End");
 	}
@@ -1854,8 +1852,8 @@ public class DREnemyManager : DRCharacterManager
 		penaltyManager.PenaltyUser = user;
 		penaltyManager.ActivePenalty = penaltySkill;
 
-		GameObject obj = DRUtility.Instantiate(RefPrefEnemySkillPenalty, DRPlayerManager.Inst.RefSkill2DParent.transform );
-		SkillPenalty = obj.GetComponent<DREnemySkillPenalty>();
+		GameObject penaltyObj = DRUtility.Instantiate(RefPrefEnemySkillPenalty, DRPlayerManager.Inst.RefSkill2DParent.transform );
+		SkillPenalty = penaltyObj.GetComponent<DREnemySkillPenalty>();
 		SkillPenalty.Setting(user, penaltySkill);
 		SkillPenalty.Initialize(true);
 	}
@@ -1874,8 +1872,6 @@ public class DREnemyManager : DRCharacterManager
 	/// </summary>
 	public void StartCounterSkill( UnityEngine.GameObject playerSkillStartObj )
 	{
-		bool bTrue = true;
-
 		//プレイヤースキル開始エフェクト.
 		ReactTargetPlayerSkillStartObj = playerSkillStartObj;
 
@@ -1930,7 +1926,7 @@ public class DREnemyManager : DRCharacterManager
 				InvocationCounterSkillMemberQueue.RemoveAt( 0 );
 			}
 			bIsDying = nowEnemyData.ctrl.IsDying;
-		}while( bIsDying == bTrue );
+		}while( bIsDying == true );
 
 		IsWaitReactAppeal = true;
 		IsRunningCounter = true;
@@ -2624,23 +2620,23 @@ public class DREnemyManager : DRCharacterManager
 				}
 			}
 
-			List<DRData.DRDataBattleSchedule> ScheduleList = new List<DRData.DRDataBattleSchedule>();
+			List<DRData.DRDataBattleSchedule> unusedScheduleList = new List<DRData.DRDataBattleSchedule>();
 			foreach(var Schedule in scheduleList)
 			{
 				// Keeps only the schedules whose ID is not yet in UsedBattleScheduleMasterIDs, so
 				// the random draw below picks only from unused ones.
 				if(UsedBattleScheduleMasterIDs.Find(v => v == Schedule.ID) != Schedule.ID)
 				{
-					ScheduleList.Add(Schedule);
+					unusedScheduleList.Add(Schedule);
 				}
 			}
 			
-			int index = UnityEngine.Random.Range(0, ScheduleList.Count);
-			var schedule = ScheduleList[index];
+			int index = UnityEngine.Random.Range(0, unusedScheduleList.Count);
+			var schedule = unusedScheduleList[index];
 			
 			UsedBattleScheduleMasterIDs.Add(schedule.ID);
-			int i = scheduleList.Count;
-			if(i > 0)
+			int scheduleCount = scheduleList.Count;
+			if(scheduleCount > 0)
 			{
 				foreach(var EntryData in schedule.EntryList)
 				{
@@ -2658,15 +2654,15 @@ public class DREnemyManager : DRCharacterManager
 						{
 							continue;
 						}
-						List<DREnemyCtrlBase> tempList1 = new List<DREnemyCtrlBase>();
-						foreach(DREnemyCtrlBase temp in WaveInfo.BossInfos)
+						List<DREnemyCtrlBase> bossCandidates = new List<DREnemyCtrlBase>();
+						foreach(DREnemyCtrlBase boss in WaveInfo.BossInfos)
 						{
-							if(temp.IsCanBattleSchedule)
+							if(boss.IsCanBattleSchedule)
 							{
-								tempList1.Add(temp);
+								bossCandidates.Add(boss);
 							}
 						}
-						if(0 >= tempList1.Count)
+						if(0 >= bossCandidates.Count)
 						{
 							continue;
 						}
@@ -2674,7 +2670,7 @@ public class DREnemyManager : DRCharacterManager
 						if(EntryData.PriorityUnit != null)
 						{
 							List<DREnemyCtrlBase> priorityList = new List<DREnemyCtrlBase>();
-							var priority = tempList1.Find(v => v.EnemyUnitData == EntryData.PriorityUnit);
+							var priority = bossCandidates.Find(v => v.EnemyUnitData == EntryData.PriorityUnit);
 							if(priority != null)
 							{
 								priorityList.Add(priority);
@@ -2690,7 +2686,7 @@ public class DREnemyManager : DRCharacterManager
 										break;
 									}
 								}
-								tempList1.Remove(sch);
+								bossCandidates.Remove(sch);
 							}
 							if(unitCount <= 0)
 							{
@@ -2698,14 +2694,14 @@ public class DREnemyManager : DRCharacterManager
 							}
 						}
 						List<int> indexList = new List<int>();
-						for(int i2 = 0; i2 < tempList1.Count; i2++)
+						for(int i2 = 0; i2 < bossCandidates.Count; i2++)
 						{
 							indexList.Add(i2);
 						}
 						// The number of random picks is the smaller of the candidate count and the
 						// slots left. For example, 5 candidates with 2 slots gives 2 picks. Each
 						// picked index is removed, so no enemy is picked twice.
-						int n = tempList1.Count > unitCount ? unitCount : tempList1.Count;
+						int n = bossCandidates.Count > unitCount ? unitCount : bossCandidates.Count;
 						if(n <= 0)
 						{
 							continue;
@@ -2714,7 +2710,7 @@ public class DREnemyManager : DRCharacterManager
 						{
 							var Index = UnityEngine.Random.Range(0, indexList.Count);
 							
-							if(tempList1[indexList[Index]].SetBattleAbility())
+							if(bossCandidates[indexList[Index]].SetBattleAbility())
 							{
 								count++;
 								unitCount--;
@@ -2781,25 +2777,25 @@ public class DREnemyManager : DRCharacterManager
 							continue;
 						}
 
-						List<DREnemyCtrlBase> tempList1 = new List<DREnemyCtrlBase>();
-						foreach(EnemyCtrlInfo temp in rowList)
+						List<DREnemyCtrlBase> rowCandidates = new List<DREnemyCtrlBase>();
+						foreach(EnemyCtrlInfo rowInfo in rowList)
 						{
-							if(true == temp.Ctrl.IsCanBattleSchedule)
+							if(true == rowInfo.Ctrl.IsCanBattleSchedule)
 							{
-								tempList1.Add(temp.Ctrl);
+								rowCandidates.Add(rowInfo.Ctrl);
 							}
 						}
 						
-						if(tempList1.Count <= 0)
+						if(rowCandidates.Count <= 0)
 						{
 							continue;
 						}
 
 						// When the row has no more usable enemies than the entry asks for, all of
 						// them are tried. In that case unitCount is not reduced.
-						if(tempList1.Count <= unitCount)
+						if(rowCandidates.Count <= unitCount)
 						{
-							foreach(var Info in tempList1)
+							foreach(var Info in rowCandidates)
 							{
 								if(Info.SetBattleAbility())
 								{
@@ -2813,7 +2809,7 @@ public class DREnemyManager : DRCharacterManager
 							if(EntryData.PriorityUnit != null)
 							{
 								List<DREnemyCtrlBase> priorityList = new List<DREnemyCtrlBase>();
-								var priority = tempList1.Find(v => v.EnemyUnitData == EntryData.PriorityUnit);
+								var priority = rowCandidates.Find(v => v.EnemyUnitData == EntryData.PriorityUnit);
 								if(priority != null)
 								{
 									priorityList.Add(priority);
@@ -2829,7 +2825,7 @@ public class DREnemyManager : DRCharacterManager
 											break;
 										}
 									}
-									tempList1.Remove(sch);
+									rowCandidates.Remove(sch);
 								}
 								if(unitCount <= 0)
 								{
@@ -2837,11 +2833,11 @@ public class DREnemyManager : DRCharacterManager
 								}
 							}
 							List<int> indexList = new List<int>();
-							for(int i2 = 0; i2 < tempList1.Count; i2++)
+							for(int i2 = 0; i2 < rowCandidates.Count; i2++)
 							{
 								indexList.Add(i2);
 							}
-							int n = tempList1.Count > unitCount ? unitCount : tempList1.Count;
+							int n = rowCandidates.Count > unitCount ? unitCount : rowCandidates.Count;
 							if(n <= 0)
 							{
 								continue;
@@ -2850,7 +2846,7 @@ public class DREnemyManager : DRCharacterManager
 							{
 								var Index = UnityEngine.Random.Range(0, indexList.Count);
 								
-								if(tempList1[indexList[Index]].SetBattleAbility())
+								if(rowCandidates[indexList[Index]].SetBattleAbility())
 								{
 									count++;
 									unitCount--;
@@ -3354,9 +3350,9 @@ public class DREnemyManager : DRCharacterManager
 		CheckWaveMove();
 		IsCreateHelper = false;
 		DRTime.SetTimeScale(DRTime.Group.EnemyUnit, 1.0f);
-		GameObject obj = DRUtility.Instantiate(RefHelperAppearPf, DRBattleUtility.Inst.Ref2DForegroundUIPanel.transform);
+		GameObject helperAppearObj = DRUtility.Instantiate(RefHelperAppearPf, DRBattleUtility.Inst.Ref2DForegroundUIPanel.transform);
 		SysGame.Sound.PlaySE("SE_Btl_UI_Helper");
-		UnityEngine.Object.Destroy(obj, 2.5f);
+		UnityEngine.Object.Destroy(helperAppearObj, 2.5f);
 
 		StartMove();
 		DRPlayerManager.Inst.RefActiveSliderCtrl.Show(true);
@@ -3371,9 +3367,9 @@ public class DREnemyManager : DRCharacterManager
 
 		yield return new WaitForSeconds( 1.5f );
 		DRPlayerManager.Inst.RefActiveSliderCtrl.Show(false);
-		GameObject obj = DRUtility.Instantiate(RefHelperAppearPf, DRBattleUtility.Inst.Ref2DForegroundUIPanel.transform);
+		GameObject helperAppearObj = DRUtility.Instantiate(RefHelperAppearPf, DRBattleUtility.Inst.Ref2DForegroundUIPanel.transform);
 		SysGame.Sound.PlaySE("SE_Btl_UI_Helper");
-		UnityEngine.Object.Destroy(obj, 2.5f);
+		UnityEngine.Object.Destroy(helperAppearObj, 2.5f);
 
 		yield return new WaitForSeconds( 1.0f );
 		DRTime.SetTimeScale(DRTime.Group.EnemyUnit, 0.0f);
@@ -3514,36 +3510,36 @@ public class DREnemyManager : DRCharacterManager
 		DownEndCtrl = WaveInfo.AppearedLesserInfos[ 0 ].Ctrl;
 		LeftEndCtrl = WaveInfo.AppearedLesserInfos[ 0 ].Ctrl;
 		RightEndCtrl = WaveInfo.AppearedLesserInfos[ 0 ].Ctrl;
-		Vector3 temp;
+		Vector3 position;
 		Vector2 Size;
 		float check1,check2;
 
 		foreach(EnemyCtrlInfo Info in WaveInfo.AppearedLesserInfos)
 		{
-			temp = Info.Ctrl.MyTransform.localPosition;
+			position = Info.Ctrl.MyTransform.localPosition;
 			Size = DRUtility.SizeToScaleVector2(Info.Ctrl.EnemyUnitData.Size);
 			// Edges are compared on each enemy's position plus or minus its scaled size. A larger
 			// enemy can therefore be the edge even if its center is further in.
 			check1 = LeftEndCtrl.MyTransform.localPosition.x - DRUtility.SizeToScaleVector2(LeftEndCtrl.EnemyUnitData.Size).x;
-			check2 = temp.x - Size.x;
+			check2 = position.x - Size.x;
 			if(check1 > check2)
 			{
 				LeftEndCtrl = Info.Ctrl;
 			}
 			check1 = RightEndCtrl.MyTransform.localPosition.x + DRUtility.SizeToScaleVector2(RightEndCtrl.EnemyUnitData.Size).x;
-			check2 = temp.x + Size.x;
+			check2 = position.x + Size.x;
 			if(check1 < check2)
 			{
 				RightEndCtrl = Info.Ctrl;
 			}
 			check1 = DownEndCtrl.MyTransform.localPosition.z - DRUtility.SizeToScaleVector2(DownEndCtrl.EnemyUnitData.Size).y;
-			check2 = temp.z - Size.y;
+			check2 = position.z - Size.y;
 			if(check1 > check2)
 			{
 				DownEndCtrl = Info.Ctrl;
 			}
 			check1 = UpEndCtrl.MyTransform.localPosition.z + DRUtility.SizeToScaleVector2(UpEndCtrl.EnemyUnitData.Size).y;
-			check2 = temp.z + Size.y;
+			check2 = position.z + Size.y;
 			if(check1 < check2)
 			{
 				UpEndCtrl = Info.Ctrl;

@@ -45,10 +45,9 @@ public abstract class DREnemySkillBase : DRSkillBase
 	{
 		get
 		{
-			bool flag = true;
 			// A skill can be cancelled only once its user's UseSkill has been cleared and the
 			// skill is not a counter.
-			return null == this.SkillUser.UseSkill && this.IsCounter != flag;
+			return null == this.SkillUser.UseSkill && this.IsCounter != true;
 		}
 	}
 
@@ -58,7 +57,7 @@ public abstract class DREnemySkillBase : DRSkillBase
 		{
 			// Counter skills run on unscaled Unity time, so they keep moving when the enemy-unit
 			// time group is slowed or stopped.
-			return (!this.IsCounter) ? DRTime.deltaTime[1] : Time.deltaTime;
+			return (!this.IsCounter) ? DRTime.deltaTime[(int)DRTime.Group.EnemyUnit] : Time.deltaTime;
 		}
 	}
 
@@ -94,14 +93,14 @@ public abstract class DREnemySkillBase : DRSkillBase
 		int count = DREnemyManager.Inst.CoopMemberList.Count;
 		while (i != count)
 		{
-			DREnemyCtrlBase dreenemyCtrlBase = DREnemyManager.Inst.CoopMemberList[i];
-			if (!(dreenemyCtrlBase == null))
+			DREnemyCtrlBase coopMember = DREnemyManager.Inst.CoopMemberList[i];
+			if (!(coopMember == null))
 			{
-				if (!(dreenemyCtrlBase == this.SkillUser))
+				if (!(coopMember == this.SkillUser))
 				{
-					if (!dreenemyCtrlBase.IsDying)
+					if (!coopMember.IsDying)
 					{
-						dreenemyCtrlBase.AnimCtrl.PlayHighPriorityAnim(animType, false, -1f);
+						coopMember.AnimCtrl.PlayHighPriorityAnim(animType, false, -1f);
 					}
 				}
 			}
@@ -115,14 +114,14 @@ public abstract class DREnemySkillBase : DRSkillBase
 		int count = DREnemyManager.Inst.CoopMemberList.Count;
 		while (i != count)
 		{
-			DREnemyCtrlBase dreenemyCtrlBase = DREnemyManager.Inst.CoopMemberList[i];
-			if (!(dreenemyCtrlBase == null))
+			DREnemyCtrlBase coopMember = DREnemyManager.Inst.CoopMemberList[i];
+			if (!(coopMember == null))
 			{
-				if (!(dreenemyCtrlBase == this.SkillUser))
+				if (!(coopMember == this.SkillUser))
 				{
-					if (!dreenemyCtrlBase.IsDying)
+					if (!coopMember.IsDying)
 					{
-						dreenemyCtrlBase.FacialAnimCtrl.PlayHighPriorityAnim(animType, stopTime);
+						coopMember.FacialAnimCtrl.PlayHighPriorityAnim(animType, stopTime);
 					}
 				}
 			}
@@ -181,7 +180,7 @@ public abstract class DREnemySkillBase : DRSkillBase
 	{
 		// Setting ActTime to 1000 makes any end wait pass on the next frame.
 		this.ActTime = 1000f;
-		this.State = 999;
+		this.State = SkillEndState;
 		if (!isDead)
 		{
 			this.SkillUser.SkillIconAnim.PlayEndAnim(false);

@@ -25,7 +25,7 @@ public class DREnemySkillBattleSchedule : DREnemySkillBase
 		{
 			if (state != 1)
 			{
-				if (state == 999)
+				if (state == SkillEndState)
 				{
 					if (this.ActTime >= this.WaitTime)
 					{
@@ -59,7 +59,7 @@ public class DREnemySkillBattleSchedule : DREnemySkillBase
 		DREnemyManager.Inst.TakeBattleSchedule();
 		this.SetWaitTime(DREnemySkillBattleSchedule.WaitType.SkillEnd);
 		this.ActTime = 0f;
-		this.State = 999;
+		this.State = SkillEndState;
 	}
 
 	protected override void Finish()
@@ -107,8 +107,8 @@ public class DREnemySkillBattleSchedule : DREnemySkillBase
 	{
 		this.SetWaitTime(DREnemySkillBattleSchedule.WaitType.InStartAnim);
 		DRRecycleEffect skillEffect = DRObjectRecycleManager.Inst.GetSkillEffect(DRObjectRecycleManager.SkillEffectID.SkillStartNormal);
-		skillEffect.Setup(new DRTime.Group?(DRTime.Group.EnemyUnit), base.SkillUserTransform, base.SkillUserTransform.position, Quaternion.Euler(new Vector3(360f - DRConstant.EnemyRotation.eulerAngles.x, 0f, 0f)));
-		skillEffect.SetLayer(10);
+		skillEffect.Setup(DRTime.Group.EnemyUnit, base.SkillUserTransform, base.SkillUserTransform.position, Quaternion.Euler(new Vector3(360f - DRConstant.EnemyRotation.eulerAngles.x, 0f, 0f)));
+		skillEffect.SetLayer(DRConstant.Layer3DMiddle);
 		skillEffect.SetParticleStartSize(base.GetEffectSize(base.SkillUser.EnemyUnitData.Size));
 		skillEffect.Play(false);
 		SysGame.Sound.PlaySE("SE_Btl_Skill_Invoke_Normal", skillEffect.Effect, 0f);

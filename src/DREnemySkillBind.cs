@@ -30,7 +30,7 @@ public class DREnemySkillBind : DREnemySkillBase
 		int state = this.State;
 		if (state != 0)
 		{
-			if (state == 999)
+			if (state == SkillEndState)
 			{
 				if (this.ActTime >= this.WaitTime)
 				{
@@ -47,7 +47,7 @@ public class DREnemySkillBind : DREnemySkillBase
 	private void PlayAnimation()
 	{
 		DRConstant.AnimType animType = DRConstant.AnimType.Natual;
-		bool flag = true;
+		bool isPlayVoice = true;
 		switch (this.SkillData.Motion)
 		{
 		case ESkillMotion.Support:
@@ -65,9 +65,9 @@ public class DREnemySkillBind : DREnemySkillBase
 		// the normal skill voice is skipped.
 		if (DRBattleUtility.Inst.IsPlayVoiceFromReductionOption && this.SkillData.Type == EEnemySkillType.SpecialAttack && 0 < base.SkillUser.EnemyUnitData.GetVoiceList(EVoiceType.EnemySuperSkill).Count)
 		{
-			flag = false;
+			isPlayVoice = false;
 		}
-		if (flag)
+		if (isPlayVoice)
 		{
 			SysGame.Sound.PlayVoiceEnemy(EVoiceType.EnemySkill, "VO_Enm_Skill", base.SkillUser.RefModelObject, base.SkillUser.EnemyUnitData, base.SkillUser.EnemyBattleInfo.EnemyUnit.SortOrder);
 		}
@@ -81,29 +81,29 @@ public class DREnemySkillBind : DREnemySkillBase
 
 	protected override void Take()
 	{
-		DRPlayerManager inst = DRPlayerManager.Inst;
+		DRPlayerManager playerManager = DRPlayerManager.Inst;
 		// With a dying user or no active player, no shake, no bind and no drop cancel happen, but
 		// the skill still ends.
-		if (!base.SkillUser.IsDying && inst.ActivePlayerCtrl != null)
+		if (!base.SkillUser.IsDying && playerManager.ActivePlayerCtrl != null)
 		{
-			DRObjectRecycleManager inst2 = DRObjectRecycleManager.Inst;
-			AnimationClip cameraShakeAnimationClip = inst2.GetCameraShakeAnimationClip(DRConstant.CameraShakeAnimID.LL);
+			DRObjectRecycleManager recycleManager = DRObjectRecycleManager.Inst;
+			AnimationClip cameraShakeAnimationClip = recycleManager.GetCameraShakeAnimationClip(DRConstant.CameraShakeAnimID.LL);
 			DRUtility.PlayCameraAnimation(DRUtility.SetAnimCameraType.All3D, cameraShakeAnimationClip);
 			base.ItemDropCancel();
 			// During unbind time the bind is not applied; only the icon animates, and the wait is
 			// left at 0.8 s.
-			if (inst.UnbindTimeCtrl.IsUnbindTime)
+			if (playerManager.UnbindTimeCtrl.IsUnbindTime)
 			{
-				inst.UnbindTimeCtrl.AnimateIcon();
+				playerManager.UnbindTimeCtrl.AnimateIcon();
 			}
 			else
 			{
-				inst.ActivePlayerCtrl.StartBindAbility(this.SkillData.Time);
+				playerManager.ActivePlayerCtrl.StartBindAbility(this.SkillData.Time);
 				this.SetWaitTime(DREnemySkillBind.WaitType.SkillEnd);
 			}
 		}
 		this.ActTime = 0f;
-		this.State = 999;
+		this.State = SkillEndState;
 	}
 
 	private void SetWaitTime(DREnemySkillBind.WaitType type)

@@ -24,7 +24,7 @@ public class DREnemySkillBlackCurtain : DREnemySkillBase
 		int state = this.State;
 		if (state != 0)
 		{
-			if (state == 999)
+			if (state == SkillEndState)
 			{
 				if (this.ActTime >= this.WaitTime)
 				{
@@ -73,12 +73,12 @@ public class DREnemySkillBlackCurtain : DREnemySkillBase
 		// still made.
 		if (skillEffect != null)
 		{
-			DRTime.Group? group = new DRTime.Group?(DRTime.Group.EnemyUnit);
+			DRTime.Group? group = DRTime.Group.EnemyUnit;
 			// A counter skill's smoke gets no time group, matching the unscaled time counters run
 			// on.
 			if (base.SkillUser.IsUseCounterSkill)
 			{
-				group = default(DRTime.Group?);
+				group = null;
 			}
 			skillEffect.Setup(group, DRBattleUtility.Inst.RefShotEffectTrans, base.SkillUserTransform.position, Quaternion.identity);
 			skillEffect.Play(false);
@@ -93,7 +93,7 @@ public class DREnemySkillBlackCurtain : DREnemySkillBase
 		DREnemyManager.Inst.CreateBlackCurtainSkillEffect(this.SkillBlackCurtainData, base.SkillUser);
 		this.SetWaitTime(DREnemySkillBlackCurtain.WaitType.SkillEnd);
 		this.ActTime = 0f;
-		this.State = 999;
+		this.State = SkillEndState;
 	}
 
 	private void SetWaitTime(DREnemySkillBlackCurtain.WaitType type)

@@ -82,7 +82,7 @@ public class DREnemySkillBlackCurtainEffect : MonoBehaviour
         {
             // Time only advances during the Active phase and while active time is not paused. Both
             // the effective time and the destroy wait are measured on this clock.
-            ActTime += DRTime.deltaTime[1];
+            ActTime += DRTime.deltaTime[(int)DRTime.Group.EnemyUnit];
         }
 
         switch(State)
@@ -243,7 +243,7 @@ public class DREnemySkillDamage : DREnemySkillBase
                 break;
 
             // スキル終了
-            case 999:
+            case SkillEndState:
                 if (ActTime >= WaitTime) { Finish(); }
                 break;
         }
@@ -315,22 +315,22 @@ public class DREnemySkillDamage : DREnemySkillBase
         if (file == null) { return; }
 
         // パーティクルに使用するレイヤー
-        int layer = 11;
+        int layer = DRConstant.Layer3DForeground;
 
         // ターゲットに対して1体づつ処理する
         for (int i = 0; i < TargetList.Count; i++)
         {
             // エフェクトの作成
-            GameObject obj = Create(DrawPlace.Draw3D, file, ((DRPlayerCtrl)TargetList[i]).PlayerObjTrans, Side.Player);
-            if (obj != null)
+            GameObject effectObj = Create(DrawPlace.Draw3D, file, ((DRPlayerCtrl)TargetList[i]).PlayerObjTrans, Side.Player);
+            if (effectObj != null)
             {
                 // Spawned effects are destroyed after 3 seconds.
-                Destroy(obj, 3f);
+                Destroy(effectObj, 3f);
             }
 
             // パーティクルに対して「Particle」レイヤーを適用させる
-            if (obj == null) { continue; }
-            ParticleSystem[] childParticles = obj.GetComponentsInChildren<ParticleSystem>();
+            if (effectObj == null) { continue; }
+            ParticleSystem[] childParticles = effectObj.GetComponentsInChildren<ParticleSystem>();
             foreach (ParticleSystem childParticle in childParticles)
             {
                 childParticle.gameObject.layer = layer;
@@ -345,13 +345,13 @@ public class DREnemySkillDamage : DREnemySkillBase
             // 共通再生待ちオーラエフェクト
             var waitEffect = recycleManager.GetSkillEffect(DRObjectRecycleManager.SkillEffectID.EnemySpAttackAuraAttack);
             // A null time group means the aura is not tied to any scaled time group.
-            waitEffect.Setup(default(DRTime.Group?), SkillUser.MyTransform, SkillUser.MyTransform.position);
+            waitEffect.Setup(null, SkillUser.MyTransform, SkillUser.MyTransform.position);
             waitEffect.SetLayer(layer);
             waitEffect.Play();
 
             // 色付きの再生待ちオーラエフェクト
             var waitColorEffect = recycleManager.GetSkillEffect(DRObjectRecycleManager.SkillEffectID.EnemySpAttackAuraAttackColor);
-            waitColorEffect.Setup(default(DRTime.Group?), SkillUser.MyTransform, SkillUser.MyTransform.position);
+            waitColorEffect.Setup(null, SkillUser.MyTransform, SkillUser.MyTransform.position);
             waitColorEffect.SetLayer(layer);
             waitColorEffect.Play();
 
@@ -382,24 +382,24 @@ public class DREnemySkillDamage : DREnemySkillBase
         float sizeRate = DRUtility.GetDamageAttributeEffectSize((DRConstant.DamageEffectLevel)((SkillDamageData.EffectID == 0) ? 1 : SkillDamageData.EffectID / 100));
 
         // パーティクルに使用するレイヤー
-        int layer = 11;
+        int layer = DRConstant.Layer3DForeground;
 
         // ターゲットに対して1体づつ処理する
         for (int i = 0; i < TargetList.Count; i++)
         {
             // エフェクトの作成
-            GameObject obj = Create(DrawPlace.Draw3D, file, ((DRPlayerCtrl)TargetList[i]).PlayerObjTrans, Side.Player);
+            GameObject effectObj = Create(DrawPlace.Draw3D, file, ((DRPlayerCtrl)TargetList[i]).PlayerObjTrans, Side.Player);
             // A destroy is scheduled for 3 seconds in both places. The second call, inside the
             // block below, repeats the same timer.
-            if (obj != null)
+            if (effectObj != null)
             {
-                Destroy(obj, 3f);
+                Destroy(effectObj, 3f);
             }
 
-            if (obj != null)
+            if (effectObj != null)
             {
                 // パーティクルを取り出す
-                ParticleSystem[] childParticles = obj.GetComponentsInChildren<ParticleSystem>();
+                ParticleSystem[] childParticles = effectObj.GetComponentsInChildren<ParticleSystem>();
                 foreach (ParticleSystem childParticle in childParticles)
                 {
                     // パーティクルの大きさを設定する
@@ -409,7 +409,7 @@ public class DREnemySkillDamage : DREnemySkillBase
                     childParticle.gameObject.layer = layer;
                 }
 
-                Destroy(obj, 3f);
+                Destroy(effectObj, 3f);
             }
         }
 

@@ -40,7 +40,7 @@ public class DREnemySkillDecreaseShotChangeTime : DREnemySkillBase
                 break;
 
             // スキル終了
-            case 999:
+            case SkillEndState:
                 if (ActTime >= WaitTime)
                 {
                     Finish();
@@ -482,7 +482,7 @@ public class DREnemySkillElementChange : DREnemySkillBase
             SkillUser.IsIgnoreTimeScale = true;
 
             // HPゲージ両方に反映 敵、カウンター
-            DRUtility.SetLayer(SkillUser.HpSlider.transform, 14);
+            DRUtility.SetLayer(SkillUser.HpSlider.transform, (int)DRConstant.DispLayer.Layer2DForeground);
 
             // グレーパネル生成前に敵側レイヤーを変更する
             this.SetLayer(SkillUser.ModelTrans, true);
@@ -498,7 +498,7 @@ public class DREnemySkillElementChange : DREnemySkillBase
                 info.Ctrl.IsIgnoreTimeScale = false;
 
                 this.SetLayer(info.Ctrl.ModelTrans, false);
-                DRUtility.SetLayer(info.Ctrl.HpSlider.transform, 12);
+                DRUtility.SetLayer(info.Ctrl.HpSlider.transform, DRConstant.Layer.EnemyUI);
             }
         }
     }
@@ -536,7 +536,7 @@ public class DREnemySkillElementChange : DREnemySkillBase
         }
         var effect = DRObjectRecycleManager.Inst.GetSkillEffect(DRObjectRecycleManager.SkillEffectID.EnemyElementChange);
         effect.Setup(effectType, SkillUser.MyTransform, SkillUser.MyTransform.position, Quaternion.Euler(new Vector3(360.0f - DRConstant.EnemyRotation.eulerAngles.x, 0.0f, 0.0f)));
-        effect.SetLayer(11);
+        effect.SetLayer(DRConstant.Layer3DForeground);
         effect.Play();
 
         // エフェクトの調整

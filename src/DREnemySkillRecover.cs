@@ -81,7 +81,7 @@ public class DREnemySkillRecover : DREnemySkillBase
                 break;
 
             // 999 is the end state set through SkillEndState; Finish runs after the SkillEnd wait.
-            case 999:
+            case SkillEndState:
                 if (this.ActTime >= this.WaitTime)
                     this.Finish();
                 break;
@@ -118,7 +118,7 @@ public class DREnemySkillRecover : DREnemySkillBase
                     if (targetId[i] != enemyCtrl.MyNumber)
                         continue;
 
-                    this.TargetList.Add((DRCharacterCtrlBase)enemyCtrl);
+                    this.TargetList.Add(enemyCtrl);
                     break;
                 }
             }
@@ -141,7 +141,7 @@ public class DREnemySkillRecover : DREnemySkillBase
                 if (enemyCtrl == null || enemyCtrl.IsDying)
                     continue;
 
-                this.TargetList.Add((DRCharacterCtrlBase)enemyCtrl);
+                this.TargetList.Add(enemyCtrl);
             }
         }
         else
@@ -161,7 +161,7 @@ public class DREnemySkillRecover : DREnemySkillBase
                 // Only enemies below max HP are candidates here; enemies at full HP are left out.
                 if (targetCtrl.InstanceData.Hp < targetCtrl.MaxHp)
                 {
-                    TargetList.Add((DRCharacterCtrlBase)targetCtrl);
+                    TargetList.Add(targetCtrl);
                     missingHpList.Add(targetCtrl.MaxHp - targetCtrl.InstanceData.Hp);
                 }
             }
@@ -223,7 +223,7 @@ public class DREnemySkillRecover : DREnemySkillBase
                     }
 
                     var index = UnityEngine.Random.Range(0, appearedEnemyIndexList.Count);
-                    this.TargetList.Add((DRCharacterCtrlBase)enemyManager.WaveInfo.AppearedLesserInfos[appearedEnemyIndexList[index]].Ctrl);
+                    this.TargetList.Add(enemyManager.WaveInfo.AppearedLesserInfos[appearedEnemyIndexList[index]].Ctrl);
                     appearedEnemyIndexList.RemoveAt(index);
                 }
             }
@@ -285,7 +285,7 @@ public class DREnemySkillRecover : DREnemySkillBase
         );
         // Static skills draw on layer 11, which the HP sliders are moved next to in
         // CreateReceiveEffect.
-        effect.SetLayer(this.IsStaticSkill ? 11 : (int)DRConstant.Layer.EnemyAttackNormalEffectOnBoss);
+        effect.SetLayer(this.IsStaticSkill ? DRConstant.Layer3DForeground : DRConstant.Layer.EnemyAttackNormalEffectOnBoss);
         effect.SetParticleStartSize(this.GetEffectSize(this.SkillUser.EnemyUnitData.Size));
         effect.Play(false);
         SysGame.Sound.PlaySE("SE_Btl_Skill_Heal", effect.Effect);
@@ -326,7 +326,7 @@ public class DREnemySkillRecover : DREnemySkillBase
                 enemyCtrl.MyTransform.position,
                 Quaternion.Euler(new Vector3(360 - DRConstant.EnemyRotation.eulerAngles.x, 0, 0))
             );
-            effect.SetLayer(this.IsStaticSkill ? 11 : (int)DRConstant.Layer.EnemyAttackNormalEffectOnBoss);
+            effect.SetLayer(this.IsStaticSkill ? DRConstant.Layer3DForeground : DRConstant.Layer.EnemyAttackNormalEffectOnBoss);
             effect.SetParticleStartSize(this.GetEffectSize(enemyCtrl.EnemyUnitData.Size));
             effect.Play(false);
 

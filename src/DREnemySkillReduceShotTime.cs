@@ -66,7 +66,7 @@ public class DREnemySkillReduceShotTime : DREnemySkillBase
                 }
                 break;
 
-            case 999:
+            case SkillEndState:
                 if (this.ActTime >= this.WaitTime)
                     this.Finish();
                 break;
@@ -113,7 +113,7 @@ public class DREnemySkillReduceShotTime : DREnemySkillBase
 
         DRRecycleEffect effect = manager.GetSkillEffect(DRObjectRecycleManager.SkillEffectID.EnemySkillCancelSendNormal);
         effect.Setup(null, this.SkillUser.MyTransform, this.SkillUser.MyTransform.position);
-        effect.SetLayer(11);
+        effect.SetLayer(DRConstant.Layer3DForeground);
         effect.Play(false);
     }
 

@@ -77,7 +77,7 @@ public class DREnemySkillReduceSkillGauge : DREnemySkillBase
                     this.Take();
                 break;
 
-            case 999:
+            case SkillEndState:
                 if (this.ActTime >= this.WaitTime)
                     this.Finish();
                 break;
@@ -146,7 +146,7 @@ public class DREnemySkillReduceSkillGauge : DREnemySkillBase
                     continue;
             }
 
-            this.TargetList.Add((DRCharacterCtrlBase)playerManager.RefPlayerCtrls[i]);
+            this.TargetList.Add(playerManager.RefPlayerCtrls[i]);
         }
 
         this._targetDamageList = new List<DRCharacterCtrlBase>();
@@ -155,7 +155,7 @@ public class DREnemySkillReduceSkillGauge : DREnemySkillBase
             if (DRPlayerManager.Inst.RefPlayerCtrls[i] == null)
                 continue;
 
-            _targetDamageList.Add((DRCharacterCtrlBase)DRPlayerManager.Inst.RefPlayerCtrls[i]);
+            _targetDamageList.Add(DRPlayerManager.Inst.RefPlayerCtrls[i]);
         }
     }
 
@@ -230,7 +230,7 @@ public class DREnemySkillReduceSkillGauge : DREnemySkillBase
         if (damageEffect == null)
             return;
 
-        int effectLayer = 11;
+        int effectLayer = DRConstant.Layer3DForeground;
         for (var i = 0; i < this._targetDamageList.Count; ++i)
         {
             // ダメージエフェクトを生成する
@@ -266,7 +266,7 @@ public class DREnemySkillReduceSkillGauge : DREnemySkillBase
         // gives level 2.
         var effectSize = DRUtility.GetDamageAttributeEffectSize((DRConstant.DamageEffectLevel)(this.SkillDecreaseData.EffectID == 0 ? (int)DRConstant.DamageEffectLevel.Weak : this.SkillDecreaseData.EffectID / 100));
 
-        int effectLayer = 11;
+        int effectLayer = DRConstant.Layer3DForeground;
         for (var i = 0; i < this._targetDamageList.Count; ++i)
         {
             // 属性別ダメージエフェクトを生成する
