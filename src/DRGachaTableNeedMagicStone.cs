@@ -13,10 +13,10 @@ public class DRGachaTableNeedMagicStone : DRObserverSyncComponentBase<UILabel>
 
 	private void OnModifiedGachaTableData(DRData.DRDataGachaTable data)
 	{
-		var isMagicStoneOnly = false;
-		var num = 0;
-		var isDailyLimit = false;
-		var be_complimentary = false;
+		var isVariable = false;
+		var consumptionAmount = 0;
+		var isDiscount = false;
+		var isDailyReset = false;
 
 		// Tables without a stone cost clear the label before any calculation.
 		if (data.CostPerDraw == null)
@@ -33,12 +33,12 @@ public class DRGachaTableNeedMagicStone : DRObserverSyncComponentBase<UILabel>
 						data.ID,
 						DRData.EGachaConsumptionAmountConsumeType.MagicStone,
 						1,
-						out isMagicStoneOnly, out num, out isDailyLimit, out be_complimentary);
+						out isVariable, out consumptionAmount, out isDiscount, out isDailyReset);
 
 				// A complimentary single draw uses the daily-reset text instead of the plain
 				// amount.
-				var baseKey = be_complimentary ? "Gacha_Rare_DailyReset" : "Common_Item_Value";
-				refContent.text = Localization.Format(baseKey, num);
+				var baseKey = isDailyReset ? "Gacha_Rare_DailyReset" : "Common_Item_Value";
+				refContent.text = Localization.Format(baseKey, consumptionAmount);
 				break;
 			case DrawType.Continuation:
 
@@ -47,9 +47,9 @@ public class DRGachaTableNeedMagicStone : DRObserverSyncComponentBase<UILabel>
 						data.ID,
 						DRData.EGachaConsumptionAmountConsumeType.MagicStone,
 						data.MaxDrawCount,
-						out isMagicStoneOnly, out num, out isDailyLimit, out be_complimentary);
+						out isVariable, out consumptionAmount, out isDiscount, out isDailyReset);
 
-				refContent.text = Localization.Format("Common_Item_Value", num);
+				refContent.text = Localization.Format("Common_Item_Value", consumptionAmount);
 				break;
 		}
 	}

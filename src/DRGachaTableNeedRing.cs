@@ -13,10 +13,10 @@ public class DRGachaTableNeedRing : DRObserverSyncComponentBase<UILabel>
 
 	private void OnModifiedGachaTableData(DRData.DRDataGachaTable data)
 	{
-		var isMagicStoneOnly = false;
-		var num = 0;
-		var isDailyLimit = false;
-		var be_complimentary = false;
+		var isVariable = false;
+		var consumptionAmount = 0;
+		var isDiscount = false;
+		var isDailyReset = false;
 
 		// Tables without a ring cost clear the label.
 		if (data.RingCostPerDraw == null)
@@ -32,19 +32,19 @@ public class DRGachaTableNeedRing : DRObserverSyncComponentBase<UILabel>
 						data.ID,
 						DRData.EGachaConsumptionAmountConsumeType.Ring,
 						1,
-						out isMagicStoneOnly, out num, out isDailyLimit, out be_complimentary
+						out isVariable, out consumptionAmount, out isDiscount, out isDailyReset
 					);
-				refContent.text = Localization.Format("Common_Item_Value", num);
+				refContent.text = Localization.Format("Common_Item_Value", consumptionAmount);
 				break;
 			case DrawType.Continuation:
 				DRData.DRDataManager.Instance.EconomyManager.CalculateGachaConsumptionAmount(
 						data.ID,
 						DRData.EGachaConsumptionAmountConsumeType.Ring,
 						data.MaxDrawCount,
-						out isMagicStoneOnly, out num, out isDailyLimit, out be_complimentary
+						out isVariable, out consumptionAmount, out isDiscount, out isDailyReset
 					);
 
-				refContent.text = Localization.Format("Common_Item_Value", num);
+				refContent.text = Localization.Format("Common_Item_Value", consumptionAmount);
 				break;
 		}
 	}
