@@ -63,7 +63,7 @@ public class DRGachaTableSummonButtons : MonoBehaviour
     {
         // Every flag starts false, so a currency with no cost leaves its discount icon hidden and
         // the layout in its non-daily form.
-        bool isConsumable = false;
+        bool isVariable = false;
         int consumeAmount = 0;
         bool isOnceMagicStoneDiscount = false;
         bool isOnceRingDiscount = false;
@@ -77,21 +77,21 @@ public class DRGachaTableSummonButtons : MonoBehaviour
         {
             // Stone is asked before ring and both write the same isDailyReset, so when both costs
             // exist the ring result decides it.
-            DRData.DRDataManager.Instance.EconomyManager.CalculateGachaConsumptionAmount(data.ID, DRData.EGachaConsumptionAmountConsumeType.MagicStone, 1, out isConsumable, out consumeAmount, out isOnceMagicStoneDiscount, out isDailyReset);
+            DRData.DRDataManager.Instance.EconomyManager.CalculateGachaConsumptionAmount(data.ID, DRData.EGachaConsumptionAmountConsumeType.MagicStone, 1, out isVariable, out consumeAmount, out isOnceMagicStoneDiscount, out isDailyReset);
         }
         if (data.RingCostPerDraw != null)
         {
-            DRData.DRDataManager.Instance.EconomyManager.CalculateGachaConsumptionAmount(data.ID, DRData.EGachaConsumptionAmountConsumeType.Ring, 1, out isConsumable, out consumeAmount, out isOnceRingDiscount, out isDailyReset);
+            DRData.DRDataManager.Instance.EconomyManager.CalculateGachaConsumptionAmount(data.ID, DRData.EGachaConsumptionAmountConsumeType.Ring, 1, out isVariable, out consumeAmount, out isOnceRingDiscount, out isDailyReset);
         }
         // The multi checks use MaxDrawCount draws, so their discount state can differ from the
         // one-draw checks.
         if (data.CostPerDraw != null)
         {
-            DRData.DRDataManager.Instance.EconomyManager.CalculateGachaConsumptionAmount(data.ID, DRData.EGachaConsumptionAmountConsumeType.MagicStone, data.MaxDrawCount, out isConsumable, out consumeAmount, out isContinueMagicStoneDiscount, out isContinueDailyReset);
+            DRData.DRDataManager.Instance.EconomyManager.CalculateGachaConsumptionAmount(data.ID, DRData.EGachaConsumptionAmountConsumeType.MagicStone, data.MaxDrawCount, out isVariable, out consumeAmount, out isContinueMagicStoneDiscount, out isContinueDailyReset);
         }
         if (data.RingCostPerDraw != null)
         {
-            DRData.DRDataManager.Instance.EconomyManager.CalculateGachaConsumptionAmount(data.ID, DRData.EGachaConsumptionAmountConsumeType.Ring, data.MaxDrawCount, out isConsumable, out consumeAmount, out isContinueRingDiscount, out isContinueDailyReset);
+            DRData.DRDataManager.Instance.EconomyManager.CalculateGachaConsumptionAmount(data.ID, DRData.EGachaConsumptionAmountConsumeType.Ring, data.MaxDrawCount, out isVariable, out consumeAmount, out isContinueRingDiscount, out isContinueDailyReset);
         }
 
         // Icons are shown or hidden before being moved, so a hidden icon still gets placed for the
