@@ -87,16 +87,16 @@ public class DRGachaTopPopupController : DRUIMonoBehaviour
 		}
 
 		//指定日ガチャ判定
-		bool isDailyGacha = false;
+		bool isVariable = false;
 		int SingleCost = 0;
 		int MultipleCost = 0;
-		bool isRingGacha = false;
+		bool isDiscount = false;
 		bool isFixedDateGacha = false;
 
 		// A table with no stone cost per draw skips this first lookup, leaving the fixed-date flag
 		// false.
 		if(gachaTable.CostPerDraw != null) {
-			dataManager.EconomyManager.CalculateGachaConsumptionAmount(gachaTable.ID,DRData.EGachaConsumptionAmountConsumeType.MagicStone,1,out isDailyGacha,out SingleCost,out isRingGacha,out isFixedDateGacha);
+			dataManager.EconomyManager.CalculateGachaConsumptionAmount(gachaTable.ID,DRData.EGachaConsumptionAmountConsumeType.MagicStone,1,out isVariable,out SingleCost,out isDiscount,out isFixedDateGacha);
 		}
         // Fixed-date draws leave here, so they never reach the stone-or-ring choice below, and a
         // shortage always offers stones only.
@@ -123,10 +123,10 @@ public class DRGachaTopPopupController : DRUIMonoBehaviour
 			//単発引く設定が可能なガチャなら
 			if (gachaTable.RingDrawType == DRData.EDrawType.SingleDraw || gachaTable.RingDrawType == DRData.EDrawType.BothDraw) {
 				//単発の使用量取得
-				dataManager.EconomyManager.CalculateGachaConsumptionAmount(gachaTable.ID,DRData.EGachaConsumptionAmountConsumeType.MagicStone,1,out isDailyGacha,out SingleCost,out isRingGacha,out isFixedDateGacha);
+				dataManager.EconomyManager.CalculateGachaConsumptionAmount(gachaTable.ID,DRData.EGachaConsumptionAmountConsumeType.MagicStone,1,out isVariable,out SingleCost,out isDiscount,out isFixedDateGacha);
 				// The ring amount is written into MultipleCost, so that variable carries the ring
 				// cost here, not a multi-draw cost.
-				dataManager.EconomyManager.CalculateGachaConsumptionAmount(gachaTable.ID,DRData.EGachaConsumptionAmountConsumeType.Ring,1,out isDailyGacha,out MultipleCost,out isRingGacha,out isFixedDateGacha);
+				dataManager.EconomyManager.CalculateGachaConsumptionAmount(gachaTable.ID,DRData.EGachaConsumptionAmountConsumeType.Ring,1,out isVariable,out MultipleCost,out isDiscount,out isFixedDateGacha);
 
 				//使用個数ポップアップ生成
 				CreateUseSelectPopup(gachaTable, 1, SingleCost, MultipleCost);
@@ -135,7 +135,7 @@ public class DRGachaTopPopupController : DRUIMonoBehaviour
 		}
 
 		//魔法石使用量取得
-		dataManager.EconomyManager.CalculateGachaConsumptionAmount(gachaTable.ID,DRData.EGachaConsumptionAmountConsumeType.MagicStone,1,out isDailyGacha,out SingleCost,out isRingGacha,out isFixedDateGacha);
+		dataManager.EconomyManager.CalculateGachaConsumptionAmount(gachaTable.ID,DRData.EGachaConsumptionAmountConsumeType.MagicStone,1,out isVariable,out SingleCost,out isDiscount,out isFixedDateGacha);
 
 		// The consume type is recorded before confirming so the communication controller charges
 		// stones for this draw.
@@ -173,18 +173,18 @@ public class DRGachaTopPopupController : DRUIMonoBehaviour
 		}
 
 		//指定日ガチャ判定
-		bool isDailyGacha = false;
+		bool isVariable = false;
 		int SingleCost = 0;
 		int MultipleCost = 0;
-		bool isRingGacha = false;
+		bool isDiscount = false;
 		bool isFixedDateGacha = false;
 
 		if (gachaTable.CostPerDraw != null && gachaTable.RingCostPerDraw != null) {
 			//単発引く設定が可能なガチャなら
 			if (gachaTable.RingDrawType == DRData.EDrawType.MultipleDraw || gachaTable.RingDrawType == DRData.EDrawType.BothDraw) {
 				//単発の使用量取得
-				dataManager.EconomyManager.CalculateGachaConsumptionAmount(gachaTable.ID,DRData.EGachaConsumptionAmountConsumeType.MagicStone,count,out isDailyGacha,out SingleCost,out isRingGacha,out isFixedDateGacha);
-				dataManager.EconomyManager.CalculateGachaConsumptionAmount(gachaTable.ID,DRData.EGachaConsumptionAmountConsumeType.Ring,count,out isDailyGacha,out MultipleCost,out isRingGacha,out isFixedDateGacha);
+				dataManager.EconomyManager.CalculateGachaConsumptionAmount(gachaTable.ID,DRData.EGachaConsumptionAmountConsumeType.MagicStone,count,out isVariable,out SingleCost,out isDiscount,out isFixedDateGacha);
+				dataManager.EconomyManager.CalculateGachaConsumptionAmount(gachaTable.ID,DRData.EGachaConsumptionAmountConsumeType.Ring,count,out isVariable,out MultipleCost,out isDiscount,out isFixedDateGacha);
 
 				//使用個数ポップアップ生成
 				CreateUseSelectPopup(gachaTable, gachaTable.MaxDrawCount, SingleCost, MultipleCost);
@@ -193,7 +193,7 @@ public class DRGachaTopPopupController : DRUIMonoBehaviour
 		}
 
 		//魔法石使用量取得
-		dataManager.EconomyManager.CalculateGachaConsumptionAmount(gachaTable.ID,DRData.EGachaConsumptionAmountConsumeType.MagicStone,count,out isDailyGacha,out SingleCost,out isRingGacha,out isFixedDateGacha);
+		dataManager.EconomyManager.CalculateGachaConsumptionAmount(gachaTable.ID,DRData.EGachaConsumptionAmountConsumeType.MagicStone,count,out isVariable,out SingleCost,out isDiscount,out isFixedDateGacha);
 
 		if (SingleCost <= dataManager.EconomyManager.MagicStones) {
 			DRTemporaryGameData.GachaTopData.NowSelectActiveRareGachaConsumeType = DRData.EGachaConsumptionAmountConsumeType.MagicStone;
