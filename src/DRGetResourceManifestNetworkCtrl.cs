@@ -51,18 +51,18 @@ public class DRGetResourceManifestNetworkCtrl : DRNetworkCtrl
 
 	protected override HttpResponse DeserializeJSON(WWW www)
 	{
-		string text = null;
-		template.DeserializeJSON(www, ref text);
+		string json = null;
+		template.DeserializeJSON(www, ref json);
 
 		Result = null;
-		if (!string.IsNullOrEmpty(text))
+		if (!string.IsNullOrEmpty(json))
 		{
-			Dictionary<string, object> manifest = MiniJSON.Json.Deserialize(text) as Dictionary<string, object>;
+			Dictionary<string, object> manifest = MiniJSON.Json.Deserialize(json) as Dictionary<string, object>;
 			if (manifest != null && manifest.ContainsKey("data"))
 			{
 				Result = new ResultData();
 				Result.PathDatas = manifest["data"] as Dictionary<string, object>;
-				Result.JsonData = text;
+				Result.JsonData = json;
 			}
 		}
 		return (Result != null) ? new HttpResponse() : new HttpResponse.ErrorResponse();
