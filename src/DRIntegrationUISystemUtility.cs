@@ -57,10 +57,10 @@ public class DRIntegrationUISystemUtility : MonoBehaviour
 			// フレーム間で実行順が不定であるため取得
 			if (IntegrationUISystem == null)
 			{
-				GameObject obj = GameObject.Find(GameObjectName);
-				if (obj != null)
+				GameObject managerObject = GameObject.Find(GameObjectName);
+				if (managerObject != null)
 				{
-					IntegrationUISystem = obj.GetComponent<DRIntegrationUISystemManager>();
+					IntegrationUISystem = managerObject.GetComponent<DRIntegrationUISystemManager>();
 				}
 			}
 
