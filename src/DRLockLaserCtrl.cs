@@ -28,11 +28,11 @@ public class DRLockLaserCtrl : DRShotCtrl {
 		// set.
 		if(_currentLockLaserTargetSetCtrl == null)
 		{
-			GameObject obj = new GameObject("LockLaserSet");
-			obj.transform.parent = DRBattleUtility.Inst.RefShotParentTrans.gameObject.transform;
-			obj.layer = DRBattleUtility.Inst.RefShotParentTrans.gameObject.layer;
+			GameObject setObject = new GameObject("LockLaserSet");
+			setObject.transform.parent = DRBattleUtility.Inst.RefShotParentTrans.gameObject.transform;
+			setObject.layer = DRBattleUtility.Inst.RefShotParentTrans.gameObject.layer;
 			
-			_currentLockLaserTargetSetCtrl = obj.AddComponent<DRLockLaserTargetSetCtrl>();
+			_currentLockLaserTargetSetCtrl = setObject.AddComponent<DRLockLaserTargetSetCtrl>();
 			
 			float interval = (GunData.Shot as DRData.DRDataShotLockLaser).LockDamageShotFireInterval;
 

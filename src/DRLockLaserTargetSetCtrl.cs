@@ -117,10 +117,10 @@ public class DRLockLaserTargetSetCtrl : MonoBehaviour {
             if (target == null) {
                 continue;
             }
-            var obj = new GameObject("Shot");
-            obj.transform.parent = parentTrans;
-            obj.layer = layer;
-            var damageShot = obj.AddComponent<DRPlayerLockLaserDamageShot>();
+            var shotObject = new GameObject("Shot");
+            shotObject.transform.parent = parentTrans;
+            shotObject.layer = layer;
+            var damageShot = shotObject.AddComponent<DRPlayerLockLaserDamageShot>();
             damageShot.Init(player, _gunData);
             damageShot.IsNormalShot = _isNormalShot;
             damageShot.LockLaserTarget = target;
@@ -190,10 +190,10 @@ public class DRLockLaserTargetSetCtrl : MonoBehaviour {
             if (target == null) {
                 continue;
             }
-            var obj = new GameObject("Shot");
-            obj.transform.parent = parentTrans;
-            obj.layer = layer;
-            var damageShot = obj.AddComponent<DREnemyLockLaserDamageShot>();
+            var shotObject = new GameObject("Shot");
+            shotObject.transform.parent = parentTrans;
+            shotObject.layer = layer;
+            var damageShot = shotObject.AddComponent<DREnemyLockLaserDamageShot>();
             damageShot.Init(enemy, _gunData);
             damageShot.LockLaserTarget = target;
             // Enemy shots start at the enemy's position before sorting, unlike player shots, which
