@@ -3000,9 +3000,9 @@ public class DRObjectRecycleManager : MonoBehaviour {
     private DRRecycleEffect ChangeDropItem(EffectDataBase[] data, ref List<List<DRRecycleEffect>> list, List<GameObject> loadList, int id) {
         // The trail is attached and the scale applied before the object is added to the pool, so
         // every instance handed out already looks changed.
-        GameObject obj = DRUtility.Instantiate(loadList[id], MyTransform);
-        AddTrail(id, ref obj);
-        var recycleEffect = new DRRecycleEffect(obj);
+        GameObject dropItemObject = DRUtility.Instantiate(loadList[id], MyTransform);
+        AddTrail(id, ref dropItemObject);
+        var recycleEffect = new DRRecycleEffect(dropItemObject);
         SetChangeItemScale(id, ref recycleEffect);
         list[id].Add(recycleEffect);
         return recycleEffect;
