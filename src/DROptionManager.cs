@@ -87,15 +87,15 @@ public class DROptionManager : MonoBehaviour
 	{
 		// Server-saved toggle: the checkbox is not changed here and is only redrawn by
 		// OnDummyUserNameSuccess, so a failed request leaves it as it was.
-		DRPutOptionSettingRegistNetworkCtrl drputOptionSettingRegistNetworkCtrl = DRCommunicationManager.StartCommunication(DRConstant.ECommunicationType.PutOptionSettingRegist, false, false) as DRPutOptionSettingRegistNetworkCtrl;
-		DRNetworkEventFailed drnetworkEventFailed = new DRNetworkEventFailed();
-		drnetworkEventFailed.OnSuccess = new DRNetworkEventDefault.SuccessEvent(this.OnDummyUserNameSuccess);
-		drnetworkEventFailed.OnFailed = null;
+		DRPutOptionSettingRegistNetworkCtrl registCtrl = DRCommunicationManager.StartCommunication(DRConstant.ECommunicationType.PutOptionSettingRegist, false, false) as DRPutOptionSettingRegistNetworkCtrl;
+		DRNetworkEventFailed networkEvent = new DRNetworkEventFailed();
+		networkEvent.OnSuccess = new DRNetworkEventDefault.SuccessEvent(this.OnDummyUserNameSuccess);
+		networkEvent.OnFailed = null;
 		// A missing entry counts as off, so the request sends 1 (on).
-		bool flag = DRDataManager.Instance.MiscManager.PlayerOptionSettingDict.ContainsKey(EOptionSettingType.GachaWinnerUserName) && DRDataManager.Instance.MiscManager.PlayerOptionSettingDict[EOptionSettingType.GachaWinnerUserName].Value == 1;
+		bool isShown = DRDataManager.Instance.MiscManager.PlayerOptionSettingDict.ContainsKey(EOptionSettingType.GachaWinnerUserName) && DRDataManager.Instance.MiscManager.PlayerOptionSettingDict[EOptionSettingType.GachaWinnerUserName].Value == 1;
 		// Convert.ToInt32 of a bool gives 1 for true and 0 for false, so this sends the opposite
 		// of the current state.
-		drputOptionSettingRegistNetworkCtrl.Init(EOptionSettingType.GachaWinnerUserName, Convert.ToInt32(!flag), drnetworkEventFailed);
+		registCtrl.Init(EOptionSettingType.GachaWinnerUserName, Convert.ToInt32(!isShown), networkEvent);
 	}
 
 	public void InitializeDummyUserNameButton()
@@ -105,14 +105,14 @@ public class DROptionManager : MonoBehaviour
 
 	public void OnTrustyEffectButtonClick()
 	{
-		DRPutOptionSettingRegistNetworkCtrl drputOptionSettingRegistNetworkCtrl = DRCommunicationManager.StartCommunication(DRConstant.ECommunicationType.PutOptionSettingRegist, false, false) as DRPutOptionSettingRegistNetworkCtrl;
-		DRNetworkEventFailed drnetworkEventFailed = new DRNetworkEventFailed();
-		drnetworkEventFailed.OnSuccess = new DRNetworkEventDefault.SuccessEvent(this.OnTrustyEffectSuccess);
-		drnetworkEventFailed.OnFailed = null;
+		DRPutOptionSettingRegistNetworkCtrl registCtrl = DRCommunicationManager.StartCommunication(DRConstant.ECommunicationType.PutOptionSettingRegist, false, false) as DRPutOptionSettingRegistNetworkCtrl;
+		DRNetworkEventFailed networkEvent = new DRNetworkEventFailed();
+		networkEvent.OnSuccess = new DRNetworkEventDefault.SuccessEvent(this.OnTrustyEffectSuccess);
+		networkEvent.OnFailed = null;
 		// Same flip as the name toggle: absent or any value other than 1 is treated as off and
 		// sends 1.
-		bool flag = DRDataManager.Instance.MiscManager.PlayerOptionSettingDict.ContainsKey(EOptionSettingType.TrustyEffect) && DRDataManager.Instance.MiscManager.PlayerOptionSettingDict[EOptionSettingType.TrustyEffect].Value == 1;
-		drputOptionSettingRegistNetworkCtrl.Init(EOptionSettingType.TrustyEffect, Convert.ToInt32(!flag), drnetworkEventFailed);
+		bool isEnabled = DRDataManager.Instance.MiscManager.PlayerOptionSettingDict.ContainsKey(EOptionSettingType.TrustyEffect) && DRDataManager.Instance.MiscManager.PlayerOptionSettingDict[EOptionSettingType.TrustyEffect].Value == 1;
+		registCtrl.Init(EOptionSettingType.TrustyEffect, Convert.ToInt32(!isEnabled), networkEvent);
 	}
 
 	private void InitializeTrustyEffectButton()
@@ -147,7 +147,7 @@ public class DROptionManager : MonoBehaviour
 		this.SetPushNotificationButtonStatus(EOptionSettingType.StaminaPushNotification);
 		// Unlike the name and trusty toggles, these lookups index the dictionary directly and
 		// throw KeyNotFoundException if the server never sent these entries.
-		bool flag = (DRDataManager.Instance.MiscManager.PlayerOptionSettingDict[EOptionSettingType.PushNotification].Value != 0) ? true : false;
+		bool isPushNoticeOn = (DRDataManager.Instance.MiscManager.PlayerOptionSettingDict[EOptionSettingType.PushNotification].Value != 0) ? true : false;
 		this.RefOpenSettingsButtonObj.SetActive(true);
 	}
 
@@ -156,33 +156,33 @@ public class DROptionManager : MonoBehaviour
 		// The new value is chosen before the request, so the matching enable or disable callback
 		// can be picked; it is not rechecked against the reply.
 		int value = (DRDataManager.Instance.MiscManager.PlayerOptionSettingDict[type].Value != 1) ? 1 : 0;
-		DRPutOptionSettingRegistNetworkCtrl drputOptionSettingRegistNetworkCtrl = DRCommunicationManager.StartCommunication(DRConstant.ECommunicationType.PutOptionSettingRegist, false, false) as DRPutOptionSettingRegistNetworkCtrl;
-		DRNetworkEventFailed drnetworkEventFailed = new DRNetworkEventFailed();
-		drnetworkEventFailed.OnSuccess = (value != 1) ? onDisabled : onEnabled;
-		drnetworkEventFailed.OnFailed = null;
-		drputOptionSettingRegistNetworkCtrl.Init(type, value, drnetworkEventFailed);
+		DRPutOptionSettingRegistNetworkCtrl registCtrl = DRCommunicationManager.StartCommunication(DRConstant.ECommunicationType.PutOptionSettingRegist, false, false) as DRPutOptionSettingRegistNetworkCtrl;
+		DRNetworkEventFailed networkEvent = new DRNetworkEventFailed();
+		networkEvent.OnSuccess = (value != 1) ? onDisabled : onEnabled;
+		networkEvent.OnFailed = null;
+		registCtrl.Init(type, value, networkEvent);
 	}
 
 	private void SetPushNotificationButtonStatus(EOptionSettingType type)
 	{
 		// Any nonzero value shows as on here, while StartPushNotificationCommunication treats only
 		// 1 as on when flipping.
-		bool flag = DRDataManager.Instance.MiscManager.PlayerOptionSettingDict[type].Value != 0;
-		UISprite uisprite;
+		bool isOn = DRDataManager.Instance.MiscManager.PlayerOptionSettingDict[type].Value != 0;
+		UISprite checkboxSprite;
 		switch (type)
 		{
 		// Any type other than Yell or Stamina falls to the general push-notice sprite.
 		default:
-			uisprite = this.RefPushNoticeButtonSprite;
+			checkboxSprite = this.RefPushNoticeButtonSprite;
 			break;
 		case EOptionSettingType.YellPushNotification:
-			uisprite = this.RefYellPushNoticeButtonSprite;
+			checkboxSprite = this.RefYellPushNoticeButtonSprite;
 			break;
 		case EOptionSettingType.StaminaPushNotification:
-			uisprite = this.RefStaminaPushNoticeButtonSprite;
+			checkboxSprite = this.RefStaminaPushNoticeButtonSprite;
 			break;
 		}
-		uisprite.spriteName = ((!flag) ? "Option_Checkbox_Off" : "Option_Checkbox_On");
+		checkboxSprite.spriteName = ((!isOn) ? "Option_Checkbox_Off" : "Option_Checkbox_On");
 	}
 
 	private void SaveBGMData()
@@ -327,24 +327,24 @@ public class DROptionManager : MonoBehaviour
 	{
 		// Opens the Android app-details settings page for the given package through JNI; every
 		// Java handle is disposed by its using block.
-		using (AndroidJavaClass androidJavaClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+		using (AndroidJavaClass unityPlayerClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
 		{
-			using (AndroidJavaObject @static = androidJavaClass.GetStatic<AndroidJavaObject>("currentActivity"))
+			using (AndroidJavaObject currentActivity = unityPlayerClass.GetStatic<AndroidJavaObject>("currentActivity"))
 			{
-				using (AndroidJavaClass androidJavaClass2 = new AndroidJavaClass("android.net.Uri"))
+				using (AndroidJavaClass uriClass = new AndroidJavaClass("android.net.Uri"))
 				{
-					using (AndroidJavaObject androidJavaObject = new AndroidJavaObject("android.content.Intent", new object[]
+					using (AndroidJavaObject intent = new AndroidJavaObject("android.content.Intent", new object[]
 					{
 						"android.settings.APPLICATION_DETAILS_SETTINGS",
-						androidJavaClass2.CallStatic<AndroidJavaObject>("parse", new object[]
+						uriClass.CallStatic<AndroidJavaObject>("parse", new object[]
 						{
 							"package:jp.co.dorvanix.drif"
 						})
 					}))
 					{
-						@static.Call("startActivity", new object[]
+						currentActivity.Call("startActivity", new object[]
 						{
-							androidJavaObject
+							intent
 						});
 					}
 				}
@@ -362,11 +362,11 @@ public class DROptionManager : MonoBehaviour
 		{
 			return;
 		}
-		string @string = DRPlayerPrefs.GetString(DRCommonUIUtility.LobiVideoQuestIDSaveKey);
-		DRPostVideoUploadInfoNetworkCtrl drpostVideoUploadInfoNetworkCtrl = DRCommunicationManager.StartCommunication(DRConstant.ECommunicationType.PostVideoUploadInfo, true, false) as DRPostVideoUploadInfoNetworkCtrl;
+		string questIdText = DRPlayerPrefs.GetString(DRCommonUIUtility.LobiVideoQuestIDSaveKey);
+		DRPostVideoUploadInfoNetworkCtrl uploadInfoCtrl = DRCommunicationManager.StartCommunication(DRConstant.ECommunicationType.PostVideoUploadInfo, true, false) as DRPostVideoUploadInfoNetworkCtrl;
 		// long.Parse throws if the stored quest ID is missing or not a number; returning early
 		// when nothing was posted skips the request.
-		drpostVideoUploadInfoNetworkCtrl.Init(long.Parse(@string), isShareYouTube, isShareNicoVideo, isShareTwitter, isShareFacebook, null);
+		uploadInfoCtrl.Init(long.Parse(questIdText), isShareYouTube, isShareNicoVideo, isShareTwitter, isShareFacebook, null);
 	}
 
 	public UISprite RefBackgroundSprite;
