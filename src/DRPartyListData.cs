@@ -514,12 +514,12 @@ public class DRPartyListData : MonoBehaviour
 	
 	private void CreateSortieRewardPopUp()
 	{
-		var obj = DRUtility.Instantiate(RefGateQuestRewardPopUpObj, gameObject.transform);
+		var popUpObject = DRUtility.Instantiate(RefGateQuestRewardPopUpObj, gameObject.transform);
 
 		this.PopUpSetting = DRPopUpUtility.GetDefaultOriginalPopupSettings();
-		var TempGateQuestRewardPopUp = obj.GetComponent<DRSortieGateQuestRewardPopUp>();
+		var rewardPopUp = popUpObject.GetComponent<DRSortieGateQuestRewardPopUp>();
 		DRCommonPopUpUIBase.OnCloseDelegateType buttonClickCB = delegate() {
-			if (TempGateQuestRewardPopUp.IsGetResultData)
+			if (rewardPopUp.IsGetResultData)
 			{
 				DRTemporaryGameData.DRQuestSelectData.GateQuestResultFinishBackSceneName = DRTemporaryGameData.DRSceneNameHistory.NowSceneName;
 				DRCommonUIUtility.ChangeScene("BattleResultScene");
@@ -539,15 +539,15 @@ public class DRPartyListData : MonoBehaviour
 			}
 		};
 
-		this.PopUpSetting.Panel = obj.GetComponent<UIPanel>();
+		this.PopUpSetting.Panel = popUpObject.GetComponent<UIPanel>();
 		this.PopUpSetting.CenterPanel = false;
 		// Positioned slightly above center instead of using automatic centering.
 		this.PopUpSetting.Location = new Vector2(0.0f, 15f);
 		this.PopUpSetting.OnCloseDelegate = buttonClickCB;
 
 
-		TempGateQuestRewardPopUp.Settings = PopUpSetting;
-		TempGateQuestRewardPopUp.SettingGateQuestRewardCondition(PartyData, false);
+		rewardPopUp.Settings = PopUpSetting;
+		rewardPopUp.SettingGateQuestRewardCondition(PartyData, false);
 		DRPopUpUtility.Add(PopUpSetting);
 	}
 
