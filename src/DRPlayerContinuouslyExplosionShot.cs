@@ -244,8 +244,8 @@ public class DRPlayerContinuouslyExplosionShot : DRPlayerShotBase
 	{
 		float skillIncreaseRate = (!this.IsNormalShot) ? this.Ctrl.ReceivedSkillEffect.SkillDamageIncrease : 1f;
 		bool isDamageAmplify = DRBattleUtility.Inst.IsDamageAmplifyEnable(this.Ctrl, barrier);
-		int num = DRDamageUtility.PlayerShotDamageEnemyBarrier(this.ShotExplosiveData.Damage, this.ShotExplosiveData.BarrierDamageRatio, this.ShotExplosiveData.IsDefenseIgnoring, this.Ctrl, this.ShotExplosiveData.MinimumDamage, barrier, skillIncreaseRate, isCleanHit, isDamageAmplify, 0f);
-		barrier.TakeDamage(this, this.ShotExplosiveData, num, isCleanHit, isDamageAmplify, false, false);
+		int damage = DRDamageUtility.PlayerShotDamageEnemyBarrier(this.ShotExplosiveData.Damage, this.ShotExplosiveData.BarrierDamageRatio, this.ShotExplosiveData.IsDefenseIgnoring, this.Ctrl, this.ShotExplosiveData.MinimumDamage, barrier, skillIncreaseRate, isCleanHit, isDamageAmplify, 0f);
+		barrier.TakeDamage(this, this.ShotExplosiveData, damage, isCleanHit, isDamageAmplify, false, false);
 		this.DamageHitBarrier(barrier);
 	}
 

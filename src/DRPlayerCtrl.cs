@@ -342,9 +342,9 @@ public class DRPlayerCtrl : DRCharacterCtrlBase {
 				// The saved string is read with bool.Parse, which throws on text other than true
 				// or false. A value of true selects the horizontal gauge, and when no key exists
 				// the horizontal gauge is the default.
-				bool flag = bool.Parse(DRPlayerPrefs.GetString(DRCommonUIUtility.ShotTimerTypeSaveKey));
-				DRConstant.ImproveSideActiveGauge = !flag;
-				DRConstant.ImproveSideActiveGaugeHorizontal = flag;
+				bool isHorizontal = bool.Parse(DRPlayerPrefs.GetString(DRCommonUIUtility.ShotTimerTypeSaveKey));
+				DRConstant.ImproveSideActiveGauge = !isHorizontal;
+				DRConstant.ImproveSideActiveGaugeHorizontal = isHorizontal;
 			} else {
 				DRConstant.ImproveSideActiveGauge = false;
 				DRConstant.ImproveSideActiveGaugeHorizontal = true;
