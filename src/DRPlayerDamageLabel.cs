@@ -24,9 +24,9 @@ public class DRPlayerDamageLabel : MonoBehaviour {
 			get{ return !RefTweenPosition.enabled && !RefTweenScale.enabled; }
 		}
 
-		public void SetText(int num, bool isDamage)
+		public void SetText(int digit, bool isDamage)
 		{
-			RefSpriteObj.spriteName = "Battle_WaveNum" + num;
+			RefSpriteObj.spriteName = "Battle_WaveNum" + digit;
 			RefSpriteObj.color = isDamage ? DRConstant.DamageColor : DRConstant.RecoverColor;
 		}
 
@@ -113,21 +113,21 @@ public class DRPlayerDamageLabel : MonoBehaviour {
 	{
 		IsActive = true;
 
-		int num = DamageNum;
+		int amount = DamageNum;
 		DamageNum = 0;
 
 		Reset();
 
 		// Recovery is stored negative and shown as its absolute value, so digits are never
 		// negative.
-		if(!IsDamage){ num = -num; }
+		if(!IsDamage){ amount = -amount; }
 
-		int place = num.ToString().Length;
+		int place = amount.ToString().Length;
 
 		int[] nums = new int[ place ];
 		// Digits are stored least significant first: 305 gives {5,0,3}.
-		nums[0] = num%10;
-		int val = num;
+		nums[0] = amount%10;
+		int val = amount;
 		for(int i=1; i<place; ++i)
 		{
 			val = val / 10;
