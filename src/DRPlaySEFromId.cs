@@ -14,12 +14,12 @@ class DRPlaySEFromId : MonoBehaviour
     /// <summary>
     /// SE再生
     /// </summary>
-    public void Play( int id , GameObject obj = null )
+    public void Play( int id , GameObject parentObj = null )
     {
 		// Invalid IDs are ignored.
 		if( Check(id) ) return;
 
-        SysGame.Sound.PlaySE( labelList[id], obj );
+        SysGame.Sound.PlaySE( labelList[id], parentObj );
     }
 
 	/// <summary>
