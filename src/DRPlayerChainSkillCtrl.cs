@@ -339,9 +339,9 @@ public class DRPlayerChainSkillCtrl : MonoBehaviour
 	/// 拘束時間
 	/// </summary>
 	private void UnbindTime(DRData.DRDataActiveSkillActionPlayerUnbindTime data) {
-		// The duration is cast from data.Time to float; the effects below play for every party
-		// member whatever the timer does.
-		DRPlayerManager.Inst.UnbindTimeCtrl.Start((float)data.Time);
+		// The duration is data.Time; the effects below play for every party member whatever the
+		// timer does.
+		DRPlayerManager.Inst.UnbindTimeCtrl.Start(data.Time);
 		SysGame.Sound.PlaySE("SE_Btl_Skill_AttackUp_FX");
 
 		DRObjectRecycleManager recycleManager = DRObjectRecycleManager.Inst;
@@ -399,7 +399,7 @@ public class DRPlayerChainSkillCtrl : MonoBehaviour
 
 		// The cancel is applied once, after the per-target effects, and whether or not any target
 		// was shown.
-		DRPlayerManager.Inst.CancelIncreaseWaitTime((float)data.Time);
+		DRPlayerManager.Inst.CancelIncreaseWaitTime(data.Time);
 		SysGame.Sound.PlaySE("SE_Btl_Skill_ChargeShotGage_FX");
 	}
 	/// <summary>
@@ -418,7 +418,7 @@ public class DRPlayerChainSkillCtrl : MonoBehaviour
 	private void CancelSlowPlayer(DRData.DRDataActiveSkillActionPlayerCancelSlowPlayer data) {
 		// The cancel and sound happen before the effects; the effects loop over every party member
 		// and does not skip null slots.
-		DRPlayerManager.Inst.CancelSlowPlayer((float)data.Time);
+		DRPlayerManager.Inst.CancelSlowPlayer(data.Time);
 		SysGame.Sound.PlaySE("SE_Btl_Skill_ChargeShotGage_FX");
 
 		DRObjectRecycleManager recycleManager = DRObjectRecycleManager.Inst;
@@ -450,7 +450,7 @@ public class DRPlayerChainSkillCtrl : MonoBehaviour
 	/// ショットチェンジ時間減少解除
 	/// </summary>
 	private void CancelDecreaseShotChangeTime(DRData.DRDataActiveSkillActionPlayerCancelDecreaseShotChangeTime data) {
-		DRPlayerManager.Inst.CancelDecreaseShotChangeTime((float)data.Time);
+		DRPlayerManager.Inst.CancelDecreaseShotChangeTime(data.Time);
 		SysGame.Sound.PlaySE("SE_Btl_Skill_ChargeShotGage_FX");
 
 		DRObjectRecycleManager recycleManager = DRObjectRecycleManager.Inst;
@@ -483,7 +483,7 @@ public class DRPlayerChainSkillCtrl : MonoBehaviour
 	/// </summary>
 	private void ElementCounterShield(DRData.DRDataActiveSkillActionPlayerElementCounterShield data) {
 		// Starts a party-wide element counter shield timer lasting NumSeconds.
-		DRPlayerManager.Inst.ElementCounterShieldCtrl.Start((float)data.NumSeconds);
+		DRPlayerManager.Inst.ElementCounterShieldCtrl.Start(data.NumSeconds);
 		SysGame.Sound.PlaySE("SE_Btl_Skill_AttackUp_FX");
 
 		DRObjectRecycleManager recycleManager = DRObjectRecycleManager.Inst;
