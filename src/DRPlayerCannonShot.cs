@@ -79,7 +79,6 @@ public class DRPlayerCannonShot : DRPlayerExplosionShot
 		float midZ = (-10f + this.EndPosZ) / 2f;
 		float coefficient = -1f * this.TopY / ((-10f - midZ) * (-10f - midZ));
 		float z = this._myTransform.position.z;
-		float result = coefficient * (z - midZ) * (z - midZ) + this.TopY;
-		return result;
+		return coefficient * (z - midZ) * (z - midZ) + this.TopY;
 	}
 }

@@ -2104,8 +2104,7 @@ public class DRPlayerCtrl : DRCharacterCtrlBase {
 
     float GetBackTargetPosZ()
     {
-        var targetPosZ = -9f;
-        return targetPosZ;
+        return -9f;
     }
 
 	void MoveTargetLine(float posZ, float speed, System.Action callWhenFinished = null)
