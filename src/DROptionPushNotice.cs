@@ -13,31 +13,31 @@ public class DROptionPushNotice : MonoBehaviour
 
 	public void OnClickOnButton()
 	{
-		UIButton button = this.GetButton(this.RefPushNoticeOffButton);
-		UIButton button2 = this.GetButton(this.RefPushNoticeOnButton);
+		UIButton offButton = this.GetButton(this.RefPushNoticeOffButton);
+		UIButton onButton = this.GetButton(this.RefPushNoticeOnButton);
 		// UIButton's bool conversion also rejects destroyed components; if either button lacks one
 		// nothing changes.
-		if (button && button2)
+		if (offButton && onButton)
 		{
 			// GetUILabel returns null when there is no child named "Label", which would throw
 			// here.
-			this.GetUILabel(this.RefPushNoticeOnButton).color = button2.hover;
-			TweenColor.Begin(button2.gameObject, button2.duration, button2.hover);
-			this.GetUILabel(this.RefPushNoticeOffButton).color = button.disabledColor;
-			TweenColor.Begin(button.gameObject, button.duration, button.disabledColor);
+			this.GetUILabel(this.RefPushNoticeOnButton).color = onButton.hover;
+			TweenColor.Begin(onButton.gameObject, onButton.duration, onButton.hover);
+			this.GetUILabel(this.RefPushNoticeOffButton).color = offButton.disabledColor;
+			TweenColor.Begin(offButton.gameObject, offButton.duration, offButton.disabledColor);
 		}
 	}
 
 	public void OnClickOffButton()
 	{
-		UIButton button = this.GetButton(this.RefPushNoticeOffButton);
-		UIButton button2 = this.GetButton(this.RefPushNoticeOnButton);
-		if (button && button2)
+		UIButton offButton = this.GetButton(this.RefPushNoticeOffButton);
+		UIButton onButton = this.GetButton(this.RefPushNoticeOnButton);
+		if (offButton && onButton)
 		{
-			this.GetUILabel(this.RefPushNoticeOffButton).color = button.hover;
-			TweenColor.Begin(this.RefPushNoticeOffButton, button.duration, button.hover);
-			this.GetUILabel(this.RefPushNoticeOnButton).color = button2.disabledColor;
-			TweenColor.Begin(this.RefPushNoticeOnButton, button2.duration, button2.disabledColor);
+			this.GetUILabel(this.RefPushNoticeOffButton).color = offButton.hover;
+			TweenColor.Begin(this.RefPushNoticeOffButton, offButton.duration, offButton.hover);
+			this.GetUILabel(this.RefPushNoticeOnButton).color = onButton.disabledColor;
+			TweenColor.Begin(this.RefPushNoticeOnButton, onButton.duration, onButton.disabledColor);
 		}
 	}
 
