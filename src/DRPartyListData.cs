@@ -198,8 +198,8 @@ public class DRPartyListData : MonoBehaviour
 						{
 							if(rii < PartyData.PlayerUnitList.Count)
 							{
-								DRDataPlayerUnitInstance playerUnitData2 = PartyData.PlayerUnitList[rii];
-								if(playerUnitData2 != null && playerUnitData.UnitBase.ID == playerUnitData2.UnitBase.ID)
+								DRDataPlayerUnitInstance earlierUnitData = PartyData.PlayerUnitList[rii];
+								if(earlierUnitData != null && playerUnitData.UnitBase.ID == earlierUnitData.UnitBase.ID)
 								{
 									isAlreadyUse = true;
 								}
@@ -217,8 +217,8 @@ public class DRPartyListData : MonoBehaviour
 						{
 							if(rii < PartyData.PlayerUnitList.Count)
 							{
-								DRDataPlayerUnitInstance playerUnitData2 = PartyData.PlayerUnitList[rii];
-								if(playerUnitData2 != null && playerUnitData.UnitBase.ID == playerUnitData2.UnitBase.ID)
+								DRDataPlayerUnitInstance earlierUnitData = PartyData.PlayerUnitList[rii];
+								if(earlierUnitData != null && playerUnitData.UnitBase.ID == earlierUnitData.UnitBase.ID)
 								{	
 									isAlreadyUse = true;
 								}
