@@ -241,8 +241,8 @@ public class DRMyHeroViewer : MonoBehaviour {
 		_unitDetailModelCtrl.PlayAnimation( anim, false );
 
 		// Z is dropped so only on-screen distance drives the duration.
-		Vector2 from2 = _unitDetailModelCtrl.transform.localPosition;
-		Vector3 from = new Vector3( from2.x, from2.y, 0f );
+		Vector2 localPos = _unitDetailModelCtrl.transform.localPosition;
+		Vector3 from = new Vector3( localPos.x, localPos.y, 0f );
 		Vector3 to = new Vector3( x, y, 0f );
 
 		// ２点間の距離
