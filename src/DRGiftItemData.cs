@@ -139,10 +139,10 @@ public class DRGiftItemData : MonoBehaviour
     /// <summary> Item 수령 처리 커뮤니케이션 시작</summary>
     private void OnCommunicationGetPresent()
     {
-        var commGetPerents = DRCommunicationManager.StartCommunication(ECommunicationType.PutUserPresentsReceive) as DRPutUserPresentReceiveNetworkCtrl;
+        var presentReceiveCtrl = DRCommunicationManager.StartCommunication(ECommunicationType.PutUserPresentsReceive) as DRPutUserPresentReceiveNetworkCtrl;
         // Only this one present ID is sent per request.
         var receiveReqs = new List<long> { this.PresentData.ID };
-        commGetPerents.Init(receiveReqs, new DRNetworkEvent<DRPutUserPresentReceiveNetworkCtrl.Result>()
+        presentReceiveCtrl.Init(receiveReqs, new DRNetworkEvent<DRPutUserPresentReceiveNetworkCtrl.Result>()
         {
             OnSuccess = this.OnSuccess,
             OnCloseFatalPopUp = this.OnCloseFatalErrorPopUp,
