@@ -510,7 +510,7 @@ public class DRPlayerExplosionShot : DRPlayerShotBase
 			ShotExplosiveData.Element, enemy.Element);
 
 		float skillDamageIncrease = IsNormalShot == false ? Ctrl.ReceivedSkillEffect.SkillDamageIncrease : 1.0f;
-		bool isDamegeAmpilyflag = DRBattleUtility.Inst.IsDamageAmplifyEnable(Ctrl, enemy);
+		bool isDamageAmplify = DRBattleUtility.Inst.IsDamageAmplifyEnable(Ctrl, enemy);
 
 		int damage = 0;
 		bool isCritical = false;		
@@ -527,11 +527,11 @@ public class DRPlayerExplosionShot : DRPlayerShotBase
 			ShotExplosiveData.MinimumDamage,
 			skillDamageIncrease,
 			isCleanHit,
-			isDamegeAmpilyflag);
+			isDamageAmplify);
 
 		// 0.1f and the trailing true are passed through to TakeDamage as they stand.
 		enemy.TakeDamage(this, damage, isCritical, 0.1f, attribute,
-		                 isCleanHit, isDamegeAmpilyflag, 
+		                 isCleanHit, isDamageAmplify, 
 		                 GetDeathAnimation(enemy.EnemyUnitData.Size), true);
 		// Skill timer deceleration is only applied by normal shots.
 		if (IsNormalShot == true) {
@@ -574,7 +574,7 @@ public class DRPlayerExplosionShot : DRPlayerShotBase
 		float skillDamageIncrease = IsNormalShot == false ? Ctrl.ReceivedSkillEffect.SkillDamageIncrease : 1.0f;
 		
 		// ダ?ージ補正が有効か否か
-		bool isDamegeAmpilyflag = DRBattleUtility.Inst.IsDamageAmplifyEnable(Ctrl, barrier);
+		bool isDamageAmplify = DRBattleUtility.Inst.IsDamageAmplifyEnable(Ctrl, barrier);
 		
 		int damage = DRDamageUtility.PlayerShotDamageEnemyBarrier(
 			ShotExplosiveData.Damage,
@@ -585,9 +585,9 @@ public class DRPlayerExplosionShot : DRPlayerShotBase
 			barrier,
 			skillDamageIncrease,
 			isCleanHit,
-			isDamegeAmpilyflag);
+			isDamageAmplify);
 		
-		barrier.TakeDamage(this, ShotExplosiveData, damage, isCleanHit, isDamegeAmpilyflag, false);
+		barrier.TakeDamage(this, ShotExplosiveData, damage, isCleanHit, isDamageAmplify, false);
 
 		DamageHitBarrier(barrier);
 	}
