@@ -764,7 +764,7 @@ public class DRPlayerCtrl : DRCharacterCtrlBase {
 	{
 		var Cmd = PushCmd(DRConstant.PlayerCmdType.Move) as DRPlayerMoveCmd;
 		Vector3 currentPos = PlayerObjTrans.localPosition;
-		var goalPos = new Vector3(DRConstant.PlayerUnitPosX[NowSortOrder], currentPos.y, -7f);
+		var goalPos = new Vector3(DRConstant.PlayerUnitPosX[NowSortOrder], currentPos.y, DRConstant.PlayerForwerdZPos);
 		Cmd.Init(autoMoveSpeedRegular, currentPos, goalPos, FadeInFaceIconColor);
 	}
 
@@ -775,7 +775,7 @@ public class DRPlayerCtrl : DRCharacterCtrlBase {
 	{
 		var cmd = PushCmd(DRConstant.PlayerCmdType.Move) as DRPlayerMoveCmd;
 		Vector3 currentPos = PlayerObjTrans.localPosition;
-		var goalPos = new Vector3(DRConstant.PlayerUnitPosX[NowSortOrder], currentPos.y, -9f);
+		var goalPos = new Vector3(DRConstant.PlayerUnitPosX[NowSortOrder], currentPos.y, DRConstant.PlayerRearZPos);
 		cmd.Init(autoMoveSpeedRegular, currentPos, goalPos, callWhenFinished);
 	}
 
@@ -806,10 +806,10 @@ public class DRPlayerCtrl : DRCharacterCtrlBase {
 				destZ = GetBackTargetPosZ();
 				break;
 			case DRConstant.UnitMoveLineType.Foreground:
-				destZ = -7f;
+				destZ = DRConstant.PlayerForwerdZPos;
 				break;
 			case DRConstant.UnitMoveLineType.Back:
-				destZ = -9f;
+				destZ = DRConstant.PlayerRearZPos;
 				break;
 		}
 
@@ -2104,7 +2104,7 @@ public class DRPlayerCtrl : DRCharacterCtrlBase {
 
     float GetBackTargetPosZ()
     {
-        return -9f;
+        return DRConstant.PlayerRearZPos;
     }
 
 	void MoveTargetLine(float posZ, float speed, System.Action callWhenFinished = null)
