@@ -19,7 +19,6 @@ public class DRGachaTablePossibleCountColorSetter : DRObserverSyncComponentBase<
 	/// </summary>
 	private void OnModifiedGachaTableData(DRData.DRDataGachaTable data)
 	{
-		var color = data.PossibleCount > 0 ? defaultColor : disableColor;
-		refContent.color = color;
+		refContent.color = data.PossibleCount > 0 ? defaultColor : disableColor;
 	}
 }
