@@ -11,12 +11,12 @@ public class DRGachaTableRemainderLabelSetter : DRObserverSyncComponentBase<UILa
 
 	private void OnModifiedGachaTableData(DRData.DRDataGachaTable data)
 	{
-		var curPoccibleCount = data.PossibleCount;
+		var curPossibleCount = data.PossibleCount;
 
 		// Counts above maxCount show as maxCount, 999 by default.
-		curPoccibleCount = curPoccibleCount > maxCount ? maxCount : curPoccibleCount;
+		curPossibleCount = curPossibleCount > maxCount ? maxCount : curPossibleCount;
 
 		// Counts of 1 or less use the single summon text.
-		refContent.text = curPoccibleCount > 1 ? Localization.Format(continuationSummonLocalizeKey, curPoccibleCount) : Localization.Get(summonLocalizeKey);
+		refContent.text = curPossibleCount > 1 ? Localization.Format(continuationSummonLocalizeKey, curPossibleCount) : Localization.Get(summonLocalizeKey);
 	}
 }
