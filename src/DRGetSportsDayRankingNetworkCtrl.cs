@@ -52,7 +52,6 @@ public class DRGetSportsDayRankingNetworkCtrl : DRNetworkCtrl
 			//成功した時の処理の登録
 			SuccessEvent += new  NetworkBase.FinishEvent(Success);
 			
-			// Unlike the other controllers here, OnSuccess is called with false, false, false.
 			OnSuccess (true, false, false);
         }
         else
