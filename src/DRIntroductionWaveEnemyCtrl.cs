@@ -8,9 +8,9 @@ using UnityEngine;
 public class DRIntroductionWaveEnemyCtrl : DRIntroductionWaveCtrlBase
 {
 	/// <summary> 紹介中の敵を出すレイヤー </summary>
-	private const int IntroduceLayer = 11;
+	private const int IntroduceLayer = DRConstant.Layer3DForeground;
 	/// <summary> 通常のレイヤー </summary>
-	private const int DefaultLayer = 0;
+	private const int DefaultLayer = DRConstant.LayerDefault;
 
 	/// <summary> 紹介中の敵の種類の番号（-1なら未紹介） </summary>
 	public int IntroduceIndex { get; protected set; }
