@@ -22,8 +22,7 @@ public class DRLeaderSkillCancelDecreaseShotChangeTime : DRLeaderSkillBase
 	/// </summary>
 	public float Time()
 	{
-		DRDataLeaderSkillCancelDecreaseShotChangeTime skill = GetData();
-		return( skill.Time );
+		return( GetData().Time );
 	}
 
 	private DRDataLeaderSkillCancelDecreaseShotChangeTime GetData()
