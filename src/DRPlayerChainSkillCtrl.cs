@@ -605,7 +605,7 @@ public class DRPlayerChainSkillCtrl : MonoBehaviour
 		bool[] targetAttribute = SetTargetAttributeNum(data);		//影響する属性のターゲットのみアイコン作成
 
 		// If no element is flagged there is nothing to shield and the skill ends without a wait.
-		if (System.Array.TrueForAll(targetAttribute, delegate(bool target) { bool val = true; return !(target == val); }))
+		if (System.Array.TrueForAll(targetAttribute, delegate(bool target) { return !target; }))
 		{
 			yield break;
 		}
