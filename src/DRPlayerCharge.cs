@@ -166,13 +166,13 @@ public class DRPlayerCharge : DRPlayerShotBase
 		if (ParentObject == null) {
 			return null;
 		}
-		Transform transform = ParentObject.transform;
+		Transform parentTransform = ParentObject.transform;
 		DRRecycleEffect chargingEffect = DRObjectRecycleManager.Inst.GetChargingEffect(this.ShotData.Element);
-		chargingEffect.MyTransform.position = transform.position + Offs;
-		chargingEffect.MyTransform.rotation = transform.rotation;
+		chargingEffect.MyTransform.position = parentTransform.position + Offs;
+		chargingEffect.MyTransform.rotation = parentTransform.rotation;
 		chargingEffect.TimeGroup = new DRTime.Group?(DRTime.Group.PlayerShot);
 		if (IsSetParent) {
-			chargingEffect.MyTransform.parent = transform;
+			chargingEffect.MyTransform.parent = parentTransform;
 		}
 		chargingEffect.SetParticleStartSize(this.ShotData.EffectScale);
 		chargingEffect.Play(false);
@@ -185,13 +185,13 @@ public class DRPlayerCharge : DRPlayerShotBase
 		if (ParentObject == null) {
 			return null;
 		}
-		Transform transform = ParentObject.transform;
+		Transform parentTransform = ParentObject.transform;
 		DRRecycleEffect chargedEffect = DRObjectRecycleManager.Inst.GetChargedEffect(this.ShotData.Element);
-		chargedEffect.MyTransform.position = transform.position + Offs;
-		chargedEffect.MyTransform.rotation = transform.rotation;
+		chargedEffect.MyTransform.position = parentTransform.position + Offs;
+		chargedEffect.MyTransform.rotation = parentTransform.rotation;
 		chargedEffect.TimeGroup = new DRTime.Group?(DRTime.Group.PlayerShot);
 		if (IsSetParent) {
-			chargedEffect.MyTransform.parent = transform;
+			chargedEffect.MyTransform.parent = parentTransform;
 		}
 		chargedEffect.EffectColor = DRConstant.NothingColor;
 		// Before any step is reached, the minimum look is used. After that, each value grows
@@ -206,10 +206,10 @@ public class DRPlayerCharge : DRPlayerShotBase
 		// The extra option effect plays only on the final step.
 		if (this._stepIndex == this._weaponCount - 1) {
 			DRRecycleEffect shotOptionEffect = DRObjectRecycleManager.Inst.GetShotOptionEffect(9);
-			shotOptionEffect.MyTransform.position = transform.position + Offs;
-			shotOptionEffect.MyTransform.rotation = transform.rotation;
+			shotOptionEffect.MyTransform.position = parentTransform.position + Offs;
+			shotOptionEffect.MyTransform.rotation = parentTransform.rotation;
 			shotOptionEffect.TimeGroup = new DRTime.Group?(DRTime.Group.PlayerShot);
-			shotOptionEffect.MyTransform.parent = transform;
+			shotOptionEffect.MyTransform.parent = parentTransform;
 			shotOptionEffect.SetParticleStartSize(3f);
 			shotOptionEffect.Play(false);
 		}
