@@ -178,12 +178,12 @@ public class DRPlayerContinuouslyExplosionShot : DRPlayerShotBase
 
 	protected void CreateChildren()
 	{
-		GameObject gameObject = new GameObject("Shot");
-		gameObject.transform.parent = DRBattleUtility.Inst.RefShotParentTrans;
+		GameObject shotObject = new GameObject("Shot");
+		shotObject.transform.parent = DRBattleUtility.Inst.RefShotParentTrans;
 		Vector3 localPosition = this.MyTransform.localPosition;
 		localPosition.y = DRConstant.BattleShotHeight;
-		gameObject.transform.localPosition = localPosition;
-		DRPlayerContinuouslyExplosionShot childShot = gameObject.AddComponent<DRPlayerContinuouslyExplosionShot>();
+		shotObject.transform.localPosition = localPosition;
+		DRPlayerContinuouslyExplosionShot childShot = shotObject.AddComponent<DRPlayerContinuouslyExplosionShot>();
 		childShot.Init(this.Ctrl, this.GunData);
 		childShot.IsNormalShot = this.IsNormalShot;
 		childShot.IsChildren = true;
