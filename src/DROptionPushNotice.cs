@@ -49,10 +49,10 @@ public class DROptionPushNotice : MonoBehaviour
 	private UILabel GetUILabel(GameObject go)
 	{
 		UILabel result = null;
-		Transform transform = go.transform.Find("Label");
-		if (transform)
+		Transform labelTransform = go.transform.Find("Label");
+		if (labelTransform)
 		{
-			result = transform.GetComponent<UILabel>();
+			result = labelTransform.GetComponent<UILabel>();
 		}
 		return result;
 	}
