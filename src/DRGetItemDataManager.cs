@@ -60,10 +60,10 @@ public class DRGetItemDataManager:MonoBehaviour
             GetGoldTitleLabel.text = DRDataManager.Instance.QuestManager.PlayerCurrentQuest.Group.SpecialPointTable != null ? Localization.Get("Pause_Item_Point") : Localization.Get("Pause_Item_Gold");
         }
 		
-		DRBattleDropData drBattleDropData = DRPlayerManager.Inst.GetBattleDrop;
+		DRBattleDropData battleDrop = DRPlayerManager.Inst.GetBattleDrop;
 		// Sorting before reading the list makes the icon order follow the sorted drop order.
-		drBattleDropData.SortBattleDropList();
-		List<DRBattleDropData.GetBattleDropInfo> dropItemNum = drBattleDropData.GetBattleDropList;
+		battleDrop.SortBattleDropList();
+		List<DRBattleDropData.GetBattleDropInfo> dropItemNum = battleDrop.GetBattleDropList;
 		
 		// 「アイテムはありません」オブジェクトの表示/非表示切り替え
 		if(NoneGetUnitLabelObj != null)
