@@ -63,11 +63,11 @@ public class DRGetItemDataManager:MonoBehaviour
 		DRBattleDropData battleDrop = DRPlayerManager.Inst.GetBattleDrop;
 		// Sorting before reading the list makes the icon order follow the sorted drop order.
 		battleDrop.SortBattleDropList();
-		List<DRBattleDropData.GetBattleDropInfo> dropItemNum = battleDrop.GetBattleDropList;
+		List<DRBattleDropData.GetBattleDropInfo> dropList = battleDrop.GetBattleDropList;
 		
 		// 「アイテムはありません」オブジェクトの表示/非表示切り替え
 		if(NoneGetUnitLabelObj != null)
-			NoneGetUnitLabelObj.SetActive( dropItemNum.Count <= 0 );
+			NoneGetUnitLabelObj.SetActive( dropList.Count <= 0 );
 
 		// The continue layout is set only when all four references are assigned.
 		// ContinueButtonLabel is written below without its own check.
@@ -112,7 +112,7 @@ public class DRGetItemDataManager:MonoBehaviour
         }
 
 		// ドロップアイテムリストの作成
-		StartCoroutine(CreateDropItemIconList(dropItemNum));
+		StartCoroutine(CreateDropItemIconList(dropList));
 		// スクロールビューの初期化待ち
 		StartCoroutine(WaitScrollViewReset());
     }
