@@ -70,19 +70,19 @@ public class DRGachaTopGachaCommunicationController : DRUIMonoBehaviour
     private void OnClickContinuityTicketGachaButton(DRData.DRDataGachaTable data)
     {
         // The ticket kind is taken from the per-draw cost, which is assumed to be a ticket reward.
-        int id_num = (int)((DRData.DRRewardTicket)data.CostPerDraw).Ticket.Type;
+        int ticketType = (int)((DRData.DRRewardTicket)data.CostPerDraw).Ticket.Type;
 
         //所持数から可能回数割り出し
-        int have_num = DRData.DRDataManager.Instance.EconomyManager.GetTicketOwned(id_num, false).Amount;
+        int have_num = DRData.DRDataManager.Instance.EconomyManager.GetTicketOwned(ticketType, false).Amount;
         int cost_num = data.CostPerDraw.Amount;
         // Integer division gives the number of draws the player can afford. For example, 25
         // tickets at 10 each gives 2 draws. A cost of zero would throw.
-        int my_num = have_num / cost_num;
+        int affordableCount = have_num / cost_num;
 
         int max_count = data.MaxDrawCount;
 
         //最大回数以下ならそのまま、最大回数以上なら最大回数で10連
-        int gacha_count = my_num >= max_count ? max_count : my_num;
+        int gacha_count = affordableCount >= max_count ? max_count : affordableCount;
 
         if (data.Type == DRData.EGachaType.Ticket)
         {
