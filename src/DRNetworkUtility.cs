@@ -959,10 +959,10 @@ class DRNetworkUtility
             {
                 userName = dataManager.UserManager.Player.Name;
             }
-            int ele = 0;
+            int element = 0;
             if (dataManager.UserManager != null)
             {
-                ele = (int)dataManager.UserManager.Player.Element;
+                element = (int)dataManager.UserManager.Player.Element;
             }
             int secretType = 0;
             if (dataManager.UserManager != null)
@@ -1073,9 +1073,9 @@ class DRNetworkUtility
 
                     // Takes the first value inside the parentheses of an SQL-style line. A line
                     // without "(" will throw here.
-                    string[] tmp = userDatas.Split(new char[] { '(' });
-                    string[] tmp2 = tmp[1].Split(new char[] { ',' });
-                    long unitMasterID = long.Parse(tmp2[0]);
+                    string[] parenSplit = userDatas.Split(new char[] { '(' });
+                    string[] columnValues = parenSplit[1].Split(new char[] { ',' });
+                    long unitMasterID = long.Parse(columnValues[0]);
 
                     // Unit master IDs divided by 1000 give the element, so 2015 / 1000 = 2. Only
                     // units matching the leader's element or element 4 are kept.
@@ -1096,7 +1096,7 @@ class DRNetworkUtility
             // Name, element and secret type were read before the tables were overwritten, so the
             // player's own values replace the tutorial CSV values here.
             uploadDatas.Add("name", userName.ToString());
-            uploadDatas.Add("trademark", ele.ToString());
+            uploadDatas.Add("trademark", element.ToString());
             uploadDatas.Add("secret_type", secretType.ToString());
             dataManager.UserManager.UpdateRecord("users", DRDataUserManager.PlayerID, uploadDatas);
             #endregion
