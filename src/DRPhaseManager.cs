@@ -711,16 +711,16 @@ public class DRPhaseManager : MonoBehaviour
 	/// </summary>
 	private void CameraOff()
 	{
-		DRBattleUtility dableu = DRBattleUtility.Inst;
-		dableu.Ref2DDefaultCamera.enabled = false;
-		dableu.Ref2DMiddleCamera.enabled = false;
-		dableu.Ref3DDefaultCamera.enabled = false;
-		dableu.Ref3DMiddleCamera.enabled = false;
-		dableu.Ref3DForegroundCamera.enabled = false;
-		dableu.Ref3DBackgroundCamera.enabled = false;
+		DRBattleUtility battleUtility = DRBattleUtility.Inst;
+		battleUtility.Ref2DDefaultCamera.enabled = false;
+		battleUtility.Ref2DMiddleCamera.enabled = false;
+		battleUtility.Ref3DDefaultCamera.enabled = false;
+		battleUtility.Ref3DMiddleCamera.enabled = false;
+		battleUtility.Ref3DForegroundCamera.enabled = false;
+		battleUtility.Ref3DBackgroundCamera.enabled = false;
 
-		dableu.Ref2DForegroundCamera.clearFlags = CameraClearFlags.Skybox;
-		dableu.Ref2DForegroundCamera.backgroundColor = Color.black;
+		battleUtility.Ref2DForegroundCamera.clearFlags = CameraClearFlags.Skybox;
+		battleUtility.Ref2DForegroundCamera.backgroundColor = Color.black;
 	}
 
 	/// <summary>
