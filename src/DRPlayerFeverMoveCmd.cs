@@ -212,15 +212,15 @@ public class DRPlayerFeverMoveCmd : DRPlayerCmdBase
 			PlayerAnim = PlayerCtrl.RefPlayerObj.GetComponentInChildren<Animation>();
 		}
 		// 移動履歴(座標と回転)の保存
-		PositionRotation posistion = new PositionRotation();
-		posistion.Position = PlayerTrans.localPosition;
-		posistion.Rotation = PlayerTrans.localRotation;
+		PositionRotation positionRotation = new PositionRotation();
+		positionRotation.Position = PlayerTrans.localPosition;
+		positionRotation.Rotation = PlayerTrans.localRotation;
 
 		// The trail is filled with MEMCOUNT_MAX copies of the start pose.
 		HistoryPosRot.Clear();
 		for (int i = 0; i < MEMCOUNT_MAX; i++)
 		{
-			HistoryPosRot.Add(posistion);
+			HistoryPosRot.Add(positionRotation);
 		}
 	}
 	//------------------------------------------------------------------------------
@@ -476,14 +476,14 @@ public class DRPlayerFeverMoveCmd : DRPlayerCmdBase
 		for (int i = 1; i < DRPlayerManager.Inst.FeverMoveTrackPlayer.Length; i++)
 		{
 			// ひとつ前に先行しているユニット座標から現状位置の座標を算出
-			Vector3 targerPosition = DRPlayerManager.Inst.FeverMoveTrackPlayer[i - 1].PlayerObjTrans.localPosition;
+			Vector3 targetPosition = DRPlayerManager.Inst.FeverMoveTrackPlayer[i - 1].PlayerObjTrans.localPosition;
 			float subDistance = 0.0f;
 			// The walk goes down the trail, adding up distances. When the running total passes
 			// Dist, the next unit is placed there and the next slot in the line is searched from
 			// that point.
 			for (int j = 0; j < HistoryPosRot.Count - 1; j++)
 			{
-				float distance = Vector3.Distance(HistoryPosRot[(j + 1)].Position, targerPosition);
+				float distance = Vector3.Distance(HistoryPosRot[(j + 1)].Position, targetPosition);
 				float remainderDistance = (Dist) - (distance + subDistance);
 
 				//算出した距離よりも余剰移動距離が長いか
@@ -495,8 +495,8 @@ public class DRPlayerFeverMoveCmd : DRPlayerCmdBase
 					var targetDistance = Vector3.Normalize(HistoryPosRot[(j + 1)].Position);
 					var moveTrackPlayerTrans = DRPlayerManager.Inst.FeverMoveTrackPlayer[i].PlayerObjTrans;
 
-					var x = Mathf.MoveTowards(targerPosition.x, targetDistance.x, deltaTime);
-					var z = Mathf.MoveTowards(targerPosition.z, targetDistance.z, deltaTime);
+					var x = Mathf.MoveTowards(targetPosition.x, targetDistance.x, deltaTime);
+					var z = Mathf.MoveTowards(targetPosition.z, targetDistance.z, deltaTime);
 
 					var newPosition = new Vector3(x, 0f, z);
 					var newX = Mathf.MoveTowards(moveTrackPlayerTrans.localPosition.x, newPosition.x, deltaTime * 30.0f);
@@ -505,7 +505,7 @@ public class DRPlayerFeverMoveCmd : DRPlayerCmdBase
 					moveTrackPlayerTrans.localPosition = new Vector3(newX, 0.0f, newZ);
 					moveTrackPlayerTrans.localRotation = HistoryPosRot[(j + 1)].Rotation;
 
-					targerPosition = HistoryPosRot[(j + 1)].Position;
+					targetPosition = HistoryPosRot[(j + 1)].Position;
 					subDistance = 0.0f;
 
 					// Incrementing i here moves on to the next follower within the same walk, and
@@ -518,7 +518,7 @@ public class DRPlayerFeverMoveCmd : DRPlayerCmdBase
 				// 次の履歴点まで距離を加算
 				else
 				{
-					targerPosition += Vector3.Normalize(HistoryPosRot[(j + 1)].Position - targerPosition) * distance;
+					targetPosition += Vector3.Normalize(HistoryPosRot[(j + 1)].Position - targetPosition) * distance;
 					subDistance += distance;
 				}
 			}
