@@ -110,13 +110,13 @@ public class DRHomeFocusUnitData : MonoBehaviour
 
     void FindParticleReferences()
     {
-        DRChangeRenderQueue chanegRenderQue = DRBackgroundUIUtility.HomeMagicCircleEffect.GetComponent<DRChangeRenderQueue>();
+        DRChangeRenderQueue changeRenderQueue = DRBackgroundUIUtility.HomeMagicCircleEffect.GetComponent<DRChangeRenderQueue>();
 
         // Indices 0 and 3 of the effect's target list are taken as the line light and light ball
         // particles. A null entry leaves that field unset.
-        GameObject lineLightParticle = chanegRenderQue.RefTargetObjectList[0];
+        GameObject lineLightParticle = changeRenderQueue.RefTargetObjectList[0];
 
-        GameObject lightBallGameObject = chanegRenderQue.RefTargetObjectList[3];
+        GameObject lightBallGameObject = changeRenderQueue.RefTargetObjectList[3];
 
         if (lineLightParticle != null)
         {
