@@ -726,10 +726,10 @@ public class DRPlayerDamageAreaShot : DRPlayerShotBase
         //エフェクト生成処理
         while (executeNum > 0)
         {
-            DRDelayHitInfo temp = DelayHitInfoList[0];
+            DRDelayHitInfo hitInfo = DelayHitInfoList[0];
             // Element affinity is calculated when the queued hit is processed, but the clean-hit
             // and amplify flags come from the queued entry.
-            DRConstant.AttributeRelativeMeritsType result = DRUtility.AttributeCheck(this.ShotDamageAreaData.Element, temp.Enemy.Element);
+            DRConstant.AttributeRelativeMeritsType result = DRUtility.AttributeCheck(this.ShotDamageAreaData.Element, hitInfo.Enemy.Element);
             float skillDamageRate = IsNormalShot ? 1f : this.Ctrl.ReceivedSkillEffect.SkillDamageIncrease;
             int damage = 0;
             bool isDead = false;
@@ -737,22 +737,22 @@ public class DRPlayerDamageAreaShot : DRPlayerShotBase
             //ダメージ計算
             DRDamageUtility.PlayerShotDamage(ref damage, ref isDead,
                 this.ShotDamageAreaData.Damage, this.ShotDamageAreaData.Element, this.ShotDamageAreaData.DamageResistanceKind, false,
-                this.Ctrl, temp.Enemy, this.ShotDamageAreaData.MinimumDamage, skillDamageRate,
-                temp.IsCleanHit, temp.IsDamageAmplifyEnable,0f);
+                this.Ctrl, hitInfo.Enemy, this.ShotDamageAreaData.MinimumDamage, skillDamageRate,
+                hitInfo.IsCleanHit, hitInfo.IsDamageAmplifyEnable,0f);
 
             //ダメージを与える
-            temp.Enemy.TakeDamage(this, damage, isDead,0.1f, result, temp.IsCleanHit, temp.IsDamageAmplifyEnable,
-                GetDeathAnimation(temp.Enemy.EnemyUnitData.Size),
+            hitInfo.Enemy.TakeDamage(this, damage, isDead,0.1f, result, hitInfo.IsCleanHit, hitInfo.IsDamageAmplifyEnable,
+                GetDeathAnimation(hitInfo.Enemy.EnemyUnitData.Size),
                 isSpecialAction: true);
 
             //速度減衰判定（通常ショットのみ）
             if (IsNormalShot == true)
             {
-                temp.Enemy.DecelerationSkillTimer(Ctrl);
+                hitInfo.Enemy.DecelerationSkillTimer(Ctrl);
             }
 
             //リスト参照解放
-            temp = null;
+            hitInfo = null;
             // Removing from the front keeps the queue in order. Each removal shifts the rest of
             // the list.
             DelayHitInfoList.RemoveAt(0);
