@@ -179,14 +179,14 @@ public class DRLockLaserTarget : MonoBehaviour {
 			bool isDamageAmplifyEnable = DRBattleUtility.Inst.IsDamageAmplifyEnable(shot.Ctrl, TargetEnemy);
 			
 			int damageValue = 0;
-			bool isCriticalAttack = false;
-			DRDamageUtility.PlayerShotDamage(ref damageValue, ref isCriticalAttack, data.Damage,
+			bool isMinimumDamage = false;
+			DRDamageUtility.PlayerShotDamage(ref damageValue, ref isMinimumDamage, data.Damage,
 				data.Element, data.DamageResistanceKind, data.IsDefenseIgnoring,
 				shot.Ctrl, TargetEnemy, data.MinimumDamage, buffRate, CleanHit, isDamageAmplifyEnable, damageScaleFromBonusLockCount);
 
 			TargetEnemy.TakeDamage(this, 
 				damageValue, 
-				isCriticalAttack, 
+				isMinimumDamage, 
 				0.1f, 
 				attributeCheck, 
 				CleanHit, 
@@ -209,8 +209,8 @@ public class DRLockLaserTarget : MonoBehaviour {
 			bool isDamageAmplifyEnable = DRBattleUtility.Inst.IsDamageAmplifyEnable(shot.Ctrl, TargetSpecialShot);
 			
 			int damageValue = 0;
-			bool isCriticalAttack = false;
-			DRDamageUtility.PlayerShotDamageEnemySpecialShot(ref damageValue, ref isCriticalAttack, data.Damage, 
+			bool isMinimumDamage = false;
+			DRDamageUtility.PlayerShotDamageEnemySpecialShot(ref damageValue, ref isMinimumDamage, data.Damage, 
 				data.BreakableShotDamageRatio,
 				data.Element, data.DamageResistanceKind, data.IsDefenseIgnoring, 
 				shot.Ctrl, TargetSpecialShot, data.MinimumDamage, buffRate, 
@@ -219,7 +219,7 @@ public class DRLockLaserTarget : MonoBehaviour {
 			DRConstant.AttributeRelativeMeritsType attributeCheck =
 				DRUtility.AttributeCheck(data.Element, TargetSpecialShot.Element);
 						
-			TargetSpecialShot.TakeDamage(shot, damageValue, isCriticalAttack, attributeCheck, 
+			TargetSpecialShot.TakeDamage(shot, damageValue, isMinimumDamage, attributeCheck, 
 				CleanHit, isDamageAmplifyEnable, data.IsEnabledBreakableShotDamageRatio, 
 				false, 
 				false,

@@ -158,9 +158,9 @@ public class DRPlayerContinuouslyExplosionShot : DRPlayerShotBase
 		float skillIncreaseRate = (!this.IsNormalShot) ? this.Ctrl.ReceivedSkillEffect.SkillDamageIncrease : 1f;
 		bool isDamageAmplify = DRBattleUtility.Inst.IsDamageAmplifyEnable(this.Ctrl, es);
 		int resultDamage = 0;
-		bool isAdditionalCritical = false;
-		DRDamageUtility.PlayerShotDamageEnemySpecialShot(ref resultDamage, ref isAdditionalCritical, damage, ratio, shotElement, shotType, isDefenceIgnore, this.Ctrl, es, minimumDamage, skillIncreaseRate, isCleanHit, isDamageAmplify, 0f);
-		es.TakeDamage(this, resultDamage, new bool?(isAdditionalCritical), advantageState, isCleanHit, isDamageAmplify, ignoreRatio, false, false, false);
+		bool isMinimumDamage = false;
+		DRDamageUtility.PlayerShotDamageEnemySpecialShot(ref resultDamage, ref isMinimumDamage, damage, ratio, shotElement, shotType, isDefenceIgnore, this.Ctrl, es, minimumDamage, skillIncreaseRate, isCleanHit, isDamageAmplify, 0f);
+		es.TakeDamage(this, resultDamage, new bool?(isMinimumDamage), advantageState, isCleanHit, isDamageAmplify, ignoreRatio, false, false, false);
 		this.CreateDamageElementHitBlastEffectOnHitPosition(this.ShotExplosiveData.DamageResistanceKind, shotElement, this.ShotExplosiveData.HitDamageEffectType, es.GetResistanceValues(), es.MyTransform.position + es.CollisionOffset, es.MyTransform.localPosition + es.CollisionOffset, es.ShotRadius, false);
 	}
 
@@ -219,9 +219,9 @@ public class DRPlayerContinuouslyExplosionShot : DRPlayerShotBase
 		float skillIncreaseRate = (!this.IsNormalShot) ? this.Ctrl.ReceivedSkillEffect.SkillDamageIncrease : 1f;
 		bool isDamageAmplify = DRBattleUtility.Inst.IsDamageAmplifyEnable(this.Ctrl, enemy);
 		int resultDamage = 0;
-		bool isAdditionalCritical = false;
-		DRDamageUtility.PlayerShotDamage(ref resultDamage, ref isAdditionalCritical, this.ShotExplosiveData.Damage, this.ShotExplosiveData.Element, this.ShotExplosiveData.DamageResistanceKind, this.ShotExplosiveData.IsDefenseIgnoring, this.Ctrl, enemy, this.ShotExplosiveData.MinimumDamage, skillIncreaseRate, isCleanHit, isDamageAmplify, 0f);
-		enemy.TakeDamage(this, resultDamage, new bool?(isAdditionalCritical), 0.1f, advantageState, isCleanHit, isDamageAmplify, DRPlayerShotBase.GetDeathAnimation(enemy.EnemyUnitData.Size), true, false);
+		bool isMinimumDamage = false;
+		DRDamageUtility.PlayerShotDamage(ref resultDamage, ref isMinimumDamage, this.ShotExplosiveData.Damage, this.ShotExplosiveData.Element, this.ShotExplosiveData.DamageResistanceKind, this.ShotExplosiveData.IsDefenseIgnoring, this.Ctrl, enemy, this.ShotExplosiveData.MinimumDamage, skillIncreaseRate, isCleanHit, isDamageAmplify, 0f);
+		enemy.TakeDamage(this, resultDamage, new bool?(isMinimumDamage), 0.1f, advantageState, isCleanHit, isDamageAmplify, DRPlayerShotBase.GetDeathAnimation(enemy.EnemyUnitData.Size), true, false);
 		// Only normal shots apply the deceleration timer.
 		if (this.IsNormalShot) {
 			enemy.DecelerationSkillTimer(this.Ctrl);

@@ -287,11 +287,11 @@ public class DRPlayerContinuouslySlashDamageShot : DRPlayerShotBase
 		bool isApplyLeaderSkill = DRBattleUtility.Inst.IsDamageAmplifyEnable(this.Ctrl, _enemyTarget);
 
 		int damage = 0;
-		bool isCritical = false;
-		DRDamageUtility.PlayerShotDamage(ref damage, ref isCritical, this.ShotData.Damage, this.ShotData.Element, this.ShotData.DamageResistanceKind, this.ShotData.IsDefenseIgnoring, this.Ctrl, _enemyTarget, this.ShotData.MinimumDamage, skillDamageIncreaseRatio, _isCleanHit, isApplyLeaderSkill);
+		bool isMinimumDamage = false;
+		DRDamageUtility.PlayerShotDamage(ref damage, ref isMinimumDamage, this.ShotData.Damage, this.ShotData.Element, this.ShotData.DamageResistanceKind, this.ShotData.IsDefenseIgnoring, this.Ctrl, _enemyTarget, this.ShotData.MinimumDamage, skillDamageIncreaseRatio, _isCleanHit, isApplyLeaderSkill);
 
 		// ダメージを与える
-		_enemyTarget.TakeDamage(this, damage, isCritical, 0.1f, meritsAttribute, _isCleanHit, isApplyLeaderSkill, GetDeathAnimation(_enemyTarget.EnemyUnitData.Size));
+		_enemyTarget.TakeDamage(this, damage, isMinimumDamage, 0.1f, meritsAttribute, _isCleanHit, isApplyLeaderSkill, GetDeathAnimation(_enemyTarget.EnemyUnitData.Size));
 
 		// スキルのタイマーを減らす
 		if (this.IsNormalShot)
@@ -320,12 +320,12 @@ public class DRPlayerContinuouslySlashDamageShot : DRPlayerShotBase
 		bool isApplyLeaderSkill = DRBattleUtility.Inst.IsDamageAmplifyEnable(this.Ctrl, _specialShotTarget);
 
 		int side_damage = 0;
-		bool side_isCritical = false;
-		DRDamageUtility.PlayerShotDamageEnemySpecialShot(ref side_damage, ref side_isCritical, damage, breakableShotDamageRatio, element, damageResistanceKind, isDefenseIgnoring, this.Ctrl, _specialShotTarget, minimumDamage, skillDamageIncreaseRatio, _isCleanHit, isApplyLeaderSkill);
+		bool side_isMinimumDamage = false;
+		DRDamageUtility.PlayerShotDamageEnemySpecialShot(ref side_damage, ref side_isMinimumDamage, damage, breakableShotDamageRatio, element, damageResistanceKind, isDefenseIgnoring, this.Ctrl, _specialShotTarget, minimumDamage, skillDamageIncreaseRatio, _isCleanHit, isApplyLeaderSkill);
 
 		// ダメージを与える
 		DRConstant.AttributeRelativeMeritsType meritsAttribute = DRUtility.AttributeCheck(this.ShotData.Element, _specialShotTarget.Element);
-		_specialShotTarget.TakeDamage(this, side_damage, side_isCritical, meritsAttribute, _isCleanHit, isApplyLeaderSkill, isEnabledBreakableShotDamageRatio);
+		_specialShotTarget.TakeDamage(this, side_damage, side_isMinimumDamage, meritsAttribute, _isCleanHit, isApplyLeaderSkill, isEnabledBreakableShotDamageRatio);
 
 		PlayHitEffect();
 	}

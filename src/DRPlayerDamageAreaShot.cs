@@ -333,9 +333,9 @@ public class DRPlayerDamageAreaShot : DRPlayerShotBase
             // increase.
             float skillDamageRate = IsNormalShot ? 1f : this.Ctrl.ReceivedSkillEffect.SkillDamageIncrease;
             bool isDamageAmplifyEnable = DRBattleUtility.Inst.IsDamageAmplifyEnable(this.Ctrl, enemySpecialShot);
-            bool isDead = false;
+            bool isMinimumDamage = false;
 
-            DRDamageUtility.PlayerShotDamageEnemySpecialShot(ref damage, ref isDead,
+            DRDamageUtility.PlayerShotDamageEnemySpecialShot(ref damage, ref isMinimumDamage,
                 baseDamage,
                 shotDamageRatio, shotElement, elementType,
                 isCritical,
@@ -346,7 +346,7 @@ public class DRPlayerDamageAreaShot : DRPlayerShotBase
                 0f);
 
             DRConstant.AttributeRelativeMeritsType relativeMeritsType = DRUtility.AttributeCheck(ShotDamageAreaData.Element, enemySpecialShot.Element);
-            enemySpecialShot.TakeDamage(this, damage, isDead, relativeMeritsType, isCleanHit, isDamageAmplifyEnable, enabledBreakableShotDamageRatio);
+            enemySpecialShot.TakeDamage(this, damage, isMinimumDamage, relativeMeritsType, isCleanHit, isDamageAmplifyEnable, enabledBreakableShotDamageRatio);
             this.CreateDamageElementHitBlastEffectOnHitPosition(ShotDamageAreaData.DamageResistanceKind, ShotDamageAreaData.Element, ShotDamageAreaData.HitDamageEffectType, enemySpecialShot.UseGunData.Shot.ResistanceValues, enemySpecialShot.MyTransform.position + enemySpecialShot.CollisionOffset, enemySpecialShot.MyTransform.localPosition + enemySpecialShot.CollisionOffset, enemySpecialShot.ShotRadius);
         }
     }
@@ -391,9 +391,9 @@ public class DRPlayerDamageAreaShot : DRPlayerShotBase
         bool isCritical = false;
         float skillDamageRate = IsNormalShot ? 1f : this.Ctrl.ReceivedSkillEffect.SkillDamageIncrease;
         bool isDamageAmplifyEnable = DRBattleUtility.Inst.IsDamageAmplifyEnable(this.Ctrl, enemySpecialShot);
-        bool isDead = false;
+        bool isMinimumDamage = false;
 
-        DRDamageUtility.PlayerShotDamageEnemySpecialShot(ref damage, ref isDead,
+        DRDamageUtility.PlayerShotDamageEnemySpecialShot(ref damage, ref isMinimumDamage,
             baseDamage,
             shotDamageRatio, shotElement, elementType,
             isCritical,
@@ -404,7 +404,7 @@ public class DRPlayerDamageAreaShot : DRPlayerShotBase
             0f);
 
         DRConstant.AttributeRelativeMeritsType relativeMeritsType = DRUtility.AttributeCheck(ShotDamageAreaData.Element, enemySpecialShot.Element);
-        enemySpecialShot.TakeDamage(this, damage, isDead, relativeMeritsType, isCleanHit, isDamageAmplifyEnable, enabledBreakableShotDamageRatio);
+        enemySpecialShot.TakeDamage(this, damage, isMinimumDamage, relativeMeritsType, isCleanHit, isDamageAmplifyEnable, enabledBreakableShotDamageRatio);
         this.CreateDamageElementHitBlastEffectOnHitPosition(ShotDamageAreaData.DamageResistanceKind, ShotDamageAreaData.Element, ShotDamageAreaData.HitDamageEffectType, enemySpecialShot.UseGunData.Shot.ResistanceValues, enemySpecialShot.MyTransform.position + enemySpecialShot.CollisionOffset, enemySpecialShot.MyTransform.localPosition + enemySpecialShot.CollisionOffset, enemySpecialShot.ShotRadius);
     }
 
@@ -518,15 +518,15 @@ public class DRPlayerDamageAreaShot : DRPlayerShotBase
         bool isDamageAmplifyEnable = DRBattleUtility.Inst.IsDamageAmplifyEnable(this.Ctrl, enemy);
 
         int damage = 0;
-        bool isDead = false;
-        DRDamageUtility.PlayerShotDamage(ref damage, ref isDead,
+        bool isMinimumDamage = false;
+        DRDamageUtility.PlayerShotDamage(ref damage, ref isMinimumDamage,
             this.ShotDamageAreaData.Damage, this.ShotDamageAreaData.Element, this.ShotDamageAreaData.DamageResistanceKind, false,
             this.Ctrl, enemy, this.ShotDamageAreaData.MinimumDamage, skillDamageRate,
             isCleanHit, isDamageAmplifyEnable,0f);
 
         // Hit stun is fixed at 0.1 and the hit motion is forced. The death animation depends on
         // the enemy's size.
-        enemy.TakeDamage(this, damage, isDead, 0.1f, result, isCleanHit, isDamageAmplifyEnable,
+        enemy.TakeDamage(this, damage, isMinimumDamage, 0.1f, result, isCleanHit, isDamageAmplifyEnable,
             GetDeathAnimation(enemy.EnemyUnitData.Size),
             isSpecialAction: true);
 
@@ -732,16 +732,16 @@ public class DRPlayerDamageAreaShot : DRPlayerShotBase
             DRConstant.AttributeRelativeMeritsType result = DRUtility.AttributeCheck(this.ShotDamageAreaData.Element, hitInfo.Enemy.Element);
             float skillDamageRate = IsNormalShot ? 1f : this.Ctrl.ReceivedSkillEffect.SkillDamageIncrease;
             int damage = 0;
-            bool isDead = false;
+            bool isMinimumDamage = false;
 
             //ダメージ計算
-            DRDamageUtility.PlayerShotDamage(ref damage, ref isDead,
+            DRDamageUtility.PlayerShotDamage(ref damage, ref isMinimumDamage,
                 this.ShotDamageAreaData.Damage, this.ShotDamageAreaData.Element, this.ShotDamageAreaData.DamageResistanceKind, false,
                 this.Ctrl, hitInfo.Enemy, this.ShotDamageAreaData.MinimumDamage, skillDamageRate,
                 hitInfo.IsCleanHit, hitInfo.IsDamageAmplifyEnable,0f);
 
             //ダメージを与える
-            hitInfo.Enemy.TakeDamage(this, damage, isDead,0.1f, result, hitInfo.IsCleanHit, hitInfo.IsDamageAmplifyEnable,
+            hitInfo.Enemy.TakeDamage(this, damage, isMinimumDamage,0.1f, result, hitInfo.IsCleanHit, hitInfo.IsDamageAmplifyEnable,
                 GetDeathAnimation(hitInfo.Enemy.EnemyUnitData.Size),
                 isSpecialAction: true);
 

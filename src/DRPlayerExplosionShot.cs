@@ -340,11 +340,11 @@ public class DRPlayerExplosionShot : DRPlayerShotBase
 			float skillDamageIncrease = IsNormalShot == false ? Ctrl.ReceivedSkillEffect.SkillDamageIncrease : 1.0f;
 			bool plusShotDamageAmplify = DRBattleUtility.Inst.IsDamageAmplifyEnable(Ctrl, specialShot);
 			int damageTemp = 0;
-			bool isCritical = false;
+			bool isMinimumDamage = false;
 			
 			DRDamageUtility.PlayerShotDamageEnemySpecialShot(
 				ref damageTemp,
-				ref isCritical,
+				ref isMinimumDamage,
 				damage,
 				breakDamageRatio,
 				element,
@@ -357,7 +357,7 @@ public class DRPlayerExplosionShot : DRPlayerShotBase
 				isCleanHit,
 				plusShotDamageAmplify);
 
-			specialShot.TakeDamage(this,damageTemp, isCritical, attribute, isCleanHit, plusShotDamageAmplify, isMaxBreak);
+			specialShot.TakeDamage(this,damageTemp, isMinimumDamage, attribute, isCleanHit, plusShotDamageAmplify, isMaxBreak);
 			
 			CreateDamageElementHitBlastEffectOnHitPosition(
 				ShotExplosiveData.DamageResistanceKind,
@@ -513,11 +513,11 @@ public class DRPlayerExplosionShot : DRPlayerShotBase
 		bool isDamageAmplify = DRBattleUtility.Inst.IsDamageAmplifyEnable(Ctrl, enemy);
 
 		int damage = 0;
-		bool isCritical = false;		
+		bool isMinimumDamage = false;		
 
 		DRDamageUtility.PlayerShotDamage(
 			ref damage, 
-			ref isCritical,
+			ref isMinimumDamage,
 			ShotExplosiveData.Damage,
 			ShotExplosiveData.Element,
 			ShotExplosiveData.DamageResistanceKind,
@@ -530,7 +530,7 @@ public class DRPlayerExplosionShot : DRPlayerShotBase
 			isDamageAmplify);
 
 		// 0.1f and the trailing true are passed through to TakeDamage as they stand.
-		enemy.TakeDamage(this, damage, isCritical, 0.1f, attribute,
+		enemy.TakeDamage(this, damage, isMinimumDamage, 0.1f, attribute,
 		                 isCleanHit, isDamageAmplify, 
 		                 GetDeathAnimation(enemy.EnemyUnitData.Size), true);
 		// Skill timer deceleration is only applied by normal shots.
