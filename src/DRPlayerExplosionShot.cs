@@ -339,11 +339,11 @@ public class DRPlayerExplosionShot : DRPlayerShotBase
 			// factor of 1.
 			float skillDamageIncrease = IsNormalShot == false ? Ctrl.ReceivedSkillEffect.SkillDamageIncrease : 1.0f;
 			bool plusShotDamageAmplify = DRBattleUtility.Inst.IsDamageAmplifyEnable(Ctrl, specialShot);
-			int damageTemp = 0;
+			int resultDamage = 0;
 			bool isMinimumDamage = false;
 			
 			DRDamageUtility.PlayerShotDamageEnemySpecialShot(
-				ref damageTemp,
+				ref resultDamage,
 				ref isMinimumDamage,
 				damage,
 				breakDamageRatio,
@@ -357,7 +357,7 @@ public class DRPlayerExplosionShot : DRPlayerShotBase
 				isCleanHit,
 				plusShotDamageAmplify);
 
-			specialShot.TakeDamage(this,damageTemp, isMinimumDamage, attribute, isCleanHit, plusShotDamageAmplify, isMaxBreak);
+			specialShot.TakeDamage(this,resultDamage, isMinimumDamage, attribute, isCleanHit, plusShotDamageAmplify, isMaxBreak);
 			
 			CreateDamageElementHitBlastEffectOnHitPosition(
 				ShotExplosiveData.DamageResistanceKind,
