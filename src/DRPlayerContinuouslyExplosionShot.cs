@@ -140,8 +140,8 @@ public class DRPlayerContinuouslyExplosionShot : DRPlayerShotBase
 			return;
 		}
 
-		DREnemySpecialShot es = enemyShot as DREnemySpecialShot;
-		if (es == null) {
+		DREnemySpecialShot specialShot = enemyShot as DREnemySpecialShot;
+		if (specialShot == null) {
 			return;
 		}
 
@@ -151,17 +151,17 @@ public class DRPlayerContinuouslyExplosionShot : DRPlayerShotBase
 		float ratio = this.ShotExplosiveData.BreakableShotDamageRatio;
 		int minimumDamage = this.ShotExplosiveData.MinimumDamage;
 		DRData.EElement shotElement = this.ShotExplosiveData.Element;
-		int shotType = this.ShotExplosiveData.DamageResistanceKind;
+		int damageResistanceKind = this.ShotExplosiveData.DamageResistanceKind;
 		bool isDefenceIgnore = this.ShotExplosiveData.IsDefenseIgnoring;
-		DRConstant.AttributeRelativeMeritsType advantageState = DRUtility.AttributeCheck(this.ShotExplosiveData.Element, es.Element);
+		DRConstant.AttributeRelativeMeritsType advantageState = DRUtility.AttributeCheck(this.ShotExplosiveData.Element, specialShot.Element);
 		// Skill damage increase applies only to non-normal shots. Normal shots use 1.
 		float skillIncreaseRate = (!this.IsNormalShot) ? this.Ctrl.ReceivedSkillEffect.SkillDamageIncrease : 1f;
-		bool isDamageAmplify = DRBattleUtility.Inst.IsDamageAmplifyEnable(this.Ctrl, es);
+		bool isDamageAmplify = DRBattleUtility.Inst.IsDamageAmplifyEnable(this.Ctrl, specialShot);
 		int resultDamage = 0;
 		bool isMinimumDamage = false;
-		DRDamageUtility.PlayerShotDamageEnemySpecialShot(ref resultDamage, ref isMinimumDamage, damage, ratio, shotElement, shotType, isDefenceIgnore, this.Ctrl, es, minimumDamage, skillIncreaseRate, isCleanHit, isDamageAmplify, 0f);
-		es.TakeDamage(this, resultDamage, new bool?(isMinimumDamage), advantageState, isCleanHit, isDamageAmplify, ignoreRatio, false, false, false);
-		this.CreateDamageElementHitBlastEffectOnHitPosition(this.ShotExplosiveData.DamageResistanceKind, shotElement, this.ShotExplosiveData.HitDamageEffectType, es.GetResistanceValues(), es.MyTransform.position + es.CollisionOffset, es.MyTransform.localPosition + es.CollisionOffset, es.ShotRadius, false);
+		DRDamageUtility.PlayerShotDamageEnemySpecialShot(ref resultDamage, ref isMinimumDamage, damage, ratio, shotElement, damageResistanceKind, isDefenceIgnore, this.Ctrl, specialShot, minimumDamage, skillIncreaseRate, isCleanHit, isDamageAmplify, 0f);
+		specialShot.TakeDamage(this, resultDamage, new bool?(isMinimumDamage), advantageState, isCleanHit, isDamageAmplify, ignoreRatio, false, false, false);
+		this.CreateDamageElementHitBlastEffectOnHitPosition(this.ShotExplosiveData.DamageResistanceKind, shotElement, this.ShotExplosiveData.HitDamageEffectType, specialShot.GetResistanceValues(), specialShot.MyTransform.position + specialShot.CollisionOffset, specialShot.MyTransform.localPosition + specialShot.CollisionOffset, specialShot.ShotRadius, false);
 	}
 
 	/// <summary>
