@@ -145,16 +145,16 @@ class DRNetworkUtility
             // did not, for both friends and others. SetAssistUser receives the friend dictionary
             // first.
             DRDataDictionary<bool, List<long>> friendIds = new DRDataDictionary<bool, List<long>>();
-            List<long> ids0 = new List<long>();
-            ids0.AddRange(notyetGotPointFriendIds);
-            friendIds.Add(false, ids0);
-            List<long> ids1 = new List<long>();
-            ids1.AddRange(alreadyGotPointFriendIds);
-            friendIds.Add(true, ids1);
+            List<long> notYetGotFriendIds = new List<long>();
+            notYetGotFriendIds.AddRange(notyetGotPointFriendIds);
+            friendIds.Add(false, notYetGotFriendIds);
+            List<long> alreadyGotFriendIds = new List<long>();
+            alreadyGotFriendIds.AddRange(alreadyGotPointFriendIds);
+            friendIds.Add(true, alreadyGotFriendIds);
 
 
-            List<long> getIds0 = new List<long>();
-            List<long> getIds1 = new List<long>();
+            List<long> notYetGotOtherIds = new List<long>();
+            List<long> alreadyGotOtherIds = new List<long>();
             foreach (NotFriendUser info in others)
             {
                 DRNetworkUtility.User.ReplaceOtherPlayerData(info.user, info.leader_unit, info.leader_unit_equipment, true);
@@ -163,19 +163,19 @@ class DRNetworkUtility
                 // received.
                 if (info.already_acquired_point == 0)
                 {
-                    getIds0.Add(DRUtility.Data.GetIDFromCsv(info.user));
+                    notYetGotOtherIds.Add(DRUtility.Data.GetIDFromCsv(info.user));
                 }
                 else
                 {
-                    getIds1.Add(DRUtility.Data.GetIDFromCsv(info.user));
+                    alreadyGotOtherIds.Add(DRUtility.Data.GetIDFromCsv(info.user));
                 }
             }
 
-            DRDataDictionary<bool, List<long>> others2 = new DRDataDictionary<bool, List<long>>();
-            others2.Add(false, getIds0);
-            others2.Add(true, getIds1);
+            DRDataDictionary<bool, List<long>> otherIds = new DRDataDictionary<bool, List<long>>();
+            otherIds.Add(false, notYetGotOtherIds);
+            otherIds.Add(true, alreadyGotOtherIds);
 
-            DRDataManager.Instance.UserManager.SetAssistUser(friendIds, others2);
+            DRDataManager.Instance.UserManager.SetAssistUser(friendIds, otherIds);
         }
     }
     #endregion
