@@ -1429,13 +1429,13 @@ public class DRPlayerChainSkillCtrl : MonoBehaviour
 		// before the shots are converted.
 		yield return new WaitForSeconds(0.25f);
 
-		DRRecycleEffect ef = DRObjectRecycleManager.Inst.GetSkillEffect(DRObjectRecycleManager.SkillEffectID.SkillStartNormal);
-		ef.Setup(DRTime.Group.PlayerUnit, SkillUser.MyTransform, SkillUser.MyTransform.position, DRConstant.PlayerSkillEffectRotation);
-		ef.SetLayer(10);
-		ef.Play();
+		DRRecycleEffect startEffect = DRObjectRecycleManager.Inst.GetSkillEffect(DRObjectRecycleManager.SkillEffectID.SkillStartNormal);
+		startEffect.Setup(DRTime.Group.PlayerUnit, SkillUser.MyTransform, SkillUser.MyTransform.position, DRConstant.PlayerSkillEffectRotation);
+		startEffect.SetLayer(10);
+		startEffect.Play();
 
 		//効果音
-		SysGame.Sound.PlaySE("SE_Btl_Skill_ChangeMode", ef.Effect);
+		SysGame.Sound.PlaySE("SE_Btl_Skill_ChangeMode", startEffect.Effect);
 
 		SkillUser.AnimCtrl.PlayHighPriorityAnim(DRConstant.AnimType.SkillActionSummon, false, -1.0f);
 
