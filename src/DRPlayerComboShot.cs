@@ -20,8 +20,8 @@ public class DRPlayerComboShot : DRPlayerShotBase
 		ShotData = shotData;
 
 		// This cast throws if the data is not combo shot data.
-		DRData.DRDataShotCombo shotDatacombo = (DRData.DRDataShotCombo)ShotData;
-		_effectShot = DRObjectRecycleManager.Inst.GetGradeShotEffect(shotDatacombo.Effect);
+		DRData.DRDataShotCombo comboShotData = (DRData.DRDataShotCombo)ShotData;
+		_effectShot = DRObjectRecycleManager.Inst.GetGradeShotEffect(comboShotData.Effect);
 		_effectShot.Setup(DRTime.Group.PlayerShot, _myTransform, _myTransform.position, _myTransform.rotation);
 		_effectShot.Play();
 
@@ -84,14 +84,14 @@ public class DRPlayerComboShot : DRPlayerShotBase
 			return;
 		}
 		
-		DREnemySpecialShot es = enemyShot as DREnemySpecialShot;
-		if (es == null) {
+		DREnemySpecialShot specialShot = enemyShot as DREnemySpecialShot;
+		if (specialShot == null) {
 			return;
 		}
 		if (enemyShot != null) {
-			int bombDmg = DRDamageUtility.PlayerComboShotDamageEnemySpecialShot(ShotData.Damage, es, Ctrl.UnitData.Rank, ShotData.MinimumDamage);
-			DRConstant.AttributeRelativeMeritsType advantageState = DRUtility.AttributeCheck(ShotData.Element, es.Element);
-			es.TakeDamage(this, bombDmg, null, advantageState, false, false, false, false, false, false);
+			int bombDmg = DRDamageUtility.PlayerComboShotDamageEnemySpecialShot(ShotData.Damage, specialShot, Ctrl.UnitData.Rank, ShotData.MinimumDamage);
+			DRConstant.AttributeRelativeMeritsType advantageState = DRUtility.AttributeCheck(ShotData.Element, specialShot.Element);
+			specialShot.TakeDamage(this, bombDmg, null, advantageState, false, false, false, false, false, false);
 			CreateComboShotHitEffect(_myTransform.position);
 			ShakeCamera();
 		}
