@@ -140,8 +140,8 @@ public class DRPlayerContinuouslyExplosionShot : DRPlayerShotBase
 			return;
 		}
 
-		DREnemySpecialShot es = enemyShot as DREnemySpecialShot;
-		if (es == null) {
+		DREnemySpecialShot specialShot = enemyShot as DREnemySpecialShot;
+		if (specialShot == null) {
 			return;
 		}
 
@@ -151,17 +151,17 @@ public class DRPlayerContinuouslyExplosionShot : DRPlayerShotBase
 		float ratio = this.ShotExplosiveData.BreakableShotDamageRatio;
 		int minimumDamage = this.ShotExplosiveData.MinimumDamage;
 		DRData.EElement shotElement = this.ShotExplosiveData.Element;
-		int shotType = this.ShotExplosiveData.DamageResistanceKind;
+		int damageResistanceKind = this.ShotExplosiveData.DamageResistanceKind;
 		bool isDefenceIgnore = this.ShotExplosiveData.IsDefenseIgnoring;
-		DRConstant.AttributeRelativeMeritsType advantageState = DRUtility.AttributeCheck(this.ShotExplosiveData.Element, es.Element);
+		DRConstant.AttributeRelativeMeritsType advantageState = DRUtility.AttributeCheck(this.ShotExplosiveData.Element, specialShot.Element);
 		// Skill damage increase applies only to non-normal shots. Normal shots use 1.
 		float skillIncreaseRate = (!this.IsNormalShot) ? this.Ctrl.ReceivedSkillEffect.SkillDamageIncrease : 1f;
-		bool isDamageAmplify = DRBattleUtility.Inst.IsDamageAmplifyEnable(this.Ctrl, es);
+		bool isDamageAmplify = DRBattleUtility.Inst.IsDamageAmplifyEnable(this.Ctrl, specialShot);
 		int resultDamage = 0;
-		bool isAdditionalCritical = false;
-		DRDamageUtility.PlayerShotDamageEnemySpecialShot(ref resultDamage, ref isAdditionalCritical, damage, ratio, shotElement, shotType, isDefenceIgnore, this.Ctrl, es, minimumDamage, skillIncreaseRate, isCleanHit, isDamageAmplify, 0f);
-		es.TakeDamage(this, resultDamage, new bool?(isAdditionalCritical), advantageState, isCleanHit, isDamageAmplify, ignoreRatio, false, false, false);
-		this.CreateDamageElementHitBlastEffectOnHitPosition(this.ShotExplosiveData.DamageResistanceKind, shotElement, this.ShotExplosiveData.HitDamageEffectType, es.GetResistanceValues(), es.MyTransform.position + es.CollisionOffset, es.MyTransform.localPosition + es.CollisionOffset, es.ShotRadius, false);
+		bool isMinimumDamage = false;
+		DRDamageUtility.PlayerShotDamageEnemySpecialShot(ref resultDamage, ref isMinimumDamage, damage, ratio, shotElement, damageResistanceKind, isDefenceIgnore, this.Ctrl, specialShot, minimumDamage, skillIncreaseRate, isCleanHit, isDamageAmplify, 0f);
+		specialShot.TakeDamage(this, resultDamage, new bool?(isMinimumDamage), advantageState, isCleanHit, isDamageAmplify, ignoreRatio, false, false, false);
+		this.CreateDamageElementHitBlastEffectOnHitPosition(this.ShotExplosiveData.DamageResistanceKind, shotElement, this.ShotExplosiveData.HitDamageEffectType, specialShot.GetResistanceValues(), specialShot.MyTransform.position + specialShot.CollisionOffset, specialShot.MyTransform.localPosition + specialShot.CollisionOffset, specialShot.ShotRadius, false);
 	}
 
 	/// <summary>
@@ -178,12 +178,12 @@ public class DRPlayerContinuouslyExplosionShot : DRPlayerShotBase
 
 	protected void CreateChildren()
 	{
-		GameObject gameObject = new GameObject("Shot");
-		gameObject.transform.parent = DRBattleUtility.Inst.RefShotParentTrans;
+		GameObject shotObject = new GameObject("Shot");
+		shotObject.transform.parent = DRBattleUtility.Inst.RefShotParentTrans;
 		Vector3 localPosition = this.MyTransform.localPosition;
 		localPosition.y = DRConstant.BattleShotHeight;
-		gameObject.transform.localPosition = localPosition;
-		DRPlayerContinuouslyExplosionShot childShot = gameObject.AddComponent<DRPlayerContinuouslyExplosionShot>();
+		shotObject.transform.localPosition = localPosition;
+		DRPlayerContinuouslyExplosionShot childShot = shotObject.AddComponent<DRPlayerContinuouslyExplosionShot>();
 		childShot.Init(this.Ctrl, this.GunData);
 		childShot.IsNormalShot = this.IsNormalShot;
 		childShot.IsChildren = true;
@@ -219,9 +219,9 @@ public class DRPlayerContinuouslyExplosionShot : DRPlayerShotBase
 		float skillIncreaseRate = (!this.IsNormalShot) ? this.Ctrl.ReceivedSkillEffect.SkillDamageIncrease : 1f;
 		bool isDamageAmplify = DRBattleUtility.Inst.IsDamageAmplifyEnable(this.Ctrl, enemy);
 		int resultDamage = 0;
-		bool isAdditionalCritical = false;
-		DRDamageUtility.PlayerShotDamage(ref resultDamage, ref isAdditionalCritical, this.ShotExplosiveData.Damage, this.ShotExplosiveData.Element, this.ShotExplosiveData.DamageResistanceKind, this.ShotExplosiveData.IsDefenseIgnoring, this.Ctrl, enemy, this.ShotExplosiveData.MinimumDamage, skillIncreaseRate, isCleanHit, isDamageAmplify, 0f);
-		enemy.TakeDamage(this, resultDamage, new bool?(isAdditionalCritical), 0.1f, advantageState, isCleanHit, isDamageAmplify, DRPlayerShotBase.GetDeathAnimation(enemy.EnemyUnitData.Size), true, false);
+		bool isMinimumDamage = false;
+		DRDamageUtility.PlayerShotDamage(ref resultDamage, ref isMinimumDamage, this.ShotExplosiveData.Damage, this.ShotExplosiveData.Element, this.ShotExplosiveData.DamageResistanceKind, this.ShotExplosiveData.IsDefenseIgnoring, this.Ctrl, enemy, this.ShotExplosiveData.MinimumDamage, skillIncreaseRate, isCleanHit, isDamageAmplify, 0f);
+		enemy.TakeDamage(this, resultDamage, new bool?(isMinimumDamage), 0.1f, advantageState, isCleanHit, isDamageAmplify, DRPlayerShotBase.GetDeathAnimation(enemy.EnemyUnitData.Size), true, false);
 		// Only normal shots apply the deceleration timer.
 		if (this.IsNormalShot) {
 			enemy.DecelerationSkillTimer(this.Ctrl);
@@ -244,8 +244,8 @@ public class DRPlayerContinuouslyExplosionShot : DRPlayerShotBase
 	{
 		float skillIncreaseRate = (!this.IsNormalShot) ? this.Ctrl.ReceivedSkillEffect.SkillDamageIncrease : 1f;
 		bool isDamageAmplify = DRBattleUtility.Inst.IsDamageAmplifyEnable(this.Ctrl, barrier);
-		int num = DRDamageUtility.PlayerShotDamageEnemyBarrier(this.ShotExplosiveData.Damage, this.ShotExplosiveData.BarrierDamageRatio, this.ShotExplosiveData.IsDefenseIgnoring, this.Ctrl, this.ShotExplosiveData.MinimumDamage, barrier, skillIncreaseRate, isCleanHit, isDamageAmplify, 0f);
-		barrier.TakeDamage(this, this.ShotExplosiveData, num, isCleanHit, isDamageAmplify, false, false);
+		int damage = DRDamageUtility.PlayerShotDamageEnemyBarrier(this.ShotExplosiveData.Damage, this.ShotExplosiveData.BarrierDamageRatio, this.ShotExplosiveData.IsDefenseIgnoring, this.Ctrl, this.ShotExplosiveData.MinimumDamage, barrier, skillIncreaseRate, isCleanHit, isDamageAmplify, 0f);
+		barrier.TakeDamage(this, this.ShotExplosiveData, damage, isCleanHit, isDamageAmplify, false, false);
 		this.DamageHitBarrier(barrier);
 	}
 

@@ -339,12 +339,12 @@ public class DRPlayerExplosionShot : DRPlayerShotBase
 			// factor of 1.
 			float skillDamageIncrease = IsNormalShot == false ? Ctrl.ReceivedSkillEffect.SkillDamageIncrease : 1.0f;
 			bool plusShotDamageAmplify = DRBattleUtility.Inst.IsDamageAmplifyEnable(Ctrl, specialShot);
-			int damageTemp = 0;
-			bool isCritical = false;
+			int resultDamage = 0;
+			bool isMinimumDamage = false;
 			
 			DRDamageUtility.PlayerShotDamageEnemySpecialShot(
-				ref damageTemp,
-				ref isCritical,
+				ref resultDamage,
+				ref isMinimumDamage,
 				damage,
 				breakDamageRatio,
 				element,
@@ -357,7 +357,7 @@ public class DRPlayerExplosionShot : DRPlayerShotBase
 				isCleanHit,
 				plusShotDamageAmplify);
 
-			specialShot.TakeDamage(this,damageTemp, isCritical, attribute, isCleanHit, plusShotDamageAmplify, isMaxBreak);
+			specialShot.TakeDamage(this,resultDamage, isMinimumDamage, attribute, isCleanHit, plusShotDamageAmplify, isMaxBreak);
 			
 			CreateDamageElementHitBlastEffectOnHitPosition(
 				ShotExplosiveData.DamageResistanceKind,
@@ -510,14 +510,14 @@ public class DRPlayerExplosionShot : DRPlayerShotBase
 			ShotExplosiveData.Element, enemy.Element);
 
 		float skillDamageIncrease = IsNormalShot == false ? Ctrl.ReceivedSkillEffect.SkillDamageIncrease : 1.0f;
-		bool isDamegeAmpilyflag = DRBattleUtility.Inst.IsDamageAmplifyEnable(Ctrl, enemy);
+		bool isDamageAmplify = DRBattleUtility.Inst.IsDamageAmplifyEnable(Ctrl, enemy);
 
 		int damage = 0;
-		bool isCritical = false;		
+		bool isMinimumDamage = false;		
 
 		DRDamageUtility.PlayerShotDamage(
 			ref damage, 
-			ref isCritical,
+			ref isMinimumDamage,
 			ShotExplosiveData.Damage,
 			ShotExplosiveData.Element,
 			ShotExplosiveData.DamageResistanceKind,
@@ -527,11 +527,11 @@ public class DRPlayerExplosionShot : DRPlayerShotBase
 			ShotExplosiveData.MinimumDamage,
 			skillDamageIncrease,
 			isCleanHit,
-			isDamegeAmpilyflag);
+			isDamageAmplify);
 
 		// 0.1f and the trailing true are passed through to TakeDamage as they stand.
-		enemy.TakeDamage(this, damage, isCritical, 0.1f, attribute,
-		                 isCleanHit, isDamegeAmpilyflag, 
+		enemy.TakeDamage(this, damage, isMinimumDamage, 0.1f, attribute,
+		                 isCleanHit, isDamageAmplify, 
 		                 GetDeathAnimation(enemy.EnemyUnitData.Size), true);
 		// Skill timer deceleration is only applied by normal shots.
 		if (IsNormalShot == true) {
@@ -574,7 +574,7 @@ public class DRPlayerExplosionShot : DRPlayerShotBase
 		float skillDamageIncrease = IsNormalShot == false ? Ctrl.ReceivedSkillEffect.SkillDamageIncrease : 1.0f;
 		
 		// ダ?ージ補正が有効か否か
-		bool isDamegeAmpilyflag = DRBattleUtility.Inst.IsDamageAmplifyEnable(Ctrl, barrier);
+		bool isDamageAmplify = DRBattleUtility.Inst.IsDamageAmplifyEnable(Ctrl, barrier);
 		
 		int damage = DRDamageUtility.PlayerShotDamageEnemyBarrier(
 			ShotExplosiveData.Damage,
@@ -585,9 +585,9 @@ public class DRPlayerExplosionShot : DRPlayerShotBase
 			barrier,
 			skillDamageIncrease,
 			isCleanHit,
-			isDamegeAmpilyflag);
+			isDamageAmplify);
 		
-		barrier.TakeDamage(this, ShotExplosiveData, damage, isCleanHit, isDamegeAmpilyflag, false);
+		barrier.TakeDamage(this, ShotExplosiveData, damage, isCleanHit, isDamageAmplify, false);
 
 		DamageHitBarrier(barrier);
 	}
