@@ -305,10 +305,10 @@ public class DRPlayerNormalShot : DRPlayerShotBase
 		if( 0f < ShotNormalData.Range )
 		{
 			// Squared XZ distance from StartShotPos, compared with the squared range.
-			float num =
+			float squaredDistance =
 				( _myTransform.localPosition.x - StartShotPos.x ) * ( _myTransform.localPosition.x - StartShotPos.x )
 				+ ( _myTransform.localPosition.z - StartShotPos.z ) * ( _myTransform.localPosition.z - StartShotPos.z );
-			if( ShotRangeMax < num )
+			if( ShotRangeMax < squaredDistance )
 			{
 				_myTransform.localPosition = EndShotPos;
 				IsRangeDestroy = true;
@@ -684,17 +684,17 @@ public class DRPlayerNormalShot : DRPlayerShotBase
 	private bool CheckHitEnemy( DREnemyCtrlBase enemy )
 	{
 		// 一回の弾で同じ敵に2回命中しない
-		bool		flag			= false;
+		bool		isAlreadyHit			= false;
 		// Matched by reference; the list grows for the bullet's lifetime.
 		foreach( DREnemyCtrlBase hitEnemy in HitEnemiesList )
 		{
 			if( hitEnemy == enemy )
 			{
-				flag = true;
+				isAlreadyHit = true;
 				break;
 			}
 		}
-		if( !flag )
+		if( !isAlreadyHit )
 		{
 			HitEnemiesList.Add( enemy );
 			return false;
@@ -706,16 +706,16 @@ public class DRPlayerNormalShot : DRPlayerShotBase
 	private bool CheckHitEnemyShot( DREnemyShotBase enemyShot )
 	{
 		// 一回の弾で同じ敵弾に2回命中しない
-		bool		flag			= false;
+		bool		isAlreadyHit			= false;
 		foreach( DREnemyShotBase hitEnemyShot in HitEnemyShotsList )
 		{
 			if( hitEnemyShot == enemyShot )
 			{
-				flag = true;
+				isAlreadyHit = true;
 				break;
 			}
 		}
-		if( !flag )
+		if( !isAlreadyHit )
 		{
 			HitEnemyShotsList.Add( enemyShot );
 			return false;
@@ -730,11 +730,11 @@ public class DRPlayerNormalShot : DRPlayerShotBase
 		if( IsDelayCreate )
 		{
 
-			bool flag = DRBattleUtility.Inst.IsDamageAmplifyEnable( Ctrl, enemy );
+			bool isDamageAmplifyEnable = DRBattleUtility.Inst.IsDamageAmplifyEnable( Ctrl, enemy );
 
 			// The amplify flag is taken now, while element and damage are worked out when the hit
 			// is resolved.
-			DelayHitInfoList.Add( new DRDelayHitInfo( enemy, isCleanHit, flag ) );	
+			DelayHitInfoList.Add( new DRDelayHitInfo( enemy, isCleanHit, isDamageAmplifyEnable ) );	
 		}
 		else
 		{
@@ -784,16 +784,16 @@ public class DRPlayerNormalShot : DRPlayerShotBase
 
 	private bool CheckHitEnemyBarrier( DREnemyBarrierManager.BarrierObject barrier )
 	{
-		bool		flag			= false;
+		bool		isAlreadyHit			= false;
 		foreach( DREnemyBarrierManager.BarrierObject hitEnemyBarrier in HitEnemyBarrierList )
 		{
 			if( (object)hitEnemyBarrier == (object)barrier )
 			{
-				flag = true;
+				isAlreadyHit = true;
 				break;
 			}
 		}
-		if( !flag )
+		if( !isAlreadyHit )
 		{
 			HitEnemyBarrierList.Add( barrier );
 			return false;
@@ -839,15 +839,15 @@ public class DRPlayerNormalShot : DRPlayerShotBase
 
 
 		// ヒットエフェクト生成上限数取得
-		int num		= DRData.DRDataManager.Instance.ParameterManager.BattleParameters.PlayerShotHitActionPerFrame;
+		int hitActionPerFrame		= DRData.DRDataManager.Instance.ParameterManager.BattleParameters.PlayerShotHitActionPerFrame;
 
 		// 度本使う数を確定
-		int flag	= isAll == true                         ? DelayHitInfoList.Count :
-						DelayHitInfoList.Count >= num       ? num : DelayHitInfoList.Count;
+		int remainingHitCount	= isAll == true                         ? DelayHitInfoList.Count :
+						DelayHitInfoList.Count >= hitActionPerFrame       ? hitActionPerFrame : DelayHitInfoList.Count;
 
 
 
-		while( flag > 0 )
+		while( remainingHitCount > 0 )
 		{
 			// 対象情報
 			DRDelayHitInfo			hitInfo			= DelayHitInfoList[0];
@@ -900,7 +900,7 @@ public class DRPlayerNormalShot : DRPlayerShotBase
 			// Removed from the front, so hits resolve in contact order.
 			DelayHitInfoList.RemoveAt( 0 );
 
-			flag--;
+			remainingHitCount--;
 			// Raising the shared count here ends a partial DelayHit for every other bullet this frame.
 			DelayCreateEffectNum++;
 
