@@ -53,9 +53,9 @@ public class DRPrivilegeManager : MonoBehaviour
 		this.RefSlideFadeUIData.InitializeMoveUI();
 		this.SettingLoginBonusRewardItemData();
 		Vector3 fromVector = new Vector3(800f, 65f, 0f);
-		Vector3 fromVector2 = new Vector3(0f, 65f, 0f);
+		Vector3 toVector = new Vector3(0f, 65f, 0f);
 		// Slides from x 800 to x 0 at the same height of 65.
-		this.RefSlideFadeUIData.AddMoveUI(this.RefLoginBonusParentObj, false, fromVector, fromVector2, this.RefLoginBonusParentObj, string.Empty, this.RefLoginBonusParentObj.transform);
+		this.RefSlideFadeUIData.AddMoveUI(this.RefLoginBonusParentObj, false, fromVector, toVector, this.RefLoginBonusParentObj, string.Empty, this.RefLoginBonusParentObj.transform);
 		// The first show runs the full scene move; after a switch only the list is moved, then the
 		// flag is cleared so the next call is full again.
 		if (!this.IsListOnlySlideMove)
@@ -86,26 +86,26 @@ public class DRPrivilegeManager : MonoBehaviour
 	private void InitializeListData()
 	{
 		this.RefSlideFadeUIData.InitializeMoveUI();
-		bool flag = this.VeteranRewardGroupDataListCount <= 0;
-		float num = 0f;
+		bool isListEmpty = this.VeteranRewardGroupDataListCount <= 0;
+		float shownRowsOffset = 0f;
 		for (int i = 0; i < this.RefVeteranRewardDataElementList.Count; i++)
 		{
 			// Shows only as many row elements as there are rows; the rest are hidden.
-			bool flag2 = i <= this.VeteranRewardGroupDataListCount - 1;
-			this.RefVeteranRewardDataElementList[i].gameObject.SetActive(flag2);
-			if (flag2)
+			bool isRowShown = i <= this.VeteranRewardGroupDataListCount - 1;
+			this.RefVeteranRewardDataElementList[i].gameObject.SetActive(isRowShown);
+			if (isRowShown)
 			{
 				Transform refTweenParentTransform = this.RefVeteranRewardDataElementList[i].RefTweenParentTransform;
 				Vector3 fromVector = new Vector3(800f, refTweenParentTransform.localPosition.y, 0f);
-				Vector3 fromVector2 = new Vector3(0f, refTweenParentTransform.localPosition.y, 0f);
-				this.RefSlideFadeUIData.AddMoveUI(this.RefVeteranRewardDataElementList[i].RefTweenParentTransform.gameObject, false, fromVector, fromVector2, this.RefVeteranRewardDataElementList[i].gameObject, "OnFinishSlideInMove", this.RefVeteranRewardDataElementList[i].transform);
-				num -= this.RefScrollListData.WrapContent.itemSize;
+				Vector3 toVector = new Vector3(0f, refTweenParentTransform.localPosition.y, 0f);
+				this.RefSlideFadeUIData.AddMoveUI(this.RefVeteranRewardDataElementList[i].RefTweenParentTransform.gameObject, false, fromVector, toVector, this.RefVeteranRewardDataElementList[i].gameObject, "OnFinishSlideInMove", this.RefVeteranRewardDataElementList[i].transform);
+				shownRowsOffset -= this.RefScrollListData.WrapContent.itemSize;
 			}
 		}
 		this.RefScrollListData.ListScrollView.verticalScrollBar.gameObject.SetActive(this.VeteranRewardGroupDataListCount > 0);
 		// With no rows the list is not refreshed, leaving an empty list and a hidden scroll bar.
 		this.RefScrollListData.DammyElementWidget.height = 1;
-		if (!flag)
+		if (!isListEmpty)
 		{
 			this.RefScrollListData.RefreshList(DRScrollListData.ListType.Vertical, this.VeteranRewardGroupDataListCount, new UIWrapContent.OnInitializeItem(this.OnVeteranRewardGroupElementVisible), true, false);
 		}
@@ -125,8 +125,8 @@ public class DRPrivilegeManager : MonoBehaviour
 	{
 		// The wrap index can be negative for a vertical list, so it is turned positive before use.
 		realIndex = Mathf.Abs(realIndex);
-		DRVeteranRewardsGroupData component = elementObject.GetComponent<DRVeteranRewardsGroupData>();
-		if (component == null)
+		DRVeteranRewardsGroupData rewardGroupData = elementObject.GetComponent<DRVeteranRewardsGroupData>();
+		if (rewardGroupData == null)
 		{
 			return;
 		}
@@ -135,7 +135,7 @@ public class DRPrivilegeManager : MonoBehaviour
 		{
 			return;
 		}
-		component.SettingRewardData(realIndex, this.VeteranRewardGroupDictionary[realIndex], this.RefSlideFadeUIData);
+		rewardGroupData.SettingRewardData(realIndex, this.VeteranRewardGroupDictionary[realIndex], this.RefSlideFadeUIData);
 		this.RefSlideFadeUIData.RefreshAdditionalUIDataPosition(elementObject);
 	}
 
@@ -185,9 +185,9 @@ public class DRPrivilegeManager : MonoBehaviour
 		for (int i = 0; i < this.VeteranRewardGroupDataListCount; i++)
 		{
 			List<DRDataLoginTotalBonus> list = new List<DRDataLoginTotalBonus>();
-			int num = i * 5;
+			int firstRewardIndex = i * 5;
 			// The last row takes what remains: 12 rewards give rows of 5, 5 and 2.
-			for (int j = num; j < num + 5; j++)
+			for (int j = firstRewardIndex; j < firstRewardIndex + 5; j++)
 			{
 				if (j > this.VeteranRewardDataList.Count - 1)
 				{
