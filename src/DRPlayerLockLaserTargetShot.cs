@@ -102,10 +102,10 @@ public class DRPlayerLockLaserTargetShot : DRPlayerShotBase
 		if( 0f < _data.Range )
 		{
 			// Squared XZ distance travelled, compared with the squared range.
-			float num =
+			float squaredDistance =
 				( _myTransform.localPosition.x - _posStart.x ) * ( _myTransform.localPosition.x - _posStart.x )
 				+ ( _myTransform.localPosition.z - _posStart.z ) * ( _myTransform.localPosition.z - _posStart.z );
-			if( _rangeMax < num )
+			if( _rangeMax < squaredDistance )
 			{
 				_myTransform.localPosition = _posEnd;
 				_isRangeDestroy = true;
