@@ -575,13 +575,13 @@ public class DRPlayerSkillDamage : DRPlayerSkillBase
 
 		var effect = (GameObject)Resources.Load(filepath);
 		if (effect == null) return;
-		var obj = Create(DrawPlace.Draw3D, effect.gameObject, SkillUserTransform, Side.Player);
-		if (obj != null) 
+		var effectObj = Create(DrawPlace.Draw3D, effect.gameObject, SkillUserTransform, Side.Player);
+		if (effectObj != null) 
 		{
 			if (SkillDamageData.IsSummon)
 			{
 				// 自動召喚用の属性カラーを適用.
-				var particleSystems = obj.GetComponentsInChildren<ParticleSystem>();
+				var particleSystems = effectObj.GetComponentsInChildren<ParticleSystem>();
 				var color = DRUtility.AttributeToColor(this.SkillDamageData.Element);
 				foreach (var particle in particleSystems)
 				{
@@ -590,7 +590,7 @@ public class DRPlayerSkillDamage : DRPlayerSkillBase
 			}
 			// The class effect and summon start effect are removed after 3 seconds. Classes not
 			// listed leave the path empty, so nothing is loaded.
-			Destroy(obj, 3.0f);
+			Destroy(effectObj, 3.0f);
 		}
 	}
 
@@ -769,27 +769,27 @@ public class DRPlayerSkillDamage : DRPlayerSkillBase
 			// -5.5 in unit steps, and each row steps z down from 9.5. Example: i = 14 gives x =
 			// -3.5 and z = 8.5.
 			setPos.x = -5.5f + i % 12;
-			int cnt2 = i / 12;
-			setPos.z = 9.5f - cnt2;
+			int rowIndex = i / 12;
+			setPos.z = 9.5f - rowIndex;
 
 			// ダメージ値用のエフェクト.
-			GameObject obj = DRUtility.Instantiate(t_DamageEffect, parentTrans);
-			obj.transform.localPosition = setPos;
-			obj.SetActive( false ); // 最初は非表示.
+			GameObject damageEffectObj = DRUtility.Instantiate(t_DamageEffect, parentTrans);
+			damageEffectObj.transform.localPosition = setPos;
+			damageEffectObj.SetActive( false ); // 最初は非表示.
 
-			GameObject obj2 = DRUtility.Instantiate(t_AttributeEffect, parentTrans);
-			ParticleSystem[] pss = obj2.GetComponentsInChildren<ParticleSystem>();
+			GameObject attributeEffectObj = DRUtility.Instantiate(t_AttributeEffect, parentTrans);
+			ParticleSystem[] pss = attributeEffectObj.GetComponentsInChildren<ParticleSystem>();
 			foreach( ParticleSystem p in pss )
 			{
 				p.startSize *= t_AttributeEffectSize;
 			}
-			obj2.transform.localPosition = setPos;
-			obj2.SetActive( false ); // 最初は非表示.
+			attributeEffectObj.transform.localPosition = setPos;
+			attributeEffectObj.SetActive( false ); // 最初は非表示.
 
 
 			// リストに入れる.
-			DelayDamageEffectObjList	[ val - 1 ].Add( obj  );
-			DelayAttributeEffectObjList	[ val - 1 ].Add( obj2 );
+			DelayDamageEffectObjList	[ val - 1 ].Add( damageEffectObj  );
+			DelayAttributeEffectObjList	[ val - 1 ].Add( attributeEffectObj );
 		}
 
         // ターゲットの抽出.
