@@ -313,15 +313,15 @@ public class DRPlayerSkillEnemyDefenseDown : DRPlayerSkillBase
 
 	private void CreateHitEffect(GameObject effect, Transform parent, Color color, float size)
 	{
-		GameObject obj = Create(DrawPlace.Draw3D, effect, parent, Side.Enemy);
-		if (obj != null)
+		GameObject hitEffectObj = Create(DrawPlace.Draw3D, effect, parent, Side.Enemy);
+		if (hitEffectObj != null)
 		{
 			// The hit effect is a plain instance, not pooled, so it is removed three seconds after
 			// creation.
-			Destroy(obj, 3.0f);
+			Destroy(hitEffectObj, 3.0f);
 		}
-		if (obj == null) { return; }
-		ParticleSystem[] particles = obj.GetComponentsInChildren<ParticleSystem>();
+		if (hitEffectObj == null) { return; }
+		ParticleSystem[] particles = hitEffectObj.GetComponentsInChildren<ParticleSystem>();
 		foreach (ParticleSystem particle in particles)
 		{
 			// Tints each particle with the skill user's element colour and scales its start size

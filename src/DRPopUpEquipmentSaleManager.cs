@@ -84,11 +84,11 @@ public class DRPopUpEquipmentSaleManager: DRPopUpWindowBase
 
 		// 装備一覧を更新
 		int sellingPrice = 0;			// 売却額
-		int fragmentnNum = 0;			// 魔法石獲得数
+		int fragmentNum = 0;			// 魔法石獲得数
 		bool isRare = false;			// レアアイテムを含んでるかどうか
 
 
-		Transform obj;
+		Transform equipmentRow;
 		// Rows stack downward from y = 248 in steps of 72: the first row is at 248, the second at
 		// 176, the third at 104.
 		float startHeight = 248.0f;		// 装備一覧のスタートの高さ
@@ -99,20 +99,20 @@ public class DRPopUpEquipmentSaleManager: DRPopUpWindowBase
 		for (int i = 0; i < DRTemporaryGameData.FormationEquipmentData.SaleEquipmentDataList.Count; i++)
 		{
 			// プールマネージャーから表示するオブジェクトを生成して設定
-			obj = EquipmentDataPool.Spawn(RefSaleEquipmentDataObj.transform);
-			obj.localPosition = new Vector3(0, nowHeight, 0);
-			obj.localScale = Vector3.one;
+			equipmentRow = EquipmentDataPool.Spawn(RefSaleEquipmentDataObj.transform);
+			equipmentRow.localPosition = new Vector3(0, nowHeight, 0);
+			equipmentRow.localScale = Vector3.one;
 
-			obj.gameObject.GetComponent<DREquipmentData>().SettingEquipmentData(DRTemporaryGameData.FormationEquipmentData.SaleEquipmentDataList[i]);
+			equipmentRow.gameObject.GetComponent<DREquipmentData>().SettingEquipmentData(DRTemporaryGameData.FormationEquipmentData.SaleEquipmentDataList[i]);
 
 			// 装備リスト配列に格納
-			EquipmentDataList.Add(obj.gameObject);
+			EquipmentDataList.Add(equipmentRow.gameObject);
 
 			// 売却額を計算
 			sellingPrice += DRTemporaryGameData.FormationEquipmentData.SaleEquipmentDataList[i].MasterEquipMent.Price;
 
 			// 魔法石獲得数を計算
-			fragmentnNum += DRTemporaryGameData.FormationEquipmentData.SaleEquipmentDataList[i].MasterEquipMent.FragmentSoulValue;
+			fragmentNum += DRTemporaryGameData.FormationEquipmentData.SaleEquipmentDataList[i].MasterEquipMent.FragmentSoulValue;
 
 			// レアリティが3以上のアイテムが１つでも含まれていればフラグを立てる
 			if (DRTemporaryGameData.FormationEquipmentData.SaleEquipmentDataList[i].MasterEquipMent.Rarity >= 3)
@@ -129,7 +129,7 @@ public class DRPopUpEquipmentSaleManager: DRPopUpWindowBase
 		RefTitleLabelObj.SetActive(!isRare);
 		RefRareTitleLabelObj.SetActive(isRare);
 		// Format argument {0} is the total price and {1} is the total fragment count.
-		RefSaleMessageLabel.text = string.Format(Localization.Get("Formation_UnitSale_PopupMessage"), sellingPrice.ToString(), fragmentnNum.ToString());
+		RefSaleMessageLabel.text = string.Format(Localization.Get("Formation_UnitSale_PopupMessage"), sellingPrice.ToString(), fragmentNum.ToString());
 	}
 
 	/// <summary>

@@ -60,19 +60,19 @@ public class DRPopUpGetEquipmentList : DRPopUpWindowBase
 		ResetListParameter();
 
 		// 装備の数だけ繰り返す
-		Transform obj;
+		Transform equipmentRow;
 		// Rows are placed at 248, 176, 104 and so on. Positions are not clamped, so a long list
 		// runs below the panel.
 		for (int i = 0; i < equipmentDataList.Count; i++)
 		{
 			// プールマネージャーから表示するオブジェクトを生成して設定
-			obj = SaleEquipmentDataPool.Spawn(RefEquipmentDataObj.transform);
-			obj.localPosition = new Vector3(0, NowHeight, 0);
+			equipmentRow = SaleEquipmentDataPool.Spawn(RefEquipmentDataObj.transform);
+			equipmentRow.localPosition = new Vector3(0, NowHeight, 0);
 
-			obj.gameObject.GetComponent<DREquipmentData>().SettingEquipmentData(equipmentDataList[i]);
+			equipmentRow.gameObject.GetComponent<DREquipmentData>().SettingEquipmentData(equipmentDataList[i]);
 
 			// 装備リスト配列に格納
-			EquipmentDataList.Add(obj.gameObject);
+			EquipmentDataList.Add(equipmentRow.gameObject);
 
 			// 次の計算と設定をする為に、装備一覧の高さを変える
 			NowHeight -= HeightInterval;
@@ -88,17 +88,17 @@ public class DRPopUpGetEquipmentList : DRPopUpWindowBase
 		ResetListParameter();
 
 		// 装備の数だけ繰り返す
-		Transform obj;
+		Transform equipmentRow;
 		for (int i = 0; i < equipmentDataList.Count; i++)
 		{
 			// プールマネージャーから表示するオブジェクトを生成して設定
-			obj = SaleEquipmentDataPool.Spawn(RefEquipmentDataObj.transform);
-			obj.localPosition = new Vector3(0, NowHeight, 0);
+			equipmentRow = SaleEquipmentDataPool.Spawn(RefEquipmentDataObj.transform);
+			equipmentRow.localPosition = new Vector3(0, NowHeight, 0);
 
-			obj.gameObject.GetComponent<DREquipmentData>().SettingEquipmentData(equipmentDataList[i]);
+			equipmentRow.gameObject.GetComponent<DREquipmentData>().SettingEquipmentData(equipmentDataList[i]);
 
 			// 装備リスト配列に格納
-			EquipmentDataList.Add(obj.gameObject);
+			EquipmentDataList.Add(equipmentRow.gameObject);
 
 			// 次の計算と設定をする為に、装備一覧の高さを変える
 			NowHeight -= HeightInterval;
