@@ -34,15 +34,15 @@ public class DRQuestDemoCreator : MonoBehaviour
 	/// </summary>
 	protected void OnPlayDemo(DemoType type)
 	{
-		GameObject obj = GetDemoObject(type);
+		GameObject demoObject = GetDemoObject(type);
 		IsPlaying[(int)type] = true;
-		if (obj == null)
+		if (demoObject == null)
 		{
 			return;
 		}
-		obj.SetActive(false);
-		obj.SetActive(true);
-		foreach (ParticleSystem ps in obj.GetComponentsInChildren<ParticleSystem>())
+		demoObject.SetActive(false);
+		demoObject.SetActive(true);
+		foreach (ParticleSystem ps in demoObject.GetComponentsInChildren<ParticleSystem>())
 		{
 			ps.Play(true);
 		}
@@ -53,11 +53,11 @@ public class DRQuestDemoCreator : MonoBehaviour
 	/// </summary>
 	protected void OnStopDemo(DemoType type)
 	{
-		GameObject obj = GetDemoObject(type);
+		GameObject demoObject = GetDemoObject(type);
 		IsPlaying[(int)type] = false;
-		if (obj != null)
+		if (demoObject != null)
 		{
-			obj.SetActive(false);
+			demoObject.SetActive(false);
 		}
 	}
 

@@ -30,13 +30,13 @@ public class DRQuestUnitLsLampManager : MonoBehaviour
         go.transform.localPosition = new Vector3(go.transform.localPosition.x, go.transform.localPosition.y - 14, go.transform.localPosition.z);
         
         // ListViewの長さを10px下に、20px長く変更
-        UIPanel pa = GameObject.Find("PartyList").GetComponent<UIPanel>();
+        UIPanel partyListPanel = GameObject.Find("PartyList").GetComponent<UIPanel>();
         // In baseClipRegion, y is the centre and w is the height. Lowering y by 10 and adding 20
         // to w keeps the top edge where it was and extends the bottom by 20.
-        Vector4 pos = pa.baseClipRegion;
-        pos.y -= 10;
-        pos.w += 20;
-        pa.baseClipRegion = pos;
+        Vector4 clipRegion = partyListPanel.baseClipRegion;
+        clipRegion.y -= 10;
+        clipRegion.w += 20;
+        partyListPanel.baseClipRegion = clipRegion;
 
         
 
@@ -46,30 +46,30 @@ public class DRQuestUnitLsLampManager : MonoBehaviour
         partyList.Add(GameObject.Find("PartyList/Contents/QuestPartyData02"));
         partyList.Add(GameObject.Find("PartyList/Contents/QuestPartyData03"));
         // This assumes all three party entries exist. If Find returns null, the loop throws.
-        foreach (GameObject go1 in partyList) {
-            go = go1.transform.FindChild("SetSupportUnitNum").gameObject;
+        foreach (GameObject partyEntry in partyList) {
+            go = partyEntry.transform.FindChild("SetSupportUnitNum").gameObject;
             go.transform.localPosition = new Vector3(go.transform.localPosition.x, go.transform.localPosition.y - 15, go.transform.localPosition.z);
 
-            go = go1.transform.FindChild("Units").gameObject;
+            go = partyEntry.transform.FindChild("Units").gameObject;
             for (int i = 0; i < go.transform.childCount; i++) {
                 // Each unit slot gets exactly one lamp and one effect. The fixed names let other
                 // code find them by name.
-                GameObject obj = Instantiate(lampPrefab, new Vector3(0,-60,0), Quaternion.identity) as GameObject;
-                obj.name = LampName;
+                GameObject instance = Instantiate(lampPrefab, new Vector3(0,-60,0), Quaternion.identity) as GameObject;
+                instance.name = LampName;
                 // Passing false keeps the prefab's local placement relative to the slot, not the
                 // world position given to Instantiate.
-                obj.transform.SetParent(go.transform.GetChild(i), false);
+                instance.transform.SetParent(go.transform.GetChild(i), false);
 
-                obj = Instantiate(effectPrefab, new Vector3(0, -60, 0), Quaternion.identity) as GameObject;
-                obj.name = EffectName;
-                obj.transform.SetParent(go.transform.GetChild(i), false);
+                instance = Instantiate(effectPrefab, new Vector3(0, -60, 0), Quaternion.identity) as GameObject;
+                instance.name = EffectName;
+                instance.transform.SetParent(go.transform.GetChild(i), false);
             }
 
             // The three base sprites grow by 16 px so they still cover the lamps placed below the
             // units.
-            go1.transform.FindChild("HelperBase").GetComponent<UISprite>().height += 16;
-            go1.transform.FindChild("UnitBase").GetComponent<UISprite>().height += 16;
-            go1.transform.FindChild("LeaderBase").GetComponent<UISprite>().height += 16;
+            partyEntry.transform.FindChild("HelperBase").GetComponent<UISprite>().height += 16;
+            partyEntry.transform.FindChild("UnitBase").GetComponent<UISprite>().height += 16;
+            partyEntry.transform.FindChild("LeaderBase").GetComponent<UISprite>().height += 16;
         }
     }
 }
