@@ -121,8 +121,8 @@ public class DRPutTutorialInitialUnitNetworkCtrl : DRNetworkCtrl
                 {
                     continue;
                 }
-                string[] array = split[i].Split(new char[]{'('});
-                string[] colVal= array[1].Split(new char[]{','});
+                string[] lineParts = split[i].Split(new char[]{'('});
+                string[] colVal= lineParts[1].Split(new char[]{','});
                 long id = long.Parse( colVal[0] );
                 
                 if ( id / 1000 != (int)InitialUnitType && id / 1000 != (int)EElement.Fire )
@@ -146,8 +146,8 @@ public class DRPutTutorialInitialUnitNetworkCtrl : DRNetworkCtrl
                 continue;
             }
             
-            string[] array = split[i].Split(new char[]{'('});
-            string[] colVal= array[1].Split(new char[]{','});
+            string[] lineParts = split[i].Split(new char[]{'('});
+            string[] colVal= lineParts[1].Split(new char[]{','});
             long id = long.Parse( colVal[0] );
             
             if ( id / 1000 != (int)InitialUnitType && id / 1000 != (int)EElement.Fire )

@@ -193,8 +193,8 @@ public class DRPutUnitsEvolvedNetworkCtrl : DRNetworkCtrl
 				if ( string.IsNullOrEmpty(split[i]) ) {
 					continue;
 				}
-				string[] array = split[i].Split(new char[]{'('});
-				string[] colVal= array[1].Split(new char[]{','});
+				string[] lineParts = split[i].Split(new char[]{'('});
+				string[] colVal= lineParts[1].Split(new char[]{','});
 				long id = long.Parse( colVal[0] );
 				//ユニット
 				if ( id / 1000 != (int)DRDataManager.Instance.UserManager.Player.LeaderUnit.Element
@@ -215,8 +215,8 @@ public class DRPutUnitsEvolvedNetworkCtrl : DRNetworkCtrl
 				if ( string.IsNullOrEmpty(split[i]) ) {
 					continue;
 				}
-				string[] array = split[i].Split(new char[]{'('});
-				string[] colVal= array[1].Split(new char[]{','});
+				string[] lineParts = split[i].Split(new char[]{'('});
+				string[] colVal= lineParts[1].Split(new char[]{','});
 				long id = long.Parse( colVal[0] );
 				//ユニット
 				if ( id / 1000 != (int)DRDataManager.Instance.UserManager.Player.LeaderUnit.Element
