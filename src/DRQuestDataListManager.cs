@@ -75,7 +75,7 @@ public class DRQuestDataListManager
 	{
 		// The popup is created without being added, so MessageSize can be set before
 		// DRPopUpUtility.Add shows it.
-		_resetConfirmPopup = DRPopUpUtility.CreateYesNoPopupNotAdd( (string)Localization.Get( "UnitLimitQuest_ResetPopUp_Title" ), (string)Localization.Get( "UnitLimitQuest_ResetPopUp_Message" ), OnResetButtonYesClick, OnResetButtonNoClick, DRCommonPopUpUIBase.EBackKeyButtonType.Button2 );
+		_resetConfirmPopup = DRPopUpUtility.CreateYesNoPopupNotAdd( Localization.Get( "UnitLimitQuest_ResetPopUp_Title" ), Localization.Get( "UnitLimitQuest_ResetPopUp_Message" ), OnResetButtonYesClick, OnResetButtonNoClick, DRCommonPopUpUIBase.EBackKeyButtonType.Button2 );
 		_resetConfirmPopup.MessageSize = 23;
 		DRPopUpUtility.Add( _resetConfirmPopup );
 	}
