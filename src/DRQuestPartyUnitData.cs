@@ -152,7 +152,7 @@ public class DRQuestPartyUnitData : DRSelectableUnitIconBase
 		// A unit is marked as out with another party only when its own party is not out; otherwise
 		// the party lock covers it.
 		IsNowUnitSortie = !IsNowPartySortie && (PlayerUnitData != null) &&
-			(PlayerUnitData.PartyList.Find(data => { bool flag = true; return (data.SortieStatus.HasValue == flag); }) != null);
+			(PlayerUnitData.PartyList.Find(data => data.SortieStatus.HasValue == true) != null);
 
 		if (RefSortieUnitIconSprite != null) {
 			RefSortieUnitIconSprite.gameObject.SetActive(IsNowUnitSortie);
