@@ -153,7 +153,7 @@ public class DRQuestGroupDataWindow : DRQuestDataWindowBase
 
         DRCommonUIUtility.SettingOrca(QuestGroupData.HintsAndTipsPageHash, DRData.DRDataManager.Instance.UserManager.Player, RefHintsAndTipsButtonObj);
 
-        // ユーザ冒険者ランク表示 #4981
+        // ユーザ冒険者ランク表示
         int userRank = DRData.DRDataManager.Instance.UserManager.Player.Level;
         int userRankDisplayLimit = DRData.DRDataManager.Instance.ParameterManager.QuestParameters.RankLimitToShowUserGrade;
         if (_userGradeIcon != null)
@@ -184,7 +184,7 @@ public class DRQuestGroupDataWindow : DRQuestDataWindowBase
         // opens path 1.
         switch (QuestGroupData.Status)
         {
-            // ORCA対策が入ったのでSpecialClearedも講習会の方での処理が必要 #1660
+            // ORCA対策が入ったのでSpecialClearedも講習会の方での処理が必要
             case DRData.EQuestStatus.Cleared:
             case DRData.EQuestStatus.SpecialCleared:
                 startPath = 2;
