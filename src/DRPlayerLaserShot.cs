@@ -725,7 +725,6 @@ public class DRPlayerLaserShot : DRPlayerShotBase
 
 	protected DRRecycleEffect CreateLaserEndEffect(DRData.EClass unitClass)
 	{
-		var Effect = DRObjectRecycleManager.Inst.GetELaserShotEffect(DRObjectRecycleManager.LaserEffectIndex.End);
-		return Effect;
+		return DRObjectRecycleManager.Inst.GetELaserShotEffect(DRObjectRecycleManager.LaserEffectIndex.End);
 	}
 }
