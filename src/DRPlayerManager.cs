@@ -847,16 +847,16 @@ public class DRPlayerManager : DRCharacterManager
         InitializeShotGauge();
 
         IsInvincible = false;
-        RefMoney = (int)0;
-        PlayerExp = (int)0;
+        RefMoney = 0;
+        PlayerExp = 0;
         GetUnitDataList = new List<DRBattleDropUnitData>();
         GetEquipmentDataList = new List<DRData.DRDataEquipment>();
         GetItemDataList = new List<DRData.DRDataRewardSet>();
         GetBattleDrop = new DRBattleDropData();
-        GetUnitCount = (int)0;
-        GetEquipCount = (int)0;
-        GetItemCount = (int)0;
-        GetContinueCount = (int)0;
+        GetUnitCount = 0;
+        GetEquipCount = 0;
+        GetItemCount = 0;
+        GetContinueCount = 0;
 
         AddSelectableAlphaDir = 1;
 
@@ -2455,7 +2455,7 @@ public class DRPlayerManager : DRCharacterManager
         ResumeSlowPlayer();
         ResumeDecreaseShotChangeTime();
 
-        RefMoney = (int)DRBattleResumeManager.GetItemData.GoldCount;
+        RefMoney = DRBattleResumeManager.GetItemData.GoldCount;
         GetUnitCount = DRBattleResumeManager.GetItemData.UnitCount;
         GetEquipCount = DRBattleResumeManager.GetItemData.EquipCount;
         GetItemCount = DRBattleResumeManager.GetItemData.ItemCount;
