@@ -222,10 +222,10 @@ public class DRPutUnitsGrownNetworkCtrl : DRNetworkCtrl
 
                 // Each row is expected to contain "(" followed by a comma-separated list whose
                 // first field is the unit ID. A row without "(" throws here.
-                string[] line = recordsCsv[i].Split('(');
-                string[] line2 = line[1].Split(',');
+                string[] lineParts = recordsCsv[i].Split('(');
+                string[] columns = lineParts[1].Split(',');
 
-                long unitID = long.Parse(line2[0]);
+                long unitID = long.Parse(columns[0]);
 
                 // The element is the unit ID divided by 1000, so ID 2015 gives element 2. Only
                 // units of the leader's element or of the Non element are loaded.
@@ -241,37 +241,37 @@ public class DRPutUnitsGrownNetworkCtrl : DRNetworkCtrl
         }
 
         //Userテーブル更新
-        DRData.DRDataDictionary<string, string> dict = new DRData.DRDataDictionary<string, string>();
+        DRData.DRDataDictionary<string, string> nameRecord = new DRData.DRDataDictionary<string, string>();
 
-        dict.Add("name", tempName.ToString());
+        nameRecord.Add("name", tempName.ToString());
 
-        user.UpdateRecord(DRData.DRDataUserManager.TableName, DRData.DRDataUserManager.PlayerID, dict);
+        user.UpdateRecord(DRData.DRDataUserManager.TableName, DRData.DRDataUserManager.PlayerID, nameRecord);
 
-        DRData.DRDataDictionary<string,string> dict2 = new DRData.DRDataDictionary<string, string>();
+        DRData.DRDataDictionary<string,string> secretTypeRecord = new DRData.DRDataDictionary<string, string>();
 
-        dict2.Add("secret_type", tempSecretType.ToString());
+        secretTypeRecord.Add("secret_type", tempSecretType.ToString());
 
-        user.UpdateRecord(DRData.DRDataUserManager.TableName, DRData.DRDataUserManager.PlayerID, dict2);
+        user.UpdateRecord(DRData.DRDataUserManager.TableName, DRData.DRDataUserManager.PlayerID, secretTypeRecord);
 
-        DRData.DRDataDictionary<string, string> dict3 = new DRData.DRDataDictionary<string, string>();
+        DRData.DRDataDictionary<string, string> goldRecord = new DRData.DRDataDictionary<string, string>();
 
         // Gold is reduced by the combine cost that the gold table gives for the level of the base
         // unit being strengthened.
-        int tempGold = DRData.DRDataManager.Instance.EconomyManager.Gold - (int)DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitData.CombineGoldTable.ValueDict.DRGetValue(DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitLevel, true);
+        int tempGold = DRData.DRDataManager.Instance.EconomyManager.Gold - DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitData.CombineGoldTable.ValueDict.DRGetValue(DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitLevel, true);
 
-        dict3.Add("gold_amount" , tempGold.ToString());
+        goldRecord.Add("gold_amount" , tempGold.ToString());
 
-        DRData.DRDataManager.Instance.EconomyManager.UpdateData(DRData.DRDataUserManager.TableName,DRData.DRDataUserManager.PlayerID,dict3);
+        DRData.DRDataManager.Instance.EconomyManager.UpdateData(DRData.DRDataUserManager.TableName,DRData.DRDataUserManager.PlayerID,goldRecord);
        
-        DRData.DRDataDictionary<string,string> dict4 = new DRData.DRDataDictionary<string, string>();
+        DRData.DRDataDictionary<string,string> unitAmountRecord = new DRData.DRDataDictionary<string, string>();
 
         // The unit count is set to the owned count minus three, the number of units treated as
         // consumed in the tutorial.
         int tempCount = DRData.DRDataManager.Instance.UnitManager.PlayerUnitOwnedDict.Count - 3;
 
-        dict4.Add("unit_amount" , tempCount.ToString());
+        unitAmountRecord.Add("unit_amount" , tempCount.ToString());
 
-        DRData.DRDataManager.Instance.UserManager.UpdateRecord(DRData.DRDataUserManager.TableName , DRData.DRDataUserManager.PlayerID, dict4);
+        DRData.DRDataManager.Instance.UserManager.UpdateRecord(DRData.DRDataUserManager.TableName , DRData.DRDataUserManager.PlayerID, unitAmountRecord);
         DRData.DRDataManager.Instance.EconomyManager.ResetCurrencyParameters();
 
         // The parties are rebuilt after the owned units were replaced, so they point at the
