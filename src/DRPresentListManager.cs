@@ -517,7 +517,7 @@ public class DRPresentListManager : MonoBehaviour {
 				Vector3 hidePosition = new Vector3(0, refTweenParentTransform.localPosition.y, 0);
 				RefSlideFadeUIData.AddMoveUI(RefPresentItemDataElementList[i].RefTweenParentTransform.gameObject, false, showPosition, hidePosition, RefPresentItemDataElementList[i].gameObject, "OnFinishSlideInMove", RefPresentItemDataElementList[i].transform);
 			}
-			posY -= (int)RefScrollListData.WrapContent.itemSize;
+			posY -= RefScrollListData.WrapContent.itemSize;
 		}
 
 		// リストのスクロールバーの設定を行う
