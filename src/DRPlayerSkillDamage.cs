@@ -768,9 +768,9 @@ public class DRPlayerSkillDamage : DRPlayerSkillBase
 			// PositionEffectiveLevels is read as a grid 12 columns wide. The column sets x from
 			// -5.5 in unit steps, and each row steps z down from 9.5. Example: i = 14 gives x =
 			// -3.5 and z = 8.5.
-			setPos.x = -5.5f + i % 12;
-			int rowIndex = i / 12;
-			setPos.z = 9.5f - rowIndex;
+			setPos.x = DRConstant.GodRangeLeftPos + i % DRConstant.GodRangeHorizontalCount;
+			int rowIndex = i / DRConstant.GodRangeHorizontalCount;
+			setPos.z = DRConstant.GodRangeTopPos - rowIndex;
 
 			// ダメージ値用のエフェクト.
 			GameObject damageEffectObj = DRUtility.Instantiate(t_DamageEffect, parentTrans);
