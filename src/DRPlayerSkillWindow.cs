@@ -331,14 +331,14 @@ public class DRPlayerSkillWindow : MonoBehaviour
 			// 初回
 			for (int i = 0; i < damage.PositionEffectiveLevels.Length; ++i)
 			{
-				int count = i / 12;
-				GameObject temp = DRUtility.Instantiate(RefDamageOnPanelPf, DRBattleUtility.Inst.RefSkillRangeParentTrans);
+				int rowIndex = i / DRConstant.GodRangeHorizontalCount;
+				GameObject rangeTile = DRUtility.Instantiate(RefDamageOnPanelPf, DRBattleUtility.Inst.RefSkillRangeParentTrans);
 				// Lays tiles out 12 per row, centred on x: index 13 gives x = -5.5 + 1 = -4.5, z =
 				// 9.5 - 1 = 8.5.
-				temp.transform.localPosition = new Vector3(-5.5f + (i % 12), 0, 9.5f - count);
-				DamageSkillRangeObjList.Add(temp);
-				DamageSkillRangeSpriteList.Add(temp.GetComponent<UISprite>());
-				DamageSkillRangeAlphaList.Add(temp.GetComponent<TweenAlpha>());
+				rangeTile.transform.localPosition = new Vector3(DRConstant.GodRangeLeftPos + (i % DRConstant.GodRangeHorizontalCount), 0, DRConstant.GodRangeTopPos - rowIndex);
+				DamageSkillRangeObjList.Add(rangeTile);
+				DamageSkillRangeSpriteList.Add(rangeTile.GetComponent<UISprite>());
+				DamageSkillRangeAlphaList.Add(rangeTile.GetComponent<TweenAlpha>());
 				DamageSkillRangeAlphaList[i].enabled = false;
 			}
 		}
@@ -361,7 +361,7 @@ public class DRPlayerSkillWindow : MonoBehaviour
 				// 召喚の時は特別攻撃の色分けを表示をする
 				if (damage.IsSummon)
 				{
-					if (2 == damage.PositionEffectiveLevels[i])
+					if ((int)DRData.EDamageLevel.Factor == damage.PositionEffectiveLevels[i])
 					{
 						DamageSkillRangeSpriteList[i].color = DRConstant.DamageSkillRangeCriticalColor;
 					}
