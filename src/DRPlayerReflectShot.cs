@@ -255,41 +255,39 @@ public class DRPlayerReflectShot : DRPlayerShotBase
     private void CheckLimitPosX(float x)
     {
         Vector3 pos = MyTransform.localPosition;
-        Vector3 sa = (pos - PrevPos);
+        Vector3 moveDelta = (pos - PrevPos);
         // A frame with almost no movement would give an unstable ratio, so no bounce is applied.
-        if (sa.sqrMagnitude <= 0.00001f)
+        if (moveDelta.sqrMagnitude <= 0.00001f)
         {
             return;
         }
         // Guards the division below; a move with no x component cannot have crossed a side edge.
-        if (sa.x == 0f)
+        if (moveDelta.x == 0f)
         {
             return;
         }
         // The overshoot divided by the frame's x travel, always with matching signs when the shot
-        // moved outward. Example: 1.0 travel with 0.25 past the edge gives time 0.25 and time2
+        // moved outward. Example: 1.0 travel with 0.25 past the edge gives time 0.25 and timeToEdge
         // 0.75, so the shot is pulled back to the edge point.
-        float time = x / sa.x;
-        float time2 = 1 - time;
+        float time = x / moveDelta.x;
+        float timeToEdge = 1 - time;
 
-        Vector3 sb = sa * time2;
+        Vector3 moveToEdge = moveDelta * timeToEdge;
         // The corrected position stays on the plane of the previous frame, so only x and z are
         // rewound.
-        sb.y = 0f;
+        moveToEdge.y = 0f;
 
-        MyTransform.localPosition = PrevPos + sb;
+        MyTransform.localPosition = PrevPos + moveToEdge;
         ReflectPosition = MyTransform.position;
         CalcReflectVec();
         // The leftover distance is spent along the new direction. UpdateMove multiplies by delta
         // time again, so the distance covered is scaled down and not the exact remainder.
-        UpdateMove(sa.magnitude * time);
+        UpdateMove(moveDelta.magnitude * time);
     }
 
     private void UpdateMove(float Speed)
     {
-        // Index 2 is used here as the delta-time group, while the rest of the class casts
-        // Group.PlayerShot.
-        float dt = DRTime.deltaTime[2];
+        float dt = DRTime.deltaTime[(int)DRTime.Group.PlayerShot];
         // PrevPos must be saved before moving; CheckLimitPosX needs it to measure this frame's
         // travel.
         PrevPos = this.MyTransform.localPosition;
