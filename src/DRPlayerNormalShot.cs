@@ -467,9 +467,9 @@ public class DRPlayerNormalShot : DRPlayerShotBase
 		// Skill damage increase applies only to non-normal shots.
 		float					skillDamageIncrease				= IsNormalShot ? 1.0f : Ctrl.ReceivedSkillEffect.SkillDamageIncrease;
 		bool					isDamageAmplifyEnable			= DRBattleUtility.Inst.IsDamageAmplifyEnable( Ctrl, targetShot );
-		int						damage2							= 0;
+		int						analyzeValue							= 0;
 		bool					isNoSE							= false;
-		DRDamageUtility.PlayerShotDamageEnemySpecialShot(	ref damage2,				// AnalyzeValue 攻撃側の攻撃力
+		DRDamageUtility.PlayerShotDamageEnemySpecialShot(	ref analyzeValue,				// AnalyzeValue 攻撃側の攻撃力
 															ref isNoSE,					// IsNoSE
 															damage,						// shotDamage 攻撃側の弾攻撃力
 															breakableShotDamageRatio,	// 弾ブレイクボーナス
@@ -486,7 +486,7 @@ public class DRPlayerNormalShot : DRPlayerShotBase
 
 		DRConstant.AttributeRelativeMeritsType resultAttribute = DRUtility.AttributeCheck(ShotNormalData.Element, targetShot.Element);
 		targetShot.TakeDamage(	this,
-								damage2,
+								analyzeValue,
 								isNoSE,
 								resultAttribute,
 								isCleanHit, // 近接発生系スキル・常時展開スキルダメージ
@@ -565,9 +565,9 @@ public class DRPlayerNormalShot : DRPlayerShotBase
 		bool					isDefenseIgnoring				= ShotNormalData.IsDefenseIgnoring;
 		float					skillDamageIncrease				= IsNormalShot ? 1.0f : Ctrl.ReceivedSkillEffect.SkillDamageIncrease;
 		bool					isDamageAmplifyEnable			= DRBattleUtility.Inst.IsDamageAmplifyEnable( Ctrl, targetShot );
-		int						damage2							= 0;
+		int						analyzeValue							= 0;
 		bool					isNoSE							= false;
-		DRDamageUtility.PlayerShotDamageEnemySpecialShot(		ref	damage2,				// AnalyzeValue 攻撃側の攻撃力
+		DRDamageUtility.PlayerShotDamageEnemySpecialShot(		ref	analyzeValue,				// AnalyzeValue 攻撃側の攻撃力
 																ref	isNoSE,					// IsNoSE
 																damage,						// shotDamage 攻撃側の弾攻撃力
 																breakableShotDamageRatio,	// 弾ブレイクボーナス
@@ -584,7 +584,7 @@ public class DRPlayerNormalShot : DRPlayerShotBase
 
 		DRConstant.AttributeRelativeMeritsType resultAttribute = DRUtility.AttributeCheck( ShotNormalData.Element, targetShot.Element );
 		targetShot.TakeDamage(	this,
-								damage2,
+								analyzeValue,
 								isNoSE,
 								resultAttribute,
 								isCleanHit, // 近接発生系スキル・常時展開スキルダメージ
