@@ -103,13 +103,13 @@ public class DRPutUnitsGrownNetworkCtrl : DRNetworkCtrl
     {
         WebApi.PutEnhance data = json as WebApi.PutEnhance;
 
-        long id = DRData.DRDataManager.Instance.UserManager.Player.ID;
+        long playerId = DRData.DRDataManager.Instance.UserManager.Player.ID;
         DRData.DRDataDictionary<string, string> record = new DRData.DRDataDictionary<string, string>();
 
         record.Add("gold_amount", data.gold_amount.ToString());
         record.Add("unit_amount", data.unit_amount.ToString());
 
-        DRData.DRDataManager.Instance.UserManager.UpdateRecord(DRData.DRDataUserManager.TableName, id, record);
+        DRData.DRDataManager.Instance.UserManager.UpdateRecord(DRData.DRDataUserManager.TableName, playerId, record);
         // Called after gold and unit count are written to the users table, so the cached currency
         // is rebuilt from the new values.
         DRData.DRDataManager.Instance.EconomyManager.ResetCurrencyParameters();
@@ -120,7 +120,7 @@ public class DRPutUnitsGrownNetworkCtrl : DRNetworkCtrl
         unitManager.ReplacePlayerUnit(data.user_units);
         // The unit ID is read from the same CSV row that was just stored. The returned Unit is
         // looked up by this ID, not by UnitID.
-        long id2 = DRUtility.Data.GetIDFromCsv(data.user_units);
+        long grownUnitId = DRUtility.Data.GetIDFromCsv(data.user_units);
 
         equipmentManager.DeleteUserEquipments(data.consumed_user_equipment_ids, true);
         equipmentManager.UpdateUserEquipments(data.removed_user_equipment_ids, DRData.EEquipmentState.OFF);
@@ -135,7 +135,7 @@ public class DRPutUnitsGrownNetworkCtrl : DRNetworkCtrl
         unitManager.ReplaceUserUnitRecords(data.user_unit_records);
 
         Result result = new Result();
-        result.Unit = unitManager.GetPlayerUnitOwned(id2, true);
+        result.Unit = unitManager.GetPlayerUnitOwned(grownUnitId, true);
         result.Status = (DRConstant.EGrownStatus)data.status;
 
         (EventData as DRNetworkEvent<Result>).OnSuccess(result);
