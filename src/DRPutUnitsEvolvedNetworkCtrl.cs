@@ -158,11 +158,11 @@ public class DRPutUnitsEvolvedNetworkCtrl : DRNetworkCtrl
 		string path = "Database/TutorialDatas/4";
 		TextAsset txt = null;
 		string[] split = null;
-		string sqlData = null;
+		string playerName = null;
 		
 		DRDataUserManager dataMgr = DRDataManager.Instance.UserManager;
 		if ( dataMgr != null ) {
-			sqlData = dataMgr.Player.Name;
+			playerName = dataMgr.Player.Name;
 		}
 
 		int secret_type = 0;
@@ -230,27 +230,27 @@ public class DRPutUnitsEvolvedNetworkCtrl : DRNetworkCtrl
 		}
 		
 		//主人公名を入力
-		DRDataDictionary<string,string> dic = new DRDataDictionary<string, string>();
-		dic.Add( "name", sqlData.ToString() );
-		dataMgr.UpdateRecord( "users", DRDataUserManager.PlayerID, dic );
+		DRDataDictionary<string,string> nameRecord = new DRDataDictionary<string, string>();
+		nameRecord.Add( "name", playerName.ToString() );
+		dataMgr.UpdateRecord( "users", DRDataUserManager.PlayerID, nameRecord );
 		
 		// 秘密結社を入力
-		DRDataDictionary<string,string> dic2 = new DRDataDictionary<string, string>();
-		dic2.Add( "secret_type", secret_type.ToString() );
-		dataMgr.UpdateRecord( "users", DRDataUserManager.PlayerID, dic2 );
+		DRDataDictionary<string,string> secretTypeRecord = new DRDataDictionary<string, string>();
+		secretTypeRecord.Add( "secret_type", secret_type.ToString() );
+		dataMgr.UpdateRecord( "users", DRDataUserManager.PlayerID, secretTypeRecord );
 		
 		// 覚醒費用分のゴールドを減算
-		DRDataDictionary<string,string> dic3 = new DRDataDictionary<string, string>();
+		DRDataDictionary<string,string> goldRecord = new DRDataDictionary<string, string>();
 		int evolutionCost = DRDataManager.Instance.ParameterManager.UnitParameters.EvolutionCostDict.DRGetValue( DRTemporaryGameData.EvolutionData.EvolutionUnitData.Rank, true );
 		int gold = DRDataManager.Instance.EconomyManager.Gold - evolutionCost;
-		dic3.Add( "gold_amount", gold.ToString() );
-		DRDataManager.Instance.EconomyManager.UpdateData( "users", DRDataUserManager.PlayerID, dic3 );
+		goldRecord.Add( "gold_amount", gold.ToString() );
+		DRDataManager.Instance.EconomyManager.UpdateData( "users", DRDataUserManager.PlayerID, goldRecord );
 		
 		// ユニット所持数を更新
-		DRDataDictionary<string,string> dic4 = new DRDataDictionary<string, string>();
+		DRDataDictionary<string,string> unitAmountRecord = new DRDataDictionary<string, string>();
 		int unit_num = DRDataManager.Instance.UnitManager.PlayerUnitOwnedDict.Count - 2;
-		dic4.Add( "unit_amount", unit_num.ToString() );
-		DRDataManager.Instance.UserManager.UpdateRecord( "users", DRDataUserManager.PlayerID, dic4 );
+		unitAmountRecord.Add( "unit_amount", unit_num.ToString() );
+		DRDataManager.Instance.UserManager.UpdateRecord( "users", DRDataUserManager.PlayerID, unitAmountRecord );
         // 通貨情報をリセット
         DRDataManager.Instance.EconomyManager.ResetCurrencyParameters();
 		
