@@ -505,17 +505,17 @@ public class DRPresentListManager : MonoBehaviour {
 		// shown and given slide-in tweens from x=800.
 		for (int i = 0; i < RefPresentItemDataElementList.Count; i++)
 		{
-			bool active2 = (i <= PresentItemListCount -1);
+			bool isRowShown = (i <= PresentItemListCount -1);
 
 			RefPresentItemDataElementList[i].gameObject.transform.localPosition = new Vector3(0, posY, 0);
-			RefPresentItemDataElementList[i].gameObject.SetActive(active2);
+			RefPresentItemDataElementList[i].gameObject.SetActive(isRowShown);
 
-			if(active2)
+			if(isRowShown)
 			{
 				Transform refTweenParentTransform = RefPresentItemDataElementList[i].RefTweenParentTransform;
-				Vector3 showPosition = new Vector3(800, refTweenParentTransform.localPosition.y, 0);
-				Vector3 hidePosition = new Vector3(0, refTweenParentTransform.localPosition.y, 0);
-				RefSlideFadeUIData.AddMoveUI(RefPresentItemDataElementList[i].RefTweenParentTransform.gameObject, false, showPosition, hidePosition, RefPresentItemDataElementList[i].gameObject, "OnFinishSlideInMove", RefPresentItemDataElementList[i].transform);
+				Vector3 fromPosition = new Vector3(800, refTweenParentTransform.localPosition.y, 0);
+				Vector3 toPosition = new Vector3(0, refTweenParentTransform.localPosition.y, 0);
+				RefSlideFadeUIData.AddMoveUI(RefPresentItemDataElementList[i].RefTweenParentTransform.gameObject, false, fromPosition, toPosition, RefPresentItemDataElementList[i].gameObject, "OnFinishSlideInMove", RefPresentItemDataElementList[i].transform);
 			}
 			posY -= RefScrollListData.WrapContent.itemSize;
 		}
