@@ -821,15 +821,15 @@ public class DRQuestDataWindow : DRQuestDataWindowBase
         }
         if (treasureIcon == null) return;
 
-        DRDataTreasure inTreasure0 =
+        DRDataTreasure firstTreasure =
             (null != QuestData.TreasureList && QuestData.TreasureList.Count > 0) ?
             QuestData.TreasureList[0] : null;
-        if (inTreasure0 != null)
+        if (firstTreasure != null)
         {
             // All background slots take the element of the first treasure.
             foreach (var icon in treasureIcon.Icon_BG)
             {
-                icon.spriteName = DRCommonUIUtility.GetTreasureElementSpriteName(inTreasure0.Element);
+                icon.spriteName = DRCommonUIUtility.GetTreasureElementSpriteName(firstTreasure.Element);
             }
         }
 
