@@ -52,12 +52,12 @@ public abstract class DRPlayerShotBase : DRShotBase
             // If the pool has no model, the scale step is skipped as well.
             if (0 < BaseUnitId)
             {
-                var temp = DRObjectRecycleManager.Inst.GetUnitModel(BaseUnitId);
-                if (temp == null)
+                var unitModel = DRObjectRecycleManager.Inst.GetUnitModel(BaseUnitId);
+                if (unitModel == null)
                 {
                     return;
                 }
-                Avatar = DRUtility.Instantiate(temp, transform.parent.transform);
+                Avatar = DRUtility.Instantiate(unitModel, transform.parent.transform);
                 Avatar.transform.localEulerAngles = Ctrl.MyTransform.localEulerAngles;
             }
             else
@@ -68,9 +68,9 @@ public abstract class DRPlayerShotBase : DRShotBase
         }
     }
 
-    public void SetOptionObj(DRShotOptionCtrl.ShotOptionObject obj)
+    public void SetOptionObj(DRShotOptionCtrl.ShotOptionObject optionObject)
     {
-        OptionObject = obj;
+        OptionObject = optionObject;
     }
 
     /// <summary>
@@ -264,7 +264,7 @@ public abstract class DRPlayerShotBase : DRShotBase
     {
         Vector3 hitPos = Vector3.zero;
 
-        bool ret = CalcHitPosition(
+        bool isHit = CalcHitPosition(
                         ShotRadius,
                         targetRadius,
                         shotLastPos,
@@ -273,7 +273,7 @@ public abstract class DRPlayerShotBase : DRShotBase
                         targetNowPos,
                         out hitPos);
 
-        if (ret == true)
+        if (isHit == true)
         {
             _myTransform.localPosition = hitPos;
         }
@@ -283,11 +283,11 @@ public abstract class DRPlayerShotBase : DRShotBase
     {
         // The blast is moved sideways toward the shot, by at most the target's radius. Example: a
         // 3 gap with radius 1 puts it 1 to that side.
-        float sa = playerShotLocalPosition.x + playerShotCollisionOffset.x - targetCollisionPosition.x;
+        float gapX = playerShotLocalPosition.x + playerShotCollisionOffset.x - targetCollisionPosition.x;
         // An exact zero gap counts as the negative side, but a zero distance gives no offset
         // anyway.
-        float sign = (sa > 0f) ? 1.0f : -1.0f;
-        float effectDistance = (sa < 0f) ? -sa : sa;
+        float sign = (gapX > 0f) ? 1.0f : -1.0f;
+        float effectDistance = (gapX < 0f) ? -gapX : gapX;
         if (targetCollisionRadius < effectDistance)
         {
             effectDistance = targetCollisionRadius;
@@ -384,19 +384,19 @@ public abstract class DRPlayerShotBase : DRShotBase
         float XdotV = moveA.x * velo.x + moveA.y * velo.y;
         float XSq = moveA.x * moveA.x + moveA.y * moveA.y;
 
-        float pa = radiusA + radiusB;
+        float radiusSum = radiusA + radiusB;
         // The discriminant of |moveA + t·velo| = rA + rB. A negative value means the circles never
         // touch on this path.
-        float ll = XdotV * XdotV - VSq * (XSq - (pa * pa));
+        float discriminant = XdotV * XdotV - VSq * (XSq - (radiusSum * radiusSum));
 
-        if (ll < 0)
+        if (discriminant < 0)
         {
             return false;
         }
 
         // The smaller root is taken as the moment of first contact. It can lie outside 0..1 and is
         // not clamped, so hitPos can fall outside the frame's travel.
-        float time = (-XdotV - (float)Math.Sqrt(ll)) / VSq;
+        float time = (-XdotV - (float)Math.Sqrt(discriminant)) / VSq;
 
         hitPos = lastPosA +
                             time * (nowPosA - lastPosA);
