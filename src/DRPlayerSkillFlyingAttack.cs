@@ -339,10 +339,10 @@ public class DRPlayerSkillFlyingAttack : DRPlayerSkillShotChange
 
 			float ratio = clampedTime / timeForMovingForward;
 
-			float fxx = 180.0f * ratio * (Mathf.PI / 180);
+			float angle = 180.0f * ratio * (Mathf.PI / 180);
 
 			// -x - xの距離
-			float distance = Mathf.Abs(Mathf.Sin(fxx));
+			float distance = Mathf.Abs(Mathf.Sin(angle));
 
 			// 最大値
 			CurMaxX = distance * 5.0f;
