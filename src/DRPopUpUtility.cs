@@ -276,8 +276,8 @@ public static class DRPopUpUtility {
         }
 
         // True when any object tagged WebView exists in the scene.
-        GameObject[] goL = GameObject.FindGameObjectsWithTag("WebView");
-        return goL.Length > 0;
+        GameObject[] webViewObjects = GameObject.FindGameObjectsWithTag("WebView");
+        return webViewObjects.Length > 0;
     }
 
     #endregion
