@@ -212,7 +212,7 @@ public abstract class DRQuestDataListManagerBase
 
 	private void CreateQuestGroupDataList( List<DRDataQuestGroup> questGroupList )
 	{
-		Transform t;
+		Transform rowTransform;
 		PathologicalGames.SpawnPool pool = PathologicalGames.PoolManager.Pools[PoolName];
 		int index = 0;
 		float calcGridHeight = ListStartHeight;
@@ -231,16 +231,16 @@ public abstract class DRQuestDataListManagerBase
 			// and so on.
 			Vector3 position = new Vector3( -800.0f, calcGridHeight - ListHeight * index, 0 );
 			//メッセージウィンドウを複製
-			t = pool.Spawn( questObj.transform );
-			t.localPosition = position;
+			rowTransform = pool.Spawn( questObj.transform );
+			rowTransform.localPosition = position;
 			//メッセージウィンドウにクエストグループデータを適用
-			DRQuestGroupDataWindow groupDataWindow = t.gameObject.GetComponent<DRQuestGroupDataWindow>();
+			DRQuestGroupDataWindow groupDataWindow = rowTransform.gameObject.GetComponent<DRQuestGroupDataWindow>();
 			groupDataWindow.SetQuestListParam( this );
 			groupDataWindow.SetQuestGroupData( questGroupList[i] );
 			//リストに追加
-			QuestDataList.Add( t.gameObject );
+			QuestDataList.Add( rowTransform.gameObject );
 			float calcPos = groupDataWindow.CalculateSpecialMovePosition();
-			RefSlideFadeUIData.AddMoveUI( t.gameObject, false, t.localPosition, new Vector3( calcPos, calcGridHeight - ListHeight * index, 0 ), t );
+			RefSlideFadeUIData.AddMoveUI( rowTransform.gameObject, false, rowTransform.localPosition, new Vector3( calcPos, calcGridHeight - ListHeight * index, 0 ), rowTransform );
 			index++;
 		}
 	}
@@ -276,7 +276,7 @@ public abstract class DRQuestDataListManagerBase
 	
 	private void CreateQuestDataList( List<DRDataQuest> questList )
 	{
-		Transform t;
+		Transform rowTransform;
 		PathologicalGames.SpawnPool pool = PathologicalGames.PoolManager.Pools[PoolName];
 		int index = 0;
 		float calcGridHeight = ListStartHeight;
@@ -296,16 +296,16 @@ public abstract class DRQuestDataListManagerBase
 			
 			Vector3 position = new Vector3( -800.0f, calcGridHeight - listHeight * index, 0 );
 			//メッセージウィンドウを複製
-			t = pool.Spawn( RefQuestDataObj.transform );
-			t.localPosition = position;
+			rowTransform = pool.Spawn( RefQuestDataObj.transform );
+			rowTransform.localPosition = position;
 			//メッセージウィンドウにクエストデータを適用
-			DRQuestDataWindow questDataWindow = t.gameObject.GetComponent<DRQuestDataWindow>();
+			DRQuestDataWindow questDataWindow = rowTransform.gameObject.GetComponent<DRQuestDataWindow>();
 			questDataWindow.SetQuestListParam( this );
 			questDataWindow.SetQuestData( questList[i] );
 			//リストに追加
-			QuestDataList.Add( t.gameObject );
+			QuestDataList.Add( rowTransform.gameObject );
 			float calcPos = questDataWindow.CalculateSpecialMovePosition();
-			RefSlideFadeUIData.AddMoveUI( t.gameObject, false, t.localPosition, new Vector3( calcPos, calcGridHeight - listHeight * index, 0 ), t );
+			RefSlideFadeUIData.AddMoveUI( rowTransform.gameObject, false, rowTransform.localPosition, new Vector3( calcPos, calcGridHeight - listHeight * index, 0 ), rowTransform );
 			index++;
 			
 			if( questList[i].QuestGroup.IsUnitLimitQuest )
@@ -351,7 +351,7 @@ public abstract class DRQuestDataListManagerBase
 	{
 		if( questList == null ) { return; }
 
-		Transform t;
+		Transform rowTransform;
 		PathologicalGames.SpawnPool pool = PathologicalGames.PoolManager.Pools[PoolName];
 		int index = 0;
 		float calcGridHeight = ListStartHeight;
@@ -359,16 +359,16 @@ public abstract class DRQuestDataListManagerBase
 		{
 			Vector3 position = new Vector3( -800.0f, calcGridHeight - ListHeight * index, 0 );
 			//メッセージウィンドウを複製
-			t = pool.Spawn( RefQuestDataObj.transform );
-			t.localPosition = position;
+			rowTransform = pool.Spawn( RefQuestDataObj.transform );
+			rowTransform.localPosition = position;
 			//メッセージウィンドウにクエストカテゴリーデータを適用
-			DRQuestCategoryDataWindow categoryDataWindow = t.gameObject.GetComponent<DRQuestCategoryDataWindow>();
+			DRQuestCategoryDataWindow categoryDataWindow = rowTransform.gameObject.GetComponent<DRQuestCategoryDataWindow>();
 			categoryDataWindow.SetQuestListParam( this );
 			categoryDataWindow.SetQuestCategoryData( questList[i] );
 			//リストに追加
-			QuestDataList.Add( t.gameObject );
+			QuestDataList.Add( rowTransform.gameObject );
 			float calcPos = categoryDataWindow.CalculateSpecialMovePosition();
-			RefSlideFadeUIData.AddMoveUI( t.gameObject, false, t.localPosition, new Vector3( calcPos, calcGridHeight - ListHeight * index, 0 ), t );
+			RefSlideFadeUIData.AddMoveUI( rowTransform.gameObject, false, rowTransform.localPosition, new Vector3( calcPos, calcGridHeight - ListHeight * index, 0 ), rowTransform );
 			index++;
 		}
 	}
