@@ -66,11 +66,11 @@ public class DRQuestStartDemoPhaseCtrl : DRPhaseCtrlBase {
 
 		StartCoroutine( InitializeSettingWait() );
 
-		DRStandbyPhaseCtrl tmp = DRPhaseManager.Inst.GetComponent<DRStandbyPhaseCtrl>();
-		if (tmp != null) {
+		DRStandbyPhaseCtrl standbyPhaseCtrl = DRPhaseManager.Inst.GetComponent<DRStandbyPhaseCtrl>();
+		if (standbyPhaseCtrl != null) {
 			// The enemy introduction is created here because InitializeSettingWait waits on its
 			// IsLoaded flag.
-			tmp.InitEnemyIntroduction ();
+			standbyPhaseCtrl.InitEnemyIntroduction ();
 		}
 	}
 
