@@ -531,12 +531,12 @@ public class DRPlayerSkillStart : DRPlayerSkillBase {
             }
             for (int j = 0; j < counterList.Count; ++j)
             {
-                var tmp = new DREnemyManager.SkillCounterEnemyData();
-                tmp.ctrl = counters[i];
-                tmp.counterData = counterList[j];
-                tmp.targetUser = SkillUser;
-                tmp.targetUserActionData = SkillData;
-                DREnemyManager.Inst.InvocationCounterSkillMemberQueue.Add(tmp);
+                var counterEnemyData = new DREnemyManager.SkillCounterEnemyData();
+                counterEnemyData.ctrl = counters[i];
+                counterEnemyData.counterData = counterList[j];
+                counterEnemyData.targetUser = SkillUser;
+                counterEnemyData.targetUserActionData = SkillData;
+                DREnemyManager.Inst.InvocationCounterSkillMemberQueue.Add(counterEnemyData);
             }
         }
         // Decides in state 4 whether control passes to the enemy counters.
