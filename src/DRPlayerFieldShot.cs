@@ -148,18 +148,17 @@ public class DRPlayerFieldShot : DRPlayerShotBase
 	/// <returns></returns>
 	private float GetShotAbsorption(DRConstant.Size Size)
 	{
-		float Value = 0.0f;
-		DRConstant.Size SizeData = Size;
+		float absorption = 0.0f;
 		
-		switch (SizeData) {
-		case DRConstant.Size.S: Value = ShotData.AbsorptionSmall; break;
-		case DRConstant.Size.M: Value = ShotData.AbsorptionMedium; break;
-		case DRConstant.Size.L: Value = ShotData.AbsorptionLarge; break;
+		switch (Size) {
+		case DRConstant.Size.S: absorption = ShotData.AbsorptionSmall; break;
+		case DRConstant.Size.M: absorption = ShotData.AbsorptionMedium; break;
+		case DRConstant.Size.L: absorption = ShotData.AbsorptionLarge; break;
 		// LL shares the Large absorption value. Any size not listed returns 0, which cancels the
 		// size-based recovery.
-		case DRConstant.Size.LL:	Value = ShotData.AbsorptionLarge; break;
+		case DRConstant.Size.LL:	absorption = ShotData.AbsorptionLarge; break;
 		}
-		return Value;
+		return absorption;
 	}
 	
 	#region Collision
@@ -381,13 +380,13 @@ public class DRPlayerFieldShot : DRPlayerShotBase
 		if (DRPlayerManager.Inst.PlayerHP <= 0) {
 			return;
 		}
-		float Value = 0.0f;
+		float baseRecovery = 0.0f;
 		
 		// 回?値の算出
 		DRData.DRDataPlayerUnitInstance data = Ctrl.UnitData;
 		// Recovery = Recovery × (1 + correction ratio) × party recover buff + flat recover buff.
 		// It is then scaled by the absorption rate for the shot size.
-		Value += (data.Recovery * (1.0f + Ctrl.SupportSkillCtrl.UnitCorrectionSumRatio) * 
+		baseRecovery += (data.Recovery * (1.0f + Ctrl.SupportSkillCtrl.UnitCorrectionSumRatio) * 
 			Ctrl.ReceivedSkillEffect.BuffPartyRecover + Ctrl.ReceivedSkillEffect.BuffRecover);
 		
 		DRConstant.Size Size = DRConstant.Size.S;
@@ -398,22 +397,22 @@ public class DRPlayerFieldShot : DRPlayerShotBase
 		 	Size = DRUtility.ConvShotSize(HitShot.GetShotSize());
 		}
 		
-		float Value2 = Value * GetShotAbsorption(Size);
+		float recoveryAmount = baseRecovery * GetShotAbsorption(Size);
 		// The first absorption adds the full fixed value. Absorption n (n ≥ 1) adds FallRate / n
 		// of it, so for example the third hit adds FallRate / 2 × fixed.
 		if (RecoverCount == 0) {
 			// 無条件固定加算
-			Value2 += ShotData.RecoverFixedValue;
+			recoveryAmount += ShotData.RecoverFixedValue;
 		} else {
 			// 減衰訂?固定加算
 			if (ShotData.RecoverFixedValue != 0.0F) {
-				Value2 += (ShotData.RecoverFallRate / RecoverCount) * ShotData.RecoverFixedValue;
+				recoveryAmount += (ShotData.RecoverFallRate / RecoverCount) * ShotData.RecoverFixedValue;
 			}
 		}
 		RecoverCount++;
 		
 		// フィールド効?でダ?ージを食ら?と死滅するかもしれない
-		if (DRPlayerManager.Inst.TakeDamage(null, (int)Value2 * (- 1), true, 
+		if (DRPlayerManager.Inst.TakeDamage(null, (int)recoveryAmount * (- 1), true, 
 			DRConstant.AnimType.SkillInfluenceDamage, true, DRConstant.DamageSoundType.None)) {
 			// REQUEST: record reason of death by field shot.
 			DRTemporaryGameData.DRActionLogData.SetReasonOfDeath(DRPhaseManager.Inst.NowWaveData.ID, 
@@ -442,10 +441,10 @@ public class DRPlayerFieldShot : DRPlayerShotBase
 		
 		// SP gain is the absorption rate plus the fixed value, capped at SkillCountMax. The
 		// player's recovery stat is not used here.
-		float Value = GetShotAbsorption(Size) + ShotData.RecoverFixedValue;
+		float spGain = GetShotAbsorption(Size) + ShotData.RecoverFixedValue;
 		float SkillCount = Ctrl.PlayerSkillGuage.SkillCountMax;
 		
-		Ctrl.NowSPValue += Value;
+		Ctrl.NowSPValue += spGain;
 		if (Ctrl.NowSPValue > SkillCount) {
 			Ctrl.NowSPValue = SkillCount;
 		}
