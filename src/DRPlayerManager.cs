@@ -1084,8 +1084,7 @@ public class DRPlayerManager : DRCharacterManager
 
     public void OnChangeSkillGaugeOption(DRPlayerSkillGuage.GaugeType type)
     {
-        var players = RefPlayerCtrls;
-        foreach (var e in players) {
+        foreach (var e in RefPlayerCtrls) {
             var guage = e.PlayerSkillGuage;
             if (guage != null)
             {
