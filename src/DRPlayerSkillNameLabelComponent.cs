@@ -53,7 +53,7 @@ public class DRPlayerSkillNameLabelComponent : MonoBehaviour
     // 通常の動作
     private void UpdateUsual()
     {
-        float timeDelta = DRTime.deltaTime[0];
+        float timeDelta = DRTime.deltaTime[(int)DRTime.Group.PlayerUnit];
 
         // A zero delta from the player time group counts as paused: the tweens are stopped and the
         // lifetime does not count down.
