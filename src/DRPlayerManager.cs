@@ -1400,7 +1400,7 @@ public class DRPlayerManager : DRCharacterManager
         // The totals are rebuilt from zero on every attempt. A retry never adds the same unit
         // twice.
         while (true) {
-            bool isNUllData = true;
+            bool isNullData = true;
             PlayerHP = 0;
             PlayerHPMax = 0;
             foreach (DRPlayerCtrl ctrl in RefPlayerCtrls) {
@@ -1409,7 +1409,7 @@ public class DRPlayerManager : DRCharacterManager
                     // summed on this attempt.
                     break;
                 }
-                isNUllData = false;
+                isNullData = false;
                 SetLeaderSkillSingleEffect(ctrl);
                 SetEquipmentSkillSingleEffect(ctrl);
                 SetSkillSingleEffect(ctrl);
@@ -1427,7 +1427,7 @@ public class DRPlayerManager : DRCharacterManager
             }
             // The loop only retries when the first controller had no data. Once any unit is
             // summed, the loop exits.
-            if (isNUllData) {
+            if (isNullData) {
                 yield return 0;
             } else {
                 break;
