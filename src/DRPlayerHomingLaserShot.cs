@@ -260,7 +260,7 @@ public class DRPlayerHomingLaserShot : DRPlayerShotBase
 		}
 
 		// 加速処理
-		AccelSpeed += 5f * deltaTime;
+		AccelSpeed += AccelerationSpeed * deltaTime;
 		
 		this.UpdatePrevTargetLocalPosition();
 		
