@@ -11,16 +11,16 @@ public static class DRPoolSystemUtility
 	/// </summary>
 	public static Transform SpawnObject(string poolName, Transform prefab, Transform parent)
 	{
-		Transform obj = PoolManager.Pools[poolName].Spawn(prefab);
-		obj.parent = parent;
-		return obj;
+		Transform spawned = PoolManager.Pools[poolName].Spawn(prefab);
+		spawned.parent = parent;
+		return spawned;
 	}
 
 	/// <summary>
 	/// プールに戻す
 	/// </summary>
-	public static void DespawnObject(string poolName, GameObject obj)
+	public static void DespawnObject(string poolName, GameObject spawned)
 	{
-		PoolManager.Pools[poolName].Despawn(obj.transform);
+		PoolManager.Pools[poolName].Despawn(spawned.transform);
 	}
 }
