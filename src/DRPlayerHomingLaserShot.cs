@@ -376,13 +376,13 @@ public class DRPlayerHomingLaserShot : DRPlayerShotBase
 									this.Ctrl.ReceivedSkillEffect.SkillDamageIncrease;
 
 		// ダメージアンプ発動するかどうか代入
-		bool isDamageAmpUpperLimit = DRBattleUtility.Inst.IsDamageAmplifyEnable(Ctrl, enemy);
+		bool isDamageAmplifyEnable = DRBattleUtility.Inst.IsDamageAmplifyEnable(Ctrl, enemy);
 		
 		// 単体ダメージ計算
 		int resultDamage = 0;
-		bool isGrind = false;
+		bool isMinimumDamage = false;
 		DRDamageUtility.PlayerShotDamage(ref resultDamage,
-										   ref isGrind,
+										   ref isMinimumDamage,
 										   damageCoefficient,
 										   this.GunData.Shot.Element,
 										   this.GunData.Shot.DamageResistanceKind,
@@ -392,16 +392,16 @@ public class DRPlayerHomingLaserShot : DRPlayerShotBase
 								           this.GunData.Shot.MinimumDamage,
 								           skillDamagePerCent,
 								           isCleanHit,
-								           isDamageAmpUpperLimit,
+								           isDamageAmplifyEnable,
 								           reflectionFixCoefficient);
 		// ダメージを入力
 		enemy.TakeDamage(this,
 						resultDamage,
-						isGrind,
+						isMinimumDamage,
 						0.1f, 
 						relativeMeritsType, 
 						isCleanHit, 
-						isDamageAmpUpperLimit,
+						isDamageAmplifyEnable,
 						DRPlayerShotBase.GetDeathAnimation(enemy.EnemyUnitData.Size) );
 
 		// Only normal shots slow the enemy's skill timer.
@@ -475,7 +475,7 @@ public class DRPlayerHomingLaserShot : DRPlayerShotBase
 		float skillDamagePerCent = this.IsNormalShot == true ?
 									1f :
 									this.Ctrl.ReceivedSkillEffect.SkillDamageIncrease;
-		bool isDamageAmpUpperLimit = DRBattleUtility.Inst.IsDamageAmplifyEnable(Ctrl, barrier);
+		bool isDamageAmplifyEnable = DRBattleUtility.Inst.IsDamageAmplifyEnable(Ctrl, barrier);
 		
 		// 防壁は全て同じ耐性
 		int resultDamage = DRDamageUtility.PlayerShotDamageEnemyBarrier(damageCoefficient,
@@ -486,11 +486,11 @@ public class DRPlayerHomingLaserShot : DRPlayerShotBase
 																   	 	barrier,
 															   	 		skillDamagePerCent,
 																   	 	isCleanHit,
-																     	isDamageAmpUpperLimit,
+																     	isDamageAmplifyEnable,
 																    	reflectionFixCoefficient);
 
 		// ダメージを入力
-		barrier.TakeDamage(this, this.GunData.Shot, resultDamage, isCleanHit, isDamageAmpUpperLimit, false);
+		barrier.TakeDamage(this, this.GunData.Shot, resultDamage, isCleanHit, isDamageAmplifyEnable, false);
 	}
 
 	
@@ -551,30 +551,30 @@ public class DRPlayerHomingLaserShot : DRPlayerShotBase
 		float breakableDamageRatio = this.GunData.Shot.BreakableShotDamageRatio;
 		DRData.EElement shotElement = this.GunData.Shot.Element;
 		int damageResistanceKind = this.GunData.Shot.DamageResistanceKind;
-		// Always false here, so this shot never counts as anti-ice.
-		bool isAntiIce = false;
+		// Always false here, so this shot never ignores defense.
+		bool isDefenseIgnoring = false;
 		
 		float skillDamagePerCent = this.IsNormalShot == true ?
 									1f :
 									this.Ctrl.ReceivedSkillEffect.SkillDamageIncrease;
-		bool isDamageAmpUpperLimit = DRBattleUtility.Inst.IsDamageAmplifyEnable(Ctrl, SPShot);
+		bool isDamageAmplifyEnable = DRBattleUtility.Inst.IsDamageAmplifyEnable(Ctrl, SPShot);
 		
 		// 単体ダメージ計算
 		int resultDamage = 0;
-		bool isGrind = false;
+		bool isMinimumDamage = false;
 		DRDamageUtility.PlayerShotDamageEnemySpecialShot(ref resultDamage,
-										   				   ref isGrind,
+										   				   ref isMinimumDamage,
 										   				   damageCoefficient,
 										   				   breakableDamageRatio,
 										   				   shotElement,
 										   				   damageResistanceKind,
-										   				   isAntiIce,
+										   				   isDefenseIgnoring,
 												           this.Ctrl,
 												           SPShot,
 												           this.GunData.Shot.MinimumDamage,
 												           skillDamagePerCent,
 												           isCleanHit,
-												           isDamageAmpUpperLimit,
+												           isDamageAmplifyEnable,
 												           reflectionFixCoefficient);
 
 		//属性相性判定
@@ -582,10 +582,10 @@ public class DRPlayerHomingLaserShot : DRPlayerShotBase
 		
 		SPShot.TakeDamage(this,
 						  resultDamage,
-						  isGrind,
+						  isMinimumDamage,
 						  relativeMeritsType,
 				          isCleanHit,
-				          isDamageAmpUpperLimit,
+				          isDamageAmplifyEnable,
 				          isEnableBreakability);
 	}
 
