@@ -120,10 +120,10 @@ public class DRPlayerReflectShot : DRPlayerShotBase
         var advantageAttribute = DRUtility.AttributeCheck(ShotData.Element, enemy.Element);
         bool isDamageAmplify = DRBattleUtility.Inst.IsDamageAmplifyEnable(Ctrl, enemy);
         var damage = 0;
-        var isCritical = false;
+        var isMinimumDamage = false;
         DRDamageUtility.PlayerShotDamage(
             ref damage,
-            ref isCritical,
+            ref isMinimumDamage,
             ShotData.Damage,
             ShotData.Element,
             ShotData.DamageResistanceKind,
@@ -139,9 +139,9 @@ public class DRPlayerReflectShot : DRPlayerShotBase
         enemy.TakeDamage(
             this,
             damage,
-            isCritical,
+            isMinimumDamage,
             0.1f,
-            (DRConstant.AttributeRelativeMeritsType)advantageAttribute,
+            advantageAttribute,
             isCleanHit,
             isDamageAmplify,
             GetDeathAnimation(enemy.EnemyUnitData.Size),
@@ -177,20 +177,20 @@ public class DRPlayerReflectShot : DRPlayerShotBase
         var damageMinimumEnemySpecialShot = ShotData.MinimumDamage;
         var elementType = ShotData.Element;
         var damageResistanceKind = ShotData.DamageResistanceKind;
-        var isCounter = false;
+        var isDefenseIgnoring = false;
         var skillDamageRate = IsNormalShot ? 1f : Ctrl.ReceivedSkillEffect.SkillDamageIncrease;
         var isDamageAmplifyEnemySpecialShot = DRBattleUtility.Inst.IsDamageAmplifyEnable(Ctrl, specialShot);
         var damageEnemySpecialShotOut = 0;
-        var isCriticalEnemySpecialShotOut = false;
+        var isMinimumDamageEnemySpecialShotOut = false;
 
         DRDamageUtility.PlayerShotDamageEnemySpecialShot(
             ref damageEnemySpecialShotOut,
-            ref isCriticalEnemySpecialShotOut,
+            ref isMinimumDamageEnemySpecialShotOut,
             damageEnemySpecialShot,
             breakableShotDamageRatio,
             elementType,
             damageResistanceKind,
-            isCounter,
+            isDefenseIgnoring,
             Ctrl,
             specialShot,
             damageMinimumEnemySpecialShot,
@@ -201,7 +201,7 @@ public class DRPlayerReflectShot : DRPlayerShotBase
             );
 
         var attributeRelativeMeritsType = DRUtility.AttributeCheck(elementType, specialShot.Element);
-        specialShot.TakeDamage(this, damageEnemySpecialShotOut, isCriticalEnemySpecialShotOut, (DRConstant.AttributeRelativeMeritsType)attributeRelativeMeritsType, isCleanHit, isDamageAmplifyEnemySpecialShot, isUseBreakableShotDamageRatio);
+        specialShot.TakeDamage(this, damageEnemySpecialShotOut, isMinimumDamageEnemySpecialShotOut, attributeRelativeMeritsType, isCleanHit, isDamageAmplifyEnemySpecialShot, isUseBreakableShotDamageRatio);
 
         CreateDamageElementHitBlastEffectOnHitPosition(ShotData.DamageResistanceKind, ShotData.Element, ShotData.HitDamageEffectType, 
             enemyShot.UseGunData.Shot.ResistanceValues, enemyShot.MyTransform.position + enemyShot.CollisionOffset,
