@@ -161,25 +161,25 @@ public class DRPlayerSlashShot : DRPlayerShotBase
 
         // A normal shot uses a multiplier of 1. A skill shot uses the owner's skill damage
         // increase, which requires Ctrl to be non-null.
-        float lemdaValue = IsNormalShot ? 1f : Ctrl.ReceivedSkillEffect.SkillDamageIncrease;
-        bool isReduceDamageAtRankDown = DRBattleUtility.Inst.IsDamageAmplifyEnable(Ctrl, enemy);
+        float skillDamageRate = IsNormalShot ? 1f : Ctrl.ReceivedSkillEffect.SkillDamageIncrease;
+        bool isDamageAmplifyEnable = DRBattleUtility.Inst.IsDamageAmplifyEnable(Ctrl, enemy);
 
         int damage = 0;
-        bool isCritical = false;
+        bool isMinimumDamage = false;
 
         DRDamageUtility.PlayerShotDamage(
-            ref damage, ref  isCritical,
+            ref damage, ref  isMinimumDamage,
             ShotData.Damage, ShotData.Element, ShotData.DamageResistanceKind, ShotData.IsDefenseIgnoring,
-            Ctrl, enemy, ShotData.MinimumDamage, lemdaValue, isCleanHit, isReduceDamageAtRankDown, 0f);
+            Ctrl, enemy, ShotData.MinimumDamage, skillDamageRate, isCleanHit, isDamageAmplifyEnable, 0f);
 
         enemy.TakeDamage(
                 this,
                 damage,
-                isCritical,
+                isMinimumDamage,
                 comboGauge: 0.1f,
                 advantage: relativeMerits,
                 isCleanHit: isCleanHit,
-                isReduceDamageAtRankDown,
+                isDamageAmplifyEnable,
                 dieAnimType: GetDeathAnimation(enemy.EnemyUnitData.Size),
                 isSpecialAction: true
             );
@@ -267,16 +267,16 @@ public class DRPlayerSlashShot : DRPlayerShotBase
             int damageResistanceKindForGun = ShotData.DamageResistanceKind;
             bool isDefenseIgnoringForGun = ShotData.IsDefenseIgnoring;
 
-            float lemdaValue = IsNormalShot ? 1f : Ctrl.ReceivedSkillEffect.SkillDamageIncrease;
-            bool isReduceDamageAtRankDown = DRBattleUtility.Inst.IsDamageAmplifyEnable(Ctrl, hitTarget);
+            float skillDamageRate = IsNormalShot ? 1f : Ctrl.ReceivedSkillEffect.SkillDamageIncrease;
+            bool isDamageAmplifyEnable = DRBattleUtility.Inst.IsDamageAmplifyEnable(Ctrl, hitTarget);
 
             int damage = 0;
-            bool isCritical = false;
+            bool isMinimumDamage = false;
 
             DRDamageUtility.PlayerShotDamageEnemySpecialShot(
-                ref damage, ref isCritical,
+                ref damage, ref isMinimumDamage,
                 damageForGun, damageAuxiliaryValueForGun, elementForGun, damageResistanceKindForGun, isDefenseIgnoringForGun,
-                Ctrl, hitTarget, minimumDamageForGun, lemdaValue, isCleanHit, isReduceDamageAtRankDown, 0f);
+                Ctrl, hitTarget, minimumDamageForGun, skillDamageRate, isCleanHit, isDamageAmplifyEnable, 0f);
 
             DRConstant.AttributeRelativeMeritsType relativeMerits = DRUtility.AttributeCheck(ShotData.Element, hitTarget.Element);
 
@@ -284,10 +284,10 @@ public class DRPlayerSlashShot : DRPlayerShotBase
             hitTarget.TakeDamage(
                     this,
                     damage,
-                    isCritical,
+                    isMinimumDamage,
                     relativeMerits,
                     isCleanHit,
-                    isReduceDamageAtRankDown,
+                    isDamageAmplifyEnable,
                     isDamageAuxiliaryForGun,
                     false,
                     false,
@@ -316,20 +316,20 @@ public class DRPlayerSlashShot : DRPlayerShotBase
             return;
         }
 
-        float lemdaValue = IsNormalShot ? 1f : Ctrl.ReceivedSkillEffect.SkillDamageIncrease;
-        bool isReduceDamageAtRankDown = DRBattleUtility.Inst.IsDamageAmplifyEnable(Ctrl, barrier);
+        float skillDamageRate = IsNormalShot ? 1f : Ctrl.ReceivedSkillEffect.SkillDamageIncrease;
+        bool isDamageAmplifyEnable = DRBattleUtility.Inst.IsDamageAmplifyEnable(Ctrl, barrier);
         // Barrier damage uses the barrier ratio and has no element or critical step, so there is
         // no relative-merits value here.
         int damage = DRDamageUtility.PlayerShotDamageEnemyBarrier(
             ShotData.Damage, ShotData.BarrierDamageRatio, ShotData.IsDefenseIgnoring, Ctrl, ShotData.MinimumDamage, barrier,
-            lemdaValue, isCleanHit, isReduceDamageAtRankDown);
+            skillDamageRate, isCleanHit, isDamageAmplifyEnable);
 
         barrier.TakeDamage(
             this,
             ShotData,
             damage,
             isCleanHit,
-            isReduceDamageAtRankDown,
+            isDamageAmplifyEnable,
             isDamageSkill: false);
 
         Hit(barrier);
