@@ -407,16 +407,16 @@ public class DRPlayerLaserShot : DRPlayerShotBase
 
 		// ダメージ計算.
 		int realDamage = 0;
-		bool isCri = false;
+		bool isMinimumDamage = false;
 
 		// Enemy shots are damaged right away, not queued, because this is outside the
 		// DelayHitInfoList path.
-		DRDamageUtility.PlayerShotDamageEnemySpecialShot(ref realDamage, ref isCri,	damage, breakRatio, shotElement,
+		DRDamageUtility.PlayerShotDamageEnemySpecialShot(ref realDamage, ref isMinimumDamage,	damage, breakRatio, shotElement,
 		                                                 shotResistanceKind, isDefenseIgnoring, Ctrl, special, minDamage, increaseRate,
 		                                                 isCleanHit, isDamageAmplifyEnable, 0);
 
 		DRConstant.AttributeRelativeMeritsType relative = DRUtility.AttributeCheck(ShotLaserData.Element, special.Element);
-		special.TakeDamage(this, realDamage, isCri, relative, isCleanHit, isDamageAmplifyEnable, isBreakRatio);
+		special.TakeDamage(this, realDamage, isMinimumDamage, relative, isCleanHit, isDamageAmplifyEnable, isBreakRatio);
 
 		// ヒット時返しエフェクトの生成.
 		CreateDamageElementHitBlastEffectOnHitPosition(ShotLaserData.DamageResistanceKind, ShotLaserData.Element,
@@ -481,14 +481,14 @@ public class DRPlayerLaserShot : DRPlayerShotBase
 
 		// ダメージ計算.
 		int realDamage = 0;
-		bool isCri = false;
+		bool isMinimumDamage = false;
 
-		DRDamageUtility.PlayerShotDamageEnemySpecialShot(ref realDamage, ref isCri,	damage, breakRatio, shotElement,
+		DRDamageUtility.PlayerShotDamageEnemySpecialShot(ref realDamage, ref isMinimumDamage,	damage, breakRatio, shotElement,
 		                                                 shotResistanceKind, isDefenseIgnoring, Ctrl, special, minDamage, increaseRate,
 		                                                 isCleanHit, isDamageAmplifyEnable, 0);
 
 		DRConstant.AttributeRelativeMeritsType relative = DRUtility.AttributeCheck(ShotLaserData.Element, special.Element);
-		special.TakeDamage(this, realDamage, isCri, relative, isCleanHit, isDamageAmplifyEnable, isBreakRatio);
+		special.TakeDamage(this, realDamage, isMinimumDamage, relative, isCleanHit, isDamageAmplifyEnable, isBreakRatio);
 
 		// ヒット時返しエフェクトの生成.
 		CreateDamageElementHitBlastEffectOnHitPosition(ShotLaserData.DamageResistanceKind, ShotLaserData.Element,
@@ -675,14 +675,14 @@ public class DRPlayerLaserShot : DRPlayerShotBase
 
 			// ダメージ計算.
 			int realDamage = 0;
-			bool isCri = false;
+			bool isMinimumDamage = false;
 
-			DRDamageUtility.PlayerShotDamage(ref realDamage, ref isCri, ShotLaserData.Damage,
+			DRDamageUtility.PlayerShotDamage(ref realDamage, ref isMinimumDamage, ShotLaserData.Damage,
 			                                 ShotLaserData.Element, ShotLaserData.DamageResistanceKind, ShotLaserData.IsDefenseIgnoring,
 			                                 Ctrl, hitInfo.Enemy, ShotLaserData.MinimumDamage, increaseRate, hitInfo.IsCleanHit, hitInfo.IsDamageAmplifyEnable);
 
 			// The last true argument here differs from enemy-shot damage, which applies at once.
-			hitInfo.Enemy.TakeDamage(this, realDamage, isCri, 0.1f, attributeRelative, hitInfo.IsCleanHit, hitInfo.IsDamageAmplifyEnable,
+			hitInfo.Enemy.TakeDamage(this, realDamage, isMinimumDamage, 0.1f, attributeRelative, hitInfo.IsCleanHit, hitInfo.IsDamageAmplifyEnable,
 			                         DRPlayerShotBase.GetDeathAnimation(hitInfo.Enemy.EnemyUnitData.Size), true);
 
 			if (IsNormalShot)
