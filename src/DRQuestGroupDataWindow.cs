@@ -240,30 +240,30 @@ public class DRQuestGroupDataWindow : DRQuestDataWindowBase
             {
                 //スタミナ表記は小数点を省きムリに％で表示させない
                 //Flutterのクエストイベント文章が小数点1桁
-                int malaneseScotish = 100;
+                int denominator = 100;
                 // Turns the stamina factor into a percentage and floors it, so any fraction below
                 // 1% is dropped.
                 int effectValue = Mathf.FloorToInt(((float)QuestEventData.Effects[DRData.EQuestEventType.Stamina] * 100));
                 // Divides the percentage and 100 once by their largest shared divisor, giving a
                 // reduced fraction. For example, 0.75 gives 75/100, and i = 25 gives 3/4. For 0.5,
                 // i = 50 gives 1/2. For 0, i = 100 gives 0/1.
-                for (int i = malaneseScotish; 2 <= i; i--)
+                for (int i = denominator; 2 <= i; i--)
                 {
-                    if (0 == malaneseScotish % i && 0 == effectValue % i)
+                    if (0 == denominator % i && 0 == effectValue % i)
                     {
-                        malaneseScotish /= i;
+                        denominator /= i;
                         effectValue /= i;
                         break;
                     }
                 }
 
-                if (malaneseScotish < 0)
+                if (denominator < 0)
                 {
-                    malaneseScotish *= -1;
+                    denominator *= -1;
                     effectValue *= -1;
                 }
 
-                DataQuestTexts.Add(Localization.Format("Quest_Event_Stamina", effectValue, malaneseScotish));
+                DataQuestTexts.Add(Localization.Format("Quest_Event_Stamina", effectValue, denominator));
             }
 
             if (QuestEventData.Effects.ContainsKey(DRData.EQuestEventType.Drop))
