@@ -135,14 +135,14 @@ public class DRPopUpUnitSaleManager : DRPopUpWindowBase
         int tempFragmentSoulValue = 0;
         bool tempRareHero = false;
 
-        PathologicalGames.SpawnPool thisPool = PathologicalGames.PoolManager.Pools["SaleUnitDataPool"];
+        PathologicalGames.SpawnPool unitDataPool = PathologicalGames.PoolManager.Pools["SaleUnitDataPool"];
         // Entries from an earlier fill go back to the pool, reset and at the origin, so repeated
         // calls never leave duplicate rows.
         for (int dataIndex = 0; dataIndex < SaleUnitDataObjList.Count; dataIndex++)
         {
             SaleUnitDataObjList[dataIndex].transform.localPosition = Vector3.zero;
             SaleUnitDataObjList[dataIndex].GetComponent<DRSaleUnitData>().ClearUnitData();
-            thisPool.Despawn(SaleUnitDataObjList[dataIndex].transform);
+            unitDataPool.Despawn(SaleUnitDataObjList[dataIndex].transform);
         }
         SaleUnitDataObjList.Clear();
 
@@ -156,7 +156,7 @@ public class DRPopUpUnitSaleManager : DRPopUpWindowBase
         IsCreateAlert = false;
         for (int dataIndex = 0; dataIndex < DRTemporaryGameData.SaleUnitData.SaleUnitDataList.Count; dataIndex++)
         {
-            Transform cloneData = thisPool.Spawn(RefSaleUnitObj.transform);
+            Transform cloneData = unitDataPool.Spawn(RefSaleUnitObj.transform);
             cloneData.localPosition = new Vector3(0.0f, 0.0f, 0.0f);
             
             cloneData.gameObject.GetComponent<DRSaleUnitData>().SetUpUnitData(DRTemporaryGameData.SaleUnitData.SaleUnitDataList[dataIndex]);
@@ -267,18 +267,18 @@ public class DRPopUpUnitSaleManager : DRPopUpWindowBase
     {
         // Every unit in the temporary sale list is sent by ID in one request; the result arrives
         // through OnDeleteUnitSuccess or the fatal error callback.
-        DRDeleteUnitNetworkCtrl thisDRDeleteUnitNetworkCtrl = DRCommunicationManager.StartCommunication(DRConstant.ECommunicationType.DeleteUnit) as DRDeleteUnitNetworkCtrl;
-        DRNetworkEventDefault thisDRNetworkEventDefault = new DRNetworkEventDefault();
-        thisDRNetworkEventDefault.OnSuccess = this.OnDeleteUnitSuccess;
-        thisDRNetworkEventDefault.OnCloseFatalPopUp = this.OnCloseFatalErrorPopUp;
-        List<long> thisList = new List<long>();
+        DRDeleteUnitNetworkCtrl networkCtrl = DRCommunicationManager.StartCommunication(DRConstant.ECommunicationType.DeleteUnit) as DRDeleteUnitNetworkCtrl;
+        DRNetworkEventDefault networkEvent = new DRNetworkEventDefault();
+        networkEvent.OnSuccess = this.OnDeleteUnitSuccess;
+        networkEvent.OnCloseFatalPopUp = this.OnCloseFatalErrorPopUp;
+        List<long> unitIDs = new List<long>();
 
         for (int dataIndex = 0; dataIndex < DRTemporaryGameData.SaleUnitData.SaleUnitDataList.Count; dataIndex++)
         {
-            thisList.Add(DRTemporaryGameData.SaleUnitData.SaleUnitDataList[dataIndex].ID);
+            unitIDs.Add(DRTemporaryGameData.SaleUnitData.SaleUnitDataList[dataIndex].ID);
         }
 
-        thisDRDeleteUnitNetworkCtrl.Init(thisList, thisDRNetworkEventDefault);
+        networkCtrl.Init(unitIDs, networkEvent);
     }
 
 
@@ -292,16 +292,16 @@ public class DRPopUpUnitSaleManager : DRPopUpWindowBase
         this.ClearMyHeroFromSoldUnits(DRTemporaryGameData.SaleUnitData.SaleUnitDataList);
 		
 		// 売却したユニット情報をアルゴリズムのプログラム用に変換する
-		List<DRData.DRDataPlayerUnitInstance> thisConvertUnitData = new List<DRData.DRDataPlayerUnitInstance>();
+		List<DRData.DRDataPlayerUnitInstance> soldUnitDataList = new List<DRData.DRDataPlayerUnitInstance>();
 		// History is cleared from the unit data held by the spawned entries; entries without a
 		// DRSaleUnitData component are skipped.
 		for (int dataIndex = 0; dataIndex < this.SaleUnitDataObjList.Count; dataIndex++)
 		{
-			DRSaleUnitData unitCom = this.SaleUnitDataObjList[dataIndex].transform.GetComponent<DRSaleUnitData>();
-			if (unitCom == null) continue;
-			thisConvertUnitData.Add(unitCom.GetUnitData());
+			DRSaleUnitData saleUnitData = this.SaleUnitDataObjList[dataIndex].transform.GetComponent<DRSaleUnitData>();
+			if (saleUnitData == null) continue;
+			soldUnitDataList.Add(saleUnitData.GetUnitData());
 		}
-		DRSyntheticHistoryPlayerPrefs.DeleteHistory(thisConvertUnitData);
+		DRSyntheticHistoryPlayerPrefs.DeleteHistory(soldUnitDataList);
 
 		// The selection is reset before the list is rebuilt, so no sold unit stays selected.
 		UnitSelectUIManager.OnSelectedUnitResetButton();
