@@ -106,12 +106,12 @@ public class DRPlayerSkillChargeSkill : DRPlayerSkillRecoverBase
             // No label when nothing is gained, for example when the gauge is already full.
             if (showNumber > 0)
             {
-                DRRecycleChargeSkillLabel lavel = objRecycleManager.GetChargeSkillLabelObject();
-                lavel.MyTransform.parent = player.FaceObjTrans;
-                lavel.MyTransform.position = player.FaceObjTrans.position;
-                lavel.MyTransform.localScale = Vector3.one;
-                lavel.MyTransform.localPosition = DRConstant.ChargeSkillLavelOffsetPos;
-                lavel.Play(showNumber);
+                DRRecycleChargeSkillLabel label = objRecycleManager.GetChargeSkillLabelObject();
+                label.MyTransform.parent = player.FaceObjTrans;
+                label.MyTransform.position = player.FaceObjTrans.position;
+                label.MyTransform.localScale = Vector3.one;
+                label.MyTransform.localPosition = DRConstant.ChargeSkillLavelOffsetPos;
+                label.Play(showNumber);
             }
         }
 
