@@ -63,8 +63,8 @@ public class DRPlayerSkillRecover : DRPlayerSkillRecoverBase
         int healPoint       	= DRDamageUtility.PlayerSkillRecovery(this.SkillUser, this.SkillHealData, DRPlayerManager.Inst.PlayerHPMax, buffPartyRecover + buffRecover);
         // Healing is applied as negative damage to the shared party HP. If that call still reports
         // death, the cause is logged as the player's own skill.
-        bool isdead         	= DRPlayerManager.Inst.TakeDamage(null, -healPoint, true, DRConstant.AnimType.SkillInfluenceDamage, true, DRConstant.DamageSoundType.DefaultDamage);
-        if (isdead)
+        bool isDead         	= DRPlayerManager.Inst.TakeDamage(null, -healPoint, true, DRConstant.AnimType.SkillInfluenceDamage, true, DRConstant.DamageSoundType.DefaultDamage);
+        if (isDead)
         {
             // やられた要因を設定
             DRTemporaryGameData.DRActionLogData.SetReasonOfDeath(
