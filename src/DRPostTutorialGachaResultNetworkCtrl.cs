@@ -53,8 +53,8 @@ public class DRPostTutorialGachaResultNetworkCtrl : DRPostGachaResultNetworkCtrl
         // handling.
         if (er != null && er.error_code == ErrorCode.AE_F)
         {
-            var gachachkPre = DRDataManager.Instance.MiscManager;
-            gachachkPre.SetTutorialProgress(ETutorialProgress.Progress00);
+            var miscManager = DRDataManager.Instance.MiscManager;
+            miscManager.SetTutorialProgress(ETutorialProgress.Progress00);
         }
 		base.Failed();
 	}
