@@ -46,14 +46,14 @@ public class DRQuestGroupDataManager : DRQuestDataListManagerBase {
         InitializeQuestList();
 
         if( RefNoQuestWarningObj != null ) {
-            TweenAlpha wAlpha = RefNoQuestWarningObj.GetComponent<TweenAlpha>();
+            TweenAlpha warningTween = RefNoQuestWarningObj.GetComponent<TweenAlpha>();
 
             // The warning fades in to 0.7 alpha, not fully opaque; OnSwitchQuestList fades it back
             // to 0.
-            wAlpha.from = 0.0f;
-            wAlpha.to = 0.7f;
-            wAlpha.ResetToBeginning();
-            wAlpha.Play( true );
+            warningTween.from = 0.0f;
+            warningTween.to = 0.7f;
+            warningTween.ResetToBeginning();
+            warningTween.Play( true );
 
             RefNoQuestWarningObj.SetActive(IsNoneQuest);
 
