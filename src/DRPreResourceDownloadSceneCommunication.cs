@@ -248,14 +248,14 @@ public class DRPreResourceDownloadSceneCommunication
 				dBManager.FileLoadTableToDB(tableName);
 
 				// ローカルのデータアップデートリストを更新
-				DateTime tableUpdtateTime = DRTemporaryGameData.DownloadData.ServerMasterTableUpdateDict[tableName];
+				DateTime tableUpdateTime = DRTemporaryGameData.DownloadData.ServerMasterTableUpdateDict[tableName];
 				if (DRTemporaryGameData.DownloadData.LocalMasterTableUpdateDict.ContainsKey(tableName))
 				{
-					DRTemporaryGameData.DownloadData.LocalMasterTableUpdateDict[tableName] = tableUpdtateTime;
+					DRTemporaryGameData.DownloadData.LocalMasterTableUpdateDict[tableName] = tableUpdateTime;
 				}
 				else
 				{
-					DRTemporaryGameData.DownloadData.LocalMasterTableUpdateDict.Add(tableName, tableUpdtateTime);
+					DRTemporaryGameData.DownloadData.LocalMasterTableUpdateDict.Add(tableName, tableUpdateTime);
 				}
 			}
 
