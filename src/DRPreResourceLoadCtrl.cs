@@ -302,18 +302,18 @@ public class DRPreResourceLoadCtrl : MonoBehaviour
     /// <param name="bundle"></param>
     private bool IsCanNextLoad(A_BundleFile bundle)
     {
-        bool isTutrial = false;
+        bool isTutorialFinished = false;
         if(null != DRData.DRDataManager.Instance)
         {
             if (null != DRData.DRDataManager.Instance.MiscManager)
             {
                 if (null != DRData.DRDataManager.Instance.MiscManager.Tutorial)
                 {
-                    isTutrial = DRData.DRDataManager.Instance.MiscManager.Tutorial.IsFinishedTutorial;
+                    isTutorialFinished = DRData.DRDataManager.Instance.MiscManager.Tutorial.IsFinishedTutorial;
                 }
             }
         }
-        return bundle.isDone && _battleScene != DRSceneManager.Inst.TransCtrl.NowSceneName && isTutrial;
+        return bundle.isDone && _battleScene != DRSceneManager.Inst.TransCtrl.NowSceneName && isTutorialFinished;
     }
 
     private IEnumerator LoadCharacterResource()
