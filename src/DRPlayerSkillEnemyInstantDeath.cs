@@ -294,10 +294,10 @@ public class DRPlayerSkillEnemyInstantDeath : DRPlayerSkillBase
 	/// </summary>
 	private void InstantDeath()
 	{
-		DRSkillBase.CameraShakeType camaraShakeType = DRSkillBase.CameraShakeType.L;
+		DRSkillBase.CameraShakeType cameraShakeType = DRSkillBase.CameraShakeType.L;
 
 		// The camera shake starts once, before any enemy is killed.
-		StartCameraShake(camaraShakeType, 0.3f, 0.0f);
+		StartCameraShake(cameraShakeType, 0.3f, 0.0f);
 
 		for (var i = 0; i < TargetList.Count; i++)
 		{
