@@ -617,9 +617,9 @@ public class DRPlayerNormalShot : DRPlayerShotBase
 		}
 	}
 
-	public override void TriggerEnter( DREnemyBarrierManager.BarrierObject barrier, bool isCleanHita )
+	public override void TriggerEnter( DREnemyBarrierManager.BarrierObject barrier, bool isCleanHitRaw )
 	{
-		bool isCleanHit = ShotNormalData.IsHoming ? false : isCleanHita;
+		bool isCleanHit = ShotNormalData.IsHoming ? false : isCleanHitRaw;
 
 		base.TriggerEnter( barrier, isCleanHit );
 
