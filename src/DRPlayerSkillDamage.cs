@@ -757,10 +757,10 @@ public class DRPlayerSkillDamage : DRPlayerSkillBase
 		var parentTrans = DRBattleUtility.Inst.RefSkill3DParentObj.transform;
 		for( int i = 0; i < SkillDamageData.PositionEffectiveLevels.Length; ++ i )
 		{
-			int val = SkillDamageData.PositionEffectiveLevels[ i ];
+			int effectiveLevel = SkillDamageData.PositionEffectiveLevels[ i ];
 
 			// 0なら飛ばしスキップ.
-			if (val == 0)
+			if (effectiveLevel == 0)
 			{
 				continue;
 			}
@@ -788,8 +788,8 @@ public class DRPlayerSkillDamage : DRPlayerSkillBase
 
 
 			// リストに入れる.
-			DelayDamageEffectObjList	[ val - 1 ].Add( damageEffectObj  );
-			DelayAttributeEffectObjList	[ val - 1 ].Add( attributeEffectObj );
+			DelayDamageEffectObjList	[ effectiveLevel - 1 ].Add( damageEffectObj  );
+			DelayAttributeEffectObjList	[ effectiveLevel - 1 ].Add( attributeEffectObj );
 		}
 
         // ターゲットの抽出.
