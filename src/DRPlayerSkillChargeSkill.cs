@@ -64,7 +64,7 @@ public class DRPlayerSkillChargeSkill : DRPlayerSkillRecoverBase
 
             // Gauge values are floats, so charge amounts can be fractional.
             float skillGuageMax = player.PlayerSkillGuage.SkillCountMax;
-            float val = ChargeSkillData.ChargeAmount;
+            float chargeAmount = ChargeSkillData.ChargeAmount;
 
             // アビリティ「チャージスキル回復阻止」による0または残量からの増減チェック
             if (SkillChecker.HasChargeSkill(player))
@@ -75,12 +75,12 @@ public class DRPlayerSkillChargeSkill : DRPlayerSkillRecoverBase
                 if (player.NowSPValue >= maxVal)
                 {
                     // すでに残量最大の場合
-                    val = 0;
+                    chargeAmount = 0;
                 }
-                else if ((player.NowSPValue + val) > maxVal)
+                else if ((player.NowSPValue + chargeAmount) > maxVal)
                 {
                     // 残り必要数が今回発動値よりも少ない場合
-                    val = maxVal - player.NowSPValue;
+                    chargeAmount = maxVal - player.NowSPValue;
                 }
             }
 
@@ -89,10 +89,10 @@ public class DRPlayerSkillChargeSkill : DRPlayerSkillRecoverBase
             var remainValue = Mathf.Clamp(skillGuageMax - player.NowSPValue, 0, skillGuageMax);
             // The label shows the smaller of the charge and the room left, rounded up. For
             // example, a charge of 2 with 1.5 left shows 2, after rounding 1.5 up.
-            var showNumber = (int)Mathf.Ceil(remainValue > val ? val : remainValue);
+            var showNumber = (int)Mathf.Ceil(remainValue > chargeAmount ? chargeAmount : remainValue);
             // The full value is added even past the cap; any clamping happens in the NowSPValue
             // setter, if it does any.
-            player.NowSPValue += val;
+            player.NowSPValue += chargeAmount;
 
             DRRecycleEffect skillRecoverEffectReceive = objRecycleManager.GetSkillEffect(DRObjectRecycleManager.SkillEffectID.ChargeSkillReceive);
             skillRecoverEffectReceive.Setup(DRTime.Group.PlayerUnit, player.MyTransform, player.MyTransform.position, DRConstant.PlayerSkillEffectRotation);
