@@ -1593,7 +1593,7 @@ public class DRQuestDataWindow : DRQuestDataWindowBase
         }
         // Unavailable status locks the quest even when its time period is open.
         var isQuestUnLock = this.QuestData.Status != EQuestStatus.Unavailable;
-        var isquestOpen = true;
+        var isQuestOpen = true;
         // This starts as true, so quests that are not solo-journey quests are never blocked by the
         // clear checks below.
         var isTerminaltionIdsQuestClear = true;
@@ -1605,9 +1605,9 @@ public class DRQuestDataWindow : DRQuestDataWindowBase
                 DRServerTime.Time,
                 DRDataTimeCondition.EPeriodBoundaryType.End);
             // 解放可能かを判断
-            isquestOpen = endQuestTime.HasValue;
+            isQuestOpen = endQuestTime.HasValue;
             // 解放期間が上限から見つからなくて検出出来ない場合
-            if (!isquestOpen)
+            if (!isQuestOpen)
             {
                 this.RefRemainingDateTimeLabel.text = Localization.Get("Quest_RemainingTime_Limit");
             }
@@ -1652,7 +1652,7 @@ public class DRQuestDataWindow : DRQuestDataWindowBase
         // A quest is enabled only if all three hold: its period end is found, its status is not
         // Unavailable, and the solo-journey checks pass. Any one false value greys the row and
         // disables the button.
-        this.ChangeQuestActiveColor((isquestOpen && isQuestUnLock && isTerminaltionIdsQuestClear));
+        this.ChangeQuestActiveColor((isQuestOpen && isQuestUnLock && isTerminaltionIdsQuestClear));
     }
     private void ChangeQuestActiveColor(bool isQuestOpen)
     {
