@@ -1201,14 +1201,14 @@ public class DRQuestDataWindow : DRQuestDataWindowBase
         const string ZeroTime = "- -";
 
         string bestHour = ZeroTime;
-        string bestMinit = ZeroTime;
+        string bestMinute = ZeroTime;
         string bestSec = ZeroTime;
 
         if (QuestData.BestRecord.HasValue)
         {
             // ベストレコードの文字列取り出し
             DRCommonUIUtility.ConvertTimeRecordToString(
-                QuestData.BestRecord.Value, out bestHour, out bestMinit, out bestSec, 2);
+                QuestData.BestRecord.Value, out bestHour, out bestMinute, out bestSec, 2);
         }
         
         if (QuestData.TimeAttack == true &&
@@ -1232,7 +1232,7 @@ public class DRQuestDataWindow : DRQuestDataWindowBase
                 RefTimeAttackAndTimeLimitData.TimeLimitBackLabel.text = ": 00";
             }
 
-            RefTimeAttackAndTimeLimitData.BestTimeHeadLabel.text = bestHour + " : " + bestMinit;
+            RefTimeAttackAndTimeLimitData.BestTimeHeadLabel.text = bestHour + " : " + bestMinute;
             RefTimeAttackAndTimeLimitData.BestTimeBackLabel.text = ": " + bestSec;
 
             // A real record gets the smaller back-label font (16). The placeholder gets 18.
@@ -1254,7 +1254,7 @@ public class DRQuestDataWindow : DRQuestDataWindowBase
             // ベストタイムのみ
             isBestTimeOnly = true;
 
-            RefTimeAttackData.BestTimeHeadLabel.text = bestHour + " : " + bestMinit;
+            RefTimeAttackData.BestTimeHeadLabel.text = bestHour + " : " + bestMinute;
             RefTimeAttackData.BestTimeBackLabel.text = ": " + bestSec;
 
             if (QuestData.BestRecord.HasValue)
@@ -1287,7 +1287,7 @@ public class DRQuestDataWindow : DRQuestDataWindowBase
             {
                 RefTimeLimitData.TimeLimitBackLabel.text = ": 00";
             }
-            RefTimeLimitData.BestTimeHeadLabel.text = bestHour + " : " + bestMinit;
+            RefTimeLimitData.BestTimeHeadLabel.text = bestHour + " : " + bestMinute;
             RefTimeLimitData.BestTimeBackLabel.text = ": " + bestSec;
 
             if (QuestData.BestRecord.HasValue)
