@@ -156,21 +156,21 @@ public class DRQuestPartyListManager : DRSelectPartyListManagerBase
 
 	protected override void InitializeListData()
 	{
-		float data = 0.0f;
+		float posX = 0.0f;
 		for (int i = 0; i < RefPartyList.Count; i++) 
 		{
 			// Views beyond the number of parties are hidden; e.g. 5 views with 3 parties leaves
 			// views 3 and 4 off.
 			bool isActiveParty = i <= PartyOrderedList.Count - 1;
-			RefPartyList[i].gameObject.transform.localPosition = new Vector3(data, 0.0f, 0.0f);
+			RefPartyList[i].gameObject.transform.localPosition = new Vector3(posX, 0.0f, 0.0f);
 			RefPartyList[i].gameObject.SetActive(isActiveParty);
-			data += RefScrollListData.WrapContent.itemSize;
+			posX += RefScrollListData.WrapContent.itemSize;
 		}
 		
-		bool isUseLess = !_isLoopEnabled;
+		bool isLimited = !_isLoopEnabled;
 		// With zero parties the list is not built, which avoids a wrapped list of length zero.
 		if (PartyOrderedList.Count > 0) {
-			RefScrollListData.RefreshList(DRScrollListData.ListType.Horizontal, PartyOrderedList.Count, OnPartyElementVisible, isUseLess, false);
+			RefScrollListData.RefreshList(DRScrollListData.ListType.Horizontal, PartyOrderedList.Count, OnPartyElementVisible, isLimited, false);
 		}
 		RefSortieButton.SetSortieButtonEnable(true);
 	}
