@@ -168,24 +168,24 @@ public abstract class DRPlayerShotBase : DRShotBase
         {
             return false;
         }
-        HitData exsit = null;
+        HitData existing = null;
         for (int i = 0; i < HitDataList.Count; i++)
         {
             if (HitDataList[i].InstanceId != id)
             {
                 continue;
             }
-            exsit = HitDataList[i];
+            existing = HitDataList[i];
             break;
         }
-        if (exsit != null)
+        if (existing != null)
         {
             // The leftover time is kept when the timer wraps, so the hit rate holds steady.
             // Example: interval 0.5 with the timer at 0.6 fires and keeps 0.1.
-            exsit.HitIntervalTimer += DRTime.deltaTime[(int)DRTime.Group.PlayerShot];
-            if (exsit.HitIntervalTimer >= interval)
+            existing.HitIntervalTimer += DRTime.deltaTime[(int)DRTime.Group.PlayerShot];
+            if (existing.HitIntervalTimer >= interval)
             {
-                exsit.HitIntervalTimer = exsit.HitIntervalTimer - interval;
+                existing.HitIntervalTimer = existing.HitIntervalTimer - interval;
                 return true;
             }
         }
