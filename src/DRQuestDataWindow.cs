@@ -295,9 +295,9 @@ public class DRQuestDataWindow : DRQuestDataWindowBase
                 {
                     // The filtered list is copied so that the count below is taken on a fresh
                     // list.
-                    var partys = new List<DRDataParty>(DRData.DRDataManager.Instance.UnitManager.PlayerPartyOrderedList.FindAll(IsSortiedParty));
+                    var sortiedParties = new List<DRDataParty>(DRData.DRDataManager.Instance.UnitManager.PlayerPartyOrderedList.FindAll(IsSortiedParty));
                     // 陣形の解放数よりパーティの数が少ない場合は選択可
-                    if (partys.Count < DRData.DRDataManager.Instance.UnitManager.PartySortieCountMyMax)
+                    if (sortiedParties.Count < DRData.DRDataManager.Instance.UnitManager.PartySortieCountMyMax)
                     {
                         ChangeQuestHelperSelectScene();
                     }
