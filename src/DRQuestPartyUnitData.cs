@@ -125,7 +125,7 @@ public class DRQuestPartyUnitData : DRSelectableUnitIconBase
 
 	#endregion
 
-	public void SetUpUnitData(DRData.DRDataPlayerUnitInstance unitData, DRQuestPartyListManager manager, DRUIMoveSceneStart slideFadeUIData, int partyIndex, int partyUnitIndex, bool isNowSortie, bool isNowUserdLimit, bool isHelperUnit = false)
+	public void SetUpUnitData(DRData.DRDataPlayerUnitInstance unitData, DRQuestPartyListManager manager, DRUIMoveSceneStart slideFadeUIData, int partyIndex, int partyUnitIndex, bool isNowSortie, bool isNowUsedLimit, bool isHelperUnit = false)
 	{		
 		PlayerUnitData 	  = unitData;
 		PartyListManager  = manager;
@@ -159,7 +159,7 @@ public class DRQuestPartyUnitData : DRSelectableUnitIconBase
 		}
 		
 		if (RefUsedLimitObj != null) {
-			RefUsedLimitObj.SetActive(isNowUserdLimit);
+			RefUsedLimitObj.SetActive(isNowUsedLimit);
 		}
 
 		SettingLevelLabel();
