@@ -847,16 +847,16 @@ public class DRPlayerManager : DRCharacterManager
         InitializeShotGauge();
 
         IsInvincible = false;
-        RefMoney = (int)0;
-        PlayerExp = (int)0;
+        RefMoney = 0;
+        PlayerExp = 0;
         GetUnitDataList = new List<DRBattleDropUnitData>();
         GetEquipmentDataList = new List<DRData.DRDataEquipment>();
         GetItemDataList = new List<DRData.DRDataRewardSet>();
         GetBattleDrop = new DRBattleDropData();
-        GetUnitCount = (int)0;
-        GetEquipCount = (int)0;
-        GetItemCount = (int)0;
-        GetContinueCount = (int)0;
+        GetUnitCount = 0;
+        GetEquipCount = 0;
+        GetItemCount = 0;
+        GetContinueCount = 0;
 
         AddSelectableAlphaDir = 1;
 
@@ -1084,8 +1084,7 @@ public class DRPlayerManager : DRCharacterManager
 
     public void OnChangeSkillGaugeOption(DRPlayerSkillGuage.GaugeType type)
     {
-        var players = RefPlayerCtrls;
-        foreach (var e in players) {
+        foreach (var e in RefPlayerCtrls) {
             var guage = e.PlayerSkillGuage;
             if (guage != null)
             {
@@ -1401,7 +1400,7 @@ public class DRPlayerManager : DRCharacterManager
         // The totals are rebuilt from zero on every attempt. A retry never adds the same unit
         // twice.
         while (true) {
-            bool isNUllData = true;
+            bool isNullData = true;
             PlayerHP = 0;
             PlayerHPMax = 0;
             foreach (DRPlayerCtrl ctrl in RefPlayerCtrls) {
@@ -1410,7 +1409,7 @@ public class DRPlayerManager : DRCharacterManager
                     // summed on this attempt.
                     break;
                 }
-                isNUllData = false;
+                isNullData = false;
                 SetLeaderSkillSingleEffect(ctrl);
                 SetEquipmentSkillSingleEffect(ctrl);
                 SetSkillSingleEffect(ctrl);
@@ -1428,7 +1427,7 @@ public class DRPlayerManager : DRCharacterManager
             }
             // The loop only retries when the first controller had no data. Once any unit is
             // summed, the loop exits.
-            if (isNUllData) {
+            if (isNullData) {
                 yield return 0;
             } else {
                 break;
@@ -2455,7 +2454,7 @@ public class DRPlayerManager : DRCharacterManager
         ResumeSlowPlayer();
         ResumeDecreaseShotChangeTime();
 
-        RefMoney = (int)DRBattleResumeManager.GetItemData.GoldCount;
+        RefMoney = DRBattleResumeManager.GetItemData.GoldCount;
         GetUnitCount = DRBattleResumeManager.GetItemData.UnitCount;
         GetEquipCount = DRBattleResumeManager.GetItemData.EquipCount;
         GetItemCount = DRBattleResumeManager.GetItemData.ItemCount;

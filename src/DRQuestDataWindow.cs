@@ -295,9 +295,9 @@ public class DRQuestDataWindow : DRQuestDataWindowBase
                 {
                     // The filtered list is copied so that the count below is taken on a fresh
                     // list.
-                    var partys = new List<DRDataParty>(DRData.DRDataManager.Instance.UnitManager.PlayerPartyOrderedList.FindAll(IsSortiedParty));
+                    var sortiedParties = new List<DRDataParty>(DRData.DRDataManager.Instance.UnitManager.PlayerPartyOrderedList.FindAll(IsSortiedParty));
                     // 陣形の解放数よりパーティの数が少ない場合は選択可
-                    if (partys.Count < DRData.DRDataManager.Instance.UnitManager.PartySortieCountMyMax)
+                    if (sortiedParties.Count < DRData.DRDataManager.Instance.UnitManager.PartySortieCountMyMax)
                     {
                         ChangeQuestHelperSelectScene();
                     }
@@ -821,15 +821,15 @@ public class DRQuestDataWindow : DRQuestDataWindowBase
         }
         if (treasureIcon == null) return;
 
-        DRDataTreasure inTreasure0 =
+        DRDataTreasure firstTreasure =
             (null != QuestData.TreasureList && QuestData.TreasureList.Count > 0) ?
             QuestData.TreasureList[0] : null;
-        if (inTreasure0 != null)
+        if (firstTreasure != null)
         {
             // All background slots take the element of the first treasure.
             foreach (var icon in treasureIcon.Icon_BG)
             {
-                icon.spriteName = DRCommonUIUtility.GetTreasureElementSpriteName(inTreasure0.Element);
+                icon.spriteName = DRCommonUIUtility.GetTreasureElementSpriteName(firstTreasure.Element);
             }
         }
 
@@ -1201,14 +1201,14 @@ public class DRQuestDataWindow : DRQuestDataWindowBase
         const string ZeroTime = "- -";
 
         string bestHour = ZeroTime;
-        string bestMinit = ZeroTime;
+        string bestMinute = ZeroTime;
         string bestSec = ZeroTime;
 
         if (QuestData.BestRecord.HasValue)
         {
             // ベストレコードの文字列取り出し
             DRCommonUIUtility.ConvertTimeRecordToString(
-                QuestData.BestRecord.Value, out bestHour, out bestMinit, out bestSec, 2);
+                QuestData.BestRecord.Value, out bestHour, out bestMinute, out bestSec, 2);
         }
         
         if (QuestData.TimeAttack == true &&
@@ -1232,7 +1232,7 @@ public class DRQuestDataWindow : DRQuestDataWindowBase
                 RefTimeAttackAndTimeLimitData.TimeLimitBackLabel.text = ": 00";
             }
 
-            RefTimeAttackAndTimeLimitData.BestTimeHeadLabel.text = bestHour + " : " + bestMinit;
+            RefTimeAttackAndTimeLimitData.BestTimeHeadLabel.text = bestHour + " : " + bestMinute;
             RefTimeAttackAndTimeLimitData.BestTimeBackLabel.text = ": " + bestSec;
 
             // A real record gets the smaller back-label font (16). The placeholder gets 18.
@@ -1254,7 +1254,7 @@ public class DRQuestDataWindow : DRQuestDataWindowBase
             // ベストタイムのみ
             isBestTimeOnly = true;
 
-            RefTimeAttackData.BestTimeHeadLabel.text = bestHour + " : " + bestMinit;
+            RefTimeAttackData.BestTimeHeadLabel.text = bestHour + " : " + bestMinute;
             RefTimeAttackData.BestTimeBackLabel.text = ": " + bestSec;
 
             if (QuestData.BestRecord.HasValue)
@@ -1287,7 +1287,7 @@ public class DRQuestDataWindow : DRQuestDataWindowBase
             {
                 RefTimeLimitData.TimeLimitBackLabel.text = ": 00";
             }
-            RefTimeLimitData.BestTimeHeadLabel.text = bestHour + " : " + bestMinit;
+            RefTimeLimitData.BestTimeHeadLabel.text = bestHour + " : " + bestMinute;
             RefTimeLimitData.BestTimeBackLabel.text = ": " + bestSec;
 
             if (QuestData.BestRecord.HasValue)
@@ -1593,7 +1593,7 @@ public class DRQuestDataWindow : DRQuestDataWindowBase
         }
         // Unavailable status locks the quest even when its time period is open.
         var isQuestUnLock = this.QuestData.Status != EQuestStatus.Unavailable;
-        var isquestOpen = true;
+        var isQuestOpen = true;
         // This starts as true, so quests that are not solo-journey quests are never blocked by the
         // clear checks below.
         var isTerminaltionIdsQuestClear = true;
@@ -1605,9 +1605,9 @@ public class DRQuestDataWindow : DRQuestDataWindowBase
                 DRServerTime.Time,
                 DRDataTimeCondition.EPeriodBoundaryType.End);
             // 解放可能かを判断
-            isquestOpen = endQuestTime.HasValue;
+            isQuestOpen = endQuestTime.HasValue;
             // 解放期間が上限から見つからなくて検出出来ない場合
-            if (!isquestOpen)
+            if (!isQuestOpen)
             {
                 this.RefRemainingDateTimeLabel.text = Localization.Get("Quest_RemainingTime_Limit");
             }
@@ -1652,7 +1652,7 @@ public class DRQuestDataWindow : DRQuestDataWindowBase
         // A quest is enabled only if all three hold: its period end is found, its status is not
         // Unavailable, and the solo-journey checks pass. Any one false value greys the row and
         // disables the button.
-        this.ChangeQuestActiveColor((isquestOpen && isQuestUnLock && isTerminaltionIdsQuestClear));
+        this.ChangeQuestActiveColor((isQuestOpen && isQuestUnLock && isTerminaltionIdsQuestClear));
     }
     private void ChangeQuestActiveColor(bool isQuestOpen)
     {

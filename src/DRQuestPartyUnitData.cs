@@ -125,7 +125,7 @@ public class DRQuestPartyUnitData : DRSelectableUnitIconBase
 
 	#endregion
 
-	public void SetUpUnitData(DRData.DRDataPlayerUnitInstance unitData, DRQuestPartyListManager manager, DRUIMoveSceneStart slideFadeUIData, int partyIndex, int partyUnitIndex, bool isNowSortie, bool isNowUserdLimit, bool isHelperUnit = false)
+	public void SetUpUnitData(DRData.DRDataPlayerUnitInstance unitData, DRQuestPartyListManager manager, DRUIMoveSceneStart slideFadeUIData, int partyIndex, int partyUnitIndex, bool isNowSortie, bool isNowUsedLimit, bool isHelperUnit = false)
 	{		
 		PlayerUnitData 	  = unitData;
 		PartyListManager  = manager;
@@ -152,14 +152,14 @@ public class DRQuestPartyUnitData : DRSelectableUnitIconBase
 		// A unit is marked as out with another party only when its own party is not out; otherwise
 		// the party lock covers it.
 		IsNowUnitSortie = !IsNowPartySortie && (PlayerUnitData != null) &&
-			(PlayerUnitData.PartyList.Find(data => { bool flag = true; return (data.SortieStatus.HasValue == flag); }) != null);
+			(PlayerUnitData.PartyList.Find(data => data.SortieStatus.HasValue == true) != null);
 
 		if (RefSortieUnitIconSprite != null) {
 			RefSortieUnitIconSprite.gameObject.SetActive(IsNowUnitSortie);
 		}
 		
 		if (RefUsedLimitObj != null) {
-			RefUsedLimitObj.SetActive(isNowUserdLimit);
+			RefUsedLimitObj.SetActive(isNowUsedLimit);
 		}
 
 		SettingLevelLabel();
