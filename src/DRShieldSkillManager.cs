@@ -480,9 +480,9 @@ public class DRShieldSkillManager : MonoBehaviour {
             return;
         }
         this.CreateEnemyShieldIcon(user, ele, baseTime, ratio, false);
-        int num = this.EnemyShieldIconList.Count - 1;
+        int lastIndex = this.EnemyShieldIconList.Count - 1;
         
-        this.EnemyShieldIconList[num].ResumeRemainTime(remainTime);
+        this.EnemyShieldIconList[lastIndex].ResumeRemainTime(remainTime);
     }
 
     /// <summary>
