@@ -1096,10 +1096,10 @@ public class DRSelectUnitData : DRSelectableUnitIconBase
 		}
 		if (DRTemporaryGameData.SelectPartyUnitData.SelectedUnitInPartyList != null && DRTemporaryGameData.SelectPartyUnitData.SelectedUnitInUnitList == null)
 		{
-			DRSelectPartyUnitData component = DRTemporaryGameData.SelectPartyUnitData.SelectedUnitInPartyList.GetComponent<DRSelectPartyUnitData>();
-			if (component != null)
+			DRSelectPartyUnitData partyUnitData = DRTemporaryGameData.SelectPartyUnitData.SelectedUnitInPartyList.GetComponent<DRSelectPartyUnitData>();
+			if (partyUnitData != null)
 			{
-				DRDataPlayerUnitInstance playerData = component.GetPlayerData();
+				DRDataPlayerUnitInstance playerData = partyUnitData.GetPlayerData();
 				if (playerData != null)
 				{
 					totalCost -= playerData.TotalCost;
