@@ -49,19 +49,19 @@ public class DRSkillMessageManager : MonoBehaviour
 		Vector3 skillStartPopParentPos = parentTrans.position;
 
 		// ポップ生成
-		GameObject obj = DRUtility.Instantiate(RefNameLabel, DRBattleUtility.Inst.RefTemp2DMiddleObj.transform);
+		GameObject nameLabelObj = DRUtility.Instantiate(RefNameLabel, DRBattleUtility.Inst.RefTemp2DMiddleObj.transform);
 		// This position is overwritten twice below; only the last assignment takes effect.
-		obj.transform.localPosition = DRUtility.GetPositionToScreen(DRPhaseManager.Inst.Ref3DCamera, skillStartPopParentPos);
+		nameLabelObj.transform.localPosition = DRUtility.GetPositionToScreen(DRPhaseManager.Inst.Ref3DCamera, skillStartPopParentPos);
 
 		// POP UPをプレイヤー頭上へ
 		// プレイヤー頭上の処理は、3Dの座標から2Dの座標に変換して、ポップを移動
-		Transform currentTrans = obj.transform;
+		Transform currentTrans = nameLabelObj.transform;
 		currentTrans.localPosition = DRUtility.GetPositionToScreen(DRPhaseManager.Inst.Ref3DCamera, playerPosition);
 		// Replaces the head position with x = 0, z = 0 and a y from the enemy label manager, so
 		// the label is horizontally centred.
-		currentTrans.localPosition = new Vector3(0, DREnemySkillNameLabelManager.Inst.GetLabelPosY(obj, false, false), 0);
+		currentTrans.localPosition = new Vector3(0, DREnemySkillNameLabelManager.Inst.GetLabelPosY(nameLabelObj, false, false), 0);
 
-		DRPlayerSkillNameLabelComponent component = obj.GetComponent<DRPlayerSkillNameLabelComponent>();
-		component.RefSkillNameLabel.text = message;
+		DRPlayerSkillNameLabelComponent nameLabelComponent = nameLabelObj.GetComponent<DRPlayerSkillNameLabelComponent>();
+		nameLabelComponent.RefSkillNameLabel.text = message;
 	}
 }
