@@ -324,10 +324,10 @@ public class DRSceneTransCtrl : MonoBehaviour
         string nowSceneRootName = StackScenes.Peek() + "Root";
         for (int i = 0; i < sceneTr.childCount; ++i)
         {
-            GameObject obj = manager.NowSceneObj.transform.GetChild(i).gameObject;
-            if (obj.name == nowSceneRootName)
+            GameObject childObj = manager.NowSceneObj.transform.GetChild(i).gameObject;
+            if (childObj.name == nowSceneRootName)
             {
-                nowSceneRootObj = obj;
+                nowSceneRootObj = childObj;
                 break;
             }
         }
