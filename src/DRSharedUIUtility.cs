@@ -65,10 +65,10 @@ public class DRSharedUIUtility
 		{
 			if (SharedManager == null)
 			{
-				GameObject obj01 = GameObject.Find(GameObjectName);
-				if (obj01 != null)
+				GameObject rootObj = GameObject.Find(GameObjectName);
+				if (rootObj != null)
 				{
-					SharedManager = obj01.GetComponent<DRSharedUIManager>();
+					SharedManager = rootObj.GetComponent<DRSharedUIManager>();
 				}
 			}
 			
