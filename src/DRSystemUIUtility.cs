@@ -19,10 +19,10 @@ public static class DRSystemUIUtility
 		{
 			if (Manager == null)
 			{
-				GameObject obj = GameObject.Find(GameObjectName);
-				if (obj != null)
+				GameObject rootObj = GameObject.Find(GameObjectName);
+				if (rootObj != null)
 				{
-					Manager = obj.GetComponent<DRSystemUIManager>();
+					Manager = rootObj.GetComponent<DRSystemUIManager>();
 				}
 			}
 
