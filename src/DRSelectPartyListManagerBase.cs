@@ -265,19 +265,19 @@ public class DRSelectPartyListManagerBase : MonoBehaviour
 			this.PartyDotIconWidthInterval = Mathf.FloorToInt(590 / this.PartyOrderedList.Count);
 		}
 
-		Transform obj;
+		Transform dotTrans;
 		// Starts at minus half the total span so the dots are centred on 0. For 3 parties at 35
 		// apart, the dots sit at -35, 0 and 35.
 		float pos = this.PartyOrderedList.Count > 0 ? -(this.PartyDotIconWidthInterval / 2f * (this.PartyOrderedList.Count - 1)) : 0f;
 		for (int i = 0; i < this.PartyOrderedList.Count; ++i)
 		{
-			obj = DRPoolSystemUtility.SpawnObject("UIDataPool", this.RefDotIconObj.transform, this.RefDotIconParentTransform);
-			obj.localPosition = new Vector3(pos, 0, -10);
-			obj.localScale = Vector3.one;
+			dotTrans = DRPoolSystemUtility.SpawnObject("UIDataPool", this.RefDotIconObj.transform, this.RefDotIconParentTransform);
+			dotTrans.localPosition = new Vector3(pos, 0, -10);
+			dotTrans.localScale = Vector3.one;
 			// Toggling the reused pool object off and on forces it through a full disable/enable
 			// cycle.
-			obj.gameObject.SetActive(false);
-			obj.gameObject.SetActive(true);
+			dotTrans.gameObject.SetActive(false);
+			dotTrans.gameObject.SetActive(true);
 
 			// With no stored focus party, the main party is focused. If no ID matches, 0 is
 			// returned.
@@ -293,7 +293,7 @@ public class DRSelectPartyListManagerBase : MonoBehaviour
 				result = i;
 			}
 
-			this.PageDotList.Add(obj.gameObject.GetComponent<UISprite>());
+			this.PageDotList.Add(dotTrans.gameObject.GetComponent<UISprite>());
 
 			pos += this.PartyDotIconWidthInterval;
 		}
