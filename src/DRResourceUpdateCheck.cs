@@ -182,9 +182,7 @@ public class DRResourceUpdateCheck : MonoBehaviour
 		foreach ( KeyValuePair<string, object> kvp in _shouldDLPaths )
 		{
 			// ダウンロードファイル総合数抽出
-			object obj = null;
-			obj = DRTemporaryGameData.Resource.ResourcesManifest[ kvp.Key ];
-			Dictionary<string, object> fileInfoDict = obj as Dictionary<string, object>;
+			Dictionary<string, object> fileInfoDict = DRTemporaryGameData.Resource.ResourcesManifest[ kvp.Key ] as Dictionary<string, object>;
 			DRTemporaryGameData.DownloadData.downloadTotalSize += System.Convert.ToInt32( fileInfoDict["size"] );
 		}
 		
