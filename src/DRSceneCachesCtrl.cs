@@ -99,8 +99,7 @@ public class DRSceneCachesCtrl : MonoBehaviour
 
 	public	void				Release( string key )
 	{
-		GameObject obj	= Caches[ key ];
-		Destroy( obj );
+		Destroy( Caches[ key ] );
 		Caches.Remove( key );
 	}
 
