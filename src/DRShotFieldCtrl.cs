@@ -70,15 +70,15 @@ public class DRShotFieldCtrl : /*DRMonoBehaviour*/DRShotCtrl {
   }
 
   private GameObject CreateShotObject() {
-    GameObject obj = new GameObject("Shot");
-    obj.transform.parent = DRBattleUtility.Inst.RefShotParentTrans;
-    obj.layer = DRBattleUtility.Inst.RefShotParentTrans.gameObject.layer;
+    GameObject shotObject = new GameObject("Shot");
+    shotObject.transform.parent = DRBattleUtility.Inst.RefShotParentTrans;
+    shotObject.layer = DRBattleUtility.Inst.RefShotParentTrans.gameObject.layer;
     if (PlayerCtrl != null) {
       // Without a player the object keeps its default local position under the shot parent.
-      obj.transform.localPosition = PlayerCtrl.PlayerObjTrans.localPosition;
+      shotObject.transform.localPosition = PlayerCtrl.PlayerObjTrans.localPosition;
     }
 
-    return obj;
+    return shotObject;
   }
 
   private void CreateField() {
