@@ -44,9 +44,9 @@ public class DRShotOptionCtrl : /*DRMonoBehaviour*/DRShotCtrl {
     base.OnDisable();
     // ShotObjList is created in InitializeStateMachine; it must run before the component can be
     // disabled.
-    foreach (var obj in ShotObjList) {
-      if (obj.OptionObj != null) {
-        UnityEngine.Object.Destroy(obj.OptionObj);
+    foreach (var option in ShotObjList) {
+      if (option.OptionObj != null) {
+        UnityEngine.Object.Destroy(option.OptionObj);
       }
     }
   }
@@ -81,20 +81,20 @@ public class DRShotOptionCtrl : /*DRMonoBehaviour*/DRShotCtrl {
   }
 
   private GameObject CreateOption() {
-    GameObject obj = new GameObject("Shot");
-    obj.transform.parent = DRBattleUtility.Inst.RefShotParentTrans;
-    obj.layer = DRBattleUtility.Inst.RefShotParentTrans.gameObject.layer;
+    GameObject optionObj = new GameObject("Shot");
+    optionObj.transform.parent = DRBattleUtility.Inst.RefShotParentTrans;
+    optionObj.layer = DRBattleUtility.Inst.RefShotParentTrans.gameObject.layer;
 
     // The shot viewer has no player, so the dummy object stands in as the spawn point.
     if (DRBattleUtility.IsShotViewerMode) {
-      obj.transform.localPosition = DRBattleUtility.Inst.DummyObj.transform.localPosition;
+      optionObj.transform.localPosition = DRBattleUtility.Inst.DummyObj.transform.localPosition;
     } else {
       if (PlayerCtrl != null) {
-        obj.transform.localPosition = PlayerCtrl.PlayerObjTrans.localPosition;
+        optionObj.transform.localPosition = PlayerCtrl.PlayerObjTrans.localPosition;
       }
     }
 
-    return obj;
+    return optionObj;
   }
 
   private void InitOptionPos(int idx) {
