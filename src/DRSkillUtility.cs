@@ -134,7 +134,7 @@ public static class DRSkillUtility
   {
     // Battle factors start at 0 and are summed, unlike the party path, so a result of 0 means no
     // bonus rather than a multiplier of 0. Example: 0.1 and 0.2 give 0.3.
-    var factor = (float) 0f;
+    var factor = 0f;
 
     // リーダースキル
     foreach( var s in leaderSkills )
