@@ -21,11 +21,11 @@ public class DRServerStatus : MonoBehaviour
             {
                 // Attaches to the shared "_OtherObjects" object, creating it if absent, so the
                 // singleton exists without being placed in a scene.
-                GameObject obj = GameObject.Find("_OtherObjects");
-                if (obj == null)
-                    obj = new GameObject("_OtherObjects");
+                GameObject otherObjects = GameObject.Find("_OtherObjects");
+                if (otherObjects == null)
+                    otherObjects = new GameObject("_OtherObjects");
 
-                _instance = obj.AddComponent<DRServerStatus>();
+                _instance = otherObjects.AddComponent<DRServerStatus>();
             }
 
             return _instance;
