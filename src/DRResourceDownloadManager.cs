@@ -19,9 +19,9 @@ public class DRResourceDownloadManager : MonoBehaviour
 		{
 			if (_instance == null)
 			{
-				GameObject obj = new GameObject("DRResourceDownloadManager");
-				DontDestroyOnLoad(obj);
-				_instance = obj.AddComponent<DRResourceDownloadManager>();
+				GameObject managerObj = new GameObject("DRResourceDownloadManager");
+				DontDestroyOnLoad(managerObj);
+				_instance = managerObj.AddComponent<DRResourceDownloadManager>();
 			}
 			return _instance;
 		}
