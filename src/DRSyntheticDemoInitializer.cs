@@ -90,20 +90,20 @@ public abstract class DRSyntheticDemoInitializer : MonoBehaviour
 	/// <summary>
 	/// 指定したオブジェクトを階層から探して返す
 	/// </summary>
-	protected GameObject SearchUnitObj( GameObject obj , string ObjName )
+	protected GameObject SearchUnitObj( GameObject searchRoot , string ObjName )
 	{
 		// Depth-first search by name that returns the first match; a direct child is preferred
 		// over deeper ones.
-		if( obj.transform.Find( ObjName ) != null )
+		if( searchRoot.transform.Find( ObjName ) != null )
 		{
-			return obj.transform.Find( ObjName ).gameObject;
+			return searchRoot.transform.Find( ObjName ).gameObject;
 		}
 		
-		for( int ChildCount = 0; ChildCount < obj.transform.childCount; ChildCount++ )
+		for( int childIndex = 0; childIndex < searchRoot.transform.childCount; childIndex++ )
 		{
-			if( obj.transform.GetChild( ChildCount ) != null )
+			if( searchRoot.transform.GetChild( childIndex ) != null )
 			{
-				GameObject RefObj = SearchUnitObj( obj.transform.GetChild( ChildCount ).gameObject , ObjName );
+				GameObject RefObj = SearchUnitObj( searchRoot.transform.GetChild( childIndex ).gameObject , ObjName );
 
 				if( RefObj != null ) { return RefObj; }
 			}
