@@ -752,9 +752,9 @@ public class DRSharedUIManager : MonoBehaviour
 		cachedHeaderUIData.data.UnitMaxNum 		= DRDataManager.Instance.UnitManager.UnitCountMyMax;
 
 		// At or above the maximum, the count is wrapped in NGUI color markup so it shows in red.
-		string val = unitNum >= DRDataManager.Instance.UnitManager.UnitCountMyMax ? "[c][FF0000]" + unitNum.ToString() + "[-][/c]" : unitNum.ToString();
+		string unitNumText = unitNum >= DRDataManager.Instance.UnitManager.UnitCountMyMax ? "[c][FF0000]" + unitNum.ToString() + "[-][/c]" : unitNum.ToString();
 
-		CardData.CardNumLabel.text 				= val.ToString() + "/" + DRDataManager.Instance.UnitManager.UnitCountMyMax.ToString();
+		CardData.CardNumLabel.text 				= unitNumText + "/" + DRDataManager.Instance.UnitManager.UnitCountMyMax.ToString();
 	}
 	
 	private void SettingEquipmentNumData(int equipmentNum)
@@ -767,11 +767,11 @@ public class DRSharedUIManager : MonoBehaviour
 		// A missing maximum is cached as the -1 default.
 		cachedHeaderUIData.data.EquipmentMaxNum 	= DRDataManager.Instance.EquipmentManager.EquipmentCountMyMax ?? -1;
 		
-		string val = DRDataManager.Instance.EquipmentManager.EquipmentCountMyMax != null
+		string equipmentNumText = DRDataManager.Instance.EquipmentManager.EquipmentCountMyMax != null
 			&& equipmentNum >= DRDataManager.Instance.EquipmentManager.EquipmentCountMyMax.Value
 				? "[c][FF0000]" + equipmentNum.ToString() + "[-][/c]" : equipmentNum.ToString();
 
-		EquipmentData.EquipmentNumLabel.text 				= val.ToString() + "/" + DRDataManager.Instance.EquipmentManager.EquipmentCountMyMax.ToString();
+		EquipmentData.EquipmentNumLabel.text 				= equipmentNumText + "/" + DRDataManager.Instance.EquipmentManager.EquipmentCountMyMax.ToString();
 	}
 	
 	private DRFadeManager.FadeType GetFadeType(bool isSlide)
