@@ -481,8 +481,7 @@ public class DRSortUtility
 	{
 		// The stored int is cast to the enum without a range check. Any stored number becomes an
 		// enum value as is.
-		DRData.EEquipmentSkillType type = DRPlayerPrefs.HasKey( DRCommonUIUtility.EquipmentSkillTypeSaveKey ) ? (DRData.EEquipmentSkillType)DRPlayerPrefs.GetInt( DRCommonUIUtility.EquipmentSkillTypeSaveKey ) : DRData.EEquipmentSkillType.None;
-		return type;
+		return DRPlayerPrefs.HasKey( DRCommonUIUtility.EquipmentSkillTypeSaveKey ) ? (DRData.EEquipmentSkillType)DRPlayerPrefs.GetInt( DRCommonUIUtility.EquipmentSkillTypeSaveKey ) : DRData.EEquipmentSkillType.None;
 	}
 
 	/*---------------------------------------------
