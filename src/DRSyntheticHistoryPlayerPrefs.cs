@@ -30,9 +30,7 @@ public class DRSyntheticHistoryPlayerPrefs
 			History = DRPlayerPrefs.GetString(KEY);
 		}
 
-		List<String> list = History == string.Empty ? new List<string>() : new List<string>(History.Split(','));
-
-		return list;
+		return History == string.Empty ? new List<string>() : new List<string>(History.Split(','));
 	}
 
 	/// <summary>
