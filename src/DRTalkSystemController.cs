@@ -162,8 +162,7 @@ public class DRTalkSystemController : MonoBehaviour {
         // The new window has no Content yet; ModifiedWindowData sets it right after.
         var ui = DRUtility.Instantiate(this.prefabWindow.gameObject, this.refPanelTransform);
         ui.name = "Window[" + data.WindowID + "]";
-        var script = ui.GetComponent<DRTalkTimeLineObserver>();
-        return script;
+        return ui.GetComponent<DRTalkTimeLineObserver>();
     }
 
     /// <summary>
