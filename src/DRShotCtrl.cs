@@ -12,7 +12,7 @@ public class DRShotCtrl
 		private float FirstShotTiming;
 
 		public DRFirstShotTimingState()
-			: base(0, "FirstShotTiming")
+			: base((int)DRConstant.ShotStateType.FirstShotTiming, "FirstShotTiming")
 		{
 		}
 
@@ -80,7 +80,7 @@ public class DRShotCtrl
 		private float chargeTime;
 
 		public DRShotForetasteTimeState()
-			: base(1, "ShotForetasteTime")
+			: base((int)DRConstant.ShotStateType.ShotForetasteTime, "ShotForetasteTime")
 		{
 		}
 
@@ -342,7 +342,7 @@ public class DRShotCtrl
 		protected DREnemyCtrlBase enemyCtrl;
 
 		public DRRapidFireState()
-			: base(2, "RapidFire")
+			: base((int)DRConstant.ShotStateType.RapidFire, "RapidFire")
 		{
 		}
 
@@ -902,7 +902,7 @@ public class DRShotCtrl
 		private float ShotIntervalTime;
 
 		public DRShotIntervalState()
-			: base(3, "ShotInterval")
+			: base((int)DRConstant.ShotStateType.ShotInterval, "ShotInterval")
 		{
 		}
 
@@ -996,7 +996,7 @@ public class DRShotCtrl
 	protected class DRShotWaitToShootState : DRState<DRShotCtrl>
 	{
 		public DRShotWaitToShootState()
-			: base(4, "WaitToShoot")
+			: base((int)DRConstant.ShotStateType.WaitToShoot, "WaitToShoot")
 		{
 		}
 
@@ -1038,7 +1038,7 @@ public class DRShotCtrl
 	protected class DRShotFinishedState : DRState<DRShotCtrl>
 	{
 		public DRShotFinishedState()
-			: base(5, DRConstant.ShotStateType.Finished.ToString())
+			: base((int)DRConstant.ShotStateType.Finished, DRConstant.ShotStateType.Finished.ToString())
 		{
 		}
 
