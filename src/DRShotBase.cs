@@ -126,7 +126,7 @@ public abstract class DRShotBase : MonoBehaviour
         // kept.
         float posZ = this._myTransform.localPosition.z;
 
-        return posZ < -16f || 20f < posZ;
+        return posZ < DRConstant.BattleFieldMinZ || DRConstant.BattleFieldMaxZ < posZ;
     }
 
     /// <summary>
