@@ -175,7 +175,7 @@ public abstract class DRSkillBase : MonoBehaviour
 	/// </summary>
 	protected void SetLayer(Transform parent, bool isStop)
 	{
-		int layer = (isStop) ? 11 : 0;
+		int layer = (isStop) ? DRConstant.Layer3DForeground : DRConstant.LayerDefault;
 		DRUtility.SetLayer(parent, layer);
 	}
 
