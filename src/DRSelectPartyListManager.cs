@@ -241,7 +241,7 @@ public class DRSelectPartyListManager : DRSelectPartyListManagerBase
 			}
 
 			supportIndex++;
-		} while ( supportIndex < 3 );
+		} while ( supportIndex < DRData.DRDataParty.SupportSlotRowMax );
 
 		// This is a forced update. Without it the early return in UpdatePartyData would skip the
 		// redraw, because the focused party has not changed.
