@@ -325,7 +325,7 @@ public class DRSupportFormationPartyListManager : DRSelectPartyListManagerBase
 			}
 			j++;
 		}
-		while (j < 3);
+		while (j < DRData.DRDataParty.SupportSlotRowMax);
 
 		// 関連する箇所を更新する(支援データ更新とか)
 		RefreshSupportUnitsData();
