@@ -517,14 +517,14 @@ public class DRReinforcedSyntheticBaseUnitManager : MonoBehaviour {
     {
         if (DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitData.Level < DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitData.LevelMax)
         {
-            bool flg = false;
+            bool isLevelUp = false;
             int level = AfterSynthesisUnitLevel();
             // The arrows appear only when materials are selected and they actually raise the
             // level. Partial experience without a level-up leaves the column hidden, although its
             // labels are still filled.
             if (DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticMaterialUnitDataList.Count > 0 && level > DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitData.Level)
             {
-                flg = true;
+                isLevelUp = true;
             }
 
             // 装備による増減補正
@@ -539,13 +539,13 @@ public class DRReinforcedSyntheticBaseUnitManager : MonoBehaviour {
             int needAtt = DRDataManager.Instance.TableManager.GetAllocatedAttack(targetUnit, level) + equipAtt;
             int needRec = DRDataManager.Instance.TableManager.GetAllocatedRecovery(targetUnit, level) + equipRec;
 
-            ReinforcedSyntheticBaseUnitLevelData.NextLevelObj.SetActive(flg);
+            ReinforcedSyntheticBaseUnitLevelData.NextLevelObj.SetActive(isLevelUp);
             ReinforcedSyntheticBaseUnitLevelData.NextLevelLabel.text = level.ToString();
-            ReinforcedSyntheticBaseUnitHpData.NextHpObj.SetActive(flg);
+            ReinforcedSyntheticBaseUnitHpData.NextHpObj.SetActive(isLevelUp);
             ReinforcedSyntheticBaseUnitHpData.NextHpLabel.text = needHp.ToString();
-            ReinforcedSyntheticBaseUnitAttackPowerData.NextAttackPowerObj.SetActive(flg);
+            ReinforcedSyntheticBaseUnitAttackPowerData.NextAttackPowerObj.SetActive(isLevelUp);
             ReinforcedSyntheticBaseUnitAttackPowerData.NextAttackPowerLabel.text = needAtt.ToString();
-            ReinforcedSyntheticBaseUnitRecoveryData.NextRecoveryObj.SetActive(flg);
+            ReinforcedSyntheticBaseUnitRecoveryData.NextRecoveryObj.SetActive(isLevelUp);
             ReinforcedSyntheticBaseUnitRecoveryData.NextRecoveryLabel.text = needRec.ToString();
         }
         else
@@ -564,20 +564,20 @@ public class DRReinforcedSyntheticBaseUnitManager : MonoBehaviour {
     {
         if (DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitLevel < DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitData.LevelMax)
         {
-            bool flg = false;
+            bool isLevelUp = false;
             // The arrows show only if the stored level grew past the pre-synthesis level.
             if (DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitData.Level > DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitLevel)
             {
-                flg = true;
+                isLevelUp = true;
             }
 
-            ReinforcedSyntheticBaseUnitLevelData.NextLevelObj.SetActive(flg);
+            ReinforcedSyntheticBaseUnitLevelData.NextLevelObj.SetActive(isLevelUp);
             ReinforcedSyntheticBaseUnitLevelData.NextLevelLabel.text = DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitData.Level.ToString();
-            ReinforcedSyntheticBaseUnitHpData.NextHpObj.SetActive(flg);
+            ReinforcedSyntheticBaseUnitHpData.NextHpObj.SetActive(isLevelUp);
             ReinforcedSyntheticBaseUnitHpData.NextHpLabel.text = DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitData.HP.ToString();
-            ReinforcedSyntheticBaseUnitAttackPowerData.NextAttackPowerObj.SetActive(flg);
+            ReinforcedSyntheticBaseUnitAttackPowerData.NextAttackPowerObj.SetActive(isLevelUp);
             ReinforcedSyntheticBaseUnitAttackPowerData.NextAttackPowerLabel.text = DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitData.Attack.ToString();
-            ReinforcedSyntheticBaseUnitRecoveryData.NextRecoveryObj.SetActive(flg);
+            ReinforcedSyntheticBaseUnitRecoveryData.NextRecoveryObj.SetActive(isLevelUp);
             ReinforcedSyntheticBaseUnitRecoveryData.NextRecoveryLabel.text = DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitData.Recovery.ToString();
 
         }
