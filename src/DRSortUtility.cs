@@ -1096,7 +1096,7 @@ public class DRSortUtility
 	/*---------------------------------------------
 		フィルターの状況でソートを行う
 	-----------------------------------------------*/
-	private static int SortFilteredEquippables(int val, DRData.DRDataEquipmentManager.DREquipData equipment1, DRData.DRDataEquipmentManager.DREquipData equipment2) 
+	private static int SortFilteredEquippables(int result, DRData.DRDataEquipmentManager.DREquipData equipment1, DRData.DRDataEquipmentManager.DREquipData equipment2) 
 	{
 		// Reads the filter state only when both items are equippable. When both items agree, the
 		// incoming order value is kept. When they differ, the matching item goes first.
@@ -1104,9 +1104,9 @@ public class DRSortUtility
 		bool equip2Filtered = FilterActiveEquipmentDictionary[equipment2.UserEquip.MasterEquipMent.ID];
 		if (equip1Filtered != equip2Filtered)
 		{
-			val = CompareFilteringEquipment(equipment1.UserEquip.MasterEquipMent, equipment2.UserEquip.MasterEquipMent);
+			result = CompareFilteringEquipment(equipment1.UserEquip.MasterEquipMent, equipment2.UserEquip.MasterEquipMent);
 		}
-		return val;
+		return result;
 	}
 	#endregion
 
