@@ -330,12 +330,12 @@ public static class DRSkillUtility
       if( unit.ActiveSkill.GaugeRequired.HasValue )
       {
         // Required gauge drops by one per skill level above 1. Example: required 10 at level 3
-        // gives r = 8.
-        var r = unit.ActiveSkill.GaugeRequired.Value - ( unit.SkillLevel - 1);   // 必要ゲージ率
+        // gives requiredGauge = 8.
+        var requiredGauge = unit.ActiveSkill.GaugeRequired.Value - ( unit.SkillLevel - 1);   // 必要ゲージ率
         // 減算後の必要ゲージ率が0以下だった場合の調整
-        if((r - gaugeExtension ) <= 0)
+        if((requiredGauge - gaugeExtension ) <= 0)
         {
-          gaugeExtension = ( r - 1 );
+          gaugeExtension = ( requiredGauge - 1 );
         }	
       }
     }
