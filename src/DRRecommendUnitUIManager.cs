@@ -21,7 +21,7 @@ public class DRRecommendUnitUIManager : MonoBehaviour
     /// Updates both observers so the displayed card and the unit data match; recommendUnit must not
     /// be null.
     /// </summary>
-    public void SettingRecommendUnit(DRDataGachaFeaturedUnit recommendUnit, UICenterOnChild centerOfChil)
+    public void SettingRecommendUnit(DRDataGachaFeaturedUnit recommendUnit, UICenterOnChild centerOnChild)
     {
         refGachaFeaturedUnitObserver.Content = recommendUnit;
         refPlayerUnitBaseObserver.Content = recommendUnit.Unit;
