@@ -19,8 +19,8 @@ public class DRTalkTimeLinePositionSetterFromSideType : DRObserverSyncComponentB
         if (data.IconSideType == null) { return; }
 
         // Side 0 means left; any other value means right.
-        var base_ = data.IconSideType.Value == 0 ? refLeftPosition : refRightPosition;
-        refContent.localPosition = base_.localPosition;
+        var anchor = data.IconSideType.Value == 0 ? refLeftPosition : refRightPosition;
+        refContent.localPosition = anchor.localPosition;
     }
     #endregion // データ更新通知
     #endregion // メッセージ

@@ -19,8 +19,8 @@ public class DRTalkTimeLineRotateSetterFromSideType : DRObserverSyncComponentBas
         if (data.IconSideType == null) { return; }
 
         // Side 0 means left; any other value means right.
-        var base_ = data.IconSideType.Value == 0 ? refLeftRotate : refRightRotate;
-        refContent.localRotation = base_.localRotation;
+        var anchor = data.IconSideType.Value == 0 ? refLeftRotate : refRightRotate;
+        refContent.localRotation = anchor.localRotation;
     }
     #endregion // データ更新通知
     #endregion // メッセージ
