@@ -11,8 +11,7 @@ public static class DRTapUtility
 		Vector3 farPoint = ref3DDefaultCamera.ScreenToWorldPoint(new Vector3(pos.x, pos.y, ref3DDefaultCamera.farClipPlane));
 		// Casting from the near to the far clip plane returns null when the tap ray does not cross
 		// the plane within view.
-		Vector3? result = IntersectPlaneAndLine(nearPoint, farPoint, plane);
-		return result;
+		return IntersectPlaneAndLine(nearPoint, farPoint, plane);
 	}
 
 	public static Vector3? IntersectPlaneAndLine(Vector3 A, Vector3 B, Plane PL)
