@@ -36,10 +36,10 @@ public class DRShotManager : MonoBehaviour {
 		}
 		
 		GameObject go = DRUtility.Instantiate(RefShotTargetFieldCtrl, DRBattleUtility.Inst.RefSkill3DParentObj.transform) as GameObject;
-		DRTimeControlledEffect dtce = go.AddComponent<DRTimeControlledEffect>();
+		DRTimeControlledEffect timeControlledEffect = go.AddComponent<DRTimeControlledEffect>();
 		// The field effect runs on the enemy shot clock, while the marker uses the player shot
 		// clock.
-		dtce.TimeGroup = DRTime.Group.EnemyShot;
+		timeControlledEffect.TimeGroup = DRTime.Group.EnemyShot;
 		
 		ShotTargetFieldCtrl = go.GetComponent<DRShotTargetFieldCtrl>();
 		ShotTargetFieldCtrl.Initialize(element);
