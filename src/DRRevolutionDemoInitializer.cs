@@ -26,31 +26,31 @@ public class DRRevolutionDemoInitializer : DRSyntheticDemoInitializer
 
 		//演出上5体固定のため、
 		for( int i=0; i<5; i++ ){
-			GameObject Element = SearchUnitObj( gameObject, "Unit_" + i.ToString( "D2" ) );
-			if( Element == null ){ continue; }
+			GameObject SlotObj = SearchUnitObj( gameObject, "Unit_" + i.ToString( "D2" ) );
+			if( SlotObj == null ){ continue; }
 			
 			// With 3 icons, slots 0-2 get materials and slots 3 and 4 are switched off.
 			if( i > UnitCount - 1 ){
-                if( Element.activeSelf ){ Element.SetActive( false ); }
+                if( SlotObj.activeSelf ){ SlotObj.SetActive( false ); }
 			} else {
-				SetMaterial( Element, i );
+				SetMaterial( SlotObj, i );
 				// Only filled slots are added to DemoObjArray, so hidden slots are left out of it.
-				DemoObjArray.Add( Element );
+				DemoObjArray.Add( SlotObj );
 			}
 		}
 	}
 
-	private void SetMaterial( GameObject IconObj, int Num ){
+	private void SetMaterial( GameObject IconObj, int IconIndex ){
 		// Repeats the bounds check so the method cannot index past the icon list when called on
 		// its own.
-		if( Num >= DRSyntheticDirectionMaterialData.MaterialUnitIcons.Count ){
+		if( IconIndex >= DRSyntheticDirectionMaterialData.MaterialUnitIcons.Count ){
 			if( IconObj.activeSelf ){ IconObj.SetActive( false ); }
 			return;
 		}
 
 		// The slot object must carry a MeshRenderer, or the assignment below throws.
-		MeshRenderer Element = IconObj.GetComponent<MeshRenderer>();
-		Element.material = DRSyntheticDirectionMaterialData.MaterialUnitIcons[ Num ];
+		MeshRenderer SlotRenderer = IconObj.GetComponent<MeshRenderer>();
+		SlotRenderer.material = DRSyntheticDirectionMaterialData.MaterialUnitIcons[ IconIndex ];
 	}
 
 	public void OnFinishedUnitTextureTween()
