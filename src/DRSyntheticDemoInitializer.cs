@@ -67,13 +67,13 @@ public abstract class DRSyntheticDemoInitializer : MonoBehaviour
 
 		// Up to five material slots, Unit_00 to Unit_04; slots beyond the material count are
 		// hidden, and materials past five are not shown.
-		for( int ChildCont = 0; ChildCont < 5; ChildCont++ )
+		for( int childIndex = 0; childIndex < 5; childIndex++ )
 		{
-			GameObject ChildObj = SearchUnitObj( this.gameObject , "Unit_" + ChildCont.ToString( "D2" ) );
+			GameObject ChildObj = SearchUnitObj( this.gameObject , "Unit_" + childIndex.ToString( "D2" ) );
 			
 			if( ChildObj == null ) { continue; }
 			
-			if( ChildCont > MaterialUnitCount - 1 )
+			if( childIndex > MaterialUnitCount - 1 )
 			{
 				if( ChildObj.activeSelf )
 				{
@@ -82,7 +82,7 @@ public abstract class DRSyntheticDemoInitializer : MonoBehaviour
 				continue;
 			}
 
-			SetMaterialUnitIconData( ChildObj , ChildCont );
+			SetMaterialUnitIconData( ChildObj , childIndex );
 			DemoObjArray.Add( ChildObj );
 		}
 	}
