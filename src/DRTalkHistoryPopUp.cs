@@ -33,12 +33,12 @@ public class DRTalkHistoryPopUp : MonoBehaviour {
 			// Quests with no stored talk IDs get no entry and take no vertical space.
 			if (talkIDs.Count <= 0) continue;
 			GameObject item = DRUtility.Instantiate(this._listCellPrefab, this._scrollList);
-			DRTalkHistoryData script = item.GetComponent<DRTalkHistoryData>();
-			script.SetItemData(questData, this.OnSelectTalk, scrollView);
-			script.transform.localPosition = new Vector2(0f, posY);
+			DRTalkHistoryData historyData = item.GetComponent<DRTalkHistoryData>();
+			historyData.SetItemData(questData, this.OnSelectTalk, scrollView);
+			historyData.transform.localPosition = new Vector2(0f, posY);
 			// Entries stack downward; each entry's height must already match its grid, which
 			// SetItemData sets before this read.
-			posY -= script.height + spaceY;
+			posY -= historyData.height + spaceY;
 		}
 		// Removes the trailing spacing; the scrollbar appears only when the entries are taller
 		// than the background.
