@@ -37,8 +37,8 @@ public class DRTalkHistoryShowButton : MonoBehaviour {
 	public void SetData(int index, Action<int> callback, UIScrollView scrollView)
 	{
 		this._index = index;
-		UIDragScrollView script = this.transform.GetComponent<UIDragScrollView>();
-		script.scrollView = scrollView;
+		UIDragScrollView dragScrollView = this.transform.GetComponent<UIDragScrollView>();
+		dragScrollView.scrollView = scrollView;
 		// Shown numbers are one-based, e.g. index 0 reads as 1.
 		this._numberLabel.text = string.Format(Localization.Get("Quest_TalkHistoryPopup_Button"), (this._index + 1).ToString());
 		this._selectCallback = callback;
