@@ -298,10 +298,10 @@ public class DRSceneTransCtrl : MonoBehaviour
         nowSceneRootObj.BroadcastMessage("OnFinishScene", SendMessageOptions.DontRequireReceiver);
         nowSceneRootObj.BroadcastMessage("OnFinishSceneAfter", SendMessageOptions.DontRequireReceiver);
 
-        DRSceneRootComp script = nowSceneRootObj.GetComponent<DRSceneRootComp>();
+        DRSceneRootComp rootComp = nowSceneRootObj.GetComponent<DRSceneRootComp>();
         // Cached roots are kept for later reuse through DRSceneCachesCtrl.Use. Roots that are not
         // cached are destroyed.
-        if (script.IsSceneCache)
+        if (rootComp.IsSceneCache)
         {
             DRSceneCachesCtrl cacheCtrl = DRSceneCachesCtrl.Inst;
             string sceneName = StackScenes.Peek();
@@ -403,19 +403,19 @@ public class DRSceneTransCtrl : MonoBehaviour
         {
             return;
         }
-        DRSceneRootComp script = rootObj.GetComponent<DRSceneRootComp>();
+        DRSceneRootComp rootComp = rootObj.GetComponent<DRSceneRootComp>();
 
-        if (script.IsDisposeAssetBundleTexture)
+        if (rootComp.IsDisposeAssetBundleTexture)
         {
             DRUtility.DisposeAllTexture(null);
         }
 
-        if (script.IsDisposeAssetBundlePrefab)
+        if (rootComp.IsDisposeAssetBundlePrefab)
         {
             DRUtility.DisposeAllPrefab(null);
         }
 
-        if (script.IsUnloadAssets)
+        if (rootComp.IsUnloadAssets)
         {
             DRUtility.UnloadUnusedAssets();
         }
