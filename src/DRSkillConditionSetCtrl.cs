@@ -288,10 +288,10 @@ public class DRSkillConditionSetCtrl
                 {
                     return list;
                 }
-                IList temp = (IList)jsonParams[key];
-                for (int i = 0; i < temp.Count; i++)
+                IList jsonValues = (IList)jsonParams[key];
+                for (int i = 0; i < jsonValues.Count; i++)
                 {
-                    list.Add(long.Parse(temp[i].ToString()));
+                    list.Add(long.Parse(jsonValues[i].ToString()));
                 }
                 return list;
             }
@@ -303,10 +303,10 @@ public class DRSkillConditionSetCtrl
                 {
                     return list;
                 }
-                IList temp = (IList)jsonParams[key];
-                for (int i = 0; i < temp.Count; i++)
+                IList jsonValues = (IList)jsonParams[key];
+                for (int i = 0; i < jsonValues.Count; i++)
                 {
-                    list.Add((DRData.EClass)int.Parse(temp[i].ToString()));
+                    list.Add((DRData.EClass)int.Parse(jsonValues[i].ToString()));
                 }
                 return list;
             }
@@ -317,10 +317,10 @@ public class DRSkillConditionSetCtrl
                 {
                     return list;
                 }
-                IList temp = (IList)jsonParams[key];
-                for (int i = 0; i < temp.Count; i++)
+                IList jsonValues = (IList)jsonParams[key];
+                for (int i = 0; i < jsonValues.Count; i++)
                 {
-                    list.Add((DRData.EElement)int.Parse(temp[i].ToString()));
+                    list.Add((DRData.EElement)int.Parse(jsonValues[i].ToString()));
                 }
                 return list;
             }
@@ -332,10 +332,10 @@ public class DRSkillConditionSetCtrl
                 {
                     return list;
                 }
-                IList temp = (IList)jsonParams[key];
-                for (int i = 0; i < temp.Count; i++)
+                IList jsonValues = (IList)jsonParams[key];
+                for (int i = 0; i < jsonValues.Count; i++)
                 {
-                    list.Add((DRData.ETrustyRank)int.Parse(temp[i].ToString()));
+                    list.Add((DRData.ETrustyRank)int.Parse(jsonValues[i].ToString()));
                 }
                 return list;
             }
