@@ -22,13 +22,13 @@ public class DRRankUpBonusPopUpButton : MonoBehaviour {
         }
 
         // 現在のマイページにいるプレイヤーのレベルを取得 +1しないとボタンを押した段階で１レベル分を読み込んでしまう
-        DRDataLevelUp nowLevelUpData = DRDataManager.Instance.TableManager.GetLevelUp(DRDataManager.Instance.UserManager.Player.Level + 1);
+        DRDataLevelUp nextLevelUpData = DRDataManager.Instance.TableManager.GetLevelUp(DRDataManager.Instance.UserManager.Player.Level + 1);
 
         DRPopUpAttachmentBox.Settings Setting;
         GameObject PopUpWindow;
         // If the next level has no table entry, the player is at the cap, so the shorter cap
         // window (596x340) is shown instead of the bonus list (596x710).
-        if (nowLevelUpData != null) {
+        if (nextLevelUpData != null) {
              PopUpWindow = DRUtility.Instantiate(RefRankUpBonusObj, this.gameObject.transform);
 
             Setting = DRPopUpUtility.GetDefaultPopupAttachmentBoxSettings();
