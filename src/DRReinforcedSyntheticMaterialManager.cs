@@ -149,18 +149,18 @@ public partial class DRReinforcedSyntheticMaterialManager
             //リミットブレイクを行った時にこちらのシーンに戻ってきたら、選択済みの素材ユニットを除去する
             if (DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitData != null)
             {
-                DRDataPlayerUnitInstance DRBaseUnit = DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitData;
+                DRDataPlayerUnitInstance baseUnit = DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitData;
                 bool IsRemove = false;
                 // Index-- after RemoveAt keeps the loop from skipping the element that shifts into
                 // the freed slot.
                 for (int Index = 0; Index < DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticMaterialUnitDataList.Count; Index++)
                 {
-                    DRDataPlayerUnitInstance DRMaterialUnit = DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticMaterialUnitDataList[Index];
+                    DRDataPlayerUnitInstance materialUnit = DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticMaterialUnitDataList[Index];
                     //ユニットがリミットブレイクの素材じゃない場合は強化素材から外す
-                    if (!DRDataManager.Instance.TableManager.CheckTargetMaterialUnit(DRMaterialUnit.UnitBase.ID,
-                                                                                     DRBaseUnit.UnitBase.ID,
-                                                                                     DRBaseUnit.Element,
-                                                                                     DRBaseUnit.Class))
+                    if (!DRDataManager.Instance.TableManager.CheckTargetMaterialUnit(materialUnit.UnitBase.ID,
+                                                                                     baseUnit.UnitBase.ID,
+                                                                                     baseUnit.Element,
+                                                                                     baseUnit.Class))
                     {
                         IsRemove = true;
                         DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticMaterialUnitDataList.RemoveAt(Index);
@@ -254,12 +254,12 @@ public partial class DRReinforcedSyntheticMaterialManager
                     // 同属性による、取得経験値の計算
                     gettingExp *= DRDataManager.Instance.ParameterManager.CombineParameters.ReinforceSameElementFactor;
                 }
-                DRDataGrowthUpExpCorrectionUnit gugu = DRDataManager.Instance.UnitManager.GetGrowthUpExpCorrectionUnitDict(DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticMaterialUnitDataList[i].PlayerUnitBase.ID);
-                DRDataDictionary<DRDataPlayerUnitBase, float> DRCorrectionUnitDict = ((gugu != null) ? gugu.UnitCorrectionDict : null);
+                DRDataGrowthUpExpCorrectionUnit correctionUnit = DRDataManager.Instance.UnitManager.GetGrowthUpExpCorrectionUnitDict(DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticMaterialUnitDataList[i].PlayerUnitBase.ID);
+                DRDataDictionary<DRDataPlayerUnitBase, float> correctionDict = ((correctionUnit != null) ? correctionUnit.UnitCorrectionDict : null);
                 //ユニットによる素材経験値補正の計算
-                if (DRCorrectionUnitDict != null && DRCorrectionUnitDict.ContainsKey(DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitData.PlayerUnitBase))
+                if (correctionDict != null && correctionDict.ContainsKey(DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitData.PlayerUnitBase))
                 {
-                    gettingExp *= DRCorrectionUnitDict[DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitData.PlayerUnitBase];
+                    gettingExp *= correctionDict[DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitData.PlayerUnitBase];
                 }
                 UnitAfterExp += (int)gettingExp;
                 UnitAfterTrusty += DRReinforcedSyntheticBaseUnitManager.CalcReinforcedTrusty(DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticMaterialUnitDataList[i]);
@@ -748,8 +748,8 @@ public partial class DRReinforcedSyntheticMaterialManager
 
         SetNowDirection(EDirection.None);
         RefAfterSyntheticData.OverMaxLevelDemoColliderObj.SetActive(false);
-        TweenPosition ODemoParentMove = RefAfterSyntheticData.OverMaxLevelDemoParentObj.GetComponent<TweenPosition>();
-        ODemoParentMove.enabled = false;
+        TweenPosition OverMaxDemoParentMove = RefAfterSyntheticData.OverMaxLevelDemoParentObj.GetComponent<TweenPosition>();
+        OverMaxDemoParentMove.enabled = false;
 
         // オーバーマックスは経験値を0にしてレベルを強制更新する
         UnitNextLevelFromExp = DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitData.ExpsTable.ValueDict.DRGetValue(DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitLevel
@@ -948,10 +948,10 @@ public partial class DRReinforcedSyntheticMaterialManager
         DRBattleResultUnlockedFunctionUnitsPopUp unlockedFunctionUnitsPopUp = UnlockedFunctionUnitsPopUpObj.GetComponent<DRBattleResultUnlockedFunctionUnitsPopUp>();
         unlockedFunctionUnitsPopUp.Settings = settings;
 
-        DRDataPlayerUnitInstance playfm = DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitData;
+        DRDataPlayerUnitInstance baseUnitData = DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitData;
 
         ETrustyRank nextRank = ETrustyRankExt.nextRank(currentRank);
-        unlockedFunctionUnitsPopUp.Initialize(playfm, nextRank, currentRank);
+        unlockedFunctionUnitsPopUp.Initialize(baseUnitData, nextRank, currentRank);
 
         DRPopUpUtility.Add(settings);
 
