@@ -57,16 +57,16 @@ public class DRResourceSave : MonoBehaviour
 		DRConstant.EDownloadResultType result = DRConstant.EDownloadResultType.Success;
 
 		// ネットワークとは別Threadなので、処理完了チェック
-		bool bThread = true;
+		bool isDecompressing = true;
 		DRMultiThreadUtility.AddAction(
 			delegate()
 		{
 			result = DecompressArchiveFile( saveResourceData );
-			bThread = false;
+			isDecompressing = false;
 		}, false );
 
 		// 処理完了までループ
-		while ( bThread )
+		while ( isDecompressing )
 		{
 			yield return 0;
 		}
