@@ -323,9 +323,7 @@ public class DRReinforceAttackManager : MonoBehaviour
 			ReinforceAttack.MainSprite.fillAmount = 1.0f;
 			ReinforceAttack.Start();
 
-			string spildName = isWeakness ? "Battle_Icon_AttackUp_Enhance" : "Battle_Icon_AttackUp";
-
-			ReinforceAttack.SetSpriteName(spildName);
+			ReinforceAttack.SetSpriteName(isWeakness ? "Battle_Icon_AttackUp_Enhance" : "Battle_Icon_AttackUp");
 		}
 
 		public void SetIconPosition(Vector3 pos)
