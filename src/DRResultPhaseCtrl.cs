@@ -62,12 +62,12 @@ public class DRResultPhaseCtrl : DRPhaseCtrlBase {
 		}
 
 		//アイコンの表示を消す.
-		DRPlayerManager tmpInst = DRPlayerManager.Inst;
+		DRPlayerManager playerManager = DRPlayerManager.Inst;
 		// Like the loop above, empty RefPlayerCtrls entries are skipped.
-		for( int i = 0; i < tmpInst.RefPlayerCtrls.Length; i ++ ) {
-			if( tmpInst.RefPlayerCtrls[i] == null ) continue;
-			tmpInst.RefPlayerCtrls[i].ResetActiveGauge( false );
-			tmpInst.RefPlayerCtrls[i].FadeInFaceIconColor();
+		for( int i = 0; i < playerManager.RefPlayerCtrls.Length; i ++ ) {
+			if( playerManager.RefPlayerCtrls[i] == null ) continue;
+			playerManager.RefPlayerCtrls[i].ResetActiveGauge( false );
+			playerManager.RefPlayerCtrls[i].FadeInFaceIconColor();
 		}
 
 		//盾スキルのリセット.
