@@ -460,9 +460,9 @@ public class DRSelectPartyListManagerBase : MonoBehaviour
 			{
 				int fullSetNum = Mathf.RoundToInt(Mathf.Abs(this.PartyListObjTransform.localPosition.x / PartyListWidth));
 				int loopNum = fullSetNum % PartyOrderedList.Count;
-				int invLoopquntity = PartyOrderedList.Count - loopNum;
-				int focusnum = invLoopquntity == PartyOrderedList.Count ? 0 : invLoopquntity;
-				SetNowFocusPartyListID(focusnum);
+				int backwardIndex = PartyOrderedList.Count - loopNum;
+				int focusIndex = backwardIndex == PartyOrderedList.Count ? 0 : backwardIndex;
+				SetNowFocusPartyListID(focusIndex);
 			}
 		}
 
@@ -661,9 +661,9 @@ public class DRSelectPartyListManagerBase : MonoBehaviour
 		if (index < 0)
 		{
 			int loopNum = Mathf.Abs(index) % partyCount;
-			int invLoopquntity = partyCount - loopNum;
+			int backwardIndex = partyCount - loopNum;
 			// A negative multiple of partyCount would give partyCount, so it is mapped to 0.
-			loopIndex = invLoopquntity == partyCount ? 0 : invLoopquntity;
+			loopIndex = backwardIndex == partyCount ? 0 : backwardIndex;
 		}
 		else
 		{
