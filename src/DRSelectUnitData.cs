@@ -1069,10 +1069,10 @@ public class DRSelectUnitData : DRSelectableUnitIconBase
 		bool isInParty = false;
 		bool isInSupport = false;
 		bool isCostOver = false;
-		DRData.DRDataParty fomatinoParty = DRTemporaryGameData.SelectPartyUnitData.FocusPartyData;
+		DRData.DRDataParty focusParty = DRTemporaryGameData.SelectPartyUnitData.FocusPartyData;
 		// Party Order is treated as 1-based, so Order 1 maps to index 0 of PartyUnitList and
 		// SupportUnitDataList; an Order of 0 would index -1 and throw.
-		int partyIndex = fomatinoParty.Order - 1;
+		int partyIndex = focusParty.Order - 1;
 		for (int i = 0; i < DRTemporaryGameData.SelectPartyUnitData.PartyUnitList[partyIndex].Count; i++)
 		{
 			if (DRTemporaryGameData.SelectPartyUnitData.PartyUnitList[partyIndex][i] != null)
