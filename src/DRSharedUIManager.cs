@@ -635,9 +635,9 @@ public class DRSharedUIManager : MonoBehaviour
 		MoneyData.MoneyLabel.text 				= DRCommonUIUtility.CheckValueCountStop(DRCommonUIUtility.CountStopCheckType.Gold, money).ToString();
 		// Amounts above the count-stop limit show the capped value from CheckValueCountStop, and
 		// the count-stop label is turned on.
-		bool isSaty = money > DRCommonUIUtility.CountStopGoldValue;
-		if(MoneyData.CountStopLabel.gameObject.activeSelf != isSaty)
-			MoneyData.CountStopLabel.gameObject.SetActive(isSaty);
+		bool isCountStop = money > DRCommonUIUtility.CountStopGoldValue;
+		if(MoneyData.CountStopLabel.gameObject.activeSelf != isCountStop)
+			MoneyData.CountStopLabel.gameObject.SetActive(isCountStop);
 	}
 	
 	private void SettingMagicStoneData(int magicStone)
@@ -647,9 +647,9 @@ public class DRSharedUIManager : MonoBehaviour
 		
 		cachedHeaderUIData.data.MagicStone 		= magicStone;
 		MagicStoneData.MagicStoneNumLabel.text 	= DRCommonUIUtility.CheckValueCountStop(DRCommonUIUtility.CountStopCheckType.MagicStone, magicStone).ToString();
-		bool isSaty = magicStone > DRCommonUIUtility.CountStopMagicStoneValue;
-		if(MagicStoneData.CountStopLabel.gameObject.activeSelf != isSaty)
-			MagicStoneData.CountStopLabel.gameObject.SetActive(isSaty);
+		bool isCountStop = magicStone > DRCommonUIUtility.CountStopMagicStoneValue;
+		if(MagicStoneData.CountStopLabel.gameObject.activeSelf != isCountStop)
+			MagicStoneData.CountStopLabel.gameObject.SetActive(isCountStop);
 	}
 	
 	private void SettingRingData(int ring)
@@ -659,9 +659,9 @@ public class DRSharedUIManager : MonoBehaviour
 		
 		cachedHeaderUIData.data.Ring 			= ring;
 		MagicCoinData.MagicCoinNumLabel.text 	= DRCommonUIUtility.CheckValueCountStop(DRCommonUIUtility.CountStopCheckType.Ring_Long, ring).ToString();
-		bool isSaty = ring > DRCommonUIUtility.CountStopRingLongValue;
-		if(MagicCoinData.CountStopLabel.gameObject.activeSelf != isSaty)
-			MagicCoinData.CountStopLabel.gameObject.SetActive(isSaty);
+		bool isCountStop = ring > DRCommonUIUtility.CountStopRingLongValue;
+		if(MagicCoinData.CountStopLabel.gameObject.activeSelf != isCountStop)
+			MagicCoinData.CountStopLabel.gameObject.SetActive(isCountStop);
 	}
 	
 	private void SettingRankAndExpData(int userRank, int nowExp)
@@ -792,11 +792,11 @@ public class DRSharedUIManager : MonoBehaviour
 		// The progress of the consumption animation runs from 0 to 1 over DirectionFrame frames.
 		// It is counted in frames, not time, so its real duration depends on the frame rate. With
 		// the default of 20, frame 10 evaluates the curve at 0.5.
-		float evalue						= StaminaData.DirectionAnimation.Evaluate(Mathf.InverseLerp(0, StaminaData.DirectionFrame, StaminaGaugeNowDirectionFrame));
+		float curveValue						= StaminaData.DirectionAnimation.Evaluate(Mathf.InverseLerp(0, StaminaData.DirectionFrame, StaminaGaugeNowDirectionFrame));
 		// The final stamina once the consumption finishes. The animated value eases from the old
 		// stamina down toward this.
 		float lastValue						= DRSharedUIUtility.GetOldUserStamina() - DRSharedUIUtility.GetConsumptionStamina();
-		float movieValue					= DRSharedUIUtility.GetOldUserStamina() - (DRSharedUIUtility.GetConsumptionStamina() * evalue);
+		float movieValue					= DRSharedUIUtility.GetOldUserStamina() - (DRSharedUIUtility.GetConsumptionStamina() * curveValue);
 		// The animation stops once the animated value reaches the final value or the frame budget
 		// is spent. When it stops, the final value is shown exactly, so rounding from the curve is
 		// never left on screen.
