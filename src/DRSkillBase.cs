@@ -109,7 +109,7 @@ public abstract class DRSkillBase : MonoBehaviour
 	/// </summary>
 	protected GameObject Create(DrawPlace place, GameObject effect, Transform posTrans, Side side)
 	{
-		GameObject tempObj = null;
+		GameObject effectObj = null;
 
 		// Player effects tilt 40 degrees on X. Enemy effects tilt by the negated X angle of the
 		// enemy rotation, wrapped into 0..360. Side.None leaves the rotation unchanged.
@@ -118,54 +118,54 @@ public abstract class DRSkillBase : MonoBehaviour
 		switch (place)
 		{
 		case DrawPlace.Draw2DDefault:
-			tempObj = DRUtility.Instantiate(effect, DRBattleUtility.Inst.RefTemp2DDefaultObj.transform);
-			tempObj.transform.localPosition = DRUtility.GetPositionToScreen(DRPhaseManager.Inst.Ref3DCamera, posTrans.position);
+			effectObj = DRUtility.Instantiate(effect, DRBattleUtility.Inst.RefTemp2DDefaultObj.transform);
+			effectObj.transform.localPosition = DRUtility.GetPositionToScreen(DRPhaseManager.Inst.Ref3DCamera, posTrans.position);
 			if (side != Side.None)
 			{
-				tempObj.transform.localRotation = Quaternion.Euler( angleY, 0.0f, 0.0f );
+				effectObj.transform.localRotation = Quaternion.Euler( angleY, 0.0f, 0.0f );
 			}
 			break;
 
 		case DrawPlace.Draw2DMiddle:
-			tempObj = DRUtility.Instantiate(effect, DRBattleUtility.Inst.RefTemp2DMiddleObj.transform);
-			tempObj.transform.localPosition = DRUtility.GetPositionToScreen(DRPhaseManager.Inst.Ref3DCamera, posTrans.position);
+			effectObj = DRUtility.Instantiate(effect, DRBattleUtility.Inst.RefTemp2DMiddleObj.transform);
+			effectObj.transform.localPosition = DRUtility.GetPositionToScreen(DRPhaseManager.Inst.Ref3DCamera, posTrans.position);
 			if (side != Side.None)
 			{
-				tempObj.transform.localRotation = Quaternion.Euler( angleY, 0.0f, 0.0f );
+				effectObj.transform.localRotation = Quaternion.Euler( angleY, 0.0f, 0.0f );
 			}
 			break;
 
 		case DrawPlace.Draw2DForeground:
-			tempObj = DRUtility.Instantiate(effect, DRBattleUtility.Inst.RefTemp2DForegroundObj.transform);
-			tempObj.transform.localPosition = DRUtility.GetPositionToScreen(DRPhaseManager.Inst.Ref3DCamera, posTrans.position);
+			effectObj = DRUtility.Instantiate(effect, DRBattleUtility.Inst.RefTemp2DForegroundObj.transform);
+			effectObj.transform.localPosition = DRUtility.GetPositionToScreen(DRPhaseManager.Inst.Ref3DCamera, posTrans.position);
 			if (side != Side.None)
 			{
-				tempObj.transform.localRotation = Quaternion.Euler( angleY, 0.0f, 0.0f );
+				effectObj.transform.localRotation = Quaternion.Euler( angleY, 0.0f, 0.0f );
 			}
 			break;
 
 		case DrawPlace.Draw3D:
-			tempObj = DRUtility.Instantiate(effect, DRPlayerManager.Inst.RefSkill3DParent.transform);
+			effectObj = DRUtility.Instantiate(effect, DRPlayerManager.Inst.RefSkill3DParent.transform);
 			// World position is set after parenting, so the effect lands on posTrans whatever the
 			// parent's transform is.
-			tempObj.transform.position = posTrans.position;
+			effectObj.transform.position = posTrans.position;
 			if (side != Side.None)
 			{
-				tempObj.transform.localRotation = Quaternion.Euler( angleY, 0.0f, 0.0f );
+				effectObj.transform.localRotation = Quaternion.Euler( angleY, 0.0f, 0.0f );
 			}
 			break;
 
 		case DrawPlace.DrawUser3D:
-			tempObj = DRUtility.Instantiate(effect, posTrans);
-			tempObj.transform.position = posTrans.position;
+			effectObj = DRUtility.Instantiate(effect, posTrans);
+			effectObj.transform.position = posTrans.position;
 			if (side != Side.None)
 			{
-				tempObj.transform.localRotation = Quaternion.Euler( angleY, 0.0f, 0.0f );
+				effectObj.transform.localRotation = Quaternion.Euler( angleY, 0.0f, 0.0f );
 			}
 			break;
 		}
 
-		return tempObj;
+		return effectObj;
 	}
 
 
