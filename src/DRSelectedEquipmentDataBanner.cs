@@ -100,16 +100,16 @@ public class DRSelectedEquipmentDataBanner : MonoBehaviour
 		// The totals are recalculated from the whole queue on every call, so adding or removing an
 		// item needs no separate bookkeeping.
 		int sellingPrice = 0;
-		int fragmentnNum = 0;
+		int fragmentNum = 0;
 
 		for (int i = 0; i < DRTemporaryGameData.FormationEquipmentData.SaleEquipmentDataList.Count; i++)
 		{
 			sellingPrice += DRTemporaryGameData.FormationEquipmentData.SaleEquipmentDataList[i].MasterEquipMent.Price;
-			fragmentnNum += DRTemporaryGameData.FormationEquipmentData.SaleEquipmentDataList[i].MasterEquipMent.FragmentSoulValue;
+			fragmentNum += DRTemporaryGameData.FormationEquipmentData.SaleEquipmentDataList[i].MasterEquipMent.FragmentSoulValue;
 		}
 
 		RefSaleEquipmentDataBannerData.SellingPriceLabel.text = sellingPrice.ToString();
-		RefSaleEquipmentDataBannerData.FragmentNumLabel.text  = fragmentnNum.ToString();
+		RefSaleEquipmentDataBannerData.FragmentNumLabel.text  = fragmentNum.ToString();
 		// Shown as "selected/limit", for example "3/10".
 		RefSaleEquipmentDataBannerData.SelectNumLabel.text    = DRTemporaryGameData.FormationEquipmentData.SaleEquipmentDataList.Count.ToString() + "/" + possibleSelectEquipmentNum.ToString();
 
