@@ -144,28 +144,28 @@ public class DRShotTargetFieldCtrl : MonoBehaviour {
 	/// When both are zero the segment lies in the plane and counts as no hit.
 	/// </summary>
 	public bool IntersectPlaneAndLine(ref Vector3 vec, Vector3 A, Vector3 B, Plane PL) {
-		Vector3 PN = PL.normal * PL.distance;
-		Vector3 SubAP = A - PN;
-		Vector3 SubBP = B - PN;
-		float Vec_A = SubAP.x * PL.normal.x + SubAP.y * PL.normal.y + SubAP.z * PL.normal.z;
-		float Vec_B = SubBP.x * PL.normal.x + SubBP.y * PL.normal.y + SubBP.z * PL.normal.z;
+		Vector3 planePoint = PL.normal * PL.distance;
+		Vector3 offsetA = A - planePoint;
+		Vector3 offsetB = B - planePoint;
+		float distanceA = offsetA.x * PL.normal.x + offsetA.y * PL.normal.y + offsetA.z * PL.normal.z;
+		float distanceB = offsetB.x * PL.normal.x + offsetB.y * PL.normal.y + offsetB.z * PL.normal.z;
 		
-		if(Vec_A == 0 && Vec_B == 0) {
+		if(distanceA == 0 && distanceB == 0) {
 			return false;
 		} else {
-			if ((Vec_A >= 0 && Vec_B <= 0) || (Vec_A <= 0 && Vec_B >= 0)) {
+			if ((distanceA >= 0 && distanceB <= 0) || (distanceA <= 0 && distanceB >= 0)) {
 			} else {
 				return false;
 			}
 		}
 
-		Vector3 SubBA = B - A;
+		Vector3 direction = B - A;
 		// t is the fraction of the segment before the crossing. Distances of 2 and 6 give t =
 		// 0.25.
-		float t = Mathf.Abs(Vec_A) / (Mathf.Abs(Vec_A) + Mathf.Abs(Vec_B));
-		vec.x = A.x + (SubBA.x * t);
-		vec.y = A.y + (SubBA.y * t);
-		vec.z = A.z + (SubBA.z * t);
+		float t = Mathf.Abs(distanceA) / (Mathf.Abs(distanceA) + Mathf.Abs(distanceB));
+		vec.x = A.x + (direction.x * t);
+		vec.y = A.y + (direction.y * t);
+		vec.z = A.z + (direction.z * t);
 		
 		return true;
 	}
