@@ -29,15 +29,15 @@ public class DRSportsDayRankingPopup : DRPopUpWindowBase
 	/// Per-percent step along the line from BaloonPositionTop to BaloonPositionBottom, set in
 	/// Start.
 	/// </summary>
-	private float d_x = 0;
-	private float d_y = 0;
+	private float percentStepX = 0;
+	private float percentStepY = 0;
 
 	private void Start()
 	{
 		// Divided by 100 so a percentage of 0 puts the balloon at the top and 100 at the bottom;
 		// e.g. a top y of 0 and a bottom y of -200 give -2 per percent.
-		d_x = (BaloonPositionBottom.x - BaloonPositionTop.x) / 100;
-		d_y = (BaloonPositionBottom.y - BaloonPositionTop.y) / 100;
+		percentStepX = (BaloonPositionBottom.x - BaloonPositionTop.x) / 100;
+		percentStepY = (BaloonPositionBottom.y - BaloonPositionTop.y) / 100;
 	}
 	
 	private void Update()
@@ -100,7 +100,7 @@ public class DRSportsDayRankingPopup : DRPopUpWindowBase
 		// The balloon is hidden until the player has scored at least one point.
 		if (point > 0)
 		{
-			RefBaloonObj.transform.localPosition = BaloonPositionTop + new Vector3(d_x * percentage , d_y * percentage, 0);
+			RefBaloonObj.transform.localPosition = BaloonPositionTop + new Vector3(percentStepX * percentage , percentStepY * percentage, 0);
 			RefBaloonText.text = percentage.ToString("f2") + "%";
 			RefBaloonObj.SetActive(true);
 		}
