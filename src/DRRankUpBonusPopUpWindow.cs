@@ -62,9 +62,9 @@ public class DRRankUpBonusPopUpWindow : MonoBehaviour {
     private void OnEnable() {
 
         // 現在のマイページにいるプレイヤーのレベルを取得 +1しないとボタンを押した段階で１レベル分を読み込んでしまう
-        DRDataLevelUp nowLevelUpData = DRDataManager.Instance.TableManager.GetLevelUp(DRDataManager.Instance.UserManager.Player.Level +1);
+        DRDataLevelUp nextLevelUpData = DRDataManager.Instance.TableManager.GetLevelUp(DRDataManager.Instance.UserManager.Player.Level +1);
         // At the level cap, the items and label keep whatever they were last set to.
-        if (nowLevelUpData == null) {
+        if (nextLevelUpData == null) {
             return;
         }
 
