@@ -61,30 +61,30 @@ public class DRTalkHistoryData : MonoBehaviour {
 		float itemHeight = DRTalkHistoryShowButton.HEIGHT;
 		// Side padding centres the grid; e.g. a 400-wide background with 2 columns of 120 and 40
 		// spacing gives (400-240-40)/2 = 60.
-		float _paddingSideWidth = (this.width - (this._column * itemWidth) - ((this._column - 1) * this._spaceX)) / 2f;
-		float itemX = -(this.width / 2f) + _paddingSideWidth + (itemWidth / 2f);
+		float paddingSideWidth = (this.width - (this._column * itemWidth) - ((this._column - 1) * this._spaceX)) / 2f;
+		float itemX = -(this.width / 2f) + paddingSideWidth + (itemWidth / 2f);
 		float itemY = -(itemHeight / 2f) - this._paddingTop;
 		int lastItemY = 0;
 		for (int i = 0, max = talkIDs.Count; i < max; i++)
 		{
 			GameObject item = DRUtility.Instantiate(this._talkHistoryShowButtonPrefab, this._buttonHolder);
-			DRTalkHistoryShowButton script = item.GetComponent<DRTalkHistoryShowButton>();
-			script.SetData(i, this.OnSelectButton, scrollView);
+			DRTalkHistoryShowButton showButton = item.GetComponent<DRTalkHistoryShowButton>();
+			showButton.SetData(i, this.OnSelectButton, scrollView);
 			int indexX = i % this._column;
 			// Integer division already floors, so row = i / column; e.g. i = 3 gives column 1, row
 			// 1.
 			int indexY = Mathf.FloorToInt(i / this._column);
-			float posX = itemX + indexX * (script.width + this._spaceX);
+			float posX = itemX + indexX * (showButton.width + this._spaceX);
 			float posY = itemY - indexY * this._spaceY;
 			// A single button is centred horizontally instead of sitting in the left column.
 			if (max == 1)
 			{
 				posX = 0f;
 			}
-			script.transform.localPosition = new Vector2(posX, posY);
+			showButton.transform.localPosition = new Vector2(posX, posY);
 			if (i == talkIDs.Count - 1)
 			{
-				lastItemY = Mathf.RoundToInt(script.transform.localPosition.y);
+				lastItemY = Mathf.RoundToInt(showButton.transform.localPosition.y);
 			}
 		}
 
