@@ -109,8 +109,8 @@ public class DRShadow : MonoBehaviour
     /// </summary>
     private void UpdateScale()
     {
-        float uYPos = SCALE_RATE * (this.IsFalling ? this._tartgetBoneTransform.position.y : this._tartgetBoneTransform.localPosition.y);
-        this._transform.localScale = this._unitSizeVec * (0.5f - (0.5f < uYPos ? 0.5f : uYPos));
+        float scaledHeight = SCALE_RATE * (this.IsFalling ? this._tartgetBoneTransform.position.y : this._tartgetBoneTransform.localPosition.y);
+        this._transform.localScale = this._unitSizeVec * (0.5f - (0.5f < scaledHeight ? 0.5f : scaledHeight));
     }
 
     /// <summary>
