@@ -471,11 +471,11 @@ public class DRSelectPartyListManager : DRSelectPartyListManagerBase
 
 		base.CheckDisplayableParty();
 
-		Boolean wasMove = ( this.RefParentSlideMoveTweenPosition != null ) ?
+		Boolean isParentSlideStopped = ( this.RefParentSlideMoveTweenPosition != null ) ?
 			( !this.RefParentSlideMoveTweenPosition.enabled &&
 			( this.ParentSlideMoveObjTransform.localPosition.x == 0 ) ) : true;
 
-		Boolean wasMove2 = !this.RefSlideMoveTweenPosition.enabled &&
+		Boolean isSlideStopped = !this.RefSlideMoveTweenPosition.enabled &&
 			( this.SlideMoveObjTransform.localPosition.x == 0 );
 
 		for (Int32 index = 0; index < this.RefPartyList.Count; index++)
@@ -483,7 +483,7 @@ public class DRSelectPartyListManager : DRSelectPartyListManagerBase
 			// The centred panel always stays active. The other panels are shown only once both
 			// slide tweens have stopped at x = 0.
 			Boolean enabled = ( ( this.RefUICenterOfChild.centeredObject == this.RefPartyList[index].gameObject ) ||
-				( ( wasMove )  && ( wasMove2 == isVisible ) ) ) ? true : false;
+				( ( isParentSlideStopped )  && ( isSlideStopped == isVisible ) ) ) ? true : false;
 
 			// SetActive is called only on change, because this runs every frame.
 			if ( this.RefPartyList[index].gameObject.activeSelf != enabled )
