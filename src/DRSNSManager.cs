@@ -100,13 +100,13 @@ public class DRSNSManager : MonoBehaviour {
         string message = DRDataManager.Instance.ParameterManager.SNSParameters.Message + " " + DRDataManager.Instance.ParameterManager.SNSParameters.Link;
 
         // lineポストを行うクラスを呼び出す
-        LineTemplate LineTemplete = new LineTemplate();
-        LineTemplete.Send(message);
+        LineTemplate lineTemplate = new LineTemplate();
+        lineTemplate.Send(message);
     }
 
     private void PostMessageKakao() {
-        KakaoTalkTemplete Templete = new KakaoTalkTemplete();
-        Templete.Send(DRDataManager.Instance.ParameterManager.SNSParameters.Message, DRDataManager.Instance.ParameterManager.SNSParameters.Link);
+        KakaoTalkTemplete kakaoTemplate = new KakaoTalkTemplete();
+        kakaoTemplate.Send(DRDataManager.Instance.ParameterManager.SNSParameters.Message, DRDataManager.Instance.ParameterManager.SNSParameters.Link);
     }
 
     /// <summary>
