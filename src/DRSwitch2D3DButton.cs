@@ -102,8 +102,8 @@ public class DRSwitch2D3DButton : MonoBehaviour {
 			_lockedObj.SetActive( true );
 
 			// The remaining count is the next threshold's Point minus the current bond value.
-			DRData.DRDataTrusty point = DRData.DRDataManager.Instance.TableManager.GetNextTrusty( trustyPoint );
-			_remainTrustyPoint = ( point.Point - trustyPoint );
+			DRData.DRDataTrusty nextTrusty = DRData.DRDataManager.Instance.TableManager.GetNextTrusty( trustyPoint );
+			_remainTrustyPoint = ( nextTrusty.Point - trustyPoint );
 			this.UpdateTrustyPointLabel( _remainTrustyPoint );
 		}
 		
@@ -137,7 +137,8 @@ public class DRSwitch2D3DButton : MonoBehaviour {
 	// 絆の値により表示非許可の場合のタップ
 	public void OnTapLocked()
 	{
-		// Uses the remaining count set in SetupButtonType; it is 0 if the rank is not Silver.
+		// Uses the remaining count set in SetupButtonType; Init does not clear it, so it is 0 only
+		// until a Silver-rank unit has been set.
 		string message =
 			string.Format(
 				"絆値があと {0} たまると\n" +
