@@ -85,7 +85,7 @@ public class DRSoloBattleResultFriendRequestPopUp : DRUserDataWindowBase {
 	public void OnYesButtonClick() {
 		// The caller assumes the returned controller is this type; a different controller would
 		// make the cast give null and Init would throw.
-		DRPostFriendRequestNetworkCtrl networkSFC =
+		DRPostFriendRequestNetworkCtrl networkCtrl =
 			DRCommunicationManager.StartCommunication(DRConstant.ECommunicationType.PostFriendRequest, false, false) as DRPostFriendRequestNetworkCtrl;
 
 		DRNetworkEventFriend networkEvent = new DRNetworkEventFriend();
@@ -95,7 +95,7 @@ public class DRSoloBattleResultFriendRequestPopUp : DRUserDataWindowBase {
 
 		// SoloUserData must have been set by SettingSoloUserData before this button can be
 		// pressed.
-		networkSFC.Init(SoloUserData.ID, networkEvent);
+		networkCtrl.Init(SoloUserData.ID, networkEvent);
 	}
 
 	//----------------------------------------------------------------
