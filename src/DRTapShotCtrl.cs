@@ -77,7 +77,7 @@ public class DRTapShotCtrl : DRShotCtrl {
 			return;
 		}
 		
-		ElapsedTime += DRTime.deltaTime[2];
+		ElapsedTime += DRTime.deltaTime[(int)DRTime.Group.PlayerShot];
 		// Capped at MinWaitTime, so a long idle period never banks extra shots.
 		ElapsedTime = Mathf.Min(ElapsedTime, ShotData.MinWaitTime);
 	}
@@ -139,11 +139,11 @@ public class DRTapShotCtrl : DRShotCtrl {
 	}
 
 	System.Nullable<Vector3> ConvToWorldPosition(Vector3 displayPos) {
-		System.Nullable<Vector3> wvpPos = DRTapUtility.TapPosition(displayPos);
+		System.Nullable<Vector3> tapPosition = DRTapUtility.TapPosition(displayPos);
 		System.Nullable<Vector3> worldPos = null;
 
-		if(wvpPos != null) {
-			worldPos = DRTapUtility.ConvertToEnemyField(wvpPos.Value);
+		if(tapPosition != null) {
+			worldPos = DRTapUtility.ConvertToEnemyField(tapPosition.Value);
 		}
 		return worldPos;
 	}
