@@ -21,7 +21,7 @@ public class DRShotCtrl
 			base.Enter(owner);
 			if (owner.GunData == null)
 			{
-				owner.StateMachine.ChangeShotState(owner.StateList[4]);
+				owner.StateMachine.ChangeShotState(owner.StateList[(int)DRConstant.ShotStateType.WaitToShoot]);
 				return;
 			}
 			FirstShotTiming = owner.GunData.FirstFireDelay;
@@ -65,7 +65,7 @@ public class DRShotCtrl
 				// The timer is zero or negative here, so its overshoot is passed on to the charge
 				// state's countdown.
 				owner.SaveAddicationalTimeError(FirstShotTiming);
-				owner.StateMachine.ChangeShotState(owner.StateList[1]);
+				owner.StateMachine.ChangeShotState(owner.StateList[(int)DRConstant.ShotStateType.ShotForetasteTime]);
 			}
 		}
 
@@ -92,7 +92,7 @@ public class DRShotCtrl
 			// 貯め時間が0秒以下の場合は、貯め状態をスキップする.
 			if (chargeTime <= 0f)
 			{
-				owner.StateMachine.ChangeShotState(owner.StateList[2]);
+				owner.StateMachine.ChangeShotState(owner.StateList[(int)DRConstant.ShotStateType.RapidFire]);
 				return;
 			}
 
@@ -117,7 +117,7 @@ public class DRShotCtrl
 			if (chargeTime <= 0f)
 			{
 				owner.SaveAddicationalTimeError(chargeTime);
-				owner.StateMachine.ChangeShotState(owner.StateList[2]);
+				owner.StateMachine.ChangeShotState(owner.StateList[(int)DRConstant.ShotStateType.RapidFire]);
 			}
 			// Drops only the enemy charge effect when the shooter starts dying. The laser
 			// foretaste stays until Exit or until it is consumed at release.
@@ -540,7 +540,7 @@ public class DRShotCtrl
 		protected virtual void FinishedBurst(DRShotCtrl owner)
 		{
 			owner.IsPlayShotAnim = false;
-			owner.StateMachine.ChangeShotState(owner.StateList[3]);
+			owner.StateMachine.ChangeShotState(owner.StateList[(int)DRConstant.ShotStateType.ShotInterval]);
 		}
 
 		/// <summary>
@@ -925,7 +925,7 @@ public class DRShotCtrl
 			// so a burst is never cut short.
 			if (owner.finalFire)
 			{
-				owner.StateMachine.ChangeShotState(owner.StateList[5]);
+				owner.StateMachine.ChangeShotState(owner.StateList[(int)DRConstant.ShotStateType.Finished]);
 				owner.IsFireEnd = true;
 			}
 			else
@@ -982,12 +982,12 @@ public class DRShotCtrl
 				// FireCount is compared after incrementing.
 				if (fireCount2.HasValue && owner.FireCount >= fireCount2.Value)
 				{
-					owner.StateMachine.ChangeShotState(owner.StateList[5]);
+					owner.StateMachine.ChangeShotState(owner.StateList[(int)DRConstant.ShotStateType.Finished]);
 					owner.IsFireEnd = true;
 				}
 				else
 				{
-					owner.StateMachine.ChangeShotState(owner.StateList[1]);
+					owner.StateMachine.ChangeShotState(owner.StateList[(int)DRConstant.ShotStateType.ShotForetasteTime]);
 				}
 			}
 		}
@@ -1031,7 +1031,7 @@ public class DRShotCtrl
 			{
 				return;
 			}
-			owner.StateMachine.ChangeShotState(owner.StateList[0]);
+			owner.StateMachine.ChangeShotState(owner.StateList[(int)DRConstant.ShotStateType.FirstShotTiming]);
 		}
 	}
 
@@ -1346,7 +1346,7 @@ public class DRShotCtrl
 		StateMachine.IsAutoStateChange = false;
 		// ChangeState is used instead of ChangeShotState, unlike every other transition in this
 		// file.
-		StateMachine.ChangeState(StateList[2]);
+		StateMachine.ChangeState(StateList[(int)DRConstant.ShotStateType.RapidFire]);
 	}
 
 	public virtual void Update()
@@ -1396,18 +1396,18 @@ public class DRShotCtrl
 		{
 			StateMachine.InitShotTimeline(this);
 		}
-		StateMachine.ChangeShotState(StateList[4]);
+		StateMachine.ChangeShotState(StateList[(int)DRConstant.ShotStateType.WaitToShoot]);
 	}
 
 	public virtual void ResetShotState()
 	{
-		StateMachine.ChangeShotState(StateList[4]);
+		StateMachine.ChangeShotState(StateList[(int)DRConstant.ShotStateType.WaitToShoot]);
 		DestroyEnemyForetasteEffect();
 	}
 
 	public virtual void Fire()
 	{
-		StateMachine.ChangeShotState(StateList[0]);
+		StateMachine.ChangeShotState(StateList[(int)DRConstant.ShotStateType.FirstShotTiming]);
 		// finalFire is cleared after the state change, so the new cycle starts without the pending
 		// stop.
 		finalFire = false;
@@ -1417,7 +1417,7 @@ public class DRShotCtrl
 	{
 		if (immediate)
 		{
-			StateMachine.ChangeShotState(StateList[5]);
+			StateMachine.ChangeShotState(StateList[(int)DRConstant.ShotStateType.Finished]);
 			return;
 		}
 		// Without immediate, the current burst finishes and the interval state then moves to
@@ -1427,7 +1427,7 @@ public class DRShotCtrl
 
 	public virtual void PendingShotState()
 	{
-		StateMachine.ChangeShotState(StateList[4]);
+		StateMachine.ChangeShotState(StateList[(int)DRConstant.ShotStateType.WaitToShoot]);
 	}
 
 	public void ResetFireCount(int Count = 0)
