@@ -542,9 +542,9 @@ public class DRSelectPartyListData : MonoBehaviour
 		// label stays at 00:00:00.
 		IsAlreadyReturn = DRCommonUIUtility.CheckLimitTime(DRServerTime.Time, SoloPartyData.FeedbackScheduledTime.Value);
 		
-		TimeSpan sp = ((DateTime)SoloPartyData.FeedbackScheduledTime - DRServerTime.Time);
+		TimeSpan remainTime = ((DateTime)SoloPartyData.FeedbackScheduledTime - DRServerTime.Time);
 		// Days are added into the hour field, so 1 day 2 hours left shows as 26 hours.
-		RefSortieData.CountDownLabel.text = Localization.Format("Common_CountDown_Time", (sp.Days*24 + sp.Hours).ToString("D2"), sp.Minutes.ToString("D2"), sp.Seconds.ToString("D2"));
+		RefSortieData.CountDownLabel.text = Localization.Format("Common_CountDown_Time", (remainTime.Days*24 + remainTime.Hours).ToString("D2"), remainTime.Minutes.ToString("D2"), remainTime.Seconds.ToString("D2"));
 		if(IsAlreadyReturn)
 		{
 			RefSortieData.CountDownLabel.text = Localization.Format("Common_CountDown_Time", "00", "00", "00");
