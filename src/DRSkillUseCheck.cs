@@ -58,15 +58,15 @@ public class DRSkillUseCheck
 	/// </summary>
 	private static bool PlayerDamageSkill( DRData.DRDataActiveSkillActionPlayerDamage skill )
 	{
-		DREnemyManager ememyMgr = DREnemyManager.Inst;
+		DREnemyManager enemyMgr = DREnemyManager.Inst;
 		// The old list is cleared first, so a check that finds nothing leaves an empty list rather
 		// than the previous skill's targets.
-		ememyMgr.PlayerDamageSkillTargetList.Clear();
+		enemyMgr.PlayerDamageSkillTargetList.Clear();
 
 		List<DREnemyCtrlBase> targetList = new List<DREnemyCtrlBase>();
 
 		// 通常敵
-		foreach( var enemyInfo in ememyMgr.WaveInfo.AppearedInfos )
+		foreach( var enemyInfo in enemyMgr.WaveInfo.AppearedInfos )
 		{
 			var enemy = enemyInfo.Ctrl;
 			if( enemy == null || enemy.IsDying || enemy.IsInvincibleByBarrier ) continue;
@@ -85,9 +85,9 @@ public class DRSkillUseCheck
 		}
 
 		// 逃げる戦艦
-		if( 0 < ememyMgr.WaveInfo.EscapeInfos.Count ) {
-			for( int i = 0; i < ememyMgr.WaveInfo.EscapeInfos.Count; i++ ) {
-				var enemy = ememyMgr.WaveInfo.EscapeInfos[i];
+		if( 0 < enemyMgr.WaveInfo.EscapeInfos.Count ) {
+			for( int i = 0; i < enemyMgr.WaveInfo.EscapeInfos.Count; i++ ) {
+				var enemy = enemyMgr.WaveInfo.EscapeInfos[i];
 				if( enemy == null || enemy.IsDying || enemy.IsInvincibleByBarrier ) continue;
 				// 再チェック（敵の落下等はダメージスキル発動時と違うタイミングだと破綻するので）
 				enemy.SetPlaceID();
@@ -103,9 +103,9 @@ public class DRSkillUseCheck
 		}
 
 		// 雑魚の侍女
-		if( 0 < ememyMgr.WaveInfo.AppearedServants.Count ) {
-			for( int i = 0; i < ememyMgr.WaveInfo.AppearedServants.Count; i++ ) {
-				var enemy = ememyMgr.WaveInfo.AppearedServants[i].Ctrl;
+		if( 0 < enemyMgr.WaveInfo.AppearedServants.Count ) {
+			for( int i = 0; i < enemyMgr.WaveInfo.AppearedServants.Count; i++ ) {
+				var enemy = enemyMgr.WaveInfo.AppearedServants[i].Ctrl;
 				if( enemy == null || enemy.IsDying || enemy.IsInvincibleByBarrier ) continue;
 				// 地上判定
 				if( 0.01f < enemy.transform.localPosition.y || -0.01f > enemy.transform.localPosition.y ) {
@@ -125,9 +125,9 @@ public class DRSkillUseCheck
 		}
 
 		// 雑魚の味方
-		if( 0 < ememyMgr.WaveInfo.AppearedPopInfos.Count ) {
-			for( int i = 0; i < ememyMgr.WaveInfo.AppearedPopInfos.Count; i++ ) {
-				var enemy = ememyMgr.WaveInfo.AppearedPopInfos[i].Ctrl;
+		if( 0 < enemyMgr.WaveInfo.AppearedPopInfos.Count ) {
+			for( int i = 0; i < enemyMgr.WaveInfo.AppearedPopInfos.Count; i++ ) {
+				var enemy = enemyMgr.WaveInfo.AppearedPopInfos[i].Ctrl;
 				if( enemy == null || enemy.IsDying || enemy.IsInvincibleByBarrier ) continue;
 				// 地上判定
 				if( 0.01f < enemy.transform.localPosition.y || -0.01f > enemy.transform.localPosition.y ) {
@@ -149,12 +149,12 @@ public class DRSkillUseCheck
 		// The manager list is replaced only when targets exist. Otherwise it stays the cleared
 		// list from the start of the method.
 		if( 0 < targetList.Count ) {
-			ememyMgr.PlayerDamageSkillTargetList = targetList;
+			enemyMgr.PlayerDamageSkillTargetList = targetList;
 		}
 		bool isEffect = 0 < targetList.Count;
 
 		// 予兆攻撃
-		ememyMgr.PlayerDamageSkillTargetSpecialShotList.Clear();
+		enemyMgr.PlayerDamageSkillTargetSpecialShotList.Clear();
 		
 		List<DREnemySpecialShot> targetSpecialShotList = new List<DREnemySpecialShot>();
 		// Warning shots are found by searching the shot parent's hierarchy, so only shots parented
@@ -174,7 +174,7 @@ public class DRSkillUseCheck
 		}
 
 		if( 0 < targetSpecialShotList.Count ) {
-			ememyMgr.PlayerDamageSkillTargetSpecialShotList = targetSpecialShotList;
+			enemyMgr.PlayerDamageSkillTargetSpecialShotList = targetSpecialShotList;
 		}
 
 		isEffect |= 0 < targetSpecialShotList.Count;
@@ -379,9 +379,9 @@ public class DRSkillUseCheck
 			return false;
 		}
 
-		DREnemyManager enemyDyManager = DREnemyManager.Inst;
+		DREnemyManager enemyMgr = DREnemyManager.Inst;
 
-		foreach( var enemy in enemyDyManager.WaveInfo.AppearedInfos ) {
+		foreach( var enemy in enemyMgr.WaveInfo.AppearedInfos ) {
 			// 基本効果対象
 			if( IsSkillTarget( enemy.Ctrl, skill.ConditionType, skill.TargetClassFlags, skill.TargetElementFlags ) ) {
 				return true;
@@ -393,42 +393,42 @@ public class DRSkillUseCheck
 		}
 
 		// 逃げる戦艦
-		if( 0 < enemyDyManager.WaveInfo.EscapeInfos.Count ) {
-			for( int i = 0; i < enemyDyManager.WaveInfo.EscapeInfos.Count; i++ ) {
+		if( 0 < enemyMgr.WaveInfo.EscapeInfos.Count ) {
+			for( int i = 0; i < enemyMgr.WaveInfo.EscapeInfos.Count; i++ ) {
 				// 基本効果対象
-				if( IsSkillTarget( enemyDyManager.WaveInfo.EscapeInfos[i], skill.ConditionType, skill.TargetClassFlags, skill.TargetElementFlags ) ) {
+				if( IsSkillTarget( enemyMgr.WaveInfo.EscapeInfos[i], skill.ConditionType, skill.TargetClassFlags, skill.TargetElementFlags ) ) {
 					return true;
 				}
 				// 撃破時効果対象
-				if( IsSkillTarget( enemyDyManager.WaveInfo.EscapeInfos[i], skill.DamageConditionType, skill.DamageTargetClassFlags, skill.DamageTargetElementFlags ) ) {
+				if( IsSkillTarget( enemyMgr.WaveInfo.EscapeInfos[i], skill.DamageConditionType, skill.DamageTargetClassFlags, skill.DamageTargetElementFlags ) ) {
 					return true;
 				}
 			}
 		}
 
 		// 雑魚の侍女
-		if( 0 < enemyDyManager.WaveInfo.AppearedServants.Count ) {
-			for( int i = 0; i < enemyDyManager.WaveInfo.AppearedServants.Count; i++ ) {
+		if( 0 < enemyMgr.WaveInfo.AppearedServants.Count ) {
+			for( int i = 0; i < enemyMgr.WaveInfo.AppearedServants.Count; i++ ) {
 				// 基本効果対象
-				if( IsSkillTarget( enemyDyManager.WaveInfo.AppearedServants[i].Ctrl, skill.ConditionType, skill.TargetClassFlags, skill.TargetElementFlags ) ) {
+				if( IsSkillTarget( enemyMgr.WaveInfo.AppearedServants[i].Ctrl, skill.ConditionType, skill.TargetClassFlags, skill.TargetElementFlags ) ) {
 					return true;
 				}
 				// 撃破時効果対象
-				if( IsSkillTarget( enemyDyManager.WaveInfo.AppearedServants[i].Ctrl, skill.DamageConditionType, skill.DamageTargetClassFlags, skill.DamageTargetElementFlags ) ) {
+				if( IsSkillTarget( enemyMgr.WaveInfo.AppearedServants[i].Ctrl, skill.DamageConditionType, skill.DamageTargetClassFlags, skill.DamageTargetElementFlags ) ) {
 					return true;
 				}
 			}
 		}
 
 		// 雑魚の味方
-		if( 0 < enemyDyManager.WaveInfo.AppearedPopInfos.Count ) {
-			for( int i = 0; i < enemyDyManager.WaveInfo.AppearedPopInfos.Count; i++ ) {
+		if( 0 < enemyMgr.WaveInfo.AppearedPopInfos.Count ) {
+			for( int i = 0; i < enemyMgr.WaveInfo.AppearedPopInfos.Count; i++ ) {
 				// 基本効果対象
-				if( IsSkillTarget( enemyDyManager.WaveInfo.AppearedPopInfos[i].Ctrl, skill.ConditionType, skill.TargetClassFlags, skill.TargetElementFlags ) ) {
+				if( IsSkillTarget( enemyMgr.WaveInfo.AppearedPopInfos[i].Ctrl, skill.ConditionType, skill.TargetClassFlags, skill.TargetElementFlags ) ) {
 					return true;
 				}
 				// 撃破時効果対象
-				if( IsSkillTarget( enemyDyManager.WaveInfo.AppearedPopInfos[i].Ctrl, skill.DamageConditionType, skill.DamageTargetClassFlags, skill.DamageTargetElementFlags ) ) {
+				if( IsSkillTarget( enemyMgr.WaveInfo.AppearedPopInfos[i].Ctrl, skill.DamageConditionType, skill.DamageTargetClassFlags, skill.DamageTargetElementFlags ) ) {
 					return true;
 				}
 			}
@@ -453,12 +453,12 @@ public class DRSkillUseCheck
 	/// </summary>
 	private static bool PlayerSteal( DRData.DRDataActiveSkillActionPlayerSteal skill )
 	{
-		DREnemyManager ememyMgr = DREnemyManager.Inst;
+		DREnemyManager enemyMgr = DREnemyManager.Inst;
 		List<DREnemyCtrlBase> targetList = new List<DREnemyCtrlBase>();
-		ememyMgr.PlayerStealSkillTargetList.Clear();
+		enemyMgr.PlayerStealSkillTargetList.Clear();
 
 		// 通常敵
-		foreach( var enemyInfo in ememyMgr.WaveInfo.AppearedInfos )
+		foreach( var enemyInfo in enemyMgr.WaveInfo.AppearedInfos )
 		{
 			var enemy = enemyInfo.Ctrl;
 			if( enemy == null || enemy.IsDying ) continue;
@@ -474,9 +474,9 @@ public class DRSkillUseCheck
 		}
 
 		// 逃げる戦艦
-		if( 0 < ememyMgr.WaveInfo.EscapeInfos.Count ) {
-			for( int i = 0; i < ememyMgr.WaveInfo.EscapeInfos.Count; i++ ) {
-				var enemy = ememyMgr.WaveInfo.EscapeInfos[i];
+		if( 0 < enemyMgr.WaveInfo.EscapeInfos.Count ) {
+			for( int i = 0; i < enemyMgr.WaveInfo.EscapeInfos.Count; i++ ) {
+				var enemy = enemyMgr.WaveInfo.EscapeInfos[i];
 				if( enemy == null || enemy.IsDying ) continue;
 				// 再チェック
 				enemy.SetPlaceID();
@@ -490,9 +490,9 @@ public class DRSkillUseCheck
 		}
 
 		// 侍女
-		if( 0 < ememyMgr.WaveInfo.AppearedServants.Count ) {
-			for( int i = 0; i < ememyMgr.WaveInfo.AppearedServants.Count; i++ ) {
-				var enemy = ememyMgr.WaveInfo.AppearedServants[i].Ctrl;
+		if( 0 < enemyMgr.WaveInfo.AppearedServants.Count ) {
+			for( int i = 0; i < enemyMgr.WaveInfo.AppearedServants.Count; i++ ) {
+				var enemy = enemyMgr.WaveInfo.AppearedServants[i].Ctrl;
 				if( enemy == null || enemy.IsDying ) continue;
 				// 地上判定
 				if( 0.01f < enemy.transform.localPosition.y || -0.01f > enemy.transform.localPosition.y ) {
@@ -510,9 +510,9 @@ public class DRSkillUseCheck
 		}
 
 		// 味方
-		if( 0 < ememyMgr.WaveInfo.AppearedPopInfos.Count ) {
-			for( int i = 0; i < ememyMgr.WaveInfo.AppearedPopInfos.Count; i++ ) {
-				var enemy = ememyMgr.WaveInfo.AppearedPopInfos[i].Ctrl;
+		if( 0 < enemyMgr.WaveInfo.AppearedPopInfos.Count ) {
+			for( int i = 0; i < enemyMgr.WaveInfo.AppearedPopInfos.Count; i++ ) {
+				var enemy = enemyMgr.WaveInfo.AppearedPopInfos[i].Ctrl;
 				if( enemy == null || enemy.IsDying ) continue;
 				// 地上判定
 				if( 0.01f < enemy.transform.localPosition.y || -0.01f > enemy.transform.localPosition.y ) {
@@ -530,7 +530,7 @@ public class DRSkillUseCheck
 		}
 
 		if( 0 < targetList.Count ) {
-			ememyMgr.PlayerStealSkillTargetList = targetList;
+			enemyMgr.PlayerStealSkillTargetList = targetList;
 		}
 
 		return true;
@@ -569,10 +569,10 @@ public class DRSkillUseCheck
 		if( skill == null || skill.TargetClassFlags == null || skill.TargetElementFlags == null ) {
 			return false;
 		}
-		DREnemyManager enemyDyManager = DREnemyManager.Inst;
+		DREnemyManager enemyMgr = DREnemyManager.Inst;
 		// 雑魚処理可能敵
-		for( int i = 0; i < enemyDyManager.WaveInfo.AppearedLesserInfos.Count; i++ ) {
-			var enemy = enemyDyManager.WaveInfo.AppearedLesserInfos[i].Ctrl;
+		for( int i = 0; i < enemyMgr.WaveInfo.AppearedLesserInfos.Count; i++ ) {
+			var enemy = enemyMgr.WaveInfo.AppearedLesserInfos[i].Ctrl;
 			// Only enemies that currently hold a barrier can be targets.
 			if( !enemy.IsBarrier ) continue;
 			// 特攻対象
@@ -582,8 +582,8 @@ public class DRSkillUseCheck
 		}
 
 		// 雑魚の侍女
-		for( int i = 0; i < enemyDyManager.WaveInfo.AppearedServants.Count; i++ ) {
-			var enemy = enemyDyManager.WaveInfo.AppearedServants[i].Ctrl;
+		for( int i = 0; i < enemyMgr.WaveInfo.AppearedServants.Count; i++ ) {
+			var enemy = enemyMgr.WaveInfo.AppearedServants[i].Ctrl;
 			if( !enemy.IsBarrier ) continue;
 			// 特攻対象
 			if( IsSkillTarget( enemy, skill.ConditionType, skill.TargetClassFlags, skill.TargetElementFlags ) ) {
@@ -591,8 +591,8 @@ public class DRSkillUseCheck
 			}
 		}
 		// 雑魚の味方
-		for( int i = 0; i < enemyDyManager.WaveInfo.AppearedPopInfos.Count; i++ ) {
-			var enemy = enemyDyManager.WaveInfo.AppearedPopInfos[i].Ctrl;
+		for( int i = 0; i < enemyMgr.WaveInfo.AppearedPopInfos.Count; i++ ) {
+			var enemy = enemyMgr.WaveInfo.AppearedPopInfos[i].Ctrl;
 			if( !enemy.IsBarrier ) continue;
 			// 特攻対象
 			if( IsSkillTarget( enemy, skill.ConditionType, skill.TargetClassFlags, skill.TargetElementFlags ) ) {
@@ -633,11 +633,11 @@ public class DRSkillUseCheck
 			return false;
 		}
 	
-		DREnemyManager ememyMgr = DREnemyManager.Inst;
+		DREnemyManager enemyMgr = DREnemyManager.Inst;
 
 		// 雑魚処理可能敵
-		for( int i = 0; i < ememyMgr.WaveInfo.AppearedLesserInfos.Count; i++ ) {
-			var enemy = ememyMgr.WaveInfo.AppearedLesserInfos[i].Ctrl;
+		for( int i = 0; i < enemyMgr.WaveInfo.AppearedLesserInfos.Count; i++ ) {
+			var enemy = enemyMgr.WaveInfo.AppearedLesserInfos[i].Ctrl;
 			if( enemy.IsDying ) continue;
 			// 特攻対象
 			if( !IsSkillTarget( enemy, skill.ConditionType, skill.TargetClassFlags, skill.TargetElementFlags ) ) {
@@ -651,8 +651,8 @@ public class DRSkillUseCheck
 		}
 
 		// 雑魚の侍女
-		for( int i = 0; i < ememyMgr.WaveInfo.AppearedServants.Count; i++ ) {
-			var enemy = ememyMgr.WaveInfo.AppearedServants[i].Ctrl;
+		for( int i = 0; i < enemyMgr.WaveInfo.AppearedServants.Count; i++ ) {
+			var enemy = enemyMgr.WaveInfo.AppearedServants[i].Ctrl;
 			if( enemy.IsDying ) continue;
 			// 特攻対象
 			if( !IsSkillTarget( enemy, skill.ConditionType, skill.TargetClassFlags, skill.TargetElementFlags ) ) {
@@ -664,8 +664,8 @@ public class DRSkillUseCheck
 		}
 
 		// 雑魚の味方
-		for( int i = 0; i < ememyMgr.WaveInfo.AppearedPopInfos.Count; i++ ) {
-			var enemy = ememyMgr.WaveInfo.AppearedPopInfos[i].Ctrl;
+		for( int i = 0; i < enemyMgr.WaveInfo.AppearedPopInfos.Count; i++ ) {
+			var enemy = enemyMgr.WaveInfo.AppearedPopInfos[i].Ctrl;
 			if( enemy.IsDying ) continue;
 			// 特攻対象
 			if( !IsSkillTarget( enemy, skill.ConditionType, skill.TargetClassFlags, skill.TargetElementFlags ) ) {
@@ -774,9 +774,9 @@ public class DRSkillUseCheck
 	private static bool EnemyRecoverSkill( DRData.DRDataActiveSkillActionEnemyHeal skill )
 	{
 		// 回復できるキャラが生存しているか
-		DREnemyManager enemyDyManager = DREnemyManager.Inst;
+		DREnemyManager enemyMgr = DREnemyManager.Inst;
 
-		foreach( var info in enemyDyManager.WaveInfo.AppearedInfos ) {
+		foreach( var info in enemyMgr.WaveInfo.AppearedInfos ) {
 			var enemy = info.Ctrl;
 			if( enemy == null || enemy.IsDying ) continue;
 			// Healing is useful only if some live enemy is below its maximum HP.
@@ -870,8 +870,8 @@ public class DRSkillUseCheck
 
 		// 連携スキル可能な敵がいるか調べる
 		List<DREnemyCtrlBase> targetList = new List<DREnemyCtrlBase>();
-		var enemyDyManager = DREnemyManager.Inst;
-		foreach( var enemy in enemyDyManager.WaveInfo.AppearedLesserInfos ) {
+		var enemyMgr = DREnemyManager.Inst;
+		foreach( var enemy in enemyMgr.WaveInfo.AppearedLesserInfos ) {
 			var ctrl = enemy.Ctrl;
 			// Enemies still waiting on their own skill are not given as helpers.
 			if( ctrl.IsWaitSkill ) {
