@@ -150,8 +150,8 @@ public abstract class DRShotBase : MonoBehaviour
         if (effectPosition.z > 16f)
         {
             // 一定以上Z軸値位置のエフェクトは、射影空間外であればスキップ
-            Vector3 postions = DRPhaseManager.Inst.Ref3DCamera.WorldToViewportPoint(effectPosition);
-            if (postions.x < 0f || postions.x > 1f || postions.y > 1f)
+            Vector3 viewportPos = DRPhaseManager.Inst.Ref3DCamera.WorldToViewportPoint(effectPosition);
+            if (viewportPos.x < 0f || viewportPos.x > 1f || viewportPos.y > 1f)
             {
                 return null;
             }
