@@ -92,9 +92,9 @@ public class DRSupportFormationPartyListData : MonoBehaviour
 		RefPartyOrderLabel.text = "PT" + PartyData.Order.ToString();
 
 		//Leaderアイコンの位置調整
-		Vector3 currentLoalPos = RefPartyLeaderIconSprite.transform.localPosition;
-		currentLoalPos.x = GetLeaderIconPositionX(partyData.Order);
-		RefPartyLeaderIconSprite.transform.localPosition = currentLoalPos;
+		Vector3 leaderIconPos = RefPartyLeaderIconSprite.transform.localPosition;
+		leaderIconPos.x = GetLeaderIconPositionX(partyData.Order);
+		RefPartyLeaderIconSprite.transform.localPosition = leaderIconPos;
 
 		// PlayerUnitList must hold at least as many entries as there are unit panels; entries may
 		// be null.
