@@ -227,21 +227,21 @@ public class DRResourceUpdateCheck : MonoBehaviour
 			{
 				// 読み込み
 				byte[]	readBuf = null;
-				string jsDataTmp = string.Empty;
+				string manifestJson = string.Empty;
 				try
 				{
 					readBuf = File.ReadAllBytes( manifestPath );
 					readBuf = Crypto.Decryptor( readBuf, "" );
-					jsDataTmp = System.Text.Encoding.Default.GetString( readBuf );
+					manifestJson = System.Text.Encoding.Default.GetString( readBuf );
 				}
 				catch
 				{
 				}
 				
-				if ( !string.IsNullOrEmpty( jsDataTmp ) )
+				if ( !string.IsNullOrEmpty( manifestJson ) )
 				{
 					// Json変換
-					Dictionary<string, object> jsBaseDict = Json.Deserialize( jsDataTmp ) as Dictionary<string, object>;
+					Dictionary<string, object> jsBaseDict = Json.Deserialize( manifestJson ) as Dictionary<string, object>;
 					Dictionary<string, object> jsData = jsBaseDict["data"] as Dictionary<string, object>;
 					
 					object hashData	= null;
