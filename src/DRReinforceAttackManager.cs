@@ -16,7 +16,7 @@ public class DRReinforceAttackManager : MonoBehaviour
 	/// Icons that are ending stay here so their out animation can finish before they go back to the
 	/// pool.
 	/// </summary>
-	private List<DRReinforceAttackIconCtrl> EndShirldIconList = new List<DRReinforceAttackIconCtrl>();
+	private List<DRReinforceAttackIconCtrl> EndReinforceAttackIconList = new List<DRReinforceAttackIconCtrl>();
 
 	private const float PlayerIconSlideValue = 106.0f;
 
@@ -30,15 +30,15 @@ public class DRReinforceAttackManager : MonoBehaviour
 	private void LateUpdate()
 	{
 		// シールドスキル獲得削除予定削除
-		if (EndShirldIconList.Count > 0) {
-			for (int i = 0; i < EndShirldIconList.Count; ++i) {
-				if (false == EndShirldIconList[i].EndCheck())
+		if (EndReinforceAttackIconList.Count > 0) {
+			for (int i = 0; i < EndReinforceAttackIconList.Count; ++i) {
+				if (false == EndReinforceAttackIconList[i].EndCheck())
 					continue;
 
 				// 攻撃力アップの削除処理
-				EndShirldIconList[i].ReinforceAttack.Despawn();
+				EndReinforceAttackIconList[i].ReinforceAttack.Despawn();
 				// Stepping i back after RemoveAt keeps the next item from being skipped.
-				EndShirldIconList.RemoveAt(i--);
+				EndReinforceAttackIconList.RemoveAt(i--);
 			}
 		}
 	}
@@ -51,7 +51,7 @@ public class DRReinforceAttackManager : MonoBehaviour
 		// list.
 		if (PlayerReinforceAttackIcon[arrayIndex] != null) {
 			PlayerReinforceAttackIcon[arrayIndex].Destroy();
-			EndShirldIconList.Add(PlayerReinforceAttackIcon[arrayIndex]); // 明示的に消さずに リストに格納
+			EndReinforceAttackIconList.Add(PlayerReinforceAttackIcon[arrayIndex]); // 明示的に消さずに リストに格納
 
 			PlayerReinforceAttackIcon[arrayIndex] = null;
 		}
@@ -105,7 +105,7 @@ public class DRReinforceAttackManager : MonoBehaviour
 
 			// シールド値の残存時間が小さくなる。減らした結果、時間がゼロ以下なら削除
 			if (PlayerReinforceAttackIcon[i].SubTime(subTime)) {
-				EndShirldIconList.Add(PlayerReinforceAttackIcon[i]);
+				EndReinforceAttackIconList.Add(PlayerReinforceAttackIcon[i]);
 				PlayerReinforceAttackIcon[i] = null;
 
 				// A rate of -1 clears the buff, and Amplify treats any rate of zero or less as no
@@ -122,7 +122,7 @@ public class DRReinforceAttackManager : MonoBehaviour
 	{
 		if (PlayerReinforceAttackIcon[index] != null) {
 			PlayerReinforceAttackIcon[index].Destroy();
-			EndShirldIconList.Add(PlayerReinforceAttackIcon[index]); // 明示的に消さずに リストに格納
+			EndReinforceAttackIconList.Add(PlayerReinforceAttackIcon[index]); // 明示的に消さずに リストに格納
 
 			PlayerReinforceAttackIcon[index] = null;
 		}
@@ -174,15 +174,15 @@ public class DRReinforceAttackManager : MonoBehaviour
 			PlayerReinforceAttackIcon[i] = null;
 		}
 
-		for (int i = 0; i < EndShirldIconList.Count; i++) {
+		for (int i = 0; i < EndReinforceAttackIconList.Count; i++) {
 			// 消し忘れてるシールドスキルを削除 前のエリアを出る際の残り ↑の処理で除かれないところ
 
 			// 攻撃上昇の削除処理
-			EndShirldIconList[i].ReinforceAttack.Despawn();
+			EndReinforceAttackIconList[i].ReinforceAttack.Despawn();
 
 			// The entries are set to null and then the list is cleared below, so LateUpdate never
 			// despawns them a second time.
-			EndShirldIconList[i] = null;
+			EndReinforceAttackIconList[i] = null;
 		}
 
 		for (int i = 0; i < PlayerReinforceAttackIcon.Length; ++i) {
@@ -193,7 +193,7 @@ public class DRReinforceAttackManager : MonoBehaviour
 			RefRateLabel[i].gameObject.SetActive(false);
 		}
 
-		EndShirldIconList.Clear();
+		EndReinforceAttackIconList.Clear();
 	}
 
 	/// <summary>
