@@ -268,8 +268,7 @@ public class DRSNSManager : MonoBehaviour {
     /// <param name="message"></param>
     /// <returns></returns>
     private System.Collections.Generic.Dictionary<string, object> ParseCallbackMessage(string message) {
-        System.Collections.Generic.Dictionary<string, object> jsonResponse = MiniJSON.Json.Deserialize(message) as System.Collections.Generic.Dictionary<string, object>;
-        return jsonResponse;
+        return MiniJSON.Json.Deserialize(message) as System.Collections.Generic.Dictionary<string, object>;
     }
 
     #endregion
