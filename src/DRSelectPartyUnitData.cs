@@ -182,8 +182,8 @@ public class DRSelectPartyUnitData : DRSelectableUnitIconBase
 		SettingOverMaxLevelIcon();
 
 		// ユニットコストの設定
-		string Level = PlayerUnitData != null ? PlayerUnitData.TotalCost.ToString() : "0";
-		RefCostLabel.text = string.Format(Localization.Get("Formation_Cost"), Level);
+		string costText = PlayerUnitData != null ? PlayerUnitData.TotalCost.ToString() : "0";
+		RefCostLabel.text = string.Format(Localization.Get("Formation_Cost"), costText);
 
 		// ボタンメッセージの設定
 		SettingButtonMessage("OnUnitSelectButtonPress", UIButtonMessage.Trigger.OnPress);
