@@ -1068,9 +1068,9 @@ public class DRSortUtility
 		if (equipmentSkillType != DRData.EEquipmentSkillType.None)
 		{
 			List<DRData.DRDataEquipmentSkill> equipmentSkills = equipment.EquipmentSkills;
-			foreach(DRData.DRDataEquipmentSkill fillter in equipmentSkills)
+			foreach(DRData.DRDataEquipmentSkill equipmentSkill in equipmentSkills)
 			{
-				if (fillter.Type == equipmentSkillType)
+				if (equipmentSkill.Type == equipmentSkillType)
 				{
 					skillTypeFilter =true;
 					break;
