@@ -1063,7 +1063,7 @@ public class DRSortUtility
 		}
 		
 		bool skillTypeFilter = false;
-		// Skill type All passes everything. Any other skill type requires at least one skill of
+		// Skill type None (no filter) passes everything. Any other skill type requires at least one skill of
 		// exactly that type, so equipment with no skills fails.
 		if (equipmentSkillType != DRData.EEquipmentSkillType.None)
 		{
