@@ -55,7 +55,7 @@ public class DRShotCtrl
 			// Subtracts this frame's delta plus any overshoot carried from the previous state.
 			// With FirstFireDelay 0.5, a 0.016 frame and a 0.02 carry, the timer drops to 0.464 on
 			// the first tick.
-			FirstShotTiming -= DRTime.deltaTime[(int)owner.TimeGroup] + owner.GetAndResetAddicationalTimeError();
+			FirstShotTiming -= DRTime.deltaTime[(int)owner.TimeGroup] + owner.GetAndResetAdditionalTimeError();
 			if (owner.IsPlayShotAnim)
 			{
 				owner.PlayShotAnim(FirstShotTiming);
@@ -64,7 +64,7 @@ public class DRShotCtrl
 			{
 				// The timer is zero or negative here, so its overshoot is passed on to the charge
 				// state's countdown.
-				owner.SaveAddicationalTimeError(FirstShotTiming);
+				owner.SaveAdditionalTimeError(FirstShotTiming);
 				owner.StateMachine.ChangeShotState(owner.StateList[(int)DRConstant.ShotStateType.ShotForetasteTime]);
 			}
 		}
@@ -109,14 +109,14 @@ public class DRShotCtrl
 			base.Update(owner);
 			UpdatePlayerForetastePosition(owner);
 			UpdateEnemyForetastePosition(owner);
-			chargeTime -= DRTime.deltaTime[(int)owner.TimeGroup] + owner.GetAndResetAddicationalTimeError();
+			chargeTime -= DRTime.deltaTime[(int)owner.TimeGroup] + owner.GetAndResetAdditionalTimeError();
 			if (owner.IsPlayShotAnim)
 			{
 				owner.PlayShotAnim(chargeTime);
 			}
 			if (chargeTime <= 0f)
 			{
-				owner.SaveAddicationalTimeError(chargeTime);
+				owner.SaveAdditionalTimeError(chargeTime);
 				owner.StateMachine.ChangeShotState(owner.StateList[(int)DRConstant.ShotStateType.RapidFire]);
 			}
 			// Drops only the enemy charge effect when the shooter starts dying. The laser
@@ -431,11 +431,11 @@ public class DRShotCtrl
 			// stays as set, and UpdateAnimation handles it.
 			if (owner.StateMachine.IsAutoStateChange)
 			{
-				BurstInterval -= DRTime.deltaTime[(int)owner.TimeGroup] + owner.GetAndResetAddicationalTimeError();
+				BurstInterval -= DRTime.deltaTime[(int)owner.TimeGroup] + owner.GetAndResetAdditionalTimeError();
 			}
 			if (BurstInterval <= 0f)
 			{
-				owner.SaveAddicationalTimeError(BurstInterval);
+				owner.SaveAdditionalTimeError(BurstInterval);
 				if (owner.StateMachine.IsAutoStateChange)
 				{
 					// The interval is reloaded only in auto mode, so in manual mode a shot fires
@@ -503,10 +503,10 @@ public class DRShotCtrl
 
 		protected void UpdateAnimation(DRShotCtrl owner)
 		{
-			BurstInterval -= DRTime.deltaTime[(int)(owner.TimeGroup)] + owner.GetAndResetAddicationalTimeError();
+			BurstInterval -= DRTime.deltaTime[(int)(owner.TimeGroup)] + owner.GetAndResetAdditionalTimeError();
 			if (BurstInterval <= 0f)
 			{
-				owner.SaveAddicationalTimeError(BurstInterval);
+				owner.SaveAdditionalTimeError(BurstInterval);
 				BurstInterval = owner.GunData.BurstInterval;
 				owner.IsPlayShotAnim = true;
 			}
@@ -952,7 +952,7 @@ public class DRShotCtrl
 
 		private void ProcShotInterval(DRShotCtrl owner)
 		{
-			ShotIntervalTime -= DRTime.deltaTime[(int)owner.TimeGroup] + owner.GetAndResetAddicationalTimeError();
+			ShotIntervalTime -= DRTime.deltaTime[(int)owner.TimeGroup] + owner.GetAndResetAdditionalTimeError();
 			if (owner.StateMachine.IsAutoStateChange)
 			{
 				owner.PlayShotAnim(ShotIntervalTime);
@@ -976,7 +976,7 @@ public class DRShotCtrl
 			}
 			if (ShotIntervalTime <= 0f)
 			{
-				owner.SaveAddicationalTimeError(ShotIntervalTime);
+				owner.SaveAdditionalTimeError(ShotIntervalTime);
 				int? fireCount2 = owner.GunData.FireCount;
 				// GunData.FireCount 3 finishes after the third burst's interval ends, and
 				// FireCount is compared after incrementing.
@@ -1059,7 +1059,7 @@ public class DRShotCtrl
 
 	private DRConstant.ShotCtrlType ShotCtrlType;
 
-	private float _addicationalTimeError;
+	private float _additionalTimeError;
 
 	/// <summary>
 	/// 持続するレーザー射撃の数(反射レーザー、ホーミングレーザー)
@@ -1484,24 +1484,24 @@ public class DRShotCtrl
 	/// 時間のずれを取得して、値を初期値に戻す.
 	/// </summary>
 	/// <returns>The and reset additional time error.</returns>
-	private float GetAndResetAddicationalTimeError()
+	private float GetAndResetAdditionalTimeError()
 	{
 		// Reads and clears the carry in one step, so an overshoot is charged to exactly one later
 		// timer and never twice.
-		float Error = _addicationalTimeError;
-		_addicationalTimeError = 0f;
+		float Error = _additionalTimeError;
+		_additionalTimeError = 0f;
 		return Error;
 	}
 	/// <summary>
 	/// 指定した時間のずれを記録する.
 	/// </summary>
 	/// <param name="subTime">Sub time.</param>
-	private void SaveAddicationalTimeError(float subTime)
+	private void SaveAdditionalTimeError(float subTime)
 	{
 		// Stores the overshoot as a positive carry: a timer that ended at -0.02 adds 0.02, which
 		// the next timer subtracts on its first tick so a fixed rhythm does not drift with frame
 		// length.
-		_addicationalTimeError -= subTime;
+		_additionalTimeError -= subTime;
 	}
 
 	/// <summary>
