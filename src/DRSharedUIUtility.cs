@@ -273,10 +273,10 @@ public class DRSharedUIUtility
 			TimeSpan timeSpan = (DRServerTime.Time - DRDataManager.Instance.UserManager.Player.StaminaLastUpdate);
 			// Each StaminaRecoverySecond seconds restores one point, e.g. 750 seconds at 300
 			// seconds per point gives 2.5.
-			double stamina = timeSpan.TotalSeconds / DRDataManager.Instance.ParameterManager.UserParameters.StaminaRecoverySecond;
+			double recoveredStamina = timeSpan.TotalSeconds / DRDataManager.Instance.ParameterManager.UserParameters.StaminaRecoverySecond;
 			// Floor keeps only whole points, e.g. 10 + 2.5 gives 12; a partial point only shows
 			// after its full interval.
-			nowStamina = Math.Floor(DRDataManager.Instance.UserManager.Player.Stamina + stamina);
+			nowStamina = Math.Floor(DRDataManager.Instance.UserManager.Player.Stamina + recoveredStamina);
 			// Recovery never pushes the result above StaminaMax, e.g. 58 + 5 with a cap of 60
 			// gives 60.
 			if (nowStamina > DRDataManager.Instance.UserManager.Player.StaminaMax)
