@@ -100,13 +100,13 @@ public class DRSNSManager : MonoBehaviour {
         string message = DRDataManager.Instance.ParameterManager.SNSParameters.Message + " " + DRDataManager.Instance.ParameterManager.SNSParameters.Link;
 
         // lineポストを行うクラスを呼び出す
-        LineTemplate LineTemplete = new LineTemplate();
-        LineTemplete.Send(message);
+        LineTemplate lineTemplate = new LineTemplate();
+        lineTemplate.Send(message);
     }
 
     private void PostMessageKakao() {
-        KakaoTalkTemplete Templete = new KakaoTalkTemplete();
-        Templete.Send(DRDataManager.Instance.ParameterManager.SNSParameters.Message, DRDataManager.Instance.ParameterManager.SNSParameters.Link);
+        KakaoTalkTemplete kakaoTemplate = new KakaoTalkTemplete();
+        kakaoTemplate.Send(DRDataManager.Instance.ParameterManager.SNSParameters.Message, DRDataManager.Instance.ParameterManager.SNSParameters.Link);
     }
 
     /// <summary>
@@ -268,8 +268,7 @@ public class DRSNSManager : MonoBehaviour {
     /// <param name="message"></param>
     /// <returns></returns>
     private System.Collections.Generic.Dictionary<string, object> ParseCallbackMessage(string message) {
-        System.Collections.Generic.Dictionary<string, object> jsonResponse = MiniJSON.Json.Deserialize(message) as System.Collections.Generic.Dictionary<string, object>;
-        return jsonResponse;
+        return MiniJSON.Json.Deserialize(message) as System.Collections.Generic.Dictionary<string, object>;
     }
 
     #endregion

@@ -635,9 +635,9 @@ public class DRSharedUIManager : MonoBehaviour
 		MoneyData.MoneyLabel.text 				= DRCommonUIUtility.CheckValueCountStop(DRCommonUIUtility.CountStopCheckType.Gold, money).ToString();
 		// Amounts above the count-stop limit show the capped value from CheckValueCountStop, and
 		// the count-stop label is turned on.
-		bool isSaty = money > DRCommonUIUtility.CountStopGoldValue;
-		if(MoneyData.CountStopLabel.gameObject.activeSelf != isSaty)
-			MoneyData.CountStopLabel.gameObject.SetActive(isSaty);
+		bool isCountStop = money > DRCommonUIUtility.CountStopGoldValue;
+		if(MoneyData.CountStopLabel.gameObject.activeSelf != isCountStop)
+			MoneyData.CountStopLabel.gameObject.SetActive(isCountStop);
 	}
 	
 	private void SettingMagicStoneData(int magicStone)
@@ -647,9 +647,9 @@ public class DRSharedUIManager : MonoBehaviour
 		
 		cachedHeaderUIData.data.MagicStone 		= magicStone;
 		MagicStoneData.MagicStoneNumLabel.text 	= DRCommonUIUtility.CheckValueCountStop(DRCommonUIUtility.CountStopCheckType.MagicStone, magicStone).ToString();
-		bool isSaty = magicStone > DRCommonUIUtility.CountStopMagicStoneValue;
-		if(MagicStoneData.CountStopLabel.gameObject.activeSelf != isSaty)
-			MagicStoneData.CountStopLabel.gameObject.SetActive(isSaty);
+		bool isCountStop = magicStone > DRCommonUIUtility.CountStopMagicStoneValue;
+		if(MagicStoneData.CountStopLabel.gameObject.activeSelf != isCountStop)
+			MagicStoneData.CountStopLabel.gameObject.SetActive(isCountStop);
 	}
 	
 	private void SettingRingData(int ring)
@@ -659,9 +659,9 @@ public class DRSharedUIManager : MonoBehaviour
 		
 		cachedHeaderUIData.data.Ring 			= ring;
 		MagicCoinData.MagicCoinNumLabel.text 	= DRCommonUIUtility.CheckValueCountStop(DRCommonUIUtility.CountStopCheckType.Ring_Long, ring).ToString();
-		bool isSaty = ring > DRCommonUIUtility.CountStopRingLongValue;
-		if(MagicCoinData.CountStopLabel.gameObject.activeSelf != isSaty)
-			MagicCoinData.CountStopLabel.gameObject.SetActive(isSaty);
+		bool isCountStop = ring > DRCommonUIUtility.CountStopRingLongValue;
+		if(MagicCoinData.CountStopLabel.gameObject.activeSelf != isCountStop)
+			MagicCoinData.CountStopLabel.gameObject.SetActive(isCountStop);
 	}
 	
 	private void SettingRankAndExpData(int userRank, int nowExp)
@@ -752,9 +752,9 @@ public class DRSharedUIManager : MonoBehaviour
 		cachedHeaderUIData.data.UnitMaxNum 		= DRDataManager.Instance.UnitManager.UnitCountMyMax;
 
 		// At or above the maximum, the count is wrapped in NGUI color markup so it shows in red.
-		string val = unitNum >= DRDataManager.Instance.UnitManager.UnitCountMyMax ? "[c][FF0000]" + unitNum.ToString() + "[-][/c]" : unitNum.ToString();
+		string unitNumText = unitNum >= DRDataManager.Instance.UnitManager.UnitCountMyMax ? "[c][FF0000]" + unitNum.ToString() + "[-][/c]" : unitNum.ToString();
 
-		CardData.CardNumLabel.text 				= val.ToString() + "/" + DRDataManager.Instance.UnitManager.UnitCountMyMax.ToString();
+		CardData.CardNumLabel.text 				= unitNumText + "/" + DRDataManager.Instance.UnitManager.UnitCountMyMax.ToString();
 	}
 	
 	private void SettingEquipmentNumData(int equipmentNum)
@@ -767,11 +767,11 @@ public class DRSharedUIManager : MonoBehaviour
 		// A missing maximum is cached as the -1 default.
 		cachedHeaderUIData.data.EquipmentMaxNum 	= DRDataManager.Instance.EquipmentManager.EquipmentCountMyMax ?? -1;
 		
-		string val = DRDataManager.Instance.EquipmentManager.EquipmentCountMyMax != null
+		string equipmentNumText = DRDataManager.Instance.EquipmentManager.EquipmentCountMyMax != null
 			&& equipmentNum >= DRDataManager.Instance.EquipmentManager.EquipmentCountMyMax.Value
 				? "[c][FF0000]" + equipmentNum.ToString() + "[-][/c]" : equipmentNum.ToString();
 
-		EquipmentData.EquipmentNumLabel.text 				= val.ToString() + "/" + DRDataManager.Instance.EquipmentManager.EquipmentCountMyMax.ToString();
+		EquipmentData.EquipmentNumLabel.text 				= equipmentNumText + "/" + DRDataManager.Instance.EquipmentManager.EquipmentCountMyMax.ToString();
 	}
 	
 	private DRFadeManager.FadeType GetFadeType(bool isSlide)
@@ -792,11 +792,11 @@ public class DRSharedUIManager : MonoBehaviour
 		// The progress of the consumption animation runs from 0 to 1 over DirectionFrame frames.
 		// It is counted in frames, not time, so its real duration depends on the frame rate. With
 		// the default of 20, frame 10 evaluates the curve at 0.5.
-		float evalue						= StaminaData.DirectionAnimation.Evaluate(Mathf.InverseLerp(0, StaminaData.DirectionFrame, StaminaGaugeNowDirectionFrame));
+		float curveValue						= StaminaData.DirectionAnimation.Evaluate(Mathf.InverseLerp(0, StaminaData.DirectionFrame, StaminaGaugeNowDirectionFrame));
 		// The final stamina once the consumption finishes. The animated value eases from the old
 		// stamina down toward this.
 		float lastValue						= DRSharedUIUtility.GetOldUserStamina() - DRSharedUIUtility.GetConsumptionStamina();
-		float movieValue					= DRSharedUIUtility.GetOldUserStamina() - (DRSharedUIUtility.GetConsumptionStamina() * evalue);
+		float movieValue					= DRSharedUIUtility.GetOldUserStamina() - (DRSharedUIUtility.GetConsumptionStamina() * curveValue);
 		// The animation stops once the animated value reaches the final value or the frame budget
 		// is spent. When it stops, the final value is shown exactly, so rounding from the curve is
 		// never left on screen.

@@ -12,7 +12,7 @@ public class DRShotCtrl
 		private float FirstShotTiming;
 
 		public DRFirstShotTimingState()
-			: base(0, "FirstShotTiming")
+			: base((int)DRConstant.ShotStateType.FirstShotTiming, "FirstShotTiming")
 		{
 		}
 
@@ -21,7 +21,7 @@ public class DRShotCtrl
 			base.Enter(owner);
 			if (owner.GunData == null)
 			{
-				owner.StateMachine.ChangeShotState(owner.StateList[4]);
+				owner.StateMachine.ChangeShotState(owner.StateList[(int)DRConstant.ShotStateType.WaitToShoot]);
 				return;
 			}
 			FirstShotTiming = owner.GunData.FirstFireDelay;
@@ -55,7 +55,7 @@ public class DRShotCtrl
 			// Subtracts this frame's delta plus any overshoot carried from the previous state.
 			// With FirstFireDelay 0.5, a 0.016 frame and a 0.02 carry, the timer drops to 0.464 on
 			// the first tick.
-			FirstShotTiming -= DRTime.deltaTime[(int)owner.TimeGroup] + owner.GetAndResetAddicationalTimeError();
+			FirstShotTiming -= DRTime.deltaTime[(int)owner.TimeGroup] + owner.GetAndResetAdditionalTimeError();
 			if (owner.IsPlayShotAnim)
 			{
 				owner.PlayShotAnim(FirstShotTiming);
@@ -64,8 +64,8 @@ public class DRShotCtrl
 			{
 				// The timer is zero or negative here, so its overshoot is passed on to the charge
 				// state's countdown.
-				owner.SaveAddicationalTimeError(FirstShotTiming);
-				owner.StateMachine.ChangeShotState(owner.StateList[1]);
+				owner.SaveAdditionalTimeError(FirstShotTiming);
+				owner.StateMachine.ChangeShotState(owner.StateList[(int)DRConstant.ShotStateType.ShotForetasteTime]);
 			}
 		}
 
@@ -80,7 +80,7 @@ public class DRShotCtrl
 		private float chargeTime;
 
 		public DRShotForetasteTimeState()
-			: base(1, "ShotForetasteTime")
+			: base((int)DRConstant.ShotStateType.ShotForetasteTime, "ShotForetasteTime")
 		{
 		}
 
@@ -92,7 +92,7 @@ public class DRShotCtrl
 			// 貯め時間が0秒以下の場合は、貯め状態をスキップする.
 			if (chargeTime <= 0f)
 			{
-				owner.StateMachine.ChangeShotState(owner.StateList[2]);
+				owner.StateMachine.ChangeShotState(owner.StateList[(int)DRConstant.ShotStateType.RapidFire]);
 				return;
 			}
 
@@ -109,15 +109,15 @@ public class DRShotCtrl
 			base.Update(owner);
 			UpdatePlayerForetastePosition(owner);
 			UpdateEnemyForetastePosition(owner);
-			chargeTime -= DRTime.deltaTime[(int)owner.TimeGroup] + owner.GetAndResetAddicationalTimeError();
+			chargeTime -= DRTime.deltaTime[(int)owner.TimeGroup] + owner.GetAndResetAdditionalTimeError();
 			if (owner.IsPlayShotAnim)
 			{
 				owner.PlayShotAnim(chargeTime);
 			}
 			if (chargeTime <= 0f)
 			{
-				owner.SaveAddicationalTimeError(chargeTime);
-				owner.StateMachine.ChangeShotState(owner.StateList[2]);
+				owner.SaveAdditionalTimeError(chargeTime);
+				owner.StateMachine.ChangeShotState(owner.StateList[(int)DRConstant.ShotStateType.RapidFire]);
 			}
 			// Drops only the enemy charge effect when the shooter starts dying. The laser
 			// foretaste stays until Exit or until it is consumed at release.
@@ -342,7 +342,7 @@ public class DRShotCtrl
 		protected DREnemyCtrlBase enemyCtrl;
 
 		public DRRapidFireState()
-			: base(2, "RapidFire")
+			: base((int)DRConstant.ShotStateType.RapidFire, "RapidFire")
 		{
 		}
 
@@ -431,11 +431,11 @@ public class DRShotCtrl
 			// stays as set, and UpdateAnimation handles it.
 			if (owner.StateMachine.IsAutoStateChange)
 			{
-				BurstInterval -= DRTime.deltaTime[(int)owner.TimeGroup] + owner.GetAndResetAddicationalTimeError();
+				BurstInterval -= DRTime.deltaTime[(int)owner.TimeGroup] + owner.GetAndResetAdditionalTimeError();
 			}
 			if (BurstInterval <= 0f)
 			{
-				owner.SaveAddicationalTimeError(BurstInterval);
+				owner.SaveAdditionalTimeError(BurstInterval);
 				if (owner.StateMachine.IsAutoStateChange)
 				{
 					// The interval is reloaded only in auto mode, so in manual mode a shot fires
@@ -503,10 +503,10 @@ public class DRShotCtrl
 
 		protected void UpdateAnimation(DRShotCtrl owner)
 		{
-			BurstInterval -= DRTime.deltaTime[(int)(owner.TimeGroup)] + owner.GetAndResetAddicationalTimeError();
+			BurstInterval -= DRTime.deltaTime[(int)(owner.TimeGroup)] + owner.GetAndResetAdditionalTimeError();
 			if (BurstInterval <= 0f)
 			{
-				owner.SaveAddicationalTimeError(BurstInterval);
+				owner.SaveAdditionalTimeError(BurstInterval);
 				BurstInterval = owner.GunData.BurstInterval;
 				owner.IsPlayShotAnim = true;
 			}
@@ -540,7 +540,7 @@ public class DRShotCtrl
 		protected virtual void FinishedBurst(DRShotCtrl owner)
 		{
 			owner.IsPlayShotAnim = false;
-			owner.StateMachine.ChangeShotState(owner.StateList[3]);
+			owner.StateMachine.ChangeShotState(owner.StateList[(int)DRConstant.ShotStateType.ShotInterval]);
 		}
 
 		/// <summary>
@@ -902,7 +902,7 @@ public class DRShotCtrl
 		private float ShotIntervalTime;
 
 		public DRShotIntervalState()
-			: base(3, "ShotInterval")
+			: base((int)DRConstant.ShotStateType.ShotInterval, "ShotInterval")
 		{
 		}
 
@@ -925,7 +925,7 @@ public class DRShotCtrl
 			// so a burst is never cut short.
 			if (owner.finalFire)
 			{
-				owner.StateMachine.ChangeShotState(owner.StateList[5]);
+				owner.StateMachine.ChangeShotState(owner.StateList[(int)DRConstant.ShotStateType.Finished]);
 				owner.IsFireEnd = true;
 			}
 			else
@@ -952,7 +952,7 @@ public class DRShotCtrl
 
 		private void ProcShotInterval(DRShotCtrl owner)
 		{
-			ShotIntervalTime -= DRTime.deltaTime[(int)owner.TimeGroup] + owner.GetAndResetAddicationalTimeError();
+			ShotIntervalTime -= DRTime.deltaTime[(int)owner.TimeGroup] + owner.GetAndResetAdditionalTimeError();
 			if (owner.StateMachine.IsAutoStateChange)
 			{
 				owner.PlayShotAnim(ShotIntervalTime);
@@ -976,18 +976,18 @@ public class DRShotCtrl
 			}
 			if (ShotIntervalTime <= 0f)
 			{
-				owner.SaveAddicationalTimeError(ShotIntervalTime);
+				owner.SaveAdditionalTimeError(ShotIntervalTime);
 				int? fireCount2 = owner.GunData.FireCount;
 				// GunData.FireCount 3 finishes after the third burst's interval ends, and
 				// FireCount is compared after incrementing.
 				if (fireCount2.HasValue && owner.FireCount >= fireCount2.Value)
 				{
-					owner.StateMachine.ChangeShotState(owner.StateList[5]);
+					owner.StateMachine.ChangeShotState(owner.StateList[(int)DRConstant.ShotStateType.Finished]);
 					owner.IsFireEnd = true;
 				}
 				else
 				{
-					owner.StateMachine.ChangeShotState(owner.StateList[1]);
+					owner.StateMachine.ChangeShotState(owner.StateList[(int)DRConstant.ShotStateType.ShotForetasteTime]);
 				}
 			}
 		}
@@ -996,7 +996,7 @@ public class DRShotCtrl
 	protected class DRShotWaitToShootState : DRState<DRShotCtrl>
 	{
 		public DRShotWaitToShootState()
-			: base(4, "WaitToShoot")
+			: base((int)DRConstant.ShotStateType.WaitToShoot, "WaitToShoot")
 		{
 		}
 
@@ -1031,14 +1031,14 @@ public class DRShotCtrl
 			{
 				return;
 			}
-			owner.StateMachine.ChangeShotState(owner.StateList[0]);
+			owner.StateMachine.ChangeShotState(owner.StateList[(int)DRConstant.ShotStateType.FirstShotTiming]);
 		}
 	}
 
 	protected class DRShotFinishedState : DRState<DRShotCtrl>
 	{
 		public DRShotFinishedState()
-			: base(5, DRConstant.ShotStateType.Finished.ToString())
+			: base((int)DRConstant.ShotStateType.Finished, DRConstant.ShotStateType.Finished.ToString())
 		{
 		}
 
@@ -1059,7 +1059,7 @@ public class DRShotCtrl
 
 	private DRConstant.ShotCtrlType ShotCtrlType;
 
-	private float _addicationalTimeError;
+	private float _additionalTimeError;
 
 	/// <summary>
 	/// 持続するレーザー射撃の数(反射レーザー、ホーミングレーザー)
@@ -1346,7 +1346,7 @@ public class DRShotCtrl
 		StateMachine.IsAutoStateChange = false;
 		// ChangeState is used instead of ChangeShotState, unlike every other transition in this
 		// file.
-		StateMachine.ChangeState(StateList[2]);
+		StateMachine.ChangeState(StateList[(int)DRConstant.ShotStateType.RapidFire]);
 	}
 
 	public virtual void Update()
@@ -1396,18 +1396,18 @@ public class DRShotCtrl
 		{
 			StateMachine.InitShotTimeline(this);
 		}
-		StateMachine.ChangeShotState(StateList[4]);
+		StateMachine.ChangeShotState(StateList[(int)DRConstant.ShotStateType.WaitToShoot]);
 	}
 
 	public virtual void ResetShotState()
 	{
-		StateMachine.ChangeShotState(StateList[4]);
+		StateMachine.ChangeShotState(StateList[(int)DRConstant.ShotStateType.WaitToShoot]);
 		DestroyEnemyForetasteEffect();
 	}
 
 	public virtual void Fire()
 	{
-		StateMachine.ChangeShotState(StateList[0]);
+		StateMachine.ChangeShotState(StateList[(int)DRConstant.ShotStateType.FirstShotTiming]);
 		// finalFire is cleared after the state change, so the new cycle starts without the pending
 		// stop.
 		finalFire = false;
@@ -1417,7 +1417,7 @@ public class DRShotCtrl
 	{
 		if (immediate)
 		{
-			StateMachine.ChangeShotState(StateList[5]);
+			StateMachine.ChangeShotState(StateList[(int)DRConstant.ShotStateType.Finished]);
 			return;
 		}
 		// Without immediate, the current burst finishes and the interval state then moves to
@@ -1427,7 +1427,7 @@ public class DRShotCtrl
 
 	public virtual void PendingShotState()
 	{
-		StateMachine.ChangeShotState(StateList[4]);
+		StateMachine.ChangeShotState(StateList[(int)DRConstant.ShotStateType.WaitToShoot]);
 	}
 
 	public void ResetFireCount(int Count = 0)
@@ -1484,24 +1484,24 @@ public class DRShotCtrl
 	/// 時間のずれを取得して、値を初期値に戻す.
 	/// </summary>
 	/// <returns>The and reset additional time error.</returns>
-	private float GetAndResetAddicationalTimeError()
+	private float GetAndResetAdditionalTimeError()
 	{
 		// Reads and clears the carry in one step, so an overshoot is charged to exactly one later
 		// timer and never twice.
-		float Error = _addicationalTimeError;
-		_addicationalTimeError = 0f;
+		float Error = _additionalTimeError;
+		_additionalTimeError = 0f;
 		return Error;
 	}
 	/// <summary>
 	/// 指定した時間のずれを記録する.
 	/// </summary>
 	/// <param name="subTime">Sub time.</param>
-	private void SaveAddicationalTimeError(float subTime)
+	private void SaveAdditionalTimeError(float subTime)
 	{
 		// Stores the overshoot as a positive carry: a timer that ended at -0.02 adds 0.02, which
 		// the next timer subtracts on its first tick so a fixed rhythm does not drift with frame
 		// length.
-		_addicationalTimeError -= subTime;
+		_additionalTimeError -= subTime;
 	}
 
 	/// <summary>

@@ -481,8 +481,7 @@ public class DRSortUtility
 	{
 		// The stored int is cast to the enum without a range check. Any stored number becomes an
 		// enum value as is.
-		DRData.EEquipmentSkillType type = DRPlayerPrefs.HasKey( DRCommonUIUtility.EquipmentSkillTypeSaveKey ) ? (DRData.EEquipmentSkillType)DRPlayerPrefs.GetInt( DRCommonUIUtility.EquipmentSkillTypeSaveKey ) : DRData.EEquipmentSkillType.None;
-		return type;
+		return DRPlayerPrefs.HasKey( DRCommonUIUtility.EquipmentSkillTypeSaveKey ) ? (DRData.EEquipmentSkillType)DRPlayerPrefs.GetInt( DRCommonUIUtility.EquipmentSkillTypeSaveKey ) : DRData.EEquipmentSkillType.None;
 	}
 
 	/*---------------------------------------------
@@ -1064,14 +1063,14 @@ public class DRSortUtility
 		}
 		
 		bool skillTypeFilter = false;
-		// Skill type All passes everything. Any other skill type requires at least one skill of
+		// Skill type None (no filter) passes everything. Any other skill type requires at least one skill of
 		// exactly that type, so equipment with no skills fails.
 		if (equipmentSkillType != DRData.EEquipmentSkillType.None)
 		{
 			List<DRData.DRDataEquipmentSkill> equipmentSkills = equipment.EquipmentSkills;
-			foreach(DRData.DRDataEquipmentSkill fillter in equipmentSkills)
+			foreach(DRData.DRDataEquipmentSkill equipmentSkill in equipmentSkills)
 			{
-				if (fillter.Type == equipmentSkillType)
+				if (equipmentSkill.Type == equipmentSkillType)
 				{
 					skillTypeFilter =true;
 					break;
@@ -1097,7 +1096,7 @@ public class DRSortUtility
 	/*---------------------------------------------
 		フィルターの状況でソートを行う
 	-----------------------------------------------*/
-	private static int SortFilteredEquippables(int val, DRData.DRDataEquipmentManager.DREquipData equipment1, DRData.DRDataEquipmentManager.DREquipData equipment2) 
+	private static int SortFilteredEquippables(int result, DRData.DRDataEquipmentManager.DREquipData equipment1, DRData.DRDataEquipmentManager.DREquipData equipment2) 
 	{
 		// Reads the filter state only when both items are equippable. When both items agree, the
 		// incoming order value is kept. When they differ, the matching item goes first.
@@ -1105,9 +1104,9 @@ public class DRSortUtility
 		bool equip2Filtered = FilterActiveEquipmentDictionary[equipment2.UserEquip.MasterEquipMent.ID];
 		if (equip1Filtered != equip2Filtered)
 		{
-			val = CompareFilteringEquipment(equipment1.UserEquip.MasterEquipMent, equipment2.UserEquip.MasterEquipMent);
+			result = CompareFilteringEquipment(equipment1.UserEquip.MasterEquipMent, equipment2.UserEquip.MasterEquipMent);
 		}
-		return val;
+		return result;
 	}
 	#endregion
 

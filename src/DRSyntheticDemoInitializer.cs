@@ -67,13 +67,13 @@ public abstract class DRSyntheticDemoInitializer : MonoBehaviour
 
 		// Up to five material slots, Unit_00 to Unit_04; slots beyond the material count are
 		// hidden, and materials past five are not shown.
-		for( int ChildCont = 0; ChildCont < 5; ChildCont++ )
+		for( int childIndex = 0; childIndex < 5; childIndex++ )
 		{
-			GameObject ChildObj = SearchUnitObj( this.gameObject , "Unit_" + ChildCont.ToString( "D2" ) );
+			GameObject ChildObj = SearchUnitObj( this.gameObject , "Unit_" + childIndex.ToString( "D2" ) );
 			
 			if( ChildObj == null ) { continue; }
 			
-			if( ChildCont > MaterialUnitCount - 1 )
+			if( childIndex > MaterialUnitCount - 1 )
 			{
 				if( ChildObj.activeSelf )
 				{
@@ -82,7 +82,7 @@ public abstract class DRSyntheticDemoInitializer : MonoBehaviour
 				continue;
 			}
 
-			SetMaterialUnitIconData( ChildObj , ChildCont );
+			SetMaterialUnitIconData( ChildObj , childIndex );
 			DemoObjArray.Add( ChildObj );
 		}
 	}
@@ -90,20 +90,20 @@ public abstract class DRSyntheticDemoInitializer : MonoBehaviour
 	/// <summary>
 	/// 指定したオブジェクトを階層から探して返す
 	/// </summary>
-	protected GameObject SearchUnitObj( GameObject obj , string ObjName )
+	protected GameObject SearchUnitObj( GameObject searchRoot , string ObjName )
 	{
 		// Depth-first search by name that returns the first match; a direct child is preferred
 		// over deeper ones.
-		if( obj.transform.Find( ObjName ) != null )
+		if( searchRoot.transform.Find( ObjName ) != null )
 		{
-			return obj.transform.Find( ObjName ).gameObject;
+			return searchRoot.transform.Find( ObjName ).gameObject;
 		}
 		
-		for( int ChildCount = 0; ChildCount < obj.transform.childCount; ChildCount++ )
+		for( int childIndex = 0; childIndex < searchRoot.transform.childCount; childIndex++ )
 		{
-			if( obj.transform.GetChild( ChildCount ) != null )
+			if( searchRoot.transform.GetChild( childIndex ) != null )
 			{
-				GameObject RefObj = SearchUnitObj( obj.transform.GetChild( ChildCount ).gameObject , ObjName );
+				GameObject RefObj = SearchUnitObj( searchRoot.transform.GetChild( childIndex ).gameObject , ObjName );
 
 				if( RefObj != null ) { return RefObj; }
 			}
