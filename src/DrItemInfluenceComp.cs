@@ -26,18 +26,18 @@ public class DRItemInfluenceComp : DRItemCompBase
 
 	protected void InfluenceGold()
 	{
-		float num = 0f;
+		float gold = 0f;
 		// Negative amounts count as zero, so a gold drop never lowers money.
-		num = ((0f < RefItemMaster.Amount) ? RefItemMaster.Amount : 0f);
+		gold = ((0f < RefItemMaster.Amount) ? RefItemMaster.Amount : 0f);
 		DRPhaseManager inst = DRPhaseManager.Inst;
 		DRData.DRDataQuestEvent nowQuestEventData = inst.NowQuestEventData;
 		if (nowQuestEventData != null && nowQuestEventData.Effects.ContainsKey(DRData.EQuestEventType.Gold))
 		{
 			// A quest event gold multiplier scales the amount before truncation, e.g. 15 gold at
 			// 1.5 gives 22.
-			num *= (float)inst.NowQuestEventData.Effects[DRData.EQuestEventType.Gold];
+			gold *= (float)inst.NowQuestEventData.Effects[DRData.EQuestEventType.Gold];
 		}
-		PlayerManager.RefMoney += (int)num;
+		PlayerManager.RefMoney += (int)gold;
 		int goldMax = DRData.DRDataManager.Instance.QuestManager.PlayerCurrentQuest.Route.GoldMax;
 		// Money is clamped to the current route's GoldMax after adding, so gold past the cap is
 		// lost.
@@ -58,29 +58,29 @@ public class DRItemInfluenceComp : DRItemCompBase
 		{
 			return;
 		}
-		float num = 0f;
+		float totalRecovery = 0f;
 		foreach (DRPlayerCtrl item in playerManager.RefPlayerCtrls)
 		{
 			if (item == null)
 			{
 				continue;
 			}
-			float num2 = (float)item.UnitData.Recovery * (1f + item.SupportSkillCtrl.UnitCorrectionSumRatio);
+			float unitRecovery = (float)item.UnitData.Recovery * (1f + item.SupportSkillCtrl.UnitCorrectionSumRatio);
 			float buffPartyRecover = item.ReceivedSkillEffect.BuffPartyRecover;
 			float buffRecover = item.ReceivedSkillEffect.BuffRecover;
 			// Each member's share is truncated to an int before summing, so fractional parts are
 			// dropped per member.
-			num += (float)(int)(num2 * buffPartyRecover + buffRecover);
-			float num3 = RefItemMaster.Amount * item.ReceivedSkillEffect.GainSpByHeartResource;
-			if (0f < num3)
+			totalRecovery += (float)(int)(unitRecovery * buffPartyRecover + buffRecover);
+			float spGain = RefItemMaster.Amount * item.ReceivedSkillEffect.GainSpByHeartResource;
+			if (0f < spGain)
 			{
-				item.NowSPValue += num3;
+				item.NowSPValue += spGain;
 			}
 		}
-		float f = num * RefItemMaster.Amount;
+		float healAmount = totalRecovery * RefItemMaster.Amount;
 		// Healing goes through TakeDamage with a negated amount; if that call reports death, the
 		// reason is logged as an item HP effect.
-		if (playerManager.TakeDamage(null, (int)f * -1, moveState: true, DRConstant.AnimType.SkillInfluenceDamage, isPopupDamage: true, DRConstant.DamageSoundType.DefaultDamage))
+		if (playerManager.TakeDamage(null, (int)healAmount * -1, moveState: true, DRConstant.AnimType.SkillInfluenceDamage, isPopupDamage: true, DRConstant.DamageSoundType.DefaultDamage))
 		{
 			DRTemporaryGameData.DRActionLogData.SetReasonOfDeath(DRPhaseManager.Inst.NowWaveData.ID, RequestActionLog.ReasonOFDeath.byItemHP);
 		}
@@ -94,26 +94,26 @@ public class DRItemInfluenceComp : DRItemCompBase
 			DRUtility.RootBroadcastMessage("OnCatchSP", SendMessageOptions.DontRequireReceiver);
 		}
 		DRPlayerManager playerManager = PlayerManager;
-		int num = DRHitComboUtility.HitComboCount;
+		int comboCount = DRHitComboUtility.HitComboCount;
 		// Combo count caps at 100, so the SP multiplier runs from 1 to 2, e.g. 50 hits gives 1.5
 		// times Amount.
-		if (100 <= num)
+		if (100 <= comboCount)
 		{
-			num = 100;
+			comboCount = 100;
 		}
-		float num2 = 1f + (float)num / 100f;
-		float num3 = RefItemMaster.Amount * num2;
+		float comboRate = 1f + (float)comboCount / 100f;
+		float spGain = RefItemMaster.Amount * comboRate;
 		for (int i = 0; i < playerManager.RefPlayerCtrls.Length; i++)
 		{
-			playerManager.RefPlayerCtrls[i].NowSPValue += num3;
+			playerManager.RefPlayerCtrls[i].NowSPValue += spGain;
 		}
 		SysGame.Sound.PlaySE("SE_Btl_Get_Item_SP", base.gameObject, 0f);
 		if (playerManager.PlayerHP > 0)
 		{
 			// Leader-skill HP gain from an SP drop applies only while the party is alive, and zero
 			// skips the TakeDamage call.
-			int num4 = (int)DRLeaderSkillUtility.CalculateHPResourceGain(RefItemMaster.Amount, playerManager.RefPlayerCtrls, playerManager.LeaderSkillList);
-			if (num4 != 0 && playerManager.TakeDamage(null, num4 * -1, moveState: true, DRConstant.AnimType.SkillInfluenceDamage, isPopupDamage: true, DRConstant.DamageSoundType.DefaultDamage))
+			int hpGain = (int)DRLeaderSkillUtility.CalculateHPResourceGain(RefItemMaster.Amount, playerManager.RefPlayerCtrls, playerManager.LeaderSkillList);
+			if (hpGain != 0 && playerManager.TakeDamage(null, hpGain * -1, moveState: true, DRConstant.AnimType.SkillInfluenceDamage, isPopupDamage: true, DRConstant.DamageSoundType.DefaultDamage))
 			{
 				DRTemporaryGameData.DRActionLogData.SetReasonOfDeath(DRPhaseManager.Inst.NowWaveData.ID, RequestActionLog.ReasonOFDeath.byItemHP);
 			}
