@@ -101,13 +101,13 @@ public class DRItemMoveComp : DRItemCompBase
 	{
 		base.SettingItemMaster(master);
 		InitializeStateMachine();
-		DRStateVoluntarily dRStateVoluntarily = StateList[0] as DRStateVoluntarily;
-		dRStateVoluntarily.CreatedBySkill = master.CreatedBySkill;
-		dRStateVoluntarily.Position = master.Position;
+		DRStateVoluntarily voluntarilyState = StateList[0] as DRStateVoluntarily;
+		voluntarilyState.CreatedBySkill = master.CreatedBySkill;
+		voluntarilyState.Position = master.Position;
 		// The skill flag is cleared on the master after copying, so a reused master does not place
 		// the next drop at Position.
 		master.CreatedBySkill = false;
-		StateMachine.ChangeState(dRStateVoluntarily);
+		StateMachine.ChangeState(voluntarilyState);
 	}
 
 	public override void SettingUnitMaster(DRBattleDropUnitData dropUnitData)
@@ -282,31 +282,31 @@ public class DRItemMoveComp : DRItemCompBase
 				{
 					break;
 				}
-				bool flag = false;
+				bool startHoming = false;
 				// Once in range while still rising, the pending flag makes it home as soon as it
 				// starts falling.
 				if (_pendingGoldMoveHoming || ActivePlayer.ChangeItemMoveHoming())
 				{
 					if (owner._nowMoveVec.z < 0f)
 					{
-						flag = true;
+						startHoming = true;
 					}
 				}
 				else
 				{
-					Vector3 vector = ActivePlayer.MyTransform.localPosition - owner.MyTransform.localPosition;
+					Vector3 toPlayer = ActivePlayer.MyTransform.localPosition - owner.MyTransform.localPosition;
 					// The item must be at or ahead of the player in z to be considered in range.
-					if (vector.z > 0f)
+					if (toPlayer.z > 0f)
 					{
 						break;
 					}
 					// Compares squared distance against 25 times HomingRangeRate, so the rate
 					// scales the squared radius, not the radius.
-					if (vector.sqrMagnitude < 25f * owner.RefItemMaster.HomingRangeRate)
+					if (toPlayer.sqrMagnitude < 25f * owner.RefItemMaster.HomingRangeRate)
 					{
 						if (owner._nowMoveVec.z < 0f)
 						{
-							flag = true;
+							startHoming = true;
 						}
 						else
 						{
@@ -314,7 +314,7 @@ public class DRItemMoveComp : DRItemCompBase
 						}
 					}
 				}
-				if (flag)
+				if (startHoming)
 				{
 					owner.StateMachine.ChangeState(owner.StateList[3]);
 				}
@@ -333,18 +333,18 @@ public class DRItemMoveComp : DRItemCompBase
 		protected void VoluntarilyMove(DRItemMoveComp owner)
 		{
 			float timeScale = DRTime.GetTimeScale(DRTime.Group.Item);
-			float num = timeScale * Time.fixedDeltaTime;
+			float stepTime = timeScale * Time.fixedDeltaTime;
 			// Sideways speed decays by 1 percent per unit of time scale, and z gains gravity,
 			// clamped to plus or minus max speed.
 			owner._nowMoveVec.x *= Mathf.Pow(0.99f, timeScale);
 			owner._nowMoveVec.z += timeScale * _gravity;
 			owner._nowMoveVec.z = Mathf.Clamp(owner._nowMoveVec.z, 0f - _maxSpeed, _maxSpeed);
-			Vector3 vector = owner._nowMoveVec * num;
-			Vector3 vector2 = owner._myTransform.localPosition + vector;
-			vector2.y = 0f;
+			Vector3 moveStep = owner._nowMoveVec * stepTime;
+			Vector3 nextPosition = owner._myTransform.localPosition + moveStep;
+			nextPosition.y = 0f;
 			// Position is flattened to y 0 and kept within x of plus or minus 5.
-			vector2.x = Mathf.Clamp(vector2.x, -5f, 5f);
-			owner._myTransform.localPosition = vector2;
+			nextPosition.x = Mathf.Clamp(nextPosition.x, -5f, 5f);
+			owner._myTransform.localPosition = nextPosition;
 			if (owner._myTransform.localPosition.z <= -16f)
 			{
 				owner.ItemCreate.UseEnd();
@@ -421,26 +421,26 @@ public class DRItemMoveComp : DRItemCompBase
 		public override void Update(DRItemMoveComp owner)
 		{
 			base.Update(owner);
-			float num = DRTime.GetTimeScale(DRTime.Group.Item) * Time.fixedDeltaTime;
+			float stepTime = DRTime.GetTimeScale(DRTime.Group.Item) * Time.fixedDeltaTime;
 			Vector3 normalized = Vector3.Normalize(ActivePlayer.MyTransform.localPosition - owner.MyTransform.localPosition);
-			float num2 = Vector3.Dot(DirVec, normalized);
-			Vector3 vector = Vector3.Cross(DirVec, normalized);
-			num2 = num2 * -1f + 1f;
-			float num3 = Mathf.Cos(36f * num);
-			num3 = num3 * -1f + 1f;
+			float turnRemaining = Vector3.Dot(DirVec, normalized);
+			Vector3 cross = Vector3.Cross(DirVec, normalized);
+			turnRemaining = turnRemaining * -1f + 1f;
+			float turnStepLimit = Mathf.Cos(36f * stepTime);
+			turnStepLimit = turnStepLimit * -1f + 1f;
 			// Snaps to the target direction when the target is ahead in z or the remaining turn is
 			// within one step of 36 radians times the step time; otherwise it turns by at most 360
 			// degrees per second toward it.
-			if (0f <= normalized.z || num2 <= num3)
+			if (0f <= normalized.z || turnRemaining <= turnStepLimit)
 			{
 				DirVec = normalized;
 			}
 			else
 			{
-				float num4 = ((!(vector.y < 0f)) ? 1f : (-1f));
-				DirVec = Quaternion.Euler(0f, 360f * num4 * num, 0f) * DirVec;
+				float turnSign = ((!(cross.y < 0f)) ? 1f : (-1f));
+				DirVec = Quaternion.Euler(0f, 360f * turnSign * stepTime, 0f) * DirVec;
 			}
-			owner._nowMoveVec = DirVec * 15f * num;
+			owner._nowMoveVec = DirVec * 15f * stepTime;
 			owner._myTransform.localPosition = owner._nowMoveVec + owner.MyTransform.localPosition;
 		}
 
@@ -481,19 +481,19 @@ public class DRItemMoveComp : DRItemCompBase
 				return;
 			}
 			float timeScale = DRTime.GetTimeScale(DRTime.Group.Item);
-			float num = timeScale * Time.fixedDeltaTime;
+			float stepTime = timeScale * Time.fixedDeltaTime;
 			if (timeScale == 0f)
 			{
 				return;
 			}
-			_moveSpeed += 1f * num;
+			_moveSpeed += 1f * stepTime;
 			// Speed is also multiplied by the time scale each step, then clamped to 40.
 			_moveSpeed = Mathf.Clamp(_moveSpeed * timeScale, -40f, 40f);
-			Vector3 vector = TargetPlayer.MyTransform.localPosition - owner._myTransform.localPosition;
-			Vector3 normalized = Vector3.Normalize(vector);
-			float num2 = Vector3.SqrMagnitude(vector - Vector3.zero);
+			Vector3 toTarget = TargetPlayer.MyTransform.localPosition - owner._myTransform.localPosition;
+			Vector3 normalized = Vector3.Normalize(toTarget);
+			float sqrDistance = Vector3.SqrMagnitude(toTarget - Vector3.zero);
 			// When the next step would overshoot, the item lands exactly on the target.
-			if (num2 < _moveSpeed * _moveSpeed)
+			if (sqrDistance < _moveSpeed * _moveSpeed)
 			{
 				owner._myTransform.localPosition = TargetPlayer.MyTransform.localPosition;
 			}
