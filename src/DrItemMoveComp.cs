@@ -302,7 +302,7 @@ public class DRItemMoveComp : DRItemCompBase
 					}
 					// Compares squared distance against 25 times HomingRangeRate, so the rate
 					// scales the squared radius, not the radius.
-					if (toPlayer.sqrMagnitude < 25f * owner.RefItemMaster.HomingRangeRate)
+					if (toPlayer.sqrMagnitude < AbsorbItemRange * owner.RefItemMaster.HomingRangeRate)
 					{
 						if (owner._nowMoveVec.z < 0f)
 						{
@@ -438,9 +438,9 @@ public class DRItemMoveComp : DRItemCompBase
 			else
 			{
 				float turnSign = ((!(cross.y < 0f)) ? 1f : (-1f));
-				DirVec = Quaternion.Euler(0f, 360f * turnSign * stepTime, 0f) * DirVec;
+				DirVec = Quaternion.Euler(0f, ItemFeverRotationMax * turnSign * stepTime, 0f) * DirVec;
 			}
-			owner._nowMoveVec = DirVec * 15f * stepTime;
+			owner._nowMoveVec = DirVec * ItemFeverSpeedMax * stepTime;
 			owner._myTransform.localPosition = owner._nowMoveVec + owner.MyTransform.localPosition;
 		}
 
@@ -486,7 +486,7 @@ public class DRItemMoveComp : DRItemCompBase
 			{
 				return;
 			}
-			_moveSpeed += 1f * stepTime;
+			_moveSpeed += ACCELERATION * stepTime;
 			// Speed is also multiplied by the time scale each step, then clamped to 40.
 			_moveSpeed = Mathf.Clamp(_moveSpeed * timeScale, -40f, 40f);
 			Vector3 toTarget = TargetPlayer.MyTransform.localPosition - owner._myTransform.localPosition;
