@@ -183,13 +183,13 @@ public class DRTutorialUIManager : MonoBehaviour
 	/// </summary>
 	public GameObject CreateSpawnDecoObj(GameObject src)
 	{
-		GameObject obj = Object.Instantiate(src) as GameObject;
-		Transform trans = obj.transform;
+		GameObject decoObj = Object.Instantiate(src) as GameObject;
+		Transform trans = decoObj.transform;
 		trans.parent = (RefSpawnDecoParent != null) ? RefSpawnDecoParent : transform;
 		trans.position = src.transform.position;
 		trans.localScale = src.transform.localScale;
-		SpawnDecoObjList.Add(obj);
-		return obj;
+		SpawnDecoObjList.Add(decoObj);
+		return decoObj;
 	}
 
 	/// <summary>フィーバー矢印を出す</summary>
@@ -270,11 +270,11 @@ public class DRTutorialUIManager : MonoBehaviour
 	private void EndTutorial()
 	{
 		SetVisible(false);
-		foreach (GameObject obj in SpawnDecoObjList)
+		foreach (GameObject decoObj in SpawnDecoObjList)
 		{
-			if (obj != null)
+			if (decoObj != null)
 			{
-				Destroy(obj);
+				Destroy(decoObj);
 			}
 		}
 		SpawnDecoObjList.Clear();
