@@ -81,15 +81,15 @@ public class DRTutorialUserCharacterRegist : MonoBehaviour
 	//-----------------------------------------------------------
 	public void OnPushSelectButton()
 	{
-		GameObject obj = DRUtility.Instantiate(RefRegistrationPopUpObj, this.gameObject.transform);
+		GameObject popupObj = DRUtility.Instantiate(RefRegistrationPopUpObj, this.gameObject.transform);
 		DRPopUpOriginalBox.Settings settings = DRPopUpUtility.GetDefaultOriginalPopupSettings();
-		settings.Panel = obj.GetComponent<UIPanel>();
+		settings.Panel = popupObj.GetComponent<UIPanel>();
 		settings.CenterPanel = true;
 		settings.Location = new Vector2(0, -5.0f);
 		settings.UseDarkFade = true;
 		settings.PriorityLevel = DRCommonPopUpUIBase.EPriorityLevel.Game;
 		settings.OnCloseDelegate = this.OnClosePopup;
-		DRTutorialRegistrationPopup popup = obj.GetComponent<DRTutorialRegistrationPopup>();
+		DRTutorialRegistrationPopup popup = popupObj.GetComponent<DRTutorialRegistrationPopup>();
 		popup.Settings = settings;
 		popup.TutorialWindow = this;
 		// Uses whatever party Update last focused. This stays null until the first Update after
