@@ -24,8 +24,8 @@ public static partial class DRUtility
 	/// </summary>
 	public static GameObject Instantiate(GameObject prefab, Transform parent)
 	{
-		GameObject obj = UnityEngine.Object.Instantiate(prefab) as GameObject;
-		Transform trans = obj.transform;
+		GameObject instance = UnityEngine.Object.Instantiate(prefab) as GameObject;
+		Transform trans = instance.transform;
 		Transform prefabTrans = prefab.transform;
 
 		trans.parent = parent;
@@ -33,7 +33,7 @@ public static partial class DRUtility
 		trans.localRotation = prefabTrans.localRotation;
 		trans.localScale = prefabTrans.localScale;
 
-		return obj;
+		return instance;
 	}
 
 	/// <summary>
