@@ -67,8 +67,8 @@ public static partial class DRUtility
 			bool[] result = new bool[values.Length];
 			for (int i = 0; i < values.Length; i++)
 			{
-				bool flag;
-				result[i] = bool.TryParse(values[i], out flag) ? flag : int.Parse(values[i]) != 0;
+				bool parsed;
+				result[i] = bool.TryParse(values[i], out parsed) ? parsed : int.Parse(values[i]) != 0;
 			}
 			return result;
 		}
