@@ -91,12 +91,12 @@ public class DebugShotViewer : MonoBehaviour
 			GUI.matrix	=	GetScreenMatrix( 640, 960 );
 			GUI.color = new Color( 1.0f, 1.0f, 1.0f, 1.0f );
 			GUI.depth = -11;
-			int num = DRData.DRDataManager.Instance.WeaponManager.GunSetDict.Count;
+			int gunSetCount = DRData.DRDataManager.Instance.WeaponManager.GunSetDict.Count;
 			Rect r1, r2;
 			r1 = new Rect( x, y, w + 40, 600 );
 			// The content height grows by h + valx = 45 per gun set, plus 45 for the header box,
 			// so every button can be scrolled into view.
-			r2 = new Rect( x, y, w2, num * (h + valx) + 45);
+			r2 = new Rect( x, y, w2, gunSetCount * (h + valx) + 45);
 			scrollViewVector = GUI.BeginScrollView (r1, scrollViewVector, r2, false, true);
 			GUI.Box( new Rect( x, y, w2, 40 ), "weapon sets id" , buttonGUIStyle);
 			y += 45;
