@@ -3468,11 +3468,11 @@ public class SysSound : MonoBehaviour
 	/// <summary>
 	/// 音楽フィルターのフラグ
 	/// </summary>
-	public void SetMusicFilter(bool flag)
+	public void SetMusicFilter(bool enable)
 	{
 		// bypassEffectをかけるということなので、フラグを反転させる
-		setBusBypassEffect(getBusNo("BGM"),    !flag);
-		setBusBypassEffect(getBusNo("JINGLE"), !flag);
+		setBusBypassEffect(getBusNo("BGM"),    !enable);
+		setBusBypassEffect(getBusNo("JINGLE"), !enable);
 	}
 
 	/// <summary>
@@ -3840,7 +3840,7 @@ public class SysSound : MonoBehaviour
 			}
 			else
 			{
-				int num = 0;
+				int bankCount = 0;
 				progress = 0.0f;
 				
 				// Progress is the average over the same banks, bank 0 excluded. Example: two banks
@@ -3848,10 +3848,10 @@ public class SysSound : MonoBehaviour
 				for (int i = 1, max = LoadManager.GetBankNum(SoundBank.Type.Bundle) + LoadManager.GetBankNum(SoundBank.Type.AssetBundle); i < max; i++)
 				{
 					progress += LoadManager.GetProgress(LoadManager.GetBankName(i));
-					num++;
+					bankCount++;
 				}
 				
-				progress /= num;
+				progress /= bankCount;
 			}
 		}
 		else
