@@ -1002,7 +1002,7 @@ public class WWWTemplete : ScriptableObject
 			string endPoint = "user_party_units";
 			var method = RequestMethod.put;
 			var json = new JSONObject();
-			var array = new JSONArray();
+			var userPartiesArray = new JSONArray();
 			for (int i = 0; i < this.user_partiesList.Count; i++)
 			{
 				var jsonUser_parties = new JSONObject();
@@ -1042,10 +1042,10 @@ public class WWWTemplete : ScriptableObject
 				jsonUser_parties.Add("user_unit_ids", userUnitIdArray);
 				jsonUser_parties.Add("user_support_slot_units", userSupportSlotUnit);
 
-				array.Add(jsonUser_parties);
+				userPartiesArray.Add(jsonUser_parties);
 			}
 
-			json.Add("user_parties", array);
+			json.Add("user_parties", userPartiesArray);
 			json.Add("set_party_id", set_party_id);
 
 			return HttpRequest.Build(method, endPoint, json, null);
