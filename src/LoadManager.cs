@@ -339,10 +339,10 @@ public static class LoadManager {
 	/// </summary>
 	public static void UpdateLoad()
 	{
-		int num = m_LoadInfoList.Count;
+		int loadCount = m_LoadInfoList.Count;
 		// The loop runs in reverse because the UnloadAssetBundle case removes entries from the
 		// list during iteration.
-		for( int i = num-1;i >= 0;i-- )
+		for( int i = loadCount-1;i >= 0;i-- )
 		{
 			LoadInfo li = m_LoadInfoList[i];
 			
