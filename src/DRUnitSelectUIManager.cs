@@ -961,7 +961,7 @@ public class DRUnitSelectUIManager : MonoBehaviour
             this.SelectedUnitDataBanner.NaviWindow.NaviWindowDataObj.SetActive(false);
         }
 
-        this.unitGroupDataListCount = (int)Mathf.CeilToInt(this.instanceUnitDataList.Count / (float)5.0);
+        this.unitGroupDataListCount = Mathf.CeilToInt(this.instanceUnitDataList.Count / (float)5.0);
         this.SettingInstanceUnitGroup();
     }
 
@@ -978,7 +978,7 @@ public class DRUnitSelectUIManager : MonoBehaviour
 
 
         this.baseUnitDataList = DRSortUtility.SortPlayerUnitListData(this.RefSortWindowData.SortButtonManager.NowSortType, this.RefSortWindowData.SortButtonManager.NowSortOrderType, this.baseUnitDataList, out this.BaseUnitFilterDataDictionary);
-        this.unitGroupDataListCount = (int)Mathf.CeilToInt(this.baseUnitDataList.Count / (float)5.0);
+        this.unitGroupDataListCount = Mathf.CeilToInt(this.baseUnitDataList.Count / (float)5.0);
         for (int i = 0; i < this.baseUnitDataList.Count; ++i)
         {
             this.CacheLoadedUnitIconTexture(this.baseUnitDataList[i].ID, null);
