@@ -478,7 +478,7 @@ public class DRUnitDataDetail : MonoBehaviour
 	{
 		CheckAvailableAnimStates();
 
-        int tempNumber = 0;
+        int borderValue = 0;
         Color correctionColor = new Color(
             DefaultLabelColor.r,
             DefaultLabelColor.g,
@@ -520,17 +520,17 @@ public class DRUnitDataDetail : MonoBehaviour
             DRCommonUIUtility.SettingCorrectionParameters(
                 this.RefEquipmentParameterData.HpLabel,
                 this.PlayerUnitInstanceData.UserEquipment.MasterEquipMent.Hp,
-                tempNumber, correctionColor, true, true, true, true);
+                borderValue, correctionColor, true, true, true, true);
             // The Equipment phase exists only when UserEquipment is non-null, so these
             // dereferences depend on InitializePlayerUnitDetail having checked that.
             DRCommonUIUtility.SettingCorrectionParameters(
                 this.RefEquipmentParameterData.AttackPowerLabel,
                 this.PlayerUnitInstanceData.UserEquipment.MasterEquipMent.Attack,
-                tempNumber, correctionColor, true, true, true, true);
+                borderValue, correctionColor, true, true, true, true);
             DRCommonUIUtility.SettingCorrectionParameters(
                 this.RefEquipmentParameterData.RecoveryLabel,
                 this.PlayerUnitInstanceData.UserEquipment.MasterEquipMent.RecoveryCapacity,
-                tempNumber, correctionColor, true, true, true, true);
+                borderValue, correctionColor, true, true, true, true);
 
 			// 基礎値+育成値のステータスを表示
 			this.RefUnitParameterData.HpLabel.text = this.PlayerUnitInstanceData.HPWithGrown.ToString();
@@ -555,13 +555,13 @@ public class DRUnitDataDetail : MonoBehaviour
 				correctionColor = new Color(255, 0, 0, DRGlobalCalculateManager.Inst.RefUnitDataSyncTweenAlpha.value);
 
 				// 訂正後のパラメータ値から現在の振り分けステータスを返却
-				int temp = DRData.DRDataManager.Instance.TableManager.GetAllocatedParam(this.PlayerUnitInstanceData.HPWithGrown, tempHpStatus);
+				int allocatedParam = DRData.DRDataManager.Instance.TableManager.GetAllocatedParam(this.PlayerUnitInstanceData.HPWithGrown, tempHpStatus);
 				// 最終振り分けステータス-(基礎パラメータ+各ステータス育成値)
-				int grownStatus = temp - this.PlayerUnitInstanceData.HPWithGrown;
+				int grownStatus = allocatedParam - this.PlayerUnitInstanceData.HPWithGrown;
 
 				// NOTE：振り分けステータスには基礎ステータスを含まない
 				DRCommonUIUtility.SettingCorrectionParameters(
-				   this.RefEquipmentParameterData.HpLabel, grownStatus, tempNumber, correctionColor, true, false, false, true);
+				   this.RefEquipmentParameterData.HpLabel, grownStatus, borderValue, correctionColor, true, false, false, true);
 				// The bonus label shows the allocated total minus grown HP; for example an
 				// allocated 1200 with grown 1000 shows +200.
 				this.RefUnitParameterData.HpLabel.text = this.PlayerUnitInstanceData.HPWithGrown.ToString();
@@ -570,7 +570,7 @@ public class DRUnitDataDetail : MonoBehaviour
 			{
 				// With no matching status-point row, a zero bonus is drawn in the default colour.
 				DRCommonUIUtility.SettingCorrectionParameters(
-					this.RefEquipmentParameterData.HpLabel, 0, tempNumber, DefaultLabelColor, true, false, false, true);
+					this.RefEquipmentParameterData.HpLabel, 0, borderValue, DefaultLabelColor, true, false, false, true);
 				this.RefUnitParameterData.HpLabel.text = this.PlayerUnitInstanceData.HPWithGrown.ToString();
 			}
 
@@ -584,19 +584,19 @@ public class DRUnitDataDetail : MonoBehaviour
 				correctionColor = new Color(255, 0, 0, DRGlobalCalculateManager.Inst.RefUnitDataSyncTweenAlpha.value);
 
 				// 訂正後のパラメータ値から現在の振り分けステータスを返却
-				int temp = DRData.DRDataManager.Instance.TableManager.GetAllocatedParam(this.PlayerUnitInstanceData.AttackWithGrown, tempAttackStatus);
+				int allocatedParam = DRData.DRDataManager.Instance.TableManager.GetAllocatedParam(this.PlayerUnitInstanceData.AttackWithGrown, tempAttackStatus);
 				// 最終振り分けステータス-(基礎パラメータ+各ステータス育成値)
-				int grownStatus = temp - this.PlayerUnitInstanceData.AttackWithGrown;
+				int grownStatus = allocatedParam - this.PlayerUnitInstanceData.AttackWithGrown;
 
 				// プラス値
 				DRCommonUIUtility.SettingCorrectionParameters(
-				 this.RefEquipmentParameterData.AttackPowerLabel, grownStatus, tempNumber, correctionColor, true, false, false, true);
+				 this.RefEquipmentParameterData.AttackPowerLabel, grownStatus, borderValue, correctionColor, true, false, false, true);
 				this.RefUnitParameterData.AttackPowerLabel.text = this.PlayerUnitInstanceData.AttackWithGrown.ToString();
 			}
 			else
 			{
 				DRCommonUIUtility.SettingCorrectionParameters(
-				 this.RefEquipmentParameterData.AttackPowerLabel, 0, tempNumber, DefaultLabelColor, true, false, false, true);
+				 this.RefEquipmentParameterData.AttackPowerLabel, 0, borderValue, DefaultLabelColor, true, false, false, true);
 				this.RefUnitParameterData.AttackPowerLabel.text = this.PlayerUnitInstanceData.AttackWithGrown.ToString();
 			}
 
@@ -611,19 +611,19 @@ public class DRUnitDataDetail : MonoBehaviour
 				correctionColor = new Color(255, 0, 0, DRGlobalCalculateManager.Inst.RefUnitDataSyncTweenAlpha.value);
 
 				// 訂正後のパラメータ値から現在の振り分けステータスを返却
-				int temp = DRData.DRDataManager.Instance.TableManager.GetAllocatedParam(this.PlayerUnitInstanceData.RecoveryWithGrown, tempRecoveryStatus);
+				int allocatedParam = DRData.DRDataManager.Instance.TableManager.GetAllocatedParam(this.PlayerUnitInstanceData.RecoveryWithGrown, tempRecoveryStatus);
 				// 最終振り分けステータス-(基礎パラメータ+各ステータス育成値)
-				int grownStatus = temp - this.PlayerUnitInstanceData.RecoveryWithGrown;
+				int grownStatus = allocatedParam - this.PlayerUnitInstanceData.RecoveryWithGrown;
 
 				// プラス値
 				DRCommonUIUtility.SettingCorrectionParameters(
-				 this.RefEquipmentParameterData.RecoveryLabel, grownStatus, tempNumber, correctionColor, true, false, false, true);
+				 this.RefEquipmentParameterData.RecoveryLabel, grownStatus, borderValue, correctionColor, true, false, false, true);
 				this.RefUnitParameterData.RecoveryLabel.text = this.PlayerUnitInstanceData.RecoveryWithGrown.ToString();
 			}
 			else
 			{
 				DRCommonUIUtility.SettingCorrectionParameters(
-				 this.RefEquipmentParameterData.RecoveryLabel, 0, tempNumber, DefaultLabelColor, true, false, false, true);
+				 this.RefEquipmentParameterData.RecoveryLabel, 0, borderValue, DefaultLabelColor, true, false, false, true);
 				this.RefUnitParameterData.RecoveryLabel.text = this.PlayerUnitInstanceData.RecoveryWithGrown.ToString();
 			}
 
