@@ -200,10 +200,10 @@ public abstract class NetworkBase : MonoBehaviour
     {
         // Returns when the request finishes or after duration seconds (30 by default); it does not
         // cancel the request, and the caller must check isDone itself.
-        float f = 0f;
-        while (!www.isDone && f < duration)
+        float elapsed = 0f;
+        while (!www.isDone && elapsed < duration)
         {
-            f += Time.deltaTime;
+            elapsed += Time.deltaTime;
             yield return 0;
         }
     }
