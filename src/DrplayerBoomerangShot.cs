@@ -103,7 +103,7 @@ public class DRPlayerBoomerangShot : DRPlayerShotBase
 			{
 				owner.DelayHit(false);
 			}
-			float deltaTime = DRTime.deltaTime[2];
+			float deltaTime = DRTime.deltaTime[(int)DRTime.Group.PlayerShot];
 			// Radian grows from 0; the offset peaks at Radian = pi/2 (the turn point) and returns
 			// to zero at pi.
 			this.Radian += owner.MovementSpeed * deltaTime;
@@ -177,7 +177,7 @@ public class DRPlayerBoomerangShot : DRPlayerShotBase
 
 		private void CalcMovementToPlayerPosition(DRPlayerBoomerangShot owner)
 		{
-			float deltaTime = DRTime.deltaTime[2];
+			float deltaTime = DRTime.deltaTime[(int)DRTime.Group.PlayerShot];
 			if (owner.Ctrl != null)
 			{
 				float distanceX = 0f;
@@ -207,12 +207,12 @@ public class DRPlayerBoomerangShot : DRPlayerShotBase
 		public override void Update(DRPlayerBoomerangShot owner)
 		{
 			base.Update(owner);
-			float deltaTime = DRTime.deltaTime[2];
+			float deltaTime = DRTime.deltaTime[(int)DRTime.Group.PlayerShot];
 			// The speed change is per frame, not scaled by deltaTime, so deceleration depends on
 			// frame rate.
-			owner.MovementSpeed += -7f;
+			owner.MovementSpeed += Accel;
 			owner._myTransform.localPosition += owner._myTransform.forward * owner.MovementSpeed * deltaTime;
-			if (owner._myTransform.localPosition.z < 9f)
+			if (owner._myTransform.localPosition.z < TurnPosY)
 			{
 				owner.StateMachine.ChangeState(owner.StateList[3]);
 			}
@@ -242,9 +242,9 @@ public class DRPlayerBoomerangShot : DRPlayerShotBase
 		public override void Update(DRPlayerBoomerangShot owner)
 		{
 			base.Update(owner);
-			float deltaTime = DRTime.deltaTime[2];
+			float deltaTime = DRTime.deltaTime[(int)DRTime.Group.PlayerShot];
 			// Per-frame speed change, clamped to plus or minus the configured shot speed.
-			owner.MovementSpeed += -3f;
+			owner.MovementSpeed += Accel;
 			owner.MovementSpeed = Mathf.Clamp(owner.MovementSpeed, owner._shotData.Speed * -1f, owner._shotData.Speed);
 			if (owner.Ctrl != null)
 			{
@@ -258,7 +258,7 @@ public class DRPlayerBoomerangShot : DRPlayerShotBase
 				// Turns by the shorter direction: clockwise when the player is within 180 degrees
 				// clockwise, otherwise counter-clockwise.
 				float direction = ((!(angle <= 180f)) ? -1f : 1f);
-				owner._myTransform.localRotation *= Quaternion.AngleAxis(direction * 500f * deltaTime, Vector3.up);
+				owner._myTransform.localRotation *= Quaternion.AngleAxis(direction * RotationSpeed * deltaTime, Vector3.up);
 			}
 			// The absolute value keeps movement along forward even when the speed has gone
 			// negative; the turning is what brings the shot back.
