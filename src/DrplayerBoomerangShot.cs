@@ -5,7 +5,8 @@ using UnityEngine;
 /// <summary>
 /// Player shot that flies out along the gun angle, swings back toward the player and is destroyed
 /// once it passes behind the player line. States are indexed in StateList as 0 Idle, 1 GoOutward, 2
-/// Turn, 3 GoHomeward; only 0 and 1 are entered by the code shown.
+/// Turn, 3 GoHomeward. Nothing enters Turn and only Turn enters GoHomeward, so only 0 and 1 are
+/// ever reached.
 /// </summary>
 public class DRPlayerBoomerangShot : DRPlayerShotBase
 {
