@@ -77,7 +77,7 @@ public class IncreaseWaitTimeCtrl {
 			return ;
 		}
 
-		float deltaTime  = DRTime.deltaTime[0];
+		float deltaTime  = DRTime.deltaTime[(int)DRTime.Group.PlayerUnit];
 		
 		Time = UnityEngine.Mathf.Max(0.0f, Time - deltaTime);
 		
