@@ -125,8 +125,8 @@ public class DRUnitDetailModelCtrl : DRUnitModelUIViewControlBase
 
 	public void OnSwiping()
 	{
-		var rad = _swipeStartAngle - SwipeTrigger.current.total.x;
-		Model.transform.rotation = Quaternion.Euler(0f, rad, 0f);
+		var angle = _swipeStartAngle - SwipeTrigger.current.total.x;
+		Model.transform.rotation = Quaternion.Euler(0f, angle, 0f);
 	}
 
 	public void OnSwipeLeft()
@@ -176,15 +176,15 @@ public class DRUnitDetailModelCtrl : DRUnitModelUIViewControlBase
 			if (UnitModelType == UnitModelTypeID.InstanceUnitData)
 			{
 				// We are applying this consistancy check only to class 3 monsters (the golems).
-				ModelTransform golemTransform = new ModelTransform();
-				golemTransform.ModelPosition = ClassModelTransformList[i].ModelPosition;
-				golemTransform.ModelRotation = ClassModelTransformList[i].ModelRotation;
-				golemTransform.ModelScale = ClassModelTransformList[i].ModelScale;
+				ModelTransform classTransform = new ModelTransform();
+				classTransform.ModelPosition = ClassModelTransformList[i].ModelPosition;
+				classTransform.ModelRotation = ClassModelTransformList[i].ModelRotation;
+				classTransform.ModelScale = ClassModelTransformList[i].ModelScale;
 				if (UnitData.Class == EClass.Golem && UnitData.IsHumanoid)
 				{
-					golemTransform.ModelScale *= 1.1f;
+					classTransform.ModelScale *= 1.1f;
 				}
-				SetUpUserUnitTransform(i + 1, golemTransform);
+				SetUpUserUnitTransform(i + 1, classTransform);
 			}
 			else if (UnitModelType == UnitModelTypeID.BaseUnitData)
 			{
@@ -250,10 +250,10 @@ public class DRUnitDetailModelCtrl : DRUnitModelUIViewControlBase
 			_currentLerpTime = _lerpTime;
 		}
 		
-		var func = _currentLerpTime / _lerpTime;
-		func = Mathf.Sin(func * Mathf.PI * 0.5f);
+		var progress = _currentLerpTime / _lerpTime;
+		progress = Mathf.Sin(progress * Mathf.PI * 0.5f);
 		
-		var newAngle = Mathf.Lerp(_fromAngle, _toAngle, func);
+		var newAngle = Mathf.Lerp(_fromAngle, _toAngle, progress);
 		Model.transform.rotation = Quaternion.Euler(0f, newAngle, 0f);
 	}
 
