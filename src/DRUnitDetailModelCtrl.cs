@@ -175,7 +175,7 @@ public class DRUnitDetailModelCtrl : DRUnitModelUIViewControlBase
 		{
 			if (UnitModelType == UnitModelTypeID.InstanceUnitData)
 			{
-				// We are applying this consistancy check only to class 3 monsters (the golems).
+				// Every class entry is copied; only humanoid golems get their scale enlarged.
 				ModelTransform classTransform = new ModelTransform();
 				classTransform.ModelPosition = ClassModelTransformList[i].ModelPosition;
 				classTransform.ModelRotation = ClassModelTransformList[i].ModelRotation;
