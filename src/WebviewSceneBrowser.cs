@@ -152,10 +152,10 @@ public class WebviewSceneBrowser : MonoBehaviour
 
 	private void CreateWebViewPlugin()
 	{
-		GameObject obj = new GameObject("__webview__");
-		obj.tag = "WebView";
+		GameObject webViewObj = new GameObject("__webview__");
+		webViewObj.tag = "WebView";
 		this.webviewPlugin = cc2WebViewPlugin.Create(
-			obj,
+			webViewObj,
 			(message) =>
 			{
 		        bool commandExecuted = false;
