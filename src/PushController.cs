@@ -31,8 +31,8 @@ public class PushController : MonoBehaviour
 				_instance = (PushController)FindObjectOfType(typeof(PushController));
 				if (_instance == null)
 				{
-					GameObject obj = new GameObject("PushController");
-					_instance = obj.AddComponent<PushController>();
+					GameObject hostObj = new GameObject("PushController");
+					_instance = hostObj.AddComponent<PushController>();
 				}
 			}
 			return _instance;

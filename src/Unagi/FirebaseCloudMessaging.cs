@@ -28,8 +28,8 @@ namespace Unagi
                             instance = (FirebaseCloudMessaging)FindObjectOfType(typeof(FirebaseCloudMessaging));
                             if (instance == null)
                             {
-                                GameObject obj = new GameObject("FirebaseCloudMessaging");
-                                instance = obj.AddComponent<FirebaseCloudMessaging>();
+                                GameObject hostObj = new GameObject("FirebaseCloudMessaging");
+                                instance = hostObj.AddComponent<FirebaseCloudMessaging>();
                             }
                         }
                         return instance;

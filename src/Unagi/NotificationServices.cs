@@ -26,8 +26,8 @@ namespace Unagi
                             instance = (NotificationServices)FindObjectOfType(typeof(NotificationServices));
                             if (instance == null)
                             {
-                                GameObject obj = new GameObject("NotificationServices");
-                                instance = obj.AddComponent<NotificationServices>();
+                                GameObject hostObj = new GameObject("NotificationServices");
+                                instance = hostObj.AddComponent<NotificationServices>();
                             }
                         }
                         return instance;
