@@ -62,14 +62,14 @@ public class ParticleIgnoreTimeScale : MonoBehaviour
 		}
 
 		SysGameObject.AllTransformVisit(transform,
-			delegate(Transform obj)
+			delegate(Transform child)
 			{
 
 				// Added components keep ApplyChildObjects false, so this does not recurse further.
-				if (obj.particleSystem != null && transform != obj)
+				if (child.particleSystem != null && transform != child)
 				{
 
-					obj.gameObject.AddComponent<ParticleIgnoreTimeScale>();
+					child.gameObject.AddComponent<ParticleIgnoreTimeScale>();
 
 
 				}
