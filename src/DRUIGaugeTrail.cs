@@ -73,8 +73,8 @@ public class DRUIGaugeTrail : MonoBehaviour {
             break;
         case EState.Chase:
             var gap1 = this.RefUISliderTarget.value - this.RefUISliderMine.value;
-            // The step is Rate*deltaTime; at Rate 50 and 60 fps it is about 0.83, enough to cover
-            // the 0 to 1 slider in one frame.
+            // The step is Rate*deltaTime; at Rate 50 and 60 fps it is about 0.83, so even a full
+            // 0 to 1 gap closes within two frames.
             var delta = Mathf.Sign(gap1) * this.Rate * Time.deltaTime;
 
             // If the step would pass the target, the value snaps to it so it never swings back and
