@@ -88,8 +88,8 @@ public class ParticleMeshAnimation : A_ParticleMeshEffect {
 	}
 	
 	/// <summary>
-	/// Builds a translation by the negated pivot; pivot (1,2,0) gives column 3 of (-1,-2,0,0), so w
-	/// stays whatever the identity holds there.
+	/// Builds a translation by the negated pivot; pivot (1,2,0) gives column 3 of (-1,-2,0,0).
+	/// SetColumn replaces the whole column, so its w entry becomes 0, not the identity's 1.
 	/// </summary>
 	private void SetPivotMoveMatrix() {
 		//Identity Matrix
