@@ -1083,8 +1083,8 @@ public class SysSound : MonoBehaviour
 		}
 
 		// エフェクト追加
-		applyBusEffect(0, parentObject);						// マスタバス追加
-		if (cue.m_OutputBus != 0) {
+		applyBusEffect(SoundParam.Bus.MASTER, parentObject);						// マスタバス追加
+		if (cue.m_OutputBus != SoundParam.Bus.MASTER) {
 			applyBusEffect(cue.m_OutputBus, parentObject);		// 格納先バス追加
 		}
 
@@ -1457,8 +1457,8 @@ public class SysSound : MonoBehaviour
 		float volume = parameters[0];
 		// Final volume = randomized cue volume × master bus × output bus × category. Example: 0.8
 		// × 1 × 0.5 × 0.5 = 0.2.
-		volume *= m_Bus[0].m_Volume;
-		if (cue.m_OutputBus != 0) {
+		volume *= m_Bus[SoundParam.Bus.MASTER].m_Volume;
+		if (cue.m_OutputBus != SoundParam.Bus.MASTER) {
 			volume *= m_Bus[cue.m_OutputBus].m_Volume;
 		}
 		// Category -1 means the bus belongs to no category and gets no category scaling.
@@ -2722,8 +2722,8 @@ public class SysSound : MonoBehaviour
 
 			// ボリューム
 			volume *= m_Bus[ctrlBlk.m_Cue.m_OutputBus].m_Volume;	// 出力するバス
-			if (ctrlBlk.m_Cue.m_OutputBus != 0) {
-				volume *= m_Bus[0].m_Volume;
+			if (ctrlBlk.m_Cue.m_OutputBus != SoundParam.Bus.MASTER) {
+				volume *= m_Bus[SoundParam.Bus.MASTER].m_Volume;
 			}
 			if ((int)m_Bus[ctrlBlk.m_Cue.m_OutputBus].m_Category != -1) {
 				volume *= m_CategoryVolume[(int)(m_Bus[ctrlBlk.m_Cue.m_OutputBus].m_Category)];
@@ -2737,8 +2737,8 @@ public class SysSound : MonoBehaviour
 
 			// ピッチ
 			pitch *= m_Bus[ctrlBlk.m_Cue.m_OutputBus].m_Pitch;		// 出力するバス
-			if (ctrlBlk.m_Cue.m_OutputBus != 0) {
-				pitch *= m_Bus[0].m_Pitch;
+			if (ctrlBlk.m_Cue.m_OutputBus != SoundParam.Bus.MASTER) {
+				pitch *= m_Bus[SoundParam.Bus.MASTER].m_Pitch;
 			}
 			audioSrc.pitch = pitch;
 
