@@ -1462,7 +1462,7 @@ public class SysSound : MonoBehaviour
 			volume *= m_Bus[cue.m_OutputBus].m_Volume;
 		}
 		// Category -1 means the bus belongs to no category and gets no category scaling.
-		if ((int)m_Bus[cue.m_OutputBus].m_Category != -1) {
+		if ((int)m_Bus[cue.m_OutputBus].m_Category != (int)SoundParam.Bus.Category.Master) {
 			volume *= m_CategoryVolume[(int)m_Bus[cue.m_OutputBus].m_Category];
 		}
 		audioSrc.volume = Mathf.Clamp(volume, 0.0f, 1.0f);
@@ -2725,7 +2725,7 @@ public class SysSound : MonoBehaviour
 			if (ctrlBlk.m_Cue.m_OutputBus != SoundParam.Bus.MASTER) {
 				volume *= m_Bus[SoundParam.Bus.MASTER].m_Volume;
 			}
-			if ((int)m_Bus[ctrlBlk.m_Cue.m_OutputBus].m_Category != -1) {
+			if ((int)m_Bus[ctrlBlk.m_Cue.m_OutputBus].m_Category != (int)SoundParam.Bus.Category.Master) {
 				volume *= m_CategoryVolume[(int)(m_Bus[ctrlBlk.m_Cue.m_OutputBus].m_Category)];
 			}
 			audioSrc.volume = volume;
