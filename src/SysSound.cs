@@ -1497,7 +1497,7 @@ public class SysSound : MonoBehaviour
 		}
 		// Pitch is kept between 0.25 and 3 and pan between -1 and 1. The fade updates use the same
 		// limits.
-		pitch = Mathf.Clamp(pitch, 0.25f, 3.0f);
+		pitch = Mathf.Clamp(pitch, SdConstant.MinPitch, SdConstant.MaxPitch);
 
 		// パン
 		float pan = cue.m_Pan.m_Value;
@@ -1505,7 +1505,7 @@ public class SysSound : MonoBehaviour
 		if (cue.m_Pan.m_Range > 0) {
 			pan += UnityEngine.Random.Range(-cue.m_Pan.m_Range, cue.m_Pan.m_Range);
 		}
-		pan = Mathf.Clamp(pan, -1.0f, 1.0f);
+		pan = Mathf.Clamp(pan, SdConstant.MinPan, SdConstant.MaxPan);
 
 		parameters[0] = volume;
 		parameters[1] = pitch;
@@ -2464,8 +2464,8 @@ public class SysSound : MonoBehaviour
 					fadeEnd = calcFadeParam(
 						ref ctrlBlk.m_Params[(int)SoundParam.Cue.FadeAttributes.Pitch],
 						fadeInfo,
-						0.25f,
-						3.0f
+						SdConstant.MinPitch,
+						SdConstant.MaxPitch
 						);
 				}
 				break;
@@ -2484,8 +2484,8 @@ public class SysSound : MonoBehaviour
 					fadeEnd = calcFadeParam(
 						ref ctrlBlk.m_Params[(int)SoundParam.Cue.FadeAttributes.Pan],
 						fadeInfo,
-						-1.0f,
-						1.0f
+						SdConstant.MinPan,
+						SdConstant.MaxPan
 						);
 				}
 				break;
