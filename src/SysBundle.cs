@@ -45,24 +45,24 @@ public class SysBundle : MonoBehaviour {
 		IsLoading = false;
 		// Runs every frame over the same batch; only nodes still in PreLoad start a coroutine,
 		// since the coroutine moves them out of that state.
-		fileList.GetRange(0, loadCnt).ForEach(obj => {
-			if (obj.IsPreLoad) {
+		fileList.GetRange(0, loadCnt).ForEach(node => {
+			if (node.IsPreLoad) {
 				// コルーチン開始
-				StartCoroutine(obj.LoadAssetBundle(AssetList));
+				StartCoroutine(node.LoadAssetBundle(AssetList));
 			}
 
-			if (obj.IsDone) {
-				if (fileDictionary.ContainsKey(obj.FileName)) {
+			if (node.IsDone) {
+				if (fileDictionary.ContainsKey(node.FileName)) {
 					// Each finished node lowers the pending count for its name, clamped at zero;
 					// this repeats every frame until the whole batch is done.
-					fileDictionary[obj.FileName] -= 1;
-					if (fileDictionary[obj.FileName] < 0)  {
-						fileDictionary[obj.FileName] = 0;
+					fileDictionary[node.FileName] -= 1;
+					if (fileDictionary[node.FileName] < 0)  {
+						fileDictionary[node.FileName] = 0;
 					}
 				}
 			}
 
-			if (!obj.IsDone) {
+			if (!node.IsDone) {
 				IsLoading = true;
 			}
 		});
@@ -210,7 +210,7 @@ public class SysBundle : MonoBehaviour {
 			if (type == FileNode.FileNodeTypes.Texture) {
 				// Non-priority textures go right after the first queued node with the same name;
 				// otherwise they go last.
-				int index = fileList.FindIndex(obj => (obj.FileName.CompareTo(name) == 0));
+				int index = fileList.FindIndex(queuedNode => (queuedNode.FileName.CompareTo(name) == 0));
 				if (index == -1) {
 					fileList.Add(node);
 				} else {
