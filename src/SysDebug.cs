@@ -170,29 +170,29 @@ public class SysDebug : MonoBehaviour {
 		}
 		// 要素を作る
 		foreach( SysDebugNodeList node in nodeList ) {
-			int n2;
-			n2 = list.FindIndex( delegate( string arg ){
+			int lineIndex;
+			lineIndex = list.FindIndex( delegate( string arg ){
 				// Contains, not equality, so a tab whose name is a prefix of another can match the
 				// other tab's section.
 				return arg.Contains("TAB:"+node.name);
 			});
-			if( n2 == -1 ) {
+			if( lineIndex == -1 ) {
 				continue;
 			}
 			// TAB行の次へ
-			n2++;
+			lineIndex++;
 			List<SysDebugNode> nl = new List<SysDebugNode>();
             // Reads rows until the next line containing "TAB"; a section at the end of the file
             // stops on the Count checks below.
-            while (!list[n2].Contains("TAB"))
+            while (!list[lineIndex].Contains("TAB"))
             {
-				string[] item = list[n2].Split (',');
+				string[] item = list[lineIndex].Split (',');
 				// Rows with fewer than three fields (name, function, type) are skipped; unknown
 				// type strings fall back to Button.
 				if( item.Length < 3 ) {
 					// 長さが足りない行は飛ばして次へ
-					n2++;
-					if( n2 >= list.Count ) {
+					lineIndex++;
+					if( lineIndex >= list.Count ) {
 						break;
 					}
 					continue;
@@ -236,8 +236,8 @@ public class SysDebug : MonoBehaviour {
 				}
 				nl.Add( sdn );
 				// 次へ
-				n2++;
-				if( n2 >= list.Count ) {
+				lineIndex++;
+				if( lineIndex >= list.Count ) {
 					// 最後に達したらループを抜ける
 					break;
 				}
