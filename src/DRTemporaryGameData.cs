@@ -1011,8 +1011,8 @@ public static class DRTemporaryGameData
             }
 
             supportSlotList = new List<DRConstant.SupportSlot>();
-            int tmpRowNum = 0;
-            int tmpcolNum = 0;
+            int slotRowNumber = 0;
+            int slotColumnNumber = 0;
             for (int i = 0; i < DRData.DRDataManager.Instance.UnitManager.PlayerPartyOrderedList.Count; i++)
             {
                 if (SupportUnitDataList.Count <= i)
@@ -1033,15 +1033,15 @@ public static class DRTemporaryGameData
                         {
                             continue;
                         }
-                        tmpRowNum = DRData.DRDataManager.Instance.UnitManager.PlayerPartyOrderedList[i].SupportSlots[j][k].DBData.SlotRowNumber;
-                        tmpcolNum = DRData.DRDataManager.Instance.UnitManager.PlayerPartyOrderedList[i].SupportSlots[j][k].DBData.SlotColumnNumber;
+                        slotRowNumber = DRData.DRDataManager.Instance.UnitManager.PlayerPartyOrderedList[i].SupportSlots[j][k].DBData.SlotRowNumber;
+                        slotColumnNumber = DRData.DRDataManager.Instance.UnitManager.PlayerPartyOrderedList[i].SupportSlots[j][k].DBData.SlotColumnNumber;
 
                         // サポートユニットチェック
                         if (isEmptyParty)
                         {
                             result = true;
                             isSupportFormationDifference = true;
-                            supportSlotList.Add(new DRConstant.SupportSlot(DRData.DRDataManager.Instance.UnitManager.PlayerPartyOrderedList[i].ID, null, tmpRowNum, tmpcolNum));
+                            supportSlotList.Add(new DRConstant.SupportSlot(DRData.DRDataManager.Instance.UnitManager.PlayerPartyOrderedList[i].ID, null, slotRowNumber, slotColumnNumber));
                             continue;
                         }
 
@@ -1052,14 +1052,14 @@ public static class DRTemporaryGameData
                             result = true;
                             isSupportFormationDifference = true;
                             // 外す
-                            supportSlotList.Add(new DRConstant.SupportSlot(DRData.DRDataManager.Instance.UnitManager.PlayerPartyOrderedList[i].ID, null, tmpRowNum, tmpcolNum));
+                            supportSlotList.Add(new DRConstant.SupportSlot(DRData.DRDataManager.Instance.UnitManager.PlayerPartyOrderedList[i].ID, null, slotRowNumber, slotColumnNumber));
                         }
                         else if (DRData.DRDataManager.Instance.UnitManager.PlayerPartyOrderedList[i].SupportSlots[j][k].DBData.PlayerUnit == null && SupportUnitDataList[i][j].SupportUnitList[k] != null)
                         {
                             result = true;
                             isSupportFormationDifference = true;
                             // 着ける
-                            supportSlotList.Add(new DRConstant.SupportSlot(DRData.DRDataManager.Instance.UnitManager.PlayerPartyOrderedList[i].ID, SupportUnitDataList[i][j].SupportUnitList[k], tmpRowNum, tmpcolNum));
+                            supportSlotList.Add(new DRConstant.SupportSlot(DRData.DRDataManager.Instance.UnitManager.PlayerPartyOrderedList[i].ID, SupportUnitDataList[i][j].SupportUnitList[k], slotRowNumber, slotColumnNumber));
                         }
                         else if (DRData.DRDataManager.Instance.UnitManager.PlayerPartyOrderedList[i].SupportSlots[j][k].DBData.PlayerUnit == null && SupportUnitDataList[i][j].SupportUnitList[k] == null)
                         {
@@ -1079,7 +1079,7 @@ public static class DRTemporaryGameData
                             // 外して着ける
                             result = true;
                             isSupportFormationDifference = true;
-                            supportSlotList.Add(new DRConstant.SupportSlot(DRData.DRDataManager.Instance.UnitManager.PlayerPartyOrderedList[i].ID, SupportUnitDataList[i][j].SupportUnitList[k], tmpRowNum, tmpcolNum));
+                            supportSlotList.Add(new DRConstant.SupportSlot(DRData.DRDataManager.Instance.UnitManager.PlayerPartyOrderedList[i].ID, SupportUnitDataList[i][j].SupportUnitList[k], slotRowNumber, slotColumnNumber));
                         }
                     }
                 }
