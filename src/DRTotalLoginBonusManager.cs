@@ -41,12 +41,12 @@ public class DRTotalLoginBonusManager : MonoBehaviour
 				getRewardCount = bonusList[i].Count;
 				getRewardList = bonusList[i].RewardSet.RewardList;
 				
-				int tmpIndex = i + 1;
+				int nextIndex = i + 1;
 				// At the last milestone, the next reward stays at count 0 with an empty list.
-				if(tmpIndex < bonusList.Count)
+				if(nextIndex < bonusList.Count)
 				{
-					nextRewardCount = bonusList[tmpIndex].Count;
-					nextRewardList = bonusList[tmpIndex].RewardSet.RewardList;
+					nextRewardCount = bonusList[nextIndex].Count;
+					nextRewardList = bonusList[nextIndex].RewardSet.RewardList;
 				}
 				break;
 			}
