@@ -194,10 +194,10 @@ public static class LoadManager {
 		string bankName = TempBankPrefix;
 		foreach(string filename in assetBundlePaths)
 		{
-			string tmp = System.IO.Path.GetFileNameWithoutExtension(filename);
+			string baseName = System.IO.Path.GetFileNameWithoutExtension(filename);
 			// Each file name adds its last four characters, so "bgm_0012.unity3d" adds "0012". A
 			// file name shorter than four characters throws.
-			bankName += tmp.Substring(tmp.Length-4, 4);
+			bankName += baseName.Substring(baseName.Length-4, 4);
 		}
 		// Bank index -1 marks a temporary bank; its files come from m_AssetBundlePath and not from
 		// the bank table.
