@@ -1365,7 +1365,7 @@ public class DRUnitSelectUIManager : MonoBehaviour
     /// <param name="unit">ユニットデータ</param>
     private bool CheckListUnit(DRData.DRDataPlayerUnitInstance unit)
     {
-        bool re = true;
+        bool isListed = true;
         bool checkTabType = false;
         switch (DRFormationDataListUIUtility.SelectType)
         {
@@ -1379,7 +1379,7 @@ public class DRUnitSelectUIManager : MonoBehaviour
                 // 素材選択時はベースと違うものしか出ないように
                 if(DRTemporaryGameData.ReinforcedSyntheticData.ReinforcedSyntheticBaseUnitData.ID == unit.ID)
                 {
-                    re = false;
+                    isListed = false;
                 }
                 checkTabType = true;
                 break;
@@ -1388,7 +1388,7 @@ public class DRUnitSelectUIManager : MonoBehaviour
             case DRFormationDataListUIUtility.SelectTypeID.SoloParty:
                 if (unit.Cost <= 0 || unit.PlayerUnitBase.PartyUnitType == DRData.EPartyUnitType.Support || unit.PlayerUnitBase.Class == DRData.EClass.EventSacrifice)
                 {
-                    re = false;
+                    isListed = false;
                 }
                 break;
 
@@ -1396,7 +1396,7 @@ public class DRUnitSelectUIManager : MonoBehaviour
             case DRFormationDataListUIUtility.SelectTypeID.SupportUnit:
                 if (unit.Cost <= 0)
                 {
-                    re = false;
+                    isListed = false;
                 }
                 break;
 
@@ -1407,7 +1407,7 @@ public class DRUnitSelectUIManager : MonoBehaviour
             case DRFormationDataListUIUtility.SelectTypeID.EvolutionMaterial:
                 if (unit.ID == DRTemporaryGameData.EvolutionData.SelectEvolutionBaseUnitData.ID || unit.UnitBase.ID != DRTemporaryGameData.EvolutionData.SelectEvolutionMaterialUnitBaseID)
                 {
-                    re = false;
+                    isListed = false;
                 }
                 break;
 
@@ -1416,7 +1416,7 @@ public class DRUnitSelectUIManager : MonoBehaviour
                     DRTemporaryGameData.FormationEquipmentData.SelectEquipmentData.MasterEquipMent.isCanEquip(unit.PlayerUnitBase) == false) ||
                     (unit.Cost <= 0 || unit.PlayerUnitBase.PartyUnitType == DRData.EPartyUnitType.Support))
                 {
-                    re = false;
+                    isListed = false;
                 }
                 break;
 
@@ -1434,7 +1434,7 @@ public class DRUnitSelectUIManager : MonoBehaviour
 
         if (checkTabType)
         {
-            if (re)
+            if (isListed)
             {
                 DRData.EClass unitClass = unit.Class;
                 switch (this.RefListTabManager.GetNowSelectTabType())
@@ -1447,31 +1447,31 @@ public class DRUnitSelectUIManager : MonoBehaviour
                     case DRFormationListTabManager.TabType.Unit:
                         if (!(DRCommonUIUtility.CheckUsableUnitClass(unitClass) && (!unit.PlayerUnitBase.IsCheap)))
                         {
-                            re = false;
+                            isListed = false;
                         }
                         break;
                     case DRFormationListTabManager.TabType.ReinforcedAndSaleUnit:
                         if (unitClass != DRData.EClass.ReinforcementSacrifice && unitClass != DRData.EClass.GoldSacrifice)
                         {
-                            re = false;
+                            isListed = false;
                         }
                         break;
                     case DRFormationListTabManager.TabType.EvolutionUnit:
                         if (unitClass != DRData.EClass.EvolutionSacrificeA && unitClass != DRData.EClass.EvolutionSacrificeB && unitClass != DRData.EClass.EvolutionSacrificeC && unitClass != DRData.EClass.EvolutionSacrificeD)
                         {
-                            re = false;
+                            isListed = false;
                         }
                         break;
                     case DRFormationListTabManager.TabType.OtherUnit:
                         if (DRCommonUIUtility.CheckUsableUnitClass(unitClass) && (!unit.PlayerUnitBase.IsCheap))
                         {
-                            re = false;
+                            isListed = false;
                         }
                         if (unitClass == DRData.EClass.ReinforcementSacrifice || unitClass == DRData.EClass.GoldSacrifice)
                         {
                             if (!unit.PlayerUnitBase.IsCheap)
                             {
-                                re = false;
+                                isListed = false;
                             }
                         }
 
@@ -1479,7 +1479,7 @@ public class DRUnitSelectUIManager : MonoBehaviour
                         {
                             if (!unit.PlayerUnitBase.IsCheap)
                             {
-                                re = false;
+                                isListed = false;
                             }
                         }
                         break;
@@ -1491,7 +1491,7 @@ public class DRUnitSelectUIManager : MonoBehaviour
                             unitClass != DRData.EClass.ReinforcementSacrifice &&
                             unitClass != DRData.EClass.GoldSacrifice)
                         {
-                            re = false;
+                            isListed = false;
                         }
                         break;
                 }
@@ -1502,22 +1502,22 @@ public class DRUnitSelectUIManager : MonoBehaviour
         long uniqueID = unit.PlayerUnitBase.ID;
         if (this.stackUnitDictionary.ContainsKey(uniqueID) && this.stackUnitDictionary[uniqueID] == true && this.AddListUnitCheckHashSet.Contains(uniqueID) == true)
         {
-            re = false;
+            isListed = false;
         }
 
         if (RefListTabManager.GetNowSelectTabType() == DRFormationListTabManager.TabType.History)
         {
-            re = true;
+            isListed = true;
         }
 
         this.UnitStack(unit, uniqueID, unit.PlayerUnitBase.CanStack);
 
-        if (re == true && !this.AddListUnitCheckHashSet.Contains(uniqueID))
+        if (isListed == true && !this.AddListUnitCheckHashSet.Contains(uniqueID))
         {
             this.AddListUnitCheckHashSet.Add(uniqueID);
         }
 
-        return re;
+        return isListed;
     }
 
     /// <summary>
