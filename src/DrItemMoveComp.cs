@@ -86,7 +86,7 @@ public class DRItemMoveComp : DRItemCompBase
 		{
 			return;
 		}
-		StateMachine.ChangeState(StateList[3]);
+		StateMachine.ChangeState(StateList[(int)DRConstant.ItemMoveState.Homing]);
 	}
 
 	private void FixedUpdate()
@@ -101,7 +101,7 @@ public class DRItemMoveComp : DRItemCompBase
 	{
 		base.SettingItemMaster(master);
 		InitializeStateMachine();
-		DRStateVoluntarily voluntarilyState = StateList[0] as DRStateVoluntarily;
+		DRStateVoluntarily voluntarilyState = StateList[(int)DRConstant.ItemMoveState.Voluntarily] as DRStateVoluntarily;
 		voluntarilyState.CreatedBySkill = master.CreatedBySkill;
 		voluntarilyState.Position = master.Position;
 		// The skill flag is cleared on the master after copying, so a reused master does not place
@@ -114,28 +114,28 @@ public class DRItemMoveComp : DRItemCompBase
 	{
 		base.SettingUnitMaster(dropUnitData);
 		InitializeStateMachine();
-		StateMachine.ChangeState(StateList[1]);
+		StateMachine.ChangeState(StateList[(int)DRConstant.ItemMoveState.Auto]);
 	}
 
 	public override void SettingEquipMaster(DRData.DRDataEquipment dropEquipData)
 	{
 		base.SettingEquipMaster(dropEquipData);
 		InitializeStateMachine();
-		StateMachine.ChangeState(StateList[1]);
+		StateMachine.ChangeState(StateList[(int)DRConstant.ItemMoveState.Auto]);
 	}
 
 	public override void SettingRewardMaster(DRData.DRDataRewardSet dropRewardData)
 	{
 		base.SettingRewardMaster(dropRewardData);
 		InitializeStateMachine();
-		StateMachine.ChangeState(StateList[1]);
+		StateMachine.ChangeState(StateList[(int)DRConstant.ItemMoveState.Auto]);
 	}
 
 	public override void SettingFever()
 	{
 		base.SettingFever();
 		InitializeStateMachine();
-		StateMachine.ChangeState(StateList[2]);
+		StateMachine.ChangeState(StateList[(int)DRConstant.ItemMoveState.Fever]);
 	}
 
 	public override void Setup()
@@ -185,7 +185,7 @@ public class DRItemMoveComp : DRItemCompBase
 		private bool _pendingGoldMoveHoming;
 
 		public DRStateVoluntarily()
-			: base(0, "Voluntarily")
+			: base((int)DRConstant.ItemMoveState.Voluntarily, "Voluntarily")
 		{
 			
 		}
@@ -214,7 +214,7 @@ public class DRItemMoveComp : DRItemCompBase
 			{
 				if (owner.PlayerManager.CatchedFever)
 				{
-					owner.StateMachine.ChangeState(owner.StateList[3]);
+					owner.StateMachine.ChangeState(owner.StateList[(int)DRConstant.ItemMoveState.Homing]);
 					return;
 				}
 			}
@@ -270,7 +270,7 @@ public class DRItemMoveComp : DRItemCompBase
 						if (startHomingBelowZ.HasValue && owner._myTransform.localPosition.z < (valueOrDefault = startHomingBelowZ.GetValueOrDefault()))
 						{
 							owner.IsAbleToGetItem = true;
-							owner.StateMachine.ChangeState(owner.StateList[3]);
+							owner.StateMachine.ChangeState(owner.StateList[(int)DRConstant.ItemMoveState.Homing]);
 						}
 					}
 				}
@@ -316,7 +316,7 @@ public class DRItemMoveComp : DRItemCompBase
 				}
 				if (startHoming)
 				{
-					owner.StateMachine.ChangeState(owner.StateList[3]);
+					owner.StateMachine.ChangeState(owner.StateList[(int)DRConstant.ItemMoveState.Homing]);
 				}
 				break;
 			}
@@ -357,7 +357,7 @@ public class DRItemMoveComp : DRItemCompBase
 		protected DRConstant.AutoAndFeverItemState MoveState;
 
 		public DRStateAuto()
-			: base(1, "Auto")
+			: base((int)DRConstant.ItemMoveState.Auto, "Auto")
 		{
 			
 		}
@@ -391,7 +391,7 @@ public class DRItemMoveComp : DRItemCompBase
 		protected float RandReg;
 
 		public DRStateFever()
-			: base(2, "Fever")
+			: base((int)DRConstant.ItemMoveState.Fever, "Fever")
 		{
 			
 		}
@@ -405,7 +405,7 @@ public class DRItemMoveComp : DRItemCompBase
 			}
 			if (owner.PlayerManager.CatchedFever)
 			{
-				owner.StateMachine.ChangeState(owner.StateList[3]);
+				owner.StateMachine.ChangeState(owner.StateList[(int)DRConstant.ItemMoveState.Homing]);
 				return;
 			}
 			// Initial direction is an angle between 0.4 pi and 0.6 pi radians, mostly along
@@ -459,7 +459,7 @@ public class DRItemMoveComp : DRItemCompBase
 		private float _moveSpeed;
 
 		public DRStateHoming()
-			: base(3, "Homing")
+			: base((int)DRConstant.ItemMoveState.Homing, "Homing")
 		{
 			
 		}
