@@ -1139,7 +1139,7 @@ public class SysSound : MonoBehaviour
 					playDelay = cue.m_Delay;
 					// The delay is extended by 1152 samples converted to seconds. At 44100 Hz that
 					// adds 1152 / 44100 ≈ 0.026 s.
-					playDelay += 1152 / (float)receiverAudioSrcs[i].clip.frequency;
+					playDelay += SdConstant.MP3FrameSamples / (float)receiverAudioSrcs[i].clip.frequency;
 				}
 				isPlaySelectFile = true;
 				break;
