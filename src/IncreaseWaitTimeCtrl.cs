@@ -190,7 +190,7 @@ public class IncreaseWaitTimeCtrl {
 	private void UpdateIcon(){
 		// Fill is the remaining share of the duration: 3 s left of 12 s gives 0.25. Icon must be
 		// non-null here, so this runs only after ShowIcon and before HideIcon.
-		Icon.MainSprite.fillAmount = (float)Time / (float)EffectTime;
+		Icon.MainSprite.fillAmount = Time / EffectTime;
 	}
 
 	/// <summary>
