@@ -306,7 +306,7 @@ public class SysDebug : MonoBehaviour {
 		float totalMemory = SystemInfo.systemMemorySize;
 		// Integer division drops the remainder, so under 1 MB shows 0.
 		uint usedMemory = Profiler.usedHeapSize / 1048576;   // byte to megabyte
-		float memPercent = (float)usedMemory / (float)totalMemory * 100f;
+		float memPercent = (float)usedMemory / totalMemory * 100f;
 		GUI.Label(new Rect(260, 20, 320, 40), frameRate.ToString("f2") + " FPS");
 		GUI.Label(new Rect(360, 20, 320, 40), String.Format(PROFILE_TEXT_FORMAT,usedMemory,totalMemory,memPercent) );
 		if( menuIdx > 0 ) {
