@@ -430,8 +430,7 @@ public class SysDebug : MonoBehaviour {
 			tx = (Screen.width - w*scale) * 0.5f;
 		}
 
-		Matrix4x4 m = Matrix4x4.TRS(new Vector3 (tx, ty, 0), Quaternion.identity, new Vector3(scale, scale, 1));
-		return m;
+		return Matrix4x4.TRS(new Vector3 (tx, ty, 0), Quaternion.identity, new Vector3(scale, scale, 1));
 	}
 	// TABを変更する
 	public void ChangeTab( int index ) {
