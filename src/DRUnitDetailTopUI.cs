@@ -505,14 +505,14 @@ public class DRUnitDetailTopUI : MonoBehaviour
     {
 
         // ユニットデータを取得
-        var TempData = DRTemporaryGameData.SelectDetailUnitData.GetPlayerUnitDetail();
+        var playerUnitDetail = DRTemporaryGameData.SelectDetailUnitData.GetPlayerUnitDetail();
         // Returns when the screen shows a pictorial book entry. The pictorial initialiser handles
         // that case.
-        if ( TempData == null ) return;
+        if ( playerUnitDetail == null ) return;
 
         #region   ボイス再生ボタンの設定
         // ボイスリストを取得
-        RefVoicePlayButtonObj.SetActive( TempData.PlayerUnitBase.GetVoiceList( DRData.EVoiceType.Encyclopedia ).Count > 0 );
+        RefVoicePlayButtonObj.SetActive( playerUnitDetail.PlayerUnitBase.GetVoiceList( DRData.EVoiceType.Encyclopedia ).Count > 0 );
 
         // ボイスボタンの有効化が成功していたら
         if ( RefVoicePlayButtonObj.activeSelf )
@@ -521,7 +521,7 @@ public class DRUnitDetailTopUI : MonoBehaviour
             List<DRData.DRDataEncyclopediaEntry> encyData = new List<DRData.DRDataEncyclopediaEntry>( DRData.DRDataManager.Instance.UnitManager.EncyclopediaEntryDict.Values );
 
             // 	DR図鑑にユニットが解放されているか
-            bool isOpend = encyData.Find( data => ( data.PlayerUnit.UnitBase.ID == TempData.PlayerUnitBase.UnitBase.ID
+            bool isOpend = encyData.Find( data => ( data.PlayerUnit.UnitBase.ID == playerUnitDetail.PlayerUnitBase.UnitBase.ID
                                                     && data.CollectionStatus == DRData.ECollectionStatus.Owned ) ) != null;
 
             // ボタンの色替
@@ -531,7 +531,7 @@ public class DRUnitDetailTopUI : MonoBehaviour
             if ( isOpend )
             {
                 // A copy is taken, so changes to this list never touch the unit's own voice list.
-                UnitVoiceDataList = new List<DRData.DRDataVoice>( TempData.PlayerUnitBase.GetVoiceList( DRData.EVoiceType.Encyclopedia ) );
+                UnitVoiceDataList = new List<DRData.DRDataVoice>( playerUnitDetail.PlayerUnitBase.GetVoiceList( DRData.EVoiceType.Encyclopedia ) );
             }
         }
         #endregion
@@ -539,7 +539,7 @@ public class DRUnitDetailTopUI : MonoBehaviour
         // 所持ユニットか
         // ※所持ユニットだけ装備品が付けられます
         bool isOwnUnit = false;
-        if ( TempData.IsMyPlayerUnit() )
+        if ( playerUnitDetail.IsMyPlayerUnit() )
         {
             isOwnUnit = true;
         }
@@ -549,14 +549,14 @@ public class DRUnitDetailTopUI : MonoBehaviour
         {
             // Owned units need cost above zero and a finished tutorial to show the favourite
             // button.
-            isOwnUnit = ( TempData.Cost > 0 && DRData.DRDataManager.Instance.MiscManager.Tutorial.IsFinishedTutorial == true );
+            isOwnUnit = ( playerUnitDetail.Cost > 0 && DRData.DRDataManager.Instance.MiscManager.Tutorial.IsFinishedTutorial == true );
         }
 
         // お気に入り切り替えの表示
         RefFavoriteSwitchButtonObj.gameObject.SetActive( isOwnUnit );
         if ( isOwnUnit )
         {
-            RefFavoriteSwitchButtonSprite.spriteName = TempData.Favorite ? "Card_Favorite" : "Card_Favorite_Off";
+            RefFavoriteSwitchButtonSprite.spriteName = playerUnitDetail.Favorite ? "Card_Favorite" : "Card_Favorite_Off";
             // MakePixelPerfect resizes the sprite to fit the newly assigned sprite.
             RefFavoriteSwitchButtonSprite.MakePixelPerfect();
         }
@@ -565,8 +565,8 @@ public class DRUnitDetailTopUI : MonoBehaviour
         SettingSideButtonPosition();
 
         // 超必殺技を持っているか
-        RefExtremeSkillButtonObj.SetActive( !( TempData.UtmostSkill == null ) );
-        RefExtremeSkillElementSprite.spriteName = DRCommonUIUtility.GetElementSpriteName( TempData.Element, false );
+        RefExtremeSkillButtonObj.SetActive( !( playerUnitDetail.UtmostSkill == null ) );
+        RefExtremeSkillElementSprite.spriteName = DRCommonUIUtility.GetElementSpriteName( playerUnitDetail.Element, false );
 
         // ユニット立ち絵
         RefUnitDetailTexture.gameObject.transform.localPosition = new Vector3( 0f, 0f, -10f );
@@ -575,19 +575,19 @@ public class DRUnitDetailTopUI : MonoBehaviour
         RefUnitDetailTexture.SetDimensions( 128, 128 );
         DRUtility.AsyncLoadAssetBundle(
             DRConstant.DetailedAssetBundleType.TexUnitFull,
-            TempData.PlayerUnitBase,
+            playerUnitDetail.PlayerUnitBase,
             RefUnitDetailTexture,
             OnLoadedAssetBundle,
             false );
 
         // 装備しているアイテムがあるか
-        RefEquipmentIconSprite.gameObject.SetActive( !( TempData.UserEquipment == null ) );
+        RefEquipmentIconSprite.gameObject.SetActive( !( playerUnitDetail.UserEquipment == null ) );
 
         // 各データのセッティング
-        SettingClassData( TempData.Class );
+        SettingClassData( playerUnitDetail.Class );
         // The escaped "\n" sequences in the data become real newlines. The text is wrapped in NGUI
         // colour tags.
-        RefFlavorLabel.text = "[c][EEC474]" + TempData.Description.Replace( "\\n", "\n" ) + "[-][/c]";
+        RefFlavorLabel.text = "[c][EEC474]" + playerUnitDetail.Description.Replace( "\\n", "\n" ) + "[-][/c]";
 
         // 限界突破可能か判定
         CheckHasLimitBreak();
@@ -599,12 +599,12 @@ public class DRUnitDetailTopUI : MonoBehaviour
     private void InitializePictorialBoolUnitDetail()
     {
         // ユニットデータを取得
-        var TempData = DRTemporaryGameData.SelectDetailUnitData.GetPictorialBookUnitDetail();
-        if ( TempData == null ) return;
+        var pictorialBookUnitDetail = DRTemporaryGameData.SelectDetailUnitData.GetPictorialBookUnitDetail();
+        if ( pictorialBookUnitDetail == null ) return;
 
         #region   ボイス再生ボタンの設定
         // ボイスリストを取得
-        RefVoicePlayButtonObj.SetActive( TempData.GetVoiceList( DRData.EVoiceType.Encyclopedia ).Count > 0 );
+        RefVoicePlayButtonObj.SetActive( pictorialBookUnitDetail.GetVoiceList( DRData.EVoiceType.Encyclopedia ).Count > 0 );
 
         // ボイスボタンの有効化が成功していたら
         if ( RefVoicePlayButtonObj.activeSelf )
@@ -613,7 +613,7 @@ public class DRUnitDetailTopUI : MonoBehaviour
             List<DRData.DRDataEncyclopediaEntry> encyData = new List<DRData.DRDataEncyclopediaEntry>( DRData.DRDataManager.Instance.UnitManager.EncyclopediaEntryDict.Values );
 
             // 	DR図鑑にユニットが解放されているか
-            bool isOpend = encyData.Find( data => ( data.PlayerUnit.UnitBase.ID == TempData.UnitBase.ID
+            bool isOpend = encyData.Find( data => ( data.PlayerUnit.UnitBase.ID == pictorialBookUnitDetail.UnitBase.ID
                                                     && data.CollectionStatus == DRData.ECollectionStatus.Owned ) ) != null;
 
             // ボタンの色替
@@ -622,7 +622,7 @@ public class DRUnitDetailTopUI : MonoBehaviour
             // 条件が合致してたらボイスデータを設定
             if ( isOpend )
             {
-                UnitVoiceDataList = new List<DRData.DRDataVoice>( TempData.GetVoiceList( DRData.EVoiceType.Encyclopedia ) );
+                UnitVoiceDataList = new List<DRData.DRDataVoice>( pictorialBookUnitDetail.GetVoiceList( DRData.EVoiceType.Encyclopedia ) );
             }
         }
         #endregion
@@ -635,15 +635,15 @@ public class DRUnitDetailTopUI : MonoBehaviour
 
 
         // 超必殺技を持っているか
-        RefExtremeSkillButtonObj.SetActive( !( TempData.UtmostSkill == null ) );
-        RefExtremeSkillElementSprite.spriteName = DRCommonUIUtility.GetElementSpriteName( TempData.Element, false );
+        RefExtremeSkillButtonObj.SetActive( !( pictorialBookUnitDetail.UtmostSkill == null ) );
+        RefExtremeSkillElementSprite.spriteName = DRCommonUIUtility.GetElementSpriteName( pictorialBookUnitDetail.Element, false );
 
         // ユニット立ち絵
         RefUnitDetailTexture.gameObject.transform.localPosition = new Vector3( 0f, 0f, -10f );
         RefUnitDetailTexture.SetDimensions( 128, 128 );
         DRUtility.AsyncLoadAssetBundle(
             DRConstant.DetailedAssetBundleType.TexUnitFull,
-            TempData,
+            pictorialBookUnitDetail,
             RefUnitDetailTexture,
             OnLoadedAssetBundle,
             false );
@@ -652,8 +652,8 @@ public class DRUnitDetailTopUI : MonoBehaviour
         RefEquipmentIconSprite.gameObject.SetActive( false );
 
         // 各データのセッティング
-        SettingClassData( TempData.Class );
-        RefFlavorLabel.text = "[c][EEC474]" + TempData.Description.Replace( "\\n", "\n" ) + "[-][/c]";
+        SettingClassData( pictorialBookUnitDetail.Class );
+        RefFlavorLabel.text = "[c][EEC474]" + pictorialBookUnitDetail.Description.Replace( "\\n", "\n" ) + "[-][/c]";
 
         // 限界突破の素材ボタンを非表示
         RefLimitBreakMaterialButtonObj.SetActive( false );
