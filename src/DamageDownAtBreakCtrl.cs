@@ -99,8 +99,8 @@ public class DamageDownAtBreakCtrl
 			return;
 		}
 
-		float	time1	= DRTime.deltaTime[(int) DRTime.Group.PlayerUnit];
-		time = Mathf.Max( 0, time - time1 );
+		float	deltaTime	= DRTime.deltaTime[(int) DRTime.Group.PlayerUnit];
+		time = Mathf.Max( 0, time - deltaTime );
 		if ( time <= 0.0f )
 		{
 			Finish();
