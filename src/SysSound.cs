@@ -3111,8 +3111,7 @@ public class SysSound : MonoBehaviour
 	/// </summary>
 	public int PlayWinBGM(int bgmID)
 	{
-		string val = "BGM_Battle_Win_[SUFFIX]" + bgmID.ToString("D4");
-		return PlayBGM(val, 1f);
+		return PlayBGM("BGM_Battle_Win_[SUFFIX]" + bgmID.ToString("D4"), 1f);
 	}
 	
 	/// <summary>
