@@ -42,12 +42,12 @@ public static class SkillChecker
 			if(enemies[i].InstanceData.Hp <= 0){ continue; }
 
 			//反応するスキルがあるかチェック
-			var ret = enemies[i].CheckInvocationPossibleReactSkill( skillUser.UnitData.ActiveSkill, skillUser.UnitData.Element);
-			if(ret == null || ret.Count == 0){ continue; }
+			var reactSkills = enemies[i].CheckInvocationPossibleReactSkill( skillUser.UnitData.ActiveSkill, skillUser.UnitData.Element);
+			if(reactSkills == null || reactSkills.Count == 0){ continue; }
 
 			//同時攻撃などはDRDataEnemyReactSkillのリストが複数個返ってくるので
 			//受け取った数だけ設定しなおす
-			for( int j = 0; j < ret.Count; j++ ) {
+			for( int j = 0; j < reactSkills.Count; j++ ) {
 				reactEnemies.Add( enemies[i] );
 			}
 		}
@@ -68,12 +68,12 @@ public static class SkillChecker
 			if(enemies[i].InstanceData.Hp <= 0){ continue; }
 
 			//反応するスキルがあるかチェック
-			var ret = enemies[i].CheckInvocationPossibleReactSkill( skill, skillUser.UnitData.Element);
-			if(ret == null || ret.Count == 0){ continue; }
+			var reactSkills = enemies[i].CheckInvocationPossibleReactSkill( skill, skillUser.UnitData.Element);
+			if(reactSkills == null || reactSkills.Count == 0){ continue; }
 
 			//同時攻撃などはDRDataEnemyReactSkillのリストが複数個返ってくるので
 			//受け取った数だけ設定しなおす
-			for( int j = 0; j < ret.Count; j++ ) {
+			for( int j = 0; j < reactSkills.Count; j++ ) {
 				reactEnemies.Add( enemies[i] );
 			}
 		}
