@@ -86,7 +86,7 @@ public class DRItemMoveComp : DRItemCompBase
 		{
 			return;
 		}
-		StateMachine.ChangeState(StateList[3]);
+		StateMachine.ChangeState(StateList[(int)DRConstant.ItemMoveState.Homing]);
 	}
 
 	private void FixedUpdate()
@@ -101,41 +101,41 @@ public class DRItemMoveComp : DRItemCompBase
 	{
 		base.SettingItemMaster(master);
 		InitializeStateMachine();
-		DRStateVoluntarily dRStateVoluntarily = StateList[0] as DRStateVoluntarily;
-		dRStateVoluntarily.CreatedBySkill = master.CreatedBySkill;
-		dRStateVoluntarily.Position = master.Position;
+		DRStateVoluntarily voluntarilyState = StateList[(int)DRConstant.ItemMoveState.Voluntarily] as DRStateVoluntarily;
+		voluntarilyState.CreatedBySkill = master.CreatedBySkill;
+		voluntarilyState.Position = master.Position;
 		// The skill flag is cleared on the master after copying, so a reused master does not place
 		// the next drop at Position.
 		master.CreatedBySkill = false;
-		StateMachine.ChangeState(dRStateVoluntarily);
+		StateMachine.ChangeState(voluntarilyState);
 	}
 
 	public override void SettingUnitMaster(DRBattleDropUnitData dropUnitData)
 	{
 		base.SettingUnitMaster(dropUnitData);
 		InitializeStateMachine();
-		StateMachine.ChangeState(StateList[1]);
+		StateMachine.ChangeState(StateList[(int)DRConstant.ItemMoveState.Auto]);
 	}
 
 	public override void SettingEquipMaster(DRData.DRDataEquipment dropEquipData)
 	{
 		base.SettingEquipMaster(dropEquipData);
 		InitializeStateMachine();
-		StateMachine.ChangeState(StateList[1]);
+		StateMachine.ChangeState(StateList[(int)DRConstant.ItemMoveState.Auto]);
 	}
 
 	public override void SettingRewardMaster(DRData.DRDataRewardSet dropRewardData)
 	{
 		base.SettingRewardMaster(dropRewardData);
 		InitializeStateMachine();
-		StateMachine.ChangeState(StateList[1]);
+		StateMachine.ChangeState(StateList[(int)DRConstant.ItemMoveState.Auto]);
 	}
 
 	public override void SettingFever()
 	{
 		base.SettingFever();
 		InitializeStateMachine();
-		StateMachine.ChangeState(StateList[2]);
+		StateMachine.ChangeState(StateList[(int)DRConstant.ItemMoveState.Fever]);
 	}
 
 	public override void Setup()
@@ -185,7 +185,7 @@ public class DRItemMoveComp : DRItemCompBase
 		private bool _pendingGoldMoveHoming;
 
 		public DRStateVoluntarily()
-			: base(0, "Voluntarily")
+			: base((int)DRConstant.ItemMoveState.Voluntarily, "Voluntarily")
 		{
 			
 		}
@@ -214,7 +214,7 @@ public class DRItemMoveComp : DRItemCompBase
 			{
 				if (owner.PlayerManager.CatchedFever)
 				{
-					owner.StateMachine.ChangeState(owner.StateList[3]);
+					owner.StateMachine.ChangeState(owner.StateList[(int)DRConstant.ItemMoveState.Homing]);
 					return;
 				}
 			}
@@ -270,7 +270,7 @@ public class DRItemMoveComp : DRItemCompBase
 						if (startHomingBelowZ.HasValue && owner._myTransform.localPosition.z < (valueOrDefault = startHomingBelowZ.GetValueOrDefault()))
 						{
 							owner.IsAbleToGetItem = true;
-							owner.StateMachine.ChangeState(owner.StateList[3]);
+							owner.StateMachine.ChangeState(owner.StateList[(int)DRConstant.ItemMoveState.Homing]);
 						}
 					}
 				}
@@ -282,31 +282,31 @@ public class DRItemMoveComp : DRItemCompBase
 				{
 					break;
 				}
-				bool flag = false;
+				bool startHoming = false;
 				// Once in range while still rising, the pending flag makes it home as soon as it
 				// starts falling.
 				if (_pendingGoldMoveHoming || ActivePlayer.ChangeItemMoveHoming())
 				{
 					if (owner._nowMoveVec.z < 0f)
 					{
-						flag = true;
+						startHoming = true;
 					}
 				}
 				else
 				{
-					Vector3 vector = ActivePlayer.MyTransform.localPosition - owner.MyTransform.localPosition;
+					Vector3 toPlayer = ActivePlayer.MyTransform.localPosition - owner.MyTransform.localPosition;
 					// The item must be at or ahead of the player in z to be considered in range.
-					if (vector.z > 0f)
+					if (toPlayer.z > 0f)
 					{
 						break;
 					}
 					// Compares squared distance against 25 times HomingRangeRate, so the rate
 					// scales the squared radius, not the radius.
-					if (vector.sqrMagnitude < 25f * owner.RefItemMaster.HomingRangeRate)
+					if (toPlayer.sqrMagnitude < AbsorbItemRange * owner.RefItemMaster.HomingRangeRate)
 					{
 						if (owner._nowMoveVec.z < 0f)
 						{
-							flag = true;
+							startHoming = true;
 						}
 						else
 						{
@@ -314,9 +314,9 @@ public class DRItemMoveComp : DRItemCompBase
 						}
 					}
 				}
-				if (flag)
+				if (startHoming)
 				{
-					owner.StateMachine.ChangeState(owner.StateList[3]);
+					owner.StateMachine.ChangeState(owner.StateList[(int)DRConstant.ItemMoveState.Homing]);
 				}
 				break;
 			}
@@ -333,18 +333,18 @@ public class DRItemMoveComp : DRItemCompBase
 		protected void VoluntarilyMove(DRItemMoveComp owner)
 		{
 			float timeScale = DRTime.GetTimeScale(DRTime.Group.Item);
-			float num = timeScale * Time.fixedDeltaTime;
+			float stepTime = timeScale * Time.fixedDeltaTime;
 			// Sideways speed decays by 1 percent per unit of time scale, and z gains gravity,
 			// clamped to plus or minus max speed.
 			owner._nowMoveVec.x *= Mathf.Pow(0.99f, timeScale);
 			owner._nowMoveVec.z += timeScale * _gravity;
 			owner._nowMoveVec.z = Mathf.Clamp(owner._nowMoveVec.z, 0f - _maxSpeed, _maxSpeed);
-			Vector3 vector = owner._nowMoveVec * num;
-			Vector3 vector2 = owner._myTransform.localPosition + vector;
-			vector2.y = 0f;
+			Vector3 moveStep = owner._nowMoveVec * stepTime;
+			Vector3 nextPosition = owner._myTransform.localPosition + moveStep;
+			nextPosition.y = 0f;
 			// Position is flattened to y 0 and kept within x of plus or minus 5.
-			vector2.x = Mathf.Clamp(vector2.x, -5f, 5f);
-			owner._myTransform.localPosition = vector2;
+			nextPosition.x = Mathf.Clamp(nextPosition.x, -5f, 5f);
+			owner._myTransform.localPosition = nextPosition;
 			if (owner._myTransform.localPosition.z <= -16f)
 			{
 				owner.ItemCreate.UseEnd();
@@ -357,7 +357,7 @@ public class DRItemMoveComp : DRItemCompBase
 		protected DRConstant.AutoAndFeverItemState MoveState;
 
 		public DRStateAuto()
-			: base(1, "Auto")
+			: base((int)DRConstant.ItemMoveState.Auto, "Auto")
 		{
 			
 		}
@@ -391,7 +391,7 @@ public class DRItemMoveComp : DRItemCompBase
 		protected float RandReg;
 
 		public DRStateFever()
-			: base(2, "Fever")
+			: base((int)DRConstant.ItemMoveState.Fever, "Fever")
 		{
 			
 		}
@@ -405,7 +405,7 @@ public class DRItemMoveComp : DRItemCompBase
 			}
 			if (owner.PlayerManager.CatchedFever)
 			{
-				owner.StateMachine.ChangeState(owner.StateList[3]);
+				owner.StateMachine.ChangeState(owner.StateList[(int)DRConstant.ItemMoveState.Homing]);
 				return;
 			}
 			// Initial direction is an angle between 0.4 pi and 0.6 pi radians, mostly along
@@ -421,26 +421,26 @@ public class DRItemMoveComp : DRItemCompBase
 		public override void Update(DRItemMoveComp owner)
 		{
 			base.Update(owner);
-			float num = DRTime.GetTimeScale(DRTime.Group.Item) * Time.fixedDeltaTime;
+			float stepTime = DRTime.GetTimeScale(DRTime.Group.Item) * Time.fixedDeltaTime;
 			Vector3 normalized = Vector3.Normalize(ActivePlayer.MyTransform.localPosition - owner.MyTransform.localPosition);
-			float num2 = Vector3.Dot(DirVec, normalized);
-			Vector3 vector = Vector3.Cross(DirVec, normalized);
-			num2 = num2 * -1f + 1f;
-			float num3 = Mathf.Cos(36f * num);
-			num3 = num3 * -1f + 1f;
+			float turnRemaining = Vector3.Dot(DirVec, normalized);
+			Vector3 cross = Vector3.Cross(DirVec, normalized);
+			turnRemaining = turnRemaining * -1f + 1f;
+			float turnStepLimit = Mathf.Cos(36f * stepTime);
+			turnStepLimit = turnStepLimit * -1f + 1f;
 			// Snaps to the target direction when the target is ahead in z or the remaining turn is
 			// within one step of 36 radians times the step time; otherwise it turns by at most 360
 			// degrees per second toward it.
-			if (0f <= normalized.z || num2 <= num3)
+			if (0f <= normalized.z || turnRemaining <= turnStepLimit)
 			{
 				DirVec = normalized;
 			}
 			else
 			{
-				float num4 = ((!(vector.y < 0f)) ? 1f : (-1f));
-				DirVec = Quaternion.Euler(0f, 360f * num4 * num, 0f) * DirVec;
+				float turnSign = ((!(cross.y < 0f)) ? 1f : (-1f));
+				DirVec = Quaternion.Euler(0f, ItemFeverRotationMax * turnSign * stepTime, 0f) * DirVec;
 			}
-			owner._nowMoveVec = DirVec * 15f * num;
+			owner._nowMoveVec = DirVec * ItemFeverSpeedMax * stepTime;
 			owner._myTransform.localPosition = owner._nowMoveVec + owner.MyTransform.localPosition;
 		}
 
@@ -459,7 +459,7 @@ public class DRItemMoveComp : DRItemCompBase
 		private float _moveSpeed;
 
 		public DRStateHoming()
-			: base(3, "Homing")
+			: base((int)DRConstant.ItemMoveState.Homing, "Homing")
 		{
 			
 		}
@@ -481,19 +481,19 @@ public class DRItemMoveComp : DRItemCompBase
 				return;
 			}
 			float timeScale = DRTime.GetTimeScale(DRTime.Group.Item);
-			float num = timeScale * Time.fixedDeltaTime;
+			float stepTime = timeScale * Time.fixedDeltaTime;
 			if (timeScale == 0f)
 			{
 				return;
 			}
-			_moveSpeed += 1f * num;
+			_moveSpeed += ACCELERATION * stepTime;
 			// Speed is also multiplied by the time scale each step, then clamped to 40.
 			_moveSpeed = Mathf.Clamp(_moveSpeed * timeScale, -40f, 40f);
-			Vector3 vector = TargetPlayer.MyTransform.localPosition - owner._myTransform.localPosition;
-			Vector3 normalized = Vector3.Normalize(vector);
-			float num2 = Vector3.SqrMagnitude(vector - Vector3.zero);
+			Vector3 toTarget = TargetPlayer.MyTransform.localPosition - owner._myTransform.localPosition;
+			Vector3 normalized = Vector3.Normalize(toTarget);
+			float sqrDistance = Vector3.SqrMagnitude(toTarget - Vector3.zero);
 			// When the next step would overshoot, the item lands exactly on the target.
-			if (num2 < _moveSpeed * _moveSpeed)
+			if (sqrDistance < _moveSpeed * _moveSpeed)
 			{
 				owner._myTransform.localPosition = TargetPlayer.MyTransform.localPosition;
 			}

@@ -194,10 +194,10 @@ public static class LoadManager {
 		string bankName = TempBankPrefix;
 		foreach(string filename in assetBundlePaths)
 		{
-			string tmp = System.IO.Path.GetFileNameWithoutExtension(filename);
+			string baseName = System.IO.Path.GetFileNameWithoutExtension(filename);
 			// Each file name adds its last four characters, so "bgm_0012.unity3d" adds "0012". A
 			// file name shorter than four characters throws.
-			bankName += tmp.Substring(tmp.Length-4, 4);
+			bankName += baseName.Substring(baseName.Length-4, 4);
 		}
 		// Bank index -1 marks a temporary bank; its files come from m_AssetBundlePath and not from
 		// the bank table.
@@ -339,10 +339,10 @@ public static class LoadManager {
 	/// </summary>
 	public static void UpdateLoad()
 	{
-		int num = m_LoadInfoList.Count;
+		int loadCount = m_LoadInfoList.Count;
 		// The loop runs in reverse because the UnloadAssetBundle case removes entries from the
 		// list during iteration.
-		for( int i = num-1;i >= 0;i-- )
+		for( int i = loadCount-1;i >= 0;i-- )
 		{
 			LoadInfo li = m_LoadInfoList[i];
 			

@@ -1083,8 +1083,8 @@ public class SysSound : MonoBehaviour
 		}
 
 		// エフェクト追加
-		applyBusEffect(0, parentObject);						// マスタバス追加
-		if (cue.m_OutputBus != 0) {
+		applyBusEffect(SoundParam.Bus.MASTER, parentObject);						// マスタバス追加
+		if (cue.m_OutputBus != SoundParam.Bus.MASTER) {
 			applyBusEffect(cue.m_OutputBus, parentObject);		// 格納先バス追加
 		}
 
@@ -1139,7 +1139,7 @@ public class SysSound : MonoBehaviour
 					playDelay = cue.m_Delay;
 					// The delay is extended by 1152 samples converted to seconds. At 44100 Hz that
 					// adds 1152 / 44100 ≈ 0.026 s.
-					playDelay += 1152 / (float)receiverAudioSrcs[i].clip.frequency;
+					playDelay += SdConstant.MP3FrameSamples / (float)receiverAudioSrcs[i].clip.frequency;
 				}
 				isPlaySelectFile = true;
 				break;
@@ -1457,12 +1457,12 @@ public class SysSound : MonoBehaviour
 		float volume = parameters[0];
 		// Final volume = randomized cue volume × master bus × output bus × category. Example: 0.8
 		// × 1 × 0.5 × 0.5 = 0.2.
-		volume *= m_Bus[0].m_Volume;
-		if (cue.m_OutputBus != 0) {
+		volume *= m_Bus[SoundParam.Bus.MASTER].m_Volume;
+		if (cue.m_OutputBus != SoundParam.Bus.MASTER) {
 			volume *= m_Bus[cue.m_OutputBus].m_Volume;
 		}
 		// Category -1 means the bus belongs to no category and gets no category scaling.
-		if ((int)m_Bus[cue.m_OutputBus].m_Category != -1) {
+		if ((int)m_Bus[cue.m_OutputBus].m_Category != (int)SoundParam.Bus.Category.Master) {
 			volume *= m_CategoryVolume[(int)m_Bus[cue.m_OutputBus].m_Category];
 		}
 		audioSrc.volume = Mathf.Clamp(volume, 0.0f, 1.0f);
@@ -1497,7 +1497,7 @@ public class SysSound : MonoBehaviour
 		}
 		// Pitch is kept between 0.25 and 3 and pan between -1 and 1. The fade updates use the same
 		// limits.
-		pitch = Mathf.Clamp(pitch, 0.25f, 3.0f);
+		pitch = Mathf.Clamp(pitch, SdConstant.MinPitch, SdConstant.MaxPitch);
 
 		// パン
 		float pan = cue.m_Pan.m_Value;
@@ -1505,7 +1505,7 @@ public class SysSound : MonoBehaviour
 		if (cue.m_Pan.m_Range > 0) {
 			pan += UnityEngine.Random.Range(-cue.m_Pan.m_Range, cue.m_Pan.m_Range);
 		}
-		pan = Mathf.Clamp(pan, -1.0f, 1.0f);
+		pan = Mathf.Clamp(pan, SdConstant.MinPan, SdConstant.MaxPan);
 
 		parameters[0] = volume;
 		parameters[1] = pitch;
@@ -2464,8 +2464,8 @@ public class SysSound : MonoBehaviour
 					fadeEnd = calcFadeParam(
 						ref ctrlBlk.m_Params[(int)SoundParam.Cue.FadeAttributes.Pitch],
 						fadeInfo,
-						0.25f,
-						3.0f
+						SdConstant.MinPitch,
+						SdConstant.MaxPitch
 						);
 				}
 				break;
@@ -2484,8 +2484,8 @@ public class SysSound : MonoBehaviour
 					fadeEnd = calcFadeParam(
 						ref ctrlBlk.m_Params[(int)SoundParam.Cue.FadeAttributes.Pan],
 						fadeInfo,
-						-1.0f,
-						1.0f
+						SdConstant.MinPan,
+						SdConstant.MaxPan
 						);
 				}
 				break;
@@ -2722,10 +2722,10 @@ public class SysSound : MonoBehaviour
 
 			// ボリューム
 			volume *= m_Bus[ctrlBlk.m_Cue.m_OutputBus].m_Volume;	// 出力するバス
-			if (ctrlBlk.m_Cue.m_OutputBus != 0) {
-				volume *= m_Bus[0].m_Volume;
+			if (ctrlBlk.m_Cue.m_OutputBus != SoundParam.Bus.MASTER) {
+				volume *= m_Bus[SoundParam.Bus.MASTER].m_Volume;
 			}
-			if ((int)m_Bus[ctrlBlk.m_Cue.m_OutputBus].m_Category != -1) {
+			if ((int)m_Bus[ctrlBlk.m_Cue.m_OutputBus].m_Category != (int)SoundParam.Bus.Category.Master) {
 				volume *= m_CategoryVolume[(int)(m_Bus[ctrlBlk.m_Cue.m_OutputBus].m_Category)];
 			}
 			audioSrc.volume = volume;
@@ -2737,8 +2737,8 @@ public class SysSound : MonoBehaviour
 
 			// ピッチ
 			pitch *= m_Bus[ctrlBlk.m_Cue.m_OutputBus].m_Pitch;		// 出力するバス
-			if (ctrlBlk.m_Cue.m_OutputBus != 0) {
-				pitch *= m_Bus[0].m_Pitch;
+			if (ctrlBlk.m_Cue.m_OutputBus != SoundParam.Bus.MASTER) {
+				pitch *= m_Bus[SoundParam.Bus.MASTER].m_Pitch;
 			}
 			audioSrc.pitch = pitch;
 
@@ -3111,8 +3111,7 @@ public class SysSound : MonoBehaviour
 	/// </summary>
 	public int PlayWinBGM(int bgmID)
 	{
-		string val = "BGM_Battle_Win_[SUFFIX]" + bgmID.ToString("D4");
-		return PlayBGM(val, 1f);
+		return PlayBGM("BGM_Battle_Win_[SUFFIX]" + bgmID.ToString("D4"), 1f);
 	}
 	
 	/// <summary>
@@ -3468,11 +3467,11 @@ public class SysSound : MonoBehaviour
 	/// <summary>
 	/// 音楽フィルターのフラグ
 	/// </summary>
-	public void SetMusicFilter(bool flag)
+	public void SetMusicFilter(bool enable)
 	{
 		// bypassEffectをかけるということなので、フラグを反転させる
-		setBusBypassEffect(getBusNo("BGM"),    !flag);
-		setBusBypassEffect(getBusNo("JINGLE"), !flag);
+		setBusBypassEffect(getBusNo("BGM"),    !enable);
+		setBusBypassEffect(getBusNo("JINGLE"), !enable);
 	}
 
 	/// <summary>
@@ -3840,7 +3839,7 @@ public class SysSound : MonoBehaviour
 			}
 			else
 			{
-				int num = 0;
+				int bankCount = 0;
 				progress = 0.0f;
 				
 				// Progress is the average over the same banks, bank 0 excluded. Example: two banks
@@ -3848,10 +3847,10 @@ public class SysSound : MonoBehaviour
 				for (int i = 1, max = LoadManager.GetBankNum(SoundBank.Type.Bundle) + LoadManager.GetBankNum(SoundBank.Type.AssetBundle); i < max; i++)
 				{
 					progress += LoadManager.GetProgress(LoadManager.GetBankName(i));
-					num++;
+					bankCount++;
 				}
 				
-				progress /= num;
+				progress /= bankCount;
 			}
 		}
 		else
