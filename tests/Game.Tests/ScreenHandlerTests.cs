@@ -7,15 +7,15 @@ using static SceneObjects;
 using static ServerFixture;
 
 /// <summary>
-/// Jobs that stopped on a join or a slip in the added classes: each runs from the handler that its screen calls, on objects
-/// made as the scene holds them, after the start's session with the server stand-in.
+/// Screens' handlers, each run as its screen calls it, on objects made as the scene holds them, after the start's session
+/// with the server stand-in: the notice pop-up's list, the main quest category scene's list and a refused stone purchase.
 /// </summary>
 [Collection("engine")]
-public class SlipTests : IClassFixture<ServerFixture>
+public class ScreenHandlerTests : IClassFixture<ServerFixture>
 {
 	readonly ServerFixture fixture;
 
-	public SlipTests(ServerFixture fixture)
+	public ScreenHandlerTests(ServerFixture fixture)
 	{
 		this.fixture = fixture;
 		fixture.ResetClient();
