@@ -3,7 +3,7 @@ using DRData;
 using UnityEngine;
 using Xunit;
 
-// The battle jobs, through the game's own classes on the engine stand-in's frame loop:
+// The battle's mechanics, through the game's own classes on the engine stand-in's frame loop:
 // collisions reach the shots' hit handlers (enter, stay, exit), an enemy command runs and ends,
 // the hit combo counts up and breaks when its gauge runs out, the damage rules (element,
 // defense, minimum), and the quest's special clear conditions on master-data rows.

@@ -6,7 +6,7 @@ using Xunit;
 using static SceneObjects;
 using Object = UnityEngine.Object;
 
-// The development build's jobs: the start keeps the test menu and the debug menu's entries do their
+// What the development build adds: the start keeps the test menu and the debug menu's entries do their
 // work, the debug account select switches the server, and a pooled effect goes back to its pool when
 // its particles end.
 [Collection("engine")]

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Text.Json;
 using Xunit;
 
-// The game's own jobs that run through the plug-in stand-ins (JSON writing, the battle resume file).
+// The game's own code that runs through the plug-in stand-ins: the battle's action log, written as JSON.
 public class PluginsTests
 {
 	[Fact]

@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using static SceneObjects;
 
-// The system jobs: a scene change (loads the scene, moves the roots, sends OnFinishScene/OnStartScene),
+// The game's systems: a scene change (loads the scene, moves the roots, sends OnFinishScene/OnStartScene),
 // a common pop-up (shows its text, calls back the pressed button, closes), a fade (runs its time on
 // the frame loop and calls back) and the tutorial flow, all driven by the engine stand-in's frame loop.
 public class SystemTests
