@@ -23,7 +23,7 @@ public class ServerFixture : IDisposable
 	public readonly string MasterFolder;
 	/// <summary>The folder of resource files that the server serves; none until a test writes it.</summary>
 	public readonly string DownloadFolder;
-	readonly GameServerStandIn.GameServer process;
+	readonly GameServerStandIn.GameServer server;
 
 	public ServerFixture()
 	{
@@ -70,8 +70,8 @@ public class ServerFixture : IDisposable
 		Port = ((IPEndPoint)listener.LocalEndpoint).Port;
 		listener.Stop();
 
-		process = new GameServerStandIn.GameServer(Port, MasterFolder, DownloadFolder, TestSetup.Resources);
-		process.Start();
+		server = new GameServerStandIn.GameServer(Port, MasterFolder, DownloadFolder, TestSetup.Resources);
+		server.Start();
 		Environment.SetEnvironmentVariable(Preferences.SERVER_PORT_VARIABLE, Port.ToString());
 	}
 
@@ -210,7 +210,7 @@ public class ServerFixture : IDisposable
 	public void Dispose()
 	{
 		Environment.SetEnvironmentVariable(Preferences.SERVER_PORT_VARIABLE, null);
-		process.Stop();
+		server.Stop();
 		try { Directory.Delete(Path.GetDirectoryName(MasterFolder), true); } catch (Exception) { }
 	}
 }
