@@ -309,15 +309,15 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 		GameObject screen = new GameObject("ItemListSceneRoot");
 		screen.SetActive(false);
 		DRItemListManager itemList = screen.AddComponent<DRItemListManager>();
-		GameObject popUpPf = EngineHost.CreateAsset("ItemFormationPopUp");
-		popUpPf.AddComponent<UIPanel>();
-		DRItemFormationPopUp popUp = popUpPf.AddComponent<DRItemFormationPopUp>();
+		GameObject popUpPrefab = EngineHost.CreateAsset("ItemFormationPopUp");
+		popUpPrefab.AddComponent<UIPanel>();
+		DRItemFormationPopUp popUp = popUpPrefab.AddComponent<DRItemFormationPopUp>();
 		Fill(screen, popUp);
 		DRSelectItemData element = Add<DRSelectItemData>(popUp.RefPossessionItemListData.WrapContent.gameObject, "Item0");
 		popUp.RefPossessionItemDataElementList.Add(element);
-		popUp.RefFormationItemDataList.Add(Add<DRFormationItemData>(popUpPf, "Left"));
-		FillTree(screen, popUpPf);
-		Set(itemList, "RefItemFormationPopUpObj", popUpPf);
+		popUp.RefFormationItemDataList.Add(Add<DRFormationItemData>(popUpPrefab, "Left"));
+		FillTree(screen, popUpPrefab);
+		Set(itemList, "RefItemFormationPopUpObj", popUpPrefab);
 		Fill(screen, itemList);
 		screen.SetActive(true);
 
