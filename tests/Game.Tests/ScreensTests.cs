@@ -7,7 +7,9 @@ using static SceneObjects;
 
 /// <summary>
 /// The screens' logic that needs no scene: exchange-shop limits, sort settings of the lists, the
-/// cost to bring a sortie party back early, the input clean-up of the invitation screen.
+/// cost to bring a sortie party back early, the input clean-up of the invitation screen, the rare
+/// gacha's draw counts, the mission list, the stone shop's products, the auto support formation,
+/// the unit and equipment lists and the gacha demos.
 /// </summary>
 [Collection("engine")]
 public class ScreensTests
@@ -154,8 +156,7 @@ public class ScreensTests
 	}
 
 	/// <summary>
-	/// Loads the mission master and the player's mission progress into the game's database and the
-	/// economy manager, the way the master download leaves them (rows as the server's csv).
+	/// Starts the game's database and puts a new economy manager in the data manager.
 	/// </summary>
 	static DRData.DRDataEconomyManager StartDatabase()
 	{
@@ -166,6 +167,10 @@ public class ScreensTests
 		return economy;
 	}
 
+	/// <summary>
+	/// Loads the mission master and the player's mission progress into the game's database and the
+	/// economy manager, the way the master download leaves them (rows as the server's csv).
+	/// </summary>
 	static void LoadMissions(string missionsCsv, string userMissionsCsv)
 	{
 		// The database's start creates the tables from the shipped definitions.
@@ -294,7 +299,8 @@ public class ScreensTests
 
 
 	/// <summary>
-	/// The player's own units as the unit master and the unit list hold them after loading.
+	/// A started database with new unit and user managers, whose player's parties may cost up to partyCostMax; Unit adds the
+	/// player's units to the unit manager.
 	/// </summary>
 	static DRData.DRDataUnitManager StartUnits(int partyCostMax)
 	{
