@@ -146,9 +146,9 @@ namespace GameServerStandIn
 			var invite = MasterRows("invites").FirstOrDefault();
 			if (invite != null)
 			{
-				var count = inviter.Rows("user_invites").FirstOrDefault(r => Long(r, "invite_id") == Long(invite, "id"))
+				var inviterRow = inviter.Rows("user_invites").FirstOrDefault(r => Long(r, "invite_id") == Long(invite, "id"))
 					?? Add(inviter, "user_invites", new Dictionary<string, object> { { "invite_id", invite["id"] }, { "invite_count", 0 } });
-				count["invite_count"] = Long(count, "invite_count") + 1;
+				inviterRow["invite_count"] = Long(inviterRow, "invite_count") + 1;
 			}
 			user.row["invited_flag"] = true;
 			var data = new Dictionary<string, object> { { "user", Row("users", user.row) }, { "user_invites", Rows(user, "user_invites") }, { "user_presents", new string[0] } };
