@@ -102,13 +102,13 @@ public class ServerFriendQuestTests : IClassFixture<ServerFixture>
 	public void An_invitation_code_registers_its_inviter()
 	{
 		Assert.True(server.NewUser("inviter"));
-		long b = DRDataUserManager.PlayerID;
+		long inviterId = DRDataUserManager.PlayerID;
 		string code = Users.Player.InviteCode;
 		Assert.True(server.StartAs("invited"));
 		DRDataPlayer inviter = null;
 		Assert.True(Run(ok => Ctrl<DRPostUserInviteRegistNetworkCtrl>(ECommunicationType.PostUserInviteRegistNetwork)
 			.Init(code, new DRNetworkEvent<DRDataPlayer> { OnSuccess = p => { inviter = p; ok(); } })));
-		Assert.Equal(b, inviter.ID);
+		Assert.Equal(inviterId, inviter.ID);
 		Assert.True(Users.Player.InviteFlag);
 	}
 
