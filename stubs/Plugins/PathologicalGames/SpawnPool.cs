@@ -51,7 +51,7 @@ namespace PathologicalGames
 			}
 			if (inst == null)
 			{
-				inst = (Transform)Instantiate(prefab, transform);
+				inst = Instantiate(prefab, transform);
 				inst.name = prefab.name;
 				prefabOf[inst] = prefab;
 			}
