@@ -74,7 +74,7 @@ public class DRBindAbilityCtrl
 		Effect								=	recycleMgr.GetBindEffect( 0 );
 		Effect.Setup( DRTime.Group.PlayerUnit, Player.PlayerObjTrans, Player.PlayerObjTrans.position, DRConstant.PlayerSkillEffectRotation );
 		Effect.SetParticleStartSize( DRUtility.GetEffectSize( DRData.EUnitSize.M ));
-		Effect.SetLayer( 10 );
+		Effect.SetLayer( DRConstant.Layer3DMiddle );
 		Effect.Play();
 	}
 

@@ -137,12 +137,12 @@ public class DRBulletTimeCtrl : DRShotCtrl {
 			if (_coerceEffect != null) {
 				// Moves the coerce effect and, below, the player model to layer 10 for the
 				// duration; disabling returns the model to layer 0.
-				NGUITools.SetLayer(_coerceEffect.Effect, 10);
+				NGUITools.SetLayer(_coerceEffect.Effect, DRConstant.Layer3DMiddle);
 			}
 
 			// プレイヤーのレイヤーを一時的に変更
 			if (PlayerCtrl != null) {
-				DRUtility.SetLayer(PlayerCtrl.ModelTrans, 10);
+				DRUtility.SetLayer(PlayerCtrl.ModelTrans, DRConstant.Layer3DMiddle);
 			}
 			
 			// プレイヤーのバレットタイムのSE再生
@@ -168,7 +168,7 @@ public class DRBulletTimeCtrl : DRShotCtrl {
 
 			// プレイヤーのレイヤーを戻す
 			if (PlayerCtrl != null) {
-				DRUtility.SetLayer(PlayerCtrl.ModelTrans, 0);
+				DRUtility.SetLayer(PlayerCtrl.ModelTrans, DRConstant.LayerDefault);
 			}
 			
 			if(!isMultiBulletTimeShot)

@@ -27,7 +27,7 @@ public class DRPlayerCannonShot : DRPlayerExplosionShot
 	protected override void Update()
 	{
 		base.Update();
-		float deltaTime = DRTime.deltaTime[2];
+		float deltaTime = DRTime.deltaTime[(int)DRTime.Group.PlayerShot];
 		if (!this.IsBulletHit)
 		{
 			this._myTransform.position = new Vector3(this._myTransform.position.x, this.CalcY(), this._myTransform.position.z);

@@ -1431,7 +1431,7 @@ public class DRPlayerChainSkillCtrl : MonoBehaviour
 
 		DRRecycleEffect startEffect = DRObjectRecycleManager.Inst.GetSkillEffect(DRObjectRecycleManager.SkillEffectID.SkillStartNormal);
 		startEffect.Setup(DRTime.Group.PlayerUnit, SkillUser.MyTransform, SkillUser.MyTransform.position, DRConstant.PlayerSkillEffectRotation);
-		startEffect.SetLayer(10);
+		startEffect.SetLayer(DRConstant.Layer3DMiddle);
 		startEffect.Play();
 
 		//効果音
@@ -1643,7 +1643,7 @@ public class DRPlayerChainSkillCtrl : MonoBehaviour
 	{
 		while (0.0f < wait)
 		{
-			wait -= DRTime.deltaTime[0];
+			wait -= DRTime.deltaTime[(int)DRTime.Group.PlayerUnit];
 			yield return 0;
 		}
 	}

@@ -32,7 +32,7 @@ public class DRPlayerSkillRecover : DRPlayerSkillRecoverBase
         // 送るエフェクト
         var effect = DRObjectRecycleManager.Inst.GetSkillEffect(this.IsCritical ? DRObjectRecycleManager.SkillEffectID.RecoverSendCritical : DRObjectRecycleManager.SkillEffectID.RecoverSendNormal);
         effect.Setup(DRTime.Group.PlayerUnit, this.SkillUser.MyTransform, this.SkillUser.MyTransform.position, DRConstant.PlayerSkillEffectRotation);
-        effect.SetLayer(10);
+        effect.SetLayer(DRConstant.Layer3DMiddle);
         effect.Play(false);
         
         SysGame.Sound.PlaySE("SE_Btl_Skill_Heal", effect.Effect);

@@ -184,7 +184,7 @@ public class DRPlayerSkillShield : DRPlayerSkillBase
         effect.Setup( DRTime.Group.PlayerUnit, SkillUser.MyTransform, SkillUser.MyTransform.position, DRConstant.PlayerSkillEffectRotation );
         // Element indices start at 1 while flag indices start at 0, so flag 0 maps to element 1.
         effect.EffectColor = DRUtility.AttributeToColor( DRUtility.IntToAttribute( attribute + 1 ) );
-        effect.SetLayer( 10 );
+        effect.SetLayer( DRConstant.Layer3DMiddle );
         effect.Play();
         SysGame.Sound.PlaySE( "SE_Btl_Skill_AttackUp", effect.Effect);
     }
@@ -192,7 +192,7 @@ public class DRPlayerSkillShield : DRPlayerSkillBase
     void CreateReceiveEffect(int id)
     {
         DRObjectRecycleManager manager = DRObjectRecycleManager.Inst;
-        int layerNo = 11;
+        int layerNo = DRConstant.Layer3DForeground;
         Color effectColor = DRUtility.AttributeToColor( DRUtility.IntToAttribute( id + 1 ) );
         SysGame.Sound.PlaySE("SE_Btl_Skill_AttackUp_FX");
         for ( int i = 0; i < TargetList.Count; ++i )

@@ -344,7 +344,7 @@ public class DRPlayerSkillStart : DRPlayerSkillBase {
         var recycle = DRObjectRecycleManager.Inst.GetSkillEffect(IsCritical ? DRObjectRecycleManager.SkillEffectID.SkillStartCritical : DRObjectRecycleManager.SkillEffectID.SkillStartNormal);
         recycle.Setup(DRTime.Group.PlayerUnit, SkillUser.MyTransform, SkillUser.MyTransform.position, DRConstant.PlayerSkillEffectRotation);
         // Layer 10 puts the start effect in the render layer this battle uses for it.
-        recycle.SetLayer(10);
+        recycle.SetLayer(DRConstant.Layer3DMiddle);
         recycle.Play();
 
         if (IsCritical)
