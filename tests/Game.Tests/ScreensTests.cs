@@ -124,7 +124,7 @@ public class ScreensTests
 	{
 		Assert.Equal(DRSortUtility.SortTypeID.Element, DRSortUtility.GetSaveSortType(DRSortUtility.ListTypeID.FriendList));
 		// The player's friends as the home data leaves them in the database.
-		EngineHost.ResourcesRoot = TestSetup.Resources;
+		EngineHost.ResourcesRoot = TestSetup.ResourcesFolder;
 		StartDatabase();
 		DRDatabaseManager.Instance.InsertRecordWithColumnName("user_friends", "id,friend_user_id,user_id,favorite,created_at\n"
 			+ "1,11,1,0,'2026-12-01 10:00:00'\n2,12,1,0,'2026-12-10 10:00:00'\n3,13,1,1,'2026-11-20 10:00:00'");

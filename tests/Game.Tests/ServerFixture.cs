@@ -70,7 +70,7 @@ public class ServerFixture : IDisposable
 		Port = ((IPEndPoint)listener.LocalEndpoint).Port;
 		listener.Stop();
 
-		server = new GameServerStandIn.GameServer(Port, MasterFolder, DownloadFolder, TestSetup.Resources);
+		server = new GameServerStandIn.GameServer(Port, MasterFolder, DownloadFolder, TestSetup.ResourcesFolder);
 		server.Start();
 		Environment.SetEnvironmentVariable(Preferences.SERVER_PORT_VARIABLE, Port.ToString());
 	}
@@ -144,7 +144,7 @@ public class ServerFixture : IDisposable
 		DRDataManager.Instance.InitializeParameterManager();
 		// the folder's tables that the client defines (a server-only table such as banners stays on the server)
 		string[] tables = Directory.GetFiles(MasterFolder, "*.csv").Select(Path.GetFileNameWithoutExtension)
-			.Where(t => t != "settings" && File.Exists(Path.Combine(TestSetup.Resources, "Database", "TableCreates", t + ".txt"))).ToArray();
+			.Where(t => t != "settings" && File.Exists(Path.Combine(TestSetup.ResourcesFolder, "Database", "TableCreates", t + ".txt"))).ToArray();
 		if (!Run(ok => Ctrl<DRGetMasterNetworkCtrl>(DRConstant.ECommunicationType.GetMasterTable).Init(string.Join(",", tables), DRDataManager.Instance.ParameterManager.ServerInfos.LastSyncTime, Event(ok)))) return false;
 		foreach (string table in tables) DRDatabaseManager.Instance.FileLoadTableToDB(table);
 		if (!Run(ok => Ctrl<DRGetUserHomeNetworkCtrl>(DRConstant.ECommunicationType.GetUserHome).Init(Event(ok)))) return false;

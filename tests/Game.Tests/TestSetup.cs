@@ -11,7 +11,7 @@ using Xunit;
 public static class TestSetup
 {
 	/// <summary>This repository's Resources folder (the table definitions of Resources/Database/TableCreates among them).</summary>
-	public static readonly string Resources = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(SourcePath()), "..", "..", "Resources"));
+	public static readonly string ResourcesFolder = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(SourcePath()), "..", "..", "Resources"));
 
 	static string SourcePath([CallerFilePath] string path = null) { return path; }
 
@@ -19,7 +19,7 @@ public static class TestSetup
 	public static void ResetEngine(string name)
 	{
 		EngineHost.Reset();
-		EngineHost.ResourcesRoot = Resources;
+		EngineHost.ResourcesRoot = ResourcesFolder;
 		EngineHost.DataRoot = Path.Combine(Path.GetTempPath(), name + "-" + Guid.NewGuid().ToString("N"));
 		PlayerPrefs.DeleteAll();
 	}
