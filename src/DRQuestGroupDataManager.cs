@@ -84,11 +84,11 @@ public class DRQuestGroupDataManager : DRQuestDataListManagerBase {
     protected override void OnSwitchQuestList() {
         if( RefNoQuestWarningObj != null ) {
 
-            TweenAlpha wAlpha = RefNoQuestWarningObj.GetComponent<TweenAlpha>();
+            TweenAlpha warningTween = RefNoQuestWarningObj.GetComponent<TweenAlpha>();
 
-            wAlpha.from = 0.7f;
-            wAlpha.to = 0.0f;
-            wAlpha.Play( true );
+            warningTween.from = 0.7f;
+            warningTween.to = 0.0f;
+            warningTween.Play( true );
         }
 
         base.OnSwitchQuestList();

@@ -1154,8 +1154,8 @@ public class DRSelectUnitData : DRSelectableUnitIconBase
 	{
 		bool trueValue = true;
 		int totalCost = 0;
-		DRData.DRDataParty fomatinoParty = DRTemporaryGameData.SelectPartyUnitData.FocusPartyData;
-		int partyIndex = fomatinoParty.Order - 1;
+		DRData.DRDataParty focusParty = DRTemporaryGameData.SelectPartyUnitData.FocusPartyData;
+		int partyIndex = focusParty.Order - 1;
 		bool isAlreadyAdded = false;
 		for (int i = 0; i < DRTemporaryGameData.SelectPartyUnitData.PartyUnitList[partyIndex].Count; i++)
 		{
