@@ -162,18 +162,33 @@ public class DRResourceUpdateCheck : MonoBehaviour
 	{
 		_SavedCompressFileInfoList = new List<string>();
 
+		bool isSuccess = false;
 		_ThreadWait = true;
 		DRMultiThreadUtility.AddAction(
 			delegate()
 		{
-			OnSuccess( result.PathDatas, result.JsonData );
-			_ThreadWait = false;
+			try
+			{
+				OnSuccess( result.PathDatas, result.JsonData );
+				isSuccess = true;
+			}
+			finally
+			{
+				_ThreadWait = false;
+			}
 		}, false );
 
 		// 処理完了までループ
 		while ( _ThreadWait )
 		{
 			yield return 0;
+		}
+
+		// 処理に失敗した時は(例外はログに出る)、中断と同じく完了を通知せずに終える
+		if ( !isSuccess )
+		{
+			_Run = false;
+			yield break;
 		}
 
 		CheckDLSoundCount();
