@@ -257,7 +257,7 @@ public class DRResourceUpdateCheck : MonoBehaviour
 				{
 					// Json変換
 					Dictionary<string, object> jsBaseDict = Json.Deserialize( manifestJson ) as Dictionary<string, object>;
-					Dictionary<string, object> jsData = jsBaseDict["data"] as Dictionary<string, object>;
+					Dictionary<string, object> jsData = ( ( null != jsBaseDict && jsBaseDict.ContainsKey( "data" ) ) ? jsBaseDict["data"] as Dictionary<string, object> : null ) ?? new Dictionary<string, object>();
 					
 					object hashData	= null;
 

@@ -1,6 +1,7 @@
 using System.IO;
 using System.IO.Compression;
 using System.Reflection;
+using System.Text;
 using UnityEngine;
 using Xunit;
 using static SceneObjects;
@@ -103,5 +104,28 @@ public class DownloadSceneTests : IClassFixture<ServerFixture>
 		{
 			EngineHost.SceneLoading -= SupplyScene;
 		}
+	}
+
+	[Fact]
+	public void A_saved_manifest_that_is_cut_short_lets_the_update_check_finish_and_list_the_files_again()
+	{
+		string zip = Path.Combine(fixture.DownloadFolder, "zip_tutorial", "a", "texture", "talk.zip");
+		Directory.CreateDirectory(Path.GetDirectoryName(zip));
+		if (!File.Exists(zip))
+		{
+			using (ZipArchive archive = ZipFile.Open(zip, ZipArchiveMode.Create))
+			using (StreamWriter writer = new StreamWriter(archive.CreateEntry("tex_talk_1.bin").Open())) writer.Write("bundle tex_talk_1.bin");
+		}
+		Assert.True(fixture.StartAs("update-check-user"));
+		SceneManager("TitleRoot", root => { });
+		// The manifest that the last download saved (as DRResourceDownloadSceneManager saves it), its text cut short.
+		File.WriteAllBytes(SysGame.File.FileContentPath + "Manif.dat", Crypto.Encryptor(Encoding.UTF8.GetBytes("{\"data\":{\"zip_tutorial/a/texture/talk.zip\":"), ""));
+
+		bool done = false;
+		DRResourceUpdateCheck.Instance.StartCheck(() => done = true);
+		EngineHost.Run(3000, () => done);
+
+		Assert.True(done);
+		Assert.Contains("zip_tutorial/a/texture/talk.zip", DRResourceUpdateCheck.Instance.ShouldDLPaths.Keys);
 	}
 }
