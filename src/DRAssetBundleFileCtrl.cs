@@ -106,6 +106,11 @@ public class DRAssetBundleFileCtrl : MonoBehaviour
 
             foreach (string key in DownloadTargets.Keys)
             {
+                //マニフェストは先に保存されるので、ダウンロードに失敗しても次回は無いファイルとして取り直すよう前のファイルを消しておく
+                if (IsUnderContentPath(SysGame.File.FileContentPath + key) && File.Exists(SysGame.File.FileContentPath + key))
+                {
+                    File.Delete(SysGame.File.FileContentPath + key);
+                }
                 Download(DownloadTargets[key] as string,key);
             }
         }
