@@ -10,7 +10,7 @@ using UnityEngine;
 /// </summary>
 public class DRAssetBundleFileCtrl : MonoBehaviour
 {
-	private const string BaseURL = "http://assets-develop.example/assets/";
+	private const string BaseURL = "https://assets-develop.example/assets/";
 	private const string ManifestName = "Manif.dat";
 
         #region フィールド
