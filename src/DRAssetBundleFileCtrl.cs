@@ -71,7 +71,7 @@ public class DRAssetBundleFileCtrl : MonoBehaviour
                 string ManifestjsonData = Encoding.Default.GetString(data);
                 Dictionary<string, object> Results = MiniJSON.Json.Deserialize(ManifestjsonData) as Dictionary<string, object>;
 
-                Dictionary<string, object> PathData = Results["data"] as Dictionary<string, object>;
+                Dictionary<string, object> PathData = ((Results != null && Results.ContainsKey("data")) ? Results["data"] as Dictionary<string, object> : null) ?? new Dictionary<string, object>();
 
                 Compare(PathDatas, PathData, ref DownloadTargets);
 
