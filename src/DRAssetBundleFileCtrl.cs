@@ -10,7 +10,7 @@ using UnityEngine;
 /// </summary>
 public class DRAssetBundleFileCtrl : MonoBehaviour
 {
-	private const string BaseURL = "http://assets-develop.example/assets/";
+	private const string BaseURL = "https://assets-develop.example/assets/";
 	private const string ManifestName = "Manif.dat";
 
         #region フィールド
@@ -71,7 +71,7 @@ public class DRAssetBundleFileCtrl : MonoBehaviour
                 string ManifestjsonData = Encoding.Default.GetString(data);
                 Dictionary<string, object> Results = MiniJSON.Json.Deserialize(ManifestjsonData) as Dictionary<string, object>;
 
-                Dictionary<string, object> PathData = Results["data"] as Dictionary<string, object>;
+                Dictionary<string, object> PathData = ((Results != null && Results.ContainsKey("data")) ? Results["data"] as Dictionary<string, object> : null) ?? new Dictionary<string, object>();
 
                 Compare(PathDatas, PathData, ref DownloadTargets);
 
@@ -106,6 +106,11 @@ public class DRAssetBundleFileCtrl : MonoBehaviour
 
             foreach (string key in DownloadTargets.Keys)
             {
+                //マニフェストは先に保存されるので、ダウンロードに失敗しても次回は無いファイルとして取り直すよう前のファイルを消しておく
+                if (IsUnderContentPath(SysGame.File.FileContentPath + key) && File.Exists(SysGame.File.FileContentPath + key))
+                {
+                    File.Delete(SysGame.File.FileContentPath + key);
+                }
                 Download(DownloadTargets[key] as string,key);
             }
         }
