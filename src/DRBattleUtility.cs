@@ -445,7 +445,7 @@ public class DRBattleUtility : MonoBehaviour
 		 */ 
 		{
 			ResetBattle3DCamera(Ref3DDefaultCamera);
-			ResetBattle3DCamera(Ref2DMiddleCamera);
+			ResetBattle3DCamera(Ref3DMiddleCamera);
 			ResetBattle3DCamera(Ref3DForegroundCamera);
 			ResetBattle3DCamera(Ref3DBackgroundCamera);
 		}

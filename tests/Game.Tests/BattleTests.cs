@@ -290,3 +290,40 @@ public class BattleTests
 		Assert.False(manager.IsSucceed(null, 0, 0));
 	}
 }
+
+/// <summary>The battle scene's start (OnStartScene) for a user's sortie against the server stand-in, on BattlePhaseTests' masters and scene.</summary>
+[Collection("engine")]
+public class BattleSceneStartTests : IClassFixture<ServerFixture>
+{
+	public BattleSceneStartTests(ServerFixture server)
+	{
+		BattlePhaseTests.WriteBattleMasters(server);
+		Assert.True(server.NewUser("battle-start-" + System.Guid.NewGuid().ToString("N")));
+		SysGame.Sound = new GameObject("SysSound").AddComponent<SysSound>();
+		SysGame.Bundle = new GameObject("SysBundle").AddComponent<SysBundle>();
+		SceneObjects.CommonUI();
+		new GameObject("SceneManager").AddComponent<DRSceneManager>();
+	}
+
+	[Fact]
+	public void The_scene_start_puts_each_3D_camera_back_at_the_origin()
+	{
+		Assert.True(ServerFixture.Sortie(1));
+		DRPlayerPrefs.SetString(DRCommonUIUtility.IntroductionSaveKey, "False");
+		GameObject root = BattlePhaseTests.BuildScene();
+		DRBattleUtility utility = root.GetComponent<DRBattleUtility>();
+		// Where a camera animation of the last battle left them.
+		Camera[] cameras = { utility.Ref3DDefaultCamera, utility.Ref3DMiddleCamera, utility.Ref3DForegroundCamera, utility.Ref3DBackgroundCamera };
+		foreach (Camera camera in cameras)
+		{
+			camera.transform.localPosition = new Vector3(1f, 2f, 3f);
+			camera.transform.localRotation = Quaternion.Euler(0f, 30f, 0f);
+		}
+		root.BroadcastMessage("OnStartScene", SendMessageOptions.DontRequireReceiver);
+		foreach (Camera camera in cameras)
+		{
+			Assert.Equal(Vector3.zero, camera.transform.localPosition);
+			Assert.Equal(Quaternion.identity, camera.transform.localRotation);
+		}
+	}
+}
