@@ -276,12 +276,11 @@ public class DREnemyCmdPatternMove : DREnemyCmdBase
         EnemyCtrl.AnimCtrl.PlayAnim(DRConstant.AnimType.Natual, true);
         NowAnimType = DRConstant.AnimType.Natual;
 
+        // Set before StartMoveAppear, which reads SlideValue for the spawn position.
+        SlideValue = slideValue;
+
         // 出現開始
         StartMoveAppear();
-
-        // This is set after StartMoveAppear, which reads SlideValue for the spawn position, so the
-        // value left from earlier is used there.
-        SlideValue = slideValue;
 
         AnimState = 0;
     }
@@ -799,7 +798,7 @@ public class DREnemyCmdPatternMove : DREnemyCmdBase
                 IsFalling = true;
             }
 
-            // Uses the SlideValue already held, because SetRouteMove updates it after this call.
+            // SetRouteMove sets SlideValue before this call.
             Vector3 pos = GetFromPosition(Data) + Vector3.forward * SlideValue;
             From = pos + ((AppearType == EnemyAppearType.Magic) ? Vector3.down * 1.0f : Vector3.up * 10.0f);
             To = pos;

@@ -31,6 +31,18 @@ public class BattleTests
 			walk.OnStartCmd(this);
 			return walk;
 		}
+
+		/// <summary>Pushes a pattern move command as a pop enemy does, the enemy's own object standing for its model.</summary>
+		public DREnemyCmdPatternMove PushPatternMove()
+		{
+			AnimCtrl = new DRCharacterAnimationCtrl();
+			AnimCtrl.Init(this);
+			ModelTrans = transform;
+			DREnemyCmdPatternMove move = gameObject.AddComponent<DREnemyCmdPatternMove>();
+			CmdList.Push(move);
+			move.OnStartCmd(this);
+			return move;
+		}
 	}
 
 	/// <summary>A player shot that records what the collision manager tells it.</summary>
@@ -137,6 +149,21 @@ public class BattleTests
 
 		EngineHost.Run(5);
 		Assert.Equal(1, called);
+	}
+
+	[Fact]
+	public void AnEnemyPoppingAfterADeadlineAppearsPushedBackLikeItsSummonEffect()
+	{
+		EngineHost.Reset();
+		TestEnemy enemy = MakeEnemy("Popped", Vector3.zero);
+		EngineHost.Step();
+
+		// Pop point (2, 10); a deadline has pushed the wave back 3, which the pop manager passes on.
+		DREnemyCmdPatternMove move = enemy.PushPatternMove();
+		move.SetRouteMove(new DRDataWaveEnemyPopPoint(1, 201, 0, 0f, 1f, 2f, 10f), DREnemyCmdPatternMove.EnemyAppearType.Magic, false, 3f);
+		// A magic appear rises 1 to its landing spot.
+		Assert.Equal(new Vector3(2f, 0f, 13f), move.To);
+		Assert.Equal(new Vector3(2f, -1f, 13f), enemy.transform.localPosition);
 	}
 
 	[Fact]
