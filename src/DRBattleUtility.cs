@@ -769,10 +769,10 @@ public class DRBattleUtility : MonoBehaviour
             {
                 ObserverItem = Target.GetComponent<DRItemObserver>();
                 if (ObserverItem && ObserverItem.ItemType == Type)
-                    break;
+                    return Target;
             }
         }
-        return Target;
+        return null;
     }
 
     public Transform GetGreadShotItem()
