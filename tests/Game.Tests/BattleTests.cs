@@ -31,6 +31,18 @@ public class BattleTests
 			walk.OnStartCmd(this);
 			return walk;
 		}
+
+		/// <summary>Pushes a pattern move command as a pop enemy does, the enemy's own object standing for its model.</summary>
+		public DREnemyCmdPatternMove PushPatternMove()
+		{
+			AnimCtrl = new DRCharacterAnimationCtrl();
+			AnimCtrl.Init(this);
+			ModelTrans = transform;
+			DREnemyCmdPatternMove move = gameObject.AddComponent<DREnemyCmdPatternMove>();
+			CmdList.Push(move);
+			move.OnStartCmd(this);
+			return move;
+		}
 	}
 
 	/// <summary>A player shot that records what the collision manager tells it.</summary>
@@ -137,6 +149,21 @@ public class BattleTests
 
 		EngineHost.Run(5);
 		Assert.Equal(1, called);
+	}
+
+	[Fact]
+	public void AnEnemyPoppingAfterADeadlineAppearsPushedBackLikeItsSummonEffect()
+	{
+		EngineHost.Reset();
+		TestEnemy enemy = MakeEnemy("Popped", Vector3.zero);
+		EngineHost.Step();
+
+		// Pop point (2, 10); a deadline has pushed the wave back 3, which the pop manager passes on.
+		DREnemyCmdPatternMove move = enemy.PushPatternMove();
+		move.SetRouteMove(new DRDataWaveEnemyPopPoint(1, 201, 0, 0f, 1f, 2f, 10f), DREnemyCmdPatternMove.EnemyAppearType.Magic, false, 3f);
+		// A magic appear rises 1 to its landing spot.
+		Assert.Equal(new Vector3(2f, 0f, 13f), move.To);
+		Assert.Equal(new Vector3(2f, -1f, 13f), enemy.transform.localPosition);
 	}
 
 	[Fact]
@@ -288,5 +315,42 @@ public class BattleTests
 		Assert.False(manager.IsSucceed(noGoldNoContinue, 50, 0));
 		Assert.False(manager.IsSucceed(noGoldNoContinue, 0, 1));
 		Assert.False(manager.IsSucceed(null, 0, 0));
+	}
+}
+
+/// <summary>The battle scene's start (OnStartScene) for a user's sortie against the server stand-in, on BattlePhaseTests' masters and scene.</summary>
+[Collection("engine")]
+public class BattleSceneStartTests : IClassFixture<ServerFixture>
+{
+	public BattleSceneStartTests(ServerFixture server)
+	{
+		BattlePhaseTests.WriteBattleMasters(server);
+		Assert.True(server.NewUser("battle-start-" + System.Guid.NewGuid().ToString("N")));
+		SysGame.Sound = new GameObject("SysSound").AddComponent<SysSound>();
+		SysGame.Bundle = new GameObject("SysBundle").AddComponent<SysBundle>();
+		SceneObjects.CommonUI();
+		new GameObject("SceneManager").AddComponent<DRSceneManager>();
+	}
+
+	[Fact]
+	public void The_scene_start_puts_each_3D_camera_back_at_the_origin()
+	{
+		Assert.True(ServerFixture.Sortie(1));
+		DRPlayerPrefs.SetString(DRCommonUIUtility.IntroductionSaveKey, "False");
+		GameObject root = BattlePhaseTests.BuildScene();
+		DRBattleUtility utility = root.GetComponent<DRBattleUtility>();
+		// Where a camera animation of the last battle left them.
+		Camera[] cameras = { utility.Ref3DDefaultCamera, utility.Ref3DMiddleCamera, utility.Ref3DForegroundCamera, utility.Ref3DBackgroundCamera };
+		foreach (Camera camera in cameras)
+		{
+			camera.transform.localPosition = new Vector3(1f, 2f, 3f);
+			camera.transform.localRotation = Quaternion.Euler(0f, 30f, 0f);
+		}
+		root.BroadcastMessage("OnStartScene", SendMessageOptions.DontRequireReceiver);
+		foreach (Camera camera in cameras)
+		{
+			Assert.Equal(Vector3.zero, camera.transform.localPosition);
+			Assert.Equal(Quaternion.identity, camera.transform.localRotation);
+		}
 	}
 }
