@@ -173,14 +173,14 @@ public class DRQuestGroupDataManager : DRQuestDataListManagerBase {
     protected override List<DRData.DRDataQuestGroup> GetDataQuestGroupList() {
         List<DRData.DRDataQuestGroup> ans_list = new List<DRData.DRDataQuestGroup>();
 
-        // Types without a case, such as Triathlon, yield an empty list and so show the no-quest
-        // warning.
+        // Types without a case yield an empty list and so show the no-quest warning.
         switch( RefQuestGroupType ) {
             case DRData.EQuestType.Main:
                 ans_list = DRData.DRDataManager.Instance.QuestManager.GetActiveMainQuestGroupList( DRTemporaryGameData.DRQuestSelectData.SelectQuestCategoryData.ID );
                 break;
 
             case DRData.EQuestType.Special:
+            case DRData.EQuestType.Triathlon:
                 ans_list = DRData.DRDataManager.Instance.QuestManager.GetActiveSpecialQuestGroupList();
                 break;
 

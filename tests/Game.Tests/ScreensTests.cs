@@ -470,3 +470,59 @@ public class ScreensTests
 	}
 
 }
+
+/// <summary>
+/// The quest group screen, made as its scene holds it, after the start's session with the server stand-in.
+/// </summary>
+[Collection("engine")]
+public class QuestGroupScreenTests : IClassFixture<ServerFixture>
+{
+	readonly ServerFixture fixture;
+
+	public QuestGroupScreenTests(ServerFixture fixture)
+	{
+		this.fixture = fixture;
+		fixture.ResetClient();
+	}
+
+	[Fact]
+	public void The_triathlon_quest_group_screen_lists_the_triathlon_groups_and_shows_no_warning()
+	{
+		// quest 101 (ServerFixture) in the main group 11, quest 601 in the triathlon group 60 (kind 6)
+		fixture.WriteTable("quest_groups", "id,name,kind,order_number,trademark\n11,'Fields',1,1,1\n60,'Sports day',6,2,1\n");
+		fixture.WriteTable("quests", "id,name,difficulty,consumption_stamina,wave_count,reward_set_id,order_number,map_x,map_y,bg_id,quest_group_id\n" +
+			"101,'Meadow',1,3,1,7,1,0,0,1,11\n601,'Relay',1,3,1,7,1,0,0,1,60\n");
+		Assert.True(fixture.NewUser("triathlon-groups"));
+
+		// The row prefab of the list and the scene's list objects.
+		GameObject scene = new GameObject("TriathlonQuestGroupScene");
+		GameObject row = EngineHost.CreateAsset("QuestGroupData");
+		DRQuestGroupDataWindow window = row.AddComponent<DRQuestGroupDataWindow>();
+		DRQuestDataSpecialMover mover = row.AddComponent<DRQuestDataSpecialMover>();
+		mover.RefQuestDataWindow = window;
+		Set(window, "RefSceneChanger", row.AddComponent<DRSceneChange>());
+		Set(window, "RefSpecialMover", mover);
+		Fill(scene, window);
+
+		DRQuestGroupDataManager list = Add<DRQuestGroupDataManager>(scene, "QuestList");
+		list.RefQuestListType = DRQuestDataListManagerBase.QuestDataListType.QuestGroup;
+		list.RefQuestGroupType = DRData.EQuestType.Triathlon;
+		list.RefQuestDataObj = row;
+		list.RefSlideFadeUIData = Add<DRUIMoveSceneStart>(scene, "SlideFade");
+		list.RefNoQuestWarningObj = Add<TweenAlpha>(scene, "NoQuestWarning").gameObject;
+		list.RefQuestPanel = Add<UIPanel>(scene, "QuestPanel");
+		list.RefScrollView = list.RefQuestPanel.gameObject.AddComponent<UIScrollView>();
+		list.PoolName = "QuestGroupDataPool";
+		PathologicalGames.SpawnPool pool = Add<PathologicalGames.SpawnPool>(list.RefQuestPanel.gameObject, list.PoolName);
+		Fill(scene, list);
+		EngineHost.Step();
+
+		// DRSceneTransCtrl broadcasts this to the loaded scene.
+		scene.BroadcastMessage("OnStartScene", SendMessageOptions.DontRequireReceiver);
+
+		DRQuestGroupDataWindow shown = Assert.Single(pool.GetComponentsInChildren<DRQuestGroupDataWindow>());
+		Func<string, string> text = name => shown.transform.Find(name).GetComponent<UILabel>().text;
+		Assert.Equal("Sports day", text("RefQuestHeadNameLabel") + text("RefQuestNameLabel"));
+		Assert.False(list.RefNoQuestWarningObj.activeSelf);
+	}
+}
