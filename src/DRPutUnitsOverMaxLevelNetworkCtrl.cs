@@ -77,7 +77,6 @@ public class DRPutUnitsOverMaxLevelNetworkCtrl : DRNetworkCtrl
         DRData.DRDataUnitManager unitManager = DRData.DRDataManager.Instance.UnitManager;
         DRData.DRDataEquipmentManager equipmentManager = DRData.DRDataManager.Instance.EquipmentManager;
 
-        // The unit's own hero ID is not updated here, unlike in limit break.
         unitManager.ReplacePlayerUnit(data.user_units.ToString());
         unitManager.UpdatePartyUnits(UnitID, data.user_units.id);
         unitManager.UpdateSupportSlots(UnitID, data.user_units.id);
@@ -94,6 +93,13 @@ public class DRPutUnitsOverMaxLevelNetworkCtrl : DRNetworkCtrl
 
         DRData.DRDataManager.Instance.UserManager.UpdateRecord(DRData.DRDataUserManager.TableName, id, record);
         DRData.DRDataManager.Instance.EconomyManager.ResetCurrencyParameters();
+
+        // If the unit whose level cap was raised is the player's own hero, the hero ID follows the
+        // new unit ID.
+        if (UnitID == DRMyHero.Instance.GetUserUnitId())
+        {
+            DRMyHero.Instance.SetUserUnitId(data.user_units.id);
+        }
 
         Result result = new Result();
         result.Unit = unitManager.GetPlayerUnitOwned(data.user_units.id, true);

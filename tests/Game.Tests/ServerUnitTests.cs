@@ -82,6 +82,20 @@ public class ServerUnitTests : IClassFixture<ServerFixture>
 	}
 
 	[Fact]
+	public void Raising_the_level_cap_of_the_own_hero_moves_the_hero_to_the_new_id()
+	{
+		// one over_max_level_count up for the knight's rank 1 and over_rank 0
+		server.WriteTable("growth_up_limits", "id,unit_rank,over_rank,over_max_level_count,max_level\n1,1,0,1,60\n");
+		long[] units = NewUser("over-max-level");
+		DRMyHero.Instance.SetUserUnitId(units[0]);
+		DRPutUnitsOverMaxLevelNetworkCtrl.Result raised = null;
+		Assert.True(Run(ok => Ctrl<DRPutUnitsOverMaxLevelNetworkCtrl>(ECommunicationType.PutUnitsOvermaxLevel).Init(units[0], new List<long> { units[1] },
+			new DRNetworkEvent<DRPutUnitsOverMaxLevelNetworkCtrl.Result> { OnSuccess = r => { raised = r; ok(); } })));
+		Assert.NotEqual(units[0], raised.Unit.ID);
+		Assert.Equal(raised.Unit.ID, DRMyHero.Instance.GetUserUnitId());
+	}
+
+	[Fact]
 	public void The_favourite_button_marks_the_unit()
 	{
 		long knight = NewUser("favourite")[0];
