@@ -66,9 +66,8 @@ public class DRPutUseStatusPointNetworkCtrl : DRNetworkCtrl
 	/// <returns></returns>
 	protected override WWW GetWWW()
 	{
-		// The same id, amount and kind are re-sent on retry, so a retry after a request that
-		// reached the server can spend the points twice.
-		return template.GetWWW( _userUnitId, _amount, _kind );
+		// IsRetry is passed so the server can tell a resend apart from a new request.
+		return template.GetWWW( _userUnitId, _amount, _kind, IsRetry );
 	}
 	/// <summary>
 	/// DeserializeJSONのテンプレート関数

@@ -1461,13 +1461,14 @@ public class WWWTemplete : ScriptableObject
 
 	public class UseStatusPoint : BaseTemplate
 	{
-		public WWW GetWWW(long user_unit_id, int amount, DRData.DRDataStatusPoint.EKind kind)
+		public WWW GetWWW(long user_unit_id, int amount, DRData.DRDataStatusPoint.EKind kind, bool isRetry = false)
 		{
 			string endPoint = string.Format("user_units/{0}/use_status_point", user_unit_id);
 			var method = RequestMethod.put;
 			var json = new JSONObject();
 			json.Add("amount", amount);
 			json.Add("kind", (int)kind);
+			json.Add("transaction_id", GetTransactionID(isRetry));
 			return HttpRequest.Build(method, endPoint, json, null);
 		}
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using UnityEngine;
 using Xunit;
 using static DRConstant;
 using static ServerFixture;
@@ -93,6 +94,32 @@ public class ServerUnitTests : IClassFixture<ServerFixture>
 			new DRNetworkEvent<DRPutUnitsOverMaxLevelNetworkCtrl.Result> { OnSuccess = r => { raised = r; ok(); } })));
 		Assert.NotEqual(units[0], raised.Unit.ID);
 		Assert.Equal(raised.Unit.ID, DRMyHero.Instance.GetUserUnitId());
+	}
+
+	[Fact]
+	public void A_status_point_request_retried_after_a_timeout_spends_the_points_once()
+	{
+		// quest 101 (ServerFixture) gives 30 trust, and with it 30 status points
+		server.WriteTable("quests", "id,name,difficulty,consumption_stamina,wave_count,reward_set_id,order_number,map_x,map_y,bg_id,quest_group_id," +
+			"trusty\n101,'Meadow',1,3,1,7,1,0,0,1,11,30\n");
+		long knight = NewUser("status-point-retry")[0];
+		Assert.True(Sortie(101));
+		Assert.True(Run(ok => Ctrl<DRPutQuestResultNetworkCtrl>(ECommunicationType.PutQuestResult).Init(101, 0, 1000L, new long[0],
+			DRPutQuestResultNetworkCtrl.ResultType.Clear, new List<DRBattleDropData.GetBattleDropInfo>(), null, new DRNetworkEvent<DRPutQuestResultNetworkData> { OnSuccess = r => ok() })));
+
+		// 10 points into HP; the wait for the answer ends unanswered, as at a timeout, and the error pop-up's retry sends it again
+		Assert.True(Run(ok => {
+			var ctrl = Ctrl<DRPutUseStatusPointNetworkCtrl>(ECommunicationType.PutUseStatusPoint);
+			ctrl.Init(knight, DRData.DRDataStatusPoint.EKind.Hp, 10, new DRNetworkEvent<DRPutUseStatusPointNetworkCtrl.Result> { OnSuccess = r => ok() });
+			ctrl.StopAllCoroutines();
+			ctrl.Retry();
+		}));
+		EngineHost.Run(30);
+		// one more point shows what the server has left
+		Assert.True(Run(ok => Ctrl<DRPutUseStatusPointNetworkCtrl>(ECommunicationType.PutUseStatusPoint)
+			.Init(knight, DRData.DRDataStatusPoint.EKind.Hp, 1, new DRNetworkEvent<DRPutUseStatusPointNetworkCtrl.Result> { OnSuccess = r => ok() })));
+		Assert.Equal(19, Units.GetPlayerUnitOwned(knight, false).StatusPoint);
+		Assert.Equal(11, Units.GetPlayerUnitOwned(knight, false).DopingNumHP);
 	}
 
 	[Fact]
