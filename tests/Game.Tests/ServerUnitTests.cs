@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using UnityEngine;
 using Xunit;
 using static DRConstant;
 using static ServerFixture;
@@ -79,6 +80,46 @@ public class ServerUnitTests : IClassFixture<ServerFixture>
 		Assert.Equal(broken.Unit.ID, Units.PlayerMainParty.PlayerUnitList[0].ID);
 		Assert.Null(Units.GetPlayerUnitOwned(units[0], false));
 		Assert.Null(Units.GetPlayerUnitOwned(units[1], false));
+	}
+
+	[Fact]
+	public void Raising_the_level_cap_of_the_own_hero_moves_the_hero_to_the_new_id()
+	{
+		// one over_max_level_count up for the knight's rank 1 and over_rank 0
+		server.WriteTable("growth_up_limits", "id,unit_rank,over_rank,over_max_level_count,max_level\n1,1,0,1,60\n");
+		long[] units = NewUser("over-max-level");
+		DRMyHero.Instance.SetUserUnitId(units[0]);
+		DRPutUnitsOverMaxLevelNetworkCtrl.Result raised = null;
+		Assert.True(Run(ok => Ctrl<DRPutUnitsOverMaxLevelNetworkCtrl>(ECommunicationType.PutUnitsOvermaxLevel).Init(units[0], new List<long> { units[1] },
+			new DRNetworkEvent<DRPutUnitsOverMaxLevelNetworkCtrl.Result> { OnSuccess = r => { raised = r; ok(); } })));
+		Assert.NotEqual(units[0], raised.Unit.ID);
+		Assert.Equal(raised.Unit.ID, DRMyHero.Instance.GetUserUnitId());
+	}
+
+	[Fact]
+	public void A_status_point_request_retried_after_a_timeout_spends_the_points_once()
+	{
+		// quest 101 (ServerFixture) gives 30 trust, and with it 30 status points
+		server.WriteTable("quests", "id,name,difficulty,consumption_stamina,wave_count,reward_set_id,order_number,map_x,map_y,bg_id,quest_group_id," +
+			"trusty\n101,'Meadow',1,3,1,7,1,0,0,1,11,30\n");
+		long knight = NewUser("status-point-retry")[0];
+		Assert.True(Sortie(101));
+		Assert.True(Run(ok => Ctrl<DRPutQuestResultNetworkCtrl>(ECommunicationType.PutQuestResult).Init(101, 0, 1000L, new long[0],
+			DRPutQuestResultNetworkCtrl.ResultType.Clear, new List<DRBattleDropData.GetBattleDropInfo>(), null, new DRNetworkEvent<DRPutQuestResultNetworkData> { OnSuccess = r => ok() })));
+
+		// 10 points into HP; the wait for the answer ends unanswered, as at a timeout, and the error pop-up's retry sends it again
+		Assert.True(Run(ok => {
+			var ctrl = Ctrl<DRPutUseStatusPointNetworkCtrl>(ECommunicationType.PutUseStatusPoint);
+			ctrl.Init(knight, DRData.DRDataStatusPoint.EKind.Hp, 10, new DRNetworkEvent<DRPutUseStatusPointNetworkCtrl.Result> { OnSuccess = r => ok() });
+			ctrl.StopAllCoroutines();
+			ctrl.Retry();
+		}));
+		EngineHost.Run(30);
+		// one more point shows what the server has left
+		Assert.True(Run(ok => Ctrl<DRPutUseStatusPointNetworkCtrl>(ECommunicationType.PutUseStatusPoint)
+			.Init(knight, DRData.DRDataStatusPoint.EKind.Hp, 1, new DRNetworkEvent<DRPutUseStatusPointNetworkCtrl.Result> { OnSuccess = r => ok() })));
+		Assert.Equal(19, Units.GetPlayerUnitOwned(knight, false).StatusPoint);
+		Assert.Equal(11, Units.GetPlayerUnitOwned(knight, false).DopingNumHP);
 	}
 
 	[Fact]
