@@ -466,8 +466,8 @@ namespace DRData
 			{
 				// 未終了のガチャを取得
 				StringBuilder sb = new StringBuilder();
-				// Tables whose end_at is already past are skipped. A null end_at fails the
-				// comparison in SQL, so tables with no end date are not loaded either.
+				// Tables whose end_at is already past are skipped. A null end_at means no end
+				// date, so those tables are loaded.
 				sb.Length = 0;
 				sb.Append( "SELECT id , type , name , description , consume_type , ticket_id , " );
 				sb.Append( "consume_amount_per_draw , coin_consume_amount_per_draw , draw_type , coin_draw_type , max_draw_count , " );
@@ -476,7 +476,7 @@ namespace DRData
 				sb.Append( "FROM gachas " );
 				// This compares text, so it depends on DateTimeToString producing the same
 				// sortable format that end_at is stored in.
-				sb.Append( "WHERE '" + DRUtility.Data.DateTimeToString( DRServerTime.Time ) + "' <= end_at" );
+				sb.Append( "WHERE end_at IS NULL OR '" + DRUtility.Data.DateTimeToString( DRServerTime.Time ) + "' <= end_at" );
 
             using (Mono.Data.Sqlite.SqliteDataReader reader = DBManager.ExecuteQuery(sb.ToString()))
             {

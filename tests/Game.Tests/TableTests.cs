@@ -110,6 +110,20 @@ public class TableTests : IClassFixture<ServerFixture>, IDisposable
 	}
 
 	[Fact]
+	public void A_gacha_without_an_end_date_is_loaded_and_open()
+	{
+		StartFromSavedTables(new Dictionary<string, string>
+		{
+			{ "gachas", "id,type,name,description,consume_type,max_draw_count,image_id,end_at\n5,12,'First draw','Tutorial gacha',1,1,3,'2099/12/31 23:59:59'\n" +
+				"6,1,'Friend draw','Always open',1,1,4,NULL\n" },
+		});
+
+		DRDataGachaTable friendGacha = DRDataManager.Instance.EconomyManager.ActiveGachaFriendPointTable;
+		Assert.NotNull(friendGacha);
+		Assert.Equal(6L, friendGacha.ID);
+	}
+
+	[Fact]
 	public void A_recommended_quest_without_a_time_condition_is_always_active()
 	{
 		StartFromSavedTables(new Dictionary<string, string>
