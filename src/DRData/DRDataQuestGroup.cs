@@ -108,7 +108,7 @@ namespace DRData
 					case EQuestType.Challenge:
 					case EQuestType.Triathlon:
 						// 通常はいつでもプレイ可能なので、具体的なステータスは初期化しない
-						status = HasDefaultAccessQuest ? EQuestStatus.Complete : EQuestStatus.NotCleared;
+						status = HasDefaultAccessQuest ? EQuestStatus.New : EQuestStatus.Unavailable;
 						break;
 				}
 				

@@ -135,6 +135,23 @@ public class TableTests : IClassFixture<ServerFixture>, IDisposable
 	}
 
 	[Fact]
+	public void A_special_group_not_yet_played_is_new_when_a_quest_is_open_and_hidden_when_none_is()
+	{
+		StartFromSavedTables(new Dictionary<string, string>
+		{
+			{ "quest_categories", "id,name,kind,order_number\n80,'Events',2,1\n" },
+			{ "quest_groups", "id,quest_category_id,order_number,name,kind,trademark\n8001,80,20,'Open',2,1\n8002,80,21,'Locked',2,1\n" },
+			{ "quests", "id,name,quest_group_id,order_number,difficulty,consumption_stamina,wave_count,map_x,map_y,bg_id,previous_quest_id\n" +
+				"800101,'Open 1',8001,1,1,5,1,0,0,1,NULL\n800201,'Locked 1',8002,1,1,5,1,0,0,1,800101\n" },
+		});
+
+		// no user status for either group: the first has a quest open to all, the second none until its previous quest is cleared
+		DRDataQuestGroup open = Assert.Single(DRDataManager.Instance.QuestManager.GetActiveSpecialQuestGroupList());
+		Assert.Equal(8001L, open.ID);
+		Assert.Equal(EQuestStatus.New, open.Status);
+	}
+
+	[Fact]
 	public void Units_that_share_a_leader_skill_without_a_row_both_read_no_leader_skill()
 	{
 		StartFromSavedTables(new Dictionary<string, string>
