@@ -97,10 +97,10 @@ namespace DRData
 				        else
 				        {
 					        // AmountChainFactor is not assigned in this branch, so for ratio heals
-					        // it stays null. If the percentage chainless value is NULL, .Value
-					        // throws into the catch.
+					        // it stays null. If the percentage chainless value is NULL,
+					        // AmountChainless is left at 0.
 					        AmountType  = EAmountType.Ratio;
-					        AmountChainless	= amountRecPercentageChainless.Value;
+					        AmountChainless	= amountRecPercentageChainless.GetValueOrDefault();
 					        AmountChainBase	= amountRecPercentageBase;
 				        }
 			        }

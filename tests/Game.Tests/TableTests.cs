@@ -152,6 +152,20 @@ public class TableTests : IClassFixture<ServerFixture>, IDisposable
 	}
 
 	[Fact]
+	public void A_ratio_heal_set_only_for_a_chain_keeps_its_chain_amount()
+	{
+		StartFromSavedTables(new Dictionary<string, string>
+		{
+			{ "enemy_skills", "id,kind,skill_motion,combo_condition_number,rec_fix_normal_value,rec_percentage_normal_value,rec_percentage_combo_base_value\n" +
+				"51," + (int)EEnemySkillType.Recover + ",1,3,NULL,NULL,500\n" },
+		});
+
+		var heal = (DRDataActiveSkillActionEnemyHeal)DRDataManager.Instance.SkillManager.GetEnemyActiveSkillAction(51);
+		Assert.Equal(EAmountType.Ratio, heal.AmountType);
+		Assert.Equal(0.5f, heal.AmountChainBase);
+	}
+
+	[Fact]
 	public void Units_that_share_a_leader_skill_without_a_row_both_read_no_leader_skill()
 	{
 		StartFromSavedTables(new Dictionary<string, string>
