@@ -110,6 +110,20 @@ public class TableTests : IClassFixture<ServerFixture>, IDisposable
 	}
 
 	[Fact]
+	public void A_gacha_without_an_end_date_is_loaded_and_open()
+	{
+		StartFromSavedTables(new Dictionary<string, string>
+		{
+			{ "gachas", "id,type,name,description,consume_type,max_draw_count,image_id,end_at\n5,12,'First draw','Tutorial gacha',1,1,3,'2099/12/31 23:59:59'\n" +
+				"6,1,'Friend draw','Always open',1,1,4,NULL\n" },
+		});
+
+		DRDataGachaTable friendGacha = DRDataManager.Instance.EconomyManager.ActiveGachaFriendPointTable;
+		Assert.NotNull(friendGacha);
+		Assert.Equal(6L, friendGacha.ID);
+	}
+
+	[Fact]
 	public void A_recommended_quest_without_a_time_condition_is_always_active()
 	{
 		StartFromSavedTables(new Dictionary<string, string>
@@ -118,6 +132,37 @@ public class TableTests : IClassFixture<ServerFixture>, IDisposable
 		});
 
 		Assert.Equal(1L, DRDataManager.Instance.MiscManager.GetActiveRecommendQuest().ID);
+	}
+
+	[Fact]
+	public void A_special_group_not_yet_played_is_new_when_a_quest_is_open_and_hidden_when_none_is()
+	{
+		StartFromSavedTables(new Dictionary<string, string>
+		{
+			{ "quest_categories", "id,name,kind,order_number\n80,'Events',2,1\n" },
+			{ "quest_groups", "id,quest_category_id,order_number,name,kind,trademark\n8001,80,20,'Open',2,1\n8002,80,21,'Locked',2,1\n" },
+			{ "quests", "id,name,quest_group_id,order_number,difficulty,consumption_stamina,wave_count,map_x,map_y,bg_id,previous_quest_id\n" +
+				"800101,'Open 1',8001,1,1,5,1,0,0,1,NULL\n800201,'Locked 1',8002,1,1,5,1,0,0,1,800101\n" },
+		});
+
+		// no user status for either group: the first has a quest open to all, the second none until its previous quest is cleared
+		DRDataQuestGroup open = Assert.Single(DRDataManager.Instance.QuestManager.GetActiveSpecialQuestGroupList());
+		Assert.Equal(8001L, open.ID);
+		Assert.Equal(EQuestStatus.New, open.Status);
+	}
+
+	[Fact]
+	public void A_ratio_heal_set_only_for_a_chain_keeps_its_chain_amount()
+	{
+		StartFromSavedTables(new Dictionary<string, string>
+		{
+			{ "enemy_skills", "id,kind,skill_motion,combo_condition_number,rec_fix_normal_value,rec_percentage_normal_value,rec_percentage_combo_base_value\n" +
+				"51," + (int)EEnemySkillType.Recover + ",1,3,NULL,NULL,500\n" },
+		});
+
+		var heal = (DRDataActiveSkillActionEnemyHeal)DRDataManager.Instance.SkillManager.GetEnemyActiveSkillAction(51);
+		Assert.Equal(EAmountType.Ratio, heal.AmountType);
+		Assert.Equal(0.5f, heal.AmountChainBase);
 	}
 
 	[Fact]
