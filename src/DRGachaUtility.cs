@@ -16,12 +16,13 @@ public class DRGachaUtility
     /// </summary>
     public static int PossibleRareGachaCount
     {
-        // Divides magic stones by the cost for the selected consume type, even when that type is
-        // Ring. Returns 0 when no table is selected, a cost entry is missing, or the cost is zero,
+        // Divides the balance of the selected consume type (rings or magic stones) by its cost.
+        // Returns 0 when no table is selected, a cost entry is missing, or the cost is zero,
         // which also avoids dividing by zero.
         get
         {
             int costValue = 0;
+            int balance = DRData.DRDataManager.Instance.EconomyManager.MagicStones;
 
             if (DRTemporaryGameData.GachaTopData.NowSelectActiveRareGachaTableData != null)
             {
@@ -30,6 +31,7 @@ public class DRGachaUtility
                     case EGachaConsumptionAmountConsumeType.Ring:
                     {
                         costValue = (DRTemporaryGameData.GachaTopData.NowSelectActiveRareGachaTableData.RingCostPerDraw != null) ? DRTemporaryGameData.GachaTopData.NowSelectActiveRareGachaTableData.RingCostPerDraw.Amount : 0;
+                        balance = DRData.DRDataManager.Instance.EconomyManager.Ring;
                         break;
                     }
                     case EGachaConsumptionAmountConsumeType.MagicStone:
@@ -46,7 +48,7 @@ public class DRGachaUtility
             }
 
             // Integer division: 250 stones at 50 per draw gives 5 draws.
-            return DRData.DRDataManager.Instance.EconomyManager.MagicStones / costValue;
+            return balance / costValue;
         }
     }
 

@@ -184,13 +184,13 @@ public class ScreensTests
 	/// <summary>
 	/// The player's row as the login leaves it, read back into the economy manager.
 	/// </summary>
-	static void LoadPlayerMagicStones(int magicStones)
+	static void LoadPlayerMagicStones(int magicStones, int rings = 0)
 	{
 		DRData.DRDataEconomyManager economy = StartDatabase();
 		DRDatabaseManager db = DRDatabaseManager.Instance;
 		db.ExecuteNonQuery("CREATE TABLE IF NOT EXISTS users (id INTEGER PRIMARY KEY, gold_amount INTEGER, friend_point INTEGER, magic_stone_amount INTEGER, fragment_soul_amount INTEGER, ring_amount INTEGER, sortie_number_parts_amount INTEGER, magic_coin_amount INTEGER, friend_point_complete_at TEXT)");
 		db.InsertRecordWithColumnName("users", "id,gold_amount,friend_point,magic_stone_amount,fragment_soul_amount,ring_amount,sortie_number_parts_amount,magic_coin_amount,friend_point_complete_at\n"
-			+ DRData.DRDataUserManager.PlayerID + ",1000,0," + magicStones + ",0,0,0,0,NULL");
+			+ DRData.DRDataUserManager.PlayerID + ",1000,0," + magicStones + ",0," + rings + ",0,0,NULL");
 		economy.ResetCurrencyParameters();
 	}
 
@@ -220,10 +220,11 @@ public class ScreensTests
 	[Fact]
 	public void The_ring_price_applies_when_rings_are_chosen_and_a_table_without_price_or_selection_offers_none()
 	{
-		LoadPlayerMagicStones(250);
+		// rings pay for ring draws: 30 rings at 10 per draw
+		LoadPlayerMagicStones(250, 30);
 		DRTemporaryGameData.GachaTopData.NowSelectActiveRareGachaTableData = RareGacha(50, 10, 10);
 		DRTemporaryGameData.GachaTopData.NowSelectActiveRareGachaConsumeType = DRData.EGachaConsumptionAmountConsumeType.Ring;
-		Assert.Equal(25, DRGachaUtility.PossibleRareGachaCount);
+		Assert.Equal(3, DRGachaUtility.PossibleRareGachaCount);
 
 		DRTemporaryGameData.GachaTopData.NowSelectActiveRareGachaTableData = RareGacha(50, null, 10);
 		Assert.Equal(0, DRGachaUtility.PossibleRareGachaCount);
