@@ -91,8 +91,8 @@ public class DRPutResetStatusPointNetworkCtrl : DRNetworkCtrl
 	/// <returns></returns>
 	protected override WWW GetWWW()
 	{
-		// The false flag is passed on every send, retries included.
-		return template.GetWWW( _userUnitId, false );
+		// IsRetry is passed so the server can tell a resend apart from a new request.
+		return template.GetWWW( _userUnitId, IsRetry );
 	}
 	/// <summary>
 	/// DeserializeJSONのテンプレート関数
