@@ -186,9 +186,10 @@ public class DREnemySpecialShot : DREnemyShotBase
 
 			this._effect.Despawn();
 			this._effect = null;
-
-			SysGame.Sound.Stop(this._seID);
 		}
+
+		// PlaySound runs with or without an Avatar, so the sound stops either way.
+		SysGame.Sound.Stop(this._seID);
 
 		//-------------------------------
 		// ＨＰゲージ破棄

@@ -44,7 +44,8 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 	/// <summary>
 	/// The masters (the tutorial's test uses them too): the party's unit is the tutorial's initial unit of group Fire (unit
 	/// 1001); quest 1 on route 101 has two waves of one enemy each, whose drop (where its wave enemy drops) is unit 13 of base
-	/// unit 3.
+	/// unit 3. Enemy 202, in place of a wave's enemy, has battle ability 2, which fires weapon set 2: shot 2, a special shot
+	/// shown by the enemy's own model (its avatar).
 	/// </summary>
 	internal static void WriteBattleMasters(ServerFixture server)
 	{
@@ -53,7 +54,8 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 			+ "13,3,0,10,1000,100,10,1,1,1,1,1,1,0,0,1,NULL,1,0,1,1,0,0,1,NULL,0,0,0,NULL,0,NULL,NULL,NULL,0,0,NULL,0,0\n");
 		server.WriteTable("base_units", "id,order_number,name,arousal_level,flavor,rank,unit_main_trademark_id,unit_class_id,unit_body,skeleton_id,is_model_casting,is_use_model_face_texture,is_humanoid,show_model\n1001,1,'Hero',0,'',1,1,1,1,'s1',0,0,1,1\n21,2,'Slime',0,'',1,1,1,2,'s2',0,0,0,1\n3,3,'Archer',0,'',1,1,1,1,'s1',0,0,1,1\n");
 		server.WriteTable("enemies", "id,base_unit_id,model_size,hp,attack,defense,hp_calculate_1,hp_calculate_2,attack_calculate_1,attack_calculate_2,defense_calculate_1,defense_calculate_2,enemy_battle_ability_id,move_type,move_speed,move_type_time,move_type_stop,drop_on_death_id,doping_unit_id,drop_on_hit_id,weapon_set_id,ellipse_radius_sin,ellipse_radius_cos,is_counterattack,is_invalid_penetrating,is_forced_battle_schedule,resistance_set_id,voice_set_id,params\n"
-			+ "201,21,0,100,10,0,1000,0,1000,0,1000,0,1,0,0,0,0,NULL,1,NULL,NULL,0,0,0,0,0,1,NULL,NULL\n");
+			+ "201,21,0,100,10,0,1000,0,1000,0,1000,0,1,0,0,0,0,NULL,1,NULL,NULL,0,0,0,0,0,1,NULL,NULL\n"
+			+ "202,21,0,100,10,0,1000,0,1000,0,1000,0,2,0,0,0,0,NULL,1,NULL,NULL,0,0,0,0,0,1,NULL,NULL\n");
 		server.WriteTable("doping_units", "id,unit_id\n1,13\n");
 		server.WriteTable("quest_groups", "id,quest_category_id,order_number,name,kind,reward_set_id,url,trademark,time_condition_set_id,special_quest_type,icon_id,is_impossible_rec,ranking_url,hint_url,enemy_drop_texture_change_set_id,user_grade,params\n1,1,1,'Forest',1,NULL,NULL,0,NULL,0,1,0,NULL,NULL,NULL,0,NULL\n");
 		server.WriteTable("quests", "id,name,difficulty,consumption_stamina,wave_count,reward_set_id,order_number,map_x,map_y,bg_id,secret_type,quest_group_id,technical,is_enemy_level_up,is_route_transformation,difficulty_coefficient,previous_quest_id,time_condition_set_id,is_continue_impossible,is_special_continue_impossible,level_up_limit,is_beginner,daily_clear_limit,quest_open_condition_set_id,quest_reward_condition_open_clear_count,review_type,review_title,review_description,time_limit,time_attack,is_super_unit_skill_impossible,trusty,win_bgm_id\n"
@@ -66,12 +68,12 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 			+ "1002,6,1,0,NULL,0,600000,1000,1000,40,500,NULL,0,0,NULL,NULL,0,0,0\n");
 		server.WriteTable("trusties", "id,point,unlock_function\n1,0,0\n");
 		server.WriteTable("unit_skills", "id,kind,description,skill_effect,skill_motion,damage_resistance_kind,unit_skill_ids,invalid_enemy_react,hit_effect,params,recover,recover_percentage,name,gauge_require,max_skill_level,normal_unit_skill_id,super_unit_skill_id,unit_skill_group_id,combo_counts,combo_unit_skill_ids\n1,2,'Heal',0,0,NULL,NULL,0,NULL,NULL,100,NULL,'Heal',10,1,1,1,NULL,NULL,NULL\n");
-		server.WriteTable("weapon_sets", "id,weapon_ids,weapon_ids2,weapon_ids3,description,normal_quest_cooldown_time,technical_quest_cooldown_time,charge_time_min,charge_time_max\n1,'1',NULL,NULL,NULL,3000,3000,NULL,NULL\n");
-		server.WriteTable("weapons", "id,shot_id,shot_angle,aim_type,first_shot_timing,shot_interval,sign_time,rapid_of_fire_count,rapid_of_fire,shot_count,sign_effect,launching_coordinates_x,launching_coordinates_y,coordinate_type_x,coordinate_type_y,disappear_position_z,target_point,params\n1,1,0,0,0,500,0,1,0,3,0,NULL,NULL,NULL,NULL,NULL,NULL,NULL\n");
-		server.WriteTable("shots", "id,effect_shot,effect_scale,collision_offset,kind,damage_class,damage,speed,duration,hit_detect_range,death_motion,minimum_damage,damage_resistance_kind,effect_hit,resistance_set_id,damage_level_ratio,reflection_angle,barrier_damage_ratio,breakable_shot_damage_ratio,acceleration,ellipse,homing,avatar,params\n1,'1',NULL,NULL,1,1,1000,10000,NULL,500,0,NULL,NULL,NULL,NULL,NULL,NULL,1000,1000,NULL,NULL,NULL,NULL,NULL\n");
-		server.WriteTable("enemy_battle_abilities", "id,numbering,hp_percentage,battle_ability_set_id,transformation_element,transformation_weight,enemy_react_skill_group_id,enemy_penalty_skill_id,params,group_id\n1,0,100000,1,NULL,NULL,NULL,NULL,NULL,1\n");
-		server.WriteTable("battle_ability_sets", "id,battle_ability_ids\n1,'1'\n");
-		server.WriteTable("battle_abilities", "id,priority,count,enemy_skill_id,weapon_id,servant_ids,need_seconds\n1,1,1,NULL,NULL,NULL,NULL\n");
+		server.WriteTable("weapon_sets", "id,weapon_ids,weapon_ids2,weapon_ids3,description,normal_quest_cooldown_time,technical_quest_cooldown_time,charge_time_min,charge_time_max\n1,'1',NULL,NULL,NULL,3000,3000,NULL,NULL\n2,'2',NULL,NULL,NULL,3000,3000,NULL,NULL\n");
+		server.WriteTable("weapons", "id,shot_id,shot_angle,aim_type,first_shot_timing,shot_interval,sign_time,rapid_of_fire_count,rapid_of_fire,shot_count,sign_effect,launching_coordinates_x,launching_coordinates_y,coordinate_type_x,coordinate_type_y,disappear_position_z,target_point,params\n1,1,0,0,0,500,0,1,0,3,0,NULL,NULL,NULL,NULL,NULL,NULL,NULL\n2,2,0,0,0,5000,0,1,0,1,0,NULL,NULL,NULL,NULL,NULL,NULL,NULL\n");
+		server.WriteTable("shots", "id,effect_shot,effect_scale,collision_offset,kind,damage_class,damage,speed,duration,hit_detect_range,death_motion,minimum_damage,damage_resistance_kind,effect_hit,resistance_set_id,damage_level_ratio,reflection_angle,barrier_damage_ratio,breakable_shot_damage_ratio,acceleration,ellipse,homing,avatar,params\n1,'1',NULL,NULL,1,1,1000,10000,NULL,500,0,NULL,NULL,NULL,NULL,NULL,NULL,1000,1000,NULL,NULL,NULL,NULL,NULL\n2,'1',NULL,NULL,12,1,1000,2000,NULL,500,0,NULL,NULL,NULL,NULL,NULL,NULL,1000,1000,NULL,NULL,NULL,'{\"scale\":1000}',NULL\n");
+		server.WriteTable("enemy_battle_abilities", "id,numbering,hp_percentage,battle_ability_set_id,transformation_element,transformation_weight,enemy_react_skill_group_id,enemy_penalty_skill_id,params,group_id\n1,0,100000,1,NULL,NULL,NULL,NULL,NULL,1\n2,0,100000,2,NULL,NULL,NULL,NULL,NULL,2\n");
+		server.WriteTable("battle_ability_sets", "id,battle_ability_ids\n1,'1'\n2,'2'\n");
+		server.WriteTable("battle_abilities", "id,priority,count,enemy_skill_id,weapon_id,servant_ids,need_seconds\n1,1,1,NULL,NULL,NULL,NULL\n2,1,1,NULL,2,NULL,NULL\n");
 		server.WriteTable("battle_schedules", "id,wave_id\n1,1001\n2,1002\n");
 		server.WriteTable("battle_schedule_lots", "id,battle_schedule_id,line,enemy_count,unit_priority\n1,1,1,1,0\n2,2,1,1,0\n");
 		WriteWaveEnemies(server, 45);
@@ -86,10 +88,10 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 
 	/// <summary>The enemy of each wave, on the grid cell given (row 4: a cell's column is its x, from -4.5 at column 0); the first
 	/// wave's enemy drops its unit where firstWaveDrop is 1.</summary>
-	static void WriteWaveEnemies(ServerFixture server, int firstWaveGrid, int firstWaveDrop = 0)
+	static void WriteWaveEnemies(ServerFixture server, int firstWaveGrid, int firstWaveDrop = 0, int firstWaveEnemy = 201)
 	{
 		server.WriteTable("wave_enemies", "id,enemy_grid,wave_id,enemy_id,level,drop_set_id,drop_unit,reinforcement,fever,reinforcement_when_discreate,fill_reinforcement,boss\n"
-			+ "1," + firstWaveGrid + ",1001,201,1,NULL," + firstWaveDrop + ",0,0,0,0,0\n2,45,1002,201,1,NULL,0,0,0,0,0,0\n");
+			+ "1," + firstWaveGrid + ",1001," + firstWaveEnemy + ",1,NULL," + firstWaveDrop + ",0,0,0,0,0\n2,45,1002,201,1,NULL,0,0,0,0,0,0\n");
 	}
 
 	/// <summary>A placeholder prefab in the asset bundle file that the game loads from its content folder.</summary>
@@ -121,9 +123,10 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 		// A skill's cut-in and its effect.
 		EngineHost.AddResource("UI/Battle/DRD/UiBattleSkillCutInDemo_01", EngineHost.CreateAsset("SkillCutIn"));
 		EngineHost.AddResource("UI/Battle/Prefabs/UiBattleSkillCutInDemo_02_effect", EngineHost.CreateAsset("SkillCutInEffect"));
+		// The battle's sound bundle: its BGM, and the enemy special shot's sound.
 		SoundSetting bgm = ScriptableObject.CreateInstance<SoundSetting>();
 		bgm.BGM = new AudioClip[] { new AudioClip { name = "BGM_Battle_0001" } };
-		bgm.SE = new AudioClip[0];
+		bgm.SE = new AudioClip[] { new AudioClip { name = "SE_Btl_Enm_SpecialShot" } };
 		EngineHost.AddAssetBundle(SysGame.File.FileContentPath + "a/sound/bgm/bgm_battle_0001.bin", bgm);
 
 		GameObject common = new GameObject("IntegrationUISystem");
@@ -215,6 +218,7 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 		ctrls.AddComponent<DRPlayerPenaltyManager>();
 		ctrls.AddComponent<DRUtmostSkillManager>();
 		ctrls.AddComponent<DRShotManager>();
+		ctrls.AddComponent<DREnemySpecialShotManager>();
 		ctrls.AddComponent<DRBattleMenuButtonActiveCtrl>();
 		DRObjectRecycleManager recycle = Add<DRObjectRecycleManager>(ctrls, "Recycle");
 		recycle.RefRecycleUnitModel = Prefab(root, "RecycleUnitModel", typeof(DRRecycleUnitModel));
@@ -526,5 +530,29 @@ public class BattlePhaseTests : IClassFixture<ServerFixture>
 		Assert.Equal(2L, Convert.ToInt64(ServerFixture.Scalar("SELECT amount FROM user_battle_items WHERE battle_item_id = 1")));
 		Assert.True(server.StartAs(uuid));
 		Assert.Equal(2L, Convert.ToInt64(ServerFixture.Scalar("SELECT amount FROM user_battle_items WHERE battle_item_id = 1")));
+	}
+
+	[Fact]
+	public void An_enemy_special_shot_shown_by_its_enemy_model_stops_its_looping_sound_when_it_is_gone()
+	{
+		// The sound system reads its cue: one file, on the battle SE bus, looping until it is stopped.
+		EngineHost.AddResource("Sound/Parameter/param_cue", new TextAsset("SE_Btl_Enm_SpecialShot,1,SE_Btl_Enm_SpecialShot,-1,4,false,false,0,1,500,-1,-1,0,128,false,4,0,false,1,0,1,0,0,0,-1,1,0,0"));
+		UnityEngine.Object.Destroy(SysGame.Sound.gameObject);
+		SysGame.Sound = new GameObject("SysSound").AddComponent<SysSound>();
+		// The first wave's enemy 202, whose battle ability (drawn after a second of active phases) fires shot 2, a special
+		// shot whose avatar is the enemy's own model.
+		WriteWaveEnemies(server, 45, 0, 202);
+		StartBattle();
+		Attack();
+		Assert.True(Run(() => DRPhaseManager.Inst.NowPhase == DRConstant.PhaseType.Standby));
+		Attack();
+		// The shot's sound starts as the shot does, and ends with the shot.
+		GameObject sound = null;
+		Assert.True(Run(() => (sound = GameObject.Find("SE_Btl_Enm_SpecialShot")) != null));
+		DREnemySpecialShot shot = UnityEngine.Object.FindObjectOfType<DREnemySpecialShot>();
+		Assert.True(sound.GetComponent<AudioSource>().isPlaying);
+		Assert.True(Run(() => shot == null));
+		Assert.True(Run(() => sound == null));
+		Assert.True(errors.Count == 0, string.Join("\n", errors));
 	}
 }
