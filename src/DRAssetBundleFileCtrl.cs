@@ -107,9 +107,10 @@ public class DRAssetBundleFileCtrl : MonoBehaviour
             foreach (string key in DownloadTargets.Keys)
             {
                 //マニフェストは先に保存されるので、ダウンロードに失敗しても次回は無いファイルとして取り直すよう前のファイルを消しておく
-                if (IsUnderContentPath(SysGame.File.FileContentPath + key) && File.Exists(SysGame.File.FileContentPath + key))
+                string savedPath = SysGame.File.FileContentPath + key;
+                if (IsUnderContentPath(savedPath) && File.Exists(savedPath))
                 {
-                    File.Delete(SysGame.File.FileContentPath + key);
+                    File.Delete(savedPath);
                 }
                 Download(DownloadTargets[key] as string,key);
             }
